@@ -1,0 +1,112 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace SurveyToGo.Utils
+{
+    internal class TimeHelper
+    {
+        [DllImport("kernel32", EntryPoint="SetTimeZoneInformation", SetLastError = true, CharSet=CharSet.Unicode)]
+        private static extern int SetTimeZoneInformation([In] ref TimeZoneInformation lpTimeZoneInformation);
+
+        [DllImport("kernel32", EntryPoint = "SetLocalTime", CharSet = CharSet.Unicode)]
+        private static extern bool SetLocalTime([In] ref SystemTime lpTimeZoneInformation);
+
+        public static void SetTimeZone(Win32TimeZone inTZ)
+        {
+            TimeZoneInformation tzi = TimeHelper.GetTZI(inTZ);
+            int Result = SetTimeZoneInformation(ref tzi);
+            Marshal.GetLastWin32Error();
+        }
+
+        public static TimeZoneInformation GetTZI(Win32TimeZone inTZ)
+        {
+            return new TimeZoneInformation
+            {
+                bias = inTZ.Bias,
+                daylightBias = inTZ.DayLightBias,
+                daylightDate = inTZ.DayLight,
+                standardDate = inTZ.Std,
+                daylightName = inTZ.DaylightName,
+                standardName = inTZ.StandardName
+            };
+        }
+
+        public static void SetTime(DateTime inTime)
+        {
+            SystemTime sTime = new SystemTime();
+            sTime.Day = (Int16)inTime.Day;
+            sTime.DayOfWeek = (Int16)inTime.DayOfWeek;
+            sTime.Hour = (Int16)inTime.Hour;
+            sTime.Milliseconds = (Int16)inTime.Millisecond;
+            sTime.Minute = (Int16)inTime.Minute;
+            sTime.Month = (Int16)inTime.Month;
+            sTime.Second = (Int16)inTime.Second;
+            sTime.Year = (Int16)inTime.Year;
+
+            SetLocalTime(ref sTime);
+        }
+    }
+
+
+    [Serializable]
+    public class Win32TimeZone : SimpleTimeZone, IComparable<Win32TimeZone>
+    {
+        int _index;
+        string _displayName;
+
+        public Win32TimeZone(int index, string displayName, TimeSpan standardOffset,
+           string standardName, string standardAbbreviation, SystemTime inDayLight, SystemTime inStd)
+           : base(standardOffset, standardName, standardAbbreviation, inDayLight, inStd)
+        {
+            _index = index;
+            _displayName = displayName;
+        }
+
+        public Win32TimeZone(int index, string displayName, TimeSpan standardOffset,
+               string standardName, string standardAbbreviation,
+               TimeSpan daylightDelta,
+               string daylightName, string daylightAbbreviation,
+               DaylightTimeChange daylightTimeChangeStart, DaylightTimeChange daylightTimeChangeEnd,
+               SystemTime inDayLight, SystemTime inStd)
+            : base(standardOffset,
+            standardName, standardAbbreviation,
+            daylightDelta,
+            daylightName, daylightAbbreviation,
+            daylightTimeChangeStart, daylightTimeChangeEnd,
+            inDayLight, inStd)
+        {
+
+            _index = index;
+            _displayName = displayName;
+        }
+
+        public int Bias
+        {
+            get { return (int)_standardOffset.TotalMinutes; }
+        }
+
+        public int Index
+        {
+            get { return _index; }
+        }
+
+        public string DisplayName
+        {
+            get { return _displayName; }
+        }
+
+        public override string ToString()
+        {
+            return _displayName;
+        }
+
+        #region IComparable<Win32TimeZone> Members
+
+        public int CompareTo(Win32TimeZone other)
+        {
+            return _standardOffset.CompareTo(other._standardOffset);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,139 @@
+using NorsaVia.ExecuteEngines;
+using NorsaVia.Logic;
+using NorsaVia.Logic.DimensionsLogic;
+namespace NorsaVia.Dimensions.Runner
+{
+    using DimRunner;
+    using DimRunner.Interfaces;
+
+    /// <summary>
+    /// Font effects are a bit mask: 4 bold, 2 italic, 1 underline. For example, bold with underline
+    /// gives 5.
+    /// </summary>
+    public class DimFontStyle : DimBaseObject, IFontStyle
+    {
+        private int mEffects;
+
+        public DimFontStyle(DimBaseObject inO)
+            : base(inO)
+        {
+            // The starting effects come from the owner's display settings when the owner is a
+            // question or category with a logic item; for any other owner they stay 0.
+            mEffects = 0;
+            if ((inO) is DimQuestion &&
+                ((DimQuestion)inO).ExecuteQuestion != null)
+            {
+                ExecuteQuestion q = ((DimQuestion)inO).ExecuteQuestion;
+
+                // Questions store bold inverted (NoUseBold), so bold is on unless it is switched
+                // off.
+                if (!q.LogicQuestion.NoUseBold)
+                {
+                    mEffects |= 4;
+                }
+
+                if (q.LogicQuestion.UseItalic)
+                {
+                    mEffects |= 2;
+                }
+
+                if (q.LogicQuestion.UseUnderline)
+                {
+                    mEffects |= 1;
+                }
+            }
+            else if (inO is DimCategory &&
+                ((DimCategory)inO).IAnswer != null)
+            {
+                IAnswer a = ((DimCategory)inO).IAnswer;
+
+                if (a.UseBold)
+                {
+                    mEffects |= 4;
+                }
+
+                if (a.UseItalic)
+                {
+                    mEffects |= 2;
+                }
+
+                if (a.UseUnderline)
+                {
+                    mEffects |= 1;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Script use of the object without a member name goes to Family.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "Family";
+        }
+
+        public int Effects
+        {
+            get
+            {
+                return mEffects;
+            }
+            set
+            {
+                mEffects = value;
+            }
+        }
+
+        public string Family
+        {
+            get
+            {
+                Runner.DoEmulatorNotImplemented("DimFontStyle", "Family");
+                return string.Empty;
+            }
+            set
+            {
+                Runner.DoEmulatorNotImplemented("DimFontStyle", "Family");
+            }
+        }
+
+        public bool IsEmpty
+        {
+            get 
+            {
+                Runner.DoEmulatorNotImplemented("DimFontStyle", "IsEmpty");
+                return true;
+            }
+        }
+
+        public int Size
+        {
+            get
+            {
+                Runner.DoEmulatorNotImplemented("DimFontStyle", "Size");
+                return 0;
+            }
+            set
+            {
+                Runner.DoEmulatorNotImplemented("DimFontStyle", "Size");
+            }
+        }
+
+        public override DimSaveableData Save()
+        {
+            DimSaveableData result = base.Save();
+
+            result["Effects"] = mEffects;
+
+            return result;
+        }
+
+        public override void Restore(DimSaveableData inRestoreInformation)
+        {
+            base.Restore(inRestoreInformation);
+
+            // Only Effects round-trips; Family and Size hold no state.
+            mEffects = (int)inRestoreInformation["Effects"];
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NorsaVia.UserLogic.Interfaces;
+using NorsaVia.ExecuteEngines;
+using System.IO;
+using NorsaVia.Logic.QuestionAnswer;
+using NorsaVia.Logic;
+using NorsaVia.Logic.DimensionsLogic;
+using DimRunner.Interfaces;
+
+namespace NorsaVia.Dimensions.Runner
+{
+    /// <summary>
+    /// Image hot-spot question that copies each clicked position into the target variables named in
+    /// its properties.
+    /// </summary>
+    public class DimQuestionHitMap : DimQuestion
+    {
+        /// <summary>
+        /// Stored answer text, e.g. X=12, Y=40, title "Logo" gives "12|40~Logo".
+        /// </summary>
+        const string kFormat = "{0}|{1}~{2}";
+        string[] mTargets;
+        public DimQuestionHitMap(DimScriptRunner inRunner, DimQuestion inParentQuestion, string inName, ExecuteQuestion inQuestion) 
+            : base(inRunner, inParentQuestion, inName, inQuestion) 
+        {
+            string questionText = eDimProps_QuestionRuntime.PositionTopicsOnImageTargets.ToString();
+            if (inQuestion != null && inQuestion.LogicQuestion.Properties.Contains(questionText))
+            {
+                // Targets are a comma list; trimming lets "A, B" match variable "B".
+                mTargets = ((string)inQuestion.LogicQuestion.Properties[questionText]).Split(',');
+                for (int i = 0; i < mTargets.Length; i++)
+                {
+                    mTargets[i] = mTargets[i].Trim();
+                }
+            }
+        }
+        
+        public override string ToString()
+        {
+            return string.Format("DimQuestionHitMap - Name: {0,-30}    FullName: {1}", VarName, FullName);
+        }
+
+        public override void PreAsk()
+        {
+            base.PreAsk();
+            Properties lQuestionProperties = this.ExecuteQuestion.LogicQuestion.Properties;
+
+            string customImage = eDimProps_QuestionRuntime.PositionTopicsOnImage.ToString();
+            if (lQuestionProperties.Contains(customImage))
+            {
+                
+                // Property text is formatted against this question first; the result must be a
+                // GUID string or the Guid constructor throws.
+                var formattedString = DimUtils.Format(this, (string)lQuestionProperties[customImage]);
+                this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.PositionTopicsOnImageAttachment, new Guid(formattedString));
+            }
+            
+
+            if (lQuestionProperties.Contains(eDimProps_QuestionRuntime.PositionTopicsOnImageXml.ToString()))
+            {
+                var formattedXml = DimUtils.Format(this, (string)lQuestionProperties[eDimProps_QuestionRuntime.PositionTopicsOnImageXml.ToString()]);
+                var fileName = this.ExecuteEngine.InnerGetAttachmentFileName(new Guid(formattedXml));
+
+                // The areas file is read in full into the question on every ask.
+                this.ExecuteQuestion.LogicQuestion.PositionTopicsOnImageAreas = File.ReadAllText(fileName);
+            }
+        }
+
+        protected override void DoPrepValidate()
+        {
+            PositionTopicsOnImageAnswer lAnswer = PositionTopicsOnImageAnswer.Parse(this.ExecuteQuestion.CurrSubjectAnswer.PositionTopicsOnImageAnswer);
+            // Targets are looked up among sibling questions when nested, else among the top-level
+            // questions.
+            Dictionary<string, IQuestion> lQuestions = mParentQuestion != null ? mParentQuestion.Questions : ((DimQuestions)Runner.IOM.Questions).mQuestions;
+            // Topic i goes to target i, so targets must list at least as many names as topics can
+            // be placed, and mTargets must have been set in the constructor.
+            for (int i = 0; i < lAnswer.Topics.Count; i++)
+            {
+                string response = string.Format(kFormat, lAnswer.Topics[i].X, lAnswer.Topics[i].Y, lAnswer.Topics[i].RTit);
+
+                if (lQuestions.ContainsKey(mTargets[i]))
+                {
+                    lQuestions[mTargets[i]].Response.Value = response;
+                }
+                else
+                {
+                    this.ExecuteQuestion.DoEmulatorMessage(string.Format("Could not find target variable [{0}], did not set answer to [{1}]", mTargets[i], response));
+                }
+            }
+
+            // Targets beyond the placed topics are cleared so removed clicks leave no stale
+            // position.
+            for (int i = lAnswer.Topics.Count; i < mTargets.Length; i++)
+            {
+                if (lQuestions.ContainsKey(mTargets[i]))
+                {
+                    lQuestions[mTargets[i]].Response.Value = null;
+                }
+                else
+                {
+                    this.ExecuteQuestion.DoEmulatorMessage(string.Format("Could not find target variable [{0}], did not clear answer", mTargets[i]));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using DimRunner.Interfaces;
+
+namespace NorsaVia.Dimensions.Runner
+{
+    public class DimQuestionStyle : DimBaseObject, IQuestionStyle
+    {
+        /// <summary>
+        /// Each of the three parts is created on first access by its getter.
+        /// </summary>
+        public DimStyle mStyle;
+        public DimStyles mLabels;
+        public DimCategoryStyles mCategories;
+
+        public DimQuestionStyle(DimBaseObject inBaseObject) : base(inBaseObject)
+        {
+        }
+
+        public ICategoryStyles Categories
+        {
+            get 
+            {
+                if (mCategories == null)
+                {
+                    mCategories = new DimCategoryStyles(this);
+                }
+
+                return mCategories;
+            }
+        }
+
+        public IStyles Labels
+        {
+            get 
+            {
+                if (mLabels == null)
+                {
+                    // The labels collection is keyed by the label style types.
+                    mLabels = new DimStyles(this, typeof(DimEnums.LabelStylesTypes));
+                }
+
+                return mLabels;
+            }
+        }
+
+        public IStyle Style
+        {
+            get 
+            {
+                if (mStyle == null)
+                {
+                    // The default style uses a static control.
+                    mStyle = new DimStyle(this, DimEnums.ControlTypes.ctStatic);
+                }
+
+                return mStyle;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorsaVia.ExecuteEngines
+{
+	/// <summary>
+	/// Holds no data.
+	/// </summary>
+	public class QuestionData
+	{
+	}
+}

@@ -1,0 +1,21 @@
+namespace SurveyToGo.Logic
+{
+    /// <summary>
+    /// tasks types
+    /// </summary>
+    public enum eTaskType
+    {
+        /// <summary>
+        /// Assigned task
+        /// </summary>
+        Assigned,
+        /// <summary>
+        /// User initiated task
+        /// </summary>
+        UserInitiated,
+        /// <summary>
+        /// Alternative task
+        /// </summary>
+        Alternative,
+    }
+}

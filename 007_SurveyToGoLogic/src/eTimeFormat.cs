@@ -1,0 +1,12 @@
+namespace SurveyToGo.Logic
+{
+    /// <summary>
+    /// time format
+    /// </summary>
+    public enum eTimeFormat
+    {
+        LocaleDependent = 0,
+        Force24Hours = 1,
+        Force12Hours = 2,
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+using SurveyToGo.Shared;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Pocket;
+using SurveyToGo.Logic;
+using SurveyToGo.Logic.DataSchema.Project;
+using SurveyToGo.ControlLib.Pocket;
+using CalteRix.Windows.MACUI;
+
+namespace SurveyToGo.PCQuestionsGUI
+{
+	public sealed class QuestionScale : PocketQuestion
+	{
+		private MACTrackBar mTrackBar;
+		private WrappingLabel mLabelCurrRate;
+		private WrappingLabel mLableLow;
+		private WrappingLabel mLableMiddle;
+		private WrappingLabel mLableHigh;
+		private PictureBox mImageAbove;
+		private CheckBox mCheckActivatePicker;
+
+		public QuestionScale(Logic.Question inBaseQues):base(inBaseQues)
+		{
+		}
+
+		protected override void DetachSpecific()
+		{
+			base.DetachSpecific();
+
+			mTrackBar = null;
+			mLabelCurrRate = null;
+			mLableLow = null;
+			mLableMiddle = null;
+			mLableHigh = null;
+			mCheckActivatePicker = null;
+			mImageAbove = null;
+		}
+
+		#region Rendering
+		public override void Render()
+		{
+			InitRender();
+			UpdateRender();
+
+			AnswerPanel.Controls.Add(mLableHigh);
+			AnswerPanel.Controls.Add(mLableLow);
+			AnswerPanel.Controls.Add(mLableMiddle);
+			AnswerPanel.Controls.Add(mTrackBar);
+			AnswerPanel.Controls.Add(mImageAbove);
+
+			if (false == mLogicQuestion.HideCurrentRate)
+				AnswerPanel.Controls.Add(mLabelCurrRate);
+
+			if (false == mLogicQuestion.HideAnswerCheck)
+				AnswerPanel.Controls.Add(mCheckActivatePicker);
+
+			// hack
+			mTrackBar.BringToFront();
+			DoRelayout(null);
+		}
+
+		private void InitRender()
+		{
+			base.Render();
+
+			mLableLow = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Left)); 
+			mLableMiddle = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Above));
+			mLableHigh = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Right));
+			mLabelCurrRate = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.NoImage)); 
+			mImageAbove = Collector.Create<PictureBox>(new PictureBox());
+			mImageAbove.Size = new Size(0, 0);
+
+			// no mnemonic
+			mLableLow.UseMnemonic = false;
+			mLableMiddle.UseMnemonic = false;
+			mLableHigh.UseMnemonic = false;
+			mLabelCurrRate.UseMnemonic = false;
+
+			mTrackBar = Collector.Create<MACTrackBar>(new MACTrackBar());
+			mTrackBar.TextTickStyle = TickStyle.None;
+			mTrackBar.TickStyle = TickStyle.BottomRight;
+			mTrackBar.ValueChanged += new ValueChangedHandler(answerChanged);
+
+			string imagePath = UILogic.GetQuestionAttachmentPath(this, this.Survey, eQuestionCustomImages.ImageMin.ToString(), false);
+			if (string.IsNullOrEmpty(imagePath) == false)
+			{
+				mTrackBar.ThumbImage = Image.FromFile(imagePath);
+                this.mTrackBar.TrackerSize = new Size(Math.Max(mTrackBar.ThumbImage.Size.Width, this.mTrackBar.TrackerSize.Width), Math.Max(mTrackBar.ThumbImage.Size.Height, this.mTrackBar.TrackerSize.Height)); // hack?
+			}
+
+			mLableLow.Font = AnswerFont;    // Font changed, needs resize
+			mLableMiddle.Font = AnswerFont; // Font changed, needs resize
+			mLableHigh.Font = AnswerFont;   // Font changed, needs resize
+			mLabelCurrRate.Font = AnswerFont;   // Font changed, needs resize
+
+			this.mLableLow.TextAlign = ContentAlignment.TopLeft;
+			this.mLableLow.RightToLeft = RightToLeft.No;
+			this.mLableLow.AutoSize = true;
+
+			this.mLableMiddle.TextAlign = ContentAlignment.TopCenter;
+			this.mLableMiddle.RightToLeft = RightToLeft.No;
+			this.mLableMiddle.AutoSize = true;
+
+			mCheckActivatePicker = Collector.Create(new CheckBox());
+			mCheckActivatePicker.Checked = false;
+			mCheckActivatePicker.Font = AnswerFont;
+			mCheckActivatePicker.CheckStateChanged += new EventHandler(mCheckActivatePicker_CheckStateChanged);
+
+			this.mLableHigh.RightToLeft = RightToLeft.No;
+			this.mLableHigh.TextAlign = ContentAlignment.TopRight;
+			this.mLableHigh.AutoSize = true;
+
+			mTrackBar.Left = 5;
+			mTrackBar.Width = this.MaxWidth;
+			mTrackBar.Height = 45; // hack!!!
+
+			System.Drawing.Size finalMaxSize = new Size((mTrackBar.Width - 30) / 3, 0);
+
+			this.mLableHigh.MaximumSize = finalMaxSize;
+			this.mLableLow.MaximumSize = finalMaxSize;
+			this.mLableMiddle.MaximumSize = finalMaxSize;
+
+			this.mLableHigh.MinimumSize = finalMaxSize;
+			this.mLableLow.MinimumSize = finalMaxSize;
+			this.mLableMiddle.MinimumSize = finalMaxSize;
+
+			this.mImageAbove.Location = new Point(mTrackBar.Left, 5);
+			this.mTrackBar.RightToLeft = RightToLeft.No;
+			this.mCheckActivatePicker.RightToLeft = RightToLeft.No;
+
+			this.mLabelCurrRate.Left = 5;
+			this.mLabelCurrRate.AutoSize = true;
+
+			string labelLeftImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageLeft.ToString(), false);
+			UIHelper.AttachImageToLabel(mLableLow, labelLeftImage);
+
+			string labelMiddleImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageCenter.ToString(), false);
+			UIHelper.AttachImageToLabel(mLableMiddle, labelMiddleImage);
+
+			string labelRightImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageRight.ToString(), false);
+			UIHelper.AttachImageToLabel(mLableHigh, labelRightImage);
+
+			string settingsImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ScaleImageSettings.ToString(), false);
+			if (string.IsNullOrEmpty(settingsImage) == false)
+			{
+				Image img = Image.FromFile(settingsImage);
+				mImageAbove.Image = img;
+				mImageAbove.Size = new Size(mTrackBar.Width, img.Height);
+				mImageAbove.SizeMode = PictureBoxSizeMode.CenterImage;
+			}
+
+			this.mLableLow.Location = new Point(this.mTrackBar.Left, mImageAbove.Bottom + 5);
+			this.mLableMiddle.Location = new Point(mLableLow.Right + 15, mImageAbove.Bottom + 5);
+			this.mLableHigh.Location = new Point(mTrackBar.Right - this.mLableHigh.Width, mImageAbove.Bottom + 5);
+		}
+
+		protected override int ReArrangeAnswerPanel(RearrangeArgs inArgs)
+		{
+			int extraBottom = Scaler.GetFactorY(5);
+
+			this.mLableLow.AutoSize = true;
+			this.mLableMiddle.AutoSize = true;
+			this.mLableHigh.AutoSize = true;
+
+			mTrackBar.Width = this.MaxWidth;
+			mImageAbove.Width = MaxWidth;
+
+			if(mTrackBar.ThumbImage != null)
+				this.mTrackBar.Size = new Size(Math.Max(mTrackBar.ThumbImage.Size.Width, this.mTrackBar.Size.Width), Math.Max(mTrackBar.ThumbImage.Size.Height, this.mTrackBar.Size.Height)); // hack?
+
+			System.Drawing.Size finalMaxSize = new Size((mTrackBar.Width - 30) / 3, 0);
+
+			this.mLableHigh.MaximumSize = finalMaxSize;
+			this.mLableLow.MaximumSize = finalMaxSize;
+			this.mLableMiddle.MaximumSize = finalMaxSize;
+
+			this.mLableHigh.MinimumSize = finalMaxSize;
+			this.mLableLow.MinimumSize = finalMaxSize;
+			this.mLableMiddle.MinimumSize = finalMaxSize;
+
+			this.mImageAbove.Location = new Point(20, 5);
+			this.mLableLow.Location = new Point(20, mImageAbove.Bottom + 5);
+			this.mLableMiddle.Location = new Point(20 + finalMaxSize.Width + (finalMaxSize.Width - mLableMiddle.Width) / 2 + 15, mImageAbove.Bottom + 5);
+			this.mLableHigh.Location = new Point(20 + this.MaxWidth - this.mLableHigh.Width, mImageAbove.Bottom + 5);
+			this.mTrackBar.Location = new Point(20, MaxBottomLabels() + 5);
+			this.mCheckActivatePicker.Location = new Point(5, mTrackBar.Location.Y);
+			mLabelCurrRate.Width = this.MaxWidth;
+			mLabelCurrRate.Location = new Point(20, mTrackBar.Bottom + 2);
+			return mLabelCurrRate.Bottom + extraBottom;
+		}
+		#endregion
+
+		void UpdateCurrRateLabel()
+		{
+			mLabelCurrRate.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ScaleCurrentRateText) + mTrackBar.Value.ToString();
+		}
+
+		void mCheckActivatePicker_CheckStateChanged(object sender, EventArgs e)
+		{
+			if (mRendered)
+			{
+				if (true == this.mCheckActivatePicker.Checked)
+				{
+					this.CurrSubjectAnswer.NumAnswer = this.mTrackBar.Value;
+				}
+				else
+				{
+					this.CurrSubjectAnswer.Reset();
+				}
+			}
+		}
+
+		void answerChanged(object sender, decimal d)
+		{
+			if (mRendered)
+			{
+				this.CurrSubjectAnswer.NumAnswer = mTrackBar.Value;
+				mCheckActivatePicker.Checked = true;
+				mCheckActivatePicker.Enabled = false; // cannot uncheck
+				UpdateCurrRateLabel();
+
+				ErrorMsg = string.Empty;
+				OnAnswerUpdated();
+			}
+		}
+
+		#region Navigation
+
+		public override void Enter()
+		{
+			base.Enter();
+		}
+		#endregion
+
+		#region Update
+		public override void UpdateRender()
+		{
+			mLableLow.Top = 5;
+			mLableMiddle.Top = 5;
+			mLableHigh.Top = 5;
+
+			this.mLableLow.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleLeft);
+			this.mLableMiddle.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleMiddle);
+			this.mLableHigh.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleRight);
+
+			this.mCheckActivatePicker.Top = 3 + mLableLow.Height;
+
+			mTrackBar.ValueChanged -= new ValueChangedHandler(answerChanged);
+
+			mTrackBar.Minimum = (int)RangeMin;
+			mTrackBar.Maximum = (int)RangeMax;
+			mTrackBar.LargeChange = 1;
+			int startPoint = Math.Min((int)RangeMin, (int)RangeMax);
+
+			try
+			{
+				if (false == CurrSubjectAnswer.IsEmpty())
+				{
+					startPoint = CurrSubjectAnswer.NumAnswer;
+					mCheckActivatePicker.Checked = true;
+					mCheckActivatePicker.Enabled = false;
+				}
+			}
+			catch (Exception ex)
+			{
+				ex.ToString();
+			}
+
+			mTrackBar.Value = startPoint;
+			answerChanged(this, -1);
+			mTrackBar.ValueChanged += new ValueChangedHandler(answerChanged);
+			
+			UpdateCurrRateLabel();
+		}
+
+		protected override void UpdateErrorMsgNew()
+		{
+			if (false == this.WasAnswered && false == base.AllowNull)
+				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ErrMsgDefault);
+		}
+		#endregion
+
+		int MaxBottomLabels()
+		{
+			return Math.Max(mLableLow.Bottom, Math.Max(mLableHigh.Bottom, mLableMiddle.Bottom));
+		}
+	}
+}

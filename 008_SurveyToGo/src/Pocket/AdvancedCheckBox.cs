@@ -1,0 +1,353 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+using HtmlRenderer;
+using SurveyToGo.Logic;
+
+namespace SurveyToGo.Pocket
+{
+	public class AdvancedCheckBox : AdvancedLabel, ICheckBox
+	{
+		private CheckBoxState mCheckBoxState;
+		private CheckState mCheckState;
+		private bool mThreeState;
+
+		private RadioButtonState mRadioButtonState = RadioButtonState.UncheckedNormal;
+
+
+		public AdvancedCheckBox(Question inQuestion, bool inUseHtml, UIHelper.HtmlImageLoad inImageLoad, IAnswer inAnswer, ForceParams inForceParams)
+			: base(inQuestion, inUseHtml, inImageLoad, inAnswer, inForceParams)
+		{
+		}
+
+		public override bool Enabled
+		{
+			get
+			{
+				return base.Enabled;
+			}
+			set
+			{
+				base.Enabled = value;
+				SetCheckedStateDefaults();
+				Invalidate();
+			}
+		}
+
+		protected override void OnClick(System.EventArgs e)
+		{
+			if (AutoCheck)
+			{
+				if (!Checked)
+				{
+					Checked = true;
+				}
+				else
+				{
+					Checked = false;
+				}
+			}
+			base.OnClick(e);
+		}
+
+		/// <summary>
+		/// Get or sets a value representing the check state.
+		/// </summary>
+		public CheckState CheckState
+		{
+			get
+			{
+				return mCheckState;
+			}
+			set
+			{
+				mCheckState = value;
+			}
+		}
+
+		/// <summary>
+		/// Get or sets a value indicating whether this tri-state.
+		/// </summary>
+		public bool ThreeState
+		{
+			get
+			{
+				return mThreeState;
+			}
+			set
+			{
+				mThreeState = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the control is checked.
+		/// </summary>
+		public override bool Checked
+		{
+			get
+			{
+				return base.Checked;
+			}
+			set
+			{
+				base.Checked = value;
+				SetCheckedStateDefaults();
+				Invalidate();
+			}
+		}
+
+		private void SetCheckedStateDefaults()
+		{
+			if (Enabled)
+			{
+				mCheckBoxState = Checked ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal;
+			}
+			else
+			{
+				mCheckBoxState = Checked ? CheckBoxState.CheckedDisabled : CheckBoxState.UncheckedDisabled;
+			}
+		}
+
+
+		protected override Size GetGlyphSize()
+		{
+			Size result = Size.Empty;
+			using (Graphics inGraphics = this.CreateGraphics())
+			{
+				result = CheckBoxRenderer.GetGlyphSize(inGraphics, CheckBoxState.UncheckedNormal);
+			}
+			return result;
+		}
+		protected override void PaintGlyph(Graphics inGraphics, Point inLocation)
+		{
+			CheckBoxRenderer.DrawCheckBox(inGraphics, inLocation, mCheckBoxState);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			if (Checked)
+			{
+				mCheckBoxState = CheckBoxState.CheckedPressed;
+				Invalidate();
+			}
+			else
+			{
+				mCheckBoxState = CheckBoxState.UncheckedPressed;
+				Invalidate();
+			}
+		}
+
+		protected override void OnMouseHover(System.EventArgs e)
+		{
+			base.OnMouseHover(e);
+			mCheckBoxState = Checked ? CheckBoxState.CheckedHot : CheckBoxState.UncheckedHot;
+			Invalidate();
+		}
+
+		protected override void OnMouseEnter(System.EventArgs e)
+		{
+			OnMouseHover(e);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			OnMouseHover(e);
+		}
+
+		protected override void OnMouseLeave(System.EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			mCheckBoxState = Checked ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal;
+			Invalidate();
+		}
+
+		#region ICheckBox Members
+		bool IButtonBase.TabStop
+		{
+			get
+			{
+				return TabStop;
+			}
+			set
+			{
+				TabStop = value;
+			}
+		}
+		#endregion
+
+		#region IControl Members
+		event System.EventHandler IControl.Click
+		{
+			add
+			{
+				Click += value;
+			}
+			remove
+			{
+				Click -= value;
+			}
+		}
+
+
+		object IControl.Tag
+		{
+			get
+			{
+				return this.Tag;
+			}
+			set
+			{
+				this.Tag = value;
+			}
+		}
+
+		bool IControl.Visible
+		{
+			get
+			{
+				return this.Visible;
+			}
+			set
+			{
+				this.Visible = value;
+			}
+		}
+
+		int IControl.Left
+		{
+			get
+			{
+				return this.Left;
+			}
+			set
+			{
+				this.Left = value;
+			}
+		}
+
+		int IControl.Top
+		{
+			get
+			{
+				return this.Top;
+			}
+			set
+			{
+				this.Top = value;
+			}
+		}
+
+		int IControl.Right
+		{
+			get { return this.Right; }
+		}
+
+		int IControl.Bottom
+		{
+			get { return this.Bottom; }
+		}
+
+		Size IControl.Size
+		{
+			get
+			{
+				return this.Size;
+			}
+			set
+			{
+				this.Size = value;
+			}
+		}
+
+		Padding IControl.Padding
+		{
+			get
+			{
+				return this.Padding;
+			}
+			set
+			{
+				this.Padding = value;
+			}
+		}
+
+		Padding IControl.Margin
+		{
+			get { return this.Margin; }
+			set { this.Margin = value; }
+		}
+
+		int IControl.Height
+		{
+			get
+			{
+				return this.Height;
+			}
+			set
+			{
+				this.Height = value;
+			}
+		}
+
+		int IControl.Width
+		{
+			get
+			{
+				return this.Width;
+			}
+			set
+			{
+				this.Width = value;
+			}
+		}
+
+		bool IControl.TabStop
+		{
+			get
+			{
+				return TabStop;
+			}
+			set
+			{
+				TabStop = value;
+			}
+		}
+
+		Point IControl.Location
+		{
+			get
+			{
+				return this.Location;
+			}
+			set
+			{
+				this.Location = value;
+			}
+		}
+
+		void IControl.SuspendLayout()
+		{
+			this.SuspendLayout();
+		}
+
+		void IControl.ResumeLayout(bool performLayout)
+		{
+			this.ResumeLayout(performLayout);
+		}
+
+		void IControl.Invalidate()
+		{
+			this.Invalidate();
+		}
+
+		Rectangle IControl.Bounds
+		{
+			set { this.Bounds = value; }
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using SurveyToGo.Logic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
+
+namespace SurveyToGo.Pocket
+{
+    public abstract class AttachViewData
+    {
+        protected ExecuteEngine mSurvey;
+
+        public abstract bool AutoStart { get; }
+
+        public abstract string GetExtension();
+
+        public abstract Pocket.eViewerType GetViewerType();
+
+        public static eSurveyAttachmentType GetFromAttachmentType(eAttachmentType inType)
+        {
+            switch (inType)
+            {
+                case eAttachmentType.AttachTypePhoto:
+                case eAttachmentType.AttachTypeVideoNoAudio:
+                    return eSurveyAttachmentType.PocketPCPhoto;
+                case eAttachmentType.AttachTypeAudio:
+                    return eSurveyAttachmentType.PocketPCMedia;
+                case eAttachmentType.AttachTypeVideo:
+                    return eSurveyAttachmentType.PocketPCVideo;
+                case eAttachmentType.AttachTypeHTML:
+                    return eSurveyAttachmentType.HTMLASPX;
+                case eAttachmentType.AttachTypePDF:
+                    return eSurveyAttachmentType.PDF;
+                default:
+                    return eSurveyAttachmentType.None;
+            }
+        }
+        
+
+        public abstract string GetFileName();
+        public abstract string DisplayName { get; }
+        public int IterationIdxUser { get; private set; }
+        public int QuestionIndex { get; private set; }
+
+        public abstract bool PlaySoundNoUI { get; }
+        public abstract bool MustWatchFull { get; }
+
+        public static AttachViewData Create(ExecuteEngine inSurvey, ExecuteQuestion inQues, STGAttachmentItem inItem)
+        {
+            AttachViewData ret = null;
+            if (inItem != null)
+            {
+                if (!string.IsNullOrEmpty(inItem.LocalPath))
+                {
+                    ret = new _LocalFileFileAttachViewData(inSurvey, inSurvey.FixLocalPath(inItem.LocalPath), inItem.Name, inItem.PlaySoundNoUI, inQues.LogicQuestion.MustWatchFullVideo, inItem.AutoStart, inItem.TypeOverride);
+                }
+                else if (!string.IsNullOrEmpty(inItem.AttachmentID))
+                {
+                    try
+                    {
+                        Guid id = new Guid(inItem.AttachmentID);
+                        Logic.Attachment att = inSurvey.Survey.Attachments.GetAttachment(id);
+                        if (att != null)
+                        {
+                            ret = new _InternalAttachViewData(inSurvey, att, string.Empty, inItem.Name, !inItem.AutoStart, inItem.PlaySoundNoUI, inQues.LogicQuestion.MustWatchFullVideo, inItem.TypeOverride);
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            if (ret != null)
+            {
+                ret.QuestionIndex = inQues.mIdx;
+                ret.IterationIdxUser = inQues.IterationIdxUser;
+            }
+
+            return ret;
+        }
+
+        public static AttachViewData Create(ExecuteEngine inSurvey, ExecuteQuestion inQues, QuestionAttachment inQC, bool inDoNotAutoStartAttachment, bool inMustWatchFull)
+        {
+            AttachViewData ret = null;
+            Logic.Attachment att = inSurvey.Survey.Attachments.GetAttachment(inQC.AttachmentID);
+            if (att != null)
+            {
+                ret = new _InternalAttachViewData(inSurvey, att, inQC.Description, inQC.Name, inDoNotAutoStartAttachment, inQC.PlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+                ret.IterationIdxUser = inQues.IterationIdxUser;
+                ret.QuestionIndex = inQues.mIdx;
+            }
+
+            return ret;
+        }
+
+        public static AttachViewData Create(ExecuteEngine inSurvey, Logic.Attachment inAttachment, string inDescription, string inName, bool inDoNotAutostart, bool inPlaySoundNoUI, bool inMustWatchFull)
+        {
+            return new _InternalAttachViewData(inSurvey, inAttachment, inDescription, inName, inDoNotAutostart, inPlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+        }
+
+        public static eViewerType GetViewerType(eSurveyAttachmentType inAttachType)
+        {
+            eViewerType type = eViewerType.Unknow;
+
+            switch (inAttachType)
+            {
+                case eSurveyAttachmentType.PocketPCPhoto:
+                case eSurveyAttachmentType.StartStopRecord:
+                case eSurveyAttachmentType.PhotoStartStopAudio:
+                    type = eViewerType.Image;
+                    break;
+                case eSurveyAttachmentType.HTMLASPX:
+                    type = eViewerType.WebBrowser;
+                    break;
+                case eSurveyAttachmentType.PocketPCQuickHistogram:
+                    type = eViewerType.Chart;
+                    break;
+
+                case eSurveyAttachmentType.PocketPCMedia:
+                    type = eViewerType.Sound;
+                    break;
+
+                case eSurveyAttachmentType.PocketPCVideo:
+                    type = eViewerType.Video;
+                    break;
+
+                case eSurveyAttachmentType.Excel:
+                case eSurveyAttachmentType.Word:
+                    type = eViewerType.File;
+                    break;
+                
+                default:
+                    type = eViewerType.Unknow;
+                    break;
+            }
+            return type;
+        }
+
+        public virtual bool IsSilentRecording
+        {
+            get { return false; }
+        }
+        public virtual bool IsAttachmentReady
+        {
+            get { return true; }
+        }
+
+
+        public static AttachViewData[] CreateFromQuestions(ExecuteEngine inSurvey, ExecuteQuestion inQuestion)
+        {
+            List<AttachViewData> list = new List<AttachViewData>();
+            try
+            {
+                if (inQuestion.HasAttachments)
+                {
+                    foreach (QuestionAttachment qc in inQuestion.LogicQuestion.QuestionAttachments)
+                    {
+                        if (qc.PrivateQuestonAttachment)
+                            continue;
+                        
+                        AttachViewData avdTemp = Create(inSurvey, inQuestion, qc, inQuestion.LogicQuestion.DoNotAutoStartAttachment, inQuestion.LogicQuestion.MustWatchFullVideo);
+                        if(avdTemp != null)
+                            list.Add(avdTemp);
+                    }
+
+                    STGAttachmentItem[] items = inQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.FileSystem);
+                    if (items != null)
+                    {
+                        foreach (STGAttachmentItem item in items)
+                        {
+
+                            list.Add(Create(inSurvey, inQuestion, item));
+                        }
+                    }
+
+                }
+                if (!String.IsNullOrEmpty(inQuestion.LogicQuestion.Attachments))
+                {
+                    string[] splitted = inQuestion.LogicQuestion.Attachments.Split(new Char[] { ';' });
+
+                    foreach (string attachid in splitted)
+                    {
+                        int idx = inSurvey.Survey.Attachments.FindAttachment(attachid);
+                        if (idx != -1)
+                        {
+                            AttachViewData av = Create(inSurvey, inSurvey.Survey.Attachments[idx], string.Empty, string.Empty, inQuestion.LogicQuestion.DoNotAutoStartAttachment, false, false);
+
+                            list.Add(av);
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return list.ToArray();
+        }
+    }
+}

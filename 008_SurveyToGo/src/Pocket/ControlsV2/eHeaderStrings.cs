@@ -1,0 +1,9 @@
+namespace SurveyToGo.Pocket.ControlsV2
+{
+    public enum eHeaderStrings
+    {
+        HeaderAbout,
+        HeaderComments,
+        HeaderLogin
+    }
+}

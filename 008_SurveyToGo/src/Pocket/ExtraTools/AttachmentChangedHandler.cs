@@ -1,0 +1,6 @@
+using System;
+
+namespace SurveyToGo.Pocket.ExtraTools
+{
+    public delegate void AttachmentChangedHandler(Guid inAttachmentID);
+}

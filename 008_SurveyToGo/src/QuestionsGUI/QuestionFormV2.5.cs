@@ -1,0 +1,624 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Generic.Net20;
+using System.Drawing;
+using System.Net20;
+using System.Windows.Forms;
+using HtmlRenderer;
+using SurveyToGo;
+using SurveyToGo.ControlLib.Pocket;
+using SurveyToGo.ControlLib.Pocket.FontLib;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using SurveyToGo.Logic.Pocket;
+using SurveyToGo.PCQuestionsGUI;
+using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.Controls;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.Pocket.FormsV2;
+using SurveyToGo.Resources;
+using SurveyToGo.UserLogic;
+using SurveyToGo.UserLogic.Interfaces;
+
+namespace SurveyToGo.QuestionsGUI
+{
+	public partial class QuestionFormV2 : BaseForm, ISTGForm, IUIMgr, IExecutionProvider
+	{
+		static void RenderControls(RenderSettings inSettings, int inMaxQuestionHeight, ref bool hideNavBack, out string outLabelChapterText, out QuestionControl outAutoShowAttachmentsControl, out bool outHideShowAttach, out bool outIsSuperGrid, out bool outTakeScreenshot)
+		{
+			outAutoShowAttachmentsControl = null;
+			outHideShowAttach = false;
+			outLabelChapterText = null;
+			outTakeScreenshot = false;
+			QuestionControl ques = null;
+			QuestionControl quesFirst = null;
+			QuestionControl quesLast = null;
+			inSettings.ParentPanel.AutoScroll = true;
+			Panel panel = null;
+			int tabIdx = 0;
+			outIsSuperGrid = inSettings.RenderMode == eRenderMode.SuperGrid;
+			int tableColIdx = (outIsSuperGrid) ? 1 : 0;
+			int tableRowIdx = (outIsSuperGrid) ? 1 : 0;
+			bool hasTotalTop = false;
+			bool hasTotalBottom = false;
+			RenderGridParams gridParams = null;
+			switch (inSettings.RenderMode)
+			{
+			case eRenderMode.Table:
+				QuestionFormV2.CreateTableFlowPanel(inSettings);
+				break;
+			case eRenderMode.SuperGrid:
+				QuestionFormV2.CreateTableFlowPanelSuperGrid(inSettings, inSettings.QuestionsOrig[0], out gridParams, out hasTotalTop, out hasTotalBottom);
+				if (hasTotalTop)
+				{
+					tableRowIdx++;
+				}
+				break;
+			case eRenderMode.Regular:
+				break;
+			}
+			inSettings.PocketSurvey.SendRenderCurrPage();
+			bool visibleChapterInterrupt = false;
+			foreach (ExecuteQuestion ques2 in inSettings.QuestionsAll)
+			{
+				PocketQuestion orig = ques2 as PocketQuestion;
+				PocketQuestion que = ((!inSettings.IsPrimary) ? ((PocketQuestion)orig.GetExtendScreenExecuteQuestion(inSettings.LanguageID)) : orig);
+				outTakeScreenshot = (outTakeScreenshot || (que.IsChapterIntro && que.LogicChapter.SilentScreenshot));
+				bool shouldAdvance = false;
+				bool shouldRender = QuestionFormV2.ShowQuestion(inSettings, que, outIsSuperGrid, out shouldAdvance);
+				if (!shouldRender)
+				{
+					if (outIsSuperGrid && shouldAdvance)
+					{
+						if (orig.EffectiveVisible || inSettings.IsQuestionDisplayedInAnyIteration(orig.ID))
+						{
+							QuestionFormV2.AdvanceIndex(inSettings, outIsSuperGrid, que, ref tableColIdx, ref tableRowIdx);
+						}
+					}
+					continue;
+				}
+				if (outIsSuperGrid && visibleChapterInterrupt && orig.IsChapterIntro)
+				{
+					continue;
+				}
+				int columnWidth = QuestionFormV2.GetColumnWidth(inSettings, que.IsChapterIntro, tableColIdx);
+				if (((inSettings.IsPrimary || que.LogicQuestion.EffectiveExtendScreenShowAttachments) && que.LogicQuestion.Attachments != null && que.LogicQuestion.Attachments != string.Empty) || que.HasAttachments)
+				{
+					inSettings.Form.mPageAttachmentQuestions.Add(que);
+				}
+				outHideShowAttach = (que.LogicQuestion.DoNotShowShowAttachButton || outHideShowAttach);
+				outTakeScreenshot = (outTakeScreenshot || que.LogicQuestion.SilentScreenshot);
+				hideNavBack = (que.LogicQuestion.HideNavBack || hideNavBack);
+				QuestionControl controlQues = new QuestionControl(que, inSettings.Form, inSettings);
+				controlQues.BackColor = inSettings.Form.pBaseForm.BackColor;
+				controlQues.Bounds = new Rectangle(0, (panel != null) ? panel.Bottom : 0, columnWidth, inSettings.Form.GetMaxQuestionHeight());
+				controlQues.Init(inSettings.PocketSurvey.PCProps, (inSettings.QuestionFont != null) ? inSettings.QuestionFont : PCQuestionFonts.Tahoma975Bold, (inSettings.InstructionFont != null) ? inSettings.InstructionFont : PCInstructionFonts.Tahoma975Bold, (inSettings.ErrorFont != null) ? inSettings.ErrorFont : PCQuestionFonts.Tahoma925UnderLine);
+				orig.SetFonts(null, inSettings.AnswerFont, inSettings.TopicFont);
+				if (inSettings.IsPrimary)
+				{
+					controlQues.QuestionAnswered += question_Answered;
+					controlQues.ShowKeyboard += inSettings.Form.quesControl_ShowKeyboard;
+					controlQues.HeightChanged += quesControl_HeightChanged;
+					controlQues.PocketQuestion.AnswersUpdated += inSettings.Form.question_UpdateAnswered_DisableAutoAdvance;
+					if (inSettings.PocketSurvey.Survey.ExtendScreenEnable)
+					{
+						controlQues.PocketQuestion.AnswersUpdated += inSettings.Form.question_UpdateAnswered;
+					}
+					if (controlQues.PocketQuestion.QuestionType == eQuestionType.Numeric && (controlQues.PocketQuestion.LogicQuestion.ShowTotalNumeric || controlQues.PocketQuestion.LogicQuestion.ShowTotalNumericBottom))
+					{
+						controlQues.PocketQuestion.AnswersUpdated += inSettings.CalculateSuperGridNumericTotal;
+					}
+				}
+				controlQues.TabStop = false;
+				inSettings.QuestionControls.Add(controlQues);
+				if (que.QuestionType != eQuestionType.Comment)
+				{
+					controlQues.TabIndex = tabIdx++;
+				}
+				switch (inSettings.RenderMode)
+				{
+				case eRenderMode.Table:
+					inSettings.TablePanel.Controls.Add(controlQues, tableColIdx, tableRowIdx);
+					QuestionFormV2.AdvanceIndex(inSettings, outIsSuperGrid, que, ref tableColIdx, ref tableRowIdx);
+					break;
+				case eRenderMode.SuperGrid:
+					if (que.IsChapterIntro)
+					{
+						visibleChapterInterrupt = true;
+						inSettings.ParentPanel.Controls.Add(controlQues);
+						inSettings.ParentPanel.Controls.SetChildIndex(controlQues, inSettings.ParentPanel.Controls.Count - 2);
+					}
+					else
+					{
+						QuestionFormV2.WrapAndAddControl(inSettings, controlQues, tableColIdx, tableRowIdx, gridParams.CellAlignment, false);
+						QuestionFormV2.AdvanceIndex(inSettings, outIsSuperGrid, que, ref tableColIdx, ref tableRowIdx);
+					}
+					break;
+				case eRenderMode.Regular:
+				default:
+					inSettings.ParentPanel.Controls.Add(controlQues);
+					break;
+				}
+				bool autoShowAttachments;
+				if (!inSettings.IsPrimary)
+				{
+					int priorLanguageID = que.Survey.CurrentLanguageID;
+					que.Survey.SetCurrentLanguageByID(inSettings.LanguageID);
+					controlQues.Render(out autoShowAttachments);
+					que.Survey.SetCurrentLanguageByID(priorLanguageID);
+				}
+				else
+				{
+					controlQues.Render(out autoShowAttachments);
+					if (inSettings.PocketSurvey.IsReadOnly(que))
+					{
+						controlQues.Enabled = false;
+					}
+				}
+				if (outIsSuperGrid && (object)controlQues.Parent != inSettings.ParentPanel && controlQues.Parent != null)
+				{
+					controlQues.Parent.Size = controlQues.Size;
+					controlQues.Anchor = QuestionFormV2.GetStyle(gridParams.CellAlignment);
+				}
+				if (autoShowAttachments && outAutoShowAttachmentsControl == null)
+				{
+					outAutoShowAttachmentsControl = controlQues;
+				}
+				if (ques == null && que.QuestionType != eQuestionType.Comment)
+				{
+					ques = controlQues;
+				}
+				if (quesFirst == null)
+				{
+					quesFirst = controlQues;
+				}
+				if (inSettings.RenderMode == eRenderMode.Regular)
+				{
+					panel = new Panel();
+					panel.TabStop = false;
+					panel.BackColor = Color.Transparent;
+					panel.Bounds = new Rectangle(0, controlQues.Bottom - 1, 1, 9);
+					panel.Text = "separator";
+					panel.Visible = true;
+					inSettings.ParentPanel.Controls.Add(panel);
+					if (controlQues.Bottom > inSettings.ParentPanel.Height)
+					{
+						quesFirst.Width = columnWidth;
+					}
+				}
+			}
+			if (hasTotalTop || hasTotalBottom)
+			{
+				inSettings.CalculateSuperGridNumericTotal(null, System.EventArgs.Empty);
+			}
+			if (panel != null)
+			{
+				inSettings.ParentPanel.Controls.Remove(panel);
+				panel.Dispose();
+			}
+			if (!inSettings.IsPrimary)
+			{
+				return;
+			}
+			try
+			{
+				if (ques != null && ques.PocketQuestion != null)
+				{
+					ques.PocketQuestion.Enter();
+				}
+				else if (quesFirst != null && quesFirst.PocketQuestion != null)
+				{
+					quesFirst.PocketQuestion.Enter();
+					outLabelChapterText = ((quesFirst.PocketQuestion.Chapter != null) ? quesFirst.PocketQuestion.Chapter.GetChapterFullPath() : string.Empty);
+				}
+			}
+			catch
+			{
+			}
+		}
+
+		private static bool ShowQuestionInGrid(RenderSettings inSettings, ExecuteQuestion inQues, bool inDoesQuestionEffectivllyKnowIfRulesVisible)
+		{
+			return (!inQues.IsChapterIntro && !inQues.IsSilent && !inQues.QuestionWillNeverBeShown && ((inDoesQuestionEffectivllyKnowIfRulesVisible && inQues.EffectiveVisible) || inSettings.IsQuestionDisplayedInAnyIteration(inQues.ID)) && (inSettings.IsPrimary || (inQues.LogicQuestion.EffectiveExtendScreenEnable && inQues.LogicQuestion.IsCategorical)));
+		}
+
+		private static bool ShowQuestion(RenderSettings inSettings, PocketQuestion inQuestion, bool inIsSuperGrid, out bool outShouldAdvance)
+		{
+			bool flag = inQuestion.EffectiveVisible && (inSettings.IsPrimary || (inQuestion.LogicQuestion.EffectiveExtendScreenEnable && inQuestion.LogicQuestion.IsCategorical));
+			outShouldAdvance = true;
+			if (inIsSuperGrid)
+			{
+				if (inQuestion.IsChapterIntro)
+				{
+					outShouldAdvance = false;
+				}
+				else if (!inQuestion.EnteredIterations.Contains(inQuestion.PreSetIterationValue) || !QuestionFormV2.ShowQuestionInGrid(inSettings, inQuestion, true))
+				{
+					flag = (outShouldAdvance = false);
+				}
+			}
+			return flag;
+		}
+
+		private static void AdvanceIndex(RenderSettings inSettings, bool inIsSuperGrid, PocketQuestion inQuestion, ref int tableColIdx, ref int tableRowIdx)
+		{
+			if (inSettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.RunTable) || inIsSuperGrid)
+			{
+				tableColIdx++;
+				if (tableColIdx == inSettings.TablePanel.ColumnCount)
+				{
+					tableColIdx = ((inIsSuperGrid) ? 1 : 0);
+					tableRowIdx++;
+				}
+				return;
+			}
+			tableRowIdx++;
+			if (tableRowIdx == inSettings.TablePanel.RowCount)
+			{
+				tableRowIdx = ((inIsSuperGrid) ? 1 : 0);
+				tableColIdx++;
+			}
+		}
+
+		private static int GetColumnWidth(RenderSettings inSettings, bool inIsChapterIntro, int inTableColIdx)
+		{
+			if (inSettings.RenderMode == eRenderMode.SuperGrid && !inIsChapterIntro)
+			{
+				return (int)((float)QuestionFormV2.GetQuestionWidth(inSettings) * inSettings.TablePanel.ColumnStyles[inTableColIdx].Width / 100f) - 20;
+			}
+			return QuestionFormV2.GetQuestionWidth(inSettings);
+		}
+
+		private static AnchorStyles GetStyle(eRenderGridAlignment inAlign)
+		{
+			AnchorStyles anchorStyles = AnchorStyles.Left;
+			switch (inAlign)
+			{
+			case eRenderGridAlignment.Center:
+				anchorStyles = AnchorStyles.Bottom;
+				break;
+			case eRenderGridAlignment.Up:
+				anchorStyles = AnchorStyles.Top;
+				break;
+			case eRenderGridAlignment.Left:
+				anchorStyles = AnchorStyles.Left;
+				break;
+			}
+			return anchorStyles;
+		}
+
+		private static void WrapAndAddControl(RenderSettings inSettings, Control inControl, int inColIndex, int inRowIndex, eRenderGridAlignment inAlign, bool inIsHeader)
+		{
+			Panel panel = new Panel();
+			if (inIsHeader)
+			{
+				panel.Size = inControl.Size;
+			}
+			inControl.Anchor = QuestionFormV2.GetStyle(inAlign);
+			panel.Controls.Add(inControl);
+			panel.Dock = DockStyle.Fill;
+			panel.Tag = "Wrapper";
+			inControl.SizeChanged += new EventHandler(inControl_SizeChanged);
+			inSettings.TablePanel.Controls.Add(panel, inColIndex, inRowIndex);
+		}
+
+		private static void inControl_SizeChanged(object sender, EventArgs e)
+		{
+			try
+			{
+				Control control = sender as Control;
+				if (control != null)
+				{
+					control.Parent.Height = control.Height;
+					if (control is ILabel && control.Tag is bool && (bool)control.Tag)
+					{
+						switch (control.Anchor)
+						{
+						case AnchorStyles.Left:
+							control.Top = (control.Parent.Height - control.Height) / 2;
+							break;
+						case AnchorStyles.Top:
+							control.Top = 0;
+							break;
+						case AnchorStyles.Bottom:
+							control.Top = control.Parent.Height - control.Height;
+							break;
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+
+		private void t_ShowAttachments(object sender, EventArgs e)
+		{
+			(sender as Timer).Enabled = false;
+			(sender as Timer).Dispose();
+			if (this.mShowAttachmentsControl != null)
+			{
+				this.mShowAttachmentsControl.ShowAttachments();
+			}
+		}
+
+		private static void CreateTableFlowPanel(RenderSettings inSettings)
+		{
+			inSettings.TablePanel = new TableLayoutPanel();
+			inSettings.TablePanel.Location = new Point(0, 0);
+			inSettings.TablePanel.AutoSize = true;
+			inSettings.TablePanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+			inSettings.TablePanel.GrowStyle = TableLayoutPanelGrowStyle.FixedSize;
+			int numOfColumns = inSettings.PocketSurvey.PCProps.NumOfColumns;
+			inSettings.TablePanel.ColumnCount = numOfColumns;
+			int num = 0;
+			foreach (ExecuteQuestion orig in inSettings.QuestionsOrig)
+			{
+				PocketQuestion pocketQuestion = (PocketQuestion)orig;
+				if (pocketQuestion.EffectiveVisible)
+				{
+					num++;
+				}
+			}
+			int rowCount = (int)Math.Ceiling((float)num / (float)inSettings.PocketSurvey.PCProps.NumOfColumns);
+			inSettings.TablePanel.RowCount = rowCount;
+			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
+		}
+
+		private static void CreateTableFlowPanelSuperGrid(RenderSettings inSettings, ExecuteQuestion inChapterHeader, out RenderGridParams ioParams, out bool outHasNumericTotalsTop, out bool outHasNumericTotalsBottom)
+		{
+			int num = 0;
+			float num2 = 1f;
+			List<ExecuteQuestion> list = inSettings.QuestionsOrig;
+			PocketQuestion firstQuestion = (PocketQuestion)list[1];
+			LinkedHashSet<string> enteredIterationsForCurrentParentIteration = inChapterHeader.EnteredIterationsForCurrentParentIteration;
+			int count = enteredIterationsForCurrentParentIteration.Count + 1;
+			int num3 = 1;
+			int num4 = 0;
+			int num5 = 0;
+			outHasNumericTotalsTop = false;
+			outHasNumericTotalsBottom = false;
+			Dictionary<int, float> dictionary = new Dictionary<int, float>();
+			RightToLeft rightToLeft = (inChapterHeader.LogicQuestion.EffectiveRTL ? RightToLeft.Yes : RightToLeft.No);
+			if (inSettings.PocketSurvey.Survey.RunAsDimensions)
+			{
+				int num6 = 1;
+				HashSet20<int> hashSet = new HashSet20<int>();
+				list = new List<ExecuteQuestion>();
+				while (num6 < inSettings.QuestionsOrig.Count)
+				{
+					if (hashSet.Contains(inSettings.QuestionsOrig[num6].ID))
+					{
+						break;
+					}
+					list.Add(inSettings.QuestionsOrig[num6]);
+					hashSet.Add(inSettings.QuestionsOrig[num6].ID);
+					num6++;
+				}
+			}
+			foreach (ExecuteQuestion ques in list)
+			{
+				if (QuestionFormV2.ShowQuestionInGrid(inSettings, ques, false))
+				{
+					num3++;
+					outHasNumericTotalsTop = (outHasNumericTotalsTop || ques.LogicQuestion.ShowTotalNumeric);
+					outHasNumericTotalsBottom = (outHasNumericTotalsBottom || ques.LogicQuestion.ShowTotalNumericBottom);
+				}
+			}
+			num5 += (outHasNumericTotalsTop ? 1 : 0);
+			float num7 = 100 / num3;
+			inSettings.TablePanel = new TableLayoutPanel();
+			inSettings.TablePanel.Location = new Point(0, 0);
+			inSettings.TablePanel.AutoSize = true;
+			inSettings.TablePanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+			inSettings.TablePanel.CellBorderStyle = TableLayoutPanelCellBorderStyle.Single;
+			inSettings.TablePanel.GrowStyle = TableLayoutPanelGrowStyle.FixedSize;
+			inSettings.TablePanel.ColumnCount = num3;
+			inSettings.TablePanel.RowCount = count + (outHasNumericTotalsTop ? 1 : 0) + (outHasNumericTotalsBottom ? 1 : 0);
+			ioParams = new RenderGridParams(num3 + (list.Count + inSettings.PocketSurvey.SuperGridColumnOffset - inSettings.QuestionsDisplayedInAnyIteration.Count), count);
+			ioParams.Columns[0] = new RenderGridParams.Column(-1, (int)num7, string.Empty, true);
+			ioParams.Rows[0] = new RenderGridParams.Row(-1, string.Empty);
+			num4 = 1;
+			foreach (ExecuteQuestion orig in list)
+			{
+				if (QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false) || !inSettings.IsQuestionDisplayedInAnyIteration(orig.ID))
+				{
+					ioParams.Columns[num4++] = new RenderGridParams.Column(orig.mIdx + 1, (int)num7, orig.ColumnTextForSuperGrid, inSettings.IsQuestionDisplayedInAnyIteration(orig.ID));
+				}
+			}
+			num4 = 1;
+			IAnswer[] array = new IAnswer[ioParams.Rows.Length];
+			foreach (string inIterationValue in enteredIterationsForCurrentParentIteration)
+			{
+				int inIterationID = ChapterIterationValueBase.GetLastIterationIDFromIterationValue(inIterationValue);
+				int iterationIndex = inChapterHeader.LogicChapter.GetIterationIndex(inIterationID, true);
+				array[num4] = inChapterHeader.LogicChapter.GetIterationAnswer(inIterationID);
+				ioParams.Rows[num4++] = new RenderGridParams.Row(iterationIndex, inChapterHeader.ExecutionProvider.GetIterationName(inIterationValue));
+			}
+			inSettings.PocketSurvey.OnRenderGridInit(inChapterHeader.LogicChapter.Idx + 1, ioParams);
+			if (inSettings.PocketSurvey.Survey.RunAsDimensions && inChapterHeader.LogicChapter.IterateToMax)
+			{
+				ioParams.Columns[0].WidthPercentage = 0;
+			}
+			RenderGridParams.Column[] columns = ioParams.Columns;
+			int num9 = columns.Length;
+			for (int i = 0; i < num9; i++)
+			{
+				RenderGridParams.Column column = columns[i];
+				if (column.Visible)
+				{
+					num += column.WidthPercentage;
+					dictionary[column.QuestionIndex] = (float)column.WidthPercentage;
+				}
+			}
+			num2 = 100f / (float)num;
+			num4 = 1;
+			int num10 = 0;
+			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ((float)ioParams.Columns[0].WidthPercentage) * num2));
+			foreach (ExecuteQuestion orig2 in list)
+			{
+				if (!QuestionFormV2.ShowQuestionInGrid(inSettings, orig2, false))
+				{
+					if (!inSettings.IsQuestionDisplayedInAnyIteration(orig2.ID))
+					{
+						num10++;
+					}
+					continue;
+				}
+				inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, dictionary[orig2.mIdx + 1] * num2));
+				if (!inSettings.DoNotShowGridHeader)
+				{
+					QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, 0, rightToLeft, orig2, ((PocketQuestion)orig2).HtmlImageLoad, ioParams.Columns[num4 + num10].Name, false);
+				}
+				if (outHasNumericTotalsBottom || outHasNumericTotalsTop)
+				{
+					Tuple20<ILabel, ILabel> tuple = inSettings.GridTotalHeaders[orig2.ID] = new Tuple20<ILabel, ILabel>(null, null);
+					if (orig2.LogicQuestion.ShowTotalNumeric)
+					{
+						tuple.Item1 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, 1, rightToLeft, orig2, null, string.Empty, true);
+					}
+					if (orig2.LogicQuestion.ShowTotalNumericBottom)
+					{
+						tuple.Item2 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, inSettings.TablePanel.RowCount - 1, rightToLeft, orig2, null, string.Empty, true);
+					}
+				}
+				num4++;
+			}
+			for (int i = 1; i <= enteredIterationsForCurrentParentIteration.Count; i++)
+			{
+				int widthForNewLabels = QuestionFormV2.GetColumnWidth(inSettings, false, 0);
+				ILabel label = UIHelper.CreateControl<ILabel>(firstQuestion, array[i], null, new Size(widthForNewLabels, 0), firstQuestion.HtmlImageLoad);
+				label.RightToLeft = rightToLeft;
+				label.Text = ioParams.Rows[i].Name;
+				UIHelper.SetTextPropsPC(inSettings.PocketSurvey.PCProps, firstQuestion, label.Control);
+				QuestionFormV2.WrapAndAddControl(inSettings, label.Control, 0, i + num5, ioParams.RowHeaderAlignment, true);
+			}
+			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
+		}
+
+		private static ILabel CreateHeaderLabel(RenderSettings inSettings, RenderGridParams ioParams, int inColumn, int inRow, RightToLeft isRTL, ExecuteQuestion ques, UIHelper.HtmlImageLoad inHtmlImageLoad, string inText, bool inNumericTotal = false)
+		{
+			int columnWidth = QuestionFormV2.GetColumnWidth(inSettings, false, inColumn);
+			ILabel label = UIHelper.CreateControl<ILabel>(ques, null, null, new Size(columnWidth, 0), inHtmlImageLoad);
+			label.RightToLeft = isRTL;
+			label.Text = inText;
+			label.Tag = inNumericTotal;
+			UIHelper.SetTextPropsPC(inSettings.PocketSurvey.PCProps, ques, label.Control);
+			QuestionFormV2.WrapAndAddControl(inSettings, label.Control, inColumn, inRow, ioParams.ColumnHeaderAlignment, true);
+			return label;
+		}
+
+		private static void ReArrangeHeights(RenderSettings inSettings)
+		{
+			Control control = null;
+			inSettings.ParentPanel.AutoScrollPosition = new Point(0, 0);
+			foreach (Control control2 in inSettings.ParentPanel.Controls)
+			{
+		        Control control3 = control2;
+				if (control3 is QuestionControl || control3 is Panel)
+				{
+					control3.Top = ((control != null) ? (control.Bottom + 6) : 0);
+					control = control3;
+				}
+			}
+			if (inSettings.TablePanel != null)
+			{
+				inSettings.TablePanel.SuspendLayout();
+				IEnumerator<QuestionControl> enumerator2 = inSettings.QuestionControls.GetEnumerator();
+				while (enumerator2.MoveNext())
+				{
+					QuestionControl que = enumerator2.Current;
+					if (que.Parent != null && (string)que.Parent.Tag == "Wrapper")
+					{
+						que.Parent.Dock = DockStyle.None;
+						que.Parent.Size = que.Size;
+						que.Location = new Point(0, 0);
+						que.Parent.Dock = DockStyle.Fill;
+					}
+				}
+				inSettings.TablePanel.ResumeLayout();
+			}
+		}
+
+		private void mitCancelSurvey_Click(object sender, EventArgs e)
+		{
+			DlgUtil.ResetIdleTime();
+			this.OnStop(true, false, "User pressed menu option Cancel");
+		}
+
+		protected bool ShouldClose(out bool outCancel)
+		{
+			string text = string.Empty;
+			string strCaptionSureToCancel = ResMgr.GetString(eResStringsQuestionForm.msg_ttl_QuestionForm_SureToCancel);
+			DialogResult dialogResult;
+			if (this.mPocketSurvey.Survey.HideSaveButton)
+			{
+				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_ConfirmCancelOnceSaveIsHidden);
+				dialogResult = DBLMessageBox.Show(this, text, strCaptionSureToCancel, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+				outCancel = true;
+			}
+			else
+			{
+				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_ConfirmCancel);
+				dialogResult = DBLMessageBox.Show(this, text, strCaptionSureToCancel, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3);
+				outCancel = (dialogResult == DialogResult.No);
+				if (dialogResult == DialogResult.Yes && this.mPocketSurvey.Survey.RequestStopComment)
+				{
+					SubjectCustomColumns.eInterviewExtraField column = SubjectCustomColumns.eInterviewExtraField.Comment;
+
+					SmallEditV2 smallEditV = new SmallEditV2(this.mPocketSurvey.CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eInterviewExtraField>(column), this.mPocketSurvey.RTL, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_EnterCommentMsg));
+					if (smallEditV.ShowDialog() == DialogResult.OK)
+					{
+						this.mPocketSurvey.CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eInterviewExtraField>(column, smallEditV.Comment);
+					}
+				}
+			}
+			return dialogResult != DialogResult.Cancel;
+		}
+
+		public void DoSubmit()
+		{
+			try
+			{
+				this.mIsSubmitPending = this.mPocketSurvey.UseSubmitPending;
+			}
+			catch
+			{
+			}
+			Timer t = new Timer
+			{
+				Interval = 200
+			};
+			t.Tick += submitTimer_Tick;
+			t.Enabled = true;
+		}
+
+		private void submitTimer_Tick(object sender, EventArgs e)
+		{
+			(sender as Timer).Enabled = false;
+			(sender as Timer).Dispose();
+			this.mIsSubmitPending = false;
+			string inReason = "Submit";
+			Subject subject = this.mPocketSurvey.CurrentSubject;
+			try
+			{
+				string contents = "UL Submit() called, QuestionIndex[" + this.mPocketSurvey.GetCurrentSurveyQuestionDisplayIdx().ToString() + "], QuestionID[" + this.mPocketSurvey.GetCurrentSurveyQuestionID().ToString() + "]";
+				SubjectLogManager.AddLog(eSubjectLogAction.Submitted, this.mPocketSurvey, subject, contents);
+			}
+			catch
+			{
+			}
+			this.OnFinish(true, true, inReason);
+		}
+
+		public void DoFilter()
+		{
+			Timer t = new Timer
+			{
+				Interval = 200
+			};
+			t.Tick += filterTimer_Tick;
+			t.Enabled = true;
+		}
+	}
+}

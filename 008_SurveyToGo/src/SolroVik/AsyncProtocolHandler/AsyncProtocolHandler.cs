@@ -1,0 +1,8 @@
+using System;
+using Lorbenix.HttpLib;
+
+namespace SolroVik.AsyncProtocolHandler 
+{
+	// Abort Delegate
+	public delegate void AbortEventHandler(object Sender, AbortEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public interface IBatchPolygonPoint
+    {
+        double Latitude { get; }
+        double Longitude { get; }
+    }
+}

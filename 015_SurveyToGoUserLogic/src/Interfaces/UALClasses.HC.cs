@@ -1,0 +1,9 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public enum eUploadOfStoppedInterviewStatus
+    {
+        Stopped,
+        StoppedWithUpload,
+        Completed
+    }
+}

@@ -1,0 +1,13 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public enum ePageType
+    {
+        Cancel,
+        Error,
+        Filter,
+        Finish,
+        NonActive,
+        AlreadyConducted,
+        FullQuotaPage
+    }
+}

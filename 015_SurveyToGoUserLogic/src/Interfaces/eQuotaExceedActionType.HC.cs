@@ -1,0 +1,9 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public enum eQuotaExceedActionType
+    {
+        None,
+        Cancel,
+        Filter
+    }
+}

@@ -1,0 +1,9 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public enum eQuotaExceedType
+    {
+        None,
+        ExceedTarget,
+        ExceedExceed
+    }
+}

@@ -1,0 +1,10 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    public enum eQuotaFilledResult
+    {
+        Default,
+        Filter,
+        Cancel,
+        Nothing
+    }
+}

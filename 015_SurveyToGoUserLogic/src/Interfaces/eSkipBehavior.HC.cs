@@ -1,0 +1,12 @@
+using SurveyToGo.UserLogic.Impl;
+
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    [HideMe]
+    public enum eULSkipBehavior
+    {
+        ecsbDefault,
+        ecsbClearRange,
+        ecsbLeaveRange
+    }
+}
