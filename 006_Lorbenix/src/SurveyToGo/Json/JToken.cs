@@ -130,6 +130,35 @@ namespace SurveyToGo.Json
         }
     }
 
+    public class JNumber : JToken
+    {
+        #region Properties
+        private double mValue;
+        public double Value
+        {
+            get { return mValue; }
+            set { mValue = value; }
+        }
+        #endregion // Properties
+
+        #region Constructor
+
+        public JNumber(double inValue)
+        {
+            Value = inValue;
+        }
+
+        #endregion // Constructor
+
+        /// <summary>
+        /// Written with the invariant culture, so the decimal point is always a dot.
+        /// </summary>
+        public override string ToString()
+        {
+            return Value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
     public class JNull : JToken
     {
         #region Members
