@@ -7,6 +7,7 @@ namespace SurveyToGo.WebServices.Services.Clients {
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
     using System.ComponentModel;
+    using SurveyToGo.ServerClientEnums;
     
     
     /// <remarks/>

@@ -5,6 +5,7 @@ namespace SurveyToGo.WebServices.Services.Clients {
     using System.Web.Services;
     using System.ComponentModel;
     using System.Web.Services.Protocols;
+    using SurveyToGo.ServerClientEnums;
     
     
     /// <remarks/>
