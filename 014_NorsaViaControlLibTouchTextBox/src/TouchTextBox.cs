@@ -1,9 +1,9 @@
 using System.Windows.Forms;
 
-using NorsaVia.ControlLib.TouchTextBox.Automation;
-using NorsaVia.ControlLib.TouchTextBox.Automation.Provider;
+using System.Windows.Automation;
+using System.Windows.Automation.Provider;
 
-namespace NorsaVia.ControlLib.TouchTextBox
+namespace SurveyToGo.ControlLib.TouchTextBox
 {
     public class TouchTextBox : TextBox
     {

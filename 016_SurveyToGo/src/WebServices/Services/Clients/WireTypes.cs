@@ -94,17 +94,31 @@ namespace SurveyToGo.WebServices.Services.Clients {
     }
 
     /// <summary>
-    /// Server table names, published through RelevantTypes.
+    /// Names of the package DataSet tables the client reads by name; published through
+    /// RelevantTypes. (XmlSerializer refuses an enum without members, and the proxy maps
+    /// every method when it is first built.)
     /// </summary>
     [XmlType(Namespace="http://lorbenix.net/STG_WebServices")]
     public enum eTableNames {
+        Users,
+        LocationProps,
+        Subjects,
+        SurveyorsInstancesSubjects,
+        WebInstanceProps,
+        PCInstanceProps,
+        ProfileItemValues,
     }
 
     /// <summary>
-    /// Server column names, published through RelevantTypes.
+    /// Names of the quota columns of GetBucketData that the client reads by name; published
+    /// through RelevantTypes.
     /// </summary>
     [XmlType(Namespace="http://lorbenix.net/STG_WebServices")]
     public enum eColumnNames {
+        BucketID,
+        BucketName,
+        CountCurr,
+        CountTarget,
     }
 
     /// <summary>

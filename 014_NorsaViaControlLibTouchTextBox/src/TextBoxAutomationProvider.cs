@@ -1,0 +1,82 @@
+using System.Windows.Automation;
+using System.Windows.Automation.Provider;
+using System.Windows.Forms;
+
+namespace SurveyToGo.ControlLib.TouchTextBox
+{
+    /// <summary>
+    /// UI Automation provider of a TouchTextBox. It presents the box as an editable Edit control
+    /// with the Value pattern, which is what makes the Windows touch keyboard appear when the box
+    /// gets the focus. Everything else (bounds, focus, name) comes from the window's host provider.
+    /// </summary>
+    internal class TextBoxAutomationProvider : IRawElementProviderSimple, IValueProvider
+    {
+        #region Privates
+        private TextBox mTextBox;
+        #endregion
+
+        #region Constructor
+        public TextBoxAutomationProvider(TextBox inTextBox)
+        {
+            mTextBox = inTextBox;
+        }
+        #endregion
+
+        #region IRawElementProviderSimple Members
+        /// <summary>
+        /// Calls are marshalled to the box's UI thread.
+        /// </summary>
+        public ProviderOptions ProviderOptions
+        {
+            get { return ProviderOptions.ServerSideProvider | ProviderOptions.UseComThreading; }
+        }
+
+        public IRawElementProviderSimple HostRawElementProvider
+        {
+            get { return AutomationInteropProvider.HostProviderFromHandle(mTextBox.Handle); }
+        }
+
+        public object GetPatternProvider(int inPatternId)
+        {
+            if (inPatternId == ValuePatternIdentifiers.Pattern.Id)
+            {
+                return this;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Null leaves the property to the host provider.
+        /// </summary>
+        public object GetPropertyValue(int inPropertyId)
+        {
+            if (inPropertyId == AutomationElementIdentifiers.ControlTypeProperty.Id)
+            {
+                return ControlType.Edit.Id;
+            }
+            if (inPropertyId == AutomationElementIdentifiers.IsValuePatternAvailableProperty.Id)
+            {
+                return true;
+            }
+            return null;
+        }
+        #endregion
+
+        #region IValueProvider Members
+        public bool IsReadOnly
+        {
+            get { return mTextBox.ReadOnly; }
+        }
+
+        public string Value
+        {
+            get { return mTextBox.Text; }
+        }
+
+        public void SetValue(string inValue)
+        {
+            mTextBox.Text = inValue;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows.Automation.Provider;
+using SurveyToGo.ControlLib.TouchTextBox;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class TouchTextBoxTests
+    {
+        [Fact]
+        public void TouchBoxHandsOutValueProviderOfItsText()
+        {
+            using (TouchTextBox lBox = new TouchTextBox(true))
+            {
+                lBox.Text = "abc";
+                IRawElementProviderSimple lProvider = lBox.GetUIAutomationProvider();
+                IValueProvider lValue = (IValueProvider)lProvider.GetPatternProvider(System.Windows.Automation.ValuePatternIdentifiers.Pattern.Id);
+                Assert.Equal("abc", lValue.Value);
+                lValue.SetValue("xyz");
+                Assert.Equal("xyz", lBox.Text);
+            }
+        }
+
+        [Fact]
+        public void BoxWithTouchOffHandsOutNoProvider()
+        {
+            using (TouchTextBox lBox = new TouchTextBox(false))
+            {
+                Assert.Null(lBox.GetUIAutomationProvider());
+            }
+        }
+    }
+}
