@@ -1,4 +1,3 @@
-using System.Windows.Automation;
 using System.Windows.Automation.Provider;
 using System.Windows.Forms;
 
@@ -11,6 +10,15 @@ namespace SurveyToGo.ControlLib.TouchTextBox
     /// </summary>
     internal class TextBoxAutomationProvider : IRawElementProviderSimple, IValueProvider
     {
+        #region Consts
+        // UI Automation ids (the same numbers as ValuePatternIdentifiers.Pattern.Id and the like
+        // of UIAutomationTypes, which Mono lacks).
+        internal const int kValuePatternId = 10002;
+        private const int kControlTypePropertyId = 30003;
+        private const int kIsValuePatternAvailablePropertyId = 30043;
+        private const int kEditControlTypeId = 50004;
+        #endregion
+
         #region Privates
         private TextBox mTextBox;
         #endregion
@@ -38,7 +46,7 @@ namespace SurveyToGo.ControlLib.TouchTextBox
 
         public object GetPatternProvider(int inPatternId)
         {
-            if (inPatternId == ValuePatternIdentifiers.Pattern.Id)
+            if (inPatternId == kValuePatternId)
             {
                 return this;
             }
@@ -50,11 +58,11 @@ namespace SurveyToGo.ControlLib.TouchTextBox
         /// </summary>
         public object GetPropertyValue(int inPropertyId)
         {
-            if (inPropertyId == AutomationElementIdentifiers.ControlTypeProperty.Id)
+            if (inPropertyId == kControlTypePropertyId)
             {
-                return ControlType.Edit.Id;
+                return kEditControlTypeId;
             }
-            if (inPropertyId == AutomationElementIdentifiers.IsValuePatternAvailableProperty.Id)
+            if (inPropertyId == kIsValuePatternAvailablePropertyId)
             {
                 return true;
             }

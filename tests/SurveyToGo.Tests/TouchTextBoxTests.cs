@@ -13,7 +13,7 @@ namespace SurveyToGo.Tests
             {
                 lBox.Text = "abc";
                 IRawElementProviderSimple lProvider = lBox.GetUIAutomationProvider();
-                IValueProvider lValue = (IValueProvider)lProvider.GetPatternProvider(System.Windows.Automation.ValuePatternIdentifiers.Pattern.Id);
+                IValueProvider lValue = (IValueProvider)lProvider.GetPatternProvider(TextBoxAutomationProvider.kValuePatternId);
                 Assert.Equal("abc", lValue.Value);
                 lValue.SetValue("xyz");
                 Assert.Equal("xyz", lBox.Text);
