@@ -69,7 +69,7 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void CompressedMethodSendsAndReadsGzippedSoapAtSettingsUrl()
+        public async Task CompressedMethodSendsAndReadsGzippedSoapAtSettingsUrl()
         {
             string lUrlBase;
             using (HttpListener lListener = StartListener(out lUrlBase))
@@ -84,14 +84,14 @@ namespace SurveyToGo.Tests
                 bool lResult = lService.UploadDataChunks(eDataType.SubjectActionLog, Guid.Empty, "chunk-1", true);
 
                 Assert.True(lResult);
-                string lRequest = lServer.Result;
+                string lRequest = await lServer;
                 Assert.Contains("<inType>SubjectActionLog</inType>", lRequest);
                 Assert.Contains("<inData>chunk-1</inData>", lRequest);
             }
         }
 
         [Fact]
-        public void UncompressedMethodTravelsAsPlainSoap()
+        public async Task UncompressedMethodTravelsAsPlainSoap()
         {
             string lUrlBase;
             using (HttpListener lListener = StartListener(out lUrlBase))
@@ -101,7 +101,7 @@ namespace SurveyToGo.Tests
                 Task<string> lServer = AnswerOnce(lListener, "<GetVersionResponse xmlns=\"" + kNs + "\"><GetVersionResult>1.2.3</GetVersionResult></GetVersionResponse>", false);
 
                 Assert.Equal("1.2.3", lService.GetVersion());
-                Assert.Contains("GetVersion", lServer.Result);
+                Assert.Contains("GetVersion", await lServer);
             }
         }
 
