@@ -1,0 +1,48 @@
+using Lorbenix.GenericLib;
+using SurveyToGo.Pocket;
+using SurveyToGo.ServerClientEnums;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class Sample
+    {
+        public string Name;
+        public int[] Values;
+    }
+
+    public class GenericLibTests
+    {
+        [Fact]
+        public void GenSerializerRoundTripsThroughCompressedBytesAndString()
+        {
+            Sample sample = new Sample { Name = "a<b", Values = new[] { 3, 1, 2 } };
+            byte[] data;
+            int length;
+            Assert.True(GenSerializer.SerializeObjectToCompressedBytes(sample, out data, out length));
+            Sample back;
+            Assert.True(GenSerializer.DeSerializeObjectFromCompressedBytes(data, true, true, out back));
+            Assert.Equal(sample.Name, back.Name);
+            Assert.Equal(sample.Values, back.Values);
+
+            string xml;
+            Assert.True(GenSerializer.SerializeObjectToString(sample, out xml));
+            Assert.True(GenSerializer.DeSerializeObjectFromString(xml, out back));
+            Assert.Equal(sample.Values, back.Values);
+            Assert.False(GenSerializer.DeSerializeObjectFromString("<nope/>", out back));
+        }
+
+        [Fact]
+        public void AttachmentTypeFollowsTheExtensionWhateverItsCase()
+        {
+            Assert.Equal(eAttachmentType.Picture, AttachmentTypeHandler.GetAttachemntType(".jpg"));
+            Assert.Equal(eAttachmentType.Sound, AttachmentTypeHandler.GetAttachemntType(".WaV"));
+            Assert.Equal(eAttachmentType.Video, AttachmentTypeHandler.GetAttachemntType(".mp4"));
+            Assert.Equal(eAttachmentType.Document, AttachmentTypeHandler.GetAttachemntType(".pdf"));
+            Assert.Equal(eAttachmentType.None, AttachmentTypeHandler.GetAttachemntType(".exe"));
+            Assert.False(AttachmentTypeHandler.ShouldCollect(".exe"));
+            Assert.Equal(eViewerType.Picture, AttachmentTypeHandler.GetViewerType(eAttachmentType.Signiture));
+            Assert.Equal(eViewerType.Unknown, AttachmentTypeHandler.GetViewerType(eAttachmentType.Text));
+        }
+    }
+}
