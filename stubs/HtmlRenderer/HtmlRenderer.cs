@@ -247,6 +247,7 @@ namespace HtmlRenderer
         /// <summary>Any object the owner keeps with the control (the image loaders keep their answer here).</summary>
         public object ExtraTag { get; set; }
         public string ImagePath { get; set; }
+        /// <summary>Whether the text can be selected with the mouse (this stand-in selects no text).</summary>
         public bool IsSelectionEnabled { get; set; } = true;
         public int BorderWidth { get; set; }
         public Color BorderColor { get; set; } = Color.Black;
@@ -506,7 +507,7 @@ namespace HtmlRenderer
                     y += (int)Math.Ceiling(Font.Size * Font.FontFamily.GetCellDescent(Font.Style) / Font.FontFamily.GetEmHeight(Font.Style));
                 }
 
-                // horizontal alignment of each line (mirrored right to left)
+                // horizontal alignment of each line; right to left, the runs of a line run from the right
                 int lAlignW = inWidth > 0 ? inWidth : lMaxW;
                 bool lRtl = RightToLeft == RightToLeft.Yes;
                 float lFactor = (mTextAlign & (ContentAlignment.TopCenter | ContentAlignment.MiddleCenter | ContentAlignment.BottomCenter)) != 0 ? 0.5f
@@ -516,7 +517,7 @@ namespace HtmlRenderer
                     int lShift = (int)(Math.Max(0, lAlignW - lLine[2]) * lFactor);
                     for (int i = lLine[0]; i < lLine[1]; i++)
                     {
-                        lRuns[i].Bounds.X += lShift;
+                        lRuns[i].Bounds.X = (lRtl ? lLine[2] - lRuns[i].Bounds.Right : lRuns[i].Bounds.X) + lShift;
                     }
                 }
                 mLaidOut = lRuns;
