@@ -1,7 +1,6 @@
 using System;
-using SurveyToGo.Data;
 using System.Collections.Generic;
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {

@@ -1,5 +1,4 @@
 using System;
-using SurveyToGo.Data;
 
 namespace SurveyToGo.Logic
 {

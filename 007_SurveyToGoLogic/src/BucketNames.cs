@@ -1,5 +1,4 @@
 using System;
-using SurveyToGo.Data;
 using System.Collections.Generic;
 using System.Collections;
 namespace SurveyToGo.Logic

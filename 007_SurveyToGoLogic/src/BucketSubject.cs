@@ -1,6 +1,5 @@
 using System;
 
-using SurveyToGo.Data;
 
 namespace SurveyToGo.Logic
 {

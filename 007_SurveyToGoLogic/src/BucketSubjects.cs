@@ -1,4 +1,3 @@
-using SurveyToGo.Data;
 
 namespace SurveyToGo.Logic
 {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml;
-using Logic;
 
 namespace SurveyToGo.Logic {
     public class Chapter : SurveyObject, IChapterRO, ITranslatable {

@@ -1,5 +1,4 @@
 using System;
-using SurveyToGo.Misc;
 
 namespace SurveyToGo.Logic
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-using SurveyToGo.Helpers;
-using SurveyToGo.Types;
 
 namespace SurveyToGo.Logic
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Collections;
-using SurveyToGo.CodeGen;
 using System.Runtime.InteropServices;
 using System.Data;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {

@@ -167,7 +167,7 @@ namespace SurveyToGo.Logic
             Type inValueType = null,
             object inValueDefault = null,
             eCheckedProperties inShowInReviewer = eCheckedProperties.ShowInReviewer_CustomData1,
-            eUIPartsSubType inShowInReviewerText = eUIPartsSubType.NA) : base(inDefaultName, inFullName, inValueType, inValueDefault)
+            eUIPartsSubType inShowInReviewerText = eUIPartsSubType.None) : base(inDefaultName, inFullName, inValueType, inValueDefault)
         {
             ShowInReviewer = inShowInReviewer;
             ShowInReviewerText = inShowInReviewerText;
@@ -195,6 +195,13 @@ namespace SurveyToGo.Logic
             SubFlag = inSubFlag;
             IsInverted = inIsInverted;
             IsLegacy = inIsLegacy;
+        }
+
+        /// <summary>
+        /// For options given without a default value: the option is off by default.
+        /// </summary>
+        public CheckedPropertyCustomField(eSections inSection, string inDescrption, object inFlag) : this(inSection, inDescrption, inFlag, false)
+        {
         }
     }
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 using System.Text;
-using Com.SolreZo.GenericLib;
 
 namespace SurveyToGo.Logic
 {

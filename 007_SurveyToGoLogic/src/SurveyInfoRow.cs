@@ -1,12 +1,4 @@
 using System;
-using Action_Classes;
-using Fenviria.MetaData;
-using Fenviria.Tools;
-using STG_Shared.Action_Classes;
-using STG_Shared.Serialization;
-using Logic.Shared;
-using Logic.Shared.Preferences;
-using STG_Shared.Action_Classes.Math;
 
 namespace SurveyToGo.Logic
 {

@@ -1,6 +1,3 @@
-using Fenviria.Tools;
-using STG_Shared.Action_Classes;
-using STG_Shared.Serialization;
 using System;
 
 namespace SurveyToGo.Logic
@@ -43,35 +40,35 @@ namespace SurveyToGo.Logic
             CustomFontAttachment = 4,
 	    }
         
-        [CodeGen.CodeGenDefaultValue("")]
+        [CodeGenDefaultValue("")]
         public string CustomFontData
         {
             get { return mCustomFontData; }
             set { mCustomFontData = value; }
         }
 
-        [CodeGen.CodeGenDefaultValue(0)]
+        [CodeGenDefaultValue(0)]
         public int Flags
         {
             get { return mFlags; }
             set { mFlags = value; }
         }
       
-        [CodeGen.CodeGenDefaultValue("")]
+        [CodeGenDefaultValue("")]
         public string DimName
         {
             get { return mDimName; }
             set { mDimName = value; }
         }
         
-        [CodeGen.CodeGenDefaultValue(true)]
+        [CodeGenDefaultValue(true)]
         public bool IsActive
         {
             get { return mIsActive; }
             set { mIsActive = value; }
         }
         
-        [CodeGen.CodeGenSurveyID]
+        [CodeGenSurveyID]
         public Guid SurveyID
         {
             get { return mSurveyID; }
@@ -115,7 +112,7 @@ namespace SurveyToGo.Logic
 
         #region Properties
        
-        [CodeGen.CodeGen]
+        [CodeGen]
         public bool UseCustomFont
         {
             get
@@ -128,7 +125,7 @@ namespace SurveyToGo.Logic
             }
         }
        
-        [CodeGen.CodeGen]
+        [CodeGen]
         public bool CustomFontAttachment
         {
             get
@@ -141,7 +138,7 @@ namespace SurveyToGo.Logic
             }
         }
      
-        [CodeGen.CodeGen]
+        [CodeGen]
         public bool CustomFontPath
         {
             get
@@ -154,7 +151,7 @@ namespace SurveyToGo.Logic
             }
         }
      
-        [CodeGen.CodeGen]
+        [CodeGen]
         public bool IsRTL
         {
             // For the default language (LangID -1), the direction comes from the owning survey.

@@ -1,7 +1,7 @@
 using System;
 using System.Net20;
 
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {

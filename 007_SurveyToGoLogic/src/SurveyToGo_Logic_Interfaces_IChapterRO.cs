@@ -3,7 +3,7 @@ using System.Net20;
 using System.Collections;
 using System.Collections.Generic;
 
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {

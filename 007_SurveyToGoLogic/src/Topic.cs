@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SurveyToGo.Db;
 
 namespace SurveyToGo.Logic
 {

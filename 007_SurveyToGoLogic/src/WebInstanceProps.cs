@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {

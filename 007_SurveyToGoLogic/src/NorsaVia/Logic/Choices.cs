@@ -1,7 +1,6 @@
 using System;
-using GenLib;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
     /// <summary>
     /// Holds filled choices data exact one for each topic (if any two topics share an equal sibling choice sequence each one of them 

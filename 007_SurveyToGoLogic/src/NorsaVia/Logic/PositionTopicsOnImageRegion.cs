@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.Json;
+using SurveyToGo.Json;
 using System.Drawing;
 using System.Text;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
 	public class PositionTopicsOnImageRegion
 	{

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.Json;
+using SurveyToGo.Json;
 using System.Drawing;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
 	/// <summary>
 	/// Container for the positional data of the regions used in the 'Position Topics on an Image' display type

@@ -1,10 +1,10 @@
 using System;
-using GenericLib;
+using Lorbenix.GenericLib;
 using System.Collections;
 using System.Data;
 using System.Security.Cryptography;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
 	/// <summary>
 	/// This class represents a single question topi (aka

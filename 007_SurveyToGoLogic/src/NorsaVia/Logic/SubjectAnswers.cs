@@ -3,7 +3,7 @@ using System.Data;
 using System.Collections.Generic;
 
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
     public class SubjectAnswers : SurveyObjectCollection
     {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using GenericLib;
+using Lorbenix.GenericLib;
 using System.Xml.Serialization;
 using System.Security;
 using System.Security.Cryptography;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
 	/// <summary>
 	/// This class represents the instance properties for a PC Client

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using GenericLib;
+using Lorbenix.GenericLib;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
 	public class ProfileItemValue : SurveyObject
 	{

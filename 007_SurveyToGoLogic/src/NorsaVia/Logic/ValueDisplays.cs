@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
     public class ValueDisplays
     {
