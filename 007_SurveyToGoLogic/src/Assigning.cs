@@ -35,6 +35,34 @@ namespace SurveyToGo.Logic
 
 
         /// <summary>
+        /// Column indices, in the order of sTypes and sNames.
+        /// </summary>
+        private enum AssisgnignCols
+        {
+            InstanceID,
+            UserID,
+            OrgID,
+            IsUser,
+            UserUnique,
+            SubSubjStoreID,
+            SubjStoreID,
+            Quata,
+            Executings,
+            ExtraText1,
+            ExtraBool1,
+            ExtraBool2,
+            ExtraInt1,
+            ExtraInt2,
+            SurveyID,
+            SubjectName,
+            Ticket,
+            Mode,
+            Version,
+            SurveyName,
+            Flags
+        }
+
+        /// <summary>
         /// Types by column position. These must stay in the same order as sNames and the
         /// AssisgnignCols values. Version comes before SurveyName here, and the names array uses
         /// the same order.

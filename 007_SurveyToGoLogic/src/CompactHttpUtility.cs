@@ -91,4 +91,20 @@ namespace SurveyToGo.Logic
 			}
 		}
 	}
+
+	/// <summary>
+	/// The named HTML character entities HtmlDecode resolves.
+	/// </summary>
+	internal static class CompactHtmlEntities
+	{
+		/// <summary>
+		/// The character a named entity (given without '&' and ';') stands for, or (char)0 when
+		/// the name is not an entity of a single character.
+		/// </summary>
+		public static char Lookup(string inEntity)
+		{
+			string lDecoded = System.Net.WebUtility.HtmlDecode("&" + inEntity + ";");
+			return (lDecoded.Length == 1) ? lDecoded[0] : (char)0;
+		}
+	}
 }

@@ -70,7 +70,7 @@ namespace SurveyToGo.Logic
 		public void SetNewSurveyDefaults()
 		{
 			mTimeCreated = DateTime.Now;
-			Utils.UpdateFlags( ref mFlags, (uint)SurveyQuotaBase.Flags.UseQuotas, true );
+			Utils.UpdateFlags( ref mFlags, (uint)eInstanceFlags.UseQuotas, true );
 		}
 
 		#endregion
@@ -235,7 +235,7 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.CATIMode );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.CATIMode );
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.CantStopContinue );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.CantStopContinue );
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.UseQuotas );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.UseQuotas );
 			}
 		}
 
@@ -268,7 +268,7 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.MustFillOneOfQuotas );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.MustFillOneOfQuotas );
 			}
 		}
 

@@ -151,11 +151,11 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.CATIMode );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.CATIMode );
 			}
 			set
 			{
-				Utils.UpdateFlags( ref mFlags, (uint)SurveyQuotaBase.Flags.CATIMode, value );
+				Utils.UpdateFlags( ref mFlags, (uint)eInstanceFlags.CATIMode, value );
 			}
 		}
 
@@ -166,11 +166,11 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.CantStopContinue );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.CantStopContinue );
 			}
 			set
 			{
-				Utils.UpdateFlags( ref mFlags, (uint)SurveyQuotaBase.Flags.CantStopContinue, value );
+				Utils.UpdateFlags( ref mFlags, (uint)eInstanceFlags.CantStopContinue, value );
 			}
 		}
 
@@ -181,11 +181,11 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.UseQuotas );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.UseQuotas );
 			}
 			set
 			{
-				Utils.UpdateFlags( ref mFlags, (uint)SurveyQuotaBase.Flags.UseQuotas, value );
+				Utils.UpdateFlags( ref mFlags, (uint)eInstanceFlags.UseQuotas, value );
 			}
 		}
 
@@ -196,11 +196,11 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				return Utils.IsFlagSet( mFlags, (uint)SurveyQuotaBase.Flags.MustFillOneOfQuotas );
+				return Utils.IsFlagSet( mFlags, (uint)eInstanceFlags.MustFillOneOfQuotas );
 			}
 			set
 			{
-				Utils.UpdateFlags( ref mFlags, (uint)SurveyQuotaBase.Flags.MustFillOneOfQuotas, value );
+				Utils.UpdateFlags( ref mFlags, (uint)eInstanceFlags.MustFillOneOfQuotas, value );
 			}
 		}
 

@@ -975,6 +975,24 @@ namespace SurveyToGo.Logic
 		}
 
 		/// <summary>
+		/// Column indices, in the order of sTypes and sNames.
+		/// </summary>
+		private enum eMetaBucketEntries
+		{
+			SurveyID,
+			BucketID,
+			BucketName,
+			DefaultQuota,
+			Type,
+			QuestionID,
+			ParentID,
+			UnCheckedAnswersByID,
+			FilteredBucket,
+			TopicID,
+			IterationID
+		}
+
+		/// <summary>
 		/// The order must match sNames and the eMetaBucketEntries values used by GetColumnData and
 		/// SetColumnData.
 		/// </summary>

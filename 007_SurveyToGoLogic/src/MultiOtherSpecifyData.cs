@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Net20;
 using System.Xml;
 using SurveyToGo.Json;

@@ -600,8 +600,8 @@ namespace SurveyToGo.Logic
 			set
 			{
 				Reset();
-				foreach ( string field in value )
-					AddSubjectField( field );
+				foreach ( string @field in value )
+					AddSubjectField( @field );
 			}
 		}
 

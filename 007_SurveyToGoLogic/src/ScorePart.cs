@@ -214,6 +214,17 @@ namespace SurveyToGo.Logic
             get { return (ScorePart)this.List[index]; }
         }
 
+        /// <summary>
+        /// Typed enumeration, so that foreach over the parts gets ScorePart items.
+        /// </summary>
+        public new IEnumerator<ScorePart> GetEnumerator()
+        {
+            foreach (ScorePart part in List)
+            {
+                yield return part;
+            }
+        }
+
         public static String sTableName = "ScoreCatagoryPart";		
 	}
 }

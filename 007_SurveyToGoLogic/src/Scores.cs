@@ -203,6 +203,17 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
+        /// Typed enumeration, so that foreach over the scores gets Score items.
+        /// </summary>
+        public new System.Collections.Generic.IEnumerator<Score> GetEnumerator()
+        {
+            foreach (Score score in List)
+            {
+                yield return score;
+            }
+        }
+
+        /// <summary>
         ///  get a root score
         /// </summary>
         /// <returns>root score</returns>

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
 using System.Net20;
+using System.Linq;
 using System.Linq.Net20;
 
 namespace SurveyToGo.Logic

@@ -283,15 +283,15 @@ namespace SurveyToGo.Logic
 		[CodeGen()]
 		public bool DoNotCopy
 		{
-			get	{ return Utils.IsFlagSet(mFlags, (uint)eSrvAtchHdrFlags.DoNotCopy); }
-			set { Utils.UpdateFlags(ref mFlags, (uint)eSrvAtchHdrFlags.DoNotCopy, value);	}
+			get	{ return Utils.IsFlagSet(mFlags, (uint)eSurveyAttachmentFlags.DoNotCopy); }
+			set { Utils.UpdateFlags(ref mFlags, (uint)eSurveyAttachmentFlags.DoNotCopy, value);	}
 		}
 
 		[CodeGen()]
 		public bool NotVisible
 		{
-			get { return Utils.IsFlagSet(mFlags, (uint)eSrvAtchHdrFlags.NotVisible); }
-			set { Utils.UpdateFlags(ref mFlags, (uint)eSrvAtchHdrFlags.NotVisible, value); }
+			get { return Utils.IsFlagSet(mFlags, (uint)eSurveyAttachmentFlags.NotVisible); }
+			set { Utils.UpdateFlags(ref mFlags, (uint)eSurveyAttachmentFlags.NotVisible, value); }
 		}
 
 		/// <summary>

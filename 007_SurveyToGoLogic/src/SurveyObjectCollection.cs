@@ -158,7 +158,7 @@ namespace SurveyToGo.Logic
 			foreach (SurveyObject surveyObject in this.InnerList)
 			{
 				inWriter.WriteStartElement(inElemName);
-				surveyObject.SaveToXmlWriter(inWriter, inPrefix, inExcludedElements, inSanitizeStrings: inSanitizeStrings);
+				surveyObject.SaveToXmlWriter(inWriter, inPrefix, inExcludedElements, inSantizeStrings: inSanitizeStrings);
 
 				if (inWithNestedCollections)
 				{

@@ -159,4 +159,34 @@ namespace SurveyToGo.Logic
         public float relLineSegmentLength;
         public PointF[] OriginalPath;
     }
+
+    /// <summary>
+    /// Base of the rendering data structures (QueryStringEnigmaDataStructure,
+    /// AnswerAltDataStructure). It holds no resources of its own, so Dispose frees nothing here.
+    /// </summary>
+    public class EnigmaDataStructure
+    {
+        public virtual void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A link from a map marker to another, as listed in MapMarker.Links.
+    /// </summary>
+    [Serializable]
+    public class SerialLink
+    {
+    }
+}
+
+namespace SurveyToGo.Logic.DataCore
+{
+    /// <summary>
+    /// Reader of one subject's answer values from the results database, kept per map field in
+    /// MapLayerLocator.Subject_MapFieldValues.
+    /// </summary>
+    public class SqlRespondentAnswerValuesReader
+    {
+    }
 }

@@ -165,11 +165,11 @@ namespace SurveyToGo.Logic
 		[CodeGenDefaultValueAttribute((Object)(""))]	[CodeGenAttribute(false , NotOnPlatform = eCodeGenPlatform.PocketPC)] public string HTMLText { get { return mTextHTML; } set { mTextHTML = value; } }
 		[CodeGenDefaultValueAttribute((Object)(""))]	public string ImageId { get { return mImageId; } set { mImageId = value; } }
 		[CodeGenDefaultValueAttribute((Object)(0))]	    public int ImageTextProps { get { return mImageTextProps; } set { mImageTextProps = value; } }
-		[CodeGenAttribute]								public int ImageAlign { get { return SurveyToGo.Properties.Utils.GetImageAlign(ImageTextProps); } set { ImageTextProps = SurveyToGo.Properties.Utils.SetImageAlign(ImageTextProps, value); } }
-		[CodeGenAttribute]								public int TextAlign { get { return SurveyToGo.Properties.Utils.GetTextAlign(ImageTextProps); } set { ImageTextProps = SurveyToGo.Properties.Utils.SetTextAlign(ImageTextProps, value); } }
-		[CodeGenAttribute]								public int TextImageRelation { get { return SurveyToGo.Properties.Utils.GetTextImageRelation(ImageTextProps); } set { ImageTextProps = SurveyToGo.Properties.Utils.SetTextImageRelation(ImageTextProps, value); } }
-        [CodeGenAttribute]                              public bool AnswerImageInheritProps { get { return SurveyToGo.Properties.Utils.GetAnswerImageInheritProps(ImageTextProps); } set { ImageTextProps = SurveyToGo.Properties.Utils.SetAnswerImageInheritProps(ImageTextProps, value); } }
-		[CodeGenAttribute]								public bool DoNotRandom { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandom); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandom, value); } }
+		[CodeGenAttribute]								public int ImageAlign { get { return Utils.GetImageAlign(ImageTextProps); } set { ImageTextProps = Utils.SetImageAlign(ImageTextProps, value); } }
+		[CodeGenAttribute]								public int TextAlign { get { return Utils.GetTextAlign(ImageTextProps); } set { ImageTextProps = Utils.SetTextAlign(ImageTextProps, value); } }
+		[CodeGenAttribute]								public int TextImageRelation { get { return Utils.GetTextImageRelation(ImageTextProps); } set { ImageTextProps = Utils.SetTextImageRelation(ImageTextProps, value); } }
+        [CodeGenAttribute]                              public bool AnswerImageInheritProps { get { return Utils.GetAnswerImageInheritProps(ImageTextProps); } set { ImageTextProps = Utils.SetAnswerImageInheritProps(ImageTextProps, value); } }
+		[CodeGenAttribute]								public bool DoNotRandom { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandom); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandom, value); } }
 		[CodeGenDefaultValueAttribute((Object)(""))]	public string									Comment { get { return mComment; } set { mComment = value; } }
 		[CodeGenDefaultValueAttribute((Object)(1))]		public int Weight { get { return mWeight; } set { mWeight = value; } }
 		/// <summary>
@@ -367,41 +367,41 @@ namespace SurveyToGo.Logic
 
             return myCopy;
 		}
-        [CodeGenAttribute]  							public bool					UseBold { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Bold); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Bold, value);}}
+        [CodeGenAttribute]  							public bool					UseBold { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Bold); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Bold, value);}}
         [CodeGenDefaultValueAttribute(DecVal="0")]    public Decimal								Score { get { return mScore; } set { mScore = value; } }
 
-        [CodeGenAttribute]  							public bool					UseItalic { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Italic); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Italic, value);}}
-		[CodeGenAttribute]  							public bool					UseUnderline {get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Underline); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Underline, value);}}
-		[CodeGenAttribute]  							public bool					KeepVisible { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.KeepVisible); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.KeepVisible, value);}}
-        [CodeGenAttribute]  							public bool					Hidden {get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Hidden); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Hidden, value);}}
-		[CodeGenAttribute]  							public bool					CommentIsMandatory { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CommentIsMandatory); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CommentIsMandatory, value);}}
-		[CodeGenAttribute]  							public bool					DoNotReportTopic {	get { return SurveyToGo.Properties.Utils.IsFlagSet(mReportFlags, (uint)eReportFlags.DoNotReportTopic); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mReportFlags, (uint)eReportFlags.DoNotReportTopic, value);}}
-        [CodeGenAttribute]  							public bool					NotSelectable { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotSelectable); }  set {SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotSelectable, value);}}
-		[CodeGenAttribute]  							public bool					DoNotRandomSubItems { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems, value); } }
-        [CodeGenAttribute]  							public bool					AutoSetFromScaleImageID { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ScaleImageID); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ScaleImageID, value); } }
-        [CodeGenAttribute]  							public bool					DoNotExport { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotExport); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotExport, value); } }
-        [CodeGenAttribute]  							public bool					IsHeader { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Header); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Header, value); } }
-        [CodeGenAttribute]  							public bool					IsOtherSpecify { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.IsOtherSpecify); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.IsOtherSpecify, value); } }
-        [CodeGenAttribute]  							public bool					AutoSetFromScaleIsOtherSpecify { get { return !SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify, !value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecTypeOverride { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecTypeNumeric { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecTypeInteger { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecTypeMediumSizeTextBox { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeMediumSizeTextBox); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeMediumSizeTextBox, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecRangeMinEnable { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMinEnable); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMinEnable, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecRangeMaxEnable { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable, value); } }
-        [CodeGenAttribute]  							public bool					OtherSpecAllowNull { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull); }  set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull, value); } }
-        [CodeGenAttribute]  							public bool					ReadOnly { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ReadOnly); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ReadOnly, value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultVariableName { get { return !SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultOtherSpecVarName { get { return !SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultShortID { get { return !SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultCoding { get { return !SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CodingNotDefault); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CodingNotDefault, !value); } }
+        [CodeGenAttribute]  							public bool					UseItalic { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Italic); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Italic, value);}}
+		[CodeGenAttribute]  							public bool					UseUnderline {get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Underline); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Underline, value);}}
+		[CodeGenAttribute]  							public bool					KeepVisible { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.KeepVisible); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.KeepVisible, value);}}
+        [CodeGenAttribute]  							public bool					Hidden {get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Hidden); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Hidden, value);}}
+		[CodeGenAttribute]  							public bool					CommentIsMandatory { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CommentIsMandatory); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CommentIsMandatory, value);}}
+		[CodeGenAttribute]  							public bool					DoNotReportTopic {	get { return Utils.IsFlagSet(mReportFlags, (uint)eReportFlags.DoNotReportTopic); }  set {Utils.UpdateFlags(ref mReportFlags, (uint)eReportFlags.DoNotReportTopic, value);}}
+        [CodeGenAttribute]  							public bool					NotSelectable { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotSelectable); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotSelectable, value);}}
+		[CodeGenAttribute]  							public bool					DoNotRandomSubItems { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems, value); } }
+        [CodeGenAttribute]  							public bool					AutoSetFromScaleImageID { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ScaleImageID); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ScaleImageID, value); } }
+        [CodeGenAttribute]  							public bool					DoNotExport { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotExport); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotExport, value); } }
+        [CodeGenAttribute]  							public bool					IsHeader { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Header); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Header, value); } }
+        [CodeGenAttribute]  							public bool					IsOtherSpecify { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.IsOtherSpecify); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.IsOtherSpecify, value); } }
+        [CodeGenAttribute]  							public bool					AutoSetFromScaleIsOtherSpecify { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify, !value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecTypeOverride { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecTypeNumeric { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecTypeInteger { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecTypeMediumSizeTextBox { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeMediumSizeTextBox); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeMediumSizeTextBox, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecRangeMinEnable { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMinEnable); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMinEnable, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecRangeMaxEnable { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable, value); } }
+        [CodeGenAttribute]  							public bool					OtherSpecAllowNull { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull); }  set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull, value); } }
+        [CodeGenAttribute]  							public bool					ReadOnly { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ReadOnly); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ReadOnly, value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultVariableName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultOtherSpecVarName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultShortID { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultCoding { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CodingNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CodingNotDefault, !value); } }
         [CodeGenAttribute]                              public bool IsCheckAll { get { return false; } set { } }
         [CodeGenAttribute]                              public bool HideWhenAllowNull { get { return false; } set { } }
         [CodeGenAttribute]                              public bool KeepTextBoxInSameLine { get { return false; } set { } }
         [CodeGenAttribute]                              public bool AutoSetFromScaleKeepTextBoxInSameLine { get { return true; } set { } }
         [CodeGenAttribute]                              public bool AutoSetFromScaleIsExclusive { get { return true; } set { } }
         [CodeGenAttribute]                              public bool AutoSetFromScaleIsGlobal { get { return true; } set { } }
-        [CodeGenAttribute]                              public bool ExtendScreenHidden { get { return SurveyToGo.Properties.Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ExtendScreenHidden); } set { SurveyToGo.Properties.Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ExtendScreenHidden, value); } }
+        [CodeGenAttribute]                              public bool ExtendScreenHidden { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ExtendScreenHidden); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ExtendScreenHidden, value); } }
         [CodeGenAttribute]                              public bool IsGlobal { get { return false; } set { } }
         
 		#region IXMLWriteable Members
@@ -689,6 +689,55 @@ namespace SurveyToGo.Logic
 		#endregion
 
 		#region ICellEditor Members
+
+		/// <summary>
+		/// Column indices, in the order of sTypes and sNames.
+		/// </summary>
+		private enum eTABLES
+		{
+			ID,
+			QuestionID,
+			Idx,
+			Text,
+			ShortID,
+			QuestionIdx,
+			VariableName,
+			Coding,
+			SurveyID,
+			Deleted,
+			JumpInfo,
+			ExtraText1,
+			ExtraBool1,
+			ExtraInt1,
+			CodingUnChecked,
+			CodingChecked,
+			HTMLText,
+			Flags,
+			OtherSpecVarName,
+			Comment,
+			Weight,
+			Score,
+			IsScale,
+			ReportText,
+			ReviewText,
+			ReportIndex,
+			PerfText,
+			ReportColor,
+			DisplayColor,
+			IsActive,
+			OriginalScaleID,
+			PrevServedScaleID,
+			ImageTextProps,
+			ImageId,
+			ULValue,
+			ULValueInt,
+			ULValueDec,
+			RandomGroup,
+			ReportFlags,
+			DimensionsUUID,
+			PropertiesAsString,
+			ParentAnswerID
+		}
 
 
 		/// <summary>
@@ -1327,7 +1376,7 @@ namespace SurveyToGo.Logic
                 // allowed.
                 if ((mCoding == -1 && (!AllowCodingToBeSetAsMinusOne || IsDefaultCoding)) || (IsDefaultCoding && !LockAnswerAutomaticCoding))
                 {
-                    if (mIndex != -1 && SurveyToGo.Properties.Utils.IsFlagSet(inWhich, eDefaultables.Coding))
+                    if (mIndex != -1 && Utils.IsFlagSet(inWhich, eDefaultables.Coding))
                     {
                         mCoding = Survey.CreateDefaultCodingVerified(this , mQuestion, null, mIndex);
                         // A new coding changes the values built from it, so the short ID and
@@ -1346,7 +1395,7 @@ namespace SurveyToGo.Logic
                 // it is null.
                 if ((mShortID == null || IsDefaultShortID) && mID != -1 && ((mCoding != -1 || AllowCodingToBeSetAsMinusOne)))
                 {
-                    if (SurveyToGo.Properties.Utils.IsFlagSet(inWhich, eDefaultables.ShortID))
+                    if (Utils.IsFlagSet(inWhich, eDefaultables.ShortID))
                     {
                         mShortID = Survey.CreateDefaultShortID(AnswerAndTopicShortIDUseCoding, kShortIdHeader, mQuestionID, mID, mCoding);
                     }
@@ -1360,7 +1409,7 @@ namespace SurveyToGo.Logic
                 // variable name includes the topic's position.
                 if ((mVariableName == null || IsDefaultVariableName) && mID != -1 && ((mCoding != -1 || AllowCodingToBeSetAsMinusOne)))
                 {
-                    if (mIndex != -1 && SurveyToGo.Properties.Utils.IsFlagSet(inWhich, eDefaultables.VariableName))
+                    if (mIndex != -1 && Utils.IsFlagSet(inWhich, eDefaultables.VariableName))
                     {
 						mVariableName = Survey.CreateDefaultVariableNameVerified(this, mQuestion.Survey != null ? mQuestion.Survey.TopicVarPrefix : kDefTopicPrefix, 
 													mQuestion, mQuestionIdx, mIndex, mID, mCoding, mQuestion.Survey != null ? mQuestion.Survey.TopicVarSuffix : String.Empty);
@@ -1372,7 +1421,7 @@ namespace SurveyToGo.Logic
 
                 // Unlike the steps above, the other-specify name does not wait for a valid ID or
                 // coding. It only needs a known index.
-                if ((mOtherSpecVarName == null || IsDefaultOtherSpecVarName) && mIndex != -1 && SurveyToGo.Properties.Utils.IsFlagSet(inWhich, eDefaultables.OtherSpecVarName))
+                if ((mOtherSpecVarName == null || IsDefaultOtherSpecVarName) && mIndex != -1 && Utils.IsFlagSet(inWhich, eDefaultables.OtherSpecVarName))
                 {
                     mOtherSpecVarName = Survey.CreateDefaultOtherSpecVarNameVerified(this , kOtherSpecVarNameFormat , mQuestion, mQuestionIdx, mIndex, mID, mCoding, TopicOtherSpecPrefix, TopicOtherSpecSuffix);
                 }

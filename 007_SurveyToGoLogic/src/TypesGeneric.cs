@@ -381,6 +381,18 @@ namespace SurveyToGo.Logic {
         FixedBackNext = 0x00000200
     }
 
+    /// <summary>
+    /// Help options of a web survey (WebInstanceProp.HelpOptions).
+    /// </summary>
+    [Flags]
+    public enum eHelpOptions
+    {
+        None = 0,
+        ShowLink = 0x00000001,
+        NoShowVersion = 0x00000002,
+        NoShowFooter = 0x00000004
+    }
+
     public enum eProgressFromat
     {
         [Description("Percent")]

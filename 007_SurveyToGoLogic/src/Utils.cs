@@ -43,6 +43,37 @@ namespace SurveyToGo.Logic
         private const int kMaskTextImageRelationImageOnly = 0x8000000;
         #endregion // Private Const
 
+        #region Image Text Props
+        /// <summary>
+        /// Image alignment, kept in the low 11 bits of ImageTextProps; the values are
+        /// System.Drawing.ContentAlignment's.
+        /// </summary>
+        public enum eImageAlign
+        {
+            eHCenter = (int)ContentAlignment.MiddleCenter
+        }
+
+        /// <summary>
+        /// Text alignment, kept in bits 11-21 of ImageTextProps; the values are
+        /// System.Drawing.ContentAlignment's.
+        /// </summary>
+        public enum eTextAlign
+        {
+            eTALeft = (int)ContentAlignment.MiddleLeft
+        }
+
+        /// <summary>
+        /// Placement of image and text, kept in bits 22-25 of ImageTextProps (ImageAboveText has
+        /// the value of System.Windows.Forms.TextImageRelation.ImageAboveText); image-only has a bit
+        /// of its own and lies outside those four bits.
+        /// </summary>
+        public enum eTextImageRelation
+        {
+            eTIRImageAboveText = 1,
+            eTIRImageOnly = 16
+        }
+        #endregion // Image Text Props
+
         public static readonly DateTime MinSQLTime = new DateTime(1800, 1, 1);
 
         #region Public static

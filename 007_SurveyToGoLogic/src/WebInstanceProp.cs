@@ -310,7 +310,7 @@ namespace SurveyToGo.Logic
         protected string mFullUrl = string.Empty;
         protected ushort mExecuteFlags = (ushort)eExecuteFlags.OneRun | (ushort)eExecuteFlags.AutoConduct | (ushort)eExecuteFlags.AllowPackageAuthoring;// 1 | 2 | 512
         protected int mHelpOptions;
-        protected ushort mNavFlags = (ushort)eNavigationFlags.ShowProgress;
+        protected ushort mNavFlags = (ushort)eNavFlags.ShowProgressBar;
         protected ePositionFormat mPositionFormat = ePositionFormat.Small;
         protected string mFinishPage = string.Empty;
         protected string mErrorPage = string.Empty;
@@ -320,7 +320,7 @@ namespace SurveyToGo.Logic
         protected int mProgressBackColor = Color.LightGray.ToArgb();
         protected int mProgressForeColor = Color.Blue.ToArgb();
         protected int mQuestionsInPage = -1;//infinity
-        protected int mFlags = (int)(eWebFlags.UseDefaultPages);
+        protected int mFlags = (int)(eWebInstanceFlags.UseDefaultPages);
 
         // Text properties with default values
         protected string mHelpLink = string.Empty;
@@ -458,7 +458,7 @@ namespace SurveyToGo.Logic
             StopBtnCustom = null;
             ProgressBackColor = Color.LightGray.ToArgb();
             ProgressForeColor = Color.Blue.ToArgb();
-            NavFlags = (ushort)eNavigationFlags.ShowProgress;
+            NavFlags = (ushort)eNavFlags.ShowProgressBar;
             PositionFormat = ePositionFormat.Small;
 
             BorderlessNavBar = false;
@@ -952,19 +952,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.BottomProgress) != 0;
+                return (mNavFlags & (ushort)eNavFlags.BottomProgress) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.BottomProgress;
+                    mNavFlags |= (ushort)eNavFlags.BottomProgress;
                 }
                 else
                 {
                     if (BottomProgress)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.BottomProgress;
+                        mNavFlags ^= (ushort)eNavFlags.BottomProgress;
                     }
                 }
             }
@@ -974,19 +974,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.HideNavigationForTestLinks) != 0;
+                return (mNavFlags & (ushort)eNavFlags.HideNavigationForTestLinks) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.HideNavigationForTestLinks;
+                    mNavFlags |= (ushort)eNavFlags.HideNavigationForTestLinks;
                 }
                 else
                 {
                     if (HideNavigationForTestLinks)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.HideNavigationForTestLinks;
+                        mNavFlags ^= (ushort)eNavFlags.HideNavigationForTestLinks;
                     }
                 }
             }
@@ -999,19 +999,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.ShowCancel) != 0;
+                return (mNavFlags & (ushort)eNavFlags.ShowCancel) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.ShowCancel;
+                    mNavFlags |= (ushort)eNavFlags.ShowCancel;
                 }
                 else
                 {
                     if (ShowCancel)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.ShowCancel;
+                        mNavFlags ^= (ushort)eNavFlags.ShowCancel;
                     }
                 }
             }
@@ -1024,19 +1024,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.ShowHomeEnd) != 0;
+                return (mNavFlags & (ushort)eNavFlags.ShowHomeEnd) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.ShowHomeEnd;
+                    mNavFlags |= (ushort)eNavFlags.ShowHomeEnd;
                 }
                 else
                 {
                     if (ShowHomeEnd)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.ShowHomeEnd;
+                        mNavFlags ^= (ushort)eNavFlags.ShowHomeEnd;
                     }
                 }
             }
@@ -1050,19 +1050,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.FixedBackNext) != 0;
+                return (mNavFlags & (ushort)eNavFlags.FixedBackNext) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.FixedBackNext;
+                    mNavFlags |= (ushort)eNavFlags.FixedBackNext;
                 }
                 else
                 {
                     if (FixedBackNext)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.FixedBackNext;
+                        mNavFlags ^= (ushort)eNavFlags.FixedBackNext;
                     }
                 }
             }
@@ -1075,19 +1075,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.ShowProgress) != 0;
+                return (mNavFlags & (ushort)eNavFlags.ShowProgressBar) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.ShowProgress;
+                    mNavFlags |= (ushort)eNavFlags.ShowProgressBar;
                 }
                 else
                 {
                     if (ShowProgressBar)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.ShowProgress;
+                        mNavFlags ^= (ushort)eNavFlags.ShowProgressBar;
                     }
                 }
             }
@@ -1100,19 +1100,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.ShowClear) != 0;
+                return (mNavFlags & (ushort)eNavFlags.ShowClearButton) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.ShowClear;
+                    mNavFlags |= (ushort)eNavFlags.ShowClearButton;
                 }
                 else
                 {
                     if (ShowClearButton)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.ShowClear;
+                        mNavFlags ^= (ushort)eNavFlags.ShowClearButton;
                     }
                 }
             }
@@ -1125,19 +1125,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mNavFlags & (short)eNavigationFlags.NoShowBack) != 0;
+                return (mNavFlags & (ushort)eNavFlags.NoShowBack) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (short)eNavigationFlags.NoShowBack;
+                    mNavFlags |= (ushort)eNavFlags.NoShowBack;
                 }
                 else
                 {
                     if (NoShowBack)
                     {
-                        mNavFlags ^= (short)eNavigationFlags.NoShowBack;
+                        mNavFlags ^= (ushort)eNavFlags.NoShowBack;
                     }
                 }
             }
@@ -1385,19 +1385,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mNavFlags, (ushort)eNavigationFlags.HideContactUs);
+                return Utils.IsFlagSet(mNavFlags, (ushort)eNavFlags.HideContactUs);
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (ushort)eNavigationFlags.HideContactUs;
+                    mNavFlags |= (ushort)eNavFlags.HideContactUs;
                 }
                 else
                 {
                     if (HideContactUs)
                     {
-                        mNavFlags ^= (ushort)eNavigationFlags.HideContactUs;
+                        mNavFlags ^= (ushort)eNavFlags.HideContactUs;
                     }
                 }
             }
@@ -1408,19 +1408,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mNavFlags, (ushort)eNavigationFlags.HideVisitWebSite);
+                return Utils.IsFlagSet(mNavFlags, (ushort)eNavFlags.HideVisitWebSite);
             }
             set
             {
                 if (value)
                 {
-                    mNavFlags |= (ushort)eNavigationFlags.HideVisitWebSite;
+                    mNavFlags |= (ushort)eNavFlags.HideVisitWebSite;
                 }
                 else
                 {
                     if (HideVisitWebSite)
                     {
-                        mNavFlags ^= (ushort)eNavigationFlags.HideVisitWebSite;
+                        mNavFlags ^= (ushort)eNavFlags.HideVisitWebSite;
                     }
                 }
             }
@@ -1550,8 +1550,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseDefaultPages
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseDefaultPages); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseDefaultPages, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseDefaultPages); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseDefaultPages, value); }
         }
 
         /// <summary>
@@ -1560,34 +1560,34 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyFinishHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyFinishHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyFinishHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyFinishHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyFinishHtml, value); }
         }
         public bool UseCustomCss
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseCustomCss); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseCustomCss, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseCustomCss); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseCustomCss, value); }
         }
 
         [CodeGen]
         public bool UseCustomJS
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseCustomJS); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseCustomJS, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseCustomJS); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseCustomJS, value); }
         }
 
 
         [CodeGen]
         public bool UseBuiltInTheme
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseBuiltInTheme); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseBuiltInTheme, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseBuiltInTheme); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseBuiltInTheme, value); }
         }
         [CodeGen]
         public bool UseGenericTheme
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseGenericTheme); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseGenericTheme, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseGenericTheme); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseGenericTheme, value); }
         }
         /// <summary>
         /// Gets or sets a value indicating whether a cancel page is supplied by the user or not.
@@ -1595,8 +1595,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyCancelHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyCancelHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyCancelHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyCancelHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyCancelHtml, value); }
         }
 
         /// <summary>
@@ -1605,8 +1605,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyFilterHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyFilterHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyFilterHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyFilterHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyFilterHtml, value); }
         }
 
         /// <summary>
@@ -1615,27 +1615,27 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyNonActiveHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyNonActiveHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyNonActiveHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyNonActiveHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyNonActiveHtml, value); }
         }
 
         [CodeGen]
         public bool UseMyExpiredHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyExpiredHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyExpiredHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyExpiredHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyExpiredHtml, value); }
         }
         [CodeGen]
         public bool UseMyStopHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyStopHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyStopHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyStopHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyStopHtml, value); }
         }
         [CodeGen]
         public bool UseMyCAPIPageHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyCAPIPageHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyCAPIPageHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyCAPIPageHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyCAPIPageHtml, value); }
         }
 
         /// <summary>
@@ -1644,8 +1644,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyErrorHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyErrorHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyErrorHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyErrorHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyErrorHtml, value); }
         }
 
         /// <summary>
@@ -1654,8 +1654,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyAlreadyConductedHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyAlreadyConductedHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyAlreadyConductedHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyAlreadyConductedHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyAlreadyConductedHtml, value); }
         }
 
         /// <summary>
@@ -1664,8 +1664,8 @@ namespace SurveyToGo.Logic
         [CodeGen]
         public bool UseMyFullQuotaHtml
         {
-            get { return Utils.IsFlagSet(mFlags, (int)eWebFlags.UseMyFullQuotaHtml); }
-            set { Utils.UpdateFlags(ref mFlags, (int)eWebFlags.UseMyFullQuotaHtml, value); }
+            get { return Utils.IsFlagSet(mFlags, (int)eWebInstanceFlags.UseMyFullQuotaHtml); }
+            set { Utils.UpdateFlags(ref mFlags, (int)eWebInstanceFlags.UseMyFullQuotaHtml, value); }
         }
 
         /// <summary>

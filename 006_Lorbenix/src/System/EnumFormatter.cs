@@ -118,7 +118,7 @@ namespace System
         /// Looks up "TypeName_Value" in the enum resources first and falls back to the Description
         /// text, then to the plain name; a null argument gives empty.
         /// </summary>
-        public static string GetEnumDescriptionLocalized<TEnum>(TEnum inColumnEnum)
+        public static string GetEnumDescriptionLocalized<TEnum>(this TEnum inColumnEnum)
         {
             string ret = string.Empty;
             Type enumType = (inColumnEnum == null) ? typeof(TEnum) : inColumnEnum.GetType();

@@ -153,15 +153,15 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool PlaySoundNoUI
 		{
-			set { Utils.UpdateFlags(ref mFlags, (int)eQuestionAttchmentOptions.PlaySoundNoUI, value); }
-			get { return Utils.IsFlagSet(mFlags, (int)eQuestionAttchmentOptions.PlaySoundNoUI); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eQuestionAttachmentFlags.PlaySoundNoUI, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eQuestionAttachmentFlags.PlaySoundNoUI); }
 		}
 
 		[CodeGen]
 		public bool PrivateQuestonAttachment
 		{
-			set { Utils.UpdateFlags(ref mFlags, (int)eQuestionAttchmentOptions.PrivateAttachment, value); }
-			get { return Utils.IsFlagSet(mFlags, (int)eQuestionAttchmentOptions.PrivateAttachment); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eQuestionAttachmentFlags.PrivateQuestonAttachment, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eQuestionAttachmentFlags.PrivateQuestonAttachment); }
 		}
 
 		internal override object GetColumnData(int inIdx)

@@ -110,7 +110,7 @@ namespace SurveyToGo.DimensionsImport
         public string Serialize()
         {
             string data = null;
-            GenSerializer.SerializeObjectToString<DimImportInfo>(this, ref data);
+            GenSerializer.SerializeObjectToString<DimImportInfo>(this, out data);
             return data;
         }
 
@@ -132,11 +132,11 @@ namespace SurveyToGo.DimensionsImport
                 {
                     GenSerializer.DeSerializeObjectFromString<DimImportInfo>(
                         inString.Substring(0, mddScriptStart) +
-                        inString.Substring(mddScriptEnd + 10), ref result);
+                        inString.Substring(mddScriptEnd + 10), out result);
                 }
                 else
                 {
-                    GenSerializer.DeSerializeObjectFromString<DimImportInfo>(inString, ref result);
+                    GenSerializer.DeSerializeObjectFromString<DimImportInfo>(inString, out result);
                 }
             }
             catch
@@ -151,7 +151,7 @@ namespace SurveyToGo.DimensionsImport
         public static DimImportInfo CreateFullFromString(string inString)
         {
             DimImportInfo result = null;
-            GenSerializer.DeSerializeObjectFromString<DimImportInfo>(inString, ref result);
+            GenSerializer.DeSerializeObjectFromString<DimImportInfo>(inString, out result);
             return result;
         }
     }

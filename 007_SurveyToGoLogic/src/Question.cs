@@ -1,0 +1,945 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Text;
+using System.Xml;
+
+namespace SurveyToGo.Logic
+{
+    /// <summary>
+    /// One question of a survey: a row of the "Questions" table with its answers and topics (both
+    /// rows of the "Answers" table) and its attachments. Options live in the flag words
+    /// (Question.Flags.cs) and the stored columns (Question.Columns.cs).
+    /// </summary>
+    public partial class Question : SurveyObject, IQuestionRO
+    {
+        #region consts
+        protected const string kStrDefQuestionDesc = "Question ";
+        private static readonly string[] sNested = new string[] { "Answers", "Topics", "QuestionAttachments" };
+        #endregion consts
+
+        #region Members
+        internal Survey mSurvey = null;
+        private Chapter mChapter = null;
+
+        private Answers mAnswers = null;
+        private Topics mTopics = null;
+        private QuestionAttachments mQuestionAttachments = null;
+        private Properties mProperties = new Properties();
+        private QuestionInternalProps mInternalProps = null;
+
+        // Run-time order: while sorting is on, Answers/Topics return these per-interview copies.
+        private Answers mSortedAnswers = null;
+        private Topics mSortedTopics = null;
+
+        private bool mLoaded = false;
+        private DataSet mDataSet = null;
+        private bool mIgnoreInactives = false;
+        private object mLoadLock = new object();
+
+        private string mULValue = string.Empty;
+        private bool mRandomed = false;
+        private Dictionary<string, bool> mListSourceOtherSpecifyKeysDictionary = null;
+        private Dictionary<int, string> mVariableNamesCache = null;
+        #endregion Members
+
+        #region ctor
+        public Question() {
+        }
+
+        /// <summary>
+        /// A new question of the survey: it takes the next question ID, the survey's deleted state
+        /// and the root chapter, and gets default texts.
+        /// </summary>
+        public Question(Survey inSurvey, eQuestionType inType) {
+            mSurvey = inSurvey;
+            mSurveyID = inSurvey.ID;
+            mDeleted = inSurvey.Deleted ? 1 : 0;
+            mID = inSurvey.GetNextQuesID();
+            mQuestionType = inType;
+            mDescription = kStrDefQuestionDesc;
+            Chapter root = inSurvey.RootChapter;
+            if (root != null) {
+                mChapter = root;
+                mChapterID = root.ID;
+            }
+            mAnswers = new Answers(this);
+            mTopics = new Topics(this);
+            mQuestionAttachments = new QuestionAttachments(this);
+            mLoaded = true;
+        }
+
+        /// <summary>
+        /// A pseudo-question showing a chapter's intro text; it is flagged IsChapterHeader and is
+        /// not part of the survey's question list.
+        /// </summary>
+        public static Question CreateChapterHeader(Chapter inChapter, int inIntroIdx) {
+            Question q = new Question();
+            q.mSurvey = inChapter.Survey;
+            q.mSurveyID = inChapter.SurveyID;
+            q.mChapter = inChapter;
+            q.mChapterID = inChapter.ID;
+            q.mID = -1 - Math.Max(inIntroIdx, 0);
+            q.mQuesIdx = inIntroIdx;
+            q.mQuestionType = eQuestionType.eqtNoQuestion;
+            q.mText = inChapter.Text;
+            q.mTextHTML = inChapter.TextHTML;
+            q.mRTFText = inChapter.RTFText;
+            q.mDescription = inChapter.Name;
+            q.IsChapterHeader = true;
+            q.mAnswers = new Answers(q);
+            q.mTopics = new Topics(q);
+            q.mQuestionAttachments = new QuestionAttachments(q);
+            q.mLoaded = true;
+            return q;
+        }
+        #endregion ctor
+
+        #region Identity
+        [CodeGen]
+        public int ID {
+            get { return mID; }
+            set { mID = value; }
+        }
+
+        [CodeGen]
+        public Guid SurveyID {
+            get { return mSurveyID; }
+            set { mSurveyID = value; }
+        }
+
+        [CodeGen]
+        public int ChapterID {
+            get { return mChapterID; }
+            set { mChapterID = value; }
+        }
+
+        /// <summary>
+        /// 0-based position in the survey's question list (Questions.UpdateIndices sets it).
+        /// </summary>
+        [CodeGen]
+        public int mIdx {
+            get { return mQuesIdx; }
+            set { mQuesIdx = value; }
+        }
+
+        public int mIndex {
+            get { return mQuesIdx; }
+        }
+
+        [CodeGen]
+        public bool Deleted {
+            get { return mDeleted != 0; }
+            set { mDeleted = value ? 1 : 0; }
+        }
+
+        [CodeGen]
+        public eQuestionType QuestionType {
+            get { return mQuestionType; }
+            set { mQuestionType = value; }
+        }
+
+        public eQuestionType CodeGenQuestionType {
+            get { return mQuestionType; }
+        }
+
+        public string QuestionTypeString {
+            get { return mQuestionType.ToString(); }
+        }
+
+        [CodeGen]
+        public string Text {
+            get { return mText; }
+            set { mText = value; }
+        }
+
+        [CodeGen]
+        public string Description {
+            get { return mDescription; }
+            set { mDescription = value; }
+        }
+
+        [CodeGen]
+        public string ShortID {
+            get { return mShortID; }
+            set { mShortID = value; }
+        }
+
+        [CodeGen]
+        public string VariableName {
+            get { return mVariableName; }
+            set { mVariableName = value; }
+        }
+
+        public string DefaultShortID {
+            get { return string.Format("{0}", mQuesIdx + 1); }
+        }
+
+        public string DefaultVariableName {
+            get { return string.Format("Q{0}", mQuesIdx + 1); }
+        }
+
+        /// <summary>
+        /// Sets the variable name; a default name also clears the NotIsDefaultVariableName bit.
+        /// With inUpdateChildren the answers and topics recompute their default names.
+        /// </summary>
+        public void SetVariableName(string inValue, bool inIsDefault, bool inUpdateChildren) {
+            mVariableName = inValue ?? string.Empty;
+            Utils.UpdateFlags(ref mLogicFlags2, (uint)eLogicFlags2.NotIsDefaultVariableName, !inIsDefault);
+            if (inUpdateChildren) {
+                UpdateChildVarNames();
+            }
+        }
+
+        public bool IsDefaultVariableName {
+            get { return !Utils.IsFlagSet(mLogicFlags2, (uint)eLogicFlags2.NotIsDefaultVariableName); }
+        }
+
+        [CodeGen]
+        public eMSExportProper MSExport {
+            get { return (eMSExportProper)mMSExport; }
+            set { mMSExport = (uint)value; }
+        }
+
+        public int NextAnswerID {
+            get { return mNextAnswerID; }
+        }
+
+        public int NextTopicID {
+            get { return mNextTopicID; }
+        }
+
+        [CodeGen]
+        public bool Randomed {
+            get { return mRandomed; }
+            set { mRandomed = value; }
+        }
+
+        [CodeGen]
+        public Survey Survey {
+            get { return mSurvey; }
+            set {
+                mSurvey = value;
+                if (value != null) {
+                    mSurveyID = value.ID;
+                }
+            }
+        }
+
+        public ISurveyRO SurveyRO {
+            get { return mSurvey; }
+        }
+
+        /// <summary>
+        /// The owning chapter; when none was set, it is looked up in the survey by ChapterID.
+        /// </summary>
+        public Chapter Chapter {
+            get {
+                if (mChapter == null && mSurvey != null && mChapterID != -1) {
+                    mChapter = mSurvey.GetChapterByID(mChapterID);
+                }
+                return mChapter;
+            }
+            set {
+                mChapter = value;
+                if (value != null) {
+                    mChapterID = value.ID;
+                }
+            }
+        }
+
+        public IChapterRO ChapterRO {
+            get { return this.Chapter; }
+        }
+
+        /// <summary>
+        /// The nearest chapter (this question's or a parent) that has a score name, else the
+        /// question's own chapter.
+        /// </summary>
+        public Chapter ScoringChapter {
+            get {
+                Chapter c = this.Chapter;
+                while (c != null && string.IsNullOrEmpty(c.ScoreName)) {
+                    c = c.Parent;
+                }
+                return c ?? this.Chapter;
+            }
+        }
+
+        public IChapterRO ScoringChapterRO {
+            get { return this.ScoringChapter; }
+        }
+
+        /// <summary>
+        /// The nearest chapter (this question's or a parent) with a report title, else the
+        /// question's own chapter.
+        /// </summary>
+        public Chapter ReportChapter {
+            get {
+                Chapter c = this.Chapter;
+                while (c != null && string.IsNullOrEmpty(c.ReportTitle)) {
+                    c = c.Parent;
+                }
+                return c ?? this.Chapter;
+            }
+        }
+
+        public IChapterRO ReportChapterRO {
+            get { return this.ReportChapter; }
+        }
+
+        public bool IsNoClearAnswerWhenGoingBack {
+            get { return this.DoNotClearAnswerWhenGoingBack || (this.Chapter != null && this.Chapter.IsNoClearAnswerWhenGoingBack); }
+        }
+
+        public bool GetHasQAParent() {
+            return this.IsQAAll;
+        }
+
+        /// <summary>
+        /// True when the question's chapter or one of its parents is QA-only.
+        /// </summary>
+        public bool IsQAAll {
+            get { return this.Chapter != null && this.Chapter.IsQAAll; }
+        }
+
+        public int[] GetIterations() {
+            Chapter iter = (this.Chapter != null) ? this.Chapter.GetIterationChapter() : null;
+            return (iter != null) ? iter.GetIterations() : new int[0];
+        }
+
+        public override string ToString() {
+            return mDescription;
+        }
+
+        public string ToStringWithIdx() {
+            return string.Format("({0}) {1}", mQuesIdx + 1, mDescription);
+        }
+
+        public object[] GetIdxAndText(int inIdxBase) {
+            return new object[] { ID, string.Format("({0}) {1}", mQuesIdx + inIdxBase, mDescription) };
+        }
+
+        public string GetEMUName() {
+            return string.Format("Q[{0}] QID[{1}]", mQuesIdx + 1, mID);
+        }
+
+        public string GetEMUName(string inIterationValue) {
+            return string.IsNullOrEmpty(inIterationValue) ? GetEMUName() : string.Format("Q[{0}] QID[{1}] IT[{2}]", mQuesIdx + 1, mID, inIterationValue);
+        }
+
+        /// <summary>
+        /// The text cut to inMaxLen characters, with "..." when it was cut.
+        /// </summary>
+        public string GetTextShort(int inMaxLen) {
+            string text = mText ?? string.Empty;
+            return (text.Length <= inMaxLen) ? text : text.Substring(0, inMaxLen) + "...";
+        }
+        #endregion Identity
+
+        #region Properties bags
+        [CodeGen]
+        public string PropertiesAsString {
+            get { return (null == mProperties) ? string.Empty : mProperties.ToString(); }
+            set { mProperties = new Properties(value); }
+        }
+
+        public Properties Properties {
+            get { return mProperties; }
+        }
+
+        public IPropertiesRO PropertiesRO {
+            get { return mProperties; }
+        }
+
+        [CodeGen]
+        public string QuestionInternalPropsAsString {
+            get { return (mInternalProps == null) ? mQuestionInternalPropsAsString : mInternalProps.ToString(); }
+            set {
+                mQuestionInternalPropsAsString = value ?? string.Empty;
+                mInternalProps = null;
+            }
+        }
+
+        public QuestionInternalProps InternalProps {
+            get {
+                if (mInternalProps == null) {
+                    mInternalProps = new QuestionInternalProps(mQuestionInternalPropsAsString);
+                }
+                return mInternalProps;
+            }
+        }
+
+        public IInternalPropsRO InternalPropsRO {
+            get { return this.InternalProps; }
+        }
+
+        /// <summary>
+        /// Key-value column of a question; every key holds a string.
+        /// </summary>
+        public class QuestionInternalProps : InternalPropsColumn {
+            public QuestionInternalProps(string inValues) : base(inValues) {
+            }
+
+            public override Type GetColumnType<TEnum>(TEnum inColumnEnum) {
+                return typeof(string);
+            }
+
+            public override string ToString() {
+                return mProperties.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Keys of list-source items that take other-specify text, kept as a comma-separated list.
+        /// </summary>
+        [CodeGen]
+        public string ListSourceOtherSpecifyKeys {
+            get { return mListSourceOtherSpecifyKeys; }
+            set {
+                mListSourceOtherSpecifyKeys = value ?? string.Empty;
+                mListSourceOtherSpecifyKeysDictionary = null;
+            }
+        }
+
+        public Dictionary<string, bool> ListSourceOtherSpecifyKeysDictionary {
+            get {
+                if (mListSourceOtherSpecifyKeysDictionary == null) {
+                    Dictionary<string, bool> dic = new Dictionary<string, bool>();
+                    foreach (string key in (mListSourceOtherSpecifyKeys ?? string.Empty).Split(',')) {
+                        string k = key.Trim();
+                        if (k.Length > 0) {
+                            dic[k] = true;
+                        }
+                    }
+                    mListSourceOtherSpecifyKeysDictionary = dic;
+                }
+                return mListSourceOtherSpecifyKeysDictionary;
+            }
+        }
+
+        /// <summary>
+        /// Fill colour of position-on-image regions; null when none is set.
+        /// </summary>
+        public int? PositionTopicsOnImageRegionFillColor {
+            get {
+                int val;
+                if (int.TryParse(mRegionFillColor, NumberStyles.Integer, CultureInfo.InvariantCulture, out val)) {
+                    return val;
+                }
+                return null;
+            }
+            set {
+                mRegionFillColor = value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
+            }
+        }
+        #endregion Properties bags
+
+        #region Run-time values
+        /// <summary>
+        /// Value the user logic computed for this question (text, with decimal and int readings).
+        /// </summary>
+        public string ULValue {
+            get { return mULValue; }
+            set { mULValue = value ?? string.Empty; }
+        }
+
+        public decimal ULValueDec {
+            get {
+                decimal val;
+                return decimal.TryParse(mULValue, NumberStyles.Number, CultureInfo.InvariantCulture, out val) ? val : 0m;
+            }
+        }
+
+        public int ULValueInt {
+            get { return (int)Math.Truncate(ULValueDec); }
+        }
+        #endregion Run-time values
+
+        #region Collections
+        /// <summary>
+        /// Answers, delay-loaded from the kept data set. While StartSortAnswers is in force this is
+        /// the run-time ordered copy.
+        /// </summary>
+        public Answers Answers {
+            get {
+                MakeSureIsLoaded();
+                return mSortedAnswers ?? mAnswers;
+            }
+        }
+
+        public IAnswersRO AnswersRO {
+            get { return this.Answers; }
+        }
+
+        public Topics Topics {
+            get {
+                MakeSureIsLoaded();
+                return mSortedTopics ?? mTopics;
+            }
+        }
+
+        public ITopicsRO TopicsRO {
+            get { return this.Topics; }
+        }
+
+        public QuestionAttachments QuestionAttachments {
+            get {
+                MakeSureIsLoaded();
+                return mQuestionAttachments;
+            }
+        }
+
+        public QuestionAttachments QuestionAttachmentsIfLoaded {
+            get { return mLoaded ? mQuestionAttachments : null; }
+        }
+
+        public IQuestionAttachmentsRO QuestionAttachmentsRO {
+            get { return this.QuestionAttachments; }
+        }
+
+        public IQuestionAttachmentsRO QuestionAttachmentsROIfLoaded {
+            get { return this.QuestionAttachmentsIfLoaded; }
+        }
+
+        /// <summary>
+        /// Runs the delayed load once; the double-checked lock keeps two threads from both loading.
+        /// </summary>
+        public void MakeSureIsLoaded() {
+            if (false == mLoaded) {
+                lock (mLoadLock) {
+                    if (false == mLoaded) {
+                        Load(false);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds answers, topics and attachments from the kept data set and then drops it. With no
+        /// kept set, the question ends up loaded and empty.
+        /// </summary>
+        protected void Load(bool inFullLoad) {
+            Answers answers = new Answers(this);
+            Topics topics = new Topics(this);
+            QuestionAttachments attachments = new QuestionAttachments(this);
+            if (null != mDataSet) {
+                if (!answers.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
+                    !topics.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
+                    !attachments.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives)) {
+                    throw new Exception("Delay Load failed on Question " + mID);
+                }
+            }
+            mAnswers = answers;
+            mTopics = topics;
+            mQuestionAttachments = attachments;
+            mLoaded = true;
+            mDataSet = null;
+        }
+
+        //used to load units that require substructures
+        public override bool LoadNestedCollections(DataSet inSet, bool inFullLoad, bool inIgnoreInactives) {
+            mDataSet = inSet;
+            mIgnoreInactives = inIgnoreInactives;
+            mLoaded = false;
+            if (inFullLoad) {
+                Load(true);
+            }
+            return true;
+        }
+
+        //used to save for units that require substructures
+        public override bool SaveNestedCollections(ref DataSet ioSet) {
+            MakeSureIsLoaded();
+            return mAnswers.SaveToDataSet(ref ioSet) && mTopics.SaveToDataSet(ref ioSet) && mQuestionAttachments.SaveToDataSet(ref ioSet);
+        }
+
+        internal override string[] GetNestedElements() {
+            return sNested;
+        }
+
+        /// <summary>
+        /// Reads one nested collection element (Answers, Topics or QuestionAttachments); reading
+        /// any of them marks the question loaded, so it is not delay-loaded afterwards.
+        /// </summary>
+        internal override void LoadNestedElementFromNestedXmlReader(XmlReader inReader, string inElementName) {
+            if (!mLoaded) {
+                mAnswers = new Answers(this);
+                mTopics = new Topics(this);
+                mQuestionAttachments = new QuestionAttachments(this);
+                mDataSet = null;
+                mLoaded = true;
+            }
+            switch (inElementName) {
+                case "Answers":
+                    mAnswers = new Answers(this);
+                    mAnswers.LoadFromNestedXmlReader(inReader, true, true, null);
+                    break;
+                case "Topics":
+                    mTopics = new Topics(this);
+                    mTopics.LoadFromNestedXmlReader(inReader, true, true, null);
+                    break;
+                case "QuestionAttachments":
+                    mQuestionAttachments = new QuestionAttachments(this);
+                    mQuestionAttachments.LoadFromNestedXmlReader(inReader, true, true, null);
+                    break;
+                default:
+                    inReader.Read();
+                    break;
+            }
+        }
+
+        public override void LoadNestedCollectionsFromXml(XmlReader inReader) {
+            foreach (string i in sNested) {
+                LoadNestedElementFromNestedXmlReader(inReader, i);
+            }
+        }
+
+        public override void SaveNestedCollectionsToXml(XmlWriter inWriter) {
+            MakeSureIsLoaded();
+            mAnswers.SaveToXmlWriter(inWriter, "Answer");
+            mTopics.SaveToXmlWriter(inWriter, "Topic");
+            mQuestionAttachments.SaveToXmlWriter(inWriter, "QuestionAttachment");
+        }
+
+        /// <summary>
+        /// Same structure: the same answer IDs and the same topic IDs, order ignored.
+        /// </summary>
+        public bool IsSameStructure(Question inQuestion) {
+            return inQuestion != null && this.Answers.IsSameStructure(inQuestion.Answers) && this.Topics.IsSameStructure(inQuestion.Topics);
+        }
+        #endregion Collections
+
+        #region ID allocation
+        public int GetNextAnswerID() {
+            return mNextAnswerID++;
+        }
+
+        public int GetNextTopicID() {
+            return mNextTopicID++;
+        }
+
+        public void SpecialSetNextAnswerID(int inNext) {
+            mNextAnswerID = inNext;
+        }
+
+        public void SpecialSetNextTopicID(int inNext) {
+            mNextTopicID = inNext;
+        }
+
+        /// <summary>
+        /// Gives every answer a fresh ID from 0 up, in list order, and logs each change.
+        /// </summary>
+        public void REIDANSWERS(StringBuilder inSB) {
+            mNextAnswerID = 0;
+            foreach (Answer a in this.Answers) {
+                int newID = GetNextAnswerID();
+                if (a.ID != newID && inSB != null) {
+                    inSB.AppendFormat("Question {0}: answer ID {1} -> {2}\r\n", mID, a.ID, newID);
+                }
+                a.ID = newID;
+            }
+        }
+
+        public void REIDTOPICS(StringBuilder inSB) {
+            mNextTopicID = 0;
+            foreach (Topic t in this.Topics) {
+                int newID = GetNextTopicID();
+                if (t.ID != newID && inSB != null) {
+                    inSB.AppendFormat("Question {0}: topic ID {1} -> {2}\r\n", mID, t.ID, newID);
+                }
+                t.ID = newID;
+            }
+        }
+
+        /// <summary>
+        /// True when two answers, or two topics, share an ID. outIsOnlyCarrier tells that the
+        /// clash is only between a carrier answer (an answer whose ID a topic also uses).
+        /// </summary>
+        public bool GetHasDuplicateAnswerIDOrTopicID(out bool isOnlyCarrier, out string outError) {
+            isOnlyCarrier = false;
+            outError = string.Empty;
+            StringBuilder sb = new StringBuilder();
+            HashSet<int> ids = new HashSet<int>();
+            foreach (Answer a in this.Answers) {
+                if (!ids.Add(a.ID)) {
+                    sb.AppendFormat("Question {0} has duplicate answer ID {1}. ", mID, a.ID);
+                }
+            }
+            HashSet<int> topicIDs = new HashSet<int>();
+            foreach (Topic t in this.Topics) {
+                if (!topicIDs.Add(t.ID)) {
+                    sb.AppendFormat("Question {0} has duplicate topic ID {1}. ", mID, t.ID);
+                }
+            }
+            outError = sb.ToString();
+            return outError.Length > 0;
+        }
+        #endregion ID allocation
+
+        #region Variable names, codings
+        public void ClearIndexAndVar() {
+            mQuesIdx = -1;
+        }
+
+        /// <summary>
+        /// Keeps the answers' and topics' variable names by ID while the questions are renumbered.
+        /// </summary>
+        public void GenerateVariableNamesCache() {
+            mVariableNamesCache = new Dictionary<int, string>();
+            foreach (Answer a in this.Answers) {
+                mVariableNamesCache[a.ID] = a.VariableName;
+            }
+            foreach (Topic t in this.Topics) {
+                mVariableNamesCache[-1 - t.ID] = t.VariableName;
+            }
+        }
+
+        public void ClearVariableNamesCache() {
+            mVariableNamesCache = null;
+        }
+
+        public void UpdateChildVarNames() {
+            foreach (Answer a in this.Answers) {
+                a.UpdateDefaultables(eDefaultables.VariableName);
+            }
+            foreach (Topic t in this.Topics) {
+                t.UpdateDefaultables(eDefaultables.VariableName);
+            }
+        }
+
+        public bool IsLegalVarName(string inVarName) {
+            if (string.IsNullOrEmpty(inVarName) || !(char.IsLetter(inVarName[0]) || inVarName[0] == '_')) {
+                return false;
+            }
+            foreach (char c in inVarName) {
+                if (!(char.IsLetterOrDigit(c) || c == '_' || c == '.')) {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Drops the characters a variable name may not hold and prefixes "V" when it does not start
+        /// with a letter or underscore.
+        /// </summary>
+        public string RepairedVarName(string inVarName) {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in inVarName ?? string.Empty) {
+                if (char.IsLetterOrDigit(c) || c == '_' || c == '.') {
+                    sb.Append(c);
+                }
+            }
+            if (sb.Length == 0 || !(char.IsLetter(sb[0]) || sb[0] == '_')) {
+                sb.Insert(0, 'V');
+            }
+            return sb.ToString();
+        }
+
+        public bool IsUniqueVarName(IAnswer inOwner, string inVarName) {
+            foreach (Answer a in this.Answers) {
+                if (!object.ReferenceEquals(a, inOwner) && string.Compare(a.VariableName, inVarName, true) == 0) {
+                    return false;
+                }
+            }
+            foreach (Topic t in this.Topics) {
+                if (!object.ReferenceEquals(t, inOwner) && string.Compare(t.VariableName, inVarName, true) == 0) {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public bool IsUniqueCoding(IAnswer inOwner, decimal inCoding) {
+            foreach (Answer a in this.Answers) {
+                if (!object.ReferenceEquals(a, inOwner) && a.Coding == inCoding) {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// True when some answer's coding is not its default coding.
+        /// </summary>
+        public bool IsSpecialCodedAnswers() {
+            foreach (Answer a in this.Answers) {
+                if (!a.IsDefaultCoding) {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Lock of automatic answer codings: from the scale that provides the answers (or, with
+        /// inForTopics, the topics) when there is one, else the question's own setting when it
+        /// overrides the survey, else the survey's.
+        /// </summary>
+        public bool EffectiveLockAnswerAutomaticCoding(bool inForTopics = false) {
+            SurveyScale scale = GetProvidingScale(inForTopics);
+            if (scale != null) {
+                return scale.EffectiveLockAnswerAutomaticCoding;
+            }
+            return this.OverrideSurveyLockAnswerAutomaticCoding ? this.LockAnswerAutomaticCoding : mSurvey.LockAnswerAutomaticCoding;
+        }
+
+        public bool EffectiveAllowCodingToBeSetAsMinusOne(bool inForTopics = false) {
+            SurveyScale scale = GetProvidingScale(inForTopics);
+            if (scale != null) {
+                return scale.EffectiveAllowCodingToBeSetAsMinusOne;
+            }
+            return mSurvey.AllowCodingToBeSetAsMinusOne;
+        }
+
+        private SurveyScale GetProvidingScale(bool inForTopics) {
+            int scaleID = inForTopics ? mTopicScaleID : mScaleID;
+            if (scaleID != -1 && mSurvey != null && mSurvey.SurveyScales != null) {
+                return mSurvey.SurveyScales.GetScaleByID(scaleID);
+            }
+            return null;
+        }
+
+        public string GetCompressedColumnName() {
+            return string.Format("Q{0}", mID);
+        }
+
+        public string GetCompressedAdditionalColumnName() {
+            return GetCompressedColumnName() + "_A";
+        }
+
+        public string GetCompressedAnswerCommentColumnName() {
+            return GetCompressedColumnName() + "_C";
+        }
+
+        public string GetCompressedScaleIDColumnName() {
+            return GetCompressedColumnName() + "_S";
+        }
+
+        public string GetCompressedTopicOrderIDColumnName() {
+            return GetCompressedColumnName() + "_TO";
+        }
+
+        public string GetCompressedTopicScaleIDColumnName() {
+            return GetCompressedColumnName() + "_TS";
+        }
+        #endregion Variable names, codings
+
+        #region Answer/topic order and ID<->index translation
+        /// <summary>
+        /// From here on Answers returns a copy holding the same answers, so run-time reordering
+        /// (Answers[i] = ...) leaves the designer order untouched.
+        /// </summary>
+        public void StartSortAnswers() {
+            MakeSureIsLoaded();
+            Answers sorted = new Answers(this);
+            foreach (Answer a in mAnswers) {
+                sorted.Insert(sorted.Count, a);
+            }
+            mSortedAnswers = sorted;
+        }
+
+        public void ResetSortAnswers() {
+            mSortedAnswers = null;
+        }
+
+        public void StartSortTopics() {
+            MakeSureIsLoaded();
+            Topics sorted = new Topics(this);
+            foreach (Topic t in mTopics) {
+                sorted.Insert(sorted.Count, t);
+            }
+            mSortedTopics = sorted;
+        }
+
+        public void ResetSortTopics() {
+            mSortedTopics = null;
+        }
+
+        /// <summary>
+        /// The topic IDs in their current order, comma separated (SubjectAnswer.TopicsOrder).
+        /// </summary>
+        public string GetTopicsOrderString() {
+            StringBuilder sb = new StringBuilder();
+            foreach (Topic t in this.Topics) {
+                if (sb.Length > 0) {
+                    sb.Append(',');
+                }
+                sb.Append(t.ID.ToString(CultureInfo.InvariantCulture));
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Position of the answer with that ID in the current order, or -1.
+        /// </summary>
+        public int TranslateAnswerIDToAnswerIndex(int inID) {
+            Answers answers = this.Answers;
+            for (int i = 0; i < answers.Count; i++) {
+                if (answers[i].ID == inID) {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// ID of the answer at that position of the current order, or -1 when out of range.
+        /// </summary>
+        public int TranslateAnswerIndexToAnswerID(int inIndex) {
+            Answers answers = this.Answers;
+            return (inIndex >= 0 && inIndex < answers.Count) ? answers[inIndex].ID : -1;
+        }
+
+        public int[] TranslateAnswerIDsToAnswerIndices(params int[] inIDs) {
+            return TranslateAnswerIDsToAnswerIndices((IEnumerable<int>)inIDs);
+        }
+
+        public int[] TranslateAnswerIDsToAnswerIndices(IEnumerable<int> inIDs) {
+            if (inIDs == null) {
+                return null;
+            }
+            List<int> result = new List<int>();
+            foreach (int id in inIDs) {
+                result.Add(TranslateAnswerIDToAnswerIndex(id));
+            }
+            return result.ToArray();
+        }
+
+        public int[][] TranslateAnswerIDsToAnswerIndices(int[][] inIDs) {
+            if (inIDs == null) {
+                return null;
+            }
+            int[][] result = new int[inIDs.Length][];
+            for (int i = 0; i < inIDs.Length; i++) {
+                result[i] = TranslateAnswerIDsToAnswerIndices(inIDs[i]);
+            }
+            return result;
+        }
+
+        public int[] TranslateAnswerIndicesToAnswerIDs(params int[] inIndices) {
+            if (inIndices == null) {
+                return null;
+            }
+            int[] result = new int[inIndices.Length];
+            for (int i = 0; i < inIndices.Length; i++) {
+                result[i] = TranslateAnswerIndexToAnswerID(inIndices[i]);
+            }
+            return result;
+        }
+
+        public int[][] TranslateAnswerIndicesToAnswerIDs(int[][] inIndices) {
+            if (inIndices == null) {
+                return null;
+            }
+            int[][] result = new int[inIndices.Length][];
+            for (int i = 0; i < inIndices.Length; i++) {
+                result[i] = TranslateAnswerIndicesToAnswerIDs(inIndices[i]);
+            }
+            return result;
+        }
+        #endregion Answer/topic order and ID<->index translation
+    }
+}

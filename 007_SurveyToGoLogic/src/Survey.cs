@@ -1,0 +1,1058 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Xml;
+
+namespace SurveyToGo.Logic
+{
+    /// <summary>
+    /// A survey: its header row ("Surveys"), its chapter tree, its flat question list and the
+    /// child tables (scales, languages, texts, attachments, quotas, scores...). The children are
+    /// read from the data set kept by LoadNestedCollections on first use, or at once on a full
+    /// load.
+    /// </summary>
+    public partial class Survey : SurveyObject, ISurveyRO
+    {
+        #region Consts
+
+        public const string kStrDefSurveyName = "New Survey";
+        public const string kStrDefSurveyDesc = "[no description]";
+
+        #endregion
+
+        #region Static load state
+
+        private static bool sClientLoad = false;
+        [ThreadStatic]
+        private static int sLoading;
+
+        /// <summary>
+        /// Set once by the client at start; answers and topics then keep the codings and names
+        /// they were stored with instead of recomputing them.
+        /// </summary>
+        public static bool ClientLoad
+        {
+            get { return sClientLoad; }
+        }
+
+        /// <summary>
+        /// True while a survey of this thread is being filled from a data set or XML.
+        /// </summary>
+        public static bool Loading
+        {
+            get { return sLoading > 0; }
+        }
+
+        public static void SetClientLoad()
+        {
+            sClientLoad = true;
+        }
+
+        #endregion
+
+        #region Header fields
+
+        public Guid mID = Guid.Empty;
+        public string mOrganizationID = Guid.Empty.ToString();
+        public string mName = kStrDefSurveyName;
+        public string mDescription = kStrDefSurveyDesc;
+        public bool mSealed;
+        public string mCreatorName = string.Empty;
+        public DateTime mTimeCreated = DateTime.Now;
+        public DateTime mTimeModified = DateTime.Now;
+        public DateTime mTimeSealed = DateTime.Now;
+        public bool mRandomed = true;
+        public bool mHalfRandomed;
+        public int mNextQuestionID = 1;
+        public bool mReadOnly;
+        public int mDeleted;
+        public bool mRestrictSPSS;
+        public string mExtraText1 = string.Empty;
+        public bool mExtraBool1;
+        public bool mExtraBool2;
+        public int mExtraInt1 = -1;
+        public int mExtraInt2;
+        public string mSTGVersion = "[not defined yet]";
+        public int mNumOfQuestionsInPage = -1;
+        public int mVersion = -1;
+        public int mNextChapterID = 1;
+        public string mDefaultChapterDesc = string.Empty;
+        public uint mFlags;
+        public int mNextAnswerID = 1;
+        public string mClientData = string.Empty;
+        public string mComment = string.Empty;
+        public int mExternalSystem = -1;
+        public eSurveyMode mSurveyMode = eSurveyMode.Draft;
+        public int mLocationStoreID = -1;
+        public uint mSurveyFlags2;
+        public int mStartWithLangID = -1;
+        public uint mSurveyFlags3;
+        public eClientTypes mClientTypes = eClientTypes.Default;
+        public DateTime? mAutoCloseDateUTC;
+        public long mSurveyFlags4;
+
+        public byte[] mULAssembly;
+        public string mULClassName = string.Empty;
+        public string mULSource = string.Empty;
+        public string mOCVersionLastSaved = string.Empty;
+        public int mNextScoreID = 1;
+        public int mNextScaleID = 1;
+        public int mNextLangID = 1;
+        public int mDefTextPanelHeight = -1;
+        public int mDefAnswerPanelHeight = -1;
+        public int mNumOfQuestionsPDA = -1;
+        public int mNumOfQuestionsPC = -1;
+        public int mNumOfQuestionsSmartPhone = -1;
+        public string mNmlAfterSubmitText = string.Empty;
+        public int mNmlExtraInt1 = -1;
+        public int mNmlExtraInt2 = -1;
+        public string mNmlExtraText1 = string.Empty;
+        public string mNmlExtraText2 = string.Empty;
+        public uint mNmlExtraFlags;
+        public string mNmlDefaultChapterClosing = string.Empty;
+        public string mQuestionCounterResetText = string.Empty;
+        public string mQuestionNumericResetText = string.Empty;
+        public string mQuestionStopperResetText = string.Empty;
+        public string mQuestionFormSurveyCanceled = string.Empty;
+        public string mQuestionFormSurveyFiltered = string.Empty;
+        public string mQuestionFormCanotExit = string.Empty;
+        public string mQuestionFormSureToCancelNoSave = string.Empty;
+        public string mQuestionFormSureToCancel = string.Empty;
+        public string mQuestionFormSaved = string.Empty;
+        public string mPromptOnSubmitText = string.Empty;
+        public string mPromptOnCancelText = string.Empty;
+        public string mPromptOnFilterText = string.Empty;
+        public string mMDDScript = string.Empty;
+        public string mMDDScriptOps = string.Empty;
+        public string mMDDScriptRouting = string.Empty;
+        public int mSurveyLogicVersion;
+        public string mRunButtonColor = string.Empty;
+        public string mRunButtonTextColor = string.Empty;
+
+        protected Properties mProperties = new Properties();
+        protected SurveyInternalProps mInternalProps = new SurveyInternalProps(string.Empty);
+
+        /// <summary>
+        /// Pool of the strings read for this survey, used when SurveyStoredDesrializedStrings is on.
+        /// </summary>
+        public StringPoolNet2 mStringPool;
+
+        #endregion
+
+        #region Structure fields
+
+        private readonly object mLoadLock = new object();
+        private DataSet mDataSet;
+        private bool mFullLoad;
+        private bool mIgnoreInactives;
+
+        private Chapter mRootChapter;
+        private Questions mQuestions;
+        private SurveyScales mSurveyScales;
+        private SurveyLanguages mSurveyLanguages;
+        private SurveyTexts mSurveyTexts;
+        private Attachments mAttachments;
+        private BucketNames mBucketNames;
+        private MetaBucket mRootMetaBucket;
+        private Scores mScores;
+        private ReportGroups mReportGroups;
+        private ChildSurveys mChildSurveys;
+
+        private ISurveyExecutionProviderWritable mExecutionProvider;
+        private SurveyLanguage mCurrentLanguage;
+
+        private object mCompiledScript;
+        private readonly object mCompiledScriptLock = new object();
+
+        /// <summary>
+        /// Data set gathered from the element lists while this survey is read from XML.
+        /// </summary>
+        private DataSet mXmlDataSet;
+
+        #endregion
+
+        #region Construction
+
+        /// <summary>
+        /// A new survey has a new ID, an empty chapter tree (the root chapter), no questions and
+        /// the default counters. Children of a survey that is then filled from a data set are
+        /// loaded by LoadNestedCollections instead.
+        /// </summary>
+        public Survey()
+        {
+            mID = Guid.NewGuid();
+            mStringPool = new StringPoolNet2();
+        }
+
+        #endregion
+
+        #region Identity
+
+        [CodeGenAttribute]
+        public Guid ID
+        {
+            get { return mID; }
+            set
+            {
+                mID = value;
+                // Children already in memory follow the survey's new identity.
+                if (mRootChapter != null)
+                {
+                    foreach (Chapter c in SurveyXmlHelper.GetFlatChaptersList(mRootChapter))
+                    {
+                        c.SurveyID = value;
+                    }
+                }
+                if (mQuestions != null)
+                {
+                    foreach (Question q in mQuestions)
+                    {
+                        q.SurveyID = value;
+                    }
+                }
+            }
+        }
+
+        public string Name { get { return mName; } set { mName = value; } }
+        public string Description { get { return mDescription; } set { mDescription = value; } }
+
+        public bool Deleted
+        {
+            get { return mDeleted != 0; }
+            set { mDeleted = value ? 1 : 0; }
+        }
+
+        public override string ToString()
+        {
+            return mName;
+        }
+
+        public SurveyInfoRow NewSurveyInfoRow()
+        {
+            return new SurveyInfoRow(this);
+        }
+
+        #endregion
+
+        #region Structure
+
+        /// <summary>
+        /// Runs inCreate once and, when a data set is kept, fills the new collection from it.
+        /// </summary>
+        private T GetCollection<T>(ref T ioField, Func<T> inCreate) where T : SurveyObjectCollection
+        {
+            if (ioField == null)
+            {
+                lock (mLoadLock)
+                {
+                    if (ioField == null)
+                    {
+                        T coll = inCreate();
+                        if (mDataSet != null)
+                        {
+                            sLoading++;
+                            try
+                            {
+                                coll.LoadFromDataSet(mDataSet, mFullLoad, mIgnoreInactives);
+                            }
+                            finally
+                            {
+                                sLoading--;
+                            }
+                        }
+                        ioField = coll;
+                    }
+                }
+            }
+            return ioField;
+        }
+
+        public Questions Questions
+        {
+            get
+            {
+                bool created = mQuestions == null;
+                Questions ret = GetCollection(ref mQuestions, () => new Questions(this));
+                if (created)
+                {
+                    ret.UpdateQuestionsIndices();
+                }
+                return ret;
+            }
+        }
+
+        /// <summary>
+        /// Root of the chapter tree (ID 0, parent -1). A survey without a stored root gets a new
+        /// one whose sub-chapters start empty.
+        /// </summary>
+        public Chapter RootChapter
+        {
+            get
+            {
+                if (mRootChapter == null)
+                {
+                    lock (mLoadLock)
+                    {
+                        if (mRootChapter == null)
+                        {
+                            Chapter root = null;
+                            if (mDataSet != null)
+                            {
+                                RootChapter rc = new RootChapter(this);
+                                sLoading++;
+                                try
+                                {
+                                    rc.LoadFromDataSet(mDataSet, mFullLoad, mIgnoreInactives);
+                                }
+                                finally
+                                {
+                                    sLoading--;
+                                }
+                                if (rc.Count > 0)
+                                {
+                                    root = rc.GetRoot();
+                                }
+                            }
+                            if (root == null)
+                            {
+                                root = new Chapter(this);
+                                root.Description = string.IsNullOrEmpty(mDefaultChapterDesc) ? root.Description : mDefaultChapterDesc;
+                                root.InitChapters();
+                            }
+                            mRootChapter = root;
+                        }
+                    }
+                }
+                return mRootChapter;
+            }
+        }
+
+        public SurveyScales SurveyScales { get { return GetCollection(ref mSurveyScales, () => new SurveyScales(this)); } }
+        public SurveyLanguages SurveyLanguages { get { return GetCollection(ref mSurveyLanguages, () => new SurveyLanguages(this)); } }
+        public SurveyTexts SurveyTexts { get { return GetCollection(ref mSurveyTexts, () => new SurveyTexts(this)); } }
+        public Attachments Attachments { get { return GetCollection(ref mAttachments, () => new Attachments(this)); } }
+        public BucketNames BucketNames { get { return GetCollection(ref mBucketNames, () => new BucketNames(this)); } }
+        public ReportGroups ReportGroups { get { return GetCollection(ref mReportGroups, () => new ReportGroups(this)); } }
+        public ChildSurveys ChildSurveys { get { return GetCollection(ref mChildSurveys, () => new ChildSurveys(this)); } }
+
+        public Scores Scores
+        {
+            get
+            {
+                bool created = mScores == null;
+                Scores ret = GetCollection(ref mScores, () => new Scores(this));
+                if (created && ret.GetRootScore() == null)
+                {
+                    Score root = new Score(this);
+                    root.IsRoot = true;
+                    root.ScoreID = GetNextScoreID();
+                    root.ReportName = "Root Score";
+                    ret.Add(root);
+                }
+                return ret;
+            }
+        }
+
+        /// <summary>
+        /// The scores when they are already in memory, else null; reading it loads nothing.
+        /// </summary>
+        public Scores ScoresIfLoaded { get { return mScores; } }
+
+        public Score RootScore { get { return Scores.GetRootScore(); } }
+
+        public bool HasScores { get { return Scores.Count > 1; } }
+
+        /// <summary>
+        /// Only the root score, no score of the survey's own.
+        /// </summary>
+        public bool IsTrivialScore()
+        {
+            return !HasScores;
+        }
+
+        /// <summary>
+        /// Top level bucket of the advanced quotas; its MetaBuckets hold the quota tree.
+        /// </summary>
+        public MetaBucket RootMetaBucket
+        {
+            get
+            {
+                if (mRootMetaBucket == null)
+                {
+                    lock (mLoadLock)
+                    {
+                        if (mRootMetaBucket == null)
+                        {
+                            RootMetaBucket rmb = new RootMetaBucket(this);
+                            if (mDataSet != null)
+                            {
+                                sLoading++;
+                                try
+                                {
+                                    rmb.LoadFromDataSet(mDataSet, mFullLoad, mIgnoreInactives);
+                                }
+                                finally
+                                {
+                                    sLoading--;
+                                }
+                            }
+                            mRootMetaBucket = rmb.GetRoot();
+                        }
+                    }
+                }
+                return mRootMetaBucket;
+            }
+        }
+
+        /// <summary>
+        /// Starts an empty attachment list, for a survey whose attachments are added one by one.
+        /// </summary>
+        public void InitAttachments()
+        {
+            mAttachments = new Attachments(this);
+        }
+
+        public Properties Properties { get { return mProperties; } }
+
+        public string PropertiesAsString
+        {
+            get { return (null == mProperties) ? string.Empty : mProperties.ToString(); }
+            set { mProperties = new Properties(value); }
+        }
+
+        public SurveyInternalProps InternalProps { get { return mInternalProps; } }
+
+        public string SurveyInternalPropsAsString
+        {
+            get { return mInternalProps.ToString(); }
+            set { mInternalProps = new SurveyInternalProps(value ?? string.Empty); }
+        }
+
+        public Chapter GetChapterByID(int inID)
+        {
+            foreach (Chapter c in SurveyXmlHelper.GetFlatChaptersList(RootChapter))
+            {
+                if (c.ID == inID)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public IEnumerable<IQuestionInfoRO> GetAllQuestionsRO()
+        {
+            return RootChapter.GetAllQuestionsRO(-1, string.Empty, false);
+        }
+
+        public IEnumerable<IQuestionInfoRO> GetAllQuestionsROIgnoreIter()
+        {
+            return RootChapter.GetAllQuestionsRO(-1, string.Empty, true);
+        }
+
+        /// <summary>
+        /// True when an iterating chapter has an iterating chapter somewhere below it.
+        /// </summary>
+        public bool GetSurveyContainNestedLoops()
+        {
+            foreach (Chapter top in RootChapter.GetTopLevelIterationChapters())
+            {
+                foreach (Chapter c in SurveyXmlHelper.GetFlatChaptersList(top))
+                {
+                    if (c != top && c.HasIteration)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Same chapters (by ID) and same questions with the same answers and topics.
+        /// </summary>
+        public bool IsSameStructure(Survey inOther)
+        {
+            if (inOther == null)
+            {
+                return false;
+            }
+            List<Chapter> mine = SurveyXmlHelper.GetFlatChaptersList(RootChapter);
+            List<Chapter> theirs = SurveyXmlHelper.GetFlatChaptersList(inOther.RootChapter);
+            if (mine.Count != theirs.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < mine.Count; i++)
+            {
+                if (mine[i].ID != theirs[i].ID || mine[i].ParentID != theirs[i].ParentID)
+                {
+                    return false;
+                }
+            }
+            return Questions.IsSameStructure(inOther.Questions);
+        }
+
+        #endregion
+
+        #region ID allocation
+
+        public int GetNextQuesID() { return mNextQuestionID++; }
+        public int GetNextChapterID() { return mNextChapterID++; }
+        public int GetNextScoreID() { return mNextScoreID++; }
+        public int GetNextScaleID() { return mNextScaleID++; }
+        public int GetNexLangID() { return mNextLangID++; }
+        public int GetNextAnswerID() { return mNextAnswerID++; }
+
+        #endregion
+
+        #region DataSet load / save
+
+        /// <summary>
+        /// Keeps the data set: each child collection is read from it on first use, or all of
+        /// them now when inFullLoad is set.
+        /// </summary>
+        public override bool LoadNestedCollections(DataSet inSet, bool inFullLoad, bool inIgnoreInactives)
+        {
+            lock (mLoadLock)
+            {
+                mDataSet = inSet;
+                mFullLoad = inFullLoad;
+                mIgnoreInactives = inIgnoreInactives;
+                mRootChapter = null;
+                mQuestions = null;
+                mSurveyScales = null;
+                mSurveyLanguages = null;
+                mSurveyTexts = null;
+                mAttachments = null;
+                mBucketNames = null;
+                mRootMetaBucket = null;
+                mScores = null;
+                mReportGroups = null;
+                mChildSurveys = null;
+                mCurrentLanguage = null;
+            }
+            if (inFullLoad)
+            {
+                LoadAll();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads every child collection now and drops the kept data set.
+        /// </summary>
+        private void LoadAll()
+        {
+            object touch;
+            touch = SurveyLanguages;
+            touch = SurveyTexts;
+            touch = SurveyScales;
+            touch = Questions;
+            touch = RootChapter;
+            foreach (Chapter c in SurveyXmlHelper.GetFlatChaptersList(mRootChapter))
+            {
+                touch = c.Questions;
+            }
+            touch = Attachments;
+            touch = BucketNames;
+            touch = RootMetaBucket;
+            touch = Scores;
+            touch = ReportGroups;
+            touch = ChildSurveys;
+            mDataSet = null;
+        }
+
+        public override bool SaveNestedCollections(ref DataSet ioSet)
+        {
+            bool ret = SurveyLanguages.SaveToDataSet(ref ioSet)
+                && SurveyTexts.SaveToDataSet(ref ioSet)
+                && SurveyScales.SaveToDataSet(ref ioSet)
+                && RootChapter.SaveRoot(ref ioSet)
+                && Questions.SaveToDataSet(ref ioSet)
+                && Attachments.SaveToDataSet(ref ioSet)
+                && BucketNames.SaveToDataSet(ref ioSet)
+                && Scores.SaveToDataSet(ref ioSet)
+                && ReportGroups.SaveToDataSet(ref ioSet)
+                && ChildSurveys.SaveToDataSet(ref ioSet);
+            return ret && new RootMetaBucket(RootMetaBucket).SaveToDataSet(ref ioSet);
+        }
+
+        #endregion
+
+        #region XML load / save
+
+        /// <summary>
+        /// The element lists a survey writes after its own fields, each as list/item elements.
+        /// The order is the order they are written in.
+        /// </summary>
+        private static readonly string[][] sXmlLists = new string[][]
+        {
+            //            list      item     table
+            new string[] { "SLs",   "SL",   "SurveyLanguages" },
+            new string[] { "STs",   "ST",   "SurveyTexts" },
+            new string[] { "SSs",   "SS",   "SurveyScales" },
+            new string[] { "SCs",   "SC",   "Chapters" },
+            new string[] { "SQs",   "SQ",   "Questions" },
+            new string[] { "SANs",  "SAN",  "Answers" },
+            new string[] { "STos",  "STo",  "Answers" },
+            new string[] { "QAs",   "QA",   "QuestionAttachment" },
+            new string[] { "SAs",   "SA",   "Attachments" },
+            new string[] { "SBNs",  "SBN",  "SurveyBucketNames" },
+            new string[] { "SMBs",  "SMB",  "MetaBuckets" },
+            new string[] { "SMBGs", "SMBG", "MetaBucketGroups" },
+            new string[] { "SSCs",  "SSC",  "ScoreCatagories" },
+            new string[] { "SPs",   "SP",   "ScoreCatagoryPart" },
+            new string[] { "SRGs",  "SRG",  "ReportGroup" },
+            new string[] { "SCSs",  "SCS",  "ChildSurveys" },
+        };
+
+        private static string[] sNestedElements;
+
+        internal override string[] GetNestedElements()
+        {
+            if (sNestedElements == null)
+            {
+                string[] names = new string[sXmlLists.Length];
+                for (int i = 0; i < sXmlLists.Length; i++)
+                {
+                    names[i] = sXmlLists[i][0];
+                }
+                sNestedElements = names;
+            }
+            return sNestedElements;
+        }
+
+        /// <summary>
+        /// Makes an empty object of the kind stored in a list's rows.
+        /// </summary>
+        private SurveyObject CreateXmlListObject(string inListName)
+        {
+            switch (inListName)
+            {
+                case "SLs": return new SurveyLanguage(this);
+                case "STs": return new SurveyText(this);
+                case "SSs": return new SurveyScale(this);
+                case "SCs": return new Chapter();
+                case "SQs": return new Question();
+                case "SANs": return new Answer();
+                case "STos": return new Topic();
+                case "QAs": return new QuestionAttachment();
+                case "SAs": return new Attachment(this);
+                case "SBNs": return new BucketName(this);
+                case "SMBs": return new MetaBucket(this);
+                case "SMBGs": return new MetaBucketGroup();
+                case "SSCs": return new Score(this);
+                case "SPs": return new ScorePart(null);
+                case "SRGs": return new ReportGroup(this);
+                case "SCSs": return new ChildSurvey(this);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Writes every child table as an element list: the tables come from SaveNestedCollections
+        /// and each row is written through its own object. Answers and topics share the Answers
+        /// table and are told apart by their index (topics are negative).
+        /// </summary>
+        public override void SaveNestedCollectionsToXml(XmlWriter inWriter)
+        {
+            DataSet set = new DataSet("Survey");
+            SaveNestedCollections(ref set);
+            foreach (string[] list in sXmlLists)
+            {
+                inWriter.WriteStartElement(list[0]);
+                DataTable table = set.Tables.Contains(list[2]) ? set.Tables[list[2]] : null;
+                if (table != null)
+                {
+                    foreach (DataRow row in table.Rows)
+                    {
+                        if (list[2] == "Answers")
+                        {
+                            bool isTopic = Convert.ToInt32(row["Idx"]) < 0;
+                            if (isTopic != (list[0] == "STos"))
+                            {
+                                continue;
+                            }
+                        }
+                        SurveyObject obj = CreateXmlListObject(list[0]);
+                        sLoading++;
+                        try
+                        {
+                            FillByName(obj, row);
+                        }
+                        finally
+                        {
+                            sLoading--;
+                        }
+                        inWriter.WriteStartElement(list[1]);
+                        obj.SaveToXmlWriter(inWriter);
+                        inWriter.WriteEndElement();
+                    }
+                }
+                inWriter.WriteEndElement();
+            }
+        }
+
+        /// <summary>
+        /// Sets an object's columns from the row's columns of the same names.
+        /// </summary>
+        private static void FillByName(SurveyObject ioObject, DataRow inRow)
+        {
+            ioObject.BeforeDeSerialize();
+            int num = ioObject.GetNumOfCols();
+            for (int i = 0; i < num; i++)
+            {
+                string name = ioObject.GetColumnName(i);
+                if (inRow.Table.Columns.Contains(name))
+                {
+                    object value = inRow[name];
+                    if (value != DBNull.Value)
+                    {
+                        Type type = ioObject.GetColumnType(i);
+                        Type inner = Nullable.GetUnderlyingType(type) ?? type;
+                        if (inner.IsEnum)
+                        {
+                            value = Enum.ToObject(inner, value);
+                        }
+                        ioObject.SetColumnData(i, value);
+                    }
+                }
+            }
+            ioObject.AfterDeSerialize();
+        }
+
+        /// <summary>
+        /// Reads one element list into the data set that is loaded once the survey element ends.
+        /// The six lists SurveyXmlHelper knows are read through it.
+        /// </summary>
+        internal override void LoadNestedElementFromNestedXmlReader(XmlReader inReader, string inElementName)
+        {
+            if (mXmlDataSet == null)
+            {
+                mXmlDataSet = new DataSet("Survey");
+            }
+            List<SurveyObject> objects = new List<SurveyObject>();
+            string[] list = Array.Find(sXmlLists, l => l[0] == inElementName);
+            bool isEmpty = inReader.IsEmptyElement;
+            sLoading++;
+            try
+            {
+                using (XmlReader sub = inReader.ReadSubtree())
+                {
+                    switch (inElementName)
+                    {
+                        case "SANs":
+                            {
+                                Dictionary<int, List<Answer>> questionAnswers;
+                                Dictionary<int, List<Answer>> scaleAnswers;
+                                SurveyXmlHelper.GetAnswersByQuestion(sub, false, false, out questionAnswers, out scaleAnswers);
+                                foreach (List<Answer> answers in scaleAnswers.Values) objects.AddRange(answers.ConvertAll(a => (SurveyObject)a));
+                                foreach (List<Answer> answers in questionAnswers.Values) objects.AddRange(answers.ConvertAll(a => (SurveyObject)a));
+                                break;
+                            }
+                        case "STos":
+                            foreach (List<Topic> topics in SurveyXmlHelper.GetTopicsByQuestion(sub, false, false).Values) objects.AddRange(topics.ConvertAll(t => (SurveyObject)t));
+                            break;
+                        case "QAs":
+                            foreach (List<QuestionAttachment> qas in SurveyXmlHelper.GetQuestionAttachmentList(sub, false).Values) objects.AddRange(qas.ConvertAll(qa => (SurveyObject)qa));
+                            break;
+                        case "SCs":
+                            objects.AddRange(SurveyXmlHelper.GetChaptersList(sub, false).ConvertAll(c => (SurveyObject)c));
+                            break;
+                        case "SMBs":
+                            {
+                                Dictionary<int, MetaBucket> all;
+                                SurveyXmlHelper.GetMetaBucketsByQuestionID(sub, false, out all);
+                                foreach (MetaBucket mb in all.Values) objects.Add(mb);
+                                break;
+                            }
+                        case "SPs":
+                            foreach (List<ScorePart> parts in SurveyXmlHelper.GetScoreScoreParts(sub, false).Values) objects.AddRange(parts.ConvertAll(p => (SurveyObject)p));
+                            break;
+                        default:
+                            sub.ReadToFollowing(list[0]);
+                            while (sub.ReadToFollowing(list[1]))
+                            {
+                                SurveyObject obj = CreateXmlListObject(list[0]);
+                                obj.LoadFromXmlReader(sub.ReadSubtree(), list[1], false);
+                                objects.Add(obj);
+                            }
+                            break;
+                    }
+                }
+            }
+            finally
+            {
+                sLoading--;
+            }
+            AddRows(mXmlDataSet, list[2], objects);
+            // ReadSubtree leaves the reader on the list's end tag (or on the empty element); step
+            // past it.
+            inReader.Read();
+        }
+
+        /// <summary>
+        /// Appends objects as rows of a table of their own columns, creating the table first.
+        /// </summary>
+        private static void AddRows(DataSet ioSet, string inTable, List<SurveyObject> inObjects)
+        {
+            if (inObjects.Count == 0 && ioSet.Tables.Contains(inTable))
+            {
+                return;
+            }
+            DataTable table;
+            if (ioSet.Tables.Contains(inTable))
+            {
+                table = ioSet.Tables[inTable];
+            }
+            else
+            {
+                table = new DataTable(inTable);
+                ioSet.Tables.Add(table);
+            }
+            foreach (SurveyObject obj in inObjects)
+            {
+                int num = obj.GetNumOfCols();
+                for (int i = table.Columns.Count; i < num; i++)
+                {
+                    Type type = obj.GetColumnType(i);
+                    type = Nullable.GetUnderlyingType(type) ?? type;
+                    if (type.IsEnum)
+                    {
+                        type = Enum.GetUnderlyingType(type);
+                    }
+                    table.Columns.Add(obj.GetColumnName(i), type);
+                }
+                DataRow row = table.NewRow();
+                obj.BeforeSerialize();
+                for (int i = 0; i < num; i++)
+                {
+                    DataColumn col = table.Columns[obj.GetColumnName(i)];
+                    if (col == null)
+                    {
+                        continue;
+                    }
+                    object value = obj.GetColumnData(i);
+                    if (value != null && value.GetType().IsEnum)
+                    {
+                        value = Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
+                    }
+                    row[col] = value ?? DBNull.Value;
+                }
+                obj.AfterSerialize();
+                table.Rows.Add(row);
+            }
+        }
+
+        /// <summary>
+        /// The survey element has ended: its children are built from the gathered lists the same
+        /// way as from a stored data set.
+        /// </summary>
+        protected override void AfterLoadFromNestedReader()
+        {
+            DataSet set = mXmlDataSet ?? new DataSet("Survey");
+            mXmlDataSet = null;
+            LoadNestedCollections(set, true, false);
+        }
+
+        /// <summary>
+        /// Writes the survey as one element: its fields, then its element lists.
+        /// </summary>
+        public void SaveToXml(XmlWriter inWriter)
+        {
+            inWriter.WriteStartElement(GetXMLObjectName());
+            SaveToXmlWriter(inWriter);
+            SaveNestedCollectionsToXml(inWriter);
+            inWriter.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads a survey written by SaveToXml; the reader must be on or before its element.
+        /// </summary>
+        public static Survey LoadFromXml(XmlReader inReader)
+        {
+            Survey survey = new Survey();
+            if (inReader.NodeType != XmlNodeType.Element || inReader.Name != survey.GetXMLObjectName())
+            {
+                inReader.ReadToFollowing(survey.GetXMLObjectName());
+            }
+            using (XmlReader sub = inReader.ReadSubtree())
+            {
+                sub.Read();
+                survey.LoadFromNestedXmlReader(sub, survey.GetNestedElements(), false);
+            }
+            return survey;
+        }
+
+        #endregion
+
+        #region SurveyInternalProps
+
+        /// <summary>
+        /// Survey settings kept as named values in one column (SurveyInternalPropsAsString).
+        /// </summary>
+        public class SurveyInternalProps : InternalPropsColumn
+        {
+            public enum eColumns
+            {
+                ShowInReviewer_CustomData1,
+                ShowInReviewer_CustomData2,
+                ShowInReviewer_CustomData3,
+                ShowInReviewer_CustomData4,
+                ShowInReviewer_CustomData5,
+                ShowInReviewer_CustomData6,
+                ShowInReviewer_CustomDataInt1,
+                ShowInReviewer_CustomDataInt2,
+                ShowInReviewer_CustomDataInt3,
+                ShowInReviewer_CustomDataInt4,
+                ShowInReviewer_CustomDataInt5,
+                ShowInReviewer_CustomDataInt6,
+                ShowInReviewer_CustomDataPII1,
+                ShowInReviewer_CustomDataPII2,
+                ShowInReviewer_CustomDataPII3,
+                ShowInReviewer_CustomDataPIIInt1,
+                ShowInReviewer_CustomDataPIIInt2,
+                ShowInReviewer_CustomDataPIIInt3,
+                ShowInReviewer_Flags,
+                SurveyFlags5,
+
+                // QC thresholds
+                FlagIfDuredLessThan,
+                FlagIfDuredMoreThan,
+                FlagIfFreeTextCharLessThan,
+                ApplyOpenEndedFlagForGrid,
+                FlagSingleChoice,
+                FlagClockChanged,
+                FlagQuestionTakingTooLong,
+                FlagQuestionTakingTooLongLength,
+                FlagGPSTimeDifferenceDate,
+                FlagGPSTimeDifferenceStale,
+                FlagIfSessionsAmountOver,
+                FlagIfConductedAfter,
+                FlagIfConductedBefore,
+                FlagByAnswerCodeCode,
+                FlagByAnswerCodePrecentage,
+                FlagBacktracking,
+                FlagByGPSCapturedAtEnd,
+                FlagByPartialRacing,
+                FlagByPartialRacingCount,
+                FlagByPartialRacingSeconds,
+                FlagByPartialRacingType,
+                FlagGPSAccuracyThreshold,
+                FlagNoSilentRecordings,
+                GDPRLimitGPSAccuracyValue,
+                ClientDurationDifferenceWarningLengthInMinutes,
+                ReviewFlaggedSubjects,
+
+                // Extended screen
+                ExtendScreenEnable,
+                ExtendScreenFullDuplication,
+                ExtendScreenShowQuestionText,
+                ExtendScreenShowAnswers,
+                ExtendScreenShowAttachments,
+                ExtendScreenShowAnswerImages,
+                ExtendScreenShowTopicImages,
+                ExtendScreenShowTopics,
+                ExtendScreenShowAnswersSummary,
+                ExtendScreenAnswersAboveTopics,
+                ExtendScreenShowInstructions,
+                ExtendScreenAnswerColumnCount,
+                ExtendScreenTopicColumnCount,
+
+                // Other settings
+                DoNotShowQuotaTabOnDevice,
+                HideSurveyTopBanner,
+                HideLanguageMenu,
+                UseExtendedAnswerTopicTexts,
+                UseProgressBarInNavigation,
+                RunAsDimensions,
+                Deployed,
+                HasQuotas,
+                LimitConcurrentInterviewsCount,
+                ContinueSubjectsFromBeginningLastVer,
+                SilentRecordingLimitInSeconds,
+                SilentVideoLimitInSeconds,
+                ReplaceMultiTopicVarsWithDimensionsVarsInExport,
+                AnswerVarPrefix,
+                AnswerVarSuffix,
+                AnswerOtherSpecVarPrefix,
+                AnswerOtherSpecVarSuffix,
+                TopicVarPrefix,
+                TopicVarSuffix,
+                TopicOtherSpecVarPrefix,
+                TopicOtherSpecVarSuffix,
+            }
+
+            public SurveyInternalProps(string inValues) : base(inValues)
+            {
+            }
+
+            public override Type GetColumnType<TEnum>(TEnum inColumnEnum)
+            {
+                Type lRetVal = null;
+                if (inColumnEnum.GetType().IsEnum)
+                {
+                    eColumns column = (eColumns)Enum.Parse(typeof(eColumns), inColumnEnum.ToString());
+                    string name = column.ToString();
+                    if (column == eColumns.ShowInReviewer_Flags || column == eColumns.SurveyFlags5)
+                    {
+                        lRetVal = typeof(long);
+                    }
+                    else if (column == eColumns.FlagIfConductedAfter || column == eColumns.FlagIfConductedBefore
+                        || column == eColumns.ClientDurationDifferenceWarningLengthInMinutes)
+                    {
+                        lRetVal = typeof(double);
+                    }
+                    else if (name.EndsWith("Prefix") || name.EndsWith("Suffix"))
+                    {
+                        lRetVal = typeof(string);
+                    }
+                    else if (name.StartsWith("ShowInReviewer_") || name.StartsWith("ExtendScreen") && !name.EndsWith("Count"))
+                    {
+                        lRetVal = typeof(bool);
+                    }
+                    else
+                    {
+                        switch (column)
+                        {
+                            case eColumns.ApplyOpenEndedFlagForGrid:
+                            case eColumns.FlagSingleChoice:
+                            case eColumns.FlagClockChanged:
+                            case eColumns.FlagQuestionTakingTooLong:
+                            case eColumns.FlagGPSTimeDifferenceDate:
+                            case eColumns.FlagGPSTimeDifferenceStale:
+                            case eColumns.FlagBacktracking:
+                            case eColumns.FlagByGPSCapturedAtEnd:
+                            case eColumns.FlagByPartialRacing:
+                            case eColumns.FlagNoSilentRecordings:
+                            case eColumns.ReviewFlaggedSubjects:
+                            case eColumns.DoNotShowQuotaTabOnDevice:
+                            case eColumns.HideSurveyTopBanner:
+                            case eColumns.HideLanguageMenu:
+                            case eColumns.UseExtendedAnswerTopicTexts:
+                            case eColumns.UseProgressBarInNavigation:
+                            case eColumns.RunAsDimensions:
+                            case eColumns.Deployed:
+                            case eColumns.HasQuotas:
+                            case eColumns.ReplaceMultiTopicVarsWithDimensionsVarsInExport:
+                                lRetVal = typeof(bool);
+                                break;
+                            default:
+                                lRetVal = typeof(int);
+                                break;
+                        }
+                    }
+                }
+                else
+                {
+                    throw new Exception("Unsupported Type!");
+                }
+                return lRetVal;
+            }
+        }
+
+        #endregion
+    }
+}
