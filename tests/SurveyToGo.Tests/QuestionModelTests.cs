@@ -1,0 +1,178 @@
+using System.Data;
+using System.IO;
+using System.Xml;
+using SurveyToGo.Logic;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class QuestionModelTests
+    {
+        private static Question NewGridQuestion(Survey inSurvey)
+        {
+            Question q = inSurvey.Questions.AddNew(eQuestionType.eqtMultiTopics);
+            q.Text = "How do you rate";
+            q.Instructions = "One per row";
+            q.AutoComplete = true;
+            q.ShowNumericSeparators = true;
+            q.RangeMax = 12.5m;
+            string[] answers = { "Bad", "Fair", "Good" };
+            for (int i = 0; i < answers.Length; i++)
+            {
+                Answer a = q.Answers.AddNew();
+                a.ID = q.Answers.GetNextAnswerID();
+                a.Index = i;
+                a.Text = answers[i];
+            }
+            string[] topics = { "Food", "Service" };
+            for (int i = 0; i < topics.Length; i++)
+            {
+                Topic t = q.Topics.AddNew();
+                t.ID = q.Topics.GetNextTopicID();
+                t.Index = i;
+                t.Text = topics[i];
+            }
+            return q;
+        }
+
+        private static void AssertSameQuestion(Question inExpected, Survey inLoaded)
+        {
+            Question q = inLoaded.Questions.GetQuestionByID(inExpected.ID);
+            Assert.NotNull(q);
+            Assert.Same(inLoaded, q.Survey);
+            Assert.Equal(eQuestionType.eqtMultiTopics, q.QuestionType);
+            Assert.Equal("How do you rate", q.Text);
+            Assert.Equal("One per row", q.Instructions);
+            Assert.True(q.AutoComplete);
+            Assert.True(q.ShowNumericSeparators);
+            Assert.False(q.AutoAdvanceAfterAnswer);
+            Assert.Equal(12.5m, q.RangeMax);
+            Assert.Equal(3, q.NextAnswerID);
+            Assert.Equal(new[] { "Bad", "Fair", "Good" }, new[] { q.Answers[0].Text, q.Answers[1].Text, q.Answers[2].Text });
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { q.Answers[0].ID, q.Answers[1].ID, q.Answers[2].ID });
+            Assert.Equal(2, q.Topics.Count);
+            Assert.Equal("Food", q.Topics[0].Text);
+            Assert.Equal("Service", q.Topics[1].Text);
+            Assert.Same(q, q.Answers[0].Question);
+            Assert.Same(q, q.Topics[1].Question);
+        }
+
+        [Fact]
+        public void QuestionWithAnswersAndTopicsSurvivesDataSetRoundTrip()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+
+            Surveys surveys = new Surveys();
+            surveys.Add(survey);
+            DataSet set = new DataSet();
+            surveys.SaveToDataSet(ref set);
+
+            Surveys loaded = new Surveys();
+            Assert.True(loaded.LoadFromDataSet(set, true));
+            AssertSameQuestion(q, loaded[0]);
+        }
+
+        [Fact]
+        public void QuestionWithAnswersAndTopicsSurvivesXmlRoundTrip()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+
+            StringWriter text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                survey.SaveToXml(writer);
+            }
+            Survey loaded;
+            using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
+            {
+                loaded = Survey.LoadFromXml(reader);
+            }
+            AssertSameQuestion(q, loaded);
+        }
+
+        [Fact]
+        public void QuestionListWithNestedElementsSurvivesXmlRoundTrip()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+
+            StringWriter text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                survey.Questions.SaveToXmlWriterWithNestedCollections(writer, "Question", null, null);
+            }
+            Questions loaded = new Questions(survey);
+            using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
+            {
+                Assert.True(loaded.LoadFromNestedXmlReader(reader, true, true));
+            }
+            Question q2 = loaded[0];
+            Assert.Equal(q.ID, q2.ID);
+            Assert.Equal("How do you rate", q2.Text);
+            Assert.Equal(3, q2.Answers.Count);
+            Assert.Equal("Good", q2.Answers[2].Text);
+            Assert.Equal("Service", q2.Topics[1].Text);
+            Assert.Same(q2, q2.Topics[0].Question);
+        }
+
+        [Fact]
+        public void AnswerIDIndexTranslationFollowsSort()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+            Answer bad = q.Answers[0];
+            Answer good = q.Answers[2];
+
+            q.StartSortAnswers();
+            q.Answers[0] = good;
+            q.Answers[2] = bad;
+            Assert.Equal(0, q.TranslateAnswerIDToAnswerIndex(2));
+            Assert.Equal(2, q.TranslateAnswerIndexToAnswerID(0));
+            Assert.Equal(new[] { 2, 1, 0 }, q.TranslateAnswerIndicesToAnswerIDs(0, 1, 2));
+            Assert.Equal(new[] { 2, -1 }, q.TranslateAnswerIDsToAnswerIndices(new System.Collections.Generic.List<int> { 0, 7 }));
+
+            q.ResetSortAnswers();
+            Assert.Same(bad, q.Answers[0]);
+            Assert.Equal(2, q.TranslateAnswerIDToAnswerIndex(2));
+        }
+
+        [Fact]
+        public void TopicOrderStringFollowsSortedTopics()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+            q.StartSortTopics();
+            Topic first = q.Topics[0];
+            q.Topics[0] = q.Topics[1];
+            q.Topics[1] = first;
+            Assert.Equal("1,0", q.GetTopicsOrderString());
+            q.ResetSortTopics();
+            Assert.Equal("0,1", q.GetTopicsOrderString());
+        }
+
+        [Fact]
+        public void EffectiveValueFallsBackToSurveySettingUnlessQuestionOverrides()
+        {
+            Survey survey = new Survey();
+            Question q = survey.Questions.AddNew(eQuestionType.eqtAmerican);
+            survey.ExtendScreenEnable = true;
+            q.ExtendScreenEnable = false;
+            Assert.True(q.EffectiveExtendScreenEnable);
+
+            q.OverrideSurveyExtendScreenEnable = true;
+            Assert.False(q.EffectiveExtendScreenEnable);
+        }
+
+        [Fact]
+        public void PanelHeightModeInheritsTheSurveyDefault()
+        {
+            Survey survey = new Survey();
+            Question q = survey.Questions.AddNew(eQuestionType.eqtAmerican);
+            Assert.Equal(survey.INTERNALDefaultQuestionPanelHeightMode, q.EffectiveQuestionPanelHeightMode);
+            q.INTERNALQuestionPanelHeightMode = ePanelHeight.Big;
+            Assert.Equal(ePanelHeight.Big, q.EffectiveQuestionPanelHeightMode);
+        }
+    }
+}
