@@ -208,8 +208,8 @@ namespace SurveyToGo.Logic
                 // scale. Otherwise they are keyed by the question's own ID.
                 var scaleId = (mIsScale && (mScale != null)) ? mScale.ScaleID : (mQuestion.ScaleID > 0) ? mQuestion.ScaleID : mQuestion.ID;
                 var textItemType = (mIsScale || mQuestion.ScaleID > 0)
-                    ? eSurveyTextItemType.ScaleAnswer
-                    : eSurveyTextItemType.QuestionAnswer;
+                    ? eSurveyTextItemType.Scale
+                    : eSurveyTextItemType.Answers;
                 // Only changed parts are flagged, so editing the plain text alone leaves the HTML
                 // translation current.
                 if (mText != before)
@@ -1467,8 +1467,8 @@ namespace SurveyToGo.Logic
         [CodeGen()]
         public bool IsOtherSpecify
         {
-            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.OtherSpecify); }
-            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.OtherSpecify, value); }
+            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.IsOtherSpecify); }
+            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.IsOtherSpecify, value); }
         }
         [CodeGen()]
         public bool DoNotRandom
@@ -1654,14 +1654,14 @@ namespace SurveyToGo.Logic
         {
             // Uses the same bit as ShowOnlyWhenAllowNoAnswer, so the two properties always read
             // and write the same value.
-            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.ShowOnlyWhenAllowNoAnswer); }
-            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.ShowOnlyWhenAllowNoAnswer, value); }
+            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.HideWhenAllowNull); }
+            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.HideWhenAllowNull, value); }
         }
         [CodeGen()]
         public bool ShowOnlyWhenAllowNoAnswer
         {
-            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.ShowOnlyWhenAllowNoAnswer); }
-            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.ShowOnlyWhenAllowNoAnswer, value); }
+            get { return Utils.IsFlagSet(mAnswerFlags, (uint)eAnswerFlags.HideWhenAllowNull); }
+            set { Utils.UpdateFlags(ref mAnswerFlags, (uint)eAnswerFlags.HideWhenAllowNull, value); }
         }
         [CodeGen()]
         public bool AutoSetFromScaleImageID
@@ -1710,10 +1710,10 @@ namespace SurveyToGo.Logic
         [CodeGen()]
         public bool AutoSetFromScaleIsGlobal
         {
-            // Inverted storage: the flag stores DirectApplication. With all flags at zero, this
+            // Inverted storage: the flag stores DoNotAutoSetFromScaleIsGlobal. With all flags at zero, this
             // property reads true.
-            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.DirectApplication); }
-            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.DirectApplication, !value); }
+            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.DoNotAutoSetFromScaleIsGlobal); }
+            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.DoNotAutoSetFromScaleIsGlobal, !value); }
         }
         [CodeGen()]
         public bool IsGlobal
@@ -1776,26 +1776,26 @@ namespace SurveyToGo.Logic
         {
             // Inverted storage: a set bit means a custom name. A zero flags value (new or loaded
             // from -1) makes every name, short ID and coding count as default.
-            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.IsDefaultVarName); }
-            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.IsDefaultVarName, !value); }
+            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultVariableName); }
+            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultVariableName, !value); }
         }
         [CodeGen()]
         public bool IsDefaultOtherSpecVarName
         {
-            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.IsDefaultOtherSpecVarName); }
-            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.IsDefaultOtherSpecVarName, !value); }
+            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultOtherSpecVarName); }
+            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultOtherSpecVarName, !value); }
         }
         [CodeGen()]
         public bool IsDefaultShortID
         {
-            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.IsDefaultShortID); }
-            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.IsDefaultShortID, !value); }
+            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultShortID); }
+            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultShortID, !value); }
         }
         [CodeGen()]
         public bool IsDefaultCoding
         {
-            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.IsDefaultCoding); }
-            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.IsDefaultCoding, !value); }
+            get { return !Utils.IsFlagSet(mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultCoding); }
+            set { Utils.UpdateFlags(ref mAnswerFlags2, (long)eAnswerFlags2.NotIsDefaultCoding, !value); }
         }
         [CodeGen()]
         public string DimensionsUUID { get { return mDimensionsUUID; } set { mDimensionsUUID = value; } }
@@ -1898,9 +1898,9 @@ namespace SurveyToGo.Logic
                 decimal ret = 0;
                 // Property values are stored as double, so they are unboxed as double before
                 // converting. A missing key reads as 0.
-                if (mProperties.Contains(Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()))
+                if (mProperties.Contains(Properties.eLorbenixInternal.DBL_RangeMin.ToString()))
                 {
-                    ret = (decimal)(double)mProperties[Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()];
+                    ret = (decimal)(double)mProperties[Properties.eLorbenixInternal.DBL_RangeMin.ToString()];
                 }
                 return ret;
             }
@@ -1910,11 +1910,11 @@ namespace SurveyToGo.Logic
                 // property string short.
                 if (value != 0)
                 {
-                    mProperties[Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()] = (double)value;
+                    mProperties[Properties.eLorbenixInternal.DBL_RangeMin.ToString()] = (double)value;
                 }
                 else
                 {
-                    mProperties.Remove(Properties.eLorbenixInternal.OtherSpecRangeMin.ToString());
+                    mProperties.Remove(Properties.eLorbenixInternal.DBL_RangeMin.ToString());
                 }
             }
         }
@@ -1924,9 +1924,9 @@ namespace SurveyToGo.Logic
             get
             {
                 decimal ret = 0;
-                if (mProperties.Contains(Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()))
+                if (mProperties.Contains(Properties.eLorbenixInternal.DBL_RangeMax.ToString()))
                 {
-                    ret = (decimal)(double)mProperties[Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()];
+                    ret = (decimal)(double)mProperties[Properties.eLorbenixInternal.DBL_RangeMax.ToString()];
                 }
                 return ret;
             }
@@ -1934,11 +1934,11 @@ namespace SurveyToGo.Logic
             {
                 if (value != 0)
                 {
-                    mProperties[Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()] = (double)value;
+                    mProperties[Properties.eLorbenixInternal.DBL_RangeMax.ToString()] = (double)value;
                 }
                 else
                 {
-                    mProperties.Remove(Properties.eLorbenixInternal.OtherSpecRangeMax.ToString());
+                    mProperties.Remove(Properties.eLorbenixInternal.DBL_RangeMax.ToString());
                 }
             }
         }
@@ -1949,9 +1949,9 @@ namespace SurveyToGo.Logic
             {
                 // A missing key reads as -1, and setting -1 removes the key.
                 var ret = -1;
-                if (mProperties.Contains(Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString()))
+                if (mProperties.Contains(Properties.eLorbenixInternal.DBL_NumericPrecision.ToString()))
                 {
-                    ret = (int)(double)mProperties[Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString()];
+                    ret = (int)(double)mProperties[Properties.eLorbenixInternal.DBL_NumericPrecision.ToString()];
                 }
                 return ret;
             }
@@ -1959,11 +1959,11 @@ namespace SurveyToGo.Logic
             {
                 if (value != -1)
                 {
-                    mProperties[Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString()] = (double)value;
+                    mProperties[Properties.eLorbenixInternal.DBL_NumericPrecision.ToString()] = (double)value;
                 }
                 else
                 {
-                    mProperties.Remove(Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString());
+                    mProperties.Remove(Properties.eLorbenixInternal.DBL_NumericPrecision.ToString());
                 }
             }
         }
@@ -1973,9 +1973,9 @@ namespace SurveyToGo.Logic
             get
             {
                 var ret = -1;
-                if (mProperties.Contains(Properties.eLorbenixInternal.OtherSpecNumericScale.ToString()))
+                if (mProperties.Contains(Properties.eLorbenixInternal.DBL_NumericScale.ToString()))
                 {
-                    ret = (int)(double)mProperties[Properties.eLorbenixInternal.OtherSpecNumericScale.ToString()];
+                    ret = (int)(double)mProperties[Properties.eLorbenixInternal.DBL_NumericScale.ToString()];
                 }
                 return ret;
             }
@@ -1983,11 +1983,11 @@ namespace SurveyToGo.Logic
             {
                 if (value != -1)
                 {
-                    mProperties[Properties.eLorbenixInternal.OtherSpecNumericScale.ToString()] = (double)value;
+                    mProperties[Properties.eLorbenixInternal.DBL_NumericScale.ToString()] = (double)value;
                 }
                 else
                 {
-                    mProperties.Remove(Properties.eLorbenixInternal.OtherSpecNumericScale.ToString());
+                    mProperties.Remove(Properties.eLorbenixInternal.DBL_NumericScale.ToString());
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace SurveyToGo.Logic
 		protected override string GetSelectStatment()
 		{
 			return string.Format("SurveyID = '{0}' AND ParentID = {1} and Type <> {2}",
-				mParent.SurveyID, mParent.ID, (int)MetaBucket.eMetaBucketType.TopLevel);
+				mParent.SurveyID, mParent.ID, (int)MetaBucket.eMetaBucketType.Unassigned);
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace SurveyToGo.Logic
 
 		protected override string GetSelectStatment()
 		{
-			return string.Format("SurveyID = '{0}' AND ParentID = -1 and Type = {1}", mSurvey.ID, (int)MetaBucket.eMetaBucketType.TopLevel);
+			return string.Format("SurveyID = '{0}' AND ParentID = -1 and Type = {1}", mSurvey.ID, (int)MetaBucket.eMetaBucketType.Unassigned);
 		}
 	}
 }

@@ -565,7 +565,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_HasFollowUpChild);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.HasFollowupChild);
             }
         }
 
@@ -577,12 +577,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ReopenedManuallyCompleted);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.WasManuallyCompletedOnClient);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ReopenedManuallyCompleted, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.WasManuallyCompletedOnClient, value);
                 Flags = lNewValue;
             }
         }
@@ -591,7 +591,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_Returned);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.IsReturned);
             }
         }
 
@@ -599,7 +599,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags2, (long)Subject.eFlag2.SubjFlag_UploadAfterStopped);
+                return Utils.IsFlagSet(Flags2, (long)eSubjectFlags2.IsUploadAfterStopped);
             }
         }
 
@@ -607,12 +607,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ReturnedFirstTimeOpenedAfterChanges);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.FirstTimeOpenedAfterReturned);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ReturnedFirstTimeOpenedAfterChanges, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.FirstTimeOpenedAfterReturned, value);
                 Flags = lNewValue;
             }
         }
@@ -621,12 +621,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ForSurveyor);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.SavedForSurveyor);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ForSurveyor, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.SavedForSurveyor, value);
                 Flags = lNewValue;
             }
         }

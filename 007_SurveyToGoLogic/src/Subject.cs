@@ -435,7 +435,7 @@ namespace SurveyToGo.Logic
 			set { mCustomColumns.SetStringOrClear(SubjectCustomColumns.eInterviewExtraField.SimID, value, string.Empty); }
 		}
 
-		private eQualityControlFlag mQualityControlFlag = eQualityControlFlag.eNone;
+		private eQualityControlFlag mQualityControlFlag = eQualityControlFlag.NotFlagged;
 		public eQualityControlFlag QualityControlFlag
 		{
 			get { return mQualityControlFlag; }
@@ -660,15 +660,15 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool IsDummyGenerated
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.DummyGenerated); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.DummyGenerated, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.IsDummyGenerated); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.IsDummyGenerated, value); }
 		}
 
 		[CodeGen]
 		public bool IsReturned
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.ReturnedByCloud); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.ReturnedByCloud, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.IsReturned); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.IsReturned, value); }
 		}
 
 		[CodeGen]
@@ -702,36 +702,36 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool WasManuallyCompletedOnClient
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.ManuallyCompletedOnClient); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.ManuallyCompletedOnClient, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasManuallyCompletedOnClient); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasManuallyCompletedOnClient, value); }
 		}
 
 		[CodeGen]
 		public bool WasImported
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.Imported); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.Imported, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasImported); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasImported, value); }
 		}
 
 		[CodeGen]
 		public bool WasUploadedByOtherSurveyor
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.UploadedFromOtherSurveyorDevice); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.UploadedFromOtherSurveyorDevice, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasUploadedByOtherSurveyor); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasUploadedByOtherSurveyor, value); }
 		}
 
 		[CodeGen]
 		public bool WasEditedOnClient
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.EditedOnClient); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.EditedOnClient, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasEditedOnClient); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasEditedOnClient, value); }
 		}
 
 		[CodeGen]
 		public bool WasModifiedOnClient
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.ModifiedOnClient); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.ModifiedOnClient, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasModifiedOnClient); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasModifiedOnClient, value); }
 		}
 
 		[CodeGen]
@@ -751,15 +751,15 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool GpsLocationHardware
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.GpsLocationPvdHardwarePos); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.GpsLocationPvdHardwarePos, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.GpsLocationHardware); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.GpsLocationHardware, value); }
 		}
 
 		[CodeGen]
 		public bool GpsLocationSoftware
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.GpsLocationPvdSoftwarePos); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.GpsLocationPvdSoftwarePos, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.GpsLocationSoftware); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.GpsLocationSoftware, value); }
 		}
 
 		/// <summary>
@@ -783,8 +783,8 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool DisableAutomaticGPSUpdates
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.DisableAutomaticGPSUpdate); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.DisableAutomaticGPSUpdate, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.DisableAutomaticGPSUpdates); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.DisableAutomaticGPSUpdates, value); }
 		}
 
 		[CodeGen]
@@ -797,8 +797,8 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool WasRunAsDimensions
 		{
-			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.RunAsDimensions); }
-			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.RunAsDimensions, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)eSubjectFlags.WasRunAsDimensions); }
+			set { Utils.UpdateFlags(ref mFlags, (int)eSubjectFlags.WasRunAsDimensions, value); }
 		}
 
 		[CodeGen]
@@ -1066,13 +1066,13 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByScriptPos))
+				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByScript))
 					return eSubjectFinishedBy.FinishByScript;
-				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByRulePos))
+				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByRule))
 					return eSubjectFinishedBy.FinishByRule;
-				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByQuotaPos))
+				if (Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByQuota))
 					return eSubjectFinishedBy.FinishByQuota;
-				if( Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByUserPos ) )
+				if( Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.FinishByUser ) )
 					return eSubjectFinishedBy.FinishByUser;
 				return eSubjectFinishedBy.None;
 			}
@@ -1080,21 +1080,21 @@ namespace SurveyToGo.Logic
 			{
 				// All four finish bits are cleared first, so at most one stays set. FinishByScript
 				// wins if the flags somehow carry more than one.
-				Utils.UpdateFlags(ref mFlags2, (int)(eSubjectFlags2.FinishByScriptPos | eSubjectFlags2.FinishByQuotaPos | eSubjectFlags2.FinishByRulePos | eSubjectFlags2.FinishByUserPos), false);
+				Utils.UpdateFlags(ref mFlags2, (int)(eSubjectFlags2.FinishByScript | eSubjectFlags2.FinishByQuota | eSubjectFlags2.FinishByRule | eSubjectFlags2.FinishByUser), false);
 
 				switch (value)
 				{
 					case eSubjectFinishedBy.FinishByScript:
-						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByScriptPos, true);
+						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByScript, true);
 						break;
 					case eSubjectFinishedBy.FinishByQuota:
-						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByQuotaPos, true);
+						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByQuota, true);
 						break;
 					case eSubjectFinishedBy.FinishByRule:
-						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByRulePos, true);
+						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByRule, true);
 						break;
 					case eSubjectFinishedBy.FinishByUser:
-						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByUserPos, true);
+						Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.FinishByUser, true);
 						break;
 				}
 			}
@@ -1106,13 +1106,13 @@ namespace SurveyToGo.Logic
 		/// </summary>
 		public static string GetTerminationReasonString(long inFlags2)
 		{
-			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByQuotaPos))
+			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByQuota))
 				return "By Over Quota";
-			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByRulePos))
+			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByRule))
 				return "By Rule";
-			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByScriptPos))
+			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByScript))
 				return "By Script";
-			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByUserPos))
+			if (Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByUser))
 				return "User Action";
 			return String.Empty;
 		}
@@ -1128,9 +1128,9 @@ namespace SurveyToGo.Logic
 			else if (inCanceled != -1)
 				return "Canceled";
 			else if (inCompleted)
-				return Utils.IsFlagSet(inFlags, (int)eSubjectFlags.ManuallyCompletedOnClient) ? "Set As Complete" : "Submit";
+				return Utils.IsFlagSet(inFlags, (int)eSubjectFlags.WasManuallyCompletedOnClient) ? "Set As Complete" : "Submit";
 
-			return inDeleted == 1 && Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByUserPos) ? "Cleared" : String.Empty;
+			return inDeleted == 1 && Utils.IsFlagSet(inFlags2, (int)eSubjectFlags2.FinishByUser) ? "Cleared" : String.Empty;
 		}
 
 		[CodeGen]
@@ -1172,50 +1172,50 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool PlatformAndroid
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformAndroid); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformAndroid, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.Android); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.Android, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformPC
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformPC); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformPC, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PC); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PC, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformEmulator
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformEmulator); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformEmulator, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.Emulator); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.Emulator, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformWeb
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformWeb); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformWeb, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.Web); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.Web, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformIOS
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformIOS); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformIOS, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.IOS); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.IOS, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformXamarin
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformXamarin); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformXamarin, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.Xamarin); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.Xamarin, value); }
 		}
 
 		[CodeGen]
 		public bool PlatformMAUI
 		{
-			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.PlatformMAUI); }
-			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.PlatformMAUI, value); }
+			get { return Utils.IsFlagSet(mFlags2, (int)eSubjectFlags2.MAUI); }
+			set { Utils.UpdateFlags(ref mFlags2, (int)eSubjectFlags2.MAUI, value); }
 		}
 
 		private long mFlags2 = 0;

@@ -497,12 +497,12 @@ namespace SurveyToGo.Logic
             {
                 // The stored bit means "hide", so it is inverted in both directions. A cleared
                 // bit, which is the default, shows the link.
-                return !Utils.IsFlagSet(mSurveyFlags4, (long)eSurveyFlags4.HideCapiCawiLink);
+                return !Utils.IsFlagSet(mSurveyFlags4, (long)eSurveyFlags4.DoNotShowCAPIToCAWILink);
             }
             set
             {
                 // Setting true clears HideCapiCawiLink, and setting false sets it.
-                Utils.UpdateFlags(ref mSurveyFlags4, (long)eSurveyFlags4.HideCapiCawiLink, !value);
+                Utils.UpdateFlags(ref mSurveyFlags4, (long)eSurveyFlags4.DoNotShowCAPIToCAWILink, !value);
             }
         }
 
@@ -535,11 +535,11 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.WasInProduction);
+                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.WasEverInProduction);
             }
             set
             {
-                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.WasInProduction, value);
+                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.WasEverInProduction, value);
             }
         }
         /// <summary>LEGACY. Don't REMOVE EVER</summary>
@@ -562,11 +562,11 @@ namespace SurveyToGo.Logic
             // DisallowEarlyCompletion property below, so the two always agree.
             get
             {
-                return Utils.IsFlagSet(mFlags, (uint)eSurveyFlags.DisallowEarlyCompletion);
+                return Utils.IsFlagSet(mFlags, (uint)eSurveyFlags.DontAllowEarlyCompletion);
             }
             set
             {
-                Utils.UpdateFlags(ref mFlags, (uint)eSurveyFlags.DisallowEarlyCompletion, value);
+                Utils.UpdateFlags(ref mFlags, (uint)eSurveyFlags.DontAllowEarlyCompletion, value);
             }
         }
         [CodeGen]
@@ -599,11 +599,11 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.DoNotModifyFilteredOut);
+                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.DoNotModifyFiltered);
             }
             set
             {
-                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.DoNotModifyFilteredOut, value);
+                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.DoNotModifyFiltered, value);
             }
         }
         [CodeGen]
@@ -612,7 +612,7 @@ namespace SurveyToGo.Logic
             // A read-only alias of DontAllowEarlyCompletion over the same bit.
             get
             {
-                return Utils.IsFlagSet(mFlags, (uint)eSurveyFlags.DisallowEarlyCompletion);
+                return Utils.IsFlagSet(mFlags, (uint)eSurveyFlags.DontAllowEarlyCompletion);
             }
         }
         [CodeGen]
@@ -653,11 +653,11 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.AttachmentsStartAsDNR);
+                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.ResultAttachmentStartAsDoNotReport);
             }
             set
             {
-                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.AttachmentsStartAsDNR, value);
+                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.ResultAttachmentStartAsDoNotReport, value);
             }
         }
 
@@ -666,11 +666,11 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.UseGlobalQuotas);
+                return Utils.IsFlagSet(mSurveyFlags2, (uint)eSurveyFlags2.GlobalQuotas);
             }
             set
             {
-                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.UseGlobalQuotas, value);
+                Utils.UpdateFlags(ref mSurveyFlags2, (uint)eSurveyFlags2.GlobalQuotas, value);
             }
         }
         #endregion

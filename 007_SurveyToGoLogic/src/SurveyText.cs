@@ -353,15 +353,15 @@ namespace SurveyToGo.Logic {
 				eSurveyTextSubType TYPE = (eSurveyTextSubType)inItemSubType;
 				switch(TYPE)
 				{
-					case eSurveyTextSubType.QuestionText:
-					case eSurveyTextSubType.QuestionText2:
-					case eSurveyTextSubType.QuestionText3:
+					case eSurveyTextSubType.PlainText:
+					case eSurveyTextSubType.HTML:
+					case eSurveyTextSubType.Rtf:
 						return true;
 				}
 			}
 			else if(inType == eSurveyTextItemType.Chapter)
 			{
-				if(inItemSubType == (int)eSurveyTextSubType.ChapterText)
+				if(inItemSubType == (int)eSurveyTextSubType.PlainText)
 					return true;
 			}
 

@@ -367,22 +367,22 @@ namespace SurveyToGo.Logic
 
             return myCopy;
 		}
-        [CodeGenAttribute]  							public bool					UseBold { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Bold); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Bold, value);}}
+        [CodeGenAttribute]  							public bool					UseBold { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.UseBold); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.UseBold, value);}}
         [CodeGenDefaultValueAttribute(DecVal="0")]    public Decimal								Score { get { return mScore; } set { mScore = value; } }
 
-        [CodeGenAttribute]  							public bool					UseItalic { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Italic); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Italic, value);}}
-		[CodeGenAttribute]  							public bool					UseUnderline {get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Underline); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Underline, value);}}
+        [CodeGenAttribute]  							public bool					UseItalic { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.UseItalic); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.UseItalic, value);}}
+		[CodeGenAttribute]  							public bool					UseUnderline {get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.UseUnderline); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.UseUnderline, value);}}
 		[CodeGenAttribute]  							public bool					KeepVisible { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.KeepVisible); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.KeepVisible, value);}}
         [CodeGenAttribute]  							public bool					Hidden {get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Hidden); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Hidden, value);}}
 		[CodeGenAttribute]  							public bool					CommentIsMandatory { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CommentIsMandatory); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CommentIsMandatory, value);}}
-		[CodeGenAttribute]  							public bool					DoNotReportTopic {	get { return Utils.IsFlagSet(mReportFlags, (uint)eReportFlags.DoNotReportTopic); }  set {Utils.UpdateFlags(ref mReportFlags, (uint)eReportFlags.DoNotReportTopic, value);}}
+		[CodeGenAttribute]  							public bool					DoNotReportTopic {	get { return Utils.IsFlagSet(mReportFlags, (uint)eTopicReportFlags.DoNotReportTopic); }  set {Utils.UpdateFlags(ref mReportFlags, (uint)eTopicReportFlags.DoNotReportTopic, value);}}
         [CodeGenAttribute]  							public bool					NotSelectable { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotSelectable); }  set {Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotSelectable, value);}}
 		[CodeGenAttribute]  							public bool					DoNotRandomSubItems { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandomSubItems, value); } }
-        [CodeGenAttribute]  							public bool					AutoSetFromScaleImageID { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ScaleImageID); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ScaleImageID, value); } }
+        [CodeGenAttribute]  							public bool					AutoSetFromScaleImageID { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleImageID); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleImageID, value); } }
         [CodeGenAttribute]  							public bool					DoNotExport { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotExport); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotExport, value); } }
-        [CodeGenAttribute]  							public bool					IsHeader { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.Header); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.Header, value); } }
+        [CodeGenAttribute]  							public bool					IsHeader { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.IsHeader); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.IsHeader, value); } }
         [CodeGenAttribute]  							public bool					IsOtherSpecify { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.IsOtherSpecify); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.IsOtherSpecify, value); } }
-        [CodeGenAttribute]  							public bool					AutoSetFromScaleIsOtherSpecify { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.AutoSetFromScaleNotIsOtherSpecify, !value); } }
+        [CodeGenAttribute]  							public bool					AutoSetFromScaleIsOtherSpecify { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotAutoSetFromScaleIsOtherSpecify); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotAutoSetFromScaleIsOtherSpecify, !value); } }
         [CodeGenAttribute]  							public bool					OtherSpecTypeOverride { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeOverride, value); } }
         [CodeGenAttribute]  							public bool					OtherSpecTypeNumeric { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeNumeric, value); } }
         [CodeGenAttribute]  							public bool					OtherSpecTypeInteger { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecTypeInteger, value); } }
@@ -391,10 +391,10 @@ namespace SurveyToGo.Logic
         [CodeGenAttribute]  							public bool					OtherSpecRangeMaxEnable { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecRangeMaxEnable, value); } }
         [CodeGenAttribute]  							public bool					OtherSpecAllowNull { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull); }  set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecAllowNull, value); } }
         [CodeGenAttribute]  							public bool					ReadOnly { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ReadOnly); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ReadOnly, value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultVariableName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.VariableNameNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultOtherSpecVarName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.OtherSpecVarNameNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultShortID { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.ShortIDNotDefault, !value); } }
-        [CodeGenAttribute]                              public bool					IsDefaultCoding { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.CodingNotDefault); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.CodingNotDefault, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultVariableName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotIsDefaultVariableName); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotIsDefaultVariableName, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultOtherSpecVarName { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotIsDefaultOtherSpecVarName); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotIsDefaultOtherSpecVarName, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultShortID { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotIsDefaultShortID); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotIsDefaultShortID, !value); } }
+        [CodeGenAttribute]                              public bool					IsDefaultCoding { get { return !Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.NotIsDefaultCoding); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.NotIsDefaultCoding, !value); } }
         [CodeGenAttribute]                              public bool IsCheckAll { get { return false; } set { } }
         [CodeGenAttribute]                              public bool HideWhenAllowNull { get { return false; } set { } }
         [CodeGenAttribute]                              public bool KeepTextBoxInSameLine { get { return false; } set { } }
@@ -1201,9 +1201,9 @@ namespace SurveyToGo.Logic
 				Decimal retVal = 0.0M ;
 				// Range values are stored as doubles in the properties bag. Zero is never stored;
 				// setting zero removes the key, so a missing key reads back as 0.
-				if(mProperties.Contains(Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()))
+				if(mProperties.Contains(Properties.eLorbenixInternal.DBL_RangeMin.ToString()))
 				{
-					retVal= new Decimal((double)mProperties[Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()]);
+					retVal= new Decimal((double)mProperties[Properties.eLorbenixInternal.DBL_RangeMin.ToString()]);
 				}
 				return retVal;
 			}
@@ -1211,11 +1211,11 @@ namespace SurveyToGo.Logic
 			{
 				if(value!=0)
 				{
-					mProperties[Properties.eLorbenixInternal.OtherSpecRangeMin.ToString()]=(double)value;
+					mProperties[Properties.eLorbenixInternal.DBL_RangeMin.ToString()]=(double)value;
 				}
 				else
 				{
-					mProperties.Remove(Properties.eLorbenixInternal.OtherSpecRangeMin.ToString());
+					mProperties.Remove(Properties.eLorbenixInternal.DBL_RangeMin.ToString());
 				}
 			} 	
 		}
@@ -1225,9 +1225,9 @@ namespace SurveyToGo.Logic
 			get
 			{ 
 				Decimal retVal = 0.0M ;
-				if(mProperties.Contains(Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()))
+				if(mProperties.Contains(Properties.eLorbenixInternal.DBL_RangeMax.ToString()))
 				{
-					retVal= new Decimal((double)mProperties[Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()]);
+					retVal= new Decimal((double)mProperties[Properties.eLorbenixInternal.DBL_RangeMax.ToString()]);
 				}
 				return retVal;
 			}
@@ -1235,11 +1235,11 @@ namespace SurveyToGo.Logic
 			{
 				if(value!=0)
 				{
-					mProperties[Properties.eLorbenixInternal.OtherSpecRangeMax.ToString()]=(double)value;
+					mProperties[Properties.eLorbenixInternal.DBL_RangeMax.ToString()]=(double)value;
 				}
 				else
 				{
-					mProperties.Remove(Properties.eLorbenixInternal.OtherSpecRangeMax.ToString());
+					mProperties.Remove(Properties.eLorbenixInternal.DBL_RangeMax.ToString());
 				}
 			} 	
 		}
@@ -1250,9 +1250,9 @@ namespace SurveyToGo.Logic
 			{ 
 				int retVal = -1;
 				
-				if(mProperties.Contains(Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString() ))
+				if(mProperties.Contains(Properties.eLorbenixInternal.DBL_NumericPrecision.ToString() ))
 				{
-					retVal= (int)(double)mProperties[Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString()];
+					retVal= (int)(double)mProperties[Properties.eLorbenixInternal.DBL_NumericPrecision.ToString()];
 				}
 	
 				return retVal ;
@@ -1264,11 +1264,11 @@ namespace SurveyToGo.Logic
 				// is absent.
 				if(value!=-1)
 				{
-					mProperties[Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString()]=(double)value;
+					mProperties[Properties.eLorbenixInternal.DBL_NumericPrecision.ToString()]=(double)value;
 				}
 				else
 				{
-					mProperties.Remove(Properties.eLorbenixInternal.OtherSpecNumericPrecision.ToString());
+					mProperties.Remove(Properties.eLorbenixInternal.DBL_NumericPrecision.ToString());
 				}
 		}		}
 		[CodeGenAttribute]
@@ -1278,9 +1278,9 @@ namespace SurveyToGo.Logic
 			{ 
 				int retVal = -1;
 				
-				if(mProperties.Contains(Properties.eLorbenixInternal.OtherSpecNumericScale.ToString() ))
+				if(mProperties.Contains(Properties.eLorbenixInternal.DBL_NumericScale.ToString() ))
 				{
-					retVal= (int)(double)mProperties[Properties.eLorbenixInternal.OtherSpecNumericScale.ToString()];
+					retVal= (int)(double)mProperties[Properties.eLorbenixInternal.DBL_NumericScale.ToString()];
 				}
 				
 				return retVal ;
@@ -1290,11 +1290,11 @@ namespace SurveyToGo.Logic
 			{
 				if(value!=-1)
 				{
-					mProperties[Properties.eLorbenixInternal.OtherSpecNumericScale.ToString()]=(double)value;
+					mProperties[Properties.eLorbenixInternal.DBL_NumericScale.ToString()]=(double)value;
 				}
 				else
 				{
-					mProperties.Remove(Properties.eLorbenixInternal.OtherSpecNumericScale.ToString());
+					mProperties.Remove(Properties.eLorbenixInternal.DBL_NumericScale.ToString());
 				}
 			} 		
 		}

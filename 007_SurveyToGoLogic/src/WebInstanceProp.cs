@@ -1246,19 +1246,19 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return (mExecuteFlags & (ushort)eExecuteFlags.BorderessNavBar) != 0;
+                return (mExecuteFlags & (ushort)eExecuteFlags.BorderlessNavBar) != 0;
             }
             set
             {
                 if (value)
                 {
-                    mExecuteFlags |= (ushort)eExecuteFlags.BorderessNavBar;
+                    mExecuteFlags |= (ushort)eExecuteFlags.BorderlessNavBar;
                 }
                 else
                 {
                     if (BorderlessNavBar)
                     {
-                        mExecuteFlags ^= (ushort)eExecuteFlags.BorderessNavBar;
+                        mExecuteFlags ^= (ushort)eExecuteFlags.BorderlessNavBar;
                     }
                 }
             }

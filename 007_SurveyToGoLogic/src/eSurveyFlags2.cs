@@ -6,8 +6,8 @@ namespace SurveyToGo.Logic
 
     /// <summary>
     /// Each member is a distinct bit, so values combine with | and are tested with HasFlag or
-    /// &amp;. The type is int-backed and uses bits 0 to 29. Only bits 30 and 31 remain, and bit 31
-    /// would make the value negative.
+    /// &amp;. The type is int-backed and uses bits 0 to 30. Only bit 31 remains, and it would
+    /// make the value negative.
     /// </summary>
     [Flags]
     public enum eSurveyFlags2
@@ -42,6 +42,8 @@ namespace SurveyToGo.Logic
         ShowAndroidFFFB = 134217728,
         ShowPicButton = 268435456,
         TakeMultiplePics = 536870912,
+        /// <summary>Completed interviews are counted (set on a new survey).</summary>
+        CountCompleted = 1073741824,
     }
 
     /// <summary>

@@ -219,11 +219,11 @@ namespace SurveyToGo.Logic
 			{
 				// The bit is named DoNotMaximize yet sets PCClientMaximized; both accessors use
 				// the same bit, so a round trip keeps whatever value was set.
-				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.DoNotMaximize, value);
+				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.PCClientMaximized, value);
 			}
 			get
 			{
-				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.DoNotMaximize);
+				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.PCClientMaximized);
 			}
 		}
 
@@ -234,11 +234,11 @@ namespace SurveyToGo.Logic
 			{
 				// Same bit layout as SizeWindowToFit; reading and writing stay consistent with
 				// each other.
-				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.SizeWindowToFit, value);
+				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.PCWindowIsFixedSize, value);
 			}
 			get
 			{
-				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.SizeWindowToFit);
+				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.PCWindowIsFixedSize);
 			}
 		}
 
@@ -260,11 +260,11 @@ namespace SurveyToGo.Logic
 		{
 			set
 			{
-				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.TableLayout, value);
+				Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.IsTableLayout, value);
 			}
 			get
 			{
-				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.TableLayout);
+				return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.IsTableLayout);
 			}
 		}
 
@@ -320,10 +320,8 @@ namespace SurveyToGo.Logic
 		[CodeGen]
 		public bool ShowResetButton
 		{
-			// Backed by the SurveyResetButton bit, while GetPCPropsFlag checks the ShowResetButton
-			// enum value; these read the same only if the two enum members share a bit.
-			set { Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.SurveyResetButton, value); }
-			get { return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.SurveyResetButton); }
+			set { Utils.UpdateFlags(ref mFlags, (int)ePCInstancePropFlags.ShowResetButton, value); }
+			get { return Utils.IsFlagSet(mFlags, (int)ePCInstancePropFlags.ShowResetButton); }
 		}
 
 		[CodeGen]
