@@ -293,7 +293,6 @@ namespace SurveyToGo.Logic
         #region Stored values
 
         public bool Sealed { get { return mSealed; } set { mSealed = value; } }
-        public string mOrganizationIDProp { get { return mOrganizationID; } }
         public DateTime TimeCreated { get { return mTimeCreated; } set { mTimeCreated = value; } }
         public DateTime TimeModified { get { return mTimeModified; } set { mTimeModified = value; } }
         public DateTime TimeSealed { get { return mTimeSealed; } set { mTimeSealed = value; } }
@@ -375,7 +374,6 @@ namespace SurveyToGo.Logic
 
         #region Derived settings
 
-        public bool ContinueSubjectsFromLastPageOnSmallChange { get { return IsSet(eSurveyFlags4.ContinueSubjectsFromLastPageOnSmallChange); } set { Set(eSurveyFlags4.ContinueSubjectsFromLastPageOnSmallChange, value); } }
 
         public eCAWIFlipyFlip CAWIFlipyFlip
         {
@@ -517,8 +515,7 @@ namespace SurveyToGo.Logic
         public ISurveyExecutionProvider ExecutionProvider { get { return ExecutionProviderWritable; } }
 
         /// <summary>
-        /// Drops the run-time state of every question, answer and topic, and of the survey's
-        /// own provider.
+        /// Drops the run-time state of every answer and topic, and of the survey's own provider.
         /// </summary>
         public void ClearExecutionProviders()
         {
@@ -526,7 +523,6 @@ namespace SurveyToGo.Logic
             {
                 foreach (Question q in mQuestions)
                 {
-                    q.ClearExecutionProvider();
                     foreach (Answer a in q.Answers)
                     {
                         a.ClearExecutionProvider();

@@ -160,7 +160,6 @@ namespace SurveyToGo.Logic
         private ChildSurveys mChildSurveys;
 
         private ISurveyExecutionProviderWritable mExecutionProvider;
-        private SurveyLanguage mCurrentLanguage;
 
         private object mCompiledScript;
         private readonly object mCompiledScriptLock = new object();
@@ -531,7 +530,6 @@ namespace SurveyToGo.Logic
                 mScores = null;
                 mReportGroups = null;
                 mChildSurveys = null;
-                mCurrentLanguage = null;
             }
             if (inFullLoad)
             {
@@ -885,6 +883,379 @@ namespace SurveyToGo.Logic
             }
             return survey;
         }
+
+        #endregion
+
+        #region Columns
+
+        /// <summary>
+        /// Returns one stored column by position; positions match sNames, sTypes and
+        /// SetColumnData. An unknown index returns null.
+        /// </summary>
+        internal override object GetColumnData(int inIdx)
+        {
+            object retVal = null;
+            switch (inIdx)
+            {
+                case 0: retVal = mID; break;
+                case 1: retVal = mOrganizationID; break;
+                case 2: retVal = mName; break;
+                case 3: retVal = mDescription; break;
+                case 4: retVal = mSealed; break;
+                case 5: retVal = mCreatorName; break;
+                case 6: retVal = mTimeCreated; break;
+                case 7: retVal = mTimeModified; break;
+                case 8: retVal = mTimeSealed; break;
+                case 9: retVal = mRandomed; break;
+                case 10: retVal = mHalfRandomed; break;
+                case 11: retVal = mNextQuestionID; break;
+                case 12: retVal = mReadOnly; break;
+                case 13: retVal = mDeleted; break;
+                case 14: retVal = mRestrictSPSS; break;
+                case 15: retVal = mExtraText1; break;
+                case 16: retVal = mExtraBool1; break;
+                case 17: retVal = mExtraBool2; break;
+                case 18: retVal = mExtraInt1; break;
+                case 19: retVal = mExtraInt2; break;
+                case 20: retVal = mSTGVersion; break;
+                case 21: retVal = mNumOfQuestionsInPage; break;
+                case 22: retVal = mVersion; break;
+                case 23: retVal = mNextChapterID; break;
+                case 24: retVal = mDefaultChapterDesc; break;
+                case 25: retVal = mFlags; break;
+                case 26: retVal = mNextAnswerID; break;
+                case 27: retVal = mClientData; break;
+                case 28: retVal = mComment; break;
+                case 29: retVal = mExternalSystem; break;
+                case 30: retVal = (byte)mSurveyMode; break;
+                case 31: retVal = mLocationStoreID; break;
+                case 32: retVal = mSurveyFlags2; break;
+                case 33: retVal = mStartWithLangID; break;
+                case 34: retVal = mSurveyFlags3; break;
+                case 35: retVal = (int)mClientTypes; break;
+                case 36: retVal = mAutoCloseDateUTC; break;
+                case 37: retVal = mSurveyFlags4; break;
+                case 38: retVal = mULAssembly; break;
+                case 39: retVal = mULClassName; break;
+                case 40: retVal = mULSource; break;
+                case 41: retVal = mOCVersionLastSaved; break;
+                case 42: retVal = mNextScoreID; break;
+                case 43: retVal = mNextScaleID; break;
+                case 44: retVal = mNextLangID; break;
+                case 45: retVal = mDefTextPanelHeight; break;
+                case 46: retVal = mDefAnswerPanelHeight; break;
+                case 47: retVal = mNumOfQuestionsPDA; break;
+                case 48: retVal = mNumOfQuestionsPC; break;
+                case 49: retVal = mNumOfQuestionsSmartPhone; break;
+                case 50: retVal = mNmlAfterSubmitText; break;
+                case 51: retVal = mNmlExtraInt1; break;
+                case 52: retVal = mNmlExtraInt2; break;
+                case 53: retVal = mNmlExtraText1; break;
+                case 54: retVal = mNmlExtraText2; break;
+                case 55: retVal = mNmlExtraFlags; break;
+                case 56: retVal = mNmlDefaultChapterClosing; break;
+                case 57: retVal = mQuestionCounterResetText; break;
+                case 58: retVal = mQuestionNumericResetText; break;
+                case 59: retVal = mQuestionStopperResetText; break;
+                case 60: retVal = mQuestionFormSurveyCanceled; break;
+                case 61: retVal = mQuestionFormSurveyFiltered; break;
+                case 62: retVal = mQuestionFormCanotExit; break;
+                case 63: retVal = mQuestionFormSureToCancelNoSave; break;
+                case 64: retVal = mQuestionFormSureToCancel; break;
+                case 65: retVal = mQuestionFormSaved; break;
+                case 66: retVal = mPromptOnSubmitText; break;
+                case 67: retVal = mPromptOnCancelText; break;
+                case 68: retVal = mPromptOnFilterText; break;
+                case 69: retVal = mMDDScript; break;
+                case 70: retVal = mMDDScriptOps; break;
+                case 71: retVal = mMDDScriptRouting; break;
+                case 72: retVal = PropertiesAsString; break;
+                case 73: retVal = SurveyInternalPropsAsString; break;
+                case 74: retVal = mSurveyLogicVersion; break;
+                case 75: retVal = mRunButtonColor; break;
+                case 76: retVal = mRunButtonTextColor; break;
+            }
+            return retVal;
+        }
+
+        /// <summary>
+        /// Applies one stored column by position. A DBNull value (a column the stored table did
+        /// not have) leaves the field as it is; an unknown index returns false.
+        /// </summary>
+        internal override bool SetColumnData(int inIdx, object inData)
+        {
+            if (inData == DBNull.Value)
+            {
+                return inIdx >= 0 && inIdx < sNames.Length;
+            }
+            bool retVal = true;
+            switch (inIdx)
+            {
+                case 0: mID = (Guid)inData; break;
+                case 1: mOrganizationID = (string)inData; break;
+                case 2: mName = (string)inData; break;
+                case 3: mDescription = (string)inData; break;
+                case 4: mSealed = Convert.ToBoolean(inData); break;
+                case 5: mCreatorName = (string)inData; break;
+                case 6: mTimeCreated = (DateTime)inData; break;
+                case 7: mTimeModified = (DateTime)inData; break;
+                case 8: mTimeSealed = (DateTime)inData; break;
+                case 9: mRandomed = Convert.ToBoolean(inData); break;
+                case 10: mHalfRandomed = Convert.ToBoolean(inData); break;
+                case 11: mNextQuestionID = Convert.ToInt32(inData); break;
+                case 12: mReadOnly = Convert.ToBoolean(inData); break;
+                case 13: mDeleted = Convert.ToInt32(inData); break;
+                case 14: mRestrictSPSS = Convert.ToBoolean(inData); break;
+                case 15: mExtraText1 = (string)inData; break;
+                case 16: mExtraBool1 = Convert.ToBoolean(inData); break;
+                case 17: mExtraBool2 = Convert.ToBoolean(inData); break;
+                case 18: mExtraInt1 = Convert.ToInt32(inData); break;
+                case 19: mExtraInt2 = Convert.ToInt32(inData); break;
+                case 20: mSTGVersion = (string)inData; break;
+                case 21: mNumOfQuestionsInPage = Convert.ToInt32(inData); break;
+                case 22: mVersion = Convert.ToInt32(inData); break;
+                case 23: mNextChapterID = Convert.ToInt32(inData); break;
+                case 24: mDefaultChapterDesc = (string)inData; break;
+                case 25: mFlags = Convert.ToUInt32(inData); break;
+                case 26: mNextAnswerID = Convert.ToInt32(inData); break;
+                case 27: mClientData = (string)inData; break;
+                case 28: mComment = (string)inData; break;
+                case 29: mExternalSystem = Convert.ToInt32(inData); break;
+                case 30: mSurveyMode = (eSurveyMode)Convert.ToByte(inData); break;
+                case 31: mLocationStoreID = Convert.ToInt32(inData); break;
+                case 32: mSurveyFlags2 = Convert.ToUInt32(inData); break;
+                case 33: mStartWithLangID = Convert.ToInt32(inData); break;
+                case 34: mSurveyFlags3 = Convert.ToUInt32(inData); break;
+                case 35: mClientTypes = (eClientTypes)Convert.ToInt32(inData); break;
+                case 36: mAutoCloseDateUTC = (DateTime?)inData; break;
+                case 37: mSurveyFlags4 = Convert.ToInt64(inData); break;
+                case 38: mULAssembly = (byte[])inData; break;
+                case 39: mULClassName = (string)inData; break;
+                case 40: mULSource = (string)inData; break;
+                case 41: mOCVersionLastSaved = (string)inData; break;
+                case 42: mNextScoreID = Convert.ToInt32(inData); break;
+                case 43: mNextScaleID = Convert.ToInt32(inData); break;
+                case 44: mNextLangID = Convert.ToInt32(inData); break;
+                case 45: mDefTextPanelHeight = Convert.ToInt32(inData); break;
+                case 46: mDefAnswerPanelHeight = Convert.ToInt32(inData); break;
+                case 47: mNumOfQuestionsPDA = Convert.ToInt32(inData); break;
+                case 48: mNumOfQuestionsPC = Convert.ToInt32(inData); break;
+                case 49: mNumOfQuestionsSmartPhone = Convert.ToInt32(inData); break;
+                case 50: mNmlAfterSubmitText = (string)inData; break;
+                case 51: mNmlExtraInt1 = Convert.ToInt32(inData); break;
+                case 52: mNmlExtraInt2 = Convert.ToInt32(inData); break;
+                case 53: mNmlExtraText1 = (string)inData; break;
+                case 54: mNmlExtraText2 = (string)inData; break;
+                case 55: mNmlExtraFlags = Convert.ToUInt32(inData); break;
+                case 56: mNmlDefaultChapterClosing = (string)inData; break;
+                case 57: mQuestionCounterResetText = (string)inData; break;
+                case 58: mQuestionNumericResetText = (string)inData; break;
+                case 59: mQuestionStopperResetText = (string)inData; break;
+                case 60: mQuestionFormSurveyCanceled = (string)inData; break;
+                case 61: mQuestionFormSurveyFiltered = (string)inData; break;
+                case 62: mQuestionFormCanotExit = (string)inData; break;
+                case 63: mQuestionFormSureToCancelNoSave = (string)inData; break;
+                case 64: mQuestionFormSureToCancel = (string)inData; break;
+                case 65: mQuestionFormSaved = (string)inData; break;
+                case 66: mPromptOnSubmitText = (string)inData; break;
+                case 67: mPromptOnCancelText = (string)inData; break;
+                case 68: mPromptOnFilterText = (string)inData; break;
+                case 69: mMDDScript = (string)inData; break;
+                case 70: mMDDScriptOps = (string)inData; break;
+                case 71: mMDDScriptRouting = (string)inData; break;
+                case 72: PropertiesAsString = (string)inData; break;
+                case 73: SurveyInternalPropsAsString = (string)inData; break;
+                case 74: mSurveyLogicVersion = Convert.ToInt32(inData); break;
+                case 75: mRunButtonColor = (string)inData; break;
+                case 76: mRunButtonTextColor = (string)inData; break;
+                default: retVal = false; break;
+            }
+            return retVal;
+        }
+
+        internal override int GetNumOfCols()
+        {
+            return sNames.Length;
+        }
+
+        internal override string GetColumnName(int inIdx)
+        {
+            return sNames[inIdx];
+        }
+
+        internal override Type GetColumnType(int inIdx)
+        {
+            return sTypes[inIdx];
+        }
+
+        internal override string GetXMLObjectName()
+        {
+            return "Survey";
+        }
+
+        /// <summary>
+        /// Column types by position; this order, sNames and both column switches must stay in
+        /// step. New columns go at the end.
+        /// </summary>
+        private readonly static Type[] sTypes = new Type[] {
+            typeof(Guid), // 0
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(bool),
+            typeof(string), // 5
+            typeof(DateTime),
+            typeof(DateTime),
+            typeof(DateTime),
+            typeof(bool),
+            typeof(bool), // 10
+            typeof(int),
+            typeof(bool),
+            typeof(int),
+            typeof(bool),
+            typeof(string), // 15
+            typeof(bool),
+            typeof(bool),
+            typeof(int),
+            typeof(int),
+            typeof(string), // 20
+            typeof(int),
+            typeof(int),
+            typeof(int),
+            typeof(string),
+            typeof(uint), // 25
+            typeof(int),
+            typeof(string),
+            typeof(string),
+            typeof(int),
+            typeof(byte), // 30
+            typeof(int),
+            typeof(uint),
+            typeof(int),
+            typeof(uint),
+            typeof(int), // 35
+            typeof(DateTime?),
+            typeof(long),
+            typeof(byte[]),
+            typeof(string),
+            typeof(string), // 40
+            typeof(string),
+            typeof(int),
+            typeof(int),
+            typeof(int),
+            typeof(int), // 45
+            typeof(int),
+            typeof(int),
+            typeof(int),
+            typeof(int),
+            typeof(string), // 50
+            typeof(int),
+            typeof(int),
+            typeof(string),
+            typeof(string),
+            typeof(uint), // 55
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string), // 60
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string), // 65
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(string), // 70
+            typeof(string),
+            typeof(string),
+            typeof(string),
+            typeof(int),
+            typeof(string), // 75
+            typeof(string),
+        };
+
+        private readonly static string[] sNames = new string[] {
+            "SurveyID", // 0
+            "OrgId",
+            "SurveyName",
+            "Description",
+            "Sealed",
+            "Creator", // 5
+            "TimeCreated",
+            "TimeModified",
+            "TimeSealed",
+            "Randomed",
+            "HalfRandomed", // 10
+            "NextQuestionID",
+            "ReadOnly",
+            "Deleted",
+            "RestrictSPSS",
+            "ExtraText1", // 15
+            "ExtraBool1",
+            "ExtraBool2",
+            "ExtraInt1",
+            "ExtraInt2",
+            "STGVersion", // 20
+            "NumOfQuestionsInPage",
+            "Version",
+            "NextChapterID",
+            "DefaultChapterDesc",
+            "Flags", // 25
+            "NextAnswerID",
+            "ClientData",
+            "Comment",
+            "ExternalSystem",
+            "Mode", // 30
+            "LocationStoreID",
+            "SurveyFlags2",
+            "StartWithLangID",
+            "SurveyFlags3",
+            "ClientTypes", // 35
+            "AutoCloseDateUTC",
+            "SurveyFlags4",
+            "ULAssembly",
+            "ULClassName",
+            "ULSource", // 40
+            "OCVersionLastSaved",
+            "NextScoreID",
+            "NextScaleID",
+            "NextLangID",
+            "DefTextPanelHeight", // 45
+            "DefAnswerPanelHeight",
+            "NumOfQuestionsPDA",
+            "NumOfQuestionsPC",
+            "NumOfQuestionsSmartPhone",
+            "NmlAfterSubmitText", // 50
+            "NmlExtraInt1",
+            "NmlExtraInt2",
+            "NmlExtraText1",
+            "NmlExtraText2",
+            "NmlExtraFlags", // 55
+            "NmlDefaultChapterClosing",
+            "QuestionCounterResetText",
+            "QuestionNumericResetText",
+            "QuestionStopperResetText",
+            "QuestionFormSurveyCanceled", // 60
+            "QuestionFormSurveyFiltered",
+            "QuestionFormCanotExit",
+            "QuestionFormSureToCancelNoSave",
+            "QuestionFormSureToCancel",
+            "QuestionFormSaved", // 65
+            "PromptOnSubmitText",
+            "PromptOnCancelText",
+            "PromptOnFilterText",
+            "MDDScript",
+            "MDDScriptOps", // 70
+            "MDDScriptRouting",
+            "PropertiesAsString",
+            "SurveyInternalPropsAsString",
+            "SurveyLogicVersion",
+            "RunButtonColor", // 75
+            "RunButtonTextColor",
+        };
 
         #endregion
 
