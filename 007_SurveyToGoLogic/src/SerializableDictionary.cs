@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -9,7 +10,9 @@ namespace SurveyToGo.Logic
     /// <summary>
     /// Dictionary that XmlSerializer can write and read (Dictionary is not). Each entry is an
     /// "item" element holding a "key" and a "value" element, each written by XmlSerializer.
-    /// A value of type Enum (as in SurveyProperties.EnumProperties) is written with its type name.
+    /// XmlSerializer cannot write a member typed Enum (as in SurveyProperties.EnumProperties), so
+    /// such a member goes into two attributes of the "value" element: its name holds the enum
+    /// member name and name + "Type" the enum's type.
     /// </summary>
     [XmlRoot("dictionary")]
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
@@ -24,7 +27,8 @@ namespace SurveyToGo.Logic
         public void ReadXml(XmlReader inReader)
         {
             XmlSerializer lKeySerializer = new XmlSerializer(typeof(TKey));
-            XmlSerializer lValueSerializer = new XmlSerializer(typeof(TValue), GetValueExtraTypes());
+            XmlSerializer lValueSerializer = CreateValueSerializer();
+            PropertyInfo[] lEnumProps = GetEnumProperties();
 
             bool lWasEmpty = inReader.IsEmptyElement;
             inReader.Read();
@@ -42,12 +46,27 @@ namespace SurveyToGo.Logic
                 TKey lKey = (TKey)lKeySerializer.Deserialize(inReader);
                 inReader.ReadEndElement();
 
+                inReader.MoveToContent();
+                Dictionary<PropertyInfo, object> lEnums = new Dictionary<PropertyInfo, object>();
+                foreach (PropertyInfo lProp in lEnumProps)
+                {
+                    string lName = inReader.GetAttribute(lProp.Name);
+                    string lTypeName = inReader.GetAttribute(lProp.Name + "Type");
+                    if (lName != null && lTypeName != null)
+                    {
+                        lEnums[lProp] = Enum.Parse(Type.GetType(lTypeName, true), lName);
+                    }
+                }
                 inReader.ReadStartElement("value");
-                TValue lValue = (TValue)lValueSerializer.Deserialize(inReader);
+                object lValue = lValueSerializer.Deserialize(inReader);
+                foreach (KeyValuePair<PropertyInfo, object> lEnum in lEnums)
+                {
+                    lEnum.Key.SetValue(lValue, lEnum.Value, null);
+                }
                 inReader.ReadEndElement();
 
                 inReader.ReadEndElement();
-                this.Add(lKey, lValue);
+                this.Add(lKey, (TValue)lValue);
                 inReader.MoveToContent();
             }
             inReader.ReadEndElement();
@@ -56,7 +75,8 @@ namespace SurveyToGo.Logic
         public void WriteXml(XmlWriter inWriter)
         {
             XmlSerializer lKeySerializer = new XmlSerializer(typeof(TKey));
-            XmlSerializer lValueSerializer = new XmlSerializer(typeof(TValue), GetValueExtraTypes());
+            XmlSerializer lValueSerializer = CreateValueSerializer();
+            PropertyInfo[] lEnumProps = GetEnumProperties();
 
             foreach (KeyValuePair<TKey, TValue> lPair in this)
             {
@@ -67,6 +87,15 @@ namespace SurveyToGo.Logic
                 inWriter.WriteEndElement();
 
                 inWriter.WriteStartElement("value");
+                foreach (PropertyInfo lProp in lEnumProps)
+                {
+                    object lEnum = (lPair.Value == null) ? null : lProp.GetValue(lPair.Value, null);
+                    if (lEnum != null)
+                    {
+                        inWriter.WriteAttributeString(lProp.Name, lEnum.ToString());
+                        inWriter.WriteAttributeString(lProp.Name + "Type", lEnum.GetType().AssemblyQualifiedName);
+                    }
+                }
                 lValueSerializer.Serialize(inWriter, lPair.Value);
                 inWriter.WriteEndElement();
 
@@ -79,12 +108,34 @@ namespace SurveyToGo.Logic
         #region Helpers
 
         /// <summary>
-        /// The enum types of the values held, so that a value typed Enum is written as its own
-        /// enum type.
+        /// The value's public properties typed Enum.
         /// </summary>
-        private Type[] GetValueExtraTypes()
+        private static PropertyInfo[] GetEnumProperties()
         {
-            return new Type[0];
+            List<PropertyInfo> lProps = new List<PropertyInfo>();
+            foreach (PropertyInfo lProp in typeof(TValue).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (lProp.PropertyType == typeof(Enum) && lProp.CanWrite && lProp.GetIndexParameters().Length == 0)
+                {
+                    lProps.Add(lProp);
+                }
+            }
+            return lProps.ToArray();
+        }
+
+        /// <summary>
+        /// XmlSerializer for the value, leaving out its Enum-typed properties.
+        /// </summary>
+        private static XmlSerializer CreateValueSerializer()
+        {
+            XmlAttributeOverrides lOverrides = new XmlAttributeOverrides();
+            foreach (PropertyInfo lProp in GetEnumProperties())
+            {
+                XmlAttributes lIgnore = new XmlAttributes();
+                lIgnore.XmlIgnore = true;
+                lOverrides.Add(typeof(TValue), lProp.Name, lIgnore);
+            }
+            return new XmlSerializer(typeof(TValue), lOverrides);
         }
 
         #endregion
