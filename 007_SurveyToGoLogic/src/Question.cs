@@ -776,14 +776,14 @@ namespace SurveyToGo.Logic
         /// <summary>
         /// Lock of automatic answer codings: from the scale that provides the answers (or, with
         /// inForTopics, the topics) when there is one, else the question's own setting when it
-        /// overrides the survey, else the survey's.
+        /// overrides the survey, else the survey's (a question not yet in a survey keeps its own).
         /// </summary>
         public bool EffectiveLockAnswerAutomaticCoding(bool inForTopics = false) {
             SurveyScale scale = GetProvidingScale(inForTopics);
             if (scale != null) {
                 return scale.EffectiveLockAnswerAutomaticCoding;
             }
-            return this.OverrideSurveyLockAnswerAutomaticCoding ? this.LockAnswerAutomaticCoding : mSurvey.LockAnswerAutomaticCoding;
+            return (this.OverrideSurveyLockAnswerAutomaticCoding || mSurvey == null) ? this.LockAnswerAutomaticCoding : mSurvey.LockAnswerAutomaticCoding;
         }
 
         public bool EffectiveAllowCodingToBeSetAsMinusOne(bool inForTopics = false) {
@@ -791,7 +791,7 @@ namespace SurveyToGo.Logic
             if (scale != null) {
                 return scale.EffectiveAllowCodingToBeSetAsMinusOne;
             }
-            return mSurvey.AllowCodingToBeSetAsMinusOne;
+            return mSurvey != null && mSurvey.AllowCodingToBeSetAsMinusOne;
         }
 
         private SurveyScale GetProvidingScale(bool inForTopics) {
