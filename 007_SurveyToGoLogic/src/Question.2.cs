@@ -547,20 +547,25 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Copies the translations of this question's answers and topics into another survey under
-        /// the new question ID (with inFullClone, under their own IDs too).
+        /// Copies this question's translations into another survey's store under the new question
+        /// ID; with inFullClone its answers' and topics' translations go along. Returns whether
+        /// any was copied.
         /// </summary>
         public bool CloneAllTranslations(Survey inDestinationSurvey, int inNewQuestionID, bool inFullClone) {
-            bool ok = true;
-            foreach (Answer a in this.Answers) {
-                ok &= a.CloneAllTranslations(inDestinationSurvey, a.ID, inNewQuestionID, eSurveyTextItemType.Answers);
+            SurveyText[] texts = mSurvey.SurveyTexts.GetAllTexts(mID, -1, eSurveyTextItemType.Question);
+            bool copied = texts.Length > 0;
+            foreach (SurveyText text in texts) {
+                inDestinationSurvey.SurveyTexts.AddNewClone(text, inNewQuestionID, -1, eSurveyTextItemType.Question, text.LangID);
             }
             if (inFullClone) {
+                foreach (Answer a in this.Answers) {
+                    copied |= a.CloneAllTranslations(inDestinationSurvey, a.ID, inNewQuestionID, eSurveyTextItemType.Answers);
+                }
                 foreach (Topic t in this.Topics) {
-                    ok &= t.CloneAllTranslations(inDestinationSurvey, t.ID, inNewQuestionID, eSurveyTextItemType.Topic);
+                    copied |= t.CloneAllTranslations(inDestinationSurvey, t.ID, inNewQuestionID, eSurveyTextItemType.Topic);
                 }
             }
-            return ok;
+            return copied;
         }
         #endregion Translated texts
 

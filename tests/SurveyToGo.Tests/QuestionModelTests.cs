@@ -166,6 +166,26 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void TranslatedTextComesFromTheSurveyStoreInTheCurrentLanguage()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+            SurveyLanguage spanish = survey.SurveyLanguages.AddNew();
+            spanish.LangID = 7;
+            survey.SetTranslatedText(q, "Como califica", eSurveyTextSubType.PlainText, 7);
+
+            Assert.Equal("How do you rate", q.TranslatedText);
+            Assert.True(survey.SetCurrentLanguageByID(7));
+            Assert.Equal("Como califica", q.TranslatedText);
+            Assert.Equal("One per row", q.TranslatedInstructionText);
+
+            Survey copy = new Survey();
+            Question target = copy.Questions.AddNew(eQuestionType.eqtMultiTopics);
+            Assert.True(q.CloneAllTranslations(copy, target.ID, false));
+            Assert.Equal("Como califica", copy.GetTranslatedText(target, eSurveyTextSubType.PlainText, 7, null));
+        }
+
+        [Fact]
         public void PanelHeightModeInheritsTheSurveyDefault()
         {
             Survey survey = new Survey();
