@@ -873,39 +873,26 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Position of the answer with that ID in the current order, or -1.
+        /// Index (the answer's Index, which stays with the answer through a run-time sort) of the
+        /// active answer with that ID, or -1.
         /// </summary>
         public int TranslateAnswerIDToAnswerIndex(int inID) {
-            Answers answers = this.Answers;
-            for (int i = 0; i < answers.Count; i++) {
-                if (answers[i].ID == inID) {
-                    return i;
-                }
-            }
-            return -1;
+            return this.Answers.TranslateAnswerIDsToAnswerIndices(mScaleID, inID)[0];
         }
 
         /// <summary>
-        /// ID of the answer at that position of the current order, or -1 when out of range.
+        /// ID of the active answer with that Index, or -1.
         /// </summary>
         public int TranslateAnswerIndexToAnswerID(int inIndex) {
-            Answers answers = this.Answers;
-            return (inIndex >= 0 && inIndex < answers.Count) ? answers[inIndex].ID : -1;
+            return this.Answers.TranslateAnswerIndicesToAnswerIDs(mScaleID, inIndex)[0];
         }
 
         public int[] TranslateAnswerIDsToAnswerIndices(params int[] inIDs) {
-            return TranslateAnswerIDsToAnswerIndices((IEnumerable<int>)inIDs);
+            return this.Answers.TranslateAnswerIDsToAnswerIndices(mScaleID, inIDs);
         }
 
         public int[] TranslateAnswerIDsToAnswerIndices(IEnumerable<int> inIDs) {
-            if (inIDs == null) {
-                return null;
-            }
-            List<int> result = new List<int>();
-            foreach (int id in inIDs) {
-                result.Add(TranslateAnswerIDToAnswerIndex(id));
-            }
-            return result.ToArray();
+            return (inIDs == null) ? null : TranslateAnswerIDsToAnswerIndices(new List<int>(inIDs).ToArray());
         }
 
         public int[][] TranslateAnswerIDsToAnswerIndices(int[][] inIDs) {
@@ -920,14 +907,7 @@ namespace SurveyToGo.Logic
         }
 
         public int[] TranslateAnswerIndicesToAnswerIDs(params int[] inIndices) {
-            if (inIndices == null) {
-                return null;
-            }
-            int[] result = new int[inIndices.Length];
-            for (int i = 0; i < inIndices.Length; i++) {
-                result[i] = TranslateAnswerIndexToAnswerID(inIndices[i]);
-            }
-            return result;
+            return this.Answers.TranslateAnswerIndicesToAnswerIDs(mScaleID, inIndices);
         }
 
         public int[][] TranslateAnswerIndicesToAnswerIDs(int[][] inIndices) {

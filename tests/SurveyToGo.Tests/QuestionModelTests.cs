@@ -118,7 +118,7 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void AnswerIDIndexTranslationFollowsSort()
+        public void AnswerIDIndexTranslationFollowsTheAnswersThroughASort()
         {
             Survey survey = new Survey();
             Question q = NewGridQuestion(survey);
@@ -128,14 +128,14 @@ namespace SurveyToGo.Tests
             q.StartSortAnswers();
             q.Answers[0] = good;
             q.Answers[2] = bad;
-            Assert.Equal(0, q.TranslateAnswerIDToAnswerIndex(2));
-            Assert.Equal(2, q.TranslateAnswerIndexToAnswerID(0));
-            Assert.Equal(new[] { 2, 1, 0 }, q.TranslateAnswerIndicesToAnswerIDs(0, 1, 2));
-            Assert.Equal(new[] { 2, -1 }, q.TranslateAnswerIDsToAnswerIndices(new System.Collections.Generic.List<int> { 0, 7 }));
+            Assert.Same(good, q.Answers[0]);
+            Assert.Equal(2, q.TranslateAnswerIDToAnswerIndex(2));
+            Assert.Equal(0, q.TranslateAnswerIndexToAnswerID(0));
+            Assert.Equal(new[] { 0, 1, 2 }, q.TranslateAnswerIndicesToAnswerIDs(0, 1, 2));
+            Assert.Equal(new[] { 2, -1 }, q.TranslateAnswerIDsToAnswerIndices(new System.Collections.Generic.List<int> { 2, 7 }));
 
             q.ResetSortAnswers();
             Assert.Same(bad, q.Answers[0]);
-            Assert.Equal(2, q.TranslateAnswerIDToAnswerIndex(2));
         }
 
         [Fact]
