@@ -162,6 +162,21 @@ namespace SurveyToGo.Logic
             }
         }
 
+        /// <summary>
+        /// Respondent details under GDPR: a consent, unique-identity or PII question (these are
+        /// the questions export titles with the GDPR formats).
+        /// </summary>
+        public bool IsGDPRRespondentDetails {
+            get { return this.GDPRConsent || this.GDPRUniqueIdentityKey || this.ContainsPersonallyIdentifiableInformation; }
+        }
+
+        /// <summary>
+        /// The stored answer holds answer or topic IDs, so its text has to be built from them.
+        /// </summary>
+        public bool AnswerTextIsNotTrivial {
+            get { return IsAnswersQuestion || IsTopicsQuestion; }
+        }
+
         public bool IsExportable {
             get { return mQuestionType != eQuestionType.eqtNoQuestion && mQuestionType != eQuestionType.eqtStopper && !this.IsChapterHeader; }
         }

@@ -171,7 +171,6 @@ namespace SurveyToGo.Logic
         protected bool mReplaceMultiTopicVarsWithDimensionsVarsInExport = false;
         protected bool mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = false;
         protected bool mAltRowColors = false;
-        protected bool mAnswerTextIsNotTrivial = false;
         protected bool mCodeAnsSepartly = false;
         protected bool mDoNoReportComments = false;
         protected bool mHideNumber = false;
@@ -1034,12 +1033,6 @@ namespace SurveyToGo.Logic
         }
 
         [CodeGen]
-        public bool AnswerTextIsNotTrivial {
-            get { return mAnswerTextIsNotTrivial; }
-            set { mAnswerTextIsNotTrivial = value; }
-        }
-
-        [CodeGen]
         public bool CodeAnsSepartly {
             get { return mCodeAnsSepartly; }
             set { mCodeAnsSepartly = value; }
@@ -1383,37 +1376,36 @@ namespace SurveyToGo.Logic
                 case 155: retVal = mReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
                 case 156: retVal = mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
                 case 157: retVal = mAltRowColors; break;
-                case 158: retVal = mAnswerTextIsNotTrivial; break;
-                case 159: retVal = mCodeAnsSepartly; break;
-                case 160: retVal = mDoNoReportComments; break;
-                case 161: retVal = mHideNumber; break;
-                case 162: retVal = mHideText; break;
-                case 163: retVal = mIsActive; break;
-                case 164: retVal = mIsIrrelevantCol; break;
-                case 165: retVal = mQAReadOnly; break;
-                case 166: retVal = mShowAsVisitInfo; break;
-                case 167: retVal = mShowScaleNums; break;
-                case 168: retVal = mShowSkipVideoButton; break;
-                case 169: retVal = mDistribAlwaysIncludeAnswersWithLowPercent; break;
-                case 170: retVal = mDistribHideAmountAnsweredCol; break;
-                case 171: retVal = mDistribHideAverageInNumeric; break;
-                case 172: retVal = mDistribHideAvgCol; break;
-                case 173: retVal = mDistribHideMedianInNumeric; break;
-                case 174: retVal = mDistribHidePctAnsweredCol; break;
-                case 175: retVal = mDistribHidePctAnswersCol; break;
-                case 176: retVal = mDistribHideRangeDataInNumeric; break;
-                case 177: retVal = mDistribHideStdInNumeric; break;
-                case 178: retVal = mDistribHideTotalCol; break;
-                case 179: retVal = mDistribHideTotalRow; break;
-                case 180: retVal = mDistribIncludeAnswersNotFromTopSelected; break;
-                case 181: retVal = mDistribIngoreFlippTable; break;
-                case 182: retVal = mDistribNumericAsAmerican; break;
-                case 183: retVal = mDistribShowDoNotReportAnswersAsOthers; break;
-                case 184: retVal = mDistribSortByDefault; break;
-                case 185: retVal = mDoNotIncludeInAllQuestions; break;
-                case 186: retVal = mDoNotIncludeInAllQuestionsComments; break;
-                case 187: retVal = mDoNotIncludeInQuestionScores; break;
-                case 188: retVal = mOnChangeWebClientScript; break;
+                case 158: retVal = mCodeAnsSepartly; break;
+                case 159: retVal = mDoNoReportComments; break;
+                case 160: retVal = mHideNumber; break;
+                case 161: retVal = mHideText; break;
+                case 162: retVal = mIsActive; break;
+                case 163: retVal = mIsIrrelevantCol; break;
+                case 164: retVal = mQAReadOnly; break;
+                case 165: retVal = mShowAsVisitInfo; break;
+                case 166: retVal = mShowScaleNums; break;
+                case 167: retVal = mShowSkipVideoButton; break;
+                case 168: retVal = mDistribAlwaysIncludeAnswersWithLowPercent; break;
+                case 169: retVal = mDistribHideAmountAnsweredCol; break;
+                case 170: retVal = mDistribHideAverageInNumeric; break;
+                case 171: retVal = mDistribHideAvgCol; break;
+                case 172: retVal = mDistribHideMedianInNumeric; break;
+                case 173: retVal = mDistribHidePctAnsweredCol; break;
+                case 174: retVal = mDistribHidePctAnswersCol; break;
+                case 175: retVal = mDistribHideRangeDataInNumeric; break;
+                case 176: retVal = mDistribHideStdInNumeric; break;
+                case 177: retVal = mDistribHideTotalCol; break;
+                case 178: retVal = mDistribHideTotalRow; break;
+                case 179: retVal = mDistribIncludeAnswersNotFromTopSelected; break;
+                case 180: retVal = mDistribIngoreFlippTable; break;
+                case 181: retVal = mDistribNumericAsAmerican; break;
+                case 182: retVal = mDistribShowDoNotReportAnswersAsOthers; break;
+                case 183: retVal = mDistribSortByDefault; break;
+                case 184: retVal = mDoNotIncludeInAllQuestions; break;
+                case 185: retVal = mDoNotIncludeInAllQuestionsComments; break;
+                case 186: retVal = mDoNotIncludeInQuestionScores; break;
+                case 187: retVal = mOnChangeWebClientScript; break;
             }
             return retVal;
         }
@@ -1586,37 +1578,36 @@ namespace SurveyToGo.Logic
                 case 155: mReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
                 case 156: mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
                 case 157: mAltRowColors = Convert.ToBoolean(inData); break;
-                case 158: mAnswerTextIsNotTrivial = Convert.ToBoolean(inData); break;
-                case 159: mCodeAnsSepartly = Convert.ToBoolean(inData); break;
-                case 160: mDoNoReportComments = Convert.ToBoolean(inData); break;
-                case 161: mHideNumber = Convert.ToBoolean(inData); break;
-                case 162: mHideText = Convert.ToBoolean(inData); break;
-                case 163: mIsActive = Convert.ToBoolean(inData); break;
-                case 164: mIsIrrelevantCol = Convert.ToBoolean(inData); break;
-                case 165: mQAReadOnly = Convert.ToBoolean(inData); break;
-                case 166: mShowAsVisitInfo = Convert.ToBoolean(inData); break;
-                case 167: mShowScaleNums = Convert.ToBoolean(inData); break;
-                case 168: mShowSkipVideoButton = Convert.ToBoolean(inData); break;
-                case 169: mDistribAlwaysIncludeAnswersWithLowPercent = Convert.ToBoolean(inData); break;
-                case 170: mDistribHideAmountAnsweredCol = Convert.ToBoolean(inData); break;
-                case 171: mDistribHideAverageInNumeric = Convert.ToBoolean(inData); break;
-                case 172: mDistribHideAvgCol = Convert.ToBoolean(inData); break;
-                case 173: mDistribHideMedianInNumeric = Convert.ToBoolean(inData); break;
-                case 174: mDistribHidePctAnsweredCol = Convert.ToBoolean(inData); break;
-                case 175: mDistribHidePctAnswersCol = Convert.ToBoolean(inData); break;
-                case 176: mDistribHideRangeDataInNumeric = Convert.ToBoolean(inData); break;
-                case 177: mDistribHideStdInNumeric = Convert.ToBoolean(inData); break;
-                case 178: mDistribHideTotalCol = Convert.ToBoolean(inData); break;
-                case 179: mDistribHideTotalRow = Convert.ToBoolean(inData); break;
-                case 180: mDistribIncludeAnswersNotFromTopSelected = Convert.ToBoolean(inData); break;
-                case 181: mDistribIngoreFlippTable = Convert.ToBoolean(inData); break;
-                case 182: mDistribNumericAsAmerican = Convert.ToBoolean(inData); break;
-                case 183: mDistribShowDoNotReportAnswersAsOthers = Convert.ToBoolean(inData); break;
-                case 184: mDistribSortByDefault = Convert.ToBoolean(inData); break;
-                case 185: mDoNotIncludeInAllQuestions = Convert.ToBoolean(inData); break;
-                case 186: mDoNotIncludeInAllQuestionsComments = Convert.ToBoolean(inData); break;
-                case 187: mDoNotIncludeInQuestionScores = Convert.ToBoolean(inData); break;
-                case 188: mOnChangeWebClientScript = (inData as string) ?? string.Empty; break;
+                case 158: mCodeAnsSepartly = Convert.ToBoolean(inData); break;
+                case 159: mDoNoReportComments = Convert.ToBoolean(inData); break;
+                case 160: mHideNumber = Convert.ToBoolean(inData); break;
+                case 161: mHideText = Convert.ToBoolean(inData); break;
+                case 162: mIsActive = Convert.ToBoolean(inData); break;
+                case 163: mIsIrrelevantCol = Convert.ToBoolean(inData); break;
+                case 164: mQAReadOnly = Convert.ToBoolean(inData); break;
+                case 165: mShowAsVisitInfo = Convert.ToBoolean(inData); break;
+                case 166: mShowScaleNums = Convert.ToBoolean(inData); break;
+                case 167: mShowSkipVideoButton = Convert.ToBoolean(inData); break;
+                case 168: mDistribAlwaysIncludeAnswersWithLowPercent = Convert.ToBoolean(inData); break;
+                case 169: mDistribHideAmountAnsweredCol = Convert.ToBoolean(inData); break;
+                case 170: mDistribHideAverageInNumeric = Convert.ToBoolean(inData); break;
+                case 171: mDistribHideAvgCol = Convert.ToBoolean(inData); break;
+                case 172: mDistribHideMedianInNumeric = Convert.ToBoolean(inData); break;
+                case 173: mDistribHidePctAnsweredCol = Convert.ToBoolean(inData); break;
+                case 174: mDistribHidePctAnswersCol = Convert.ToBoolean(inData); break;
+                case 175: mDistribHideRangeDataInNumeric = Convert.ToBoolean(inData); break;
+                case 176: mDistribHideStdInNumeric = Convert.ToBoolean(inData); break;
+                case 177: mDistribHideTotalCol = Convert.ToBoolean(inData); break;
+                case 178: mDistribHideTotalRow = Convert.ToBoolean(inData); break;
+                case 179: mDistribIncludeAnswersNotFromTopSelected = Convert.ToBoolean(inData); break;
+                case 180: mDistribIngoreFlippTable = Convert.ToBoolean(inData); break;
+                case 181: mDistribNumericAsAmerican = Convert.ToBoolean(inData); break;
+                case 182: mDistribShowDoNotReportAnswersAsOthers = Convert.ToBoolean(inData); break;
+                case 183: mDistribSortByDefault = Convert.ToBoolean(inData); break;
+                case 184: mDoNotIncludeInAllQuestions = Convert.ToBoolean(inData); break;
+                case 185: mDoNotIncludeInAllQuestionsComments = Convert.ToBoolean(inData); break;
+                case 186: mDoNotIncludeInQuestionScores = Convert.ToBoolean(inData); break;
+                case 187: mOnChangeWebClientScript = (inData as string) ?? string.Empty; break;
                 default: retVal = false; break;
             }
             return retVal;
@@ -1821,7 +1812,6 @@ namespace SurveyToGo.Logic
             typeof(bool),
             typeof(bool),
             typeof(bool),
-            typeof(bool),
             typeof(string) };
 
         private readonly static string[] sNames = new string[] { "ID",
@@ -1982,7 +1972,6 @@ namespace SurveyToGo.Logic
             "ReplaceMultiTopicVarsWithDimensionsVarsInExport",
             "OverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport",
             "AltRowColors",
-            "AnswerTextIsNotTrivial",
             "CodeAnsSepartly",
             "DoNoReportComments",
             "HideNumber",

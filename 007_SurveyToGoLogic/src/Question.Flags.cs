@@ -552,12 +552,6 @@ namespace SurveyToGo.Logic
             set { Utils.UpdateFlags(ref mLogicFlags2, (uint)eLogicFlags2.DesignerLocked, value); }
         }
 
-        [CodeGen]
-        public bool IsGDPRRespondentDetails {
-            get { return Utils.IsFlagSet(mLogicFlags2, (uint)eLogicFlags2.GDPRUniqueIdentityKey); }
-            set { Utils.UpdateFlags(ref mLogicFlags2, (uint)eLogicFlags2.GDPRUniqueIdentityKey, value); }
-        }
-
         #endregion LogicFlags2
 
         #region RenderingFlags6
