@@ -177,6 +177,74 @@ namespace SurveyToGo.Logic
             get { return IsAnswersQuestion || IsTopicsQuestion; }
         }
 
+        /// <summary>
+        /// What a multimedia question collects, from its Collect* flags.
+        /// </summary>
+        public eCollectType CollectType {
+            get {
+                if (this.CollectPictures) {
+                    return eCollectType.Picture;
+                }
+                if (this.CollectSounds) {
+                    return eCollectType.Sound;
+                }
+                if (this.CollectVideos) {
+                    return eCollectType.Video;
+                }
+                if (this.CollectDocument) {
+                    return eCollectType.Document;
+                }
+                return this.CollectCustom ? eCollectType.Custom : eCollectType.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// How a single-choice question is drawn, from its rendering flags.
+        /// </summary>
+        public eAmericanRenderMode AmericanRenderMode {
+            get {
+                if (this.RenderCombo) return eAmericanRenderMode.Combo;
+                if (this.RenderList) return eAmericanRenderMode.List;
+                if (this.RenderAsLinks) return eAmericanRenderMode.Links;
+                if (this.RenderAsLinkCloud) return eAmericanRenderMode.Cloud;
+                if (this.AutoComplete) return this.AutoCompleteNotFullList ? eAmericanRenderMode.AutoCompletePartial : eAmericanRenderMode.AutoComplete;
+                if (this.RenderAsButtons) return eAmericanRenderMode.Buttons;
+                if (this.RenderAsTable) return this.FlipTable ? eAmericanRenderMode.FlippedTable : eAmericanRenderMode.Table;
+                if (this.RenderAsRankScale) return eAmericanRenderMode.RankScale;
+                if (this.RenderAsTwoStatementsTable) return eAmericanRenderMode.TwoStatementsTable;
+                if (this.RenderAsSlider) return eAmericanRenderMode.Slider;
+                if (this.RenderAsTextHighlighting) return eAmericanRenderMode.TextHighlighting;
+                if (this.RenderAsHighlightBorder) return eAmericanRenderMode.HighlightBorder;
+                if (this.RenderAsMaxDiff) return eAmericanRenderMode.MaxDiff;
+                if (this.RenderAsExpanded) return eAmericanRenderMode.Expanded;
+                if (this.RenderAsCarousel) return eAmericanRenderMode.Carousel;
+                return eAmericanRenderMode.RadioButtons;
+            }
+        }
+
+        /// <summary>
+        /// Editor of a numeric question, from its rendering flags.
+        /// </summary>
+        public eNumericEditorType NumericEditorType {
+            get {
+                if (this.ShowNumericPanel) return eNumericEditorType.TextBoxWithNumericPanel;
+                if (this.ShowAsCalc) return eNumericEditorType.Calculator;
+                if (this.ShowAsRatingBar) return eNumericEditorType.RatingBar;
+                if (this.RenderAsSlider) return eNumericEditorType.Slider;
+                return eNumericEditorType.TextBox;
+            }
+        }
+
+        /// <summary>
+        /// Clock format of time input: forced 24 or 12 hours, else as the locale has it.
+        /// </summary>
+        public eTimeFormat TimeFormat {
+            get {
+                if (this.Force24HoursFormat) return eTimeFormat.Force24Hours;
+                return this.Force12HoursFormat ? eTimeFormat.Force12Hours : eTimeFormat.LocaleDependent;
+            }
+        }
+
         public bool IsExportable {
             get { return mQuestionType != eQuestionType.eqtNoQuestion && mQuestionType != eQuestionType.eqtStopper && !this.IsChapterHeader; }
         }

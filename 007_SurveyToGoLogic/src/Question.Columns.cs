@@ -74,7 +74,6 @@ namespace SurveyToGo.Logic
         protected bool mExtraBool1 = false;
         protected bool mExtraBool2 = false;
         protected string mQuestionInternalPropsAsString = string.Empty;
-        protected eAmericanRenderMode mAmericanRenderMode = default(eAmericanRenderMode);
         protected int mAnswerPanelHeight = -1;
         protected int mAnswerPanelWidthPercent = -1;
         protected int mAnswerRowSpace = -1;
@@ -86,14 +85,12 @@ namespace SurveyToGo.Logic
         protected int mAutoCompleteLongFilterAnswersAfter = 0;
         protected byte[] mBinData = null;
         protected int mCalendarType = 0;
-        protected eCollectType mCollectType = default(eCollectType);
         protected string mComboBackColor = string.Empty;
         protected string mCustomQuestionAttachID = string.Empty;
         protected string mCustomQuestionClassName = string.Empty;
         protected string mCustomQuestionDllName = string.Empty;
         protected string mCustomQuestionLink = string.Empty;
         protected eDateTimeFormat mDateTimeFormat = default(eDateTimeFormat);
-        protected eTimeFormat mTimeFormat = default(eTimeFormat);
         protected eSkipBehavior mDefaultSkipBehavior = eSkipBehavior.ecsbDefault;
         protected string mDimensionsInnerQuestionVarName = string.Empty;
         protected string mDimensionsUUID = string.Empty;
@@ -140,7 +137,6 @@ namespace SurveyToGo.Logic
         protected string mMultimediaCustomExtensions = string.Empty;
         protected string mNoCoding = string.Empty;
         protected string mYesCoding = string.Empty;
-        protected eNumericEditorType mNumericEditorType = eNumericEditorType.TextBox;
         protected int mNumericPrecision = 0;
         protected int mNumericScale = 0;
         protected int mNumOfColumns = 1;
@@ -469,12 +465,6 @@ namespace SurveyToGo.Logic
         }
 
         [CodeGen]
-        public eAmericanRenderMode AmericanRenderMode {
-            get { return mAmericanRenderMode; }
-            set { mAmericanRenderMode = value; }
-        }
-
-        [CodeGen]
         public int AnswerPanelHeight {
             get { return mAnswerPanelHeight; }
             set { mAnswerPanelHeight = value; }
@@ -541,12 +531,6 @@ namespace SurveyToGo.Logic
         }
 
         [CodeGen]
-        public eCollectType CollectType {
-            get { return mCollectType; }
-            set { mCollectType = value; }
-        }
-
-        [CodeGen]
         public string ComboBackColor {
             get { return mComboBackColor; }
             set { mComboBackColor = value; }
@@ -580,12 +564,6 @@ namespace SurveyToGo.Logic
         public eDateTimeFormat DateTimeFormat {
             get { return mDateTimeFormat; }
             set { mDateTimeFormat = value; }
-        }
-
-        [CodeGen]
-        public eTimeFormat TimeFormat {
-            get { return mTimeFormat; }
-            set { mTimeFormat = value; }
         }
 
         [CodeGen]
@@ -856,12 +834,6 @@ namespace SurveyToGo.Logic
         public string YesCoding {
             get { return mYesCoding; }
             set { mYesCoding = value; }
-        }
-
-        [CodeGen]
-        public eNumericEditorType NumericEditorType {
-            get { return mNumericEditorType; }
-            set { mNumericEditorType = value; }
         }
 
         [CodeGen]
@@ -1279,133 +1251,129 @@ namespace SurveyToGo.Logic
                 case 58: retVal = mExtraBool2; break;
                 case 59: retVal = this.PropertiesAsString; break;
                 case 60: retVal = this.QuestionInternalPropsAsString; break;
-                case 61: retVal = (int)mAmericanRenderMode; break;
-                case 62: retVal = mAnswerPanelHeight; break;
-                case 63: retVal = mAnswerPanelWidthPercent; break;
-                case 64: retVal = mAnswerRowSpace; break;
-                case 65: retVal = mAnswerSpace; break;
-                case 66: retVal = mTextPanelHeight; break;
-                case 67: retVal = (int)mINTERNALQuestionPanelHeightMode; break;
-                case 68: retVal = (int)mINTERNALAnswerPanelHeightMode; break;
-                case 69: retVal = mAutoAdvanceTimeOnQuestion; break;
-                case 70: retVal = mAutoCompleteLongFilterAnswersAfter; break;
-                case 71: retVal = mBinData; break;
-                case 72: retVal = mCalendarType; break;
-                case 73: retVal = (int)mCollectType; break;
-                case 74: retVal = mComboBackColor; break;
-                case 75: retVal = mCustomQuestionAttachID; break;
-                case 76: retVal = mCustomQuestionClassName; break;
-                case 77: retVal = mCustomQuestionDllName; break;
-                case 78: retVal = mCustomQuestionLink; break;
-                case 79: retVal = (int)mDateTimeFormat; break;
-                case 80: retVal = (int)mTimeFormat; break;
-                case 81: retVal = (int)mDefaultSkipBehavior; break;
-                case 82: retVal = mDimensionsInnerQuestionVarName; break;
-                case 83: retVal = mDimensionsUUID; break;
-                case 84: retVal = mDimensionsVarName; break;
-                case 85: retVal = mDisplayColor; break;
-                case 86: retVal = mExtendScreenAnswerColumnCount; break;
-                case 87: retVal = mExtendScreenTopicColumnCount; break;
-                case 88: retVal = mFlagByAnswerCodeReleveantAnswerID; break;
-                case 89: retVal = mFreeTextLimit; break;
-                case 90: retVal = mFreeTextLimitMin; break;
-                case 91: retVal = mLimitFreeText; break;
-                case 92: retVal = mLimitFreeTextMin; break;
-                case 93: retVal = mGlobalMax; break;
-                case 94: retVal = mGridBorderColor; break;
-                case 95: retVal = mGridBorderWidth; break;
-                case 96: retVal = mGridCellAltBGColor; break;
-                case 97: retVal = mGridCellBGColor; break;
-                case 98: retVal = mGridCellOSBGColor; break;
-                case 99: retVal = mGridCellOSErrorBGColor; break;
-                case 100: retVal = mGridCellSelectedBGColor; break;
-                case 101: retVal = mGridHeaderColumnBGColor; break;
-                case 102: retVal = mGridHeaderCornerBGColor; break;
-                case 103: retVal = mGridHeaderRowBGColor; break;
-                case 104: retVal = mHighlightBorderColor; break;
-                case 105: retVal = mHighlightBorderWidth; break;
-                case 106: retVal = mHeaderAttachment; break;
-                case 107: retVal = mImageAlign; break;
-                case 108: retVal = mImageTextProps; break;
-                case 109: retVal = mTextAlign; break;
-                case 110: retVal = mTextImageRelation; break;
-                case 111: retVal = mInitialCounterValue; break;
-                case 112: retVal = mInstructionsColor; break;
-                case 113: retVal = mInvalidError; break;
-                case 114: retVal = mJumpInfo; break;
-                case 115: retVal = mListDisplay; break;
-                case 116: retVal = mListSource; break;
-                case 117: retVal = mListValue; break;
-                case 118: retVal = mListSourceID; break;
-                case 119: retVal = mListSourceOtherSpecifyKeys; break;
-                case 120: retVal = mListSourceOtherSpecifyUseKeys; break;
-                case 121: retVal = (int)mMapEditorType; break;
-                case 122: retVal = mMinimumTimeOnQuestion; break;
-                case 123: retVal = mMissingValue; break;
-                case 124: retVal = mMultimediaCustomExtensions; break;
-                case 125: retVal = mNoCoding; break;
-                case 126: retVal = mYesCoding; break;
-                case 127: retVal = (int)mNumericEditorType; break;
-                case 128: retVal = mNumericPrecision; break;
-                case 129: retVal = mNumericScale; break;
-                case 130: retVal = mNumOfColumns; break;
-                case 131: retVal = mNumTopicsInPage; break;
-                case 132: retVal = mPositionTopicsOnImageAreas; break;
-                case 133: retVal = mRegionFillColor; break;
-                case 134: retVal = mNormalizedImageHeight; break;
-                case 135: retVal = mNormalizedImageWidth; break;
-                case 136: retVal = mTargetImageOrigin; break;
-                case 137: retVal = mRandomGroup; break;
-                case 138: retVal = mRandomAnswers; break;
-                case 139: retVal = mRankScaleEndColor; break;
-                case 140: retVal = mRankScaleStartColor; break;
-                case 141: retVal = mRatingStarsColor; break;
-                case 142: retVal = mShortUserTextForTitle; break;
-                case 143: retVal = mTopicHeaderRepeat; break;
-                case 144: retVal = mTopicPercentage; break;
-                case 145: retVal = mAttachmentSourceID; break;
-                case 146: retVal = mTopicsAttachmentSourceID; break;
-                case 147: retVal = mAnswersAttachmentSourceID; break;
-                case 148: retVal = mHtmlTopicsAttachmentSourceID; break;
-                case 149: retVal = mHtmlAnswersAttachmentSourceID; break;
-                case 150: retVal = mMapsAttachmentSourceID; break;
-                case 151: retVal = mMapsCitiesAttachmentSourceID; break;
-                case 152: retVal = mAttachments; break;
-                case 153: retVal = mCustomImages; break;
-                case 154: retVal = mMultimediaQuestionLimitAttachments; break;
-                case 155: retVal = mReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
-                case 156: retVal = mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
-                case 157: retVal = mAltRowColors; break;
-                case 158: retVal = mCodeAnsSepartly; break;
-                case 159: retVal = mDoNoReportComments; break;
-                case 160: retVal = mHideNumber; break;
-                case 161: retVal = mHideText; break;
-                case 162: retVal = mIsActive; break;
-                case 163: retVal = mIsIrrelevantCol; break;
-                case 164: retVal = mQAReadOnly; break;
-                case 165: retVal = mShowAsVisitInfo; break;
-                case 166: retVal = mShowScaleNums; break;
-                case 167: retVal = mShowSkipVideoButton; break;
-                case 168: retVal = mDistribAlwaysIncludeAnswersWithLowPercent; break;
-                case 169: retVal = mDistribHideAmountAnsweredCol; break;
-                case 170: retVal = mDistribHideAverageInNumeric; break;
-                case 171: retVal = mDistribHideAvgCol; break;
-                case 172: retVal = mDistribHideMedianInNumeric; break;
-                case 173: retVal = mDistribHidePctAnsweredCol; break;
-                case 174: retVal = mDistribHidePctAnswersCol; break;
-                case 175: retVal = mDistribHideRangeDataInNumeric; break;
-                case 176: retVal = mDistribHideStdInNumeric; break;
-                case 177: retVal = mDistribHideTotalCol; break;
-                case 178: retVal = mDistribHideTotalRow; break;
-                case 179: retVal = mDistribIncludeAnswersNotFromTopSelected; break;
-                case 180: retVal = mDistribIngoreFlippTable; break;
-                case 181: retVal = mDistribNumericAsAmerican; break;
-                case 182: retVal = mDistribShowDoNotReportAnswersAsOthers; break;
-                case 183: retVal = mDistribSortByDefault; break;
-                case 184: retVal = mDoNotIncludeInAllQuestions; break;
-                case 185: retVal = mDoNotIncludeInAllQuestionsComments; break;
-                case 186: retVal = mDoNotIncludeInQuestionScores; break;
-                case 187: retVal = mOnChangeWebClientScript; break;
+                case 61: retVal = mAnswerPanelHeight; break;
+                case 62: retVal = mAnswerPanelWidthPercent; break;
+                case 63: retVal = mAnswerRowSpace; break;
+                case 64: retVal = mAnswerSpace; break;
+                case 65: retVal = mTextPanelHeight; break;
+                case 66: retVal = (int)mINTERNALQuestionPanelHeightMode; break;
+                case 67: retVal = (int)mINTERNALAnswerPanelHeightMode; break;
+                case 68: retVal = mAutoAdvanceTimeOnQuestion; break;
+                case 69: retVal = mAutoCompleteLongFilterAnswersAfter; break;
+                case 70: retVal = mBinData; break;
+                case 71: retVal = mCalendarType; break;
+                case 72: retVal = mComboBackColor; break;
+                case 73: retVal = mCustomQuestionAttachID; break;
+                case 74: retVal = mCustomQuestionClassName; break;
+                case 75: retVal = mCustomQuestionDllName; break;
+                case 76: retVal = mCustomQuestionLink; break;
+                case 77: retVal = (int)mDateTimeFormat; break;
+                case 78: retVal = (int)mDefaultSkipBehavior; break;
+                case 79: retVal = mDimensionsInnerQuestionVarName; break;
+                case 80: retVal = mDimensionsUUID; break;
+                case 81: retVal = mDimensionsVarName; break;
+                case 82: retVal = mDisplayColor; break;
+                case 83: retVal = mExtendScreenAnswerColumnCount; break;
+                case 84: retVal = mExtendScreenTopicColumnCount; break;
+                case 85: retVal = mFlagByAnswerCodeReleveantAnswerID; break;
+                case 86: retVal = mFreeTextLimit; break;
+                case 87: retVal = mFreeTextLimitMin; break;
+                case 88: retVal = mLimitFreeText; break;
+                case 89: retVal = mLimitFreeTextMin; break;
+                case 90: retVal = mGlobalMax; break;
+                case 91: retVal = mGridBorderColor; break;
+                case 92: retVal = mGridBorderWidth; break;
+                case 93: retVal = mGridCellAltBGColor; break;
+                case 94: retVal = mGridCellBGColor; break;
+                case 95: retVal = mGridCellOSBGColor; break;
+                case 96: retVal = mGridCellOSErrorBGColor; break;
+                case 97: retVal = mGridCellSelectedBGColor; break;
+                case 98: retVal = mGridHeaderColumnBGColor; break;
+                case 99: retVal = mGridHeaderCornerBGColor; break;
+                case 100: retVal = mGridHeaderRowBGColor; break;
+                case 101: retVal = mHighlightBorderColor; break;
+                case 102: retVal = mHighlightBorderWidth; break;
+                case 103: retVal = mHeaderAttachment; break;
+                case 104: retVal = mImageAlign; break;
+                case 105: retVal = mImageTextProps; break;
+                case 106: retVal = mTextAlign; break;
+                case 107: retVal = mTextImageRelation; break;
+                case 108: retVal = mInitialCounterValue; break;
+                case 109: retVal = mInstructionsColor; break;
+                case 110: retVal = mInvalidError; break;
+                case 111: retVal = mJumpInfo; break;
+                case 112: retVal = mListDisplay; break;
+                case 113: retVal = mListSource; break;
+                case 114: retVal = mListValue; break;
+                case 115: retVal = mListSourceID; break;
+                case 116: retVal = mListSourceOtherSpecifyKeys; break;
+                case 117: retVal = mListSourceOtherSpecifyUseKeys; break;
+                case 118: retVal = (int)mMapEditorType; break;
+                case 119: retVal = mMinimumTimeOnQuestion; break;
+                case 120: retVal = mMissingValue; break;
+                case 121: retVal = mMultimediaCustomExtensions; break;
+                case 122: retVal = mNoCoding; break;
+                case 123: retVal = mYesCoding; break;
+                case 124: retVal = mNumericPrecision; break;
+                case 125: retVal = mNumericScale; break;
+                case 126: retVal = mNumOfColumns; break;
+                case 127: retVal = mNumTopicsInPage; break;
+                case 128: retVal = mPositionTopicsOnImageAreas; break;
+                case 129: retVal = mRegionFillColor; break;
+                case 130: retVal = mNormalizedImageHeight; break;
+                case 131: retVal = mNormalizedImageWidth; break;
+                case 132: retVal = mTargetImageOrigin; break;
+                case 133: retVal = mRandomGroup; break;
+                case 134: retVal = mRandomAnswers; break;
+                case 135: retVal = mRankScaleEndColor; break;
+                case 136: retVal = mRankScaleStartColor; break;
+                case 137: retVal = mRatingStarsColor; break;
+                case 138: retVal = mShortUserTextForTitle; break;
+                case 139: retVal = mTopicHeaderRepeat; break;
+                case 140: retVal = mTopicPercentage; break;
+                case 141: retVal = mAttachmentSourceID; break;
+                case 142: retVal = mTopicsAttachmentSourceID; break;
+                case 143: retVal = mAnswersAttachmentSourceID; break;
+                case 144: retVal = mHtmlTopicsAttachmentSourceID; break;
+                case 145: retVal = mHtmlAnswersAttachmentSourceID; break;
+                case 146: retVal = mMapsAttachmentSourceID; break;
+                case 147: retVal = mMapsCitiesAttachmentSourceID; break;
+                case 148: retVal = mAttachments; break;
+                case 149: retVal = mCustomImages; break;
+                case 150: retVal = mMultimediaQuestionLimitAttachments; break;
+                case 151: retVal = mReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
+                case 152: retVal = mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport; break;
+                case 153: retVal = mAltRowColors; break;
+                case 154: retVal = mCodeAnsSepartly; break;
+                case 155: retVal = mDoNoReportComments; break;
+                case 156: retVal = mHideNumber; break;
+                case 157: retVal = mHideText; break;
+                case 158: retVal = mIsActive; break;
+                case 159: retVal = mIsIrrelevantCol; break;
+                case 160: retVal = mQAReadOnly; break;
+                case 161: retVal = mShowAsVisitInfo; break;
+                case 162: retVal = mShowScaleNums; break;
+                case 163: retVal = mShowSkipVideoButton; break;
+                case 164: retVal = mDistribAlwaysIncludeAnswersWithLowPercent; break;
+                case 165: retVal = mDistribHideAmountAnsweredCol; break;
+                case 166: retVal = mDistribHideAverageInNumeric; break;
+                case 167: retVal = mDistribHideAvgCol; break;
+                case 168: retVal = mDistribHideMedianInNumeric; break;
+                case 169: retVal = mDistribHidePctAnsweredCol; break;
+                case 170: retVal = mDistribHidePctAnswersCol; break;
+                case 171: retVal = mDistribHideRangeDataInNumeric; break;
+                case 172: retVal = mDistribHideStdInNumeric; break;
+                case 173: retVal = mDistribHideTotalCol; break;
+                case 174: retVal = mDistribHideTotalRow; break;
+                case 175: retVal = mDistribIncludeAnswersNotFromTopSelected; break;
+                case 176: retVal = mDistribIngoreFlippTable; break;
+                case 177: retVal = mDistribNumericAsAmerican; break;
+                case 178: retVal = mDistribShowDoNotReportAnswersAsOthers; break;
+                case 179: retVal = mDistribSortByDefault; break;
+                case 180: retVal = mDoNotIncludeInAllQuestions; break;
+                case 181: retVal = mDoNotIncludeInAllQuestionsComments; break;
+                case 182: retVal = mDoNotIncludeInQuestionScores; break;
+                case 183: retVal = mOnChangeWebClientScript; break;
             }
             return retVal;
         }
@@ -1481,133 +1449,129 @@ namespace SurveyToGo.Logic
                 case 58: mExtraBool2 = Convert.ToBoolean(inData); break;
                 case 59: this.PropertiesAsString = (inData as string) ?? string.Empty; break;
                 case 60: this.QuestionInternalPropsAsString = (inData as string) ?? string.Empty; break;
-                case 61: mAmericanRenderMode = (eAmericanRenderMode)Convert.ToInt32(inData); break;
-                case 62: mAnswerPanelHeight = Convert.ToInt32(inData); break;
-                case 63: mAnswerPanelWidthPercent = Convert.ToInt32(inData); break;
-                case 64: mAnswerRowSpace = Convert.ToInt32(inData); break;
-                case 65: mAnswerSpace = Convert.ToInt32(inData); break;
-                case 66: mTextPanelHeight = Convert.ToInt32(inData); break;
-                case 67: mINTERNALQuestionPanelHeightMode = (ePanelHeight)Convert.ToInt32(inData); break;
-                case 68: mINTERNALAnswerPanelHeightMode = (ePanelHeight)Convert.ToInt32(inData); break;
-                case 69: mAutoAdvanceTimeOnQuestion = Convert.ToInt32(inData); break;
-                case 70: mAutoCompleteLongFilterAnswersAfter = Convert.ToInt32(inData); break;
-                case 71: mBinData = inData as byte[]; break;
-                case 72: mCalendarType = Convert.ToInt32(inData); break;
-                case 73: mCollectType = (eCollectType)Convert.ToInt32(inData); break;
-                case 74: mComboBackColor = (inData as string) ?? string.Empty; break;
-                case 75: mCustomQuestionAttachID = (inData as string) ?? string.Empty; break;
-                case 76: mCustomQuestionClassName = (inData as string) ?? string.Empty; break;
-                case 77: mCustomQuestionDllName = (inData as string) ?? string.Empty; break;
-                case 78: mCustomQuestionLink = (inData as string) ?? string.Empty; break;
-                case 79: mDateTimeFormat = (eDateTimeFormat)Convert.ToInt32(inData); break;
-                case 80: mTimeFormat = (eTimeFormat)Convert.ToInt32(inData); break;
-                case 81: mDefaultSkipBehavior = (eSkipBehavior)Convert.ToInt32(inData); break;
-                case 82: mDimensionsInnerQuestionVarName = (inData as string) ?? string.Empty; break;
-                case 83: mDimensionsUUID = (inData as string) ?? string.Empty; break;
-                case 84: mDimensionsVarName = (inData as string) ?? string.Empty; break;
-                case 85: mDisplayColor = Convert.ToInt32(inData); break;
-                case 86: mExtendScreenAnswerColumnCount = Convert.ToInt32(inData); break;
-                case 87: mExtendScreenTopicColumnCount = Convert.ToInt32(inData); break;
-                case 88: mFlagByAnswerCodeReleveantAnswerID = Convert.ToInt32(inData); break;
-                case 89: mFreeTextLimit = Convert.ToInt32(inData); break;
-                case 90: mFreeTextLimitMin = Convert.ToInt32(inData); break;
-                case 91: mLimitFreeText = Convert.ToBoolean(inData); break;
-                case 92: mLimitFreeTextMin = Convert.ToBoolean(inData); break;
-                case 93: mGlobalMax = Convert.ToInt32(inData); break;
-                case 94: mGridBorderColor = (inData as string) ?? string.Empty; break;
-                case 95: mGridBorderWidth = Convert.ToInt32(inData); break;
-                case 96: mGridCellAltBGColor = (inData as string) ?? string.Empty; break;
-                case 97: mGridCellBGColor = (inData as string) ?? string.Empty; break;
-                case 98: mGridCellOSBGColor = (inData as string) ?? string.Empty; break;
-                case 99: mGridCellOSErrorBGColor = (inData as string) ?? string.Empty; break;
-                case 100: mGridCellSelectedBGColor = (inData as string) ?? string.Empty; break;
-                case 101: mGridHeaderColumnBGColor = (inData as string) ?? string.Empty; break;
-                case 102: mGridHeaderCornerBGColor = (inData as string) ?? string.Empty; break;
-                case 103: mGridHeaderRowBGColor = (inData as string) ?? string.Empty; break;
-                case 104: mHighlightBorderColor = (inData as string) ?? string.Empty; break;
-                case 105: mHighlightBorderWidth = Convert.ToInt32(inData); break;
-                case 106: mHeaderAttachment = (inData is Guid) ? (Guid)inData : new Guid(Convert.ToString(inData)); break;
-                case 107: mImageAlign = Convert.ToInt32(inData); break;
-                case 108: mImageTextProps = Convert.ToInt32(inData); break;
-                case 109: mTextAlign = Convert.ToInt32(inData); break;
-                case 110: mTextImageRelation = Convert.ToInt32(inData); break;
-                case 111: mInitialCounterValue = Convert.ToInt32(inData); break;
-                case 112: mInstructionsColor = Convert.ToInt32(inData); break;
-                case 113: mInvalidError = (inData as string) ?? string.Empty; break;
-                case 114: mJumpInfo = Convert.ToInt32(inData); break;
-                case 115: mListDisplay = (inData as string) ?? string.Empty; break;
-                case 116: mListSource = (inData as string) ?? string.Empty; break;
-                case 117: mListValue = (inData as string) ?? string.Empty; break;
-                case 118: mListSourceID = Convert.ToInt32(inData); break;
-                case 119: mListSourceOtherSpecifyKeys = (inData as string) ?? string.Empty; break;
-                case 120: mListSourceOtherSpecifyUseKeys = Convert.ToBoolean(inData); break;
-                case 121: mMapEditorType = (eMapEditorType)Convert.ToInt32(inData); break;
-                case 122: mMinimumTimeOnQuestion = Convert.ToInt32(inData); break;
-                case 123: mMissingValue = (inData as string) ?? string.Empty; break;
-                case 124: mMultimediaCustomExtensions = (inData as string) ?? string.Empty; break;
-                case 125: mNoCoding = (inData as string) ?? string.Empty; break;
-                case 126: mYesCoding = (inData as string) ?? string.Empty; break;
-                case 127: mNumericEditorType = (eNumericEditorType)Convert.ToInt32(inData); break;
-                case 128: mNumericPrecision = Convert.ToInt32(inData); break;
-                case 129: mNumericScale = Convert.ToInt32(inData); break;
-                case 130: mNumOfColumns = Convert.ToInt32(inData); break;
-                case 131: mNumTopicsInPage = Convert.ToInt32(inData); break;
-                case 132: mPositionTopicsOnImageAreas = (inData as string) ?? string.Empty; break;
-                case 133: mRegionFillColor = (inData as string) ?? string.Empty; break;
-                case 134: mNormalizedImageHeight = Convert.ToInt32(inData); break;
-                case 135: mNormalizedImageWidth = Convert.ToInt32(inData); break;
-                case 136: mTargetImageOrigin = Convert.ToInt32(inData); break;
-                case 137: mRandomGroup = Convert.ToInt32(inData); break;
-                case 138: mRandomAnswers = Convert.ToBoolean(inData); break;
-                case 139: mRankScaleEndColor = Convert.ToInt32(inData); break;
-                case 140: mRankScaleStartColor = Convert.ToInt32(inData); break;
-                case 141: mRatingStarsColor = Convert.ToInt32(inData); break;
-                case 142: mShortUserTextForTitle = (inData as string) ?? string.Empty; break;
-                case 143: mTopicHeaderRepeat = Convert.ToInt32(inData); break;
-                case 144: mTopicPercentage = Convert.ToInt32(inData); break;
-                case 145: mAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 146: mTopicsAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 147: mAnswersAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 148: mHtmlTopicsAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 149: mHtmlAnswersAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 150: mMapsAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 151: mMapsCitiesAttachmentSourceID = Convert.ToInt32(inData); break;
-                case 152: mAttachments = (inData as string) ?? string.Empty; break;
-                case 153: mCustomImages = (inData as string) ?? string.Empty; break;
-                case 154: mMultimediaQuestionLimitAttachments = Convert.ToBoolean(inData); break;
-                case 155: mReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
-                case 156: mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
-                case 157: mAltRowColors = Convert.ToBoolean(inData); break;
-                case 158: mCodeAnsSepartly = Convert.ToBoolean(inData); break;
-                case 159: mDoNoReportComments = Convert.ToBoolean(inData); break;
-                case 160: mHideNumber = Convert.ToBoolean(inData); break;
-                case 161: mHideText = Convert.ToBoolean(inData); break;
-                case 162: mIsActive = Convert.ToBoolean(inData); break;
-                case 163: mIsIrrelevantCol = Convert.ToBoolean(inData); break;
-                case 164: mQAReadOnly = Convert.ToBoolean(inData); break;
-                case 165: mShowAsVisitInfo = Convert.ToBoolean(inData); break;
-                case 166: mShowScaleNums = Convert.ToBoolean(inData); break;
-                case 167: mShowSkipVideoButton = Convert.ToBoolean(inData); break;
-                case 168: mDistribAlwaysIncludeAnswersWithLowPercent = Convert.ToBoolean(inData); break;
-                case 169: mDistribHideAmountAnsweredCol = Convert.ToBoolean(inData); break;
-                case 170: mDistribHideAverageInNumeric = Convert.ToBoolean(inData); break;
-                case 171: mDistribHideAvgCol = Convert.ToBoolean(inData); break;
-                case 172: mDistribHideMedianInNumeric = Convert.ToBoolean(inData); break;
-                case 173: mDistribHidePctAnsweredCol = Convert.ToBoolean(inData); break;
-                case 174: mDistribHidePctAnswersCol = Convert.ToBoolean(inData); break;
-                case 175: mDistribHideRangeDataInNumeric = Convert.ToBoolean(inData); break;
-                case 176: mDistribHideStdInNumeric = Convert.ToBoolean(inData); break;
-                case 177: mDistribHideTotalCol = Convert.ToBoolean(inData); break;
-                case 178: mDistribHideTotalRow = Convert.ToBoolean(inData); break;
-                case 179: mDistribIncludeAnswersNotFromTopSelected = Convert.ToBoolean(inData); break;
-                case 180: mDistribIngoreFlippTable = Convert.ToBoolean(inData); break;
-                case 181: mDistribNumericAsAmerican = Convert.ToBoolean(inData); break;
-                case 182: mDistribShowDoNotReportAnswersAsOthers = Convert.ToBoolean(inData); break;
-                case 183: mDistribSortByDefault = Convert.ToBoolean(inData); break;
-                case 184: mDoNotIncludeInAllQuestions = Convert.ToBoolean(inData); break;
-                case 185: mDoNotIncludeInAllQuestionsComments = Convert.ToBoolean(inData); break;
-                case 186: mDoNotIncludeInQuestionScores = Convert.ToBoolean(inData); break;
-                case 187: mOnChangeWebClientScript = (inData as string) ?? string.Empty; break;
+                case 61: mAnswerPanelHeight = Convert.ToInt32(inData); break;
+                case 62: mAnswerPanelWidthPercent = Convert.ToInt32(inData); break;
+                case 63: mAnswerRowSpace = Convert.ToInt32(inData); break;
+                case 64: mAnswerSpace = Convert.ToInt32(inData); break;
+                case 65: mTextPanelHeight = Convert.ToInt32(inData); break;
+                case 66: mINTERNALQuestionPanelHeightMode = (ePanelHeight)Convert.ToInt32(inData); break;
+                case 67: mINTERNALAnswerPanelHeightMode = (ePanelHeight)Convert.ToInt32(inData); break;
+                case 68: mAutoAdvanceTimeOnQuestion = Convert.ToInt32(inData); break;
+                case 69: mAutoCompleteLongFilterAnswersAfter = Convert.ToInt32(inData); break;
+                case 70: mBinData = inData as byte[]; break;
+                case 71: mCalendarType = Convert.ToInt32(inData); break;
+                case 72: mComboBackColor = (inData as string) ?? string.Empty; break;
+                case 73: mCustomQuestionAttachID = (inData as string) ?? string.Empty; break;
+                case 74: mCustomQuestionClassName = (inData as string) ?? string.Empty; break;
+                case 75: mCustomQuestionDllName = (inData as string) ?? string.Empty; break;
+                case 76: mCustomQuestionLink = (inData as string) ?? string.Empty; break;
+                case 77: mDateTimeFormat = (eDateTimeFormat)Convert.ToInt32(inData); break;
+                case 78: mDefaultSkipBehavior = (eSkipBehavior)Convert.ToInt32(inData); break;
+                case 79: mDimensionsInnerQuestionVarName = (inData as string) ?? string.Empty; break;
+                case 80: mDimensionsUUID = (inData as string) ?? string.Empty; break;
+                case 81: mDimensionsVarName = (inData as string) ?? string.Empty; break;
+                case 82: mDisplayColor = Convert.ToInt32(inData); break;
+                case 83: mExtendScreenAnswerColumnCount = Convert.ToInt32(inData); break;
+                case 84: mExtendScreenTopicColumnCount = Convert.ToInt32(inData); break;
+                case 85: mFlagByAnswerCodeReleveantAnswerID = Convert.ToInt32(inData); break;
+                case 86: mFreeTextLimit = Convert.ToInt32(inData); break;
+                case 87: mFreeTextLimitMin = Convert.ToInt32(inData); break;
+                case 88: mLimitFreeText = Convert.ToBoolean(inData); break;
+                case 89: mLimitFreeTextMin = Convert.ToBoolean(inData); break;
+                case 90: mGlobalMax = Convert.ToInt32(inData); break;
+                case 91: mGridBorderColor = (inData as string) ?? string.Empty; break;
+                case 92: mGridBorderWidth = Convert.ToInt32(inData); break;
+                case 93: mGridCellAltBGColor = (inData as string) ?? string.Empty; break;
+                case 94: mGridCellBGColor = (inData as string) ?? string.Empty; break;
+                case 95: mGridCellOSBGColor = (inData as string) ?? string.Empty; break;
+                case 96: mGridCellOSErrorBGColor = (inData as string) ?? string.Empty; break;
+                case 97: mGridCellSelectedBGColor = (inData as string) ?? string.Empty; break;
+                case 98: mGridHeaderColumnBGColor = (inData as string) ?? string.Empty; break;
+                case 99: mGridHeaderCornerBGColor = (inData as string) ?? string.Empty; break;
+                case 100: mGridHeaderRowBGColor = (inData as string) ?? string.Empty; break;
+                case 101: mHighlightBorderColor = (inData as string) ?? string.Empty; break;
+                case 102: mHighlightBorderWidth = Convert.ToInt32(inData); break;
+                case 103: mHeaderAttachment = (inData is Guid) ? (Guid)inData : new Guid(Convert.ToString(inData)); break;
+                case 104: mImageAlign = Convert.ToInt32(inData); break;
+                case 105: mImageTextProps = Convert.ToInt32(inData); break;
+                case 106: mTextAlign = Convert.ToInt32(inData); break;
+                case 107: mTextImageRelation = Convert.ToInt32(inData); break;
+                case 108: mInitialCounterValue = Convert.ToInt32(inData); break;
+                case 109: mInstructionsColor = Convert.ToInt32(inData); break;
+                case 110: mInvalidError = (inData as string) ?? string.Empty; break;
+                case 111: mJumpInfo = Convert.ToInt32(inData); break;
+                case 112: mListDisplay = (inData as string) ?? string.Empty; break;
+                case 113: mListSource = (inData as string) ?? string.Empty; break;
+                case 114: mListValue = (inData as string) ?? string.Empty; break;
+                case 115: mListSourceID = Convert.ToInt32(inData); break;
+                case 116: mListSourceOtherSpecifyKeys = (inData as string) ?? string.Empty; break;
+                case 117: mListSourceOtherSpecifyUseKeys = Convert.ToBoolean(inData); break;
+                case 118: mMapEditorType = (eMapEditorType)Convert.ToInt32(inData); break;
+                case 119: mMinimumTimeOnQuestion = Convert.ToInt32(inData); break;
+                case 120: mMissingValue = (inData as string) ?? string.Empty; break;
+                case 121: mMultimediaCustomExtensions = (inData as string) ?? string.Empty; break;
+                case 122: mNoCoding = (inData as string) ?? string.Empty; break;
+                case 123: mYesCoding = (inData as string) ?? string.Empty; break;
+                case 124: mNumericPrecision = Convert.ToInt32(inData); break;
+                case 125: mNumericScale = Convert.ToInt32(inData); break;
+                case 126: mNumOfColumns = Convert.ToInt32(inData); break;
+                case 127: mNumTopicsInPage = Convert.ToInt32(inData); break;
+                case 128: mPositionTopicsOnImageAreas = (inData as string) ?? string.Empty; break;
+                case 129: mRegionFillColor = (inData as string) ?? string.Empty; break;
+                case 130: mNormalizedImageHeight = Convert.ToInt32(inData); break;
+                case 131: mNormalizedImageWidth = Convert.ToInt32(inData); break;
+                case 132: mTargetImageOrigin = Convert.ToInt32(inData); break;
+                case 133: mRandomGroup = Convert.ToInt32(inData); break;
+                case 134: mRandomAnswers = Convert.ToBoolean(inData); break;
+                case 135: mRankScaleEndColor = Convert.ToInt32(inData); break;
+                case 136: mRankScaleStartColor = Convert.ToInt32(inData); break;
+                case 137: mRatingStarsColor = Convert.ToInt32(inData); break;
+                case 138: mShortUserTextForTitle = (inData as string) ?? string.Empty; break;
+                case 139: mTopicHeaderRepeat = Convert.ToInt32(inData); break;
+                case 140: mTopicPercentage = Convert.ToInt32(inData); break;
+                case 141: mAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 142: mTopicsAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 143: mAnswersAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 144: mHtmlTopicsAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 145: mHtmlAnswersAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 146: mMapsAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 147: mMapsCitiesAttachmentSourceID = Convert.ToInt32(inData); break;
+                case 148: mAttachments = (inData as string) ?? string.Empty; break;
+                case 149: mCustomImages = (inData as string) ?? string.Empty; break;
+                case 150: mMultimediaQuestionLimitAttachments = Convert.ToBoolean(inData); break;
+                case 151: mReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
+                case 152: mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = Convert.ToBoolean(inData); break;
+                case 153: mAltRowColors = Convert.ToBoolean(inData); break;
+                case 154: mCodeAnsSepartly = Convert.ToBoolean(inData); break;
+                case 155: mDoNoReportComments = Convert.ToBoolean(inData); break;
+                case 156: mHideNumber = Convert.ToBoolean(inData); break;
+                case 157: mHideText = Convert.ToBoolean(inData); break;
+                case 158: mIsActive = Convert.ToBoolean(inData); break;
+                case 159: mIsIrrelevantCol = Convert.ToBoolean(inData); break;
+                case 160: mQAReadOnly = Convert.ToBoolean(inData); break;
+                case 161: mShowAsVisitInfo = Convert.ToBoolean(inData); break;
+                case 162: mShowScaleNums = Convert.ToBoolean(inData); break;
+                case 163: mShowSkipVideoButton = Convert.ToBoolean(inData); break;
+                case 164: mDistribAlwaysIncludeAnswersWithLowPercent = Convert.ToBoolean(inData); break;
+                case 165: mDistribHideAmountAnsweredCol = Convert.ToBoolean(inData); break;
+                case 166: mDistribHideAverageInNumeric = Convert.ToBoolean(inData); break;
+                case 167: mDistribHideAvgCol = Convert.ToBoolean(inData); break;
+                case 168: mDistribHideMedianInNumeric = Convert.ToBoolean(inData); break;
+                case 169: mDistribHidePctAnsweredCol = Convert.ToBoolean(inData); break;
+                case 170: mDistribHidePctAnswersCol = Convert.ToBoolean(inData); break;
+                case 171: mDistribHideRangeDataInNumeric = Convert.ToBoolean(inData); break;
+                case 172: mDistribHideStdInNumeric = Convert.ToBoolean(inData); break;
+                case 173: mDistribHideTotalCol = Convert.ToBoolean(inData); break;
+                case 174: mDistribHideTotalRow = Convert.ToBoolean(inData); break;
+                case 175: mDistribIncludeAnswersNotFromTopSelected = Convert.ToBoolean(inData); break;
+                case 176: mDistribIngoreFlippTable = Convert.ToBoolean(inData); break;
+                case 177: mDistribNumericAsAmerican = Convert.ToBoolean(inData); break;
+                case 178: mDistribShowDoNotReportAnswersAsOthers = Convert.ToBoolean(inData); break;
+                case 179: mDistribSortByDefault = Convert.ToBoolean(inData); break;
+                case 180: mDoNotIncludeInAllQuestions = Convert.ToBoolean(inData); break;
+                case 181: mDoNotIncludeInAllQuestionsComments = Convert.ToBoolean(inData); break;
+                case 182: mDoNotIncludeInQuestionScores = Convert.ToBoolean(inData); break;
+                case 183: mOnChangeWebClientScript = (inData as string) ?? string.Empty; break;
                 default: retVal = false; break;
             }
             return retVal;
@@ -1695,16 +1659,13 @@ namespace SurveyToGo.Logic
             typeof(int),
             typeof(int),
             typeof(int),
-            typeof(int),
             typeof(byte[]),
             typeof(int),
-            typeof(int),
             typeof(string),
             typeof(string),
             typeof(string),
             typeof(string),
             typeof(string),
-            typeof(int),
             typeof(int),
             typeof(int),
             typeof(string),
@@ -1752,7 +1713,6 @@ namespace SurveyToGo.Logic
             typeof(string),
             typeof(string),
             typeof(string),
-            typeof(int),
             typeof(int),
             typeof(int),
             typeof(int),
@@ -1875,7 +1835,6 @@ namespace SurveyToGo.Logic
             "ExtraBool2",
             "PropertiesAsString",
             "QuestionInternalPropsAsString",
-            "AmericanRenderMode",
             "AnswerPanelHeight",
             "AnswerPanelWidthPercent",
             "AnswerRowSpace",
@@ -1887,14 +1846,12 @@ namespace SurveyToGo.Logic
             "AutoCompleteLongFilterAnswersAfter",
             "BinData",
             "CalendarType",
-            "CollectType",
             "ComboBackColor",
             "CustomQuestionAttachID",
             "CustomQuestionClassName",
             "CustomQuestionDllName",
             "CustomQuestionLink",
             "DateTimeFormat",
-            "TimeFormat",
             "DefaultSkipBehavior",
             "DimensionsInnerQuestionVarName",
             "DimensionsUUID",
@@ -1941,7 +1898,6 @@ namespace SurveyToGo.Logic
             "MultimediaCustomExtensions",
             "NoCoding",
             "YesCoding",
-            "NumericEditorType",
             "NumericPrecision",
             "NumericScale",
             "NumOfColumns",

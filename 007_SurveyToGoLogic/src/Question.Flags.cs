@@ -184,6 +184,18 @@ namespace SurveyToGo.Logic
             set { Utils.UpdateFlags(ref mRenderingFlags, (uint)eRenderingFlags.StartsANewPage, value); }
         }
 
+        [CodeGen]
+        public bool ShowNumericPanel {
+            get { return Utils.IsFlagSet(mRenderingFlags, (uint)eRenderingFlags.ShowNumericPanel); }
+            set { Utils.UpdateFlags(ref mRenderingFlags, (uint)eRenderingFlags.ShowNumericPanel, value); }
+        }
+
+        [CodeGen]
+        public bool ShowAsCalc {
+            get { return Utils.IsFlagSet(mRenderingFlags, (uint)eRenderingFlags.ShowAsCalc); }
+            set { Utils.UpdateFlags(ref mRenderingFlags, (uint)eRenderingFlags.ShowAsCalc, value); }
+        }
+
         #endregion RenderingFlags
 
         #region RenderingFlags3
@@ -740,6 +752,42 @@ namespace SurveyToGo.Logic
         public bool EnforceHTMLAlways {
             get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.EnforceHTMLAlways); }
             set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.EnforceHTMLAlways, value); }
+        }
+
+        [CodeGen]
+        public bool CollectDocument {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.CollectDocument); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.CollectDocument, value); }
+        }
+
+        [CodeGen]
+        public bool RenderAsExpanded {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.RenderAsExpanded); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.RenderAsExpanded, value); }
+        }
+
+        [CodeGen]
+        public bool RenderAsCarousel {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.RenderAsCarousel); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.RenderAsCarousel, value); }
+        }
+
+        [CodeGen]
+        public bool Force24HoursFormat {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.Force24HoursFormat); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.Force24HoursFormat, value); }
+        }
+
+        [CodeGen]
+        public bool Force12HoursFormat {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.Force12HoursFormat); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.Force12HoursFormat, value); }
+        }
+
+        [CodeGen]
+        public bool CollectCustom {
+            get { return Utils.IsFlagSet(mRenderingFlags6, (long)eRenderingFlags6.CollectCustom); }
+            set { Utils.UpdateFlags(ref mRenderingFlags6, (long)eRenderingFlags6.CollectCustom, value); }
         }
 
         #endregion RenderingFlags6
@@ -1458,6 +1506,12 @@ namespace SurveyToGo.Logic
         public bool TextHighlightingUnderlineVisible {
             get { return Utils.IsFlagSet(mRenderingFlags5, (uint)eRenderingFlags5.TextHighlightingUnderlineVisible); }
             set { Utils.UpdateFlags(ref mRenderingFlags5, (uint)eRenderingFlags5.TextHighlightingUnderlineVisible, value); }
+        }
+
+        [CodeGen]
+        public bool ShowAsRatingBar {
+            get { return Utils.IsFlagSet(mRenderingFlags5, (uint)eRenderingFlags5.ShowAsRatingBar); }
+            set { Utils.UpdateFlags(ref mRenderingFlags5, (uint)eRenderingFlags5.ShowAsRatingBar, value); }
         }
 
         #endregion RenderingFlags5
