@@ -201,989 +201,333 @@ namespace SurveyToGo.Logic
 
         #region Stored values
         [CodeGen]
-        public string TextHTML {
-            get { return mTextHTML; }
-            set { mTextHTML = value; }
-        }
-
-        [CodeGen]
-        public string RTFText {
-            get { return mRTFText; }
-            set { mRTFText = value; }
-        }
-
-        [CodeGen]
-        public string OtherSpecVarName {
-            get { return mOtherSpecVarName; }
-            set { mOtherSpecVarName = value; }
-        }
-
-        [CodeGen]
-        public uint LogicFlags {
-            get { return mLogicFlags; }
-            set { mLogicFlags = value; }
-        }
-
-        [CodeGen]
-        public uint LogicFlags2 {
-            get { return mLogicFlags2; }
-            set { mLogicFlags2 = value; }
-        }
-
-        [CodeGen]
-        public long LogicFlags3 {
-            get { return mLogicFlags3; }
-            set { mLogicFlags3 = value; }
-        }
-
-        [CodeGen]
-        public uint RenderingFlags {
-            get { return mRenderingFlags; }
-            set { mRenderingFlags = value; }
-        }
-
-        [CodeGen]
-        public uint RenderingFlags2 {
-            get { return mRenderingFlags2; }
-            set { mRenderingFlags2 = value; }
-        }
-
-        [CodeGen]
-        public uint RenderingFlags3 {
-            get { return mRenderingFlags3; }
-            set { mRenderingFlags3 = value; }
-        }
-
-        [CodeGen]
-        public uint RenderingFlags4 {
-            get { return mRenderingFlags4; }
-            set { mRenderingFlags4 = value; }
-        }
-
-        [CodeGen]
-        public uint RenderingFlags5 {
-            get { return mRenderingFlags5; }
-            set { mRenderingFlags5 = value; }
-        }
-
-        [CodeGen]
-        public long RenderingFlags6 {
-            get { return mRenderingFlags6; }
-            set { mRenderingFlags6 = value; }
-        }
-
-        [CodeGen]
-        public uint ReportFlags {
-            get { return mReportFlags; }
-            set { mReportFlags = value; }
-        }
-
-        [CodeGen]
-        public int ScaleID {
-            get { return mScaleID; }
-            set { mScaleID = value; }
-        }
-
-        [CodeGen]
-        public int TopicScaleID {
-            get { return mTopicScaleID; }
-            set { mTopicScaleID = value; }
-        }
-
-        [CodeGen]
-        public decimal RangeMin {
-            get { return mRangeMin; }
-            set { mRangeMin = value; }
-        }
-
-        [CodeGen]
-        public decimal RangeMax {
-            get { return mRangeMax; }
-            set { mRangeMax = value; }
-        }
-
-        [CodeGen]
-        public bool AllowNull {
-            get { return mAllowNull; }
-            set { mAllowNull = value; }
-        }
-
-        [CodeGen]
-        public string Instructions {
-            get { return mInstructions; }
-            set { mInstructions = value; }
-        }
-
-        [CodeGen]
-        public string Comment {
-            get { return mComment; }
-            set { mComment = value; }
-        }
-
-        [CodeGen]
-        public string ScoreName {
-            get { return mScoreName; }
-            set { mScoreName = value; }
-        }
-
-        [CodeGen]
-        public int Weight {
-            get { return mWeight; }
-            set { mWeight = value; }
-        }
-
-        [CodeGen]
-        public string ReportText {
-            get { return mReportText; }
-            set { mReportText = value; }
-        }
-
-        [CodeGen]
-        public string ReportTitle {
-            get { return mReportTitle; }
-            set { mReportTitle = value; }
-        }
-
-        [CodeGen]
-        public int ReportColor {
-            get { return mReportColor; }
-            set { mReportColor = value; }
-        }
-
-        [CodeGen]
-        public int ReportIndex {
-            get { return mReportIndex; }
-            set { mReportIndex = value; }
-        }
-
-        [CodeGen]
-        public string ReviewText {
-            get { return mReviewText; }
-            set { mReviewText = value; }
-        }
-
-        [CodeGen]
-        public string PerfText {
-            get { return mPerfText; }
-            set { mPerfText = value; }
-        }
-
-        [CodeGen]
-        public string ExtraQuesText {
-            get { return mExtraQuesText; }
-            set { mExtraQuesText = value; }
-        }
-
-        [CodeGen]
-        public string IrrelevantColText {
-            get { return mIrrelevantColText; }
-            set { mIrrelevantColText = value; }
-        }
-
-        [CodeGen]
-        public string RemainGlobalMaxText {
-            get { return mRemainGlobalMaxText; }
-            set { mRemainGlobalMaxText = value; }
-        }
-
-        [CodeGen]
-        public string TotalGlobalMax {
-            get { return mTotalGlobalMax; }
-            set { mTotalGlobalMax = value; }
-        }
-
-        [CodeGen]
-        public string UpperText {
-            get { return mUpperText; }
-            set { mUpperText = value; }
-        }
-
-        [CodeGen]
-        public string LowerText {
-            get { return mLowerText; }
-            set { mLowerText = value; }
-        }
-
-        [CodeGen]
-        public string MiddleText {
-            get { return mMiddleText; }
-            set { mMiddleText = value; }
-        }
-
-        [CodeGen]
-        public string TotalText {
-            get { return mTotalText; }
-            set { mTotalText = value; }
-        }
-
-        [CodeGen]
-        public string BeforeText {
-            get { return mBeforeText; }
-            set { mBeforeText = value; }
-        }
-
-        [CodeGen]
-        public string AfterText {
-            get { return mAfterText; }
-            set { mAfterText = value; }
-        }
-
-        [CodeGen]
-        public string ExtraText1 {
-            get { return mExtraText1; }
-            set { mExtraText1 = value; }
-        }
-
-        [CodeGen]
-        public string ExtraText2 {
-            get { return mExtraText2; }
-            set { mExtraText2 = value; }
-        }
-
-        [CodeGen]
-        public int ExtraInt1 {
-            get { return mExtraInt1; }
-            set { mExtraInt1 = value; }
-        }
-
-        [CodeGen]
-        public int ExtraInt2 {
-            get { return mExtraInt2; }
-            set { mExtraInt2 = value; }
-        }
-
-        [CodeGen]
-        public bool ExtraBool1 {
-            get { return mExtraBool1; }
-            set { mExtraBool1 = value; }
-        }
-
-        [CodeGen]
-        public bool ExtraBool2 {
-            get { return mExtraBool2; }
-            set { mExtraBool2 = value; }
-        }
-
-        [CodeGen]
-        public int AnswerPanelHeight {
-            get { return mAnswerPanelHeight; }
-            set { mAnswerPanelHeight = value; }
-        }
-
-        [CodeGen]
-        public int AnswerPanelWidthPercent {
-            get { return mAnswerPanelWidthPercent; }
-            set { mAnswerPanelWidthPercent = value; }
-        }
-
-        [CodeGen]
-        public int AnswerRowSpace {
-            get { return mAnswerRowSpace; }
-            set { mAnswerRowSpace = value; }
-        }
-
-        [CodeGen]
-        public int AnswerSpace {
-            get { return mAnswerSpace; }
-            set { mAnswerSpace = value; }
-        }
-
-        [CodeGen]
-        public int TextPanelHeight {
-            get { return mTextPanelHeight; }
-            set { mTextPanelHeight = value; }
-        }
-
-        [CodeGen]
-        public ePanelHeight INTERNALQuestionPanelHeightMode {
-            get { return mINTERNALQuestionPanelHeightMode; }
-            set { mINTERNALQuestionPanelHeightMode = value; }
-        }
-
-        [CodeGen]
-        public ePanelHeight INTERNALAnswerPanelHeightMode {
-            get { return mINTERNALAnswerPanelHeightMode; }
-            set { mINTERNALAnswerPanelHeightMode = value; }
-        }
-
-        [CodeGen]
-        public int AutoAdvanceTimeOnQuestion {
-            get { return mAutoAdvanceTimeOnQuestion; }
-            set { mAutoAdvanceTimeOnQuestion = value; }
-        }
-
-        [CodeGen]
-        public int AutoCompleteLongFilterAnswersAfter {
-            get { return mAutoCompleteLongFilterAnswersAfter; }
-            set { mAutoCompleteLongFilterAnswersAfter = value; }
-        }
-
-        [CodeGen]
-        public byte[] BinData {
-            get { return mBinData; }
-            set { mBinData = value; }
-        }
-
-        [CodeGen]
-        public int CalendarType {
-            get { return mCalendarType; }
-            set { mCalendarType = value; }
-        }
-
-        [CodeGen]
-        public string ComboBackColor {
-            get { return mComboBackColor; }
-            set { mComboBackColor = value; }
-        }
-
-        [CodeGen]
-        public string CustomQuestionAttachID {
-            get { return mCustomQuestionAttachID; }
-            set { mCustomQuestionAttachID = value; }
-        }
-
-        [CodeGen]
-        public string CustomQuestionClassName {
-            get { return mCustomQuestionClassName; }
-            set { mCustomQuestionClassName = value; }
-        }
-
-        [CodeGen]
-        public string CustomQuestionDllName {
-            get { return mCustomQuestionDllName; }
-            set { mCustomQuestionDllName = value; }
-        }
-
-        [CodeGen]
-        public string CustomQuestionLink {
-            get { return mCustomQuestionLink; }
-            set { mCustomQuestionLink = value; }
-        }
-
-        [CodeGen]
-        public eDateTimeFormat DateTimeFormat {
-            get { return mDateTimeFormat; }
-            set { mDateTimeFormat = value; }
-        }
-
-        [CodeGen]
-        public eSkipBehavior DefaultSkipBehavior {
-            get { return mDefaultSkipBehavior; }
-            set { mDefaultSkipBehavior = value; }
-        }
-
-        [CodeGen]
-        public string DimensionsInnerQuestionVarName {
-            get { return mDimensionsInnerQuestionVarName; }
-            set { mDimensionsInnerQuestionVarName = value; }
-        }
-
-        [CodeGen]
-        public string DimensionsUUID {
-            get { return mDimensionsUUID; }
-            set { mDimensionsUUID = value; }
-        }
-
-        [CodeGen]
-        public string DimensionsVarName {
-            get { return mDimensionsVarName; }
-            set { mDimensionsVarName = value; }
-        }
-
-        [CodeGen]
-        public int DisplayColor {
-            get { return mDisplayColor; }
-            set { mDisplayColor = value; }
-        }
-
-        [CodeGen]
-        public int ExtendScreenAnswerColumnCount {
-            get { return mExtendScreenAnswerColumnCount; }
-            set { mExtendScreenAnswerColumnCount = value; }
-        }
-
-        [CodeGen]
-        public int ExtendScreenTopicColumnCount {
-            get { return mExtendScreenTopicColumnCount; }
-            set { mExtendScreenTopicColumnCount = value; }
-        }
-
-        [CodeGen]
-        public int FlagByAnswerCodeReleveantAnswerID {
-            get { return mFlagByAnswerCodeReleveantAnswerID; }
-            set { mFlagByAnswerCodeReleveantAnswerID = value; }
-        }
-
-        [CodeGen]
-        public int FreeTextLimit {
-            get { return mFreeTextLimit; }
-            set { mFreeTextLimit = value; }
-        }
-
-        [CodeGen]
-        public int FreeTextLimitMin {
-            get { return mFreeTextLimitMin; }
-            set { mFreeTextLimitMin = value; }
-        }
-
-        [CodeGen]
-        public bool LimitFreeText {
-            get { return mLimitFreeText; }
-            set { mLimitFreeText = value; }
-        }
-
-        [CodeGen]
-        public bool LimitFreeTextMin {
-            get { return mLimitFreeTextMin; }
-            set { mLimitFreeTextMin = value; }
-        }
-
-        [CodeGen]
-        public int GlobalMax {
-            get { return mGlobalMax; }
-            set { mGlobalMax = value; }
-        }
-
-        [CodeGen]
-        public string GridBorderColor {
-            get { return mGridBorderColor; }
-            set { mGridBorderColor = value; }
-        }
-
-        [CodeGen]
-        public int GridBorderWidth {
-            get { return mGridBorderWidth; }
-            set { mGridBorderWidth = value; }
-        }
-
-        [CodeGen]
-        public string GridCellAltBGColor {
-            get { return mGridCellAltBGColor; }
-            set { mGridCellAltBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridCellBGColor {
-            get { return mGridCellBGColor; }
-            set { mGridCellBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridCellOSBGColor {
-            get { return mGridCellOSBGColor; }
-            set { mGridCellOSBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridCellOSErrorBGColor {
-            get { return mGridCellOSErrorBGColor; }
-            set { mGridCellOSErrorBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridCellSelectedBGColor {
-            get { return mGridCellSelectedBGColor; }
-            set { mGridCellSelectedBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridHeaderColumnBGColor {
-            get { return mGridHeaderColumnBGColor; }
-            set { mGridHeaderColumnBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridHeaderCornerBGColor {
-            get { return mGridHeaderCornerBGColor; }
-            set { mGridHeaderCornerBGColor = value; }
-        }
-
-        [CodeGen]
-        public string GridHeaderRowBGColor {
-            get { return mGridHeaderRowBGColor; }
-            set { mGridHeaderRowBGColor = value; }
-        }
-
-        [CodeGen]
-        public string HighlightBorderColor {
-            get { return mHighlightBorderColor; }
-            set { mHighlightBorderColor = value; }
-        }
-
-        [CodeGen]
-        public int HighlightBorderWidth {
-            get { return mHighlightBorderWidth; }
-            set { mHighlightBorderWidth = value; }
-        }
-
-        [CodeGen]
-        public Guid HeaderAttachment {
-            get { return mHeaderAttachment; }
-            set { mHeaderAttachment = value; }
-        }
-
-        [CodeGen]
-        public int ImageAlign {
-            get { return mImageAlign; }
-            set { mImageAlign = value; }
-        }
-
-        [CodeGen]
-        public int ImageTextProps {
-            get { return mImageTextProps; }
-            set { mImageTextProps = value; }
-        }
-
-        [CodeGen]
-        public int TextAlign {
-            get { return mTextAlign; }
-            set { mTextAlign = value; }
-        }
-
-        [CodeGen]
-        public int TextImageRelation {
-            get { return mTextImageRelation; }
-            set { mTextImageRelation = value; }
-        }
-
-        [CodeGen]
-        public int InitialCounterValue {
-            get { return mInitialCounterValue; }
-            set { mInitialCounterValue = value; }
-        }
-
-        [CodeGen]
-        public int InstructionsColor {
-            get { return mInstructionsColor; }
-            set { mInstructionsColor = value; }
-        }
-
-        [CodeGen]
-        public string InvalidError {
-            get { return mInvalidError; }
-            set { mInvalidError = value; }
-        }
-
-        [CodeGen]
-        public int JumpInfo {
-            get { return mJumpInfo; }
-            set { mJumpInfo = value; }
-        }
-
-        [CodeGen]
-        public string ListDisplay {
-            get { return mListDisplay; }
-            set { mListDisplay = value; }
-        }
-
-        [CodeGen]
-        public string ListSource {
-            get { return mListSource; }
-            set { mListSource = value; }
-        }
-
-        [CodeGen]
-        public string ListValue {
-            get { return mListValue; }
-            set { mListValue = value; }
-        }
-
-        [CodeGen]
-        public int ListSourceID {
-            get { return mListSourceID; }
-            set { mListSourceID = value; }
-        }
-
-        [CodeGen]
-        public bool ListSourceOtherSpecifyUseKeys {
-            get { return mListSourceOtherSpecifyUseKeys; }
-            set { mListSourceOtherSpecifyUseKeys = value; }
-        }
-
-        [CodeGen]
-        public eMapEditorType MapEditorType {
-            get { return mMapEditorType; }
-            set { mMapEditorType = value; }
-        }
-
-        [CodeGen]
-        public int MinimumTimeOnQuestion {
-            get { return mMinimumTimeOnQuestion; }
-            set { mMinimumTimeOnQuestion = value; }
-        }
-
-        [CodeGen]
-        public string MissingValue {
-            get { return mMissingValue; }
-            set { mMissingValue = value; }
-        }
-
-        [CodeGen]
-        public string MultimediaCustomExtensions {
-            get { return mMultimediaCustomExtensions; }
-            set { mMultimediaCustomExtensions = value; }
-        }
-
-        [CodeGen]
-        public string NoCoding {
-            get { return mNoCoding; }
-            set { mNoCoding = value; }
-        }
-
-        [CodeGen]
-        public string YesCoding {
-            get { return mYesCoding; }
-            set { mYesCoding = value; }
-        }
-
-        [CodeGen]
-        public int NumericPrecision {
-            get { return mNumericPrecision; }
-            set { mNumericPrecision = value; }
-        }
-
-        [CodeGen]
-        public int NumericScale {
-            get { return mNumericScale; }
-            set { mNumericScale = value; }
-        }
-
-        [CodeGen]
-        public int NumOfColumns {
-            get { return mNumOfColumns; }
-            set { mNumOfColumns = value; }
-        }
-
-        [CodeGen]
-        public int NumTopicsInPage {
-            get { return mNumTopicsInPage; }
-            set { mNumTopicsInPage = value; }
-        }
-
-        [CodeGen]
-        public string PositionTopicsOnImageAreas {
-            get { return mPositionTopicsOnImageAreas; }
-            set { mPositionTopicsOnImageAreas = value; }
-        }
-
-        [CodeGen]
-        public int NormalizedImageHeight {
-            get { return mNormalizedImageHeight; }
-            set { mNormalizedImageHeight = value; }
-        }
-
-        [CodeGen]
-        public int NormalizedImageWidth {
-            get { return mNormalizedImageWidth; }
-            set { mNormalizedImageWidth = value; }
-        }
-
-        [CodeGen]
-        public int TargetImageOrigin {
-            get { return mTargetImageOrigin; }
-            set { mTargetImageOrigin = value; }
-        }
-
-        [CodeGen]
-        public int RandomGroup {
-            get { return mRandomGroup; }
-            set { mRandomGroup = value; }
-        }
-
-        [CodeGen]
-        public bool RandomAnswers {
-            get { return mRandomAnswers; }
-            set { mRandomAnswers = value; }
-        }
-
-        [CodeGen]
-        public int RankScaleEndColor {
-            get { return mRankScaleEndColor; }
-            set { mRankScaleEndColor = value; }
-        }
-
-        [CodeGen]
-        public int RankScaleStartColor {
-            get { return mRankScaleStartColor; }
-            set { mRankScaleStartColor = value; }
-        }
-
-        [CodeGen]
-        public int RatingStarsColor {
-            get { return mRatingStarsColor; }
-            set { mRatingStarsColor = value; }
-        }
-
-        [CodeGen]
-        public string ShortUserTextForTitle {
-            get { return mShortUserTextForTitle; }
-            set { mShortUserTextForTitle = value; }
-        }
-
-        [CodeGen]
-        public int TopicHeaderRepeat {
-            get { return mTopicHeaderRepeat; }
-            set { mTopicHeaderRepeat = value; }
-        }
-
-        [CodeGen]
-        public int TopicPercentage {
-            get { return mTopicPercentage; }
-            set { mTopicPercentage = value; }
-        }
-
-        [CodeGen]
-        public int AttachmentSourceID {
-            get { return mAttachmentSourceID; }
-            set { mAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int TopicsAttachmentSourceID {
-            get { return mTopicsAttachmentSourceID; }
-            set { mTopicsAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int AnswersAttachmentSourceID {
-            get { return mAnswersAttachmentSourceID; }
-            set { mAnswersAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int HtmlTopicsAttachmentSourceID {
-            get { return mHtmlTopicsAttachmentSourceID; }
-            set { mHtmlTopicsAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int HtmlAnswersAttachmentSourceID {
-            get { return mHtmlAnswersAttachmentSourceID; }
-            set { mHtmlAnswersAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int MapsAttachmentSourceID {
-            get { return mMapsAttachmentSourceID; }
-            set { mMapsAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public int MapsCitiesAttachmentSourceID {
-            get { return mMapsCitiesAttachmentSourceID; }
-            set { mMapsCitiesAttachmentSourceID = value; }
-        }
-
-        [CodeGen]
-        public string Attachments {
-            get { return mAttachments; }
-            set { mAttachments = value; }
-        }
-
-        [CodeGen]
-        public bool MultimediaQuestionLimitAttachments {
-            get { return mMultimediaQuestionLimitAttachments; }
-            set { mMultimediaQuestionLimitAttachments = value; }
-        }
-
-        [CodeGen]
-        public bool ReplaceMultiTopicVarsWithDimensionsVarsInExport {
-            get { return mReplaceMultiTopicVarsWithDimensionsVarsInExport; }
-            set { mReplaceMultiTopicVarsWithDimensionsVarsInExport = value; }
-        }
-
-        [CodeGen]
-        public bool OverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport {
-            get { return mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport; }
-            set { mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = value; }
-        }
-
-        [CodeGen]
-        public bool AltRowColors {
-            get { return mAltRowColors; }
-            set { mAltRowColors = value; }
-        }
-
-        [CodeGen]
-        public bool CodeAnsSepartly {
-            get { return mCodeAnsSepartly; }
-            set { mCodeAnsSepartly = value; }
-        }
-
-        [CodeGen]
-        public bool DoNoReportComments {
-            get { return mDoNoReportComments; }
-            set { mDoNoReportComments = value; }
-        }
-
-        [CodeGen]
-        public bool HideNumber {
-            get { return mHideNumber; }
-            set { mHideNumber = value; }
-        }
-
-        [CodeGen]
-        public bool HideText {
-            get { return mHideText; }
-            set { mHideText = value; }
-        }
-
-        [CodeGen]
-        public bool IsActive {
-            get { return mIsActive; }
-            set { mIsActive = value; }
-        }
-
-        [CodeGen]
-        public bool IsIrrelevantCol {
-            get { return mIsIrrelevantCol; }
-            set { mIsIrrelevantCol = value; }
-        }
-
-        [CodeGen]
-        public bool QAReadOnly {
-            get { return mQAReadOnly; }
-            set { mQAReadOnly = value; }
-        }
-
-        [CodeGen]
-        public bool ShowAsVisitInfo {
-            get { return mShowAsVisitInfo; }
-            set { mShowAsVisitInfo = value; }
-        }
-
-        [CodeGen]
-        public bool ShowScaleNums {
-            get { return mShowScaleNums; }
-            set { mShowScaleNums = value; }
-        }
-
-        [CodeGen]
-        public bool ShowSkipVideoButton {
-            get { return mShowSkipVideoButton; }
-            set { mShowSkipVideoButton = value; }
-        }
-
-        [CodeGen]
-        public bool DistribAlwaysIncludeAnswersWithLowPercent {
-            get { return mDistribAlwaysIncludeAnswersWithLowPercent; }
-            set { mDistribAlwaysIncludeAnswersWithLowPercent = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideAmountAnsweredCol {
-            get { return mDistribHideAmountAnsweredCol; }
-            set { mDistribHideAmountAnsweredCol = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideAverageInNumeric {
-            get { return mDistribHideAverageInNumeric; }
-            set { mDistribHideAverageInNumeric = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideAvgCol {
-            get { return mDistribHideAvgCol; }
-            set { mDistribHideAvgCol = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideMedianInNumeric {
-            get { return mDistribHideMedianInNumeric; }
-            set { mDistribHideMedianInNumeric = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHidePctAnsweredCol {
-            get { return mDistribHidePctAnsweredCol; }
-            set { mDistribHidePctAnsweredCol = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHidePctAnswersCol {
-            get { return mDistribHidePctAnswersCol; }
-            set { mDistribHidePctAnswersCol = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideRangeDataInNumeric {
-            get { return mDistribHideRangeDataInNumeric; }
-            set { mDistribHideRangeDataInNumeric = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideStdInNumeric {
-            get { return mDistribHideStdInNumeric; }
-            set { mDistribHideStdInNumeric = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideTotalCol {
-            get { return mDistribHideTotalCol; }
-            set { mDistribHideTotalCol = value; }
-        }
-
-        [CodeGen]
-        public bool DistribHideTotalRow {
-            get { return mDistribHideTotalRow; }
-            set { mDistribHideTotalRow = value; }
-        }
-
-        [CodeGen]
-        public bool DistribIncludeAnswersNotFromTopSelected {
-            get { return mDistribIncludeAnswersNotFromTopSelected; }
-            set { mDistribIncludeAnswersNotFromTopSelected = value; }
-        }
-
-        [CodeGen]
-        public bool DistribIngoreFlippTable {
-            get { return mDistribIngoreFlippTable; }
-            set { mDistribIngoreFlippTable = value; }
-        }
-
-        [CodeGen]
-        public bool DistribNumericAsAmerican {
-            get { return mDistribNumericAsAmerican; }
-            set { mDistribNumericAsAmerican = value; }
-        }
-
-        [CodeGen]
-        public bool DistribShowDoNotReportAnswersAsOthers {
-            get { return mDistribShowDoNotReportAnswersAsOthers; }
-            set { mDistribShowDoNotReportAnswersAsOthers = value; }
-        }
-
-        [CodeGen]
-        public bool DistribSortByDefault {
-            get { return mDistribSortByDefault; }
-            set { mDistribSortByDefault = value; }
-        }
-
-        [CodeGen]
-        public bool DoNotIncludeInAllQuestions {
-            get { return mDoNotIncludeInAllQuestions; }
-            set { mDoNotIncludeInAllQuestions = value; }
-        }
-
-        [CodeGen]
-        public bool DoNotIncludeInAllQuestionsComments {
-            get { return mDoNotIncludeInAllQuestionsComments; }
-            set { mDoNotIncludeInAllQuestionsComments = value; }
-        }
-
-        [CodeGen]
-        public bool DoNotIncludeInQuestionScores {
-            get { return mDoNotIncludeInQuestionScores; }
-            set { mDoNotIncludeInQuestionScores = value; }
-        }
-
-        [CodeGen]
-        public string OnChangeWebClientScript {
-            get { return mOnChangeWebClientScript; }
-            set { mOnChangeWebClientScript = value; }
-        }
-
+        public string TextHTML { get { return mTextHTML; } set { mTextHTML = value; } }
+        [CodeGen]
+        public string RTFText { get { return mRTFText; } set { mRTFText = value; } }
+        [CodeGen]
+        public string OtherSpecVarName { get { return mOtherSpecVarName; } set { mOtherSpecVarName = value; } }
+        [CodeGen]
+        public uint LogicFlags { get { return mLogicFlags; } set { mLogicFlags = value; } }
+        [CodeGen]
+        public uint LogicFlags2 { get { return mLogicFlags2; } set { mLogicFlags2 = value; } }
+        [CodeGen]
+        public long LogicFlags3 { get { return mLogicFlags3; } set { mLogicFlags3 = value; } }
+        [CodeGen]
+        public uint RenderingFlags { get { return mRenderingFlags; } set { mRenderingFlags = value; } }
+        [CodeGen]
+        public uint RenderingFlags2 { get { return mRenderingFlags2; } set { mRenderingFlags2 = value; } }
+        [CodeGen]
+        public uint RenderingFlags3 { get { return mRenderingFlags3; } set { mRenderingFlags3 = value; } }
+        [CodeGen]
+        public uint RenderingFlags4 { get { return mRenderingFlags4; } set { mRenderingFlags4 = value; } }
+        [CodeGen]
+        public uint RenderingFlags5 { get { return mRenderingFlags5; } set { mRenderingFlags5 = value; } }
+        [CodeGen]
+        public long RenderingFlags6 { get { return mRenderingFlags6; } set { mRenderingFlags6 = value; } }
+        [CodeGen]
+        public uint ReportFlags { get { return mReportFlags; } set { mReportFlags = value; } }
+        [CodeGen]
+        public int ScaleID { get { return mScaleID; } set { mScaleID = value; } }
+        [CodeGen]
+        public int TopicScaleID { get { return mTopicScaleID; } set { mTopicScaleID = value; } }
+        [CodeGen]
+        public decimal RangeMin { get { return mRangeMin; } set { mRangeMin = value; } }
+        [CodeGen]
+        public decimal RangeMax { get { return mRangeMax; } set { mRangeMax = value; } }
+        [CodeGen]
+        public bool AllowNull { get { return mAllowNull; } set { mAllowNull = value; } }
+        [CodeGen]
+        public string Instructions { get { return mInstructions; } set { mInstructions = value; } }
+        [CodeGen]
+        public string Comment { get { return mComment; } set { mComment = value; } }
+        [CodeGen]
+        public string ScoreName { get { return mScoreName; } set { mScoreName = value; } }
+        [CodeGen]
+        public int Weight { get { return mWeight; } set { mWeight = value; } }
+        [CodeGen]
+        public string ReportText { get { return mReportText; } set { mReportText = value; } }
+        [CodeGen]
+        public string ReportTitle { get { return mReportTitle; } set { mReportTitle = value; } }
+        [CodeGen]
+        public int ReportColor { get { return mReportColor; } set { mReportColor = value; } }
+        [CodeGen]
+        public int ReportIndex { get { return mReportIndex; } set { mReportIndex = value; } }
+        [CodeGen]
+        public string ReviewText { get { return mReviewText; } set { mReviewText = value; } }
+        [CodeGen]
+        public string PerfText { get { return mPerfText; } set { mPerfText = value; } }
+        [CodeGen]
+        public string ExtraQuesText { get { return mExtraQuesText; } set { mExtraQuesText = value; } }
+        [CodeGen]
+        public string IrrelevantColText { get { return mIrrelevantColText; } set { mIrrelevantColText = value; } }
+        [CodeGen]
+        public string RemainGlobalMaxText { get { return mRemainGlobalMaxText; } set { mRemainGlobalMaxText = value; } }
+        [CodeGen]
+        public string TotalGlobalMax { get { return mTotalGlobalMax; } set { mTotalGlobalMax = value; } }
+        [CodeGen]
+        public string UpperText { get { return mUpperText; } set { mUpperText = value; } }
+        [CodeGen]
+        public string LowerText { get { return mLowerText; } set { mLowerText = value; } }
+        [CodeGen]
+        public string MiddleText { get { return mMiddleText; } set { mMiddleText = value; } }
+        [CodeGen]
+        public string TotalText { get { return mTotalText; } set { mTotalText = value; } }
+        [CodeGen]
+        public string BeforeText { get { return mBeforeText; } set { mBeforeText = value; } }
+        [CodeGen]
+        public string AfterText { get { return mAfterText; } set { mAfterText = value; } }
+        [CodeGen]
+        public string ExtraText1 { get { return mExtraText1; } set { mExtraText1 = value; } }
+        [CodeGen]
+        public string ExtraText2 { get { return mExtraText2; } set { mExtraText2 = value; } }
+        [CodeGen]
+        public int ExtraInt1 { get { return mExtraInt1; } set { mExtraInt1 = value; } }
+        [CodeGen]
+        public int ExtraInt2 { get { return mExtraInt2; } set { mExtraInt2 = value; } }
+        [CodeGen]
+        public bool ExtraBool1 { get { return mExtraBool1; } set { mExtraBool1 = value; } }
+        [CodeGen]
+        public bool ExtraBool2 { get { return mExtraBool2; } set { mExtraBool2 = value; } }
+        [CodeGen]
+        public int AnswerPanelHeight { get { return mAnswerPanelHeight; } set { mAnswerPanelHeight = value; } }
+        [CodeGen]
+        public int AnswerPanelWidthPercent { get { return mAnswerPanelWidthPercent; } set { mAnswerPanelWidthPercent = value; } }
+        [CodeGen]
+        public int AnswerRowSpace { get { return mAnswerRowSpace; } set { mAnswerRowSpace = value; } }
+        [CodeGen]
+        public int AnswerSpace { get { return mAnswerSpace; } set { mAnswerSpace = value; } }
+        [CodeGen]
+        public int TextPanelHeight { get { return mTextPanelHeight; } set { mTextPanelHeight = value; } }
+        [CodeGen]
+        public ePanelHeight INTERNALQuestionPanelHeightMode { get { return mINTERNALQuestionPanelHeightMode; } set { mINTERNALQuestionPanelHeightMode = value; } }
+        [CodeGen]
+        public ePanelHeight INTERNALAnswerPanelHeightMode { get { return mINTERNALAnswerPanelHeightMode; } set { mINTERNALAnswerPanelHeightMode = value; } }
+        [CodeGen]
+        public int AutoAdvanceTimeOnQuestion { get { return mAutoAdvanceTimeOnQuestion; } set { mAutoAdvanceTimeOnQuestion = value; } }
+        [CodeGen]
+        public int AutoCompleteLongFilterAnswersAfter { get { return mAutoCompleteLongFilterAnswersAfter; } set { mAutoCompleteLongFilterAnswersAfter = value; } }
+        [CodeGen]
+        public byte[] BinData { get { return mBinData; } set { mBinData = value; } }
+        [CodeGen]
+        public int CalendarType { get { return mCalendarType; } set { mCalendarType = value; } }
+        [CodeGen]
+        public string ComboBackColor { get { return mComboBackColor; } set { mComboBackColor = value; } }
+        [CodeGen]
+        public string CustomQuestionAttachID { get { return mCustomQuestionAttachID; } set { mCustomQuestionAttachID = value; } }
+        [CodeGen]
+        public string CustomQuestionClassName { get { return mCustomQuestionClassName; } set { mCustomQuestionClassName = value; } }
+        [CodeGen]
+        public string CustomQuestionDllName { get { return mCustomQuestionDllName; } set { mCustomQuestionDllName = value; } }
+        [CodeGen]
+        public string CustomQuestionLink { get { return mCustomQuestionLink; } set { mCustomQuestionLink = value; } }
+        [CodeGen]
+        public eDateTimeFormat DateTimeFormat { get { return mDateTimeFormat; } set { mDateTimeFormat = value; } }
+        [CodeGen]
+        public eSkipBehavior DefaultSkipBehavior { get { return mDefaultSkipBehavior; } set { mDefaultSkipBehavior = value; } }
+        [CodeGen]
+        public string DimensionsInnerQuestionVarName { get { return mDimensionsInnerQuestionVarName; } set { mDimensionsInnerQuestionVarName = value; } }
+        [CodeGen]
+        public string DimensionsUUID { get { return mDimensionsUUID; } set { mDimensionsUUID = value; } }
+        [CodeGen]
+        public string DimensionsVarName { get { return mDimensionsVarName; } set { mDimensionsVarName = value; } }
+        [CodeGen]
+        public int DisplayColor { get { return mDisplayColor; } set { mDisplayColor = value; } }
+        [CodeGen]
+        public int ExtendScreenAnswerColumnCount { get { return mExtendScreenAnswerColumnCount; } set { mExtendScreenAnswerColumnCount = value; } }
+        [CodeGen]
+        public int ExtendScreenTopicColumnCount { get { return mExtendScreenTopicColumnCount; } set { mExtendScreenTopicColumnCount = value; } }
+        [CodeGen]
+        public int FlagByAnswerCodeReleveantAnswerID { get { return mFlagByAnswerCodeReleveantAnswerID; } set { mFlagByAnswerCodeReleveantAnswerID = value; } }
+        [CodeGen]
+        public int FreeTextLimit { get { return mFreeTextLimit; } set { mFreeTextLimit = value; } }
+        [CodeGen]
+        public int FreeTextLimitMin { get { return mFreeTextLimitMin; } set { mFreeTextLimitMin = value; } }
+        [CodeGen]
+        public bool LimitFreeText { get { return mLimitFreeText; } set { mLimitFreeText = value; } }
+        [CodeGen]
+        public bool LimitFreeTextMin { get { return mLimitFreeTextMin; } set { mLimitFreeTextMin = value; } }
+        [CodeGen]
+        public int GlobalMax { get { return mGlobalMax; } set { mGlobalMax = value; } }
+        [CodeGen]
+        public string GridBorderColor { get { return mGridBorderColor; } set { mGridBorderColor = value; } }
+        [CodeGen]
+        public int GridBorderWidth { get { return mGridBorderWidth; } set { mGridBorderWidth = value; } }
+        [CodeGen]
+        public string GridCellAltBGColor { get { return mGridCellAltBGColor; } set { mGridCellAltBGColor = value; } }
+        [CodeGen]
+        public string GridCellBGColor { get { return mGridCellBGColor; } set { mGridCellBGColor = value; } }
+        [CodeGen]
+        public string GridCellOSBGColor { get { return mGridCellOSBGColor; } set { mGridCellOSBGColor = value; } }
+        [CodeGen]
+        public string GridCellOSErrorBGColor { get { return mGridCellOSErrorBGColor; } set { mGridCellOSErrorBGColor = value; } }
+        [CodeGen]
+        public string GridCellSelectedBGColor { get { return mGridCellSelectedBGColor; } set { mGridCellSelectedBGColor = value; } }
+        [CodeGen]
+        public string GridHeaderColumnBGColor { get { return mGridHeaderColumnBGColor; } set { mGridHeaderColumnBGColor = value; } }
+        [CodeGen]
+        public string GridHeaderCornerBGColor { get { return mGridHeaderCornerBGColor; } set { mGridHeaderCornerBGColor = value; } }
+        [CodeGen]
+        public string GridHeaderRowBGColor { get { return mGridHeaderRowBGColor; } set { mGridHeaderRowBGColor = value; } }
+        [CodeGen]
+        public string HighlightBorderColor { get { return mHighlightBorderColor; } set { mHighlightBorderColor = value; } }
+        [CodeGen]
+        public int HighlightBorderWidth { get { return mHighlightBorderWidth; } set { mHighlightBorderWidth = value; } }
+        [CodeGen]
+        public Guid HeaderAttachment { get { return mHeaderAttachment; } set { mHeaderAttachment = value; } }
+        [CodeGen]
+        public int ImageAlign { get { return mImageAlign; } set { mImageAlign = value; } }
+        [CodeGen]
+        public int ImageTextProps { get { return mImageTextProps; } set { mImageTextProps = value; } }
+        [CodeGen]
+        public int TextAlign { get { return mTextAlign; } set { mTextAlign = value; } }
+        [CodeGen]
+        public int TextImageRelation { get { return mTextImageRelation; } set { mTextImageRelation = value; } }
+        [CodeGen]
+        public int InitialCounterValue { get { return mInitialCounterValue; } set { mInitialCounterValue = value; } }
+        [CodeGen]
+        public int InstructionsColor { get { return mInstructionsColor; } set { mInstructionsColor = value; } }
+        [CodeGen]
+        public string InvalidError { get { return mInvalidError; } set { mInvalidError = value; } }
+        [CodeGen]
+        public int JumpInfo { get { return mJumpInfo; } set { mJumpInfo = value; } }
+        [CodeGen]
+        public string ListDisplay { get { return mListDisplay; } set { mListDisplay = value; } }
+        [CodeGen]
+        public string ListSource { get { return mListSource; } set { mListSource = value; } }
+        [CodeGen]
+        public string ListValue { get { return mListValue; } set { mListValue = value; } }
+        [CodeGen]
+        public int ListSourceID { get { return mListSourceID; } set { mListSourceID = value; } }
+        [CodeGen]
+        public bool ListSourceOtherSpecifyUseKeys { get { return mListSourceOtherSpecifyUseKeys; } set { mListSourceOtherSpecifyUseKeys = value; } }
+        [CodeGen]
+        public eMapEditorType MapEditorType { get { return mMapEditorType; } set { mMapEditorType = value; } }
+        [CodeGen]
+        public int MinimumTimeOnQuestion { get { return mMinimumTimeOnQuestion; } set { mMinimumTimeOnQuestion = value; } }
+        [CodeGen]
+        public string MissingValue { get { return mMissingValue; } set { mMissingValue = value; } }
+        [CodeGen]
+        public string MultimediaCustomExtensions { get { return mMultimediaCustomExtensions; } set { mMultimediaCustomExtensions = value; } }
+        [CodeGen]
+        public string NoCoding { get { return mNoCoding; } set { mNoCoding = value; } }
+        [CodeGen]
+        public string YesCoding { get { return mYesCoding; } set { mYesCoding = value; } }
+        [CodeGen]
+        public int NumericPrecision { get { return mNumericPrecision; } set { mNumericPrecision = value; } }
+        [CodeGen]
+        public int NumericScale { get { return mNumericScale; } set { mNumericScale = value; } }
+        [CodeGen]
+        public int NumOfColumns { get { return mNumOfColumns; } set { mNumOfColumns = value; } }
+        [CodeGen]
+        public int NumTopicsInPage { get { return mNumTopicsInPage; } set { mNumTopicsInPage = value; } }
+        [CodeGen]
+        public string PositionTopicsOnImageAreas { get { return mPositionTopicsOnImageAreas; } set { mPositionTopicsOnImageAreas = value; } }
+        [CodeGen]
+        public int NormalizedImageHeight { get { return mNormalizedImageHeight; } set { mNormalizedImageHeight = value; } }
+        [CodeGen]
+        public int NormalizedImageWidth { get { return mNormalizedImageWidth; } set { mNormalizedImageWidth = value; } }
+        [CodeGen]
+        public int TargetImageOrigin { get { return mTargetImageOrigin; } set { mTargetImageOrigin = value; } }
+        [CodeGen]
+        public int RandomGroup { get { return mRandomGroup; } set { mRandomGroup = value; } }
+        [CodeGen]
+        public bool RandomAnswers { get { return mRandomAnswers; } set { mRandomAnswers = value; } }
+        [CodeGen]
+        public int RankScaleEndColor { get { return mRankScaleEndColor; } set { mRankScaleEndColor = value; } }
+        [CodeGen]
+        public int RankScaleStartColor { get { return mRankScaleStartColor; } set { mRankScaleStartColor = value; } }
+        [CodeGen]
+        public int RatingStarsColor { get { return mRatingStarsColor; } set { mRatingStarsColor = value; } }
+        [CodeGen]
+        public string ShortUserTextForTitle { get { return mShortUserTextForTitle; } set { mShortUserTextForTitle = value; } }
+        [CodeGen]
+        public int TopicHeaderRepeat { get { return mTopicHeaderRepeat; } set { mTopicHeaderRepeat = value; } }
+        [CodeGen]
+        public int TopicPercentage { get { return mTopicPercentage; } set { mTopicPercentage = value; } }
+        [CodeGen]
+        public int AttachmentSourceID { get { return mAttachmentSourceID; } set { mAttachmentSourceID = value; } }
+        [CodeGen]
+        public int TopicsAttachmentSourceID { get { return mTopicsAttachmentSourceID; } set { mTopicsAttachmentSourceID = value; } }
+        [CodeGen]
+        public int AnswersAttachmentSourceID { get { return mAnswersAttachmentSourceID; } set { mAnswersAttachmentSourceID = value; } }
+        [CodeGen]
+        public int HtmlTopicsAttachmentSourceID { get { return mHtmlTopicsAttachmentSourceID; } set { mHtmlTopicsAttachmentSourceID = value; } }
+        [CodeGen]
+        public int HtmlAnswersAttachmentSourceID { get { return mHtmlAnswersAttachmentSourceID; } set { mHtmlAnswersAttachmentSourceID = value; } }
+        [CodeGen]
+        public int MapsAttachmentSourceID { get { return mMapsAttachmentSourceID; } set { mMapsAttachmentSourceID = value; } }
+        [CodeGen]
+        public int MapsCitiesAttachmentSourceID { get { return mMapsCitiesAttachmentSourceID; } set { mMapsCitiesAttachmentSourceID = value; } }
+        [CodeGen]
+        public string Attachments { get { return mAttachments; } set { mAttachments = value; } }
+        [CodeGen]
+        public bool MultimediaQuestionLimitAttachments { get { return mMultimediaQuestionLimitAttachments; } set { mMultimediaQuestionLimitAttachments = value; } }
+        [CodeGen]
+        public bool ReplaceMultiTopicVarsWithDimensionsVarsInExport { get { return mReplaceMultiTopicVarsWithDimensionsVarsInExport; } set { mReplaceMultiTopicVarsWithDimensionsVarsInExport = value; } }
+        [CodeGen]
+        public bool OverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport { get { return mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport; } set { mOverrideSurveyReplaceMultiTopicVarsWithDimensionsVarsInExport = value; } }
+        [CodeGen]
+        public bool AltRowColors { get { return mAltRowColors; } set { mAltRowColors = value; } }
+        [CodeGen]
+        public bool CodeAnsSepartly { get { return mCodeAnsSepartly; } set { mCodeAnsSepartly = value; } }
+        [CodeGen]
+        public bool DoNoReportComments { get { return mDoNoReportComments; } set { mDoNoReportComments = value; } }
+        [CodeGen]
+        public bool HideNumber { get { return mHideNumber; } set { mHideNumber = value; } }
+        [CodeGen]
+        public bool HideText { get { return mHideText; } set { mHideText = value; } }
+        [CodeGen]
+        public bool IsActive { get { return mIsActive; } set { mIsActive = value; } }
+        [CodeGen]
+        public bool IsIrrelevantCol { get { return mIsIrrelevantCol; } set { mIsIrrelevantCol = value; } }
+        [CodeGen]
+        public bool QAReadOnly { get { return mQAReadOnly; } set { mQAReadOnly = value; } }
+        [CodeGen]
+        public bool ShowAsVisitInfo { get { return mShowAsVisitInfo; } set { mShowAsVisitInfo = value; } }
+        [CodeGen]
+        public bool ShowScaleNums { get { return mShowScaleNums; } set { mShowScaleNums = value; } }
+        [CodeGen]
+        public bool ShowSkipVideoButton { get { return mShowSkipVideoButton; } set { mShowSkipVideoButton = value; } }
+        [CodeGen]
+        public bool DistribAlwaysIncludeAnswersWithLowPercent { get { return mDistribAlwaysIncludeAnswersWithLowPercent; } set { mDistribAlwaysIncludeAnswersWithLowPercent = value; } }
+        [CodeGen]
+        public bool DistribHideAmountAnsweredCol { get { return mDistribHideAmountAnsweredCol; } set { mDistribHideAmountAnsweredCol = value; } }
+        [CodeGen]
+        public bool DistribHideAverageInNumeric { get { return mDistribHideAverageInNumeric; } set { mDistribHideAverageInNumeric = value; } }
+        [CodeGen]
+        public bool DistribHideAvgCol { get { return mDistribHideAvgCol; } set { mDistribHideAvgCol = value; } }
+        [CodeGen]
+        public bool DistribHideMedianInNumeric { get { return mDistribHideMedianInNumeric; } set { mDistribHideMedianInNumeric = value; } }
+        [CodeGen]
+        public bool DistribHidePctAnsweredCol { get { return mDistribHidePctAnsweredCol; } set { mDistribHidePctAnsweredCol = value; } }
+        [CodeGen]
+        public bool DistribHidePctAnswersCol { get { return mDistribHidePctAnswersCol; } set { mDistribHidePctAnswersCol = value; } }
+        [CodeGen]
+        public bool DistribHideRangeDataInNumeric { get { return mDistribHideRangeDataInNumeric; } set { mDistribHideRangeDataInNumeric = value; } }
+        [CodeGen]
+        public bool DistribHideStdInNumeric { get { return mDistribHideStdInNumeric; } set { mDistribHideStdInNumeric = value; } }
+        [CodeGen]
+        public bool DistribHideTotalCol { get { return mDistribHideTotalCol; } set { mDistribHideTotalCol = value; } }
+        [CodeGen]
+        public bool DistribHideTotalRow { get { return mDistribHideTotalRow; } set { mDistribHideTotalRow = value; } }
+        [CodeGen]
+        public bool DistribIncludeAnswersNotFromTopSelected { get { return mDistribIncludeAnswersNotFromTopSelected; } set { mDistribIncludeAnswersNotFromTopSelected = value; } }
+        [CodeGen]
+        public bool DistribIngoreFlippTable { get { return mDistribIngoreFlippTable; } set { mDistribIngoreFlippTable = value; } }
+        [CodeGen]
+        public bool DistribNumericAsAmerican { get { return mDistribNumericAsAmerican; } set { mDistribNumericAsAmerican = value; } }
+        [CodeGen]
+        public bool DistribShowDoNotReportAnswersAsOthers { get { return mDistribShowDoNotReportAnswersAsOthers; } set { mDistribShowDoNotReportAnswersAsOthers = value; } }
+        [CodeGen]
+        public bool DistribSortByDefault { get { return mDistribSortByDefault; } set { mDistribSortByDefault = value; } }
+        [CodeGen]
+        public bool DoNotIncludeInAllQuestions { get { return mDoNotIncludeInAllQuestions; } set { mDoNotIncludeInAllQuestions = value; } }
+        [CodeGen]
+        public bool DoNotIncludeInAllQuestionsComments { get { return mDoNotIncludeInAllQuestionsComments; } set { mDoNotIncludeInAllQuestionsComments = value; } }
+        [CodeGen]
+        public bool DoNotIncludeInQuestionScores { get { return mDoNotIncludeInQuestionScores; } set { mDoNotIncludeInQuestionScores = value; } }
+        [CodeGen]
+        public string OnChangeWebClientScript { get { return mOnChangeWebClientScript; } set { mOnChangeWebClientScript = value; } }
         #endregion Stored values
 
         #region Basic SurveyObject Fields
