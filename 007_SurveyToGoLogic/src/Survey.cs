@@ -236,10 +236,16 @@ namespace SurveyToGo.Logic
 
         #region Structure
 
-        /// <summary>
-        /// Runs inCreate once and, when a data set is kept, fills the new collection from it.
-        /// </summary>
         private T GetCollection<T>(ref T ioField, Func<T> inCreate) where T : SurveyObjectCollection
+        {
+            return GetCollection(ref ioField, inCreate, null);
+        }
+
+        /// <summary>
+        /// Runs inCreate once and, when a data set is kept, fills the new collection from it;
+        /// inAfterLoad then runs on it while Loading is still true.
+        /// </summary>
+        private T GetCollection<T>(ref T ioField, Func<T> inCreate, Action<T> inAfterLoad) where T : SurveyObjectCollection
         {
             if (ioField == null)
             {
@@ -254,6 +260,10 @@ namespace SurveyToGo.Logic
                             try
                             {
                                 coll.LoadFromDataSet(mDataSet, mFullLoad, mIgnoreInactives);
+                                if (inAfterLoad != null)
+                                {
+                                    inAfterLoad(coll);
+                                }
                             }
                             finally
                             {
@@ -267,17 +277,23 @@ namespace SurveyToGo.Logic
             return ioField;
         }
 
+        /// <summary>
+        /// All questions of the survey in index order. Read from a data set, each question's
+        /// answers, topics and attachments are read at once too, while Loading keeps their stored
+        /// codings and names.
+        /// </summary>
         public Questions Questions
         {
             get
             {
-                bool created = mQuestions == null;
-                Questions ret = GetCollection(ref mQuestions, () => new Questions(this));
-                if (created)
+                return GetCollection(ref mQuestions, () => new Questions(this), inLoaded =>
                 {
-                    ret.UpdateQuestionsIndices();
-                }
-                return ret;
+                    inLoaded.UpdateQuestionsIndices();
+                    foreach (Question q in inLoaded)
+                    {
+                        q.MakeSureIsLoaded();
+                    }
+                });
             }
         }
 
@@ -327,7 +343,19 @@ namespace SurveyToGo.Logic
             }
         }
 
-        public SurveyScales SurveyScales { get { return GetCollection(ref mSurveyScales, () => new SurveyScales(this)); } }
+        public SurveyScales SurveyScales
+        {
+            get
+            {
+                return GetCollection(ref mSurveyScales, () => new SurveyScales(this), inLoaded =>
+                {
+                    foreach (SurveyScale scale in inLoaded)
+                    {
+                        object answers = scale.Answers;
+                    }
+                });
+            }
+        }
         public SurveyLanguages SurveyLanguages { get { return GetCollection(ref mSurveyLanguages, () => new SurveyLanguages(this)); } }
         public SurveyTexts SurveyTexts { get { return GetCollection(ref mSurveyTexts, () => new SurveyTexts(this)); } }
         public Attachments Attachments { get { return GetCollection(ref mAttachments, () => new Attachments(this)); } }
@@ -796,7 +824,8 @@ namespace SurveyToGo.Logic
         /// </summary>
         private static void AddRows(DataSet ioSet, string inTable, List<SurveyObject> inObjects)
         {
-            if (inObjects.Count == 0 && ioSet.Tables.Contains(inTable))
+            // An empty list adds no table: a missing table loads as an empty collection.
+            if (inObjects.Count == 0)
             {
                 return;
             }

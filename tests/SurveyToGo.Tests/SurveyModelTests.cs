@@ -1,0 +1,214 @@
+using System.Data;
+using System.IO;
+using System.Xml;
+using SurveyToGo.Logic;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class SurveyModelTests
+    {
+        private static Question AddQuestion(Survey inSurvey, Chapter inChapter, eQuestionType inType, string inText, string[] inAnswers, string[] inTopics)
+        {
+            Question q = inSurvey.Questions.AddNew(inType);
+            q.Chapter = inChapter;
+            q.ChapterID = inChapter.ID;
+            q.Text = inText;
+            for (int i = 0; i < inAnswers.Length; i++)
+            {
+                Answer a = q.Answers.AddNew();
+                a.ID = q.Answers.GetNextAnswerID();
+                a.Index = i;
+                a.Text = inAnswers[i];
+            }
+            for (int i = 0; i < inTopics.Length; i++)
+            {
+                Topic t = q.Topics.AddNew();
+                t.ID = q.Topics.GetNextTopicID();
+                t.Index = i;
+                t.Text = inTopics[i];
+            }
+            return q;
+        }
+
+        /// <summary>
+        /// A survey in two languages with one chapter, a single choice, a grid and a free text
+        /// question, some flags of every flag word, and French texts for an answer, the chapter
+        /// and a question.
+        /// </summary>
+        private static Survey BuildSurvey()
+        {
+            Survey survey = new Survey();
+            survey.Name = "Shop visit";
+            survey.SurveyLanguages.CreateDefaultLanguage();
+            SurveyLanguage french = survey.SurveyLanguages.AddNew();
+            french.LangID = survey.GetNexLangID();
+            french.Name = "French";
+            french.LangNetCode = "fr-FR";
+
+            Chapter chapter = survey.RootChapter.Chapters.AddNew();
+            chapter.ID = survey.GetNextChapterID();
+            chapter.Name = "Visit";
+            chapter.Text = "About the visit";
+
+            Question single = AddQuestion(survey, chapter, eQuestionType.eqtAmerican, "Did you buy?", new[] { "Yes", "No" }, new string[0]);
+            AddQuestion(survey, chapter, eQuestionType.eqtMultiTopics, "Rate", new[] { "Bad", "Good" }, new[] { "Food", "Service" });
+            AddQuestion(survey, chapter, eQuestionType.eqtFreeText, "Comments", new string[0], new string[0]);
+
+            survey.HideBack = true;
+            survey.IsSurveyRTL = true;
+            survey.AcceptNFC = true;
+            survey.UseLastVisitedQuesID = true;
+            survey.DontCaptureIP = true;
+            survey.CAWIFlipyFlip = eCAWIFlipyFlip.FlipyFlip;
+            survey.FlagIfDuredLessThan = 120;
+            survey.FlagIfConductedAfter = 21.5;
+
+            Assert.True(survey.SetCurrentLanguageByID(french.LangID));
+            single.Answers[0].TranslatedText = "Oui";
+            chapter.TranslatedText = "Sur la visite";
+            survey.SetTranslatedText(single, "Avez-vous acheté ?", eSurveyTextSubType.PlainText, french.LangID);
+            survey.SetCurrentLanguageByID(-1);
+            return survey;
+        }
+
+        private static void AssertSameSurvey(Survey inExpected, Survey inLoaded)
+        {
+            Assert.Equal(inExpected.ID, inLoaded.ID);
+            Assert.Equal("Shop visit", inLoaded.Name);
+            Assert.Equal(2, inLoaded.SurveyLanguages.Count);
+            SurveyLanguage french = inLoaded.SurveyLanguages.GetByNetCode("fr-FR");
+            Assert.NotNull(french);
+
+            Assert.Equal(1, inLoaded.RootChapter.Chapters.Count);
+            Chapter chapter = inLoaded.RootChapter.Chapters[0];
+            Assert.Equal("Visit", chapter.Name);
+            Assert.Equal(3, chapter.Questions.Count);
+            Assert.Equal(3, inLoaded.Questions.Count);
+            Question single = inLoaded.Questions[0];
+            Question grid = inLoaded.Questions[1];
+            Assert.Equal(eQuestionType.eqtAmerican, single.QuestionType);
+            Assert.Equal(eQuestionType.eqtMultiTopics, grid.QuestionType);
+            Assert.Equal(eQuestionType.eqtFreeText, inLoaded.Questions[2].QuestionType);
+            Assert.Equal("Did you buy?", single.Text);
+            Assert.Equal(new[] { "Yes", "No" }, new[] { single.Answers[0].Text, single.Answers[1].Text });
+            Assert.Equal(new[] { "Food", "Service" }, new[] { grid.Topics[0].Text, grid.Topics[1].Text });
+            Assert.Equal(0, inLoaded.Questions[2].Answers.Count);
+
+            Assert.True(inLoaded.HideBack);
+            Assert.False(inLoaded.HideEnd);
+            Assert.True(inLoaded.IsSurveyRTL);
+            Assert.True(inLoaded.AcceptNFC);
+            Assert.True(inLoaded.UseLastVisitedQuesID);
+            Assert.True(inLoaded.DontCaptureIP);
+            Assert.Equal(eCAWIFlipyFlip.FlipyFlip, inLoaded.CAWIFlipyFlip);
+            Assert.Equal(120, inLoaded.FlagIfDuredLessThan);
+            Assert.Equal(21.5, inLoaded.FlagIfConductedAfter);
+            Assert.Equal(-1, inLoaded.FlagIfDuredMoreThan);
+            Assert.Equal(inExpected.NextQuestionID, inLoaded.NextQuestionID);
+
+            Assert.True(inLoaded.SetCurrentLanguageByID(french.LangID));
+            Assert.Equal("Oui", single.Answers[0].TranslatedText);
+            Assert.Equal("Sur la visite", chapter.TranslatedText);
+        }
+
+        [Fact]
+        public void SurveySurvivesDataSetRoundTrip()
+        {
+            Survey survey = BuildSurvey();
+            Surveys surveys = new Surveys();
+            surveys.Add(survey);
+            DataSet set = new DataSet("Survey");
+            surveys.SaveToDataSet(ref set);
+
+            Surveys loaded = new Surveys();
+            Assert.True(loaded.LoadFromDataSet(set));
+            AssertSameSurvey(survey, loaded[0]);
+        }
+
+        [Fact]
+        public void SurveySurvivesXmlRoundTrip()
+        {
+            Survey survey = BuildSurvey();
+            StringWriter text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                survey.SaveToXml(writer);
+            }
+            Assert.Contains("<SANs>", text.ToString());
+            Assert.Contains("<STo>", text.ToString());
+
+            Survey loaded;
+            using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
+            {
+                loaded = Survey.LoadFromXml(reader);
+            }
+            AssertSameSurvey(survey, loaded);
+        }
+
+        [Fact]
+        public void SwitchingLanguageChangesTranslatedTexts()
+        {
+            Survey survey = BuildSurvey();
+            Question single = survey.Questions[0];
+            Chapter chapter = survey.RootChapter.Chapters[0];
+            int french = survey.SurveyLanguages.GetByNetCode("fr-FR").LangID;
+
+            Assert.Equal(-1, survey.CurrentLanguageID);
+            Assert.Equal("Yes", single.Answers[0].TranslatedText);
+            Assert.Equal("About the visit", chapter.TranslatedText);
+            Assert.Equal("Did you buy?", single.TranslatedText);
+
+            Assert.True(survey.SetCurrentLanguageByID(french));
+            Assert.Equal("French", survey.CurrentLanguage.Name);
+            Assert.Equal("Oui", single.Answers[0].TranslatedText);
+            Assert.Equal("Sur la visite", chapter.TranslatedText);
+            Assert.Equal("Avez-vous acheté ?", single.TranslatedText);
+            // Not translated: the item's own text.
+            Assert.Equal("No", single.Answers[1].TranslatedText);
+
+            // An unknown language leaves the current one.
+            Assert.False(survey.SetCurrentLanguageByID(99));
+            Assert.Equal(french, survey.CurrentLanguageID);
+        }
+
+        [Fact]
+        public void ChangedSourceTextMarksTranslationsOutDated()
+        {
+            Survey survey = BuildSurvey();
+            Answer yes = survey.Questions[0].Answers[0];
+            int french = survey.SurveyLanguages.GetByNetCode("fr-FR").LangID;
+            yes.SetText("Yes, I did", null);
+
+            SurveyText text = survey.SurveyTexts.GetText(french, yes.ID, yes.Question.ID, eSurveyTextItemType.Answers, (int)eSurveyTextSubType.PlainText);
+            Assert.Equal(eSurveyTextFlags.OutDated, text.Flags);
+        }
+
+        [Fact]
+        public void NamingHelpersGiveUniqueVariableNamesAndDefaultCodings()
+        {
+            Survey survey = new Survey();
+            Question q = AddQuestion(survey, survey.RootChapter, eQuestionType.eqtAmerican, "Q", new[] { "One", "Two" }, new string[0]);
+            Answer first = q.Answers[0];
+
+            Assert.Equal(1m, first.Coding);
+            Assert.Equal(2m, q.Answers[1].Coding);
+            Assert.Equal("A_1_1", first.VariableName);
+            Assert.Equal("A_1_2", q.Answers[1].VariableName);
+
+            Assert.False(survey.IsUniqueVarName(null, "a_1_1", -1));
+            Assert.True(survey.IsUniqueVarName(first, "A_1_1", -1));
+            Assert.True(survey.IsUniqueVarName(null, "A_1_1", q.ID));
+
+            // A new answer at a taken position gets a free coding and a suffixed name.
+            Answer extra = new Answer(q, false);
+            Assert.Equal(3m, Survey.CreateDefaultCodingVerified(extra, q, null, 0));
+            Assert.Equal("A_1_1_2", Survey.CreateDefaultVariableNameVerified(extra, survey.AnswerVarPrefix, q, 0, 0, 99, 3m, survey.AnswerVarSuffix));
+
+            survey.VariableNameUseCoding = true;
+            Assert.Equal("A_1_7", Survey.CreateDefaultVariableName("A_", "", q, 0, 0, null, null, null, 5, 7m));
+            Assert.Equal("an7", Survey.CreateDefaultShortID(true, "an", q.ID, 5, 7m));
+            Assert.Equal("an5", Survey.CreateDefaultShortID(false, "an", q.ID, 5, 7m));
+        }
+    }
+}
