@@ -178,7 +178,7 @@ namespace SurveyToGo.Tests
             Survey survey = BuildSurvey();
             Answer yes = survey.Questions[0].Answers[0];
             int french = survey.SurveyLanguages.GetByNetCode("fr-FR").LangID;
-            yes.SetText("Yes, I did", null);
+            yes.SetTextNoTrans("Yes, I did", null);
 
             SurveyText text = survey.SurveyTexts.GetText(french, yes.ID, yes.Question.ID, eSurveyTextItemType.Answers, (int)eSurveyTextSubType.PlainText);
             Assert.Equal(eSurveyTextFlags.OutDated, text.Flags);
