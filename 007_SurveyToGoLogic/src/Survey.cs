@@ -341,6 +341,7 @@ namespace SurveyToGo.Logic
                 }
                 return mRootChapter;
             }
+            set { mRootChapter = value; }
         }
 
         public SurveyScales SurveyScales
@@ -430,6 +431,7 @@ namespace SurveyToGo.Logic
                 }
                 return mRootMetaBucket;
             }
+            set { mRootMetaBucket = value; }
         }
 
         /// <summary>
@@ -751,7 +753,8 @@ namespace SurveyToGo.Logic
 
         /// <summary>
         /// Reads one element list into the data set that is loaded once the survey element ends.
-        /// The six lists SurveyXmlHelper knows are read through it.
+        /// The six lists SurveyXmlHelper knows are read through it. Fields are matched by element
+        /// name.
         /// </summary>
         internal override void LoadNestedElementFromNestedXmlReader(XmlReader inReader, string inElementName)
         {
@@ -773,36 +776,36 @@ namespace SurveyToGo.Logic
                             {
                                 Dictionary<int, List<Answer>> questionAnswers;
                                 Dictionary<int, List<Answer>> scaleAnswers;
-                                SurveyXmlHelper.GetAnswersByQuestion(sub, false, false, out questionAnswers, out scaleAnswers);
+                                SurveyXmlHelper.GetAnswersByQuestion(sub, true, false, out questionAnswers, out scaleAnswers);
                                 foreach (List<Answer> answers in scaleAnswers.Values) objects.AddRange(answers.ConvertAll(a => (SurveyObject)a));
                                 foreach (List<Answer> answers in questionAnswers.Values) objects.AddRange(answers.ConvertAll(a => (SurveyObject)a));
                                 break;
                             }
                         case "STos":
-                            foreach (List<Topic> topics in SurveyXmlHelper.GetTopicsByQuestion(sub, false, false).Values) objects.AddRange(topics.ConvertAll(t => (SurveyObject)t));
+                            foreach (List<Topic> topics in SurveyXmlHelper.GetTopicsByQuestion(sub, true, false).Values) objects.AddRange(topics.ConvertAll(t => (SurveyObject)t));
                             break;
                         case "QAs":
-                            foreach (List<QuestionAttachment> qas in SurveyXmlHelper.GetQuestionAttachmentList(sub, false).Values) objects.AddRange(qas.ConvertAll(qa => (SurveyObject)qa));
+                            foreach (List<QuestionAttachment> qas in SurveyXmlHelper.GetQuestionAttachmentList(sub, true).Values) objects.AddRange(qas.ConvertAll(qa => (SurveyObject)qa));
                             break;
                         case "SCs":
-                            objects.AddRange(SurveyXmlHelper.GetChaptersList(sub, false).ConvertAll(c => (SurveyObject)c));
+                            objects.AddRange(SurveyXmlHelper.GetChaptersList(sub, true).ConvertAll(c => (SurveyObject)c));
                             break;
                         case "SMBs":
                             {
                                 Dictionary<int, MetaBucket> all;
-                                SurveyXmlHelper.GetMetaBucketsByQuestionID(sub, false, out all);
+                                SurveyXmlHelper.GetMetaBucketsByQuestionID(sub, true, out all);
                                 foreach (MetaBucket mb in all.Values) objects.Add(mb);
                                 break;
                             }
                         case "SPs":
-                            foreach (List<ScorePart> parts in SurveyXmlHelper.GetScoreScoreParts(sub, false).Values) objects.AddRange(parts.ConvertAll(p => (SurveyObject)p));
+                            foreach (List<ScorePart> parts in SurveyXmlHelper.GetScoreScoreParts(sub, true).Values) objects.AddRange(parts.ConvertAll(p => (SurveyObject)p));
                             break;
                         default:
                             sub.ReadToFollowing(list[0]);
                             while (sub.ReadToFollowing(list[1]))
                             {
                                 SurveyObject obj = CreateXmlListObject(list[0]);
-                                obj.LoadFromXmlReader(sub.ReadSubtree(), list[1], false);
+                                obj.LoadFromXmlReader(sub.ReadSubtree(), list[1], true);
                                 objects.Add(obj);
                             }
                             break;
@@ -908,7 +911,7 @@ namespace SurveyToGo.Logic
             using (XmlReader sub = inReader.ReadSubtree())
             {
                 sub.Read();
-                survey.LoadFromNestedXmlReader(sub, survey.GetNestedElements(), false);
+                survey.LoadFromNestedXmlReader(sub, survey.GetNestedElements(), true);
             }
             return survey;
         }
