@@ -34,6 +34,7 @@ namespace SurveyToGo.Logic
         private Topics mSortedTopics = null;
 
         private bool mLoaded = false;
+        private bool mLoading = false;
         private DataSet mDataSet = null;
         private bool mIgnoreInactives = false;
         private object mLoadLock = new object();
@@ -505,11 +506,13 @@ namespace SurveyToGo.Logic
 
         /// <summary>
         /// Runs the delayed load once; the double-checked lock keeps two threads from both loading.
+        /// A read of the collections while they are being filled (an answer checking its names
+        /// against the survey) sees them as filled so far.
         /// </summary>
         public void MakeSureIsLoaded() {
-            if (false == mLoaded) {
+            if (false == mLoaded && false == mLoading) {
                 lock (mLoadLock) {
-                    if (false == mLoaded) {
+                    if (false == mLoaded && false == mLoading) {
                         Load(false);
                     }
                 }
@@ -521,21 +524,23 @@ namespace SurveyToGo.Logic
         /// kept set, the question ends up loaded and empty.
         /// </summary>
         protected void Load(bool inFullLoad) {
-            Answers answers = new Answers(this);
-            Topics topics = new Topics(this);
-            QuestionAttachments attachments = new QuestionAttachments(this);
-            if (null != mDataSet) {
-                if (!answers.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
-                    !topics.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
-                    !attachments.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives)) {
-                    throw new Exception("Delay Load failed on Question " + mID);
+            mAnswers = new Answers(this);
+            mTopics = new Topics(this);
+            mQuestionAttachments = new QuestionAttachments(this);
+            mLoading = true;
+            try {
+                if (null != mDataSet) {
+                    if (!mAnswers.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
+                        !mTopics.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives) ||
+                        !mQuestionAttachments.LoadFromDataSet(mDataSet, inFullLoad, mIgnoreInactives)) {
+                        throw new Exception("Delay Load failed on Question " + mID);
+                    }
                 }
+                mLoaded = true;
+                mDataSet = null;
+            } finally {
+                mLoading = false;
             }
-            mAnswers = answers;
-            mTopics = topics;
-            mQuestionAttachments = attachments;
-            mLoaded = true;
-            mDataSet = null;
         }
 
         //used to load units that require substructures
