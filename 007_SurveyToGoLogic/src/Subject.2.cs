@@ -167,7 +167,7 @@ namespace SurveyToGo.Logic
             Type inValueType = null,
             object inValueDefault = null,
             eCheckedProperties inShowInReviewer = eCheckedProperties.ShowInReviewer_CustomData1,
-            eUIPartsSubType inShowInReviewerText = eUIPartsSubType.NA) : base(inDefaultName, inFullName, inValueType, inValueDefault)
+            eUIPartsSubType inShowInReviewerText = eUIPartsSubType.None) : base(inDefaultName, inFullName, inValueType, inValueDefault)
         {
             ShowInReviewer = inShowInReviewer;
             ShowInReviewerText = inShowInReviewerText;
@@ -195,6 +195,13 @@ namespace SurveyToGo.Logic
             SubFlag = inSubFlag;
             IsInverted = inIsInverted;
             IsLegacy = inIsLegacy;
+        }
+
+        /// <summary>
+        /// For options given without a default value: the option is off by default.
+        /// </summary>
+        public CheckedPropertyCustomField(eSections inSection, string inDescrption, object inFlag) : this(inSection, inDescrption, inFlag, false)
+        {
         }
     }
 
@@ -558,7 +565,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_HasFollowUpChild);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.HasFollowupChild);
             }
         }
 
@@ -570,12 +577,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ReopenedManuallyCompleted);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.WasManuallyCompletedOnClient);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ReopenedManuallyCompleted, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.WasManuallyCompletedOnClient, value);
                 Flags = lNewValue;
             }
         }
@@ -584,7 +591,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_Returned);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.IsReturned);
             }
         }
 
@@ -592,7 +599,7 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags2, (long)Subject.eFlag2.SubjFlag_UploadAfterStopped);
+                return Utils.IsFlagSet(Flags2, (long)eSubjectFlags2.IsUploadAfterStopped);
             }
         }
 
@@ -600,12 +607,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ReturnedFirstTimeOpenedAfterChanges);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.FirstTimeOpenedAfterReturned);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ReturnedFirstTimeOpenedAfterChanges, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.FirstTimeOpenedAfterReturned, value);
                 Flags = lNewValue;
             }
         }
@@ -614,12 +621,12 @@ namespace SurveyToGo.Logic
         {
             get
             {
-                return Utils.IsFlagSet(Flags, (long)Subject.eFlag.SubjFlag_ForSurveyor);
+                return Utils.IsFlagSet(Flags, (long)eSubjectFlags.SavedForSurveyor);
             }
             set
             {
                 int lNewValue = Flags;
-                Utils.UpdateFlags(ref lNewValue, (int)Subject.eFlag.SubjFlag_ForSurveyor, value);
+                Utils.UpdateFlags(ref lNewValue, (int)eSubjectFlags.SavedForSurveyor, value);
                 Flags = lNewValue;
             }
         }
