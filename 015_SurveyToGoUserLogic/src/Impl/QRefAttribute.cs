@@ -13,7 +13,8 @@ namespace SurveyToGo.UserLogic.Impl
         {
             Question = 1,
             QuestionExpression = 2,
-            Chapter = 4
+            Chapter = 4,
+            QuestionIndex = 8
         }
 
         public QRefAttribute(eType inType)

@@ -28,7 +28,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-            ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eUserVisibleChapters.cInfoChapterBreakIteration][inChapterID];
+            ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtBreakIteration][inChapterID];
 
                 if (info != null)
                 {
@@ -67,7 +67,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-            ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eUserVisibleChapters.cInfoChapterEnterIteration][inChapterID];
+            ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtEnterIteration][inChapterID];
 
                 if (info != null)
                 {
@@ -272,7 +272,7 @@ namespace SurveyToGo.UserLogic.Impl
         #region [-- LocationID --]
         public bool HasLocationID {
             get {
-                LocationRow lr = mSurvey.GetLocationRow();
+                System.Data.DataRow lr = mSurvey.GetLocationRow();
                 return lr != null;
             }
         }
@@ -350,7 +350,7 @@ namespace SurveyToGo.UserLogic.Impl
                         case DVar.eVT.Bool:
                             res.Add((T)(object)(bool)temp);
                             break;
-                        case DVar.eVT.Nil:
+                        case DVar.eVT.None:
                         default:
                             res.Add((T)(object)default(T));
                             break;

@@ -6,7 +6,6 @@ namespace SurveyToGo.UserLogic.Impl
 {
     public partial class UserLogicImpl : IUserLogic, IUserLogicCallbacks, IUserAccessiable, IExecutionMgr, ILanguageMgr, IChildMgr
     {
-        protected IUserLogicSurveyInterface mSurvey;
 
         #region Utils
 
@@ -177,7 +176,6 @@ namespace SurveyToGo.UserLogic.Impl
                         switch (lQtype)
                         {
                             case eULQuestionType.eqtMultiSelect:
-                            case eULQuestionType.eqtSingleSelect:
                                 // Choice numbers in survey logic are 1-based and stored choice IDs
                                 // are 0-based. For example, a value of 2 matches a stored ID of 1.
                                 lIdxFix = 1;
@@ -311,7 +309,7 @@ namespace SurveyToGo.UserLogic.Impl
                         {
                             case eULQuestionType.eqtMultiNumeric:
                             case eULQuestionType.eqtMatrix:
-                            case eULQuestionType.eqtLocationQuestion:
+                            case eULQuestionType.eqtGPSQuestion:
                             case eULQuestionType.eqtMultiTopics:
                                 if (lIsInts)
                                 {

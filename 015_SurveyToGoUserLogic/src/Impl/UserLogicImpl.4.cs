@@ -3,7 +3,6 @@ namespace SurveyToGo.UserLogic.Impl
 	using System;
 	using System.Data;
 	using SurveyToGo.UserLogic.Interfaces;
-	using SurveyToGo.UserLogic.Internals;
 
 	using SurveyToGo.UserLogic.Impl;
 	using System.Text;
@@ -12,7 +11,6 @@ namespace SurveyToGo.UserLogic.Impl
 
 	public partial class UserLogicImpl : IUserLogic, IUserLogicCallbacks, IUserAccessiable, IExecutionMgr, ILanguageMgr, IChildMgr
 	{
-		protected IUserLogicSurveyInterface		mSurvey;
 
 		private bool SetAnswerInner(int inQuesIdx, int? inUserIterIdx, string inFullIteration, string inAdditionalData, params DVar[] inValues)
 		{
@@ -1061,7 +1059,7 @@ namespace SurveyToGo.UserLogic.Impl
 							break;
 
 						case eULQuestionType.eqtMultiNumeric:
-							decimal[] aER_DECIM = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx);
+							decimal[] aER_DECIM = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, null, false);
 
 							if (aER_DECIM != null)
 							{
@@ -1082,7 +1080,7 @@ namespace SurveyToGo.UserLogic.Impl
 							break;
 
 						case eULQuestionType.eqtCounters:
-							int[] aER_NUM = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx);
+							int[] aER_NUM = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
 
 							if (aER_NUM != null)
 							{
@@ -1102,7 +1100,7 @@ namespace SurveyToGo.UserLogic.Impl
 						case eULQuestionType.eqtMultiTopics:
 							// Stored IDs are 0-based and are shifted to 1-based before the ignore
 							// check and the sum. IDs {0, 2} with offset 0 give 1 + 3 = 4.
-							int[] aER_NUM2 = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx);
+							int[] aER_NUM2 = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, null, false);
 
 							for (int i = 0; i < aER_NUM2.Length; i++)
 							{
@@ -1117,7 +1115,7 @@ namespace SurveyToGo.UserLogic.Impl
 							break;
 
 						case eULQuestionType.eqtMatrix:
-							int[] temp_aER_NUM2 = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx);
+							int[] temp_aER_NUM2 = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
 
 							if (temp_aER_NUM2 != null)
 							{

@@ -31,7 +31,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                if (null != mSurvey.GetSubjectAnswerData(inQuesIdx))
+                if (null != mSurvey.GetSubjectAnswerData(inQuesIdx, null))
                 {
                     switch (mSurvey.GetQuestionType(inQuesIdx))
                     {
@@ -42,7 +42,7 @@ namespace SurveyToGo.UserLogic.Impl
                         case eULQuestionType.eqtMultiTopics:
                         case eULQuestionType.eqtMassiveMultiSelect:
                             // these are the only types that should be-maybe hanlded by this method:
-                            answerChoices = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx);
+                            answerChoices = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, null, false);
 
                             // convert to user indexes:
                             if (answerChoices != null)
@@ -63,7 +63,7 @@ namespace SurveyToGo.UserLogic.Impl
                         case eULQuestionType.eqtCounters:
                             // Matrix and counter answers are numeric values, not indexes, so they
                             // are returned without the shift.
-                            answerChoices = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx);
+                            answerChoices = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
                             break;
                     }
                 }
@@ -87,10 +87,10 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                if ((null != mSurvey.GetSubjectAnswerData(inQuesIdx)) && (mSurvey.GetQuestionType(inQuesIdx) == eULQuestionType.eqtMultiNumeric))
+                if ((null != mSurvey.GetSubjectAnswerData(inQuesIdx, null)) && (mSurvey.GetQuestionType(inQuesIdx) == eULQuestionType.eqtMultiNumeric))
                 {
                     // these are the only types that should be-maybe hanlded by this method:
-                    answerChoices = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx);
+                    answerChoices = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, null, false);
                 }
             }
             catch
@@ -112,9 +112,9 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                if (null != mSurvey.GetSubjectAnswerData(inQuesIdx) && (mSurvey.GetQuestionType(inQuesIdx) == eULQuestionType.eqtMultiTopicsSelect))
+                if (null != mSurvey.GetSubjectAnswerData(inQuesIdx, null) && (mSurvey.GetQuestionType(inQuesIdx) == eULQuestionType.eqtMultiTopicsSelect))
                 {
-                    answerChoicesMultiIDs = mSurvey.SubjectAnswerChoicesMultiIDs(inQuesIdx);
+                    answerChoicesMultiIDs = mSurvey.SubjectAnswerChoicesMultiIDs(inQuesIdx, null, false);
                 }
             }
             catch
@@ -179,7 +179,7 @@ namespace SurveyToGo.UserLogic.Impl
 
 			try
 			{
-				string s = mSurvey.GetSubjectAnswerData(inQuesIdx);
+				string s = mSurvey.GetSubjectAnswerData(inQuesIdx, null);
 
 				if (null != s)
 				{
@@ -768,7 +768,7 @@ namespace SurveyToGo.UserLogic.Impl
                                     break;
                                 case eULQuestionType.eqtNumeric:
                                     {
-                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid))
+                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid, null))
                                         {
                                             // For a coded answer the stored value is an answer ID,
                                             // and the answer's code is returned instead of the
@@ -790,7 +790,7 @@ namespace SurveyToGo.UserLogic.Impl
                                     break;
                                 case eULQuestionType.eqtFreeText:
                                     {
-                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid))
+                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid, null))
                                         {
                                             result = DVar.Create(mSurvey.GetAnswerCodeByID(inQuesIdx, int.Parse(ans)));
                                         }
@@ -813,7 +813,7 @@ namespace SurveyToGo.UserLogic.Impl
                                     break;
                                 case eULQuestionType.eqtDateTime:
                                     {
-                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid))
+                                        if (mSurvey.IsCodesAnswer(inQuesIdx, iid, null))
                                         {
                                             result = DVar.Create(mSurvey.GetAnswerCodeByID(inQuesIdx, int.Parse(ans)));
                                         }

@@ -558,7 +558,7 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 // Bucket lookups use the int key directly, unlike the string-keyed snippet types
                 // below.
-                SnippetHandlerInfo info = (SnippetHandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estBucketCount][inBucketID];
+                SnippetHandlerInfo info = (SnippetHandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estBucket][inBucketID];
                 if (info != null)
                 {
                     BucketCalcHandler h = (BucketCalcHandler)info.mDelegate;
@@ -579,8 +579,8 @@ namespace SurveyToGo.UserLogic.Impl
         {
             // Bucket handlers are keyed by boxed int. CopyTo into int[] throws if any key of
             // another type was registered under estBucketCount.
-            int[] rtrn = new int[mCodeSnippetsTable[(int)eSnippetType.estBucketCount].Keys.Count];
-            mCodeSnippetsTable[(int)eSnippetType.estBucketCount].Keys.CopyTo(rtrn, 0);
+            int[] rtrn = new int[mCodeSnippetsTable[(int)eSnippetType.estBucket].Keys.Count];
+            mCodeSnippetsTable[(int)eSnippetType.estBucket].Keys.CopyTo(rtrn, 0);
             return rtrn;
         }
 
@@ -594,7 +594,7 @@ namespace SurveyToGo.UserLogic.Impl
             IDependencies deps = null;
             try
             {
-                HandlerInfo info = (HandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estBucketCount][inBucketID];
+                HandlerInfo info = (HandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estBucket][inBucketID];
                 if (info != null)
                 {
                     return info.GetDependencies();
@@ -1059,7 +1059,7 @@ namespace SurveyToGo.UserLogic.Impl
             outError = string.Empty;
             try
             {
-                ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtIterationStart][inChapterID];
+                ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtStartIteration][inChapterID];
                 if (info != null)
                 {
                     ActionHandler h = (ActionHandler)info.mDelegate;
@@ -1085,7 +1085,7 @@ namespace SurveyToGo.UserLogic.Impl
             outError = string.Empty;
             try
             {
-                ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtIterationEnd][inChapterID];
+                ChapterHandlerInfo info = (ChapterHandlerInfo)mChapterTable[(int)eChapterHandlerType.echtEndIteration][inChapterID];
                 if (info != null)
                 {
                     ActionHandler h = (ActionHandler)info.mDelegate;

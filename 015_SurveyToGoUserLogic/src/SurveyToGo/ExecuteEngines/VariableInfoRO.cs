@@ -31,7 +31,7 @@ namespace SurveyToGo.ExecuteEngines
         /// Initializes an instance of the VariableInfoRO class.
         /// </summary>
         public VariableInfoRO(bool inIsCaseSensitive)
-            : this(inIsCaseSensitive, null)
+            : this(inIsCaseSensitive, (IVariablesRO)null)
         {
 
         }

@@ -1,0 +1,9 @@
+namespace SurveyToGo.UserLogic.Interfaces
+{
+    /// <summary>
+    /// The base properties of the current subject (interview), read by name or by index.
+    /// </summary>
+    public interface IBaseSubjectProps : IPropsCollection
+    {
+    }
+}
