@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 using System.Xml;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
     /// <summary>
     /// Class for managing user-defined properties for Questions/answers/topics/surveys etc 

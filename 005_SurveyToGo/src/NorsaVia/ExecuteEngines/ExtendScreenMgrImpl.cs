@@ -1,7 +1,7 @@
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.UserLogic.Impl;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Impl;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Forwards font-scale and language calls to the owning engine, turning the script's one-based

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Holds watched-folder settings keyed by upper-cased name, so lookups ignore case, and marks

@@ -1,7 +1,7 @@
 using System;
-using NorsaVia.Logic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
     /// <summary>
     /// Carries one navigation request and the handlers' answer to it; instances come only from the

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using NorsaVia.Logic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Stores the shuffled order of one iteration chapter, keyed by "C_" plus the chapter id.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Shuffles lists in place, either fully (Fisher-Yates) or by rotating them to a start index.

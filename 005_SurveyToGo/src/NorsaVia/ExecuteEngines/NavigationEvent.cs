@@ -1,6 +1,6 @@
 using System;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// One history entry: a page index plus an iteration value, where an empty string means no

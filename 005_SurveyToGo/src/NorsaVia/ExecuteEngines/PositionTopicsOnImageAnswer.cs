@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Answer to a topic-on-image question. The constructor starts both lists empty rather than

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
     /// <summary>
     /// Label texts for a question; labels never set read back as an empty string.

@@ -1,6 +1,6 @@
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	public class QuotaInfoImpl : IQuotaInfo
 	{

@@ -1,6 +1,6 @@
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
 	/// <summary>
 	/// Answer for one topic placed on an image: position, timing, colour and region.

@@ -1,4 +1,3 @@
-using SurveyToGo.Base;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using SurveyToGo;
 using SurveyToGo.Logic;
-using SurveyToGo.Localization;
 using SurveyToGo.Pocket;
 using SurveyToGo.ServerClientEnums;
 using SurveyToGo.UserLogic.Impl;

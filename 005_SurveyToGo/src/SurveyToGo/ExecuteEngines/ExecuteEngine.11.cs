@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.Logic.Exceptions;
 
 namespace SurveyToGo.ExecuteEngines
 {

@@ -1,11 +1,7 @@
 namespace SurveyToGo.ExecuteEngines
 {
-    using Base;
-    using GenericCallback;
-    using GenericLib;
-    using SurveyToGo.DataLayer;
+    using Lorbenix.GenericLib;
     using SurveyToGo.Logic;
-    using SurveyToGo.ServerClientBase;
     using SurveyToGo.ServerClientEnums;
     using SurveyToGo.UserLogic.Interfaces;
     using System;

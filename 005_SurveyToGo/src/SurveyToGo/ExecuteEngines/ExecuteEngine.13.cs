@@ -8,12 +8,10 @@ namespace SurveyToGo.ExecuteEngines
     using System.IO;
     using System.Linq;
     using System.Text;
-    using SurveyToGo.DataLayerMain;
     using SurveyToGo.Logic;
     using SurveyToGo.Logic.QuestionAnswer;
     using SurveyToGo.UserLogic.Interfaces;
-    using SurveyToGo.Utilites;
-    using QCUtils;
+    using static SurveyToGo.ExecuteEngines.QCUtils;
 
     /// <summary>
     /// Execute Engine, Loads a survey and an version of it (Execute or Final Review) can executed

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGoLogging;
-using SurveyToGo.SupportClasses;
-using QCUtils;
+using static SurveyToGo.ExecuteEngines.QCUtils;
 using System.Linq;
 
 namespace SurveyToGo.ExecuteEngines

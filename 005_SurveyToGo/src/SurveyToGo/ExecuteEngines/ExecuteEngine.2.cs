@@ -5,15 +5,12 @@ using System.Reflection;
 using System.Text;
 
 using SurveyToGo.Logic;
-using Logic.Scoring;
 
 using SurveyToGo.UserLogic;
 using System.Data;
 using MissingPermissionException = System.ApplicationException;
 
-using SurveyToGo.GenericLib;
-using SurveyToGo.Serialization;
-using Base.Lib._Global;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.ExecuteEngines
 {

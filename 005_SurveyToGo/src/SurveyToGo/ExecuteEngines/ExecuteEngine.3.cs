@@ -6,7 +6,6 @@ namespace SurveyToGo.ExecuteEngines
     using System.Collections.Generic;
     using System.Collections.Generic.Net20;
     using System.Text;
-    using SurveyToGo.ExecuteEngines.LogicHanler;
     using SurveyToGo.UserLogic.Interfaces;
 
     public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData

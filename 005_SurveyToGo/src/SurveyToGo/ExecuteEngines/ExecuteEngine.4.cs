@@ -5,7 +5,6 @@ using System.Text;
 
 using SurveyToGo.UserLogic.Interfaces;
 using SurveyToGo.Logic;
-using STGMultilangaugeLogic;
 
 namespace SurveyToGo.ExecuteEngines
 {

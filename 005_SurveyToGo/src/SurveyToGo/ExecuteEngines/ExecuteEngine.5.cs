@@ -8,7 +8,6 @@ using SurveyToGo;
 using System.Net20;
 using System.Runtime.CompilerServices;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.FileStreamer.Interfaces;
 
 namespace SurveyToGo.ExecuteEngines
 {

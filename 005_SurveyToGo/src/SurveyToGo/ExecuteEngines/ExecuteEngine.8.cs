@@ -4,7 +4,7 @@ using System.Data;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using GenericLib;
+using Lorbenix.GenericLib;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
 

@@ -1,33 +1,22 @@
 using System.Collections.Generic;
 using SurveyToGo.Logic;
 using SurveyToGo.ServerClientEnums;
-using SurveyToGo.LogicInterface;
 using System.IO;
 using System;
 using System.Reflection;
 
 using SurveyToGo.UserLogic.Impl;
-using SurveyToGo.UserLogic.Exceptions;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.ViewsShared.UserLogicInterface;
-using SurveyToGo.UserLogic.UI;
 
-using SurveyToGo.FormatEngines;
 
 #if UL_JAVA
 
-using SurveyToGo.Mobile.ViewsShared.UserLogicInterface;
-using SurveyToGo.Mobile;
 #endif //UL_JAVA
 
 #if UL_CS
-using SurveyToGo.HTMLViews;
 #endif //UL_CS
 
-using SurveyToGo.ServerClientExchange.ToolsData;
 using System.Data;
-using SurveyToGo.EMail;
-using SurveyToGo.Logic.Exceptions;
 
 namespace SurveyToGo.ExecuteEngines
 {
@@ -133,7 +122,7 @@ namespace SurveyToGo.ExecuteEngines
             get { return mInfo.VarInfo; }
         }
 
-        public virtual int GetServerAnswerCount(int inQuestionIdx, object inValue, eComparisonOps inComparision)
+        public virtual int GetServerAnswerCount(int inQuestionIdx, object inValue, UserLogic.Impl.eComparisonOps inComparision)
         {
             return -1;
         }
@@ -1063,13 +1052,13 @@ namespace SurveyToGo.ExecuteEngines
             return AttachFileToSubject(inFilePath, inCopy ? eAttachFileAction.eAFA_Copy : eAttachFileAction.eAFA_Link, inDescription, inName, inLinkToQuestion, -1, null, null, inExtraInfo, false, false, false, out outError);
         }
 
-        public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, eAttachmentType? inType, string inExtraInfo, bool inIsSilentRecording, bool inAddWatermark, bool inIsExternalPII, out string outError)
+        public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, ServerClientEnums.eAttachmentType? inType, string inExtraInfo, bool inIsSilentRecording, bool inAddWatermark, bool inIsExternalPII, out string outError)
         {
             string outFilePath;
             return AttachFileToSubject(inFilePath, inAction, inDesc, inName, inLinkToQuestion, inQuestionID, inIterationValue, inType, inExtraInfo, (inIsSilentRecording ? eResultAttachmentFlags.eRAF_RecordedInSilentMode : eResultAttachmentFlags.eRAF_None) | (inIsExternalPII ? eResultAttachmentFlags.eRAF_ExternalPII : eResultAttachmentFlags.eRAF_None), inAddWatermark, null, out outFilePath, out outError);
         }
 
-        public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, eAttachmentType? inType, string inExtraInfo, eResultAttachmentFlags inExtraFlags, bool inAddWatermark, byte[] inData, out string outFilePath, out string outError)
+        public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, ServerClientEnums.eAttachmentType? inType, string inExtraInfo, eResultAttachmentFlags inExtraFlags, bool inAddWatermark, byte[] inData, out string outFilePath, out string outError)
         {
             bool ret = false;
             outError = string.Empty;

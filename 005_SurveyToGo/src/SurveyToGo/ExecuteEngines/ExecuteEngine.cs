@@ -20,7 +20,7 @@ namespace SurveyToGo.ExecuteEngines
 	public abstract partial class ExecuteEngine : 
         ILogicProvider, 
         ISubjectAdditionalData, 
-        Interfaces.IUserLogicSurveyInterface
+        UserLogic.Interfaces.IUserLogicSurveyInterface
 	{
         #region BEFORE_LAST_CONSTS
         /// <summary>
@@ -180,8 +180,6 @@ namespace SurveyToGo.ExecuteEngines
         #endregion Quota data members
 
         #region Delegates
-        public delegate void RequestRenderPageDelegate();
-
         public RequestRenderPageDelegate RequestRenderPage = null;
         public System.Net20.Action RequestAdvance = null; 
         #endregion Delegates
@@ -411,7 +409,7 @@ namespace SurveyToGo.ExecuteEngines
             protected set;
         }
 
-        IList<UserLogic.SurveyQuestion> Interfaces.IUserLogicSurveyInterface.Questions
+        IList<UserLogic.SurveyQuestion> UserLogic.Interfaces.IUserLogicSurveyInterface.Questions
 		{
 			get { return this.mLogicQuestions; }
 		}

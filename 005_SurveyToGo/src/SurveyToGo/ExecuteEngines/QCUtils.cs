@@ -3,7 +3,6 @@ using System.Text;
 
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.Device.BL.Files.File;
 
 namespace SurveyToGo.ExecuteEngines
 {
