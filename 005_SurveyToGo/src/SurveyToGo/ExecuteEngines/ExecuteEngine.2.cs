@@ -156,7 +156,7 @@ namespace SurveyToGo.ExecuteEngines
                         inSbLog.AppendLine(outResultString);
                     }
 
-                    if (jumpResult == eJumpQuestionResult.Question)
+                    if (jumpResult == eJumpQuestionResult.ejqrIndex)
                     {
                         if (outQuesIdx != -1)
                         {
@@ -171,7 +171,7 @@ namespace SurveyToGo.ExecuteEngines
                             }
                         }
                     }
-                    else if (jumpResult == eJumpQuestionResult.Chapter)
+                    else if (jumpResult == eJumpQuestionResult.ejqrChapter)
                     {
                         // For a chapter jump, outQuesIdx holds a chapter ID. It is mapped to the
                         // page of that chapter's intro, and an unknown ID gives no jump.
@@ -183,15 +183,15 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     else
                     {
-                        if (jumpResult == eJumpQuestionResult.TerminateQuestion ||
-                            jumpResult == eJumpQuestionResult.TerminateSurvey)
+                        if (jumpResult == eJumpQuestionResult.ejqrFilter ||
+                            jumpResult == eJumpQuestionResult.ejqrCancel)
                         {
                             // couldn't already be terminated.
                             outFilteredOut = inQues.ID;
                             // update in case we didn't set about to terminate on page load
                             mCurrSubject.FinishBy = eSubjectFinishedBy.TerminatedFiltered;
                         }
-                        else if (jumpResult == eJumpQuestionResult.QuotaFull)
+                        else if (jumpResult == eJumpQuestionResult.ejqrFilter)
                         {
                             // Marks this question as the last handled one before the quota-full
                             // termination is set up.

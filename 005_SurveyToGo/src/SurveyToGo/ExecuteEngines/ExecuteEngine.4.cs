@@ -152,13 +152,81 @@ namespace SurveyToGo.ExecuteEngines
         }
 
         /// <summary>
+        /// Calculates the buckets (quotas) that depend on the given question, or every bucket when
+        /// no question is given (the CHECKQUOTAS and submit summaries), and performs the exceed
+        /// action of each bucket that became exceeded. The user logic may change the action in
+        /// OnQuotaFilled.
+        /// </summary>
+        /// <param name="inQuestion">the answered question, null for all buckets</param>
+        /// <param name="ioJumpInfo">set to -3 in cancel mode and -4 in filter mode (see HandleExceedAction)</param>
+        /// <param name="ioEventArgs">gets the quota name and details of the bucket that stopped the execution</param>
+        /// <param name="inSbLog">used for emulator logging</param>
+        /// <param name="inSkipQuotas">whether or not to skip the exceeded buckets on the next run</param>
+        /// <param name="outFilteredOut">the question to consider the last when filtering out, or -1</param>
+        /// <returns>whether or not to stop whatever task the sender is doing</returns>
+        public bool HandleBucketQuestion(ExecuteQuestion inQuestion, ref int ioJumpInfo, IdxChangeEventArgs ioEventArgs, StringBuilder inSbLog, bool inSkipQuotas, out int outFilteredOut)
+        {
+            bool result = false;
+            outFilteredOut = -1;
+
+            if (mBuckets == null)
+                return false;
+
+            List<BucketName> bucketNames = null;
+            if (inQuestion != null)
+            {
+                // Only the buckets that depend on the answered question are calculated.
+                if (mBucketQuestions == null || !mBucketQuestions.TryGetValue(inQuestion.ActualIdx, out bucketNames))
+                    return false;
+            }
+
+            Bucket[] exceededBuckets = CalcBuckets(bucketNames, inSbLog);
+            if (exceededBuckets == null)
+                return false;
+
+            foreach (Bucket exBucket in exceededBuckets)
+            {
+                string bucketName = GetBucketName(exBucket);
+                Bucket.ExceedActionType action = exBucket.ExceedAction;
+                if (mUserLogic != null)
+                {
+                    switch (CallOnQuotaFilled(inQuestion, exBucket, bucketName))
+                    {
+                        case eQuotaFilledResult.Filter: action = Bucket.ExceedActionType.Filter; break;
+                        case eQuotaFilledResult.Cancel: action = Bucket.ExceedActionType.Cancel; break;
+                        case eQuotaFilledResult.Nothing: action = Bucket.ExceedActionType.None; break;
+                    }
+                }
+                if (inSbLog != null) { inSbLog.AppendFormat("\tQuota exceeded: Bucket[{0}], Name[{1}], Exceed[{2}], Action[{3}] \r\n", exBucket.BucketID, bucketName, exBucket.Exceed, action); }
+                ReportQuotaFilledChanged(GetEEString(eExecuteEngineStrings.EEQuotaExceeded) + " [" + bucketName + "]");
+
+                int filteredOut;
+                if (HandleExceedAction(action, inQuestion, ref ioJumpInfo, ioEventArgs, exBucket, true, inSkipQuotas, inSbLog, out filteredOut))
+                {
+                    // The first bucket that stops the execution names the quota and the question.
+                    if (!result)
+                    {
+                        outFilteredOut = filteredOut;
+                        if (ioEventArgs != null)
+                        {
+                            ioEventArgs.QuotaName = bucketName;
+                            ioEventArgs.QuotaDetails = string.Format("Bucket[{0}], Exceed[{1}], Action[{2}]", exBucket.BucketID, exBucket.Exceed, action);
+                        }
+                    }
+                    result = true;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
         /// from the ul call the UnserLogic.OnQuotaFilled and do all the arrangements needed
         /// </summary>
         protected virtual eQuotaFilledResult CallOnQuotaFilled(ExecuteQuestion inQuestion, Bucket inBucket, String inBucketName)
         {
             // The question index passed to the user logic is 1-based (mIdx 0 becomes 1). -1 is
             // passed when no question is involved.
-            return mUserLogic.OnQuotaFilled(inBucketName, inBucket.BucketID, inBucket.ExceedAction, inBucket.Exceed, (inQuestion != null) ? inQuestion.mIdx + 1 : -1);
+            return mUserLogic.OnQuotaFilled(inBucketName, inBucket.BucketID, (eQuotaExceedActionType)inBucket.ExceedAction, (eQuotaExceedType)inBucket.Exceed, (inQuestion != null) ? inQuestion.mIdx + 1 : -1);
         }
 
         private int CalcBucket(int inBucketID)
@@ -283,14 +351,14 @@ namespace SurveyToGo.ExecuteEngines
 
                             if (InCount + 1 > currBucket.CountTarget)
                             {
-                                currBucket.Exceed = Bucket.ExceedType.Minor;
+                                currBucket.Exceed = Bucket.ExceedType.ExceedTarget;
                                 exceeded = true;
                             }
                             // This is checked after Minor so that Major overwrites it when both
                             // limits are passed.
                             if (InCount + 1 > currBucket.CountTarget + currBucket.CountExceed)
                             {
-                                currBucket.Exceed = Bucket.ExceedType.Major;
+                                currBucket.Exceed = Bucket.ExceedType.ExceedExceed;
                                 exceeded = true;
                             }
 

@@ -45,6 +45,21 @@ namespace SurveyToGo.ExecuteEngines
 
 
     /// <summary>
+    /// Page-move codes of GoToNextPage. A non-negative jump value is a question index. A jump rule
+    /// result r of the user logic comes as -(int)r - 1 (see GetJumpInfo): Next gives -1, Submit
+    /// -2, Cancel -3, Filter -4 and None -5.
+    /// </summary>
+    public enum eActionIndicator
+    {
+        NoNextPage = -1,
+        Finished = -2,
+        Cancel = -3,
+        Filter = -4,
+        Eof = -5,
+        JumpToWebPage = -8
+    }
+
+    /// <summary>
     /// Keys for messages shown by the execute engine, looked up by enum value, not by text.
     /// </summary>
     public enum eExecuteEngineStrings

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace SurveyToGo.ExecuteEngines
+{
+	/// <summary>
+	/// A quota (bucket) whose exceed action the interviewer skipped in this interview, so it is
+	/// not raised again when the interview goes on or resumes.
+	/// </summary>
+	public class SkippedQuota
+	{
+		public int BucketID;
+
+		#region ToXmlElement
+		public static void ToXmlElement(XmlDocument document, XmlElement element, Dictionary<int, SkippedQuota> inQuotas)
+		{
+			if (inQuotas != null)
+			{
+				foreach (KeyValuePair<int, SkippedQuota> kvp in inQuotas)
+				{
+					XmlElement quotaXML = document.CreateElement("SQ");
+
+					XmlElement bucketIDXML = document.CreateElement("BI");
+					bucketIDXML.InnerText = kvp.Value.BucketID.ToString();
+					quotaXML.AppendChild(bucketIDXML);
+
+					element.AppendChild(quotaXML);
+				}
+			}
+		}
+		#endregion
+
+		#region FromXmlElement
+		public static Dictionary<int, SkippedQuota> FromXmlElement(XmlElement element)
+		{
+			Dictionary<int, SkippedQuota> outQuotas = new Dictionary<int, SkippedQuota>();
+			XmlNodeList list = element.ChildNodes;
+			for (int gnc = 0; gnc < list.Count; gnc++)
+			{
+				if (list[gnc].NodeType != XmlNodeType.Element)
+					continue;
+				XmlNodeList gnlist = list[gnc].ChildNodes;
+				SkippedQuota quota = new SkippedQuota();
+				for (int i = 0; i < gnlist.Count; i++)
+				{
+					if (gnlist[i].NodeType != XmlNodeType.Element)
+						continue;
+					if (gnlist[i].Name == "BI")
+					{
+						quota.BucketID = Convert.ToInt32(gnlist[i].InnerText);
+					}
+				}
+				outQuotas[quota.BucketID] = quota;
+			}
+			return outQuotas;
+		}
+		#endregion
+	}
+}
