@@ -46,32 +46,32 @@ namespace SurveyToGo.ExecuteEngines
             switch (inExtraLabel)
             {
                     //Remaining
-                case eExtraLabel.eLRemaining2:
-                case eExtraLabel.eLRemaining:
+                case eExtraLabel.NumericGridRemaining:
+                case eExtraLabel.CountersRemaining:
                     outLabelIndex = eQuestionExtraLabel.Remaining;
                     break;
                     //Total
-                case eExtraLabel.eLTotal:
-                case eExtraLabel.eLTotal2:
+                case eExtraLabel.CountersTotal:
+                case eExtraLabel.NumericGridTotal:
                     outLabelIndex = eQuestionExtraLabel.Total;
                     break;
                     //Lower
-                case eExtraLabel.eLLower:
-                case eExtraLabel.eLLower2:
+                case eExtraLabel.MatrixLower:
+                case eExtraLabel.ScaleLower:
                     outLabelIndex = eQuestionExtraLabel.Lower;
                     break;
                     //Middle
-                case eExtraLabel.eLMiddle:
-                case eExtraLabel.eLMiddle2:
+                case eExtraLabel.MatrixMiddle:
+                case eExtraLabel.ScaleMiddle:
                     outLabelIndex = eQuestionExtraLabel.Middle;
                     break;
                     //upper
-                case eExtraLabel.eLUpper:
-                case eExtraLabel.eLUpper2:
+                case eExtraLabel.MatrixUpper:
+                case eExtraLabel.ScaleUpper:
                     outLabelIndex = eQuestionExtraLabel.Upper;
                     break;
                     //irrelevant
-                case eExtraLabel.eLIrrelevant:
+                case eExtraLabel.MatrixIrrelevant:
                     outLabelIndex = eQuestionExtraLabel.Irrelevant;
                     break;
             }

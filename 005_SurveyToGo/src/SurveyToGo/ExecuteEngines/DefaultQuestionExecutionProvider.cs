@@ -251,8 +251,8 @@ namespace SurveyToGo.ExecuteEngines
           var lQuestionType = mQuestion.LogicQuestion.QuestionType;
           switch(lQuestionType)
           {
-            case eQuestionType.File:
-            case eQuestionType.Image:
+            case eQuestionType.eqtMultimedia:
+            case eQuestionType.eqtPositionTopicsOnImage:
               lResult = 60;
               break;
             default:
@@ -270,7 +270,7 @@ namespace SurveyToGo.ExecuteEngines
       {
         // Open questions rendered as text highlighting show their pre-text instead of the display
         // text.
-        if (mQuestion.LogicQuestion.QuestionType == eQuestionType.Openclause && mQuestion.LogicQuestion.RenderAsTextHighlighting)
+        if (mQuestion.LogicQuestion.QuestionType == eQuestionType.eqtFreeText && mQuestion.LogicQuestion.RenderAsTextHighlighting)
           return mQuestion.TextHighlightingFinalPreText;
 
         return mQuestion.FinalDisplayText;

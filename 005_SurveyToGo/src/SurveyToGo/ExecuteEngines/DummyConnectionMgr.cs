@@ -97,7 +97,7 @@ namespace SurveyToGo.ExecuteEngines
     {
       // The logged name does not match the method name, so search logs for eSimState.
       Log("IConnectionMgr.eSimState(inSimIndex)");
-      return eSimState.None;
+      return eSimState.Unknown;
     }
     #endregion
   }

@@ -163,7 +163,7 @@ namespace SurveyToGo.ExecuteEngines
       get
       {
         Log("IDeviceMgr.DeviceType");
-        return eDeviceType.Other;
+        return eDeviceType.Desktop;
       }
     }
 

@@ -84,12 +84,12 @@ namespace SurveyToGo.ExecuteEngines
                     SurveyDurationLog sdl1 = mSurveyDurationLog[0];
                     foreach (SurveyDurationLog sdl2 in mSurveyDurationLog)
                     {
-                        if (((sdl2.Action == SurveyDurationLog.eSurveyDurationAction.SurveySessionEnd ||
-                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.SurveyRight ||
-                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.SurveyLeft) &&
-                            (sdl1.Action == SurveyDurationLog.eSurveyDurationAction.PartialSurveySave ||
-                            sdl1.Action == SurveyDurationLog.eSurveyDurationAction.SurveyResumeStart)) ||
-                            (sdl2.Action == SurveyDurationLog.eSurveyDurationAction.PartialSurveySave && sdl1.Action == SurveyDurationLog.eSurveyDurationAction.SurveyLeft))
+                        if (((sdl2.Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey ||
+                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.LeaveSurvey ||
+                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey) &&
+                            (sdl1.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey ||
+                            sdl1.Action == SurveyDurationLog.eSurveyDurationAction.ShowSurvey)) ||
+                            (sdl2.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey && sdl1.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey))
                         {
                             totalStartLeftDuration = (sdl2.Timestamp.Subtract(sdl1.Timestamp)) + totalStartLeftDuration;
                         }
@@ -364,15 +364,15 @@ namespace SurveyToGo.ExecuteEngines
                             //fixup because of few old bugs
                             if (toReturn.mSurveyDurationLog?.Count > 0)
                             {
-                                if (toReturn.mSurveyDurationLog[0].Action == SurveyDurationLog.eSurveyDurationAction.PartialSurveySave) // partial begins
+                                if (toReturn.mSurveyDurationLog[0].Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey) // partial begins
                                 {
-                                    toReturn.mSurveyDurationLog[0].Action = SurveyDurationLog.eSurveyDurationAction.SurveyResumeStart;
+                                    toReturn.mSurveyDurationLog[0].Action = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
                                     for (int i2 = 2; i2 < toReturn.mSurveyDurationLog.Count; i2++)
                                     {
-                                        if (toReturn.mSurveyDurationLog[i2].Action == SurveyDurationLog.eSurveyDurationAction.PartialSurveySave &&
-                                            toReturn.mSurveyDurationLog[i2 - 1].Action == SurveyDurationLog.eSurveyDurationAction.SurveySessionEnd)
+                                        if (toReturn.mSurveyDurationLog[i2].Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey &&
+                                            toReturn.mSurveyDurationLog[i2 - 1].Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey)
                                         {
-                                            toReturn.mSurveyDurationLog[i2].Action = SurveyDurationLog.eSurveyDurationAction.SurveyResumeStart;
+                                            toReturn.mSurveyDurationLog[i2].Action = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
                                         }
                                     }
                                 }
@@ -896,7 +896,7 @@ namespace SurveyToGo.ExecuteEngines
             int toReturn = 0;
             foreach (SurveyDurationLog suLog in mSurveyDurationLog)
             {
-                if (suLog.Action == SurveyDurationLog.eSurveyDurationAction.SurveyResumeStart)
+                if (suLog.Action == SurveyDurationLog.eSurveyDurationAction.ShowSurvey)
                 {
                     toReturn++;
                 }

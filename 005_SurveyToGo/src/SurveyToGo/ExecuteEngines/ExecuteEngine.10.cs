@@ -62,7 +62,7 @@ namespace SurveyToGo.ExecuteEngines
 			// A sink is consulted only when no question was resolved or the resolved one is not an
 			// Attachment question. An attachment aimed directly at an Attachment question is never
 			// redirected.
-			if ((currQues == null || currQues.LogicQuestion.QuestionType != eQuestionType.Attachment))
+			if ((currQues == null || currQues.LogicQuestion.QuestionType != eQuestionType.eqtMultimedia))
 			{
 				ExecuteQuestion sinkQues = this.CallGetAttachmentSinkQuestion(currQues, refFilePath, retVal, inIsSilentRecording);
 				if (sinkQues != null)
@@ -558,11 +558,11 @@ namespace SurveyToGo.ExecuteEngines
 				// says so.
 				mCurrSubject.LocationIsPII = inIsPII || this.mSurvey.GDPRSubjectLocationIsPII;
 
-				AddLocationLog(LocationLogEntry.eLocationLogAction.LocationSet, inSource, inLocation);
+				AddLocationLog(LocationLogEntry.eLocationLogAction.SubjectLocationWasSet, inSource, inLocation);
 			}
 			else
 			{
-				this.AddLocationLog(LocationLogEntry.eLocationLogAction.LocationPunted, inSource + ": location is from a mock locations app", inLocation);
+				this.AddLocationLog(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, inSource + ": location is from a mock locations app", inLocation);
 
 				string logMessage = string.Format("Did not set fake GPS location from application [{0}]: Latitude[{2:F7}], Longitude[{1:F7}], ",
 					fakeAppRef, inLocation.Longitude, inLocation.Latitude);
@@ -727,7 +727,7 @@ namespace SurveyToGo.ExecuteEngines
 			if (inChild != null)
 			{
                 CurrentSubject.HasFollowupChild = true;
-				CurrentSubject.CustomColumns.SetGuid(SubjectCustomColumns.eColumns.LastChildSurveyUsed, inChild.ChildSurveyID);
+				CurrentSubject.CustomColumns.SetGuid(SubjectCustomColumns.eColumns.FollowupSurveyID, inChild.ChildSurveyID);
 
                 if (inVars != null)
                 {
@@ -898,7 +898,7 @@ namespace SurveyToGo.ExecuteEngines
 
 		public virtual SimpleDataList GetDataList(ExecuteQuestion inQuestion, out eAmericanRenderMode outRenderMode)
 		{
-			outRenderMode = eAmericanRenderMode.TransparentOverlay;
+			outRenderMode = eAmericanRenderMode.Combo;
 			SimpleDataList retVal = null;
 
 			// The error is reset so that only errors raised while building this list are prompted.
@@ -968,10 +968,10 @@ namespace SurveyToGo.ExecuteEngines
 			// lists use the question's own mode.
 			if (retVal != null && retVal.Items != null && retVal.Items.Length > 150)
 			{
-                outRenderMode = eAmericanRenderMode.TransparentOverlay;
-                if (retVal.Items.Length > 999 || (inQuestion != null && inQuestion.LogicQuestion.AmericanRenderMode == eAmericanRenderMode.Page))
+                outRenderMode = eAmericanRenderMode.Combo;
+                if (retVal.Items.Length > 999 || (inQuestion != null && inQuestion.LogicQuestion.AmericanRenderMode == eAmericanRenderMode.List))
                 {
-                    outRenderMode = eAmericanRenderMode.Page;
+                    outRenderMode = eAmericanRenderMode.List;
                 }
 			}
 			else if (inQuestion != null)
@@ -1067,7 +1067,7 @@ namespace SurveyToGo.ExecuteEngines
 
 		public bool HasQuestionAttachmentsFromSource(ExecuteQuestion inQuestion)
 		{
-			STGAttachmentItem[] list = this.GetQuestionAttachments(inQuestion, eQuestionAttachmentSourceType.None);
+			STGAttachmentItem[] list = this.GetQuestionAttachments(inQuestion, eQuestionAttachmentSourceType.Question);
 			return list != null && list.Length != 0;
 		}
 

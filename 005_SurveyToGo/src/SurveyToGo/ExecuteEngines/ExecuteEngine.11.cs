@@ -42,25 +42,25 @@ namespace SurveyToGo.ExecuteEngines
 
         public static eFontSize GetApproximateFontSize(int inPercent)
         {
-            eFontSize size = eFontSize.Normal;
+            eFontSize size = eFontSize.Regular;
             
             // Maps a percent back to the nearest named size; the bands are checked in rising
             // order, so each value falls into the first band whose upper bound it does not exceed,
             // e.g. 100 gives Normal and 150 gives Large2.
             if (inPercent <= 70)
-                size = eFontSize.Smallest4;
+                size = eFontSize.XSmall;
             else if (inPercent <= 85)
-                size = eFontSize.Small2;
+                size = eFontSize.Smaller;
             else if (inPercent <= 95)
-                size = eFontSize.Small1;
+                size = eFontSize.Small;
             else if (inPercent <= 110)
-                size = eFontSize.Normal;
+                size = eFontSize.Regular;
             else if (inPercent <= 160)
-                size = eFontSize.Large2;
+                size = eFontSize.Large;
             else if (inPercent <= 210)
-                size = eFontSize.Largest8;
+                size = eFontSize.Largest;
             else
-                size = eFontSize.Largest14;
+                size = eFontSize.XLarge;
 
             return size;
         }
@@ -462,24 +462,24 @@ namespace SurveyToGo.ExecuteEngines
                         
                         switch(question.QuestionType)
                         {
-                            case eQuestionType.DropDown:
+                            case eQuestionType.eqtAmerican:
                                 // Stored answer IDs are turned into answer indices so scripts work
                                 // with positions rather than IDs.
                                 data = question.LogicQuestion.TranslateAnswerIDToAnswerIndex(answer.IDAnswer).ToString();
                                 break;
-                            case eQuestionType.MultiChoice:
-                            case eQuestionType.ChoiceMatrix:
+                            case eQuestionType.eqtMultiSelect:
+                            case eQuestionType.eqtMassiveMultiSelect:
                                 data = GetArrAsString<int>(question.LogicQuestion.TranslateAnswerIDsToAnswerIndices((IEnumerable<int>) answer.GetChoicesIDs().UnSortedData), true);
                                 break;
-                            case eQuestionType.ChoiceMatrixInverse:
+                            case eQuestionType.eqtMultiTopics:
                                 // Inverse matrices sort choices by topic order before translation
                                 // so the result follows topic order.
                                 data = GetArrAsString<int>(question.LogicQuestion.TranslateAnswerIDsToAnswerIndices(answer.GetChoicesIDs().GetSortedData(question.Topics, -1)), true);
                                 break;
-                            case eQuestionType.Multimedia:
+                            case eQuestionType.eqtMultimedia:
                                 // Multimedia keeps the raw text answer unchanged.
                                 break;
-                            case eQuestionType.MultimediaChoice:
+                            case eQuestionType.eqtMultiTopicsSelect:
                                 data = GetArrAsString<int>(question.LogicQuestion.TranslateAnswerIDsToAnswerIndices(answer.GetChoicesMultiIDs().GetSortedData(question.Topics, (int[]) null)), true);
                                 break;
                         }

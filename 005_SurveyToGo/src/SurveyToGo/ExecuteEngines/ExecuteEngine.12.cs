@@ -57,8 +57,8 @@ namespace SurveyToGo.ExecuteEngines
             {
                 this.mCurrSubject.ClearSubjectGPSLocation();
                 this.DisableAutomaticGPSUpdates = true;
-                QCUtils.ClearSubjectFlag(eQualityControlFlagNew.QCFNGPSManualUpdate, this);
-                QCUtils.ClearSubjectFlag(eQualityControlFlagNew.QCFNGPSManual, this);
+                QCUtils.ClearSubjectFlag(eQualityControlFlagNew.ByGPSAccuracy, this);
+                QCUtils.ClearSubjectFlag(eQualityControlFlagNew.ByFakeGPS, this);
             }
         }
 
@@ -81,8 +81,8 @@ namespace SurveyToGo.ExecuteEngines
         public static bool ValidateChoice(ExecuteQuestion inQuestion, IAnswer inAnswer, string inOtherSpecValue, out eOtherSpecifyError outError)
         {
             IAnswerExecutionProvider executionProvider = inAnswer.ExecutionProvider;
-            outError = eOtherSpecifyError.OK;
-            eOtherSpecifyType none = eOtherSpecifyType.None;
+            outError = eOtherSpecifyError.None;
+            eOtherSpecifyType none = eOtherSpecifyType.NormalTextBox;
             // If the effective type cannot be worked out, the exception is swallowed and the value
             // is validated as type None, so range checks then apply to its length.
             try
@@ -100,7 +100,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 integer |= NumberStyles.AllowThousands;
             }
-            if (none == eOtherSpecifyType.Decimal)
+            if (none == eOtherSpecifyType.Numeric)
             {
                 integer |= NumberStyles.AllowDecimalPoint;
             }
@@ -113,7 +113,7 @@ namespace SurveyToGo.ExecuteEngines
                 if (executionProvider.OtherSpecRangeMinEnable || executionProvider.OtherSpecRangeMaxEnable || (executionProvider.OtherSpecNumericPrecision != -1) || (executionProvider.OtherSpecNumericScale != -1))
                 {
                     decimal num;
-                    if ((none == eOtherSpecifyType.Decimal) || (none == eOtherSpecifyType.ExplicitInteger))
+                    if ((none == eOtherSpecifyType.Numeric) || (none == eOtherSpecifyType.Integer))
                     {
                         // An empty numeric value becomes decimal.MinValue so that any enabled
                         // minimum reports it as below range.
@@ -145,19 +145,19 @@ namespace SurveyToGo.ExecuteEngines
                     {
                         if ((executionProvider.OtherSpecRangeMin > num) || (num > executionProvider.OtherSpecRangeMax))
                         {
-                            outError = eOtherSpecifyError.OutOfRange;
+                            outError = eOtherSpecifyError.NotInRange;
                         }
                     }
                     else if (executionProvider.OtherSpecRangeMinEnable)
                     {
                         if (executionProvider.OtherSpecRangeMin > num)
                         {
-                            outError = eOtherSpecifyError.LessThenMin;
+                            outError = eOtherSpecifyError.BelowRange;
                         }
                     }
                     else if (executionProvider.OtherSpecRangeMaxEnable && (num > executionProvider.OtherSpecRangeMax))
                     {
-                        outError = eOtherSpecifyError.GreaterThenMax;
+                        outError = eOtherSpecifyError.AboveRange;
                     }
                     else if (string.IsNullOrEmpty(inOtherSpecValue))
                     {
@@ -167,15 +167,15 @@ namespace SurveyToGo.ExecuteEngines
                     bool flag2;
                     // Precision and scale are checked only after range passes. The flag from
                     // ValidateDecimal picks whether an Integer or a Decimal error is reported.
-                    if ((outError == eOtherSpecifyError.OK) && !Utils.ValidateDecimal(num, executionProvider.OtherSpecNumericPrecision, executionProvider.OtherSpecNumericScale, out flag, out flag2))
+                    if ((outError == eOtherSpecifyError.None) && !Utils.ValidateDecimal(num, executionProvider.OtherSpecNumericPrecision, executionProvider.OtherSpecNumericScale, out flag, out flag2))
                     {
                         if (flag)
                         {
-                            outError = eOtherSpecifyError.Integer;
+                            outError = eOtherSpecifyError.Precision;
                         }
                         else
                         {
-                            outError = eOtherSpecifyError.Decimal;
+                            outError = eOtherSpecifyError.Scale;
                         }
                     }
                 }
@@ -185,9 +185,9 @@ namespace SurveyToGo.ExecuteEngines
                 }
                 else if (!string.IsNullOrEmpty(inOtherSpecValue))
                 {
-                    if ((none == eOtherSpecifyType.Decimal) || (none == eOtherSpecifyType.ExplicitInteger))
+                    if ((none == eOtherSpecifyType.Numeric) || (none == eOtherSpecifyType.Integer))
                     {
-                        if (none == eOtherSpecifyType.Decimal)
+                        if (none == eOtherSpecifyType.Numeric)
                         {
                             decimal num3;
                             // As above, a culture parse failure falls back to XML format.
@@ -201,7 +201,7 @@ namespace SurveyToGo.ExecuteEngines
                                 }
                                 catch
                                 {
-                                    outError = eOtherSpecifyError.NotDecimal;
+                                    outError = eOtherSpecifyError.NotNumeric;
                                 }
                             }
                         }
@@ -211,7 +211,7 @@ namespace SurveyToGo.ExecuteEngines
                             // The integer style never includes AllowDecimalPoint, so "12.0" fails
                             // the culture parse. XmlConvert.ToInt32 also rejects it, which gives
                             // NotInteger.
-                            if ((none == eOtherSpecifyType.ExplicitInteger) && !int.TryParse(inOtherSpecValue, integer, CultureInfo.CurrentUICulture.NumberFormat, out num2))
+                            if ((none == eOtherSpecifyType.Integer) && !int.TryParse(inOtherSpecValue, integer, CultureInfo.CurrentUICulture.NumberFormat, out num2))
                             {
                                 try
                                 {
@@ -226,7 +226,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                 }
             }
-            return (outError == eOtherSpecifyError.OK);
+            return (outError == eOtherSpecifyError.None);
         }
 
         /// <summary>
@@ -247,11 +247,11 @@ namespace SurveyToGo.ExecuteEngines
             eResultAttachmentFlags eNone = eResultAttachmentFlags.None;
             if ((this.mSurvey != null) && this.mSurvey.ResultAttachmentStartAsDoNotReport)
             {
-                eNone |= eResultAttachmentFlags.DoNotReportAttachment;
+                eNone |= eResultAttachmentFlags.HideFromReports;
             }
             if ((inQues != null) && inQues.ContainsPersonallyIdentifiableInformation)
             {
-                eNone |= eResultAttachmentFlags.PersonallyIdentifiableInformation;
+                eNone |= eResultAttachmentFlags.PII;
             }
             return (int) eNone;
         }
@@ -357,7 +357,7 @@ namespace SurveyToGo.ExecuteEngines
                     // while the page index still updates.
                     for (int i = 0; i < currPage.Questions.Count; i++)
                     {
-                        if (currPage.Questions[i].QuestionType != eQuestionType.Information)
+                        if (currPage.Questions[i].QuestionType != eQuestionType.eqtNoQuestion)
                         {
                             _LAST_DISPLAYED_QUESTION = currPage.Questions[i].ID;
                             _LAST_DISPLAYED_QUESTION_IDX = currPage.Questions[i].mIdx;
@@ -805,13 +805,13 @@ namespace SurveyToGo.ExecuteEngines
                     utcTime = (decimal?)iCoordinates.LastUpdate.ToFileTimeUtc();
                 }
             }
-            GPSUtils.SetValue(GPSUtils.eValues.LOCATION_LATITUDE, vals, latitude);
-            GPSUtils.SetValue(GPSUtils.eValues.LOCATION_LONGITUDE, vals, longitude);
-            GPSUtils.SetValue(GPSUtils.eValues.LOCATION_HEADING, vals, heading);
-            GPSUtils.SetValue(GPSUtils.eValues.LOCATION_SPEED, vals, speed);
-            GPSUtils.SetValue(GPSUtils.eValues.LOCATION_ALTITUDE, vals, ellipsoidAltitude);
-            GPSUtils.SetValue(GPSUtils.eValues.REF_UTC_TIME, vals, utcTime);
-            GPSUtils.SetValue(GPSUtils.eValues.FAKE, vals, inCoords.IsFake ? 1 : 0);
+            GPSUtils.SetValue(GPSUtils.eValues.Latitude, vals, latitude);
+            GPSUtils.SetValue(GPSUtils.eValues.Longitude, vals, longitude);
+            GPSUtils.SetValue(GPSUtils.eValues.Bearing, vals, heading);
+            GPSUtils.SetValue(GPSUtils.eValues.Speed, vals, speed);
+            GPSUtils.SetValue(GPSUtils.eValues.Altitude, vals, ellipsoidAltitude);
+            GPSUtils.SetValue(GPSUtils.eValues.DateTime, vals, utcTime);
+            GPSUtils.SetValue(GPSUtils.eValues.IsFake, vals, inCoords.IsFake ? 1 : 0);
             return vals;
         }
 

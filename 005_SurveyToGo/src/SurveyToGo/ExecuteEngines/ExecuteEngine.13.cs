@@ -38,7 +38,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 // Validate against question type
                 bool shouldProceed = false;
-                if (ques.QuestionType == eQuestionType.OpenMulti)
+                if (ques.QuestionType == eQuestionType.eqtFreeText)
                     shouldProceed = true;
                 if (shouldProceed)
                 {
@@ -83,7 +83,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 // Validate against question type
                 bool shouldProceed = false;
-                if (ques.QuestionType == eQuestionType.Topics)
+                if (ques.QuestionType == eQuestionType.eqtMultiText)
                     shouldProceed = true;
                 if (shouldProceed)
                 {
@@ -480,7 +480,7 @@ namespace SurveyToGo.ExecuteEngines
                 if (idx > 0) sb.Append(", ");
                 if (inParams[idx] != null)
                 {
-                    if (inParams[idx].Type == DVar.eVT.String)
+                    if (inParams[idx].Type == DVar.eVT.Str)
                     {
                         // String values are quoted so that empty or spaced strings stay visible in
                         // the log.
@@ -728,16 +728,16 @@ namespace SurveyToGo.ExecuteEngines
                 SubjectCustomColumns.eInterviewExtraField identifier = (SubjectCustomColumns.eInterviewExtraField)inField;
                 switch (identifier)
                 {
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt0:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt1:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt2:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt3:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt4:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt5:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt6:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt7:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt8:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldInt9:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt1:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt2:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt3:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt4:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt5:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt6:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt7:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt8:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt9:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataInt10:
                         {
                             int val;
                             // A value that does not convert to int is ignored and leaves the field
@@ -746,7 +746,7 @@ namespace SurveyToGo.ExecuteEngines
                                 CurrentSubject.CustomColumns.SetInt(identifier, val);
                             break;
                         }
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldBool:
+                    case SubjectCustomColumns.eInterviewExtraField.AdherenceToMethodology:
                         {
                             try
                             {
@@ -757,13 +757,13 @@ namespace SurveyToGo.ExecuteEngines
                             }
                             break;
                         }
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStr0:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStr1:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStr2:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStrAppID:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStrFirstName:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStrLastName:
-                    case SubjectCustomColumns.eInterviewExtraField.ExtrafieldStrEmail:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomData1:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomData2:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomData3:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomData4:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataPII1:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataPII2:
+                    case SubjectCustomColumns.eInterviewExtraField.CustomDataPII3:
                         {
                             try
                             {
@@ -845,7 +845,7 @@ namespace SurveyToGo.ExecuteEngines
 
             // A positive culture is used as a culture identifier for dates only. Other types, or
             // an unknown culture, fall back to the default ToString.
-            if (FormattingCulture > 0 && inVar.Type == DVar.eVT.DateTime)
+            if (FormattingCulture > 0 && inVar.Type == DVar.eVT.DaTi)
             {
                 try
                 {
@@ -868,7 +868,7 @@ namespace SurveyToGo.ExecuteEngines
             string returnValue;
 
             // Same rules as FormatDVar, but using the response culture.
-            if (FormattingResponseCulture > 0 && inVar.Type == DVar.eVT.DateTime)
+            if (FormattingResponseCulture > 0 && inVar.Type == DVar.eVT.DaTi)
             {
                 try
                 {

@@ -87,7 +87,7 @@ namespace SurveyToGo.ExecuteEngines
                 // A soft validation (a warning with a string ID) is shown only once per question.
                 // If this ID was already shown, the answer is accepted, so the surveyor can go on
                 // after seeing the warning.
-                if (outIdString > 0 && warning == eValidationWarning.Warning)
+                if (outIdString > 0 && warning == eValidationWarning.evwSoft)
                 {
                     if (inQues.WasSoftValidationDisplayed(outIdString))
                     {
@@ -104,7 +104,7 @@ namespace SurveyToGo.ExecuteEngines
 
                     // The soft ID is recorded only after the warning is actually reported. On the
                     // next attempt the check at the top lets the answer pass.
-                    if (warning == eValidationWarning.Warning)
+                    if (warning == eValidationWarning.evwSoft)
                     {
                         inQues.AddSoftValidationDisplayed(outIdString);
                     }
@@ -189,7 +189,7 @@ namespace SurveyToGo.ExecuteEngines
                             // couldn't already be terminated.
                             outFilteredOut = inQues.ID;
                             // update in case we didn't set about to terminate on page load
-                            mCurrSubject.FinishBy = eSubjectFinishedBy.TerminatedFiltered;
+                            mCurrSubject.FinishBy = eSubjectFinishedBy.FinishByRule;
                         }
                         else if (jumpResult == eJumpQuestionResult.ejqrFilter)
                         {
@@ -197,7 +197,7 @@ namespace SurveyToGo.ExecuteEngines
                             // termination is set up.
                             DoLastHandledQuestion(inQues.mIdx);
                             // update in case we didn't set about to terminate on page load
-                            mCurrSubject.FinishBy = eSubjectFinishedBy.TerminatedFiltered;
+                            mCurrSubject.FinishBy = eSubjectFinishedBy.FinishByRule;
                         }
                         // And finally set it so the GoNext can perform all the work and stop executing.
                         // note that outPage is delayed.
@@ -330,7 +330,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 switch (inQues.QuestionType)
                 {
-                    case eQuestionType.Expression:
+                    case eQuestionType.eqtExpression:
                         if (inQues.LogicQuestion.CalculateExpression)
                         {
                             string calcResult = String.Empty;
@@ -380,8 +380,7 @@ namespace SurveyToGo.ExecuteEngines
                         }
                         break;
 
-                    case eQuestionType.SilentCapture:
-                    case eQuestionType.SilentRecording:
+                    case eQuestionType.eqtMultimedia:
                         if (inQues.IsSilent)
                         {
                             bool succeeded = inQues.SilentCaptureResult();
@@ -479,16 +478,16 @@ namespace SurveyToGo.ExecuteEngines
             {
                 mFirstTimeAfterReturn = mCurrSubject.FirstTimeOpenedAfterReturned;
 
-                if (mCurrSubject.Status == eSubjectStatus.Locked)
-                    mCurrSubjectStatus = eSurveyStatus.Cleaned;
-                else if (mCurrSubject.Status == eSubjectStatus.Terminated)
-                    mCurrSubjectStatus = eSurveyStatus.Terminated;
-                else if (mCurrSubject.Status == eSubjectStatus.Approved)
-                    mCurrSubjectStatus = eSurveyStatus.Approved;
+                if (mCurrSubject.Status == eSubjectStatus.Expired)
+                    mCurrSubjectStatus = eSurveyStatus.EditCompleted;
+                else if (mCurrSubject.Status == eSubjectStatus.Canceled)
+                    mCurrSubjectStatus = eSurveyStatus.EditCompleted;
+                else if (mCurrSubject.Status == eSubjectStatus.InternalApproved)
+                    mCurrSubjectStatus = eSurveyStatus.EditCompleted;
                 else if (mCurrSubject.Completed)
-                    mCurrSubjectStatus = eSurveyStatus.Completed;
+                    mCurrSubjectStatus = eSurveyStatus.EditCompleted;
                 else
-                    mCurrSubjectStatus = eSurveyStatus.Partial;
+                    mCurrSubjectStatus = eSurveyStatus.EditNotCompleted;
 
                 if (mSurvey.ContinueNetDurationCounting && (mCurrSubject.Completed || mCurrSubject.FirstTimeOpenedAfterReturnedWasCompleted))
                     mCurrSubject.ContinueNetDurationCounting = true;
@@ -551,7 +550,7 @@ namespace SurveyToGo.ExecuteEngines
                 mCurrSubject.QuestionIDsByOrder = GetQuestionOrder(mQuestions);
 
                 SurveyLanguage surveyLanguage = mSurvey.SurveyLanguages.GetByID(mSurvey.CurrentLanguageID);
-                this.CurrentSubject.CustomColumns.SetString(SubjectCustomColumns.eColumns.LanguageInfo, this.LangInfo);
+                this.CurrentSubject.CustomColumns.SetString(SubjectCustomColumns.eColumns.LastUsedLanguage, this.LangInfo);
                 DoEmulatorMessage(string.Format("***** Subject started {0} *****", surveyLanguage != null ? ("Language: " + surveyLanguage.Name) : string.Empty), true);
 
                 mEngineData.NavigationData = new NavigationData();
@@ -672,20 +671,20 @@ namespace SurveyToGo.ExecuteEngines
                             SurveyDurationLog lastDurLog = (this.mInfo.SurveyDurationLogs.Count > 0) ? this.mInfo.SurveyDurationLogs[this.mInfo.SurveyDurationLogs.Count - 1] : null;
 
                             idleDuration = this.mCurrSubject.CustomColumns.GetInt(SubjectCustomColumns.eColumns.IdleDuration, 0);
-                            if (inAction == SurveyDurationLog.eSurveyDurationAction.Started)
+                            if (inAction == SurveyDurationLog.eSurveyDurationAction.ShowSurvey)
                             {
                                 // Time from Loaded to Started counts as idle. For example, Loaded
                                 // at 10:00:00 and Started at 10:00:45 add 45 seconds.
-                                if (lastDurLog != null && lastDurLog.Action == SurveyDurationLog.eSurveyDurationAction.Loaded)
+                                if (lastDurLog != null && lastDurLog.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey)
                                 {
                                     TimeSpan diffTime = inTimestamp - lastDurLog.Timestamp;
                                     idleDuration += (int)diffTime.TotalSeconds;
                                 }
                             }
-                            else if (inAction == SurveyDurationLog.eSurveyDurationAction.Resumed)
+                            else if (inAction == SurveyDurationLog.eSurveyDurationAction.EnterSurvey)
                             {
                                 //When the log record is "Resumed", assume that the interview was created. set the number of sessions to include this new one.
-                                this.mCurrSubject.CustomColumns.SetIntOrClear(SubjectCustomColumns.eColumns.SurveySessionsCount, this.mCurrSubject.CustomColumns.GetInt(SubjectCustomColumns.eColumns.SurveySessionsCount, (lastDurLog != null) ? 1 : 0) + 1, 1);
+                                this.mCurrSubject.CustomColumns.SetIntOrClear(SubjectCustomColumns.eColumns.NumberOfSessions, this.mCurrSubject.CustomColumns.GetInt(SubjectCustomColumns.eColumns.NumberOfSessions, (lastDurLog != null) ? 1 : 0) + 1, 1);
                             }
 
                             this.mCurrSubject.CustomColumns.SetIntOrClear(SubjectCustomColumns.eColumns.IdleDuration, idleDuration, 0);
@@ -701,11 +700,11 @@ namespace SurveyToGo.ExecuteEngines
                     // Started and Loaded are passed on to the parent survey as they are. Opened is
                     // passed on marked as single, and only when it is not itself single, which
                     // stops it being forwarded again.
-                    if (inAction == SurveyDurationLog.eSurveyDurationAction.Started || inAction == SurveyDurationLog.eSurveyDurationAction.Loaded)
+                    if (inAction == SurveyDurationLog.eSurveyDurationAction.ShowSurvey || inAction == SurveyDurationLog.eSurveyDurationAction.EnterSurvey)
                     {
                         this.GetParentSurvey().AddSurveyDuration(inAction, false, inDuration, inTimestamp);
                     }
-                    else if (inAction == SurveyDurationLog.eSurveyDurationAction.Opened)
+                    else if (inAction == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey)
                     {
                         if (!inSingle)
                         {

@@ -89,13 +89,13 @@ namespace SurveyToGo.ExecuteEngines
             mDisplayQuesCount = 0;
             foreach (ExecuteQuestion execQues in mQuestions)
             {
-                if (execQues.QuestionType != eQuestionType.Message && (!execQues.QuestionWillNeverBeShown))
+                if (execQues.QuestionType != eQuestionType.eqtNoQuestion && (!execQues.QuestionWillNeverBeShown))
                 {
                     mDisplayQuesCount++;
                     execQues.DisplayIdx = mDisplayQuesCount;
                 }
 
-                if (execQues.LogicQuestion.QuestionType == eQuestionType.Aggregate)
+                if (execQues.LogicQuestion.QuestionType == eQuestionType.eqtMultiTopics)
                 {
                     mDisplayQuesCount += execQues.LogicQuestion.Topics.Count / execQues.LogicQuestion.NumTopicsInPage;
                 }
@@ -574,7 +574,7 @@ namespace SurveyToGo.ExecuteEngines
                     {
                         ans = new SubjectAnswer(inQuestion.LogicQuestion);
                         ans.mSubjectID = mCurrSubject.ID;
-                        if (inQuestion.QuestionType == eQuestionType.Message)
+                        if (inQuestion.QuestionType == eQuestionType.eqtNoQuestion)
                         {
                             ans.Visited = true;
                         }
@@ -894,7 +894,7 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     DoEmulatorMessage("Subject was set to status 'Pending Review' because it is flagged with: " + QCUtils.GetQCFlagsPrettyString(mCurrSubject));
                 }
-                mCurrSubject.Status = eSubjectStatus.QCReview;
+                mCurrSubject.Status = eSubjectStatus.PendingReview;
             }
 
             if (inCompleted)
@@ -912,7 +912,7 @@ namespace SurveyToGo.ExecuteEngines
 
             if (inUploadStopped)
             {
-                mCurrSubject.Status = eSubjectStatus.UploadCutOff;
+                mCurrSubject.Status = eSubjectStatus.Partial;
                 mCurrSubject.IsUploadAfterStopped = true;
             }
             mCurrSubject.IsDirty = true;
@@ -1105,10 +1105,10 @@ namespace SurveyToGo.ExecuteEngines
                 string txt = "[No Answer]";
                 switch (q.LogicQuestion.QuestionType)
                 {
-                    case eQuestionType.DateTime:
+                    case eQuestionType.eqtDateTime:
                         txt = q.CurrSubjectAnswer.DateTimeAnswer.ToString();
                         break;
-                    case eQuestionType.SingleSelect:
+                    case eQuestionType.eqtAmerican:
                         // A null single-select answer keeps "[No Answer]".
                         if (q.CurrSubjectAnswer.IsNullAnswer)
                         {
@@ -1129,12 +1129,12 @@ namespace SurveyToGo.ExecuteEngines
                             exc.ToString();
                         }
                         break;
-                    case eQuestionType.Integer:
-                    case eQuestionType.Float:
-                    case eQuestionType.MultiSelect:
-                    case eQuestionType.LongTextMultiple:
-                    case eQuestionType.ShortTextMultiple:
-                    case eQuestionType.Externalized:
+                    case eQuestionType.eqtNumeric:
+                    case eQuestionType.eqtScale:
+                    case eQuestionType.eqtMultiSelect:
+                    case eQuestionType.eqtFreeText:
+                    case eQuestionType.eqtMultiText:
+                    case eQuestionType.eqtListSource:
                         txt = q.CurrSubjectAnswer.TextAnswer;
                         break;
                 }

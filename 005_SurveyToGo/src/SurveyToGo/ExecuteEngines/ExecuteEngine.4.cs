@@ -101,7 +101,7 @@ namespace SurveyToGo.ExecuteEngines
                         ioJumpInfo = -4;
                         CurrentSubject.FilteredByQuota = true;
                     }
-                    CurrentSubject.FinishBy = eSubjectFinishedBy.Quota;
+                    CurrentSubject.FinishBy = eSubjectFinishedBy.FinishByQuota;
                     CurrentSubject.ExceededQuota = exBucket.BucketID;
 
                     // The FilteredOut question is chosen in this order: the given question, then
@@ -475,8 +475,8 @@ namespace SurveyToGo.ExecuteEngines
             bool result = mSurvey.SetCurrentLanguageByID(inCurrLangID);
             if (result)
             {
-                CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.sSurveyLang, LangInfo);
-                DoEmulatorMessage("Setting Language to " + CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.sSurveyLang));
+                CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.CurrentSurveyLanguage, LangInfo);
+                DoEmulatorMessage("Setting Language to " + CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.CurrentSurveyLanguage));
             }
 
             // Display texts are reset even when the language switch failed.
@@ -938,7 +938,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 int[] tQIndexes = new int[0];
                 //go to ul
-                IDependencies tDep = mUserLogic.GetQuestionDependencies(inQues.mIdx, eQuestionDependencyType.QuestionVisibility);
+                IDependencies tDep = mUserLogic.GetQuestionDependencies(inQues.mIdx, eQuestionDependencyType.eqdtEntrance);
                 if (tDep != null)
                 {
                     tQIndexes = tDep.QuestionIndices;
@@ -1130,7 +1130,7 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     // Navigation is counted only in these statuses, and counting errors never
                     // block navigation.
-                    if (mCurrSubjectStatus == eSurveyStatus.NoneAdvance || mCurrSubjectStatus == eSurveyStatus.Completed || mCurrSubjectStatus == eSurveyStatus.ViewingCompleted)
+                    if (mCurrSubjectStatus == eSurveyStatus.EditTextReturn || mCurrSubjectStatus == eSurveyStatus.EditCompleted || mCurrSubjectStatus == eSurveyStatus.EditObserverInProgress)
                     {
                         if (e.Fwd)
                         {

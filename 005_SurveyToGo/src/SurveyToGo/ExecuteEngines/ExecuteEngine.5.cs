@@ -150,7 +150,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 if (!inRewind)
                 {
-                    if (GetPlatform() == ePlatform.Web || GetPlatform() == ePlatform.Pocket)
+                    if (GetPlatform() == ePlatform.Web || GetPlatform() == ePlatform.PDA)
                     {
                         DoInitByCurrSubject();
                     }
@@ -1066,7 +1066,7 @@ namespace SurveyToGo.ExecuteEngines
                 if ((!inQuestion.IsTrivial || inTrivialOverride) && (inQuestion.CurrSubjectAnswer != null) && inQuestion.CurrSubjectAnswer.HasData)
                 {
                     ShortSubjectAnswer[] inAnswers = inQuestion.LogicQuestion.GetShortSubjectAnswers(true,
-                                                                                                                eTextType.NonTextToSpeech, inQuestion.CurrSubjectAnswer, false, true, true, inQuestion.CurrSubjectAnswer.IterationIdx, this);
+                                                                                                                eTextType.Text, inQuestion.CurrSubjectAnswer, false, true, true, inQuestion.CurrSubjectAnswer.IterationIdx, this);
                     sblog.Append(inQuestion.GetEmuFull(inPrefix));
 
                     if (!inQuestion.HasTopics)
@@ -1081,7 +1081,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     // Answers to PII questions are encrypted as one block. The survey's location
                     // answer is treated the same way when the GDPR setting marks it as PII.
-                    if (inQuestion.LogicQuestion.ContainsPersonallyIdentifiableInformation || (inQuestion.LogicQuestion.QuestionType == eQuestionType.Location && inQuestion.LogicQuestion.SetAsInterviewLocation && this.Survey.GDPRSubjectLocationIsPII))
+                    if (inQuestion.LogicQuestion.ContainsPersonallyIdentifiableInformation || (inQuestion.LogicQuestion.QuestionType == eQuestionType.eqtGPSQuestion && inQuestion.LogicQuestion.SetAsInterviewLocation && this.Survey.GDPRSubjectLocationIsPII))
                     {
                         sblog.Append("\t").Append(EncryptPII(sbQues.ToString()));
                     }
@@ -1097,13 +1097,13 @@ namespace SurveyToGo.ExecuteEngines
                         if (inQuestion.IsChapterIntro)
                         {
                             sblog.Append(inPrefix);
-                            sblog.AppendFormat("Chapter Intro CID[{0}]: {1}", inQuestion.LogicChapter.ID, GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.QuestionText, inQuestion.LogicQuestion.mText));
+                            sblog.AppendFormat("Chapter Intro CID[{0}]: {1}", inQuestion.LogicChapter.ID, GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Question, inQuestion.LogicQuestion.mText));
                             sblog.Append("\r\n");
                         }
                         else
                         {
                             sblog.Append(inQuestion.GetEmuFull(inPrefix));
-                            if (inQuestion.QuestionType == eQuestionType.EmptyQues)
+                            if (inQuestion.QuestionType == eQuestionType.eqtNoQuestion)
                             {
                                 sblog.Append(inPrefix + "Empty Question\r\n");
                             }
@@ -1135,7 +1135,7 @@ namespace SurveyToGo.ExecuteEngines
                     internalString.AppendFormat("T[{0}] TID[{1}]: {2}",
                                       shortAns.TopicIdx,
                                       shortAns.TopicID,
-                                      GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.TopicText, shortAns.TopicText));
+                                      GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Topic, shortAns.TopicText));
                     internalString.Append("\r\n");
                     internalString.Append(inPrefix + "Answer(s):\r\n");
                 }
@@ -1144,7 +1144,7 @@ namespace SurveyToGo.ExecuteEngines
                 internalString.AppendFormat("\tA[{0}] AID[{1}]: {2}",
                                             shortAns.AnswerIdx,
                                             shortAns.AnswerID,
-                                            GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.AnswerText, shortAns.AnswerText));
+                                            GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Answers, shortAns.AnswerText));
                 internalString.Append("\r\n");
             }
             else
@@ -1159,7 +1159,7 @@ namespace SurveyToGo.ExecuteEngines
                     internalString.AppendFormat("\tA[{0}] AID[{1}]: {2}",
                                                  shortAns.AnswerIdx,
                                                  shortAns.AnswerID,
-                                                 GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.AnswerText, shortAns.AnswerText));
+                                                 GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Answers, shortAns.AnswerText));
                     internalString.Append("\r\n");
                 }
             }
@@ -1171,8 +1171,8 @@ namespace SurveyToGo.ExecuteEngines
             // Texts longer than 63 characters are cut to 61 characters plus "...", so the result
             // is 64 characters long. Answer texts for location, audio and picture questions are
             // never cut.
-            if (inText.Length > 63 && !(inType == eSurveyTextItemType.AnswerText && (inQues.LogicQuestion.QuestionType == eQuestionType.Location 
-                || inQues.LogicQuestion.QuestionType == eQuestionType.Audio || inQues.LogicQuestion.QuestionType == eQuestionType.Picture)))
+            if (inText.Length > 63 && !(inType == eSurveyTextItemType.Answers && (inQues.LogicQuestion.QuestionType == eQuestionType.eqtGPSQuestion 
+                || inQues.LogicQuestion.QuestionType == eQuestionType.eqtMultimedia || inQues.LogicQuestion.QuestionType == eQuestionType.eqtMultimedia)))
             {
                 retVal = String.Format("{0}...", inText.Substring(0, 61));
             }

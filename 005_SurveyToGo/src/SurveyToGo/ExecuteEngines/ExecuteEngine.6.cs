@@ -71,10 +71,10 @@ namespace SurveyToGo.ExecuteEngines {
                             // EnterQuestion would skip the restore.
                             int currentIterationChapterIterationID = this.CurrentIterationChapterIterationID;
                             this.SetCurrentIteration(ChapterIterationValueBase.GetLastIterationIDFromIterationValue(question2.PreSetIterationValue));
-                            question2.RulesVisible = question2.EnteredIterations.Contains(question2.PreSetIterationValue) && (this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.EnterQuestionNO);
+                            question2.RulesVisible = question2.EnteredIterations.Contains(question2.PreSetIterationValue) && (this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.eeqrSkip);
                             this.SetCurrentIteration(currentIterationChapterIterationID);
                         } else {
-                            question2.RulesVisible = this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.EnterQuestionNO;
+                            question2.RulesVisible = this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.eeqrSkip;
                         }
                         // The ignore flag forces visibility but still logs that the rule said no.
                         if (!question2.RulesVisible && this.IgnoreEntranceRules) {
@@ -534,8 +534,8 @@ namespace SurveyToGo.ExecuteEngines {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIter, false);
                 if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) {
                     switch (questionByIdx.QuestionType) {
-                        case eQuestionType.eQuestionTypeGridMultipleChoice:
-                        case eQuestionType.eQuestionTypeGridRadioGrid: {
+                        case eQuestionType.eqtMultiTopics:
+                        case eQuestionType.eqtMultiTopicsSelect: {
                             Topic topic;
                             if ((inTopicIndex.HasValue && (inTopicIndex.Value < questionByIdx.Topics.Count)) && ((questionByIdx.Topics.FindByIndex(inTopicIndex.Value, out topic) != -1) && (topic != null))) {
                                 MultiTopicOtherSpecifyData answersTopicChoices = answer.GetOtherSpecAnswersTopicChoices(questionByIdx.LogicQuestion);
@@ -557,7 +557,7 @@ namespace SurveyToGo.ExecuteEngines {
                             }
                             break;
                         }
-                        case eQuestionType.eQuestionTypeSubjectMultipleChoice:
+                        case eQuestionType.eqtListSource:
                             if (string.IsNullOrEmpty(inAnswerIdentifier)) {
                                 str = answer.GetOtherSpecAnswersValueDisplay(questionByIdx.LogicQuestion).DefaultValue;
                             } else {
@@ -607,7 +607,7 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuestionIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIter, false);
-                if ((answer != null) && (questionByIdx.QuestionType != eQuestionType.eQuestionTypeSubjectMultipleChoice)) {
+                if ((answer != null) && (questionByIdx.QuestionType != eQuestionType.eqtListSource)) {
                     MultiOtherSpecifyDataChoices choices = new MultiOtherSpecifyDataChoices(questionByIdx.LogicQuestion);
                     foreach (KeyValuePair<string, string> pair in inSpecsByIdentifiers) {
                         int num;
@@ -634,7 +634,7 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuestionIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIter, true);
-                if ((answer != null) && (questionByIdx.QuestionType != eQuestionType.eQuestionTypeSubjectMultipleChoice)) {
+                if ((answer != null) && (questionByIdx.QuestionType != eQuestionType.eqtListSource)) {
                     try {
                         if (questionByIdx.LogicQuestion.IsTopicsQuestion) {
                             Topic topic;
@@ -696,7 +696,7 @@ namespace SurveyToGo.ExecuteEngines {
                 bool flag = false;
                 bool flag2 = questionByIdx.LogicQuestion.IsOtherSpecifyNumeric(null);
                 switch (questionByIdx.QuestionType) {
-                    case eQuestionType.eQuestionTypeMultipleChoice: {
+                    case eQuestionType.eqtAmerican: {
                         // Throws on non-numeric data. Indices are translated to answer IDs before
                         // storing.
                         int inAnswerIndex = int.Parse(inData);
@@ -704,7 +704,7 @@ namespace SurveyToGo.ExecuteEngines {
                         flag = true;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeDropDown:
+                    case eQuestionType.eqtMultiSelect:
                         flag = true;
                         {
                             int outChoicesCount = 0;
@@ -713,15 +713,15 @@ namespace SurveyToGo.ExecuteEngines {
                             answer.ChoicesIDs = numArray;
                             break;
                         }
-                    case eQuestionType.eQuestionTypeGridCheckBoxes:
-                    case eQuestionType.eQuestionTypeGridMultipleChoice: {
+                    case eQuestionType.eqtMassiveMultiSelect:
+                    case eQuestionType.eqtMultiTopics: {
                         int num4 = 0;
                         int[] numArray2 = SubjectAnswer.SplitChoices(inData, out num4);
                         numArray2 = questionByIdx.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(numArray2);
                         answer.ChoicesIDs = numArray2;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeGridRadioGrid: {
+                    case eQuestionType.eqtMultiTopicsSelect: {
                         int outAnswersCount = 0;
                         int outRowsCount = 0;
                         int[][] choicesMulti = SubjectAnswer.SplitChoicesMulti(inData, out outAnswersCount, out outRowsCount);
@@ -729,34 +729,34 @@ namespace SurveyToGo.ExecuteEngines {
                         answer.ChoicesMultiIDs = choicesMulti;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeGridHorNumeric:
-                    case eQuestionType.eQuestionTypeGridVerNumeric:
-                    case eQuestionType.eQuestionTypeGridTopicNumeric: {
+                    case eQuestionType.eqtMatrix:
+                    case eQuestionType.eqtCounters:
+                    case eQuestionType.eqtStopper: {
                         int num7 = 0;
                         int[] numArray3 = SubjectAnswer.SplitChoices(inData, out num7);
                         answer.ChoicesIDs = numArray3;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeTextEntry: {
+                    case eQuestionType.eqtMultiText: {
                         int num8 = 0;
                         string[] textChoices = SubjectAnswer.SplitStrChoices(inData, out num8);
                         answer.StringChoices = textChoices;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeGridNumeric:
-                    case eQuestionType.eQuestionTypeGridBarchart: {
+                    case eQuestionType.eqtMultiNumeric:
+                    case eQuestionType.eqtScale: {
                         int num9 = 0;
                         decimal[] numericChoices = SubjectAnswer.SplitDecChoices(inData, out num9);
                         answer.ChoicesDec = numericChoices;
                         break;
                     }
-                    case eQuestionType.eQuestionTypeSubjectMultipleChoice:
+                    case eQuestionType.eqtListSource:
                         answer.ValueDisplay = new ValueDisplays(inData);
                         // The additional text is stored only if the first answer is other-specify.
                         flag = (questionByIdx.LogicQuestion.Answers.Count > 0) && questionByIdx.LogicQuestion.Answers[0].IsOtherSpecify;
                         break;
-                    case eQuestionType.eQuestionTypePositionTopicsOnPicture:
-                    case eQuestionType.eQuestionTypePositionTopicsOnMap:
+                    case eQuestionType.eqtPositionTopicsOnImage:
+                    case eQuestionType.eqtMultiPositionTopicsOnImage:
                         this.DoEmulatorMessage(questionByIdx, inIteration, "SetSubjectAnswerData not supported for PositionTopicsOnImage question.");
                         break;
                     default:
@@ -783,7 +783,7 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
-                if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride) && (questionByIdx.QuestionType == eQuestionType.eQuestionTypeSubjectMultipleChoice)) {
+                if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride) && (questionByIdx.QuestionType == eQuestionType.eqtListSource)) {
                     // Checks for a match in order: the display value, then the other-specify key,
                     // then a numeric coding mapped to an answer ID.
                     flag = answer.ValueDisplay.ExistValueDisplay(inValue);
@@ -818,16 +818,16 @@ namespace SurveyToGo.ExecuteEngines {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
                 if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) {
                     switch (questionByIdx.QuestionType) {
-                        case eQuestionType.eQuestionTypeMultipleChoice:
+                        case eQuestionType.eqtAmerican:
                             inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
                             if (!answer.IsEmpty()) {
                                 flag = answer.IDAnswer == inChoice;
                             }
                             break;
 
-                        case eQuestionType.eQuestionTypeDropDown:
-                        case eQuestionType.eQuestionTypeGridCheckBoxes:
-                        case eQuestionType.eQuestionTypeGridMultipleChoice:
+                        case eQuestionType.eqtMultiSelect:
+                        case eQuestionType.eqtMassiveMultiSelect:
+                        case eQuestionType.eqtMultiTopics:
                             inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
                             flag = answer.ExistChoiceID(inChoice);
                             break;
@@ -842,7 +842,7 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
-                if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eQuestionTypeGridRadioGrid)) {
+                if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eqtMultiTopicsSelect)) {
                     inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
                     flag = answer.ExistChoiceMultiIDForTopicIndex(inTopicIdx, inChoice);
                 }
@@ -855,7 +855,7 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
-                if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eQuestionTypeGridRadioGrid)) {
+                if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eqtMultiTopicsSelect)) {
                     inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
                     flag = answer.ExistChoiceMultiID(inChoice);
                 }
@@ -870,9 +870,9 @@ namespace SurveyToGo.ExecuteEngines {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
                 if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) {
                     switch (questionByIdx.QuestionType) {
-                        case eQuestionType.eQuestionTypeRanking:
-                        case eQuestionType.eQuestionTypeGridHorNumeric:
-                        case eQuestionType.eQuestionTypeGridVerNumeric:
+                        case eQuestionType.eqtRating:
+                        case eQuestionType.eqtMatrix:
+                        case eQuestionType.eqtCounters:
                             flag = answer.ExistChoiceNum(inChoice);
                             break;
                     }

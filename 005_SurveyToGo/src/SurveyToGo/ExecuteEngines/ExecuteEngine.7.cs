@@ -39,12 +39,12 @@ namespace SurveyToGo.ExecuteEngines
 				{
 					switch (question.QuestionType)
 					{
-						case eQuestionType.Float:
+						case eQuestionType.eqtNumeric:
 							// Emptiness is checked before DecAnswer is compared, so an empty float
 							// answer never matches.
 							choice = !answer.IsEmpty() && answer.DecAnswer == inChoice;
 							break;
-						case eQuestionType.Count:
+						case eQuestionType.eqtMultiNumeric:
 							// Count questions search the stored decimal choices. Other types leave
 							// the result false.
 							choice = answer.ExistChoiceDec(inChoice);
@@ -71,12 +71,12 @@ namespace SurveyToGo.ExecuteEngines
 				{
 					switch (question.QuestionType)
 					{
-						case eQuestionType.Text:
+						case eQuestionType.eqtFreeText:
 							// Text compares the whole answer with ordinal string equality. Memo
 							// searches its individual choices instead.
 							choice = (answer.TextAnswer == inChoice);
 							break;
-						case eQuestionType.Memo:
+						case eQuestionType.eqtMultiText:
 							choice = answer.ExistChoiceString(inChoice);
 							break;
 					}
@@ -305,15 +305,15 @@ namespace SurveyToGo.ExecuteEngines
 			{
 				switch (question.LogicQuestion.QuestionType)
 				{
-					case eQuestionType.Single:
+					case eQuestionType.eqtAmerican:
 						answerType = typeof(int);
 						break;
-					case eQuestionType.Float:
+					case eQuestionType.eqtNumeric:
 						// A float question reports decimal only when mAllowFloat is set. Otherwise
 						// it reports int.
 						answerType = question.LogicQuestion.mAllowFloat ? typeof(decimal) : typeof(int);
 						break;
-					case eQuestionType.Number:
+					case eQuestionType.eqtMultiNumeric:
 						answerType = typeof(int);
 						break;
 					default:
@@ -335,7 +335,7 @@ namespace SurveyToGo.ExecuteEngines
 			ExecuteQuestion question = this.GetQuestionByIdx(inQuesIdx, true);
 			if(question != null)
 			{
-                if (question.QuestionType == eQuestionType.DropList)
+                if (question.QuestionType == eQuestionType.eqtListSource)
                 {
                     eAmericanRenderMode renderMode;
                     SimpleDataList dataList = this.GetDataList(question, out renderMode);
@@ -404,7 +404,7 @@ namespace SurveyToGo.ExecuteEngines
 		public eULQuestionType GetQuestionType(int inQuesIdx)
 		{
 			// Text is returned when the question is not found.
-			eULQuestionType type = eULQuestionType.Text;
+			eULQuestionType type = eULQuestionType.eqtFreeText;
 			ExecuteQuestion question = this.GetQuestionByIdx(inQuesIdx, true);
 			if(question != null)
 			{
@@ -414,8 +414,8 @@ namespace SurveyToGo.ExecuteEngines
 				// being able to tell if this is a logical number questione may cause problems.  So here we will
 				// treat the question as logical.  However, this does complicate things since the logical
 				// question masquerades as a Single Choice.
-				if(type == eULQuestionType.Number && question.LogicQuestion.DimIsLogical)
-					type = eULQuestionType.Logical;
+				if(type == eULQuestionType.eqtNumeric && question.LogicQuestion.DimIsLogical)
+					type = eULQuestionType.eqtAmerican;
 			}
 			return type;
 		}
@@ -427,50 +427,50 @@ namespace SurveyToGo.ExecuteEngines
 		public eQResponseType GetResponseType(int inQuesIdx)
 		{
 			// Any type not listed below also falls back to MC_Text.
-			eQResponseType type = eQResponseType.MC_Text;
+			eQResponseType type = eQResponseType.Single;
 			// A missing question reads as Text here and so maps to MC_Text.
 			switch (this.GetQuestionType(inQuesIdx))
 			{
-				case eULQuestionType.Logical:
-				case eULQuestionType.Number:
-				case eULQuestionType.Float:
-				case eULQuestionType.Text:
-				case eULQuestionType.DateTime:
-				case eULQuestionType.Memo:
-				case eULQuestionType.YN:
-				case eULQuestionType.RepeatingEvent:
-				case eULQuestionType.Location:
-					type = eQResponseType.MC_Text;
+				case eULQuestionType.eqtAmerican:
+				case eULQuestionType.eqtNumeric:
+				case eULQuestionType.eqtScale:
+				case eULQuestionType.eqtFreeText:
+				case eULQuestionType.eqtDateTime:
+				case eULQuestionType.eqtExpression:
+				case eULQuestionType.eqtYesNo:
+				case eULQuestionType.eqtMultimedia:
+				case eULQuestionType.eqtNoQuestion:
+					type = eQResponseType.Single;
 					break;
-				case eULQuestionType.Canal:
-				case eULQuestionType.Wave:
-				case eULQuestionType.Char:
-					type = eQResponseType.V_Text;
+				case eULQuestionType.eqtMatrix:
+				case eULQuestionType.eqtCounters:
+				case eULQuestionType.eqtStopper:
+					type = eQResponseType.MultiNums;
 					break;
-				case eULQuestionType.MultiPoint:
-				case eULQuestionType.Trail:
-				case eULQuestionType.Radio:
-				case eULQuestionType.Barcode:
-					type = eQResponseType.MC_Num_and_Text;
+				case eULQuestionType.eqtMultiSelect:
+				case eULQuestionType.eqtRating:
+				case eULQuestionType.eqtMassiveMultiSelect:
+				case eULQuestionType.eqtMultiTopics:
+					type = eQResponseType.MultiIDs;
 					break;
-				case eULQuestionType.QuestionText:
-					type = eQResponseType.N;
+				case eULQuestionType.eqtMultiNumeric:
+					type = eQResponseType.MultiDecimals;
 					break;
-				case eULQuestionType.CountMulti:
-				case eULQuestionType.DropList:
-					type = eQResponseType.MC_Single;
+				case eULQuestionType.eqtMultiText:
+				case eULQuestionType.eqtListSource:
+					type = eQResponseType.MultiTexts;
 					break;
-				case eULQuestionType.Instructions:
-					type = eQResponseType.I_Image;
+				case eULQuestionType.eqtMultiTopicsSelect:
+					type = eQResponseType.MultiMultiIDs;
 					break;
-				case eULQuestionType.Picture:
-					type = eQResponseType.I_Text;
+				case eULQuestionType.eqtGPSQuestion:
+					type = eQResponseType.Location;
 					break;
-				case eULQuestionType.Signature:
-					type = eQResponseType.P_Text;
+				case eULQuestionType.eqtPositionTopicsOnImage:
+					type = eQResponseType.PositionTopicsOnImage;
 					break;
-				case eULQuestionType.Audio:
-					type = eQResponseType.A_Text;
+				case eULQuestionType.eqtMultiPositionTopicsOnImage:
+					type = eQResponseType.MultiPositionTopicsOnImage;
 					break;
 			}
 			return type;
@@ -491,7 +491,7 @@ namespace SurveyToGo.ExecuteEngines
 				SubjectAnswer answer = question.GetSubjectAnswer(inIteration, false);
 				if(this.ValidateSubjectAnswer(answer, question.TakeNullIntoAccountOverride))
 				{
-					if(question.QuestionType == eQuestionType.GridMulti)
+					if(question.QuestionType == eQuestionType.eqtMultiTopicsSelect)
 					{
 						// Stored IDs are laid out per topic with null for missing topics before
 						// translation to indices.
@@ -528,7 +528,7 @@ namespace SurveyToGo.ExecuteEngines
 				// Verify the question is answered first.
 				SubjectAnswer answer = question.GetSubjectAnswer(inIteration, true);
 				// First translate the passed in choice indeices.
-				if(question.QuestionType == eQuestionType.GridMulti)
+				if(question.QuestionType == eQuestionType.eqtMultiTopicsSelect)
 				{
 					// Script indices are translated to stored answer IDs, and empty or duplicate
 					// IDs are then removed. The result can therefore be shorter than inChoices,
@@ -586,7 +586,7 @@ namespace SurveyToGo.ExecuteEngines
 				// Verify the question is answered first.
 				SubjectAnswer answer = question.GetSubjectAnswer(inIteration, true);
 				// First translate the passed in choice indeices.
-				if(question.QuestionType == eQuestionType.GridMulti)
+				if(question.QuestionType == eQuestionType.eqtMultiTopicsSelect)
 				{
 					// After translation, empty or duplicate IDs are removed, so translateChoices
 					// may be shorter than inChoices. The length check further down relies on this.
@@ -634,7 +634,7 @@ namespace SurveyToGo.ExecuteEngines
 				{
 					switch (question.QuestionType)
 					{
-						case eQuestionType.Single:
+						case eQuestionType.eqtAmerican:
 							// An answered but empty single choice gives an empty array rather than
 							// null or -1.
 							if(!answer.IsEmpty())
@@ -642,11 +642,11 @@ namespace SurveyToGo.ExecuteEngines
 							else
 								result = new int[0];
 							break;
-						case eQuestionType.MultiSelect:
-						case eQuestionType.Grid:
+						case eQuestionType.eqtMultiSelect:
+						case eQuestionType.eqtRating:
 							result = question.LogicQuestion.TranslateAnswerIDsToAnswerIndices(answer.GetChoicesIDs().UnSortedData);
 							break;
-						case eQuestionType.GridMaster:
+						case eQuestionType.eqtMultiTopics:
 							result = question.LogicQuestion.TranslateAnswerIDsToAnswerIndices(
 								answer.GetChoicesIDs().GetSortedData(question.Topics, -1));
 							break;
@@ -686,7 +686,7 @@ namespace SurveyToGo.ExecuteEngines
 				// Only GridMaster is accepted here, and it always allows other-specify text. Any
 				// other type throws after the answer has already been fetched with create set to
 				// true.
-				if(question.QuestionType == eQuestionType.GridMaster)
+				if(question.QuestionType == eQuestionType.eqtMultiTopics)
 					otherSpecify = true;
 				else
 					throw new Exception("SetSubjectAnswerChoicesIDs does not work for " + question.QuestionType.ToString());
@@ -756,25 +756,25 @@ namespace SurveyToGo.ExecuteEngines
 				bool otherSpecify = false, singleChoice = false, hasCode = false;
 				switch (question.QuestionType)
 				{
-					case eQuestionType.Single:
+					case eQuestionType.eqtAmerican:
 						// Single choice accepts other-specify text and stores into IDAnswer rather
 						// than ChoicesIDs.
 						otherSpecify = singleChoice = true;
 						translateChoices = Utils.RemoveEmptyAndOrDuplicateChoicesIDs(question.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(inChoices));
 						break;
-					case eQuestionType.MultiSelect:
+					case eQuestionType.eqtMultiSelect:
 						otherSpecify = true;
 						translateChoices = Utils.RemoveEmptyAndOrDuplicateChoicesIDs(question.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(inChoices));
 						break;
-					case eQuestionType.Grid:
-					case eQuestionType.GridMaster:
+					case eQuestionType.eqtRating:
+					case eQuestionType.eqtMultiTopics:
 						// Grid types translate without removing empties or duplicates, so each
 						// entry keeps its topic position.
 						translateChoices = question.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(inChoices);
 						break;
-					case eQuestionType.Float:
-					case eQuestionType.Text:
-					case eQuestionType.Scale:
+					case eQuestionType.eqtNumeric:
+					case eQuestionType.eqtFreeText:
+					case eQuestionType.eqtScale:
 						// Float, Text and Scale take the single-choice path with hasCode set, and
 						// inChoices is used without translation. As written, translateChoices is
 						// still inChoices here, so an array like {3} stores 3 as IDAnswer.
@@ -841,17 +841,17 @@ namespace SurveyToGo.ExecuteEngines
 				{
 					switch (question.QuestionType)
 					{
-						case eQuestionType.Rank:
+						case eQuestionType.eqtStopper:
 							// Rank topics without a value are filled with RangeMax + 1, so a range
 							// ending at 5 reports 6 for unranked topics.
 							result = answer.GetChoicesNums().GetSortedData(question.Topics, (int)question.RangeMax + 1);
 							break;
-						case eQuestionType.Float:
-						case eQuestionType.Number:
+						case eQuestionType.eqtNumeric:
+						case eQuestionType.eqtMultiNumeric:
 							result = answer.GetChoicesNums().UnSortedData;
 							break;
-						case eQuestionType.CountMulti:
-						case eQuestionType.Char:
+						case eQuestionType.eqtCounters:
+						case eQuestionType.eqtMatrix:
 							// CountMulti and Char topics without a value are filled with -1.
 							result = answer.GetChoicesNums().GetSortedData(question.Topics, -1); 
 							break;
@@ -895,10 +895,10 @@ namespace SurveyToGo.ExecuteEngines
 				bool foundQuestionType = false;
 				switch (question.QuestionType)
 				{
-					case eQuestionType.Number:
-					case eQuestionType.Rank:
-					case eQuestionType.CountMulti:
-					case eQuestionType.Char:
+					case eQuestionType.eqtMultiNumeric:
+					case eQuestionType.eqtStopper:
+					case eQuestionType.eqtCounters:
+					case eQuestionType.eqtMatrix:
 						if(question.LogicQuestion.IsTopicsQuestion)
 							answer.TopicsOrder = question.LogicQuestion.GetTopicsOrderString();
 
@@ -938,11 +938,11 @@ namespace SurveyToGo.ExecuteEngines
 					{
 						// (2.1.15) Text can only have one answer so just return as an array of size 1, see previous version for the code
 						//		that returns an array length 0 if empty which may cause a problem for the scripter.
-						case eQuestionType.Text:
+						case eQuestionType.eqtFreeText:
 							// Text is returned unsorted, as stored, and not laid out by topic.
 							result = answer.GetChoicesString().UnSortedData;
 							break;
-						case eQuestionType.Memo:
+						case eQuestionType.eqtMultiText:
 							// Memo answers are laid out in topic order with null for missing
 							// topics.
 							result = answer.GetChoicesString().GetSortedData(question.Topics, null);
@@ -987,8 +987,8 @@ namespace SurveyToGo.ExecuteEngines
 				bool foundQuestionType = false;
 				switch (question.QuestionType)
 				{
-					case eQuestionType.Text:
-					case eQuestionType.Memo:
+					case eQuestionType.eqtFreeText:
+					case eQuestionType.eqtMultiText:
 						if(question.LogicQuestion.IsTopicsQuestion)
 							answer.TopicsOrder = question.LogicQuestion.GetTopicsOrderString();
 		

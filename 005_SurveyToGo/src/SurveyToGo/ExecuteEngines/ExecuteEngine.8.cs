@@ -29,13 +29,13 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     switch (mQuest.QuestionType)
                     {
-                        case eQuestionType.AllChoices:
+                        case eQuestionType.eqtMultiNumeric:
                             // Unchosen topics are filled with -99999 so that the array keeps one
                             // slot per topic, in topic order.
                             mIndexes = mAnswer.GetChoicesDec().GetSortedData(mQuest.Topics, -99999m);
                             break;
-						case eQuestionType.NumberOfCategories:
-						case eQuestionType.SortChoices:
+						case eQuestionType.eqtNumeric:
+						case eQuestionType.eqtMatrix:
                             // These types keep the values in the order they were stored, not in
                             // topic order.
                             mIndexes = mAnswer.GetChoicesDec().UnSortedData;
@@ -79,7 +79,7 @@ namespace SurveyToGo.ExecuteEngines
                 bool mDone = false;
                 switch (mAQuest.QuestionType)
                 {
-                    case eQuestionType.NumberOfCategories:
+                    case eQuestionType.eqtNumeric:
                         {
                             // A number-of-categories answer holds one decimal, so it is set only
                             // when exactly one value is passed. Any other length leaves mDone
@@ -94,8 +94,8 @@ namespace SurveyToGo.ExecuteEngines
                             }
                         }
                         break;
-                    case eQuestionType.AllChoices:
-                    case eQuestionType.SortChoices:
+                    case eQuestionType.eqtMultiNumeric:
+                    case eQuestionType.eqtMatrix:
                         {
                             // The current topic order is stored with the choices, so the per-topic
                             // values can be read back against the same order later.
@@ -130,7 +130,7 @@ namespace SurveyToGo.ExecuteEngines
                 {
 						switch (mQuest.QuestionType)
                     {
-							case eQuestionType.ListSource:
+							case eQuestionType.eqtListSource:
 							{
 								// Each pair holds (value, display) and two flags. The setter below
 								// writes the flags as (true,true) for a keyed other-specify entry,
@@ -165,7 +165,7 @@ namespace SurveyToGo.ExecuteEngines
 				bool mDone = false;
 				switch (mQuest.QuestionType)
                     {
-					case eQuestionType.ListSource:
+					case eQuestionType.eqtListSource:
 						mDone = true;
 						break;
 				}
@@ -273,7 +273,7 @@ namespace SurveyToGo.ExecuteEngines
 				bool mDone = false;
 				switch (mQuest.QuestionType)
                     {
-					case eQuestionType.ListSource:
+					case eQuestionType.eqtListSource:
 						mDone = true;
 						break;
 				}
@@ -303,7 +303,7 @@ namespace SurveyToGo.ExecuteEngines
 				bool mDone = false;
 				switch (mQuest.QuestionType)
                     {
-					case eQuestionType.ListSource:
+					case eQuestionType.eqtListSource:
 						mDone = true;
 						break;
 				}
@@ -342,7 +342,7 @@ namespace SurveyToGo.ExecuteEngines
 				bool mDone = false;
 				switch (mQuest.QuestionType)
                     {
-					case eQuestionType.ListSource:
+					case eQuestionType.eqtListSource:
 						mDone = true;
 						break;
 					}
@@ -401,7 +401,7 @@ namespace SurveyToGo.ExecuteEngines
 					bool mSomeChicesLeft = false;
 					switch (mQuest.QuestionType)
 					{
-						case eQuestionType.BestFirst:
+						case eQuestionType.eqtMultiTopics:
 						{
 							int[]	mIDs		= mAnswer.GetChoicesIDs().GetSortedData(mQuest.Topics, -1);
 							// The topic index is a position in the array sorted by topic. An index
@@ -416,7 +416,7 @@ namespace SurveyToGo.ExecuteEngines
 								}
 							break;
 						}
-						case eQuestionType.GridMultiChoice:
+						case eQuestionType.eqtMultiTopicsSelect:
 						{
 							int[][]	mIDs		= mAnswer.GetChoicesMultiIDs().GetSortedData(mQuest.Topics, null);
 							if (inTopicIndex < mIDs.Length) mIDs[inTopicIndex] = null;
@@ -685,7 +685,7 @@ namespace SurveyToGo.ExecuteEngines
 			if (mQuest != null) {
 				// A radio-button question has only yes (index 0) and no (index 1) codes. Any other
 				// index returns null.
-				if (mQuest.QuestionType == eQuestionType.RadioButton) {
+				if (mQuest.QuestionType == eQuestionType.eqtYesNo) {
 					if (inAnsIdx == 0) {
 						mOut = mQuest.LogicQuestion.YesCoding;
 					} else if (inAnsIdx == 1) {

@@ -101,7 +101,7 @@ namespace SurveyToGo.ExecuteEngines
         }
         public virtual ePlatform GetPlatform()
         {
-            return ePlatform.pt_NotAssigned;
+            return ePlatform.None;
         }
         #endregion
 
@@ -221,54 +221,54 @@ namespace SurveyToGo.ExecuteEngines
 
             switch (inType)
             {
-                case eInfoType.eIT_SurveyName:
+                case eInfoType.SurveyName:
                     ret = DVar.Create(mSurvey.mName);
                     break;
-                case eInfoType.eIT_SurveyorName:
+                case eInfoType.SurveyorName:
                     ret = DVar.Create(mSurveyor.mName);
                     break;
-                case eInfoType.eIT_SurveyVersion:
+                case eInfoType.SurveyVersion:
                     ret = DVar.Create(mSurvey.Version);
                     break;
-                case eInfoType.eIT_SubjectID:
+                case eInfoType.SID:
                     ret = DVar.Create(mCurrSubject.SID);
                     break;
-                case eInfoType.eIT_SurveyDeviceIndex:
+                case eInfoType.SurveyIndex:
                     ret = DVar.Create(mCurrSubject.SurveyDeviceIndex);
                     break;
-                case eInfoType.eIT_ActiveDeviceIndex:
+                case eInfoType.DeviceIndex:
                     ret = DVar.Create(mCurrSubject.DeviceIndex);
                     break;
-                case eInfoType.eIT_SurveyDisplayDeviceIndex:
+                case eInfoType.DisplaySurveyIndex:
                     ret = DVar.Create(mCurrSubject.GetSurveyDisplayDeviceIndex());
                     break;
-                case eInfoType.eIT_ActiveDisplayDeviceIndex:
+                case eInfoType.DisplayDeviceIndex:
                     ret = DVar.Create(mCurrSubject.GetDisplayDeviceIndex());
                     break;
-                case eInfoType.eIT_SurveyID:
+                case eInfoType.SurveyID:
                     ret = DVar.Create(mSurvey.ID.ToString());
                     break;
-                case eInfoType.eIT_SurveyDescription:
+                case eInfoType.SurveyDescription:
                     ret = DVar.Create(mSurvey.mDescription);
                     break;
-                case eInfoType.eIT_SurveyKey:
+                case eInfoType.SurveyClientData:
                     ret = DVar.Create(mSurvey.ClientData);
                     break;
-                case eInfoType.eIT_SurveyorIDNumber:
+                case eInfoType.SurveyorExtRefID:
                     ret = (DVar)GetSurveyorExtRefID();
                     break;
-                case eInfoType.eIT_AppVersion:
+                case eInfoType.AppVersion:
                     ret = DVar.Create(AppVersion);
                     break;
 
-                case eInfoType.eIT_SurveyorFirstName:
+                case eInfoType.SurveyorFirstName:
                     ret = DVar.Create(GetSurveyorFirstName());
                     break;
 
-                case eInfoType.eIT_SurveyorLastName:
+                case eInfoType.SurveyorLastName:
                     ret = DVar.Create(GetSurveyorLastName());
                     break;
-                case eInfoType.eIT_SurveyMode:
+                case eInfoType.SurveyMode:
                     ret = DVar.Create(mSurvey.SurveyMode);
                     break;
 
@@ -348,34 +348,34 @@ namespace SurveyToGo.ExecuteEngines
 
             switch (inDateType)
             {
-                case eDateType.eDT_SubjectEnd:
+                case eDateType.End:
                     {
                         dt = CurrentSubject.VisitEnd;
                     }
                     break;
 
-                case eDateType.eDT_SubjectStart:
+                case eDateType.Start:
                     {
                         dt = CurrentSubject.VisitStart;
                     }
                     break;
 
-                case eDateType.eDT_SubjectDate:
+                case eDateType.Visit:
                     {
                         dt = CurrentSubject.VisitStart.Date;
                     }
                     break;
-                case eDateType.eDT_SubjectUpdated:
+                case eDateType.Timestamp:
                     {
                         dt = CurrentSubject.mTimeStamp;
                     }
                     break;
-                case eDateType.eDT_SubjectSubmitted:
+                case eDateType.Submit:
                     {
                         dt = CurrentSubject.SubmitTime;
                     }
                     break;
-                case eDateType.eDT_SubjectUploaded:
+                case eDateType.Upload:
                     {
                         dt = CurrentSubject.UploadTime;
                     }
@@ -389,7 +389,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             switch (inDateType)
             {
-                case eDateType.eDT_SubjectEnd:
+                case eDateType.End:
                     {
                         if (CurrentSubject.VisitEnd == DateTime.MinValue || inValue == DateTime.MinValue)
                         {
@@ -402,7 +402,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     break;
 
-                case eDateType.eDT_SubjectStart:
+                case eDateType.Start:
                     {
                         if (CurrentSubject.VisitStart == DateTime.MinValue || inValue == DateTime.MinValue)
                         {
@@ -415,25 +415,25 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     break;
 
-                case eDateType.eDT_SubjectDate:
+                case eDateType.Visit:
                     {
                         CurrentSubject.VisitStart = inValue.Date + (CurrentSubject.VisitStart - CurrentSubject.VisitStart.Date);
                         CurrentSubject.VisitEnd = inValue.Date + (CurrentSubject.VisitEnd - CurrentSubject.VisitEnd.Date);
                     }
                     break;
 
-                case eDateType.eDT_TimeOfInterview:
+                case eDateType.VisitStart:
                     {
                         CurrentSubject.VisitStart = inValue.Date + (CurrentSubject.VisitStart - CurrentSubject.VisitStart.Date);
                     }
                     break;
 
-                case eDateType.eDT_SubjectUpdated:
-                case eDateType.eDT_SubjectSubmitted:
-                case eDateType.eDT_SubjectUploaded:
+                case eDateType.Timestamp:
+                case eDateType.Submit:
+                case eDateType.Upload:
                     break;
 
-                case eDateType.eDT_TimeOfRegEnd:
+                case eDateType.VisitEnd:
                     {
                         CurrentSubject.VisitEnd = inValue.Date + (CurrentSubject.VisitEnd - CurrentSubject.VisitEnd.Date);
                     }
@@ -1049,13 +1049,13 @@ namespace SurveyToGo.ExecuteEngines
 
         public bool AttachFileToSubject(string inFilePath, bool inCopy, string inDescription, string inName, bool inLinkToQuestion, string inExtraInfo, out string outError)
         {
-            return AttachFileToSubject(inFilePath, inCopy ? eAttachFileAction.eAFA_Copy : eAttachFileAction.eAFA_Link, inDescription, inName, inLinkToQuestion, -1, null, null, inExtraInfo, false, false, false, out outError);
+            return AttachFileToSubject(inFilePath, inCopy ? eAttachFileAction.Copy : eAttachFileAction.Link, inDescription, inName, inLinkToQuestion, -1, null, null, inExtraInfo, false, false, false, out outError);
         }
 
         public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, ServerClientEnums.eAttachmentType? inType, string inExtraInfo, bool inIsSilentRecording, bool inAddWatermark, bool inIsExternalPII, out string outError)
         {
             string outFilePath;
-            return AttachFileToSubject(inFilePath, inAction, inDesc, inName, inLinkToQuestion, inQuestionID, inIterationValue, inType, inExtraInfo, (inIsSilentRecording ? eResultAttachmentFlags.eRAF_RecordedInSilentMode : eResultAttachmentFlags.eRAF_None) | (inIsExternalPII ? eResultAttachmentFlags.eRAF_ExternalPII : eResultAttachmentFlags.eRAF_None), inAddWatermark, null, out outFilePath, out outError);
+            return AttachFileToSubject(inFilePath, inAction, inDesc, inName, inLinkToQuestion, inQuestionID, inIterationValue, inType, inExtraInfo, (inIsSilentRecording ? eResultAttachmentFlags.IsSilentRecording : eResultAttachmentFlags.None) | (inIsExternalPII ? eResultAttachmentFlags.PII : eResultAttachmentFlags.None), inAddWatermark, null, out outFilePath, out outError);
         }
 
         public bool AttachFileToSubject(string inFilePath, eAttachFileAction inAction, string inDesc, string inName, bool inLinkToQuestion, int inQuestionID, string inIterationValue, ServerClientEnums.eAttachmentType? inType, string inExtraInfo, eResultAttachmentFlags inExtraFlags, bool inAddWatermark, byte[] inData, out string outFilePath, out string outError)
@@ -1083,7 +1083,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 if (inData != null || System.IO.File.Exists(inFilePath))
                 {
-                    bool isSilentMode = SurveyToGo.Logic.Utils.IsFlagSet(inExtraFlags, eResultAttachmentFlags.eRAF_RecordedInSilentMode);
+                    bool isSilentMode = SurveyToGo.Logic.Utils.IsFlagSet(inExtraFlags, eResultAttachmentFlags.IsSilentRecording);
                     //Standard Parameter Handling:
                     string filePath = (inData != null) ? HandleAttachmentPath(inAction, inFilePath, inData) : HandleAttachmentPath(inAction, inFilePath);
 

@@ -65,7 +65,7 @@ namespace SurveyToGo.ExecuteEngines
 
         protected ExecuteEngine mParentEngine = null;
 
-        protected eSurveyStatus mCurrSubjectStatus = eSurveyStatus.NotStarted;
+        protected eSurveyStatus mCurrSubjectStatus = eSurveyStatus.New;
         protected int mNextSubjectID = -1;
         protected bool mFirstTimeAfterReturn = false;
 
@@ -558,7 +558,7 @@ namespace SurveyToGo.ExecuteEngines
             aBucket.CountTarget = 0;
             aBucket.CountExceed = 0;
             aBucket.CountCurr = 0;
-            aBucket.ExceedAction = Bucket.ExceedActionType.endSurvey;
+            aBucket.ExceedAction = Bucket.ExceedActionType.Filter;
             aBucket.Name = inBucketName.Name;
             aBucket.BucketID = inBucketName.BucketID;
             aBucket.SurveyID = inBucketName.SurveyID;
@@ -1289,9 +1289,9 @@ namespace SurveyToGo.ExecuteEngines
                     // the client. RunningDuration always grows. The lock on the subject serialises
                     // concurrent updates.
                     if (mSurvey.ContinueNetDurationCounting ||
-                        ((mCurrSubjectStatus == eSurveyStatus.NotStarted) ||
-                         (mCurrSubjectStatus == eSurveyStatus.InProgress) ||
-                         (mCurrSubjectStatus == eSurveyStatus.Continued)) && !inSubject.WasEditedOnClient)
+                        ((mCurrSubjectStatus == eSurveyStatus.New) ||
+                         (mCurrSubjectStatus == eSurveyStatus.EditNotCompleted) ||
+                         (mCurrSubjectStatus == eSurveyStatus.EditNotCompleted)) && !inSubject.WasEditedOnClient)
                     {
                         inSubject.ClientDuration = inSubject.ClientDuration + inDiff;
                     }

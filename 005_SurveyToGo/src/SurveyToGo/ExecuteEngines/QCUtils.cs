@@ -26,7 +26,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             // A subject counts as flagged if either the legacy single flag or any bit of the new
             // bit mask is set.
-            return inSubject.QualityControlFlag != eQualityControlFlag.NONE || inSubject.QualityControlFlagNew != 0;
+            return inSubject.QualityControlFlag != eQualityControlFlag.NotFlagged || inSubject.QualityControlFlagNew != 0;
         }
 
         /// <summary>Get the names of all flags of a subject</summary>
@@ -47,7 +47,7 @@ namespace SurveyToGo.ExecuteEngines
 
             // The legacy flag name is added only when no new-style bit is set, to avoid listing
             // the same flag twice.
-            if (inSubject.QualityControlFlagNew == 0 && inSubject.QualityControlFlag != eQualityControlFlag.NONE)
+            if (inSubject.QualityControlFlagNew == 0 && inSubject.QualityControlFlag != eQualityControlFlag.NotFlagged)
                 sb.AppendLine(inSubject.QualityControlFlag.ToString());
 
             return sb.ToString();
@@ -77,25 +77,25 @@ namespace SurveyToGo.ExecuteEngines
 
                 // inFlag may combine several bits, and each check runs only if its bit is
                 // requested. The results are ORed so that one notification covers them all.
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_BY_DURATION) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.ByDuration) != 0)
                     flagged |= FlagByDuration(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_NO_GPS) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.ByNoGps) != 0)
                     flagged |= FlagNoGPS(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_ODD_HOURS) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.OddHours) != 0)
                     flagged |= FlagByOddHours(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_TOO_MANY_SESSIONS) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.TooManySessions) != 0)
                     flagged |= FlagByTooManySessions(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_NO_SILENT_RECORDINGS) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.ByNoSilentRecordings) != 0)
                     flagged |= FlagByNoSilentRecordings(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_BY_BACKTRACKING) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.ByBacktracking) != 0)
                     flagged |= FlagByBacktracking(inSurvey);
 
-                if ((((long)inFlag) & (long)eQualityControlFlagNew.QC_BY_GPS_CAPTURE_AT_END) != 0)
+                if ((((long)inFlag) & (long)eQualityControlFlagNew.ByGPSCapturedAtEnd) != 0)
                     flagged |= FlagByGPSCapturedAtEnd(inSurvey);
 
                 // Listeners are notified once, and only if at least one check in this call set a
@@ -153,10 +153,10 @@ namespace SurveyToGo.ExecuteEngines
             {
                 // Only the question-level flags are cleared, together with their comments, so they
                 // can be recomputed from scratch.
-                ClearSubjectFlag(eQualityControlFlagNew.QC_STRAIGHT_LINING, inSurvey);
-                ClearSubjectFlag(eQualityControlFlagNew.QC_OPEN_ENDED, inSurvey);
-                ClearSubjectFlag(eQualityControlFlagNew.QC_BY_ANSWER_CODE, inSurvey);
-                ClearSubjectFlag(eQualityControlFlagNew.QC_BY_PARTIAL_RACING, inSurvey);
+                ClearSubjectFlag(eQualityControlFlagNew.StraightLining, inSurvey);
+                ClearSubjectFlag(eQualityControlFlagNew.ShortOpenEnededAnswer, inSurvey);
+                ClearSubjectFlag(eQualityControlFlagNew.ByAnswerCode, inSurvey);
+                ClearSubjectFlag(eQualityControlFlagNew.FlaggedByPartialRacing, inSurvey);
             }
             catch
             { }
@@ -174,11 +174,11 @@ namespace SurveyToGo.ExecuteEngines
                 // Taking-too-long and partial racing apply to every question type. The remaining
                 // tests depend on the question type below.
                 if (Utils.IsFlagSet(inSurveyFlags, eSurveyQualityControlQuestionFlags.QuestionTakingTooLong))
-                    extraFlags |= eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG;
+                    extraFlags |= eQualityControlFlagNew.ByQuestionTakingTooLong;
 
 
                 if (Utils.IsFlagSet(inSurveyFlags, eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast))
-                    extraFlags |= eQualityControlFlagNew.QC_BY_PARTIAL_RACING;
+                    extraFlags |= eQualityControlFlagNew.FlaggedByPartialRacing;
 
 
                 // Answer-code checks need both the survey setting and the question marking itself
@@ -187,52 +187,50 @@ namespace SurveyToGo.ExecuteEngines
 
                 switch (inQuestion.QuestionType)
                 {
-                    case eQuestionType.TEXT:
+                    case eQuestionType.eqtFreeText:
                         // Signature, paint-on-image and answer-from-list text questions hold no
                         // typed free text, so the short-answer test is not applied to them.
                         if ((inSurveyFlags & QCUtils.eSurveyQualityControlQuestionFlags.ShortOpenEndedAnswer) != 0 && !inQuestion.LogicQuestion.ShowAsSignature && !inQuestion.LogicQuestion.ShowAsPaintOnImage && !inQuestion.LogicQuestion.AnswerFromList)
-                            extraFlags |= eQualityControlFlagNew.QC_OPEN_ENDED;
+                            extraFlags |= eQualityControlFlagNew.ShortOpenEnededAnswer;
 
                         // Text, single-choice-list and multi-choice-list questions need codes
                         // before an answer code can be matched. Numeric, date, time, multimedia
                         // and grid types skip that requirement.
                         if (checkForAnswerCode && inQuestion.LogicQuestion.HasCodes)
-                            extraFlags |= eQualityControlFlagNew.QC_BY_ANSWER_CODE;
+                            extraFlags |= eQualityControlFlagNew.ByAnswerCode;
 
                         break;
 
-                    case eQuestionType.TEXT_GRID:
+                    case eQuestionType.eqtMultiText:
                         // Text grids are checked for short answers only when the survey enables
                         // the grid variant.
                         if ((inSurveyFlags & QCUtils.eSurveyQualityControlQuestionFlags.ShortOpenEndedAnswer) != 0 && inQuestion.LogicQuestion.Survey.ApplyOpenEndedFlagForGrid)
-                            extraFlags |= eQualityControlFlagNew.QC_OPEN_ENDED;
+                            extraFlags |= eQualityControlFlagNew.ShortOpenEnededAnswer;
 
                         break;
 
-                    case eQuestionType.INTEGER:
-                    case eQuestionType.DOUBLE:
-                    case eQuestionType.DATE:
-                    case eQuestionType.TIME:
-                    case eQuestionType.MULTIMEDIA:
+                    case eQuestionType.eqtNumeric:
+                    case eQuestionType.eqtDateTime:
+                    case eQuestionType.eqtMultimedia:
                         if (checkForAnswerCode)
-                            extraFlags |= eQualityControlFlagNew.QC_BY_ANSWER_CODE;
+                            extraFlags |= eQualityControlFlagNew.ByAnswerCode;
 
                         break;
 
-                    case eQuestionType.SINGLE_CHOICE_GRID:
+                    case eQuestionType.eqtMultiTopics:
                         if ((inSurveyFlags & QCUtils.eSurveyQualityControlQuestionFlags.StraightLining) != 0)
-                            extraFlags |= eQualityControlFlagNew.QC_STRAIGHT_LINING;
+                            extraFlags |= eQualityControlFlagNew.StraightLining;
 
 
                         if (checkForAnswerCode)
-                            extraFlags |= eQualityControlFlagNew.QC_BY_ANSWER_CODE;
+                            extraFlags |= eQualityControlFlagNew.ByAnswerCode;
 
                         break;
 
-                    case eQuestionType.SINGLE_CHOICE_LIST:
-                    case eQuestionType.MULTI_CHOICE_LIST:
+                    case eQuestionType.eqtAmerican:
+                    case eQuestionType.eqtMultiSelect:
                         if (checkForAnswerCode && inQuestion.LogicQuestion.HasCodes)
-                            extraFlags |= eQualityControlFlagNew.QC_BY_ANSWER_CODE;
+                            extraFlags |= eQualityControlFlagNew.ByAnswerCode;
 
                         break;
                 }
@@ -299,27 +297,27 @@ namespace SurveyToGo.ExecuteEngines
             /// </summary>
             public QCSurveyFlags(long inSurveyFlags, QCUtils.QCCounters inCounts)
             {
-                mByScript = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_SCRIPT);
-                mByDuration = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_DURATION);
-                mByNoGps = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_NO_GPS);
-                mByFakeGPS = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_FAKE_GPS);
-                mTooManySessions = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_TOO_MANY_SESSIONS);
-                mOddHours = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_ODD_HOURS);
-                mByRuntimeScriptError = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_SCRIPT_RUNTIME_ERROR);
-                mByClockChange = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_CLOCK_CHANGED);
-                mByGPSTimeDifferenceDate = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_GPS_TIME_DIFFERENCE_DATE);
-                mByGPSTimeDifferenceStale = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_GPS_STALE);
-                mByGPSServicesOff = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_GPS_SERVICES_OFF);
-                mByNoSilentRecordings = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_NO_SILENT_RECORDINGS);
-                mByDeviceRooted = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_DEVICE_ROOTED);
-                mByBacktracking = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_BACKTRACKING);
-                mByGPSCapturedAtEnd = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_GPS_CAPTURE_AT_END);
-                mFlaggedByPartialRacing = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_PARTIAL_RACING);
-                mStraightLining = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_STRAIGHT_LINING);
-                mByQuestionTakingTooLong = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG);
-                mByAnswerCode = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_ANSWER_CODE);
-                mShortOpenEnededAnswer = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_OPEN_ENDED);
-                mByGPSAccuracy = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.QC_BY_GPS_ACCURACY);
+                mByScript = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByScript);
+                mByDuration = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByDuration);
+                mByNoGps = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByNoGps);
+                mByFakeGPS = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByFakeGPS);
+                mTooManySessions = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.TooManySessions);
+                mOddHours = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.OddHours);
+                mByRuntimeScriptError = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByRuntimeScriptError);
+                mByClockChange = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByClockChange);
+                mByGPSTimeDifferenceDate = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByGPSTimeDifferenceDate);
+                mByGPSTimeDifferenceStale = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale);
+                mByGPSServicesOff = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByGPSServicesOff);
+                mByNoSilentRecordings = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByNoSilentRecordings);
+                mByDeviceRooted = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByDeviceRooted);
+                mByBacktracking = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByBacktracking);
+                mByGPSCapturedAtEnd = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByGPSCapturedAtEnd);
+                mFlaggedByPartialRacing = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.FlaggedByPartialRacing);
+                mStraightLining = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.StraightLining);
+                mByQuestionTakingTooLong = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByQuestionTakingTooLong);
+                mByAnswerCode = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByAnswerCode);
+                mShortOpenEnededAnswer = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ShortOpenEnededAnswer);
+                mByGPSAccuracy = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByGPSAccuracy);
                 // Listeners always get a counters object. A null input becomes an empty one, so
                 // all the percentages read 0.
                 mQCQuestionCount = inCounts ?? new QCUtils.QCCounters();
@@ -486,13 +484,13 @@ namespace SurveyToGo.ExecuteEngines
                 if (flagDurationSmaller > 0 && surveyMinutes < flagDurationSmaller)
                 {
                     string strComment = string.Format("Interview duration too short. Required: {0} min, Actual: {1}:{2:00} min", flagDurationSmaller, surveyMinutesInt, surveySecondsInt);
-                    FlagInterview(eQualityControlFlagNew.QC_BY_DURATION, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByDuration, strComment, inSurvey);
                     flagged = true;
                 }
                 else if (flagDurationLarger > 0 && surveyMinutes > flagDurationLarger)
                 {
                     string strComment = string.Format("Interview duration too long. Allowed: {0} min, Actual: {1}:{2:00} min", flagDurationLarger, surveyMinutesInt, surveySecondsInt);
-                    FlagInterview(eQualityControlFlagNew.QC_BY_DURATION, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByDuration, strComment, inSurvey);
                     flagged = true;
                 }
             }
@@ -513,7 +511,7 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagIfNoGPS && !inSurvey.CurrentSubject.HasPosition)
                 {
                     string strComment = "No GPS was captured in this interview";
-                    FlagInterview(eQualityControlFlagNew.QC_NO_GPS, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByNoGps, strComment, inSurvey);
                     flagged = true;
                 }
             }
@@ -547,7 +545,7 @@ namespace SurveyToGo.ExecuteEngines
                         double hour = Math.Floor(flagIfConductedBefore);
 
                         string strComment = string.Format("Interview start time too early. Required: {0}:{1:00}, Actual {2}:{3:00}", hour, Math.Round(60 * (flagIfConductedBefore - hour)), inSurvey.CurrentSubject.VisitStartOrTimeStamp.Hour, inSurvey.CurrentSubject.VisitStartOrTimeStamp.Minute);
-                        FlagInterview(eQualityControlFlagNew.QC_ODD_HOURS, strComment, inSurvey);
+                        FlagInterview(eQualityControlFlagNew.OddHours, strComment, inSurvey);
                         flagged = true;
                     }
                 }
@@ -561,7 +559,7 @@ namespace SurveyToGo.ExecuteEngines
                         double hour = Math.Floor(flagIfConductedAfter);
 
                         string strComment = string.Format("Interview end time too late. Required: {0}:{1:00}, Actual {2}:{3:00}", hour, Math.Round(60 * (flagIfConductedAfter - hour)), inSurvey.CurrentSubject.VisitEndOrSubmit.Hour, inSurvey.CurrentSubject.VisitEndOrSubmit.Minute);
-                        FlagInterview(eQualityControlFlagNew.QC_ODD_HOURS, strComment, inSurvey);
+                        FlagInterview(eQualityControlFlagNew.OddHours, strComment, inSurvey);
                         flagged = true;
                     }
                 }
@@ -589,7 +587,7 @@ namespace SurveyToGo.ExecuteEngines
                     if (surveySessionCount > maxSessions)
                     {
                         string strComment = string.Format("Interview conducted in too many sessions. Required not more than {0}, Actual {1}", maxSessions, surveySessionCount);
-                        FlagInterview(eQualityControlFlagNew.QC_TOO_MANY_SESSIONS, strComment, inSurvey);
+                        FlagInterview(eQualityControlFlagNew.TooManySessions, strComment, inSurvey);
                         flagged = true;
                     }
                 }
@@ -613,7 +611,7 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagNoSilentRecordings && inSurvey.HasSilentRecordings.HasValue && !inSurvey.HasSilentRecordings.Value)
                 {
                     string strComment = "No Silent Recordings in this interview";
-                    FlagInterview(eQualityControlFlagNew.QC_NO_SILENT_RECORDINGS, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByNoSilentRecordings, strComment, inSurvey);
                     flagged = true;
                 }
             }
@@ -636,13 +634,13 @@ namespace SurveyToGo.ExecuteEngines
                 // sixth of next presses. For example, 10 back and 50 next gives 60 > 50, so the
                 // interview is flagged. The already-set check keeps the first comment from being
                 // rewritten on later saves.
-                if (inSurvey.Survey.FlagBacktracking && !Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_BY_BACKTRACKING) &&
+                if (inSurvey.Survey.FlagBacktracking && !Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByBacktracking) &&
                     inSurvey.Info.NavigationBackCount * 6 > inSurvey.Info.NavigationNextCount)
                 {
                     // The shown percentage is truncated. For 10 back and 50 next, 100*10/50 gives
                     // "over 20%".
                     string strComment = string.Format("Interviewer Next/Back button ratio is suspicious (over {0}% back button presses)", (int)(100f*inSurvey.Info.NavigationBackCount/inSurvey.Info.NavigationNextCount));
-                    FlagInterview(eQualityControlFlagNew.QC_BY_BACKTRACKING, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByBacktracking, strComment, inSurvey);
                     flagged = true;
                 }
             }
@@ -665,7 +663,7 @@ namespace SurveyToGo.ExecuteEngines
                 // of the running time. With a running time of 600 s, the cut-off is 396 s, so a
                 // capture at 420 s flags. The already-set check keeps the first comment.
                 if (inSurvey.Survey.FlagByGPSCapturedAtEnd && 
-                    !Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_BY_GPS_CAPTURE_AT_END) &&
+                    !Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSCapturedAtEnd) &&
                     inSurvey.CurrentSubject.LocationCaptureDuration > inSurvey.RunningDuration * 0.66
                     )
                 
@@ -673,7 +671,7 @@ namespace SurveyToGo.ExecuteEngines
                     // TimeSpan.FromSeconds renders seconds as h:mm:ss. For example, 420 s prints
                     // as 00:07:00.
                     string strComment = $"GPS Location Captured at End of Interview, Captured at Duration[{TimeSpan.FromSeconds(inSurvey.CurrentSubject.LocationCaptureDuration)}] out of [{TimeSpan.FromSeconds(inSurvey.RunningDuration)}]";
-                    FlagInterview(eQualityControlFlagNew.QC_BY_GPS_CAPTURE_AT_END, strComment, inSurvey);
+                    FlagInterview(eQualityControlFlagNew.ByGPSCapturedAtEnd, strComment, inSurvey);
                     flagged = true;
                 }
             }
@@ -722,10 +720,10 @@ namespace SurveyToGo.ExecuteEngines
                         // Questions inside an iterated chapter are named with the iteration prefix
                         // joined to VarName, so repeated iterations stay distinguishable.
                         string strComment = inQuestion.Chapter.LogicChapter.HasIteration ? inQuestion.Chapter.LogicChapter.GetIterationName(inAnswer.IterationIdx, "I_") + "_" + inQuestion.VarName : inQuestion.VarName;
-                        FlagInterview(eQualityControlFlagNew.QC_OPEN_ENDED, strComment, inQuestion.Engine);
+                        FlagInterview(eQualityControlFlagNew.ShortOpenEnededAnswer, strComment, inQuestion.Engine);
                     }
                     else if (inFlaggedQuestionsCount == kNumQuestionsInComment + 1)
-                        AddToFlagComment(eQualityControlFlagNew.QC_OPEN_ENDED, "And More...", inQuestion.Engine);
+                        AddToFlagComment(eQualityControlFlagNew.ShortOpenEnededAnswer, "And More...", inQuestion.Engine);
 
                     flagged = true;
                 }
@@ -753,17 +751,17 @@ namespace SurveyToGo.ExecuteEngines
                     if (inQuestion.LogicQuestion.IgnoreFlagByQuestionTakingTooLong)
                     {
                         string strComment = inQuestion.Chapter.LogicChapter.HasIteration ? inQuestion.Chapter.LogicChapter.GetIterationName(inAnswer.IterationIdx, "I_") + "_" + inQuestion.VarName : inQuestion.VarName;
-                        inQuestion.Engine.DoEmulatorMessage(string.Format("Interview ignored flag {0}. Message: {1}", eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG.ToString(), strComment));
+                        inQuestion.Engine.DoEmulatorMessage(string.Format("Interview ignored flag {0}. Message: {1}", eQualityControlFlagNew.ByQuestionTakingTooLong.ToString(), strComment));
                     }
                     else
                     {
                         if (inFlaggedQuestionsCount <= kNumQuestionsInComment)
                         {
                             string strComment = inQuestion.Chapter.LogicChapter.HasIteration ? inQuestion.Chapter.LogicChapter.GetIterationName(inAnswer.IterationIdx, "I_") + "_" + inQuestion.VarName : inQuestion.VarName;
-                            FlagInterview(eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG, strComment, inQuestion.Engine);
+                            FlagInterview(eQualityControlFlagNew.ByQuestionTakingTooLong, strComment, inQuestion.Engine);
                         }
                         else if (inFlaggedQuestionsCount == kNumQuestionsInComment + 1)
-                            AddToFlagComment(eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG, "And More...", inQuestion.Engine);
+                            AddToFlagComment(eQualityControlFlagNew.ByQuestionTakingTooLong, "And More...", inQuestion.Engine);
 
                         flagged = true;
                     }
@@ -789,15 +787,15 @@ namespace SurveyToGo.ExecuteEngines
 
                 switch (inAnswer.AnswerType)
                 {
-                    case eAnswerType.CHOICE_SINGLE_INT:
+                    case eAnswerType.Answer:
                         flagged = inAnswer.IDAnswer == relevantCode;
                         break;
 
-                    case eAnswerType.INT:
+                    case eAnswerType.Int:
                         flagged = inAnswer.NumAnswer == relevantCode;
                         break;
 
-                    case eAnswerType.CHOICES_INTS:
+                    case eAnswerType.MultiAnswer:
                         foreach (int answerID in inAnswer.GetChoicesIDs().UnSortedData)
                         {
                             flagged = answerID == relevantCode;
@@ -808,7 +806,7 @@ namespace SurveyToGo.ExecuteEngines
 
                     // Multi-select grids hold one ID array per row. The outer break stops as soon
                     // as any row matches.
-                    case eAnswerType.CHOICES_MULTI_INTS:
+                    case eAnswerType.MultiMultiAnswer:
                         foreach (int[] values in inAnswer.GetChoicesMultiIDs().UnSortedData)
                         {
                             foreach (int answerID in values)
@@ -822,7 +820,7 @@ namespace SurveyToGo.ExecuteEngines
                         }
                         break;
 
-                    case eAnswerType.CHOICES_NUMBERS:
+                    case eAnswerType.MultiInt:
                         foreach (int answerID in inAnswer.GetChoicesNums().UnSortedData)
                         {
                             flagged = answerID == relevantCode;
@@ -831,7 +829,7 @@ namespace SurveyToGo.ExecuteEngines
                         }
                         break;
 
-                    case eAnswerType.GRID_SINGLE:
+                    case eAnswerType.ValueDisplay:
                         // For single-choice grids the matched values come from the display values
                         // of every row.
                         foreach (int answerID in inAnswer.ValueDisplay.ValueDisplay.Values)
@@ -884,10 +882,10 @@ namespace SurveyToGo.ExecuteEngines
                     if (inFlaggedQuestionsCount <= kNumQuestionsInComment)
                     {
                         string strComment = inQuestion.Chapter.LogicChapter.HasIteration ? inQuestion.Chapter.LogicChapter.GetIterationName(inAnswer.IterationIdx, "I_") + "_" + inQuestion.VarName : inQuestion.VarName;
-                        FlagInterview(eQualityControlFlagNew.QC_OPEN_ENDED, strComment, inQuestion.Engine);
+                        FlagInterview(eQualityControlFlagNew.ShortOpenEnededAnswer, strComment, inQuestion.Engine);
                     }
                     else if (inFlaggedQuestionsCount == kNumQuestionsInComment + 1)
-                        AddToFlagComment(eQualityControlFlagNew.QC_OPEN_ENDED, "And More...", inQuestion.Engine);
+                        AddToFlagComment(eQualityControlFlagNew.ShortOpenEnededAnswer, "And More...", inQuestion.Engine);
                 }
 
             }
@@ -933,10 +931,10 @@ namespace SurveyToGo.ExecuteEngines
                         // A question without a chapter falls back to its plain VarName.
                         if (inQuestion.Chapter != null)
                             strComment = inQuestion.Chapter.LogicChapter.HasIteration ? inQuestion.Chapter.LogicChapter.GetIterationName(inAnswer.IterationIdx, "I_") + "_" + inQuestion.VarName : inQuestion.VarName;
-                        FlagInterview(eQualityControlFlagNew.QC_STRAIGHT_LINING, strComment, inQuestion.Engine);
+                        FlagInterview(eQualityControlFlagNew.StraightLining, strComment, inQuestion.Engine);
                     }
                     else if (inFlaggedQuestionsCount == kNumQuestionsInComment + 1)
-                        AddToFlagComment(eQualityControlFlagNew.QC_STRAIGHT_LINING, ", And More...", inQuestion.Engine);
+                        AddToFlagComment(eQualityControlFlagNew.StraightLining, ", And More...", inQuestion.Engine);
 
                     flagged = true;
                 }
@@ -973,7 +971,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 // Only questions actually shown and not silent enter the racing percentage, so
                 // hidden questions do not dilute it.
-                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.QC_BY_PARTIAL_RACING) && inQuestion.WasEverDisplayed && !inQuestion.IsSilent)
+                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.FlaggedByPartialRacing) && inQuestion.WasEverDisplayed && !inQuestion.IsSilent)
                 {
                     inCounters.PartialRacingTotal++;
                     if (FlagByPartialRacing(inAnswer, inQuestion))
@@ -982,29 +980,29 @@ namespace SurveyToGo.ExecuteEngines
 
                 // The current count is passed before it is incremented, so that the comment cap in
                 // the callee works.
-                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG) && FlagByQuestionTakingTooLong(inAnswer, inQuestion, inCounters.TakingTooLong))
+                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.ByQuestionTakingTooLong) && FlagByQuestionTakingTooLong(inAnswer, inQuestion, inCounters.TakingTooLong))
                     inCounters.TakingTooLong++;
 
 
                 // Either bit enables this switch for all three types. The type alone then decides
                 // which test runs.
-                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.QC_STRAIGHT_LINING) || Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.QC_OPEN_ENDED))
+                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.StraightLining) || Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.ShortOpenEnededAnswer))
                 {
                     switch (inQuestion.QuestionType)
                     {
-                        case eQuestionType.TEXT:
+                        case eQuestionType.eqtFreeText:
                             if (FlagByOpenEndedShortAnswer(inAnswer, inQuestion, inCounters.OpenEnded))
                                 inCounters.OpenEnded++;
                             
                             break;
 
-                        case eQuestionType.TEXT_GRID:
+                        case eQuestionType.eqtMultiText:
                             if (FlagByOpenEndedGridShortAnswer(inAnswer, inQuestion, inCounters.OpenEnded))
                                 inCounters.OpenEnded++;
 
                             break;
 
-                        case eQuestionType.SINGLE_CHOICE_GRID:
+                        case eQuestionType.eqtMultiTopics:
                             if (FlagByStraightLiningForSingleChoiceGrid(inAnswer, inQuestion, inCounters.StraightLine))
                                 inCounters.StraightLine++;
 
@@ -1012,7 +1010,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                 }
 
-                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.QC_BY_ANSWER_CODE))
+                if (Utils.IsFlagSet(inFlagsToCheck, eQualityControlFlagNew.ByAnswerCode))
                     CalcFlagQuestionsByCode(inCounters, inAnswer, inQuestion);
 
                
@@ -1036,9 +1034,9 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     // The actual percentage and coded count are stored on the subject.
                     // ClearSubjectFlag removes them with the flag.
-                    inSurvey.CurrentSubject.CustomColumns.SetDouble(SubjectCustomColumns.eInterviewExtraField.QCCodedQuestionsActualPercentage, percentage);
-                    inSurvey.CurrentSubject.CustomColumns.SetInt(SubjectCustomColumns.eInterviewExtraField.QCCodedQuestionsQuestionsCount, inCounters.CodedQuestions);
-                    FlagInterview(eQualityControlFlagNew.QC_BY_ANSWER_CODE, string.Format("{0} was coded in more than {1} percent of the relevant questions", inSurvey.Survey.FlagByAnswerCodeCode, inSurvey.Survey.FlagByAnswerCodePrecentage), inSurvey);
+                    inSurvey.CurrentSubject.CustomColumns.SetDouble(SubjectCustomColumns.eInterviewExtraField.TrackedAnswerCodePercent, percentage);
+                    inSurvey.CurrentSubject.CustomColumns.SetInt(SubjectCustomColumns.eInterviewExtraField.TrackedAnswerCodeNum, inCounters.CodedQuestions);
+                    FlagInterview(eQualityControlFlagNew.ByAnswerCode, string.Format("{0} was coded in more than {1} percent of the relevant questions", inSurvey.Survey.FlagByAnswerCodeCode, inSurvey.Survey.FlagByAnswerCodePrecentage), inSurvey);
                 }
             }
 
@@ -1052,19 +1050,19 @@ namespace SurveyToGo.ExecuteEngines
                 // never flags.
                 switch (inSurvey.Survey.FlagByPartialRacingType)
                 {
-                    case eFlagByPartialRacingType.QC_PERCENT_OF_QUESTIONS_BY_CODES:
+                    case eFlagByPartialRacingType.Percent:
                         // The truncated percentage is used, so 2 of 3 (66) does not reach a
                         // threshold of 67.
                         flag = countOverPercent >= inSurvey.Survey.FlagByPartialRacingCount;
                         break;
-                    case eFlagByPartialRacingType.QC_NUMBER_OF_QUESTIONS:
+                    case eFlagByPartialRacingType.Total:
                         flag = inCounters.PartialRacingCount >= inSurvey.Survey.FlagByPartialRacingCount;
                         break;
                 }
 
 
                 if (flag)
-                    FlagInterview(eQualityControlFlagNew.QC_BY_PARTIAL_RACING, string.Format("{0} out of {1} ({2}%) of questions were answered in less than {3} seconds", inCounters.PartialRacingCount, inCounters.PartialRacingTotal, countOverPercent, inSurvey.Survey.FlagByPartialRacingSeconds), inSurvey);
+                    FlagInterview(eQualityControlFlagNew.FlaggedByPartialRacing, string.Format("{0} out of {1} ({2}%) of questions were answered in less than {3} seconds", inCounters.PartialRacingCount, inCounters.PartialRacingTotal, countOverPercent, inSurvey.Survey.FlagByPartialRacingSeconds), inSurvey);
             }
         }
 
@@ -1078,20 +1076,20 @@ namespace SurveyToGo.ExecuteEngines
                 eQualityControlFlag flag;
                 // The legacy slot is written only if the precedence allows it. The new manual bit,
                 // the script comment and the notification happen in every case.
-                if (ShouldReplaceQualityControlFlag(eQualityControlFlagNew.QC_MANUALY_FLAG_ON, inSurvey, out flag))
+                if (ShouldReplaceQualityControlFlag(eQualityControlFlagNew.ByScript, inSurvey, out flag))
                 {
-                    inSurvey.CurrentSubject.QualityControlFlag = eQualityControlFlag.MANUALY_FLAG_ON;
+                    inSurvey.CurrentSubject.QualityControlFlag = eQualityControlFlag.ByScript;
                     inSurvey.CurrentSubject.QualityControlComment = inSurvey.CurrentSubject.FlaggedByScriptComment = inComment;
                 }
                 else
                 {
-                    inSurvey.DoEmulatorMessage(string.Format("Legacy: Did not flag Interview with flag: {0} and comment {1} Interview already flagged with flag: {2}", eQualityControlFlagNew.QC_MANUALY_FLAG_ON.ToString(), inComment, inSurvey.CurrentSubject.QualityControlFlag));
+                    inSurvey.DoEmulatorMessage(string.Format("Legacy: Did not flag Interview with flag: {0} and comment {1} Interview already flagged with flag: {2}", eQualityControlFlagNew.ByScript.ToString(), inComment, inSurvey.CurrentSubject.QualityControlFlag));
                 }
-                inSurvey.DoEmulatorMessage(string.Format("Interview flagged with flag {0}. Comment {1}", eQualityControlFlagNew.QC_MANUALY_FLAG_ON.ToString(), inComment));
+                inSurvey.DoEmulatorMessage(string.Format("Interview flagged with flag {0}. Comment {1}", eQualityControlFlagNew.ByScript.ToString(), inComment));
 
                 // The bit is ORed into a copy and written back, so other flags are kept.
                 long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_MANUALY_FLAG_ON, true);
+                Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByScript, true);
                 inSurvey.CurrentSubject.FlaggedByScriptComment = inComment;
                 inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                 inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1110,11 +1108,11 @@ namespace SurveyToGo.ExecuteEngines
                 long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
                 // Each of these single-bit flaggers acts only the first time. The first comment is
                 // kept and listeners are not notified again.
-                if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_TASK_LOCATION_OUTSIDE_BOUNDS))
+                if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByTaskLocation))
                 {
                     inSurvey.DoEmulatorMessage("Interview flagged with Task Location Outside Bounds");
 
-                    Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_TASK_LOCATION_OUTSIDE_BOUNDS, true);
+                    Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByTaskLocation, true);
                     inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                     inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
                 }
@@ -1137,11 +1135,11 @@ namespace SurveyToGo.ExecuteEngines
             try
             {
                 long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_SCRIPT_RUNTIME_ERROR))
+                if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByRuntimeScriptError))
                 {
                     inSurvey.DoEmulatorMessage("Interview flagged with Runtime Script Error");
 
-                    Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_SCRIPT_RUNTIME_ERROR, true);
+                    Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByRuntimeScriptError, true);
                     inSurvey.CurrentSubject.FlaggedByRuntimeScriptErrorComment = inComment;
                     inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                     inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1168,11 +1166,11 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagClockChanged)
                 {
                     long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_CLOCK_CHANGED))
+                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByClockChange))
                     {
                         inSurvey.DoEmulatorMessage("Interview flagged with clock changed: " + inComment);
 
-                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_CLOCK_CHANGED, true);
+                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByClockChange, true);
                         inSurvey.CurrentSubject.FlaggedByClockChangeComment = inComment;
                         inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                         inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1201,11 +1199,11 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagGPSTimeDifferenceDate)
                 {
                     long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_GPS_TIME_DIFFERENCE_DATE))
+                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceDate))
                     {
                         inSurvey.DoEmulatorMessage("Interview flagged with GPS Date Difference");
 
-                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_GPS_TIME_DIFFERENCE_DATE, true);
+                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByGPSTimeDifferenceDate, true);
                         inSurvey.CurrentSubject.FlaggedByGPSTimeDifferenceDateComment = inComment;
                         inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                         inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1232,11 +1230,11 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagGPSAccuracyThreshold != -1)
                 {
                     long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_BY_GPS_ACCURACY))
+                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSAccuracy))
                     {
                         inSurvey.DoEmulatorMessage("Interview flagged with GPS Accuracy");
 
-                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_BY_GPS_ACCURACY, true);
+                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByGPSAccuracy, true);
                         inSurvey.CurrentSubject.FlaggedByGPSAccuracyComment = inComment;
                         inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                         inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1268,7 +1266,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 if (inEngine.Survey.FlagIfFakeGPS)
                 {
-                    FlagInterview(eQualityControlFlagNew.QC_FAKE_GPS, $"{inPrefix} Mock Location Application[{inMockGPSApp}]: Latitude[{inLatitude:F7}], Longitude[{inLongitude:F7}], Provider[{inProvider}]", inEngine);
+                    FlagInterview(eQualityControlFlagNew.ByFakeGPS, $"{inPrefix} Mock Location Application[{inMockGPSApp}]: Latitude[{inLatitude:F7}], Longitude[{inLongitude:F7}], Provider[{inProvider}]", inEngine);
                     // This is a second notification after FlagInterview, carrying the updated
                     // mask.
                     inEngine.OnSurveyQCFlagChanged(new QCSurveyFlags(inEngine.CurrentSubject.QualityControlFlagNew, inEngine.QCCounters));
@@ -1293,11 +1291,11 @@ namespace SurveyToGo.ExecuteEngines
                 if (inSurvey.Survey.FlagGPSTimeDifferenceStale)
                 {
                     long flags = inSurvey.CurrentSubject.QualityControlFlagNew;
-                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.QC_GPS_STALE))
+                    if (!Utils.IsFlagSet(inSurvey.CurrentSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale))
                     {
                         inSurvey.DoEmulatorMessage("Interview flagged with GPS Time Difference Stale");
 
-                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.QC_GPS_STALE, true);
+                        Utils.UpdateFlags(ref flags, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale, true);
                         inSurvey.CurrentSubject.FlaggedByGPSTimeDifferenceStaleComment = inComment;
                         inSurvey.CurrentSubject.QualityControlFlagNew = flags;
                         inSurvey.OnSurveyQCFlagChanged(new QCSurveyFlags(flags, inSurvey.QCCounters));
@@ -1316,17 +1314,17 @@ namespace SurveyToGo.ExecuteEngines
             {
                 switch (inFlag)
                 {
-                    case eQualityControlFlagNew.QC_STRAIGHT_LINING:
+                    case eQualityControlFlagNew.StraightLining:
                         // Intermediate notes are joined with a space, unlike the ", " separator
                         // FlagInterview uses between question names.
                         inSurvey.CurrentSubject.FlaggedByStaightLiningComment = inSurvey.CurrentSubject.FlaggedByStaightLiningComment + " " + inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_OPEN_ENDED:
+                    case eQualityControlFlagNew.ShortOpenEnededAnswer:
                         inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment = inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment + " " + inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG:
+                    case eQualityControlFlagNew.ByQuestionTakingTooLong:
                         inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment = inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment + " " + inComment;
                         break;
                 }
@@ -1362,11 +1360,11 @@ namespace SurveyToGo.ExecuteEngines
 
                 switch (inFlag)
                 {
-                    case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
+                    case eQualityControlFlagNew.ByScript:
                         inSurvey.CurrentSubject.FlaggedByScriptComment = inComment ;
                         break;
 
-                    case eQualityControlFlagNew.QC_STRAIGHT_LINING:
+                    case eQualityControlFlagNew.StraightLining:
                         // The first question name gets a descriptive prefix, and later ones are
                         // comma-joined. For example: "Short Open Ended answer in questions: Q1,
                         // Q2".
@@ -1376,33 +1374,33 @@ namespace SurveyToGo.ExecuteEngines
                             inSurvey.CurrentSubject.FlaggedByStaightLiningComment = inSurvey.CurrentSubject.FlaggedByStaightLiningComment + ", " + inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_OPEN_ENDED:
+                    case eQualityControlFlagNew.ShortOpenEnededAnswer:
                         if (String.IsNullOrEmpty(inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment))
                             inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment = "Short Open Ended answer in questions: " + inComment;
                         else
                             inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment = inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment + ", " + inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_BY_QUESTION_TAKING_TOO_LONG:
+                    case eQualityControlFlagNew.ByQuestionTakingTooLong:
                         if (String.IsNullOrEmpty(inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment))
                             inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment = "Question Taking Too Long in questions: " + inComment;
                         else
                             inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment = inSurvey.CurrentSubject.FlaggedByQuestionTakingTooLongComment + ", " + inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_FAKE_GPS:
+                    case eQualityControlFlagNew.ByFakeGPS:
                         inSurvey.CurrentSubject.FlaggedByFakeGPSComment = inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_BY_BACKTRACKING:
+                    case eQualityControlFlagNew.ByBacktracking:
                         inSurvey.CurrentSubject.FlaggedByBacktrackingComment = inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_BY_GPS_CAPTURE_AT_END:
+                    case eQualityControlFlagNew.ByGPSCapturedAtEnd:
                         inSurvey.CurrentSubject.FlaggedByGPSCapturedAtEndComment = inComment;
                         break;
 
-                    case eQualityControlFlagNew.QC_BY_PARTIAL_RACING:
+                    case eQualityControlFlagNew.FlaggedByPartialRacing:
                         inSurvey.CurrentSubject.FlaggedByPartialRacingComment = inComment;
                         break;
                 }
@@ -1430,40 +1428,40 @@ namespace SurveyToGo.ExecuteEngines
                     // Flags without a case keep their stored comment text.
                     switch (inFlag)
                     {
-                        case eQualityControlFlagNew.QC_FAKE_GPS:
+                        case eQualityControlFlagNew.ByFakeGPS:
                             inSurvey.CurrentSubject.FlaggedByFakeGPSComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
+                        case eQualityControlFlagNew.ByScript:
                             inSurvey.CurrentSubject.FlaggedByScriptComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_OPEN_ENDED:
+                        case eQualityControlFlagNew.ShortOpenEnededAnswer:
                             inSurvey.CurrentSubject.FlaggedByShortOpenEnededAnswerComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_STRAIGHT_LINING:
+                        case eQualityControlFlagNew.StraightLining:
                             inSurvey.CurrentSubject.FlaggedByStaightLiningComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_BY_ANSWER_CODE:
-                            inSurvey.CurrentSubject.CustomColumns.Clear(SubjectCustomColumns.eInterviewExtraField.QCCodedQuestionsActualPercentage);
-                            inSurvey.CurrentSubject.CustomColumns.Clear(SubjectCustomColumns.eInterviewExtraField.QCCodedQuestionsQuestionsCount);
+                        case eQualityControlFlagNew.ByAnswerCode:
+                            inSurvey.CurrentSubject.CustomColumns.Clear(SubjectCustomColumns.eInterviewExtraField.TrackedAnswerCodePercent);
+                            inSurvey.CurrentSubject.CustomColumns.Clear(SubjectCustomColumns.eInterviewExtraField.TrackedAnswerCodeNum);
                             break;
 
-                        case eQualityControlFlagNew.QC_BY_PARTIAL_RACING:
+                        case eQualityControlFlagNew.FlaggedByPartialRacing:
                             inSurvey.CurrentSubject.FlaggedByPartialRacingComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_BY_GPS_ACCURACY:
+                        case eQualityControlFlagNew.ByGPSAccuracy:
                             inSurvey.CurrentSubject.FlaggedByGPSAccuracyComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_GPS_TIME_DIFFERENCE_DATE:
+                        case eQualityControlFlagNew.ByGPSTimeDifferenceDate:
                             inSurvey.CurrentSubject.FlaggedByGPSTimeDifferenceDateComment = string.Empty;
                             break;
 
-                        case eQualityControlFlagNew.QC_GPS_STALE:
+                        case eQualityControlFlagNew.ByGPSTimeDifferenceStale:
                             inSurvey.CurrentSubject.FlaggedByGPSTimeDifferenceStaleComment = string.Empty;
                             break;
                     }
@@ -1481,7 +1479,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             try
             {
-                inSurvey.CurrentSubject.QualityControlFlag = eQualityControlFlag.NONE;
+                inSurvey.CurrentSubject.QualityControlFlag = eQualityControlFlag.NotFlagged;
                 inSurvey.CurrentSubject.QualityControlComment = null;
 
                 // Both legacy and new flags are reset. Per-flag comment fields are left as they
@@ -1503,11 +1501,11 @@ namespace SurveyToGo.ExecuteEngines
             // bits.
             switch (inFlag)
             {
-                case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
-                case eQualityControlFlagNew.QC_BY_DURATION:
-                case eQualityControlFlagNew.QC_BY_REVIEW:
-                case eQualityControlFlagNew.QC_NO_GPS:
-                case eQualityControlFlagNew.QC_FAKE_GPS:
+                case eQualityControlFlagNew.ByScript:
+                case eQualityControlFlagNew.ByDuration:
+                case eQualityControlFlagNew.ByReview:
+                case eQualityControlFlagNew.ByNoGps:
+                case eQualityControlFlagNew.ByFakeGPS:
                     return true;
             }
             return false;
@@ -1525,14 +1523,14 @@ namespace SurveyToGo.ExecuteEngines
             // other flag returns false and leaves outFlag as NONE, so callers only set the bit in
             // QualityControlFlagNew.
             bool shouldSet = false;
-            outFlag = eQualityControlFlag.NONE;
+            outFlag = eQualityControlFlag.NotFlagged;
             if (IsLegacyFlag(inFlag))
             {
                 try
                 {
                     eQualityControlFlag prevFlag = inSurvey.CurrentSubject.QualityControlFlag;
                     // An empty legacy slot is always filled, whatever the precedence below says.
-                    if (prevFlag == eQualityControlFlag.NONE)
+                    if (prevFlag == eQualityControlFlag.NotFlagged)
                     {
                         //If there wasn't a flag on the interview, set to the converted inFlag
                         outFlag = ConvertFromNewFlagToOldFlag(inFlag);
@@ -1548,36 +1546,36 @@ namespace SurveyToGo.ExecuteEngines
                             // FAKE_GPS replaces anything except REVIEW and MANUALY_FLAG_ON.
                             // DURATION replaces only NO_GPS. NO_GPS never replaces an existing
                             // flag.
-                            case QCUtils.eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
-                                outFlag = QCUtils.eQualityControlFlag.MANUALY_FLAG_ON;
+                            case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
+                                outFlag = eQualityControlFlag.MANUALY_FLAG_ON;
                                 //setFlag if prev flag is not a review flag
-                                shouldSet = (prevFlag != QCUtils.eQualityControlFlag.REVIEW);
+                                shouldSet = (prevFlag != eQualityControlFlag.REVIEW);
                                 break;
 
-                            case QCUtils.eQualityControlFlagNew.QC_BY_DURATION:
-                                outFlag = QCUtils.eQualityControlFlag.DURATION;
+                            case eQualityControlFlagNew.QC_BY_DURATION:
+                                outFlag = eQualityControlFlag.DURATION;
                                 //setFlag only if prev flag is a no GPS flag
-                                shouldSet = (prevFlag == QCUtils.eQualityControlFlag.NO_GPS);
+                                shouldSet = (prevFlag == eQualityControlFlag.NO_GPS);
                                 break;
 
-                            case QCUtils.eQualityControlFlagNew.QC_BY_REVIEW:
+                            case eQualityControlFlagNew.QC_BY_REVIEW:
                                 // REVIEW always wins, even over an existing REVIEW, so its comment
                                 // is overwritten.
-                                outFlag = QCUtils.eQualityControlFlag.REVIEW;
+                                outFlag = eQualityControlFlag.REVIEW;
                                 shouldSet = true;
                                 break;
 
                             // NO_GPS sits lowest, so it is written only through the empty-slot
                             // branch above.
-                            case QCUtils.eQualityControlFlagNew.QC_NO_GPS:
-                                outFlag = QCUtils.eQualityControlFlag.NO_GPS;
+                            case eQualityControlFlagNew.QC_NO_GPS:
+                                outFlag = eQualityControlFlag.NO_GPS;
                                 shouldSet = false;
                                 break;
 
-                            case QCUtils.eQualityControlFlagNew.QC_FAKE_GPS:
-                                outFlag = QCUtils.eQualityControlFlag.FAKE_GPS;
+                            case eQualityControlFlagNew.QC_FAKE_GPS:
+                                outFlag = eQualityControlFlag.FAKE_GPS;
                                 //setFlag if prev flag is not a review flag and is not a manual flag
-                                shouldSet = (prevFlag != QCUtils.eQualityControlFlag.REVIEW && prevFlag != QCUtils.eQualityControlFlag.MANUALY_FLAG_ON);
+                                shouldSet = (prevFlag != eQualityControlFlag.REVIEW && prevFlag != eQualityControlFlag.MANUALY_FLAG_ON);
                                 break;
                         }
                     }
@@ -1595,27 +1593,27 @@ namespace SurveyToGo.ExecuteEngines
         /// <returns>Flag converted</returns>
         private static eQualityControlFlag ConvertFromNewFlagToOldFlag(eQualityControlFlagNew inFlag)
         {
-            eQualityControlFlag flag = eQualityControlFlag.NONE;
+            eQualityControlFlag flag = eQualityControlFlag.NotFlagged;
             switch (inFlag)
             {
-                case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
-                    flag = eQualityControlFlag.MANUALY_FLAG_ON;
+                case eQualityControlFlagNew.ByScript:
+                    flag = eQualityControlFlag.ByScript;
                     break;
 
-                case eQualityControlFlagNew.QC_BY_DURATION:
-                    flag = eQualityControlFlag.DURATION;
+                case eQualityControlFlagNew.ByDuration:
+                    flag = eQualityControlFlag.ByDuration;
                     break;
 
-                case eQualityControlFlagNew.QC_BY_REVIEW:
-                    flag = eQualityControlFlag.REVIEW;
+                case eQualityControlFlagNew.ByReview:
+                    flag = eQualityControlFlag.ByReview;
                     break;
 
-                case eQualityControlFlagNew.QC_NO_GPS:
-                    flag = eQualityControlFlag.NO_GPS;
+                case eQualityControlFlagNew.ByNoGps:
+                    flag = eQualityControlFlag.ByNoGps;
                     break;
 
-                case eQualityControlFlagNew.QC_FAKE_GPS:
-                    flag = eQualityControlFlag.FAKE_GPS;
+                case eQualityControlFlagNew.ByFakeGPS:
+                    flag = eQualityControlFlag.ByFakeGPS;
                     break;
             }
 

@@ -596,21 +596,21 @@ namespace SurveyToGo.ExecuteEngines
                     // String filters are stored as they come, not trimmed or upper-cased, so they
                     // only match a value normalised in Validate when they are already upper-case
                     // and trimmed.
-                    DVar temp = stringValue.GetAsType(DVar.eVT.wsvt_Str);
+                    DVar temp = stringValue.GetAsType(DVar.eVT.Str);
                     if (temp != null)
                         mStringValues.Add(temp.ToString());
                 }
 
                 foreach (DVar intValue in inIntFilter)
                 {
-                    DVar temp = intValue.GetAsType(DVar.eVT.wsvt_Int);
+                    DVar temp = intValue.GetAsType(DVar.eVT.Int);
                     if (temp != null)
                         mIntValues.Add((System.Int32)temp);
                 }
 
                 foreach (DVar decValue in inDecFilter)
                 {
-                    DVar temp = decValue.GetAsType(DVar.eVT.wsvt_Double);
+                    DVar temp = decValue.GetAsType(DVar.eVT.Deci);
                     if (temp != null)
                         mDecValues.Add((System.Decimal)temp);
                 }
