@@ -456,7 +456,7 @@ namespace SurveyToGo.ExecuteEngines
 						{
 							// The log line is written only on the transition to flagged. The flag
 							// call itself is repeated.
-							if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSTimeDifferenceStale))
+							if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale))
 							{
 								this.DoEmulatorMessage("QCFlag - ByGPSTimeDifferenceStale changed to true");
 							}
@@ -469,7 +469,7 @@ namespace SurveyToGo.ExecuteEngines
 					}
 					else
 					{
-						if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSTimeDifferenceStale))
+						if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale))
 						{
 							if (isSetByUser)
 							{
@@ -488,7 +488,7 @@ namespace SurveyToGo.ExecuteEngines
 							// equal to the threshold passes.
 							if (!isSetByUser && this.mSurvey.FlagGPSAccuracyThreshold != -1 && inLocation.Accuracy > this.mSurvey.FlagGPSAccuracyThreshold)
 							{
-								if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSAccuracy))
+								if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSAccuracy))
 								{
 									this.DoEmulatorMessage("QCFlag - ByGPSAccuracy changed to true");
 								}
@@ -499,7 +499,7 @@ namespace SurveyToGo.ExecuteEngines
 							{
 								// The flag is cleared only when already set, so the transition log
 								// shows once.
-								if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSAccuracy))
+								if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSAccuracy))
 								{
 									QCUtils.ClearSubjectFlag(eQualityControlFlagNew.ByGPSAccuracy, this);
 									if (isSetByUser)

@@ -778,7 +778,7 @@ namespace SurveyToGo.ExecuteEngines
                         {
                             try
                             {
-                                var col = CustomField.Get(identifier);
+                                var col = CustomField.Get<CustomField>(identifier);
                                 if (col != null)
                                 {
                                     // Bool, int, string only accessor
@@ -813,7 +813,7 @@ namespace SurveyToGo.ExecuteEngines
                 // Fields classed as personal data are encrypted before they are written to the
                 // log.
                 this.DoEmulatorMessage(string.Format("SetInterviewExtraField called for field [{0}] with value [{1}] {2}", identifier.ToString(),
-                    Subject.IsGDPRPIIInterviewExtraFields(identifier) ? this.EncryptPII(inValue.ToInvariantString()) : inValue.ToInvariantString(),
+                    SubjectCustomColumns.IsGDPRPIIInterviewExtraFields(identifier) ? this.EncryptPII(inValue.ToInvariantString()) : inValue.ToInvariantString(),
                     hadEffect ? string.Empty : "and was ignored due to system restrictions"));
             }
         }

@@ -370,11 +370,11 @@ namespace SurveyToGo.ExecuteEngines
                             {
                                 if (performed)
                                 {
-                                    inSbLog.AppendFormat("\t{0}\n\tExpression: = [{1}]\r\n", inQues.GetEmuFull(), calcResult);
+                                    inSbLog.AppendFormat("\t{0}\n\tExpression: = [{1}]\r\n", inQues.GetEmuFull(string.Empty), calcResult);
                                 }
                                 else
                                 {
-                                    inSbLog.AppendFormat("\t{0}\n\tExpression: FAILED: [{1}]\r\n", inQues.GetEmuFull(), scriptLog);
+                                    inSbLog.AppendFormat("\t{0}\n\tExpression: FAILED: [{1}]\r\n", inQues.GetEmuFull(string.Empty), scriptLog);
                                 }
                             }
                         }
@@ -395,7 +395,7 @@ namespace SurveyToGo.ExecuteEngines
                                 else
                                 {
                                     inSbLog.Append("\tSilent Capture Result: Failed\n");
-                                    inSbLog.Append(inQues.GetEmuFull());
+                                    inSbLog.Append(inQues.GetEmuFull("\t"));
                                     inSbLog.Append("\n");
                                 }
                             }
@@ -578,7 +578,7 @@ namespace SurveyToGo.ExecuteEngines
                             outSbToLog.AppendLine(string.Format("Requested GeoGuidance Region[{0}] not found, setting to Other Region", inGeoRegion));
                             execQ.CurrSubjectAnswer.IDAnswer = 0; //Set to other region
                         }
-                        DoEMUQuestionWasAnswered(execQ, outSbToLog);
+                        DoEMUQuestionWasAnswered(execQ, outSbToLog, "\t");
                         DoEmulatorMessage(outSbToLog.ToString());
                     }
                 }

@@ -1346,7 +1346,7 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     if (mCurrPageArrayIndex < PagesCount)
                     {
-                        this.SetLastShownPage(mCurrPageArrayIndex, CurrPage, CurrentIterationExecuteChapterIterationValue);
+                        SetLastShownPage(mCurrPageArrayIndex, CurrPage, CurrentIterationExecuteChapterIterationValue);
                         if (e.NavDir == eNavDir.Next || e.NavDir == eNavDir.End)
                         {
                             foreach (ExecuteQuestion currQues in CurrPage.GetAllQuestions())

@@ -319,15 +319,15 @@ namespace SurveyToGo.ExecuteEngines
                                 ExecuteChapter changeTo = GetQuestionByIdx(jumpInfo, true).Chapter;
                                 if (changeTo.LogicChapter.HasIteration)
                                 {
-                                    noFastForwardHide = SetCurrentIteration(changeTo);
+                                    noFastForwardHide = SetCurrentIteration(changeTo, null);
                                 }
                                 else if (changeTo.LogicChapter.HasIterativeParent)
                                 {
-                                    noFastForwardHide = SetCurrentIteration(GetChapterByID(changeTo.LogicChapter.GetIterationChapter().ID));
+                                    noFastForwardHide = SetCurrentIteration(GetChapterByID(changeTo.LogicChapter.GetIterationChapter().ID), null);
                                 }
                                 else
                                 {
-                                    noFastForwardHide = SetCurrentIteration((ExecuteChapter)null);
+                                    noFastForwardHide = SetCurrentIteration((ExecuteChapter)null, null);
                                 }
 
                                 didChangeFromIterationChapter = true;
@@ -566,7 +566,7 @@ namespace SurveyToGo.ExecuteEngines
 
                             if (mLastCheckedChapter != null)
                                 if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                    EndChapter(null);
+                                    EndChapter(null, false);
                             validPage = shouldBreakOut;
                         }
                     }
@@ -595,7 +595,7 @@ namespace SurveyToGo.ExecuteEngines
                                     {
                                         if (mLastCheckedChapter != null)
                                             if (mLastCheckedChapter.LogicChapter.HasIteration ==false)
-                                            EndChapter(aQuestion.Chapter);
+                                            EndChapter(aQuestion.Chapter, false);
 
                                         if (aQuestion.Chapter != mLastCheckedChapter)
                                         {
@@ -618,7 +618,7 @@ namespace SurveyToGo.ExecuteEngines
                                     {
                                         if (mLastCheckedChapter != null )
                                             if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                                EndChapter(aQuestion.Chapter);
+                                                EndChapter(aQuestion.Chapter, false);
                                     }
                                 }
                             }
@@ -744,8 +744,8 @@ namespace SurveyToGo.ExecuteEngines
                 if (shouldRunIterationUntilAnswer)
                 {
                     if (inIterationChapter.ParentIteration != null)
-                        inIterationChapter.EndChapter(inIterationChapter.ParentIteration);
-                    else inIterationChapter.EndChapter(inIterationChapter.Parent);
+                        inIterationChapter.EndChapter(inIterationChapter.ParentIteration, false);
+                    else inIterationChapter.EndChapter(inIterationChapter.Parent, false);
                     mLastCheckedChapter = inIterationChapter;
                 }
 
@@ -818,8 +818,8 @@ namespace SurveyToGo.ExecuteEngines
                 if (aChapter.EndChapterIterations(false, ref jumpDownRuleValue))
                 {
                     if (aChapter.ParentIteration != null)
-                        aChapter.EndChapter(aChapter.ParentIteration);
-                    else aChapter.EndChapter(aChapter.Parent);
+                        aChapter.EndChapter(aChapter.ParentIteration, false);
+                    else aChapter.EndChapter(aChapter.Parent, false);
                     ecLastCheckedChapter = aChapter;
                     refSkipChapter = null;
                     lChange = true;
@@ -833,9 +833,9 @@ namespace SurveyToGo.ExecuteEngines
 
                         if (mLastCheckedChapter != null)
                             if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                mLastCheckedChapter.EndChapter(aChapter);
+                                mLastCheckedChapter.EndChapter(aChapter, false);
                        
-                        aChapter.EndChapter(aChapter.Parent);
+                        aChapter.EndChapter(aChapter.Parent, false);
                         mLastCheckedChapter = aChapter.Parent;
                     }
                 }
@@ -872,7 +872,7 @@ namespace SurveyToGo.ExecuteEngines
                     mCurrentIterationExecuteChapter = ecLastCheckedChapter.ParentIteration;
                     // When the current iteration was cleared but the last chapter ended has an
                     // iterating parent, the parent becomes current again.
-                    mLastCheckedChapter.EndChapter(mCurrentIterationExecuteChapter);
+                    mLastCheckedChapter.EndChapter(mCurrentIterationExecuteChapter, false);
                     ecLastCheckedChapter = mCurrentIterationExecuteChapter;
                     mLastCheckedChapter = mCurrentIterationExecuteChapter;
                 }

@@ -1546,36 +1546,36 @@ namespace SurveyToGo.ExecuteEngines
                             // FAKE_GPS replaces anything except REVIEW and MANUALY_FLAG_ON.
                             // DURATION replaces only NO_GPS. NO_GPS never replaces an existing
                             // flag.
-                            case eQualityControlFlagNew.QC_MANUALY_FLAG_ON:
-                                outFlag = eQualityControlFlag.MANUALY_FLAG_ON;
+                            case eQualityControlFlagNew.ByScript:
+                                outFlag = eQualityControlFlag.ByScript;
                                 //setFlag if prev flag is not a review flag
-                                shouldSet = (prevFlag != eQualityControlFlag.REVIEW);
+                                shouldSet = (prevFlag != eQualityControlFlag.ByReview);
                                 break;
 
-                            case eQualityControlFlagNew.QC_BY_DURATION:
-                                outFlag = eQualityControlFlag.DURATION;
+                            case eQualityControlFlagNew.ByDuration:
+                                outFlag = eQualityControlFlag.ByDuration;
                                 //setFlag only if prev flag is a no GPS flag
-                                shouldSet = (prevFlag == eQualityControlFlag.NO_GPS);
+                                shouldSet = (prevFlag == eQualityControlFlag.ByNoGps);
                                 break;
 
-                            case eQualityControlFlagNew.QC_BY_REVIEW:
+                            case eQualityControlFlagNew.ByReview:
                                 // REVIEW always wins, even over an existing REVIEW, so its comment
                                 // is overwritten.
-                                outFlag = eQualityControlFlag.REVIEW;
+                                outFlag = eQualityControlFlag.ByReview;
                                 shouldSet = true;
                                 break;
 
                             // NO_GPS sits lowest, so it is written only through the empty-slot
                             // branch above.
-                            case eQualityControlFlagNew.QC_NO_GPS:
-                                outFlag = eQualityControlFlag.NO_GPS;
+                            case eQualityControlFlagNew.ByNoGps:
+                                outFlag = eQualityControlFlag.ByNoGps;
                                 shouldSet = false;
                                 break;
 
-                            case eQualityControlFlagNew.QC_FAKE_GPS:
-                                outFlag = eQualityControlFlag.FAKE_GPS;
+                            case eQualityControlFlagNew.ByFakeGPS:
+                                outFlag = eQualityControlFlag.ByFakeGPS;
                                 //setFlag if prev flag is not a review flag and is not a manual flag
-                                shouldSet = (prevFlag != eQualityControlFlag.REVIEW && prevFlag != eQualityControlFlag.MANUALY_FLAG_ON);
+                                shouldSet = (prevFlag != eQualityControlFlag.ByReview && prevFlag != eQualityControlFlag.ByScript);
                                 break;
                         }
                     }
