@@ -408,7 +408,7 @@ namespace SurveyToGo.ExecuteEngines
 			ExecuteQuestion question = this.GetQuestionByIdx(inQuesIdx, true);
 			if(question != null)
 			{
-				type = question.LogicQuestion.QuestionType;
+				type = (eULQuestionType)question.LogicQuestion.QuestionType;
 				// NOTE:  MAYBE:  We what the 'QuestionType' to refelect if it is a logical number question.  Since SurveyToGo does not support 
 				// a boolean/logical question we treat this question as a number.  However, to the user not
 				// being able to tell if this is a logical number questione may cause problems.  So here we will
