@@ -1,0 +1,120 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using SurveyToGo.ExecuteEngines;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class EngineTests
+    {
+        #region Randomizers
+        [Fact]
+        public void ListRandomizer_KeepsEveryItemOnceAndRepeatsWithTheSameSeed()
+        {
+            List<int> first = Enumerable.Range(1, 20).ToList();
+            List<int> second = Enumerable.Range(1, 20).ToList();
+
+            ListRandomizer<int>.Randomize(first, new Random(7));
+            ListRandomizer<int>.Randomize(second, new Random(7));
+
+            Assert.Equal(Enumerable.Range(1, 20), first.OrderBy(i => i));
+            Assert.Equal(first, second);
+            Assert.NotEqual(Enumerable.Range(1, 20), first);
+        }
+
+        [Fact]
+        public void ArrayListRandomizer_KeepsEveryItemOnceAndRepeatsWithTheSameSeed()
+        {
+            ArrayList first = new ArrayList(new[] { "a", "b", "c", "d", "e", "f", "g", "h" });
+            ArrayList second = new ArrayList(first);
+
+            ArrayListRandomizer.Randomize(first, new Random(11));
+            ArrayListRandomizer.Randomize(second, new Random(11));
+
+            Assert.Equal(new[] { "a", "b", "c", "d", "e", "f", "g", "h" }, first.Cast<string>().OrderBy(s => s));
+            Assert.Equal(second.Cast<string>(), first.Cast<string>());
+        }
+
+        [Fact]
+        public void CyclicRandomize_RotatesToTheDrawnStartAndRepeatsWithTheSameSeed()
+        {
+            List<string> list = new List<string> { "a", "b", "c", "d", "e" };
+            string[] array = { "a", "b", "c", "d", "e" };
+            int listStart, arrayStart;
+
+            ListRandomizer<string>.CyclicRandomize(list, new Random(3), out listStart);
+            ListRandomizer<string>.CyclicRandomize(array, new Random(3), out arrayStart);
+
+            Assert.Equal(listStart, arrayStart);
+            string[] expected = Enumerable.Range(0, 5).Select(i => "abcde"[(listStart + i) % 5].ToString()).ToArray();
+            Assert.Equal(expected, list);
+            Assert.Equal(expected, array);
+        }
+
+        [Fact]
+        public void CyclicRandomize_OfAnEmptyListGivesNoStart()
+        {
+            int start;
+            ListRandomizer<int>.CyclicRandomize(new List<int>(), new Random(1), out start);
+            Assert.Equal(-1, start);
+        }
+        #endregion
+
+        #region ExecuteData
+        [Fact]
+        public void ExecuteData_SavesNavigationRandomsSkippedQuotasAndTimersToXmlAndReadsThemBack()
+        {
+            ExecuteData data = new ExecuteData(null);
+            data.RandomSeed = 1234;
+            data.NavigationData.PushNavigationEvent(new NavigationEvent(2, "1"));
+            data.NavigationData.PushNavigationEvent(new NavigationEvent(5, "1;3"));
+            data.SetIterationRandom(9, new[] { 2, 0, 1 });
+            data.SetScaleRandom(4, new[] { 3, 1, 2, 0 }, true);
+            Assert.True(data.SetSkippedQuota(17));
+            data.TimerInfo.SetTimer("Reminder", new TimersInfo.TimerInfo { Key = "Reminder", TimeoutMS = 1500, Reactivate = true, Enabled = true });
+
+            string xml = data.Serialize();
+            ExecuteData loaded = ExecuteData.Deserialize(xml, null);
+
+            Assert.Equal(1234, loaded.RandomSeed);
+            NavigationEvent last = loaded.NavigationData.PopNavigationEvent();
+            Assert.Equal(5, last.PageIndex);
+            Assert.Equal("1;3", last.IterationValue);
+            Assert.Equal(2, loaded.NavigationData.PopNavigationEvent().PageIndex);
+            Assert.True(loaded.NavigationData.IsEmpty);
+            Assert.Equal(new[] { 2, 0, 1 }, loaded.GetIterationRandom(9));
+            bool groupRandom;
+            Assert.Equal(new[] { 3, 1, 2, 0 }, loaded.GetScaleRandom(4, out groupRandom));
+            Assert.True(groupRandom);
+            Assert.True(loaded.IsSkippedQuota(17));
+            Assert.False(loaded.IsSkippedQuota(18));
+            TimersInfo.TimerInfo timer = loaded.TimerInfo.GetTimer("reminder");
+            Assert.Equal(1500, timer.TimeoutMS);
+            Assert.True(timer.Reactivate);
+            Assert.True(timer.Enabled);
+        }
+
+        [Fact]
+        public void ExecuteData_SkipsAQuotaOnlyOnce()
+        {
+            ExecuteData data = new ExecuteData(null);
+            Assert.True(data.SetSkippedQuota(3));
+            Assert.False(data.SetSkippedQuota(3));
+        }
+
+        [Fact]
+        public void ExecuteData_RemovesAScaleOrderSetToNull()
+        {
+            ExecuteData data = new ExecuteData(null);
+            data.SetScaleRandom(4, new[] { 1, 0 }, true);
+            data.SetScaleRandom(4, null, false);
+
+            bool groupRandom;
+            Assert.Null(ExecuteData.Deserialize(data.Serialize(), null).GetScaleRandom(4, out groupRandom));
+            Assert.False(groupRandom);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using SurveyToGo.UserLogic.Interfaces;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    public class UserLogicTests
+    {
+        [Fact]
+        public void DVar_ConvertsBetweenItsValueTypes()
+        {
+            Assert.Equal(DVar.eVT.Int, DVar.Create("12").GetAsType(DVar.eVT.Int).Type);
+            Assert.Equal(12, DVar.Create("12").GetAsType(DVar.eVT.Int).ToInt());
+            Assert.Equal("5", DVar.Create(5).GetAsType(DVar.eVT.Str).ToStr());
+            Assert.Equal(2.5m, DVar.Create("2.5").GetAsType(DVar.eVT.Deci).ToDec());
+            Assert.Equal(DVar.eVT.Deci, DVar.Create(7).GetAsType(DVar.eVT.Deci).Type);
+            Assert.True(DVar.Create(true).ToBool());
+        }
+
+        [Fact]
+        public void DVar_ComparesAcrossValueTypes()
+        {
+            Assert.True(DVar.Create(5) == DVar.Create(5.0m));
+            Assert.True(DVar.Create(5) == DVar.Create("5"));
+            Assert.True(DVar.Create(3) < DVar.Create("5"));
+            Assert.True(DVar.Create(new DateTime(2020, 1, 1)) < DVar.Create(new DateTime(2021, 1, 1)));
+            Assert.True((DVar)null == DVar.Create());
+        }
+
+        [Fact]
+        public void DVar_ComparingUncomparableValuesIsNeitherLessNorGreaterNorEqual()
+        {
+            DVar number = DVar.Create(1);
+            DVar date = DVar.Create(new DateTime(2020, 1, 1));
+
+            bool isBad;
+            DVar.Compare(number, date, out isBad);
+            Assert.True(isBad);
+            Assert.False(number < date);
+            Assert.False(number >= date);
+            Assert.False(number == date);
+            Assert.True(number != date);
+        }
+
+        [Fact]
+        public void DVar_ArithmeticTakesTheTypeOfTheConvertibleOperand()
+        {
+            Assert.Equal(5, (DVar.Create("2") + DVar.Create(3)).ToInt());
+            Assert.Equal(DVar.eVT.Str, (DVar.Create("a") + DVar.Create(3)).Type);
+            Assert.Equal(DVar.eVT.Deci, (DVar.Create(1) + DVar.Create(0.5m)).Type);
+        }
+
+        [Fact]
+        public void DVar_SerializesAndDeserializesWithItsType()
+        {
+            DVar loaded = DVar.Deserialize(DVar.Serialize(DVar.Create(42.25m)));
+            Assert.Equal(DVar.eVT.Deci, loaded.Type);
+            Assert.Equal(42.25m, loaded.ToDec());
+        }
+    }
+}
