@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 using Xunit;
 
 namespace SurveyToGo.Tests
@@ -114,6 +117,102 @@ namespace SurveyToGo.Tests
             bool groupRandom;
             Assert.Null(ExecuteData.Deserialize(data.Serialize(), null).GetScaleRandom(4, out groupRandom));
             Assert.False(groupRandom);
+        }
+        #endregion
+
+        #region QCUtils
+        /// <summary>
+        /// An engine over a survey and one subject, enough for the quality-control rules.
+        /// </summary>
+        private class QCTestEngine : ExecuteEngine
+        {
+            public QCTestEngine(Survey inSurvey, Subject inSubject)
+            {
+                mSurvey = inSurvey;
+                mCurrSubject = inSubject;
+            }
+
+            public override string DimensionsPlatform { get { return string.Empty; } }
+            protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate) { return false; }
+            protected override bool ShouldUseHTML() { return false; }
+            protected override void DoNavigate(IdxChangeEventArgs inNavParams) { }
+            protected override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
+            protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID) { return 0; }
+            protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError) { outError = null; return null; }
+            public override string GetSurveyText(eUIPartsSubType inText) { return string.Empty; }
+            public override IVariables Globals { get { return null; } }
+            public override IVariables SurveyGlobals { get { return null; } }
+            public override IVariables UserGlobals { get { return null; } }
+            public override IVariables SurveyUserGlobals { get { return null; } }
+            public override IDownloadMgr GetDownLoadMgr() { return null; }
+            public override string FixLocalPath(string iPath) { return iPath; }
+            public override object ParseJson(string inJson) { return null; }
+            public override object ParseXml(string inXml) { return null; }
+            public override void ShowInterviewSummary() { }
+            public override DisplayInfo GetDisplayInfo() { return null; }
+            public override bool DisableAutomaticGPSUpdates { get; set; }
+            public override string[] GetAttachedFiles(int inQuesIndex, string iterID) { return new string[0]; }
+            public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID) { return new string[0]; }
+            public override int GetAttachedFilesCount() { return 0; }
+            public override int GetAttachedFilesCount(int inQuesIndex, string iterID) { return 0; }
+            public override int GetAttachmentSizeInKB(string inAttachName) { return 0; }
+            public override int GetRecordingLengthInSeconds(string inAttachName) { return 0; }
+            public override int ISubjectAdditionalData_GetAttachedFilesCount(int inSubjectID, int inQuesID, string inIterationValue) { return 0; }
+            public override void ViewAttachment(string inAttachmentName) { }
+        }
+
+        private static bool IsFlagged(Subject inSubject, eQualityControlFlagNew inFlag)
+        {
+            return (inSubject.QualityControlFlagNew & (long)inFlag) != 0;
+        }
+
+        [Fact]
+        public void QCUtils_FlagsByAnswerCodeOnlyAboveThePercentage()
+        {
+            QCUtils.QCCounters counters = new QCUtils.QCCounters { AnswerCodeRelevantQuestions = 5, CodedQuestions = 3 };
+            Survey survey = new Survey();
+            Subject atThreshold = new Subject();
+            Subject aboveThreshold = new Subject();
+
+            survey.FlagByAnswerCodePrecentage = 60;
+            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, atThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
+            survey.FlagByAnswerCodePrecentage = 50;
+            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, aboveThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
+
+            Assert.False(QCUtils.IsSubjectFlagedWithAnyFlag(atThreshold));
+            Assert.True(IsFlagged(aboveThreshold, eQualityControlFlagNew.ByAnswerCode));
+            Assert.Equal(3, aboveThreshold.CustomColumns.GetInt(SubjectCustomColumns.eInterviewExtraField.TrackedAnswerCodeNum, 0));
+        }
+
+        [Fact]
+        public void QCUtils_FlagsByPartialRacingAsATruncatedPercentOrAsACount()
+        {
+            QCUtils.QCCounters counters = new QCUtils.QCCounters { PartialRacingCount = 2, PartialRacingTotal = 3 };
+            Survey survey = new Survey();
+            Subject byPercent = new Subject();
+            Subject byCount = new Subject();
+
+            survey.FlagByPartialRacingType = eFlagByPartialRacingType.Percent;
+            survey.FlagByPartialRacingCount = 67;
+            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, byPercent), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
+            survey.FlagByPartialRacingType = eFlagByPartialRacingType.Total;
+            survey.FlagByPartialRacingCount = 2;
+            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, byCount), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
+
+            Assert.Equal(66, counters.PercentageOfQuestionsAnsweredInLessThanXSecond);
+            Assert.False(QCUtils.IsSubjectFlagedWithAnyFlag(byPercent));
+            Assert.True(IsFlagged(byCount, eQualityControlFlagNew.FlaggedByPartialRacing));
+        }
+
+        [Fact]
+        public void QCUtils_ScriptFlagSetsTheScriptBitAndComment()
+        {
+            Subject subject = new Subject();
+            QCUtils.FlagInterview("checked by script", new QCTestEngine(new Survey(), subject));
+
+            Assert.True(IsFlagged(subject, eQualityControlFlagNew.ByScript));
+            Assert.Equal(eQualityControlFlag.ByScript, subject.QualityControlFlag);
+            Assert.Equal("checked by script", subject.FlaggedByScriptComment);
         }
         #endregion
     }
