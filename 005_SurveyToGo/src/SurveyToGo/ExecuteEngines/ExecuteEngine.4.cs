@@ -1130,7 +1130,7 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     // Navigation is counted only in these statuses, and counting errors never
                     // block navigation.
-                    if (mCurrSubjectStatus == eSurveyStatus.EditTextReturn || mCurrSubjectStatus == eSurveyStatus.EditCompleted || mCurrSubjectStatus == eSurveyStatus.EditObserverInProgress)
+                    if (mCurrSubjectStatus == eSurveyStatus.New || mCurrSubjectStatus == eSurveyStatus.EditCompleted || mCurrSubjectStatus == eSurveyStatus.EditObserverInProgress)
                     {
                         if (e.Fwd)
                         {
