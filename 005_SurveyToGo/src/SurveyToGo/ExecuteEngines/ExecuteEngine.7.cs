@@ -403,7 +403,7 @@ namespace SurveyToGo.ExecuteEngines
 		/// </summary>
 		public eULQuestionType GetQuestionType(int inQuesIdx)
 		{
-			// Text is returned when the question is not found.
+			// FreeText is returned when the question is not found.
 			eULQuestionType type = eULQuestionType.eqtFreeText;
 			ExecuteQuestion question = this.GetQuestionByIdx(inQuesIdx, true);
 			if(question != null)
@@ -426,9 +426,9 @@ namespace SurveyToGo.ExecuteEngines
 		/// </summary>
 		public eQResponseType GetResponseType(int inQuesIdx)
 		{
-			// Any type not listed below also falls back to MC_Text.
+			// Any type not listed below also falls back to Single.
 			eQResponseType type = eQResponseType.Single;
-			// A missing question reads as Text here and so maps to MC_Text.
+			// A missing question reads as FreeText here and so maps to Single.
 			switch (this.GetQuestionType(inQuesIdx))
 			{
 				case eULQuestionType.eqtAmerican:
@@ -464,7 +464,7 @@ namespace SurveyToGo.ExecuteEngines
 					type = eQResponseType.MultiMultiIDs;
 					break;
 				case eULQuestionType.eqtGPSQuestion:
-					type = eQResponseType.Location;
+					type = eQResponseType.MultiDecimals;
 					break;
 				case eULQuestionType.eqtPositionTopicsOnImage:
 					type = eQResponseType.PositionTopicsOnImage;
