@@ -5,6 +5,8 @@ using SurveyToGo.Logic;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	/// <summary>
 	/// Stores the shuffled order of one iteration chapter, keyed by "C_" plus the chapter id.
 	/// </summary>

@@ -13,6 +13,8 @@ using SurveyToGo.UserLogic;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
 	{
 		#region attachments

@@ -7,6 +7,8 @@ using SurveyToGo.UserLogic.Interfaces;
 
 namespace SurveyToGo.ExecuteEngines
 {
+    using Utils = SurveyToGo.Logic.Utils;
+
     public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
     {
         #region Interface Implementation

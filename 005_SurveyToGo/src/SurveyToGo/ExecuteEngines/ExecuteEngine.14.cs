@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
 	{
         public void SetTopicUnderline(int inQuesIndex, int inTopicIndex, bool inValue)

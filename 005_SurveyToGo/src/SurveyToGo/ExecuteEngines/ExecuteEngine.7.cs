@@ -10,6 +10,8 @@ using SurveyToGo.Logic;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	/// <summary>
 	/// Class ExecuteEngine derive from ILogicProvider providing the actual provider functionality.  
 	/// The Script Engines deal with 'IULQuestion' and 'ULQuestion'.  A calling 'ULQuestion' will

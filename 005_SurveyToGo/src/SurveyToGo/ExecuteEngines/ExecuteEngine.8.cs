@@ -10,6 +10,8 @@ using SurveyToGo.UserLogic.Interfaces;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
     public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
 	{
 		#region User logic enhancements

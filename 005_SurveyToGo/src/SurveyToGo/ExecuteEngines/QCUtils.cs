@@ -6,6 +6,8 @@ using SurveyToGo.UserLogic.Interfaces;
 
 namespace SurveyToGo.ExecuteEngines
 {
+    using Utils = SurveyToGo.Logic.Utils;
+
     /// <summary>
     /// Static QC helpers that set and clear quality flags on the current subject of an
     /// ExecuteEngine. Every entry point swallows exceptions, so a failed check leaves the flags

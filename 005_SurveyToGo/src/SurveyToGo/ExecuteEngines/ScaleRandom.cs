@@ -5,6 +5,8 @@ using SurveyToGo.Logic;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	/// <summary>
 	/// Stores the shuffled order of one scale, keyed by the scale id, so every question that
 	/// shares the scale shows its answers in the same order.
