@@ -74,7 +74,7 @@ namespace SurveyToGo.ExecuteEngines
 					switch (question.QuestionType)
 					{
 						case eQuestionType.eqtFreeText:
-							// Text compares the whole answer with ordinal string equality. Memo
+							// FreeText compares the whole answer with ordinal string equality. MultiText
 							// searches its individual choices instead.
 							choice = (answer.TextAnswer == inChoice);
 							break;
@@ -660,7 +660,7 @@ namespace SurveyToGo.ExecuteEngines
 				else if (inCreate)
 				{
 					// With inCreate, an unanswered question yields one -1 per topic, matching the
-					// unanswered marker used for GridMaster. Without it, the result is an empty
+					// unanswered marker used for MultiTopics. Without it, the result is an empty
 					// array.
 					result = new int[question.Topics.Count];
 					for (int i = 0; i < result.Length; i++)
@@ -685,7 +685,7 @@ namespace SurveyToGo.ExecuteEngines
 				SubjectAnswer answer = question.GetSubjectAnswer(inIteration, true);
 
 				bool otherSpecify = false, hasCode = false;
-				// Only GridMaster is accepted here, and it always allows other-specify text. Any
+				// Only MultiTopics is accepted here, and it always allows other-specify text. Any
 				// other type throws after the answer has already been fetched with create set to
 				// true.
 				if(question.QuestionType == eQuestionType.eqtMultiTopics)
@@ -843,8 +843,8 @@ namespace SurveyToGo.ExecuteEngines
 				{
 					switch (question.QuestionType)
 					{
-						case eQuestionType.eqtStopper:
-							// Rank topics without a value are filled with RangeMax + 1, so a range
+						case eQuestionType.eqtMatrix:
+							// Matrix topics without a value are filled with RangeMax + 1, so a range
 							// ending at 5 reports 6 for unranked topics.
 							result = answer.GetChoicesNums().GetSortedData(question.Topics, (int)question.RangeMax + 1);
 							break;
@@ -853,8 +853,8 @@ namespace SurveyToGo.ExecuteEngines
 							result = answer.GetChoicesNums().UnSortedData;
 							break;
 						case eQuestionType.eqtCounters:
-						case eQuestionType.eqtMatrix:
-							// CountMulti and Char topics without a value are filled with -1.
+						case eQuestionType.eqtStopper:
+							// Counters and Stopper topics without a value are filled with -1.
 							result = answer.GetChoicesNums().GetSortedData(question.Topics, -1); 
 							break;
 						default:
@@ -898,9 +898,9 @@ namespace SurveyToGo.ExecuteEngines
 				switch (question.QuestionType)
 				{
 					case eQuestionType.eqtMultiNumeric:
-					case eQuestionType.eqtStopper:
-					case eQuestionType.eqtCounters:
 					case eQuestionType.eqtMatrix:
+					case eQuestionType.eqtCounters:
+					case eQuestionType.eqtStopper:
 						if(question.LogicQuestion.IsTopicsQuestion)
 							answer.TopicsOrder = question.LogicQuestion.GetTopicsOrderString();
 
@@ -945,7 +945,7 @@ namespace SurveyToGo.ExecuteEngines
 							result = answer.GetChoicesString().UnSortedData;
 							break;
 						case eQuestionType.eqtMultiText:
-							// Memo answers are laid out in topic order with null for missing
+							// MultiText answers are laid out in topic order with null for missing
 							// topics.
 							result = answer.GetChoicesString().GetSortedData(question.Topics, null);
 							break;
