@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using NorsaVia.Logic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.ExecuteEngines
+namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	/// <summary>
 	/// Stores the shuffled order of one iteration chapter, keyed by "C_" plus the chapter id.
 	/// </summary>

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using SurveyToGo;
 using SurveyToGo.Logic;
-using SurveyToGo.Localization;
 using SurveyToGo.Pocket;
 using SurveyToGo.ServerClientEnums;
 using SurveyToGo.UserLogic.Impl;
@@ -14,6 +13,8 @@ using SurveyToGo.UserLogic;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
 	{
 		#region attachments
@@ -63,7 +64,7 @@ namespace SurveyToGo.ExecuteEngines
 			// A sink is consulted only when no question was resolved or the resolved one is not an
 			// Attachment question. An attachment aimed directly at an Attachment question is never
 			// redirected.
-			if ((currQues == null || currQues.LogicQuestion.QuestionType != eQuestionType.Attachment))
+			if ((currQues == null || currQues.LogicQuestion.QuestionType != eQuestionType.eqtMultimedia))
 			{
 				ExecuteQuestion sinkQues = this.CallGetAttachmentSinkQuestion(currQues, refFilePath, retVal, inIsSilentRecording);
 				if (sinkQues != null)
@@ -457,7 +458,7 @@ namespace SurveyToGo.ExecuteEngines
 						{
 							// The log line is written only on the transition to flagged. The flag
 							// call itself is repeated.
-							if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSTimeDifferenceStale))
+							if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale))
 							{
 								this.DoEmulatorMessage("QCFlag - ByGPSTimeDifferenceStale changed to true");
 							}
@@ -470,7 +471,7 @@ namespace SurveyToGo.ExecuteEngines
 					}
 					else
 					{
-						if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSTimeDifferenceStale))
+						if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSTimeDifferenceStale))
 						{
 							if (isSetByUser)
 							{
@@ -489,7 +490,7 @@ namespace SurveyToGo.ExecuteEngines
 							// equal to the threshold passes.
 							if (!isSetByUser && this.mSurvey.FlagGPSAccuracyThreshold != -1 && inLocation.Accuracy > this.mSurvey.FlagGPSAccuracyThreshold)
 							{
-								if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSAccuracy))
+								if (!Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSAccuracy))
 								{
 									this.DoEmulatorMessage("QCFlag - ByGPSAccuracy changed to true");
 								}
@@ -500,7 +501,7 @@ namespace SurveyToGo.ExecuteEngines
 							{
 								// The flag is cleared only when already set, so the transition log
 								// shows once.
-								if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, eQualityControlFlagNew.ByGPSAccuracy))
+								if (Utils.IsFlagSet(this.mCurrSubject.QualityControlFlagNew, (long)eQualityControlFlagNew.ByGPSAccuracy))
 								{
 									QCUtils.ClearSubjectFlag(eQualityControlFlagNew.ByGPSAccuracy, this);
 									if (isSetByUser)
@@ -559,11 +560,11 @@ namespace SurveyToGo.ExecuteEngines
 				// says so.
 				mCurrSubject.LocationIsPII = inIsPII || this.mSurvey.GDPRSubjectLocationIsPII;
 
-				AddLocationLog(LocationLogEntry.eLocationLogAction.LocationSet, inSource, inLocation);
+				AddLocationLog(LocationLogEntry.eLocationLogAction.SubjectLocationWasSet, inSource, inLocation);
 			}
 			else
 			{
-				this.AddLocationLog(LocationLogEntry.eLocationLogAction.LocationPunted, inSource + ": location is from a mock locations app", inLocation);
+				this.AddLocationLog(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, inSource + ": location is from a mock locations app", inLocation);
 
 				string logMessage = string.Format("Did not set fake GPS location from application [{0}]: Latitude[{2:F7}], Longitude[{1:F7}], ",
 					fakeAppRef, inLocation.Longitude, inLocation.Latitude);
@@ -728,7 +729,7 @@ namespace SurveyToGo.ExecuteEngines
 			if (inChild != null)
 			{
                 CurrentSubject.HasFollowupChild = true;
-				CurrentSubject.CustomColumns.SetGuid(SubjectCustomColumns.eColumns.LastChildSurveyUsed, inChild.ChildSurveyID);
+				CurrentSubject.CustomColumns.SetGuid(SubjectCustomColumns.eColumns.FollowupSurveyID, inChild.ChildSurveyID);
 
                 if (inVars != null)
                 {
@@ -899,7 +900,7 @@ namespace SurveyToGo.ExecuteEngines
 
 		public virtual SimpleDataList GetDataList(ExecuteQuestion inQuestion, out eAmericanRenderMode outRenderMode)
 		{
-			outRenderMode = eAmericanRenderMode.TransparentOverlay;
+			outRenderMode = eAmericanRenderMode.Combo;
 			SimpleDataList retVal = null;
 
 			// The error is reset so that only errors raised while building this list are prompted.
@@ -969,10 +970,10 @@ namespace SurveyToGo.ExecuteEngines
 			// lists use the question's own mode.
 			if (retVal != null && retVal.Items != null && retVal.Items.Length > 150)
 			{
-                outRenderMode = eAmericanRenderMode.TransparentOverlay;
-                if (retVal.Items.Length > 999 || (inQuestion != null && inQuestion.LogicQuestion.AmericanRenderMode == eAmericanRenderMode.Page))
+                outRenderMode = eAmericanRenderMode.Combo;
+                if (retVal.Items.Length > 999 || (inQuestion != null && inQuestion.LogicQuestion.AmericanRenderMode == eAmericanRenderMode.List))
                 {
-                    outRenderMode = eAmericanRenderMode.Page;
+                    outRenderMode = eAmericanRenderMode.List;
                 }
 			}
 			else if (inQuestion != null)
@@ -1068,7 +1069,7 @@ namespace SurveyToGo.ExecuteEngines
 
 		public bool HasQuestionAttachmentsFromSource(ExecuteQuestion inQuestion)
 		{
-			STGAttachmentItem[] list = this.GetQuestionAttachments(inQuestion, eQuestionAttachmentSourceType.None);
+			STGAttachmentItem[] list = this.GetQuestionAttachments(inQuestion, eQuestionAttachmentSourceType.Question);
 			return list != null && list.Length != 0;
 		}
 

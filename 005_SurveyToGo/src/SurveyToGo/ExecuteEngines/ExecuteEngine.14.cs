@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGoLogging;
-using SurveyToGo.SupportClasses;
-using QCUtils;
+using static SurveyToGo.ExecuteEngines.QCUtils;
 using System.Linq;
 
 namespace SurveyToGo.ExecuteEngines
 {
+	using Utils = SurveyToGo.Logic.Utils;
+
 	public abstract partial class ExecuteEngine : IUserLogicSurveyInterface, ILogicProvider, ISubjectAdditionalData
 	{
         public void SetTopicUnderline(int inQuesIndex, int inTopicIndex, bool inValue)

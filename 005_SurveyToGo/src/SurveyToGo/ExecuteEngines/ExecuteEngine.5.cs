@@ -8,7 +8,6 @@ using SurveyToGo;
 using System.Net20;
 using System.Runtime.CompilerServices;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.FileStreamer.Interfaces;
 
 namespace SurveyToGo.ExecuteEngines
 {
@@ -151,7 +150,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 if (!inRewind)
                 {
-                    if (GetPlatform() == ePlatform.Web || GetPlatform() == ePlatform.Pocket)
+                    if (GetPlatform() == ePlatform.Web || GetPlatform() == ePlatform.PDA)
                     {
                         DoInitByCurrSubject();
                     }
@@ -320,15 +319,15 @@ namespace SurveyToGo.ExecuteEngines
                                 ExecuteChapter changeTo = GetQuestionByIdx(jumpInfo, true).Chapter;
                                 if (changeTo.LogicChapter.HasIteration)
                                 {
-                                    noFastForwardHide = SetCurrentIteration(changeTo);
+                                    noFastForwardHide = SetCurrentIteration(changeTo, null);
                                 }
                                 else if (changeTo.LogicChapter.HasIterativeParent)
                                 {
-                                    noFastForwardHide = SetCurrentIteration(GetChapterByID(changeTo.LogicChapter.GetIterationChapter().ID));
+                                    noFastForwardHide = SetCurrentIteration(GetChapterByID(changeTo.LogicChapter.GetIterationChapter().ID), null);
                                 }
                                 else
                                 {
-                                    noFastForwardHide = SetCurrentIteration((ExecuteChapter)null);
+                                    noFastForwardHide = SetCurrentIteration((ExecuteChapter)null, null);
                                 }
 
                                 didChangeFromIterationChapter = true;
@@ -567,7 +566,7 @@ namespace SurveyToGo.ExecuteEngines
 
                             if (mLastCheckedChapter != null)
                                 if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                    EndChapter(null);
+                                    EndChapter(null, false);
                             validPage = shouldBreakOut;
                         }
                     }
@@ -596,7 +595,7 @@ namespace SurveyToGo.ExecuteEngines
                                     {
                                         if (mLastCheckedChapter != null)
                                             if (mLastCheckedChapter.LogicChapter.HasIteration ==false)
-                                            EndChapter(aQuestion.Chapter);
+                                            EndChapter(aQuestion.Chapter, false);
 
                                         if (aQuestion.Chapter != mLastCheckedChapter)
                                         {
@@ -619,7 +618,7 @@ namespace SurveyToGo.ExecuteEngines
                                     {
                                         if (mLastCheckedChapter != null )
                                             if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                                EndChapter(aQuestion.Chapter);
+                                                EndChapter(aQuestion.Chapter, false);
                                     }
                                 }
                             }
@@ -745,8 +744,8 @@ namespace SurveyToGo.ExecuteEngines
                 if (shouldRunIterationUntilAnswer)
                 {
                     if (inIterationChapter.ParentIteration != null)
-                        inIterationChapter.EndChapter(inIterationChapter.ParentIteration);
-                    else inIterationChapter.EndChapter(inIterationChapter.Parent);
+                        inIterationChapter.EndChapter(inIterationChapter.ParentIteration, false);
+                    else inIterationChapter.EndChapter(inIterationChapter.Parent, false);
                     mLastCheckedChapter = inIterationChapter;
                 }
 
@@ -819,8 +818,8 @@ namespace SurveyToGo.ExecuteEngines
                 if (aChapter.EndChapterIterations(false, ref jumpDownRuleValue))
                 {
                     if (aChapter.ParentIteration != null)
-                        aChapter.EndChapter(aChapter.ParentIteration);
-                    else aChapter.EndChapter(aChapter.Parent);
+                        aChapter.EndChapter(aChapter.ParentIteration, false);
+                    else aChapter.EndChapter(aChapter.Parent, false);
                     ecLastCheckedChapter = aChapter;
                     refSkipChapter = null;
                     lChange = true;
@@ -834,9 +833,9 @@ namespace SurveyToGo.ExecuteEngines
 
                         if (mLastCheckedChapter != null)
                             if (mLastCheckedChapter.LogicChapter.HasIteration == false)
-                                mLastCheckedChapter.EndChapter(aChapter);
+                                mLastCheckedChapter.EndChapter(aChapter, false);
                        
-                        aChapter.EndChapter(aChapter.Parent);
+                        aChapter.EndChapter(aChapter.Parent, false);
                         mLastCheckedChapter = aChapter.Parent;
                     }
                 }
@@ -873,7 +872,7 @@ namespace SurveyToGo.ExecuteEngines
                     mCurrentIterationExecuteChapter = ecLastCheckedChapter.ParentIteration;
                     // When the current iteration was cleared but the last chapter ended has an
                     // iterating parent, the parent becomes current again.
-                    mLastCheckedChapter.EndChapter(mCurrentIterationExecuteChapter);
+                    mLastCheckedChapter.EndChapter(mCurrentIterationExecuteChapter, false);
                     ecLastCheckedChapter = mCurrentIterationExecuteChapter;
                     mLastCheckedChapter = mCurrentIterationExecuteChapter;
                 }
@@ -1067,7 +1066,7 @@ namespace SurveyToGo.ExecuteEngines
                 if ((!inQuestion.IsTrivial || inTrivialOverride) && (inQuestion.CurrSubjectAnswer != null) && inQuestion.CurrSubjectAnswer.HasData)
                 {
                     ShortSubjectAnswer[] inAnswers = inQuestion.LogicQuestion.GetShortSubjectAnswers(true,
-                                                                                                                eTextType.NonTextToSpeech, inQuestion.CurrSubjectAnswer, false, true, true, inQuestion.CurrSubjectAnswer.IterationIdx, this);
+                                                                                                                eTextType.Text, inQuestion.CurrSubjectAnswer, false, true, true, inQuestion.CurrSubjectAnswer.IterationIdx, this);
                     sblog.Append(inQuestion.GetEmuFull(inPrefix));
 
                     if (!inQuestion.HasTopics)
@@ -1082,7 +1081,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     // Answers to PII questions are encrypted as one block. The survey's location
                     // answer is treated the same way when the GDPR setting marks it as PII.
-                    if (inQuestion.LogicQuestion.ContainsPersonallyIdentifiableInformation || (inQuestion.LogicQuestion.QuestionType == eQuestionType.Location && inQuestion.LogicQuestion.SetAsInterviewLocation && this.Survey.GDPRSubjectLocationIsPII))
+                    if (inQuestion.LogicQuestion.ContainsPersonallyIdentifiableInformation || (inQuestion.LogicQuestion.QuestionType == eQuestionType.eqtGPSQuestion && inQuestion.LogicQuestion.SetAsInterviewLocation && this.Survey.GDPRSubjectLocationIsPII))
                     {
                         sblog.Append("\t").Append(EncryptPII(sbQues.ToString()));
                     }
@@ -1098,13 +1097,13 @@ namespace SurveyToGo.ExecuteEngines
                         if (inQuestion.IsChapterIntro)
                         {
                             sblog.Append(inPrefix);
-                            sblog.AppendFormat("Chapter Intro CID[{0}]: {1}", inQuestion.LogicChapter.ID, GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.QuestionText, inQuestion.LogicQuestion.mText));
+                            sblog.AppendFormat("Chapter Intro CID[{0}]: {1}", inQuestion.LogicChapter.ID, GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Question, inQuestion.LogicQuestion.mText));
                             sblog.Append("\r\n");
                         }
                         else
                         {
                             sblog.Append(inQuestion.GetEmuFull(inPrefix));
-                            if (inQuestion.QuestionType == eQuestionType.EmptyQues)
+                            if (inQuestion.QuestionType == eQuestionType.eqtNoQuestion)
                             {
                                 sblog.Append(inPrefix + "Empty Question\r\n");
                             }
@@ -1136,7 +1135,7 @@ namespace SurveyToGo.ExecuteEngines
                     internalString.AppendFormat("T[{0}] TID[{1}]: {2}",
                                       shortAns.TopicIdx,
                                       shortAns.TopicID,
-                                      GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.TopicText, shortAns.TopicText));
+                                      GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Topic, shortAns.TopicText));
                     internalString.Append("\r\n");
                     internalString.Append(inPrefix + "Answer(s):\r\n");
                 }
@@ -1145,7 +1144,7 @@ namespace SurveyToGo.ExecuteEngines
                 internalString.AppendFormat("\tA[{0}] AID[{1}]: {2}",
                                             shortAns.AnswerIdx,
                                             shortAns.AnswerID,
-                                            GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.AnswerText, shortAns.AnswerText));
+                                            GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Answers, shortAns.AnswerText));
                 internalString.Append("\r\n");
             }
             else
@@ -1160,7 +1159,7 @@ namespace SurveyToGo.ExecuteEngines
                     internalString.AppendFormat("\tA[{0}] AID[{1}]: {2}",
                                                  shortAns.AnswerIdx,
                                                  shortAns.AnswerID,
-                                                 GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.AnswerText, shortAns.AnswerText));
+                                                 GetTrimmedTextForLog(inQuestion, eSurveyTextItemType.Answers, shortAns.AnswerText));
                     internalString.Append("\r\n");
                 }
             }
@@ -1172,8 +1171,8 @@ namespace SurveyToGo.ExecuteEngines
             // Texts longer than 63 characters are cut to 61 characters plus "...", so the result
             // is 64 characters long. Answer texts for location, audio and picture questions are
             // never cut.
-            if (inText.Length > 63 && !(inType == eSurveyTextItemType.AnswerText && (inQues.LogicQuestion.QuestionType == eQuestionType.Location 
-                || inQues.LogicQuestion.QuestionType == eQuestionType.Audio || inQues.LogicQuestion.QuestionType == eQuestionType.Picture)))
+            if (inText.Length > 63 && !(inType == eSurveyTextItemType.Answers && (inQues.LogicQuestion.QuestionType == eQuestionType.eqtGPSQuestion 
+                || inQues.LogicQuestion.QuestionType == eQuestionType.eqtMultimedia || inQues.LogicQuestion.QuestionType == eQuestionType.eqtMultimedia)))
             {
                 retVal = String.Format("{0}...", inText.Substring(0, 61));
             }
