@@ -23,14 +23,16 @@ namespace SurveyToGo.Tests
         [Fact]
         public void RecordsFromMatchingDeviceUntilNewline()
         {
-            string outFile = Path.GetTempFileName();
+            // The recorder deletes and recreates its file, so the file may be missing for a moment.
+            string outFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Func<long> size = () => File.Exists(outFile) ? new FileInfo(outFile).Length : 0;
             using (Process recorder = StartRecorder("3F1C2A7E", outFile))
             {
                 long sizeWhileRecording = 0;
                 for (int i = 0; i < 100 && sizeWhileRecording <= 44; i++, Thread.Sleep(100))
-                    sizeWhileRecording = new FileInfo(outFile).Length;
+                    sizeWhileRecording = size();
                 Thread.Sleep(500);
-                Assert.True(new FileInfo(outFile).Length > sizeWhileRecording, recorder.HasExited ? "exited " + recorder.ExitCode : "running");
+                Assert.True(size() > sizeWhileRecording, recorder.HasExited ? "exited " + recorder.ExitCode : "running");
                 recorder.StandardInput.WriteLine();
                 Assert.True(recorder.WaitForExit(10000));
             }
