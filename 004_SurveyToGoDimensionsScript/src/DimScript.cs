@@ -445,7 +445,7 @@ namespace SurveyToGo.Dimensions.Script
         {
             byte[] bytes = null;
 
-            GenSerializer.SerializeObjectToCompressedBytes<DimScriptDocument>(this, ref bytes, out outLength);
+            GenSerializer.SerializeObjectToCompressedBytes<DimScriptDocument>(this, out bytes, out outLength);
 
             return bytes;
         }
