@@ -28,6 +28,7 @@ namespace SurveyToGo.Dimensions.Script
         scOpDiv = 19,
         scOpMod = 20,
         scOpNeg = 21,
+        scToString = 22,
 
         //Comparers
         scCmpEqual = 32,
@@ -45,6 +46,7 @@ namespace SurveyToGo.Dimensions.Script
         scLogicalOr = 49,
         scLogicalXOr = 50,
         scLogicalNot = 51,
+        scLogicalImp = 53,
 
         //Check that one (or more) items appear in both lists or both categories.
         scCmpHasIntersection = 52,
@@ -66,7 +68,10 @@ namespace SurveyToGo.Dimensions.Script
         scBranchOnError = 83,
 
         //Labels
-        scLabel = 96
+        scLabel = 96,
+
+        //No operation
+        scNop = 97
     }
 
     interface IDimOperation

@@ -49,7 +49,8 @@ namespace SurveyToGo.UserLogic.Interfaces
             Modulo,
             Incerment,
             Decrement,
-            Negative
+            Negative,
+            AnythingToString
         }
 
         #region backends

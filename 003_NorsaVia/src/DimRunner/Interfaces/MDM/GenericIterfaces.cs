@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
-using NorsaVia.Dimensions.Runner;
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 using DimRunner.Interfaces.MDM;
 
 namespace DimRunner.Interfaces.MDM
@@ -86,7 +86,7 @@ namespace DimRunner.Interfaces.Quota
 		int Count { get; }
 		double ExactPercent { get; }
 		string Expression { get; set; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaFlags Flag { get; set; }
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaFlags Flag { get; set; }
 		string FullName { get; }
 		int Id { get; }
 		bool IsBelowQuota { get; }
@@ -99,18 +99,18 @@ namespace DimRunner.Interfaces.Quota
 		int Percent { get; }
 		IQuotaGroup QuotaGroup { get; }
 		int Target { get; set; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaType Type { get; }
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaType Type { get; }
 		bool WasPended { get; }
 		
 
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Complete();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Complete();
 		/// <summary>
 		/// Shortfall against the target, given either as a count or as a percentage depending on
 		/// CompletedType.
 		/// </summary>
-		int Missing ( NorsaVia.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Pend();
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
+		int Missing ( SurveyToGo.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType );
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Pend();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
 		void UnPend ();
 		void Update ();
 	}
@@ -143,7 +143,7 @@ namespace DimRunner.Interfaces.Quota
 		void Complete ();
 		int GetQuotaEngineIDBySampleId ( string bstrVal );
 		void Init ( string QuotaProjectId, bool LoadUnspecifiedQuotas );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ();
 		void Reload ( int nId );
 		void RestartSession ();
 		void Rollback ();
@@ -180,23 +180,23 @@ namespace DimRunner.Interfaces.Quota
 		string Namespace { get; }
 		int PendLimit { get; set; }
 		int PendLimitForAll { get; set; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes PendMode { get; set; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes PendModeForAll { get; set; }
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes PendMode { get; set; }
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes PendModeForAll { get; set; }
 		IQuotas Quotas { get; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaType Type { get; }
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Complete ();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaType Type { get; }
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Complete ();
 		/// <summary>
 		/// Picks the least-full quota by count or percentage; OnlyPended limits the choice to
 		/// quotas this interview pended.
 		/// </summary>
-		IQuota LeastFull ( NorsaVia.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType, bool OnlyPended );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ();
+		IQuota LeastFull ( SurveyToGo.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType, bool OnlyPended );
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ();
 		/// <summary>
 		/// Pends with an explicit mode and limit instead of the group's stored PendMode and
 		/// PendLimit.
 		/// </summary>
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Pend2 ( NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int Limit );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Pend2 ( SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int Limit );
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
 		void Update ();
 	}
 }
@@ -211,7 +211,7 @@ namespace DimRunner.Interfaces.Quota
 			get;
 		}
 
-		IQuotaGroup AddNew ( string Name, int Id, NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int PendLimit );
+		IQuotaGroup AddNew ( string Name, int Id, SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int PendLimit );
 	}
 }
 
@@ -243,16 +243,16 @@ namespace DimRunner.Interfaces.Quota
 			get;
 		}
 
-		IQuota LeastFull ( NorsaVia.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType , bool OnlyPended );
+		IQuota LeastFull ( SurveyToGo.Dimensions.Runner.DimEnums.CompletedTypeConstants CompletedType , bool OnlyPended );
 		IWasPendedList WasPendedList { get; }
 		/// <summary>
 		/// Expression, Target, Flag and Type are passed as object, so callers may hand over untyped
 		/// script values.
 		/// </summary>
 		IQuota AddNew ( int Id, string Name, object Expression, object Target, object Flag, object Type , string MetaData );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Complete ();
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ( NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int Limit );
-		NorsaVia.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Complete ();
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Pend ( SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes Mode, int Limit );
+		SurveyToGo.Dimensions.Runner.DimEnums.QuotaResultConstants Rollback ();
 		
 		void Update ();
 	}

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
-using NorsaVia.Dimensions.Runner;
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 
 namespace DimRunner.Interfaces.MDM
 {

@@ -1,4 +1,4 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Audio style stub: every member reports "not implemented" to the emulator and returns a fixed
@@ -41,12 +41,12 @@ namespace NorsaVia.Dimensions.Runner
             }
         }
 
-        public NorsaVia.Dimensions.Runner.DimEnums.AudioControlPositions PlayControlPosition
+        public SurveyToGo.Dimensions.Runner.DimEnums.AudioControlPositions PlayControlPosition
         {
             get
             {
                 Runner.DoEmulatorNotImplemented("DimAudioStyle", "PlayControlPosition");
-                return NorsaVia.Dimensions.Runner.DimEnums.AudioControlPositions.cpTop;
+                return SurveyToGo.Dimensions.Runner.DimEnums.AudioControlPositions.cpTop;
             }
             set
             {
@@ -54,12 +54,12 @@ namespace NorsaVia.Dimensions.Runner
             }
         }
 
-        public NorsaVia.Dimensions.Runner.DimEnums.RecordModes Record
+        public SurveyToGo.Dimensions.Runner.DimEnums.RecordModes Record
         {
             get
             {
                 Runner.DoEmulatorNotImplemented("DimAudioStyle", "Record");
-                return NorsaVia.Dimensions.Runner.DimEnums.RecordModes.rmNone;
+                return SurveyToGo.Dimensions.Runner.DimEnums.RecordModes.rmNone;
             }
             set
             {
@@ -67,12 +67,12 @@ namespace NorsaVia.Dimensions.Runner
             }
         }
 
-        public NorsaVia.Dimensions.Runner.DimEnums.AudioControlPositions RecordControlPosition
+        public SurveyToGo.Dimensions.Runner.DimEnums.AudioControlPositions RecordControlPosition
         {
             get
             {
                 Runner.DoEmulatorNotImplemented("DimAudioStyle", "RecordControlPosition");
-                return NorsaVia.Dimensions.Runner.DimEnums.AudioControlPositions.cpTop;
+                return SurveyToGo.Dimensions.Runner.DimEnums.AudioControlPositions.cpTop;
             }
             set
             {

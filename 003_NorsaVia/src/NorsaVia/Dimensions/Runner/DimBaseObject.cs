@@ -3,13 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner.Interfaces;
 
 
 #endregion
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Base for script-visible objects. Script member names are resolved by reflection on getters

@@ -1,13 +1,12 @@
 using System.Linq;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.UserLogic.Pocket;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.ExecuteEngines;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimBasePropertiesObject : DimBaseObject
     {

@@ -2,12 +2,12 @@
 
 using System;
 using System.Reflection;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 using System.Globalization;
 
 #endregion
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Singleton binder that converts script values into the parameter types of reflected calls.
@@ -61,7 +61,7 @@ namespace NorsaVia.Dimensions.Runner
             // Types that map to a DVar kind are converted through CastTo and then Convert. A value
             // that is neither scriptable nor an operand is left as null.
             DVar.eVT vType = DVar.GetDVarType(type);
-            if (vType != DVar.eVT.LeaveAlone)
+            if (vType != DVar.eVT.None)
             {				
                 if (value is IDimScriptable)
                 {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 using System.IO;
 using System.Globalization;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimBlackHole: DimBaseObject, IBlackHole, IEnumerable<IBlackHole>
     {
@@ -78,12 +78,12 @@ namespace NorsaVia.Dimensions.Runner
         {
             switch (dType)
             {
-                case DVar.eVT.NULL: return null;
-                case DVar.eVT.STRING: return this.ToString();
-                case DVar.eVT.DOUBLE: return 0M;
-                case DVar.eVT.LONG: return 0;
-                case DVar.eVT.DATETIME: return DateTime.Now;
-                case DVar.eVT.BOOL: return false;
+                case DVar.eVT.None: return null;
+                case DVar.eVT.Str: return this.ToString();
+                case DVar.eVT.Deci: return 0M;
+                case DVar.eVT.Int: return 0;
+                case DVar.eVT.DaTi: return DateTime.Now;
+                case DVar.eVT.Bool: return false;
             }
             return null;
         }

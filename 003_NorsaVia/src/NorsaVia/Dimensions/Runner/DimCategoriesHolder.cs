@@ -7,13 +7,12 @@ using System.Net20;
 using System.Text;
 using System.Xml.Linq;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.UserLogic.Pocket;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.ExecuteEngines;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Holds one question's (or one parent category's) answer categories, indexed three ways:
@@ -146,7 +145,7 @@ namespace NorsaVia.Dimensions.Runner
             {
                 lValue = inCoding.DVar.ToInt();
             }
-            else if (inCoding.DVar.Type == DVar.eVT.dvtString && !int.TryParse(inCoding.DVar.ToString(), out lValue))
+            else if (inCoding.DVar.Type == DVar.eVT.Str && !int.TryParse(inCoding.DVar.ToString(), out lValue))
             {
                 // lets see if it is name!
                 lValue = mRunner.IOM.MDM.CategoryMap.get_NameToValue(inCoding.DVar.ToString());
@@ -239,7 +238,7 @@ namespace NorsaVia.Dimensions.Runner
                         // coding; a numeric string is treated as a coding.
                         if (lDVar.DVar.IsNumericType)
                             Result = ByIndex(lDVar.DVar.ToInt());
-                        else if (lDVar.DVar.Type == DVar.eVT.dvtString)
+                        else if (lDVar.DVar.Type == DVar.eVT.Str)
                             if (int.TryParse((string)lDVar.DVar.ToDStr(), out int lCoding))
                             {
                                 Result = TryByCoding(lCoding);
@@ -286,7 +285,7 @@ namespace NorsaVia.Dimensions.Runner
                         {
                             Result = TryByCoding(lIdx.DVar.ToInt());
                         }
-                        else if (lIdx.DVar.Type == DVar.eVT.dvtString)
+                        else if (lIdx.DVar.Type == DVar.eVT.Str)
                         { // ok, assume this is like "About.Liked"
                             if (int.TryParse((string)lIdx.DVar.ToDStr(), out int lCoding))
                             {

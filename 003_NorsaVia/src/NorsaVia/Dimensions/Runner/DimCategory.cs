@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Net20;
 
-using NorsaVia.Logic;
+using SurveyToGo.Logic;
 
-using NorsaVia.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 
-using Topic = NorsaVia.Logic.Topic;
-using Answer = NorsaVia.Logic.Answer;
-using ColorTranslatorCompat = NorsaVia.Logic.ColorTranslatorCompat;
+using Topic = SurveyToGo.Logic.Topic;
+using Answer = SurveyToGo.Logic.Answer;
+using ColorTranslatorCompat = SurveyToGo.Logic.ColorTranslatorCompat;
 using DimRunner.Interfaces;
 
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Script-side wrapper around one answer or topic of a question. It exposes the category object
@@ -24,8 +24,8 @@ namespace NorsaVia.Dimensions.Runner
     public class DimCategory : DimBasePropertiesObject, 
                                DimRunner.Interfaces.ICategory, 
                                System.Collections.Generic.IEnumerable<DimRunner.Interfaces.ICategory>,
-                               NorsaVia.Logic.IAnswerExecutionProviderWritable,
-                               NorsaVia.Logic.IAnswerExecutionProvider
+                               SurveyToGo.Logic.IAnswerExecutionProviderWritable,
+                               SurveyToGo.Logic.IAnswerExecutionProvider
 	{
 		private IAnswer mAnswer;
         private DimLabel mLabel;
@@ -305,7 +305,7 @@ namespace NorsaVia.Dimensions.Runner
         {
             get
             {
-                return this.mAnswer.Properties[global::NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionInternal.Factor.ToString()];
+                return this.mAnswer.Properties[global::SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionInternal.Factor.ToString()];
             }
 
         }
@@ -764,9 +764,9 @@ namespace NorsaVia.Dimensions.Runner
             {
                 string result = string.Empty;
 
-                if (this.mAnswer.Properties.Contains(global::NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionRuntime.BeforeTextDiv.ToString()))
+                if (this.mAnswer.Properties.Contains(global::SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionRuntime.BeforeTextDiv.ToString()))
                 {
-                    result = (string)this.mAnswer.Properties[global::NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionRuntime.BeforeTextDiv.ToString()];
+                    result = (string)this.mAnswer.Properties[global::SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionRuntime.BeforeTextDiv.ToString()];
                 }
 
                 return result;
@@ -779,9 +779,9 @@ namespace NorsaVia.Dimensions.Runner
             {
                 string result = string.Empty;
 
-                if (this.mAnswer.Properties.Contains(global::NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionRuntime.AfterTextDiv.ToString()))
+                if (this.mAnswer.Properties.Contains(global::SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionRuntime.AfterTextDiv.ToString()))
                 {
-                    result = (string)this.mAnswer.Properties[global::NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionRuntime.AfterTextDiv.ToString()];
+                    result = (string)this.mAnswer.Properties[global::SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionRuntime.AfterTextDiv.ToString()];
                 }
 
                 return result;

@@ -1,4 +1,4 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Category style pair: a style for the category and one for its label. Both are created lazily

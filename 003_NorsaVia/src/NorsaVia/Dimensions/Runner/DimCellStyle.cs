@@ -1,4 +1,4 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Cell style object. Only RepeatHeader holds state; every other member reports itself as not

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// One function call frame: its entry position, name, calling script line and local variables,
     /// plus error-handling state.
     /// </summary>
-    public class DimClosure : DimRunner.Interfaces.IDimSaveable
+    public class DimClosure : IDimSaveable
     {
         private Dictionary<string, RunnerVar> mVariables = null;
         private int mPosition;
@@ -70,9 +70,9 @@ namespace NorsaVia.Dimensions.Runner
         /// Constants are skipped. Each variable stores a copy under its own name and its nested
         /// state under the name plus a fixed suffix, and Restore reads both keys.
         /// </summary>
-        public DimRunner.Interfaces.DimSaveableData Save()
+        public DimSaveableData Save()
         {
-            DimRunner.Interfaces.DimSaveableData lRes = new DimRunner.Interfaces.DimSaveableData();
+            DimSaveableData lRes = new DimSaveableData();
             if (mVariables != null)
             {
                 foreach (KeyValuePair<string, RunnerVar> lPair in mVariables)
@@ -80,7 +80,7 @@ namespace NorsaVia.Dimensions.Runner
                     if (!lPair.Value.IsConstant)
                     {
                         lRes[lPair.Key] = lPair.Value.Copy();
-                        DimRunner.Interfaces.DimSaveableData lv = lPair.Value.Save();
+                        DimSaveableData lv = lPair.Value.Save();
                         lRes[lPair.Key + "_DimSaveableData_"] = lv;
                     }
                 }
@@ -94,7 +94,7 @@ namespace NorsaVia.Dimensions.Runner
         /// non-constant variable that has no saved entry is removed, so variables declared after
         /// the save disappear.
         /// </summary>
-        public void Restore(DimRunner.Interfaces.DimSaveableData inData)
+        public void Restore(DimSaveableData inData)
         {
             if ((mVariables != null) && (mVariables.Keys.Count > 0))
             {
@@ -105,7 +105,7 @@ namespace NorsaVia.Dimensions.Runner
                     if (inData.ContainsKey(lRes))
                     {
                         mVariables[lRes] = (RunnerVar)inData[lRes];
-                        mVariables[lRes].Restore((DimRunner.Interfaces.DimSaveableData)inData[lRes + "_DimSaveableData_"]);
+                        mVariables[lRes].Restore((DimSaveableData)inData[lRes + "_DimSaveableData_"]);
                     }
                     else
                     {

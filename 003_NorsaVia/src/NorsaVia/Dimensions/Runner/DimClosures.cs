@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.Linq.Net20;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Call stack of closures. Only the innermost frame is saved and restored.
     /// </summary>
-    public class DimClosures : DimRunner.Interfaces.IDimSaveable
+    public class DimClosures : IDimSaveable
     {
         private Stack<DimClosure> mClosures;
 
@@ -60,20 +60,20 @@ namespace NorsaVia.Dimensions.Runner
 
         #region IDimSaveable Members
 
-        public DimRunner.Interfaces.DimSaveableData Save()
+        public DimSaveableData Save()
         {
-            DimRunner.Interfaces.DimSaveableData lRes = new DimRunner.Interfaces.DimSaveableData();
+            DimSaveableData lRes = new DimSaveableData();
             // Throws on an empty stack. The outer frames are not saved.
             lRes.Object = mClosures.Peek().Save();
             return lRes;
         }
 
-        public void Restore(DimRunner.Interfaces.DimSaveableData inData)
+        public void Restore(DimSaveableData inData)
         {
             // Null data, or data without an object, leaves the frame untouched.
             if ((inData != null) && (inData.Object != null))
             {
-                mClosures.Peek().Restore((DimRunner.Interfaces.DimSaveableData)inData.Object);
+                mClosures.Peek().Restore((DimSaveableData)inData.Object);
             }
         }
 

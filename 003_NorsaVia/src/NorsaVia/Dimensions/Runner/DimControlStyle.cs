@@ -1,7 +1,7 @@
 using System;
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Control style: the control type plus a read-only flag. Only the type is saved, and only when
@@ -80,14 +80,14 @@ namespace NorsaVia.Dimensions.Runner
 
         #region IDimSaveable Members
 
-        public override DimRunner.Interfaces.DimSaveableData Save()
+        public override DimSaveableData Save()
         {
-            DimRunner.Interfaces.DimSaveableData lRes = base.Save();
+            DimSaveableData lRes = base.Save();
             lRes.SaveWithDefault("Type", mType, mDefaultType);
             return lRes;
         }
 
-        public override void Restore(DimRunner.Interfaces.DimSaveableData inRestoreInformation)
+        public override void Restore(DimSaveableData inRestoreInformation)
         {
             base.Restore(inRestoreInformation);
             // A missing "Type" entry resets the type to the default, undoing any change made since

@@ -1,7 +1,7 @@
 using DimRunner.Interfaces.CoreLib;
 using DimRunner.BaseObjects.CoreLib;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Script-visible debug object; logging goes to the emulator message output and message boxes

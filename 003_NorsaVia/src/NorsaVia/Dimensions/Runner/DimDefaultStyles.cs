@@ -1,4 +1,4 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Root of the default styles. Every member is created lazily on first access, and the default

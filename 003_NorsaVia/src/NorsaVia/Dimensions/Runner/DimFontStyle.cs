@@ -1,7 +1,7 @@
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
-namespace NorsaVia.Dimensions.Runner
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
+namespace SurveyToGo.Dimensions.Runner
 {
     using DimRunner;
     using DimRunner.Interfaces;

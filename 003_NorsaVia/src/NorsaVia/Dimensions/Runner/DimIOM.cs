@@ -1,8 +1,7 @@
 using System;
-using DimScript.Runtime;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimIOM : DimBaseObject, IInterview
     {
@@ -566,7 +565,7 @@ namespace NorsaVia.Dimensions.Runner
                         // Clears the visited flag on every question of the current page before
                         // stopping, so those answers are not treated as visited when the subject
                         // is stopped.
-                        foreach (NorsaVia.ExecuteEngines.ExecuteQuestion eq in Runner.Engine.CurrPage.Questions)
+                        foreach (SurveyToGo.ExecuteEngines.ExecuteQuestion eq in Runner.Engine.CurrPage.Questions)
                         {
                             eq.CurrSubjectAnswer.Visited = false;
                         }                        

@@ -1,9 +1,8 @@
 using System;
-using DimScript.Runtime;
 using DimRunner.Interfaces;
 
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Dimensions InterviewInfo.

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.UserLogic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.UserLogic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 using DimRunner;
 using DimRunner.Interfaces;
 
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Single sample field; its value is whatever the script last assigned, and Name stays empty.

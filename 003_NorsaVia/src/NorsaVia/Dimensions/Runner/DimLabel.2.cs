@@ -1,9 +1,9 @@
 using System;
 using System.Text.RegularExpressions;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Implemenation of DImDimensions Label class.
@@ -281,7 +281,7 @@ namespace NorsaVia.Dimensions.Runner
 		public override Object CastTo(DVar.eVT dType)
 		{
 			Object retVal = null;
-            if (dType == DVar.eVT.ftString)
+            if (dType == DVar.eVT.Str)
 			{
 				retVal = Text;
 			}

@@ -3,9 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq.Net20;
-using NorsaVia.RunnerEngine;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
    public class DimLabels : DimBaseObject, ILabels, IEnumerable<ILabel>
    {

@@ -1,8 +1,8 @@
 using System;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimNavigation : DimBaseObject, DimRunner.Interfaces.INavigation
     {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using DimRunner.Interfaces;
 using DimRunner;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimNavigations : DimBasePropertiesObject, DimRunner.Interfaces.INavigations
     {
@@ -117,7 +117,7 @@ namespace NorsaVia.Dimensions.Runner
 
             switch (sd.DVar.Type)
             {
-            case DVar.eVT.ftString:
+            case DVar.eVT.Str:
                         switch (sd.DVar.ToStr().ToLower())
                         {
                             case "next":
@@ -147,8 +147,8 @@ namespace NorsaVia.Dimensions.Runner
                                 throw new NotSupportedException();
                         }
                         break;
-                    case DVar.eVT.ftLong:
-                    case DVar.eVT.ftVariant:
+                    case DVar.eVT.Int:
+                    case DVar.eVT.Deci:
                         key = (NavigationTypes)sd.DVar.ToInt();
                         break;
                     default:

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorsaVia.Logic;
+using SurveyToGo.Logic;
 using System.Collections.Specialized;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimProperties : DimBaseObject, IProperties, IEnumerable<IProperty>
     {

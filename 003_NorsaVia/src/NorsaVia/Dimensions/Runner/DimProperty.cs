@@ -1,6 +1,6 @@
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Named value holder; its default member is Value, so a bare reference reads the value.

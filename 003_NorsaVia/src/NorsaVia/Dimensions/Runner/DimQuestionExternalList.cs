@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.UserLogic.Pocket;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.ExecuteEngines;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// External-list question that, during prep, copies the chosen value into the question named by

@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
 using DimRunner.Interfaces;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Logic.dra.standard.smp;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Grid (loop) question: each topic is a sub-question, and a separate category list holds the

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.ExecuteEngines;
 using System.IO;
-using NorsaVia.Logic.QuestionAnswer;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
+using SurveyToGo.Logic.QuestionAnswer;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Image hot-spot question that copies each clicked position into the target variables named in

@@ -1,7 +1,6 @@
-using DimScript.Runtime;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Per-question statistics; only the on/off-path members are backed by the question, the

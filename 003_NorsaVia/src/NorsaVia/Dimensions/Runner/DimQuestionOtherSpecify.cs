@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 { 
     /// <summary>
     /// Pseudo-question for the free-text box attached to one category of its parent question.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Page question: groups its sub-questions on one screen, with an optional intro built from the

@@ -1,6 +1,6 @@
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimQuestionStyle : DimBaseObject, IQuestionStyle
     {

@@ -1,15 +1,12 @@
 using System;
-using DimScript.Framework;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.Logic.Database;
-using NorsaVia.Logic.Generator;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Asks a single row (topic) of a grid question as a standalone question, sharing the parent
@@ -180,7 +177,7 @@ namespace NorsaVia.Dimensions.Runner
             if (!mCategory.IAnswer.IsAnswer && mCategory.IAnswer.IsOtherSpecify)
             {
                 object otherSpecVarNameO;
-                bool allPropsFetched = mCategory.IAnswer.Properties.TryGetValue(NorsaVia.Logic.DimensionsLogic.eDimProps_AnswerRuntime.DependentVariable.ToString(), out otherSpecVarNameO);
+                bool allPropsFetched = mCategory.IAnswer.Properties.TryGetValue(SurveyToGo.Logic.DimensionsLogic.eDimProps_AnswerRuntime.DependentVariable.ToString(), out otherSpecVarNameO);
 
                 if (allPropsFetched)
                 {

@@ -1,7 +1,7 @@
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Inner level of a topic grid; it shares the parent's inner categories instead of building its

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.ExecuteEngines;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Questions by variable name, ignoring case; adding the same name twice throws.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using SDC_SLA = NorsaVia.Logic;
-using SDC_UL = NorsaVia.UserLogic;
-using SDC_Ex = NorsaVia.ExecuteEngines;
+using SDC_SLA = SurveyToGo.Logic;
+using SDC_UL = SurveyToGo.UserLogic;
+using SDC_Ex = SurveyToGo.ExecuteEngines;
 using Interfaces = DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Script-facing response of one question: reads and writes its answer through the user logic,
@@ -57,7 +57,7 @@ namespace NorsaVia.Dimensions.Runner
         /// <summary>
         /// User logic object
         /// </summary>
-        protected NorsaVia.UserLogic.Interfaces.IUserAccessiable UL
+        protected SurveyToGo.UserLogic.Interfaces.IUserAccessiable UL
         {
             get
             {
@@ -425,7 +425,7 @@ namespace NorsaVia.Dimensions.Runner
         }
 
         //Logic for finding which user index we'd like to set in UserLogic. The passed in value is checked against the recoded value, logical values in the designer, and underlying value.
-        protected bool FindAnswerUserIndexByDVar(NorsaVia.UserLogic.Interfaces.DVar inValue, out NorsaVia.UserLogic.Interfaces.DVar outIndex)
+        protected bool FindAnswerUserIndexByDVar(SurveyToGo.UserLogic.Interfaces.DVar inValue, out SurveyToGo.UserLogic.Interfaces.DVar outIndex)
         {
             // Returns false with a null outIndex when no answer matches. Otherwise outIndex is the
             // one-based answer index; answer Index 2 gives 3.

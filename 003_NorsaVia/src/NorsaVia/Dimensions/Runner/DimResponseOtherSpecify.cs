@@ -1,9 +1,9 @@
 using System;
 using System.Xml;
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner.Interfaces;
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimResponseOtherSpecify : DimResponse, IResponse
     {

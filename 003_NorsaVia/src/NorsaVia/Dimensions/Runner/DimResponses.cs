@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner.Interfaces;
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Response view of a question: items are looked up through the parent's categories.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// This class is internal to Dimensions and is used to save the state of dimension automation objects, which can

@@ -1,6 +1,6 @@
 using System;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Constants exposed to scripts; the numbers are the values scripts compare against, so they

@@ -1,4 +1,4 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Signals object; sigError reports the emulator's not-implemented message and returns 0.

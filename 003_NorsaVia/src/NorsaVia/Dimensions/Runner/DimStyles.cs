@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Interfaces = DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Holds one style per QuestionStyleTypes value, keyed by the value's integer, all created up

@@ -7,12 +7,12 @@ using System.Reflection;
 using System.Reflection.Emit; // OpCodes
 using System.Text;
 
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 #endregion
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Static helpers for the script runner: picking among method overloads, formatting signatures
@@ -971,7 +971,7 @@ namespace NorsaVia.Dimensions.Runner
                                 IDimScriptable op = ro.ToScriptable;
                                 if (op is ScriptableDvar)
                                 {
-                                    if (((ScriptableDvar)op).DVar.Type == DVar.eVT.String)
+                                    if (((ScriptableDvar)op).DVar.Type == DVar.eVT.Str)
                                     {
                                         val = "\"" + op.ToString() + "\"";
                                     }

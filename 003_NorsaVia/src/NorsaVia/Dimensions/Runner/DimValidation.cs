@@ -1,11 +1,10 @@
-using DimScript.Framework;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Holds the range, precision, custom function and validation expression for one question, and
@@ -30,12 +29,12 @@ namespace NorsaVia.Dimensions.Runner
 			mQuestion = inQuestion;
             // The supported expression property takes priority. The plain ValidateExpression is
             // used only when no supported one exists, and it is then flagged as not supported.
-            var key = NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionInternal.ValidateExpressionSupported.ToString();
+            var key = SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionInternal.ValidateExpressionSupported.ToString();
             if (mQuestion.ExecuteQuestion!=null && mQuestion.ExecuteQuestion.LogicQuestion.Properties.Contains(key))
             {
                 mOrigValidateExpression = mValidateExpression = (string)mQuestion.ExecuteQuestion.LogicQuestion.Properties[key];
             }
-            key = NorsaVia.Logic.DimensionsLogic.eDimProps_QuestionInternal.ValidateExpression.ToString();
+            key = SurveyToGo.Logic.DimensionsLogic.eDimProps_QuestionInternal.ValidateExpression.ToString();
             if (string.IsNullOrEmpty(mOrigValidateExpression) && mQuestion.ExecuteQuestion != null && 
                 mQuestion.ExecuteQuestion.LogicQuestion.Properties.Contains(key))
             {

@@ -1,7 +1,7 @@
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Validation for the free-text "other, specify" box of one category; any limit not set by

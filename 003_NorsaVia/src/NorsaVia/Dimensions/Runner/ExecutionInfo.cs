@@ -1,6 +1,6 @@
 using System;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Position of execution inside a script function.

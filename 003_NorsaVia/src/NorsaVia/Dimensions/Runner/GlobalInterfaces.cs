@@ -1,8 +1,8 @@
-using NorsaVia.Dimensions.Runner;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.UserLogic.Interfaces.DVar;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using static SurveyToGo.UserLogic.Interfaces.DVar;
 
-namespace NorsaVia.Dimensions.Runner 
+namespace SurveyToGo.Dimensions.Runner 
 {
 	/// <summary>
 	/// SaveByStranger tells whether an owner other than the object itself may save and restore its
@@ -16,7 +16,7 @@ namespace NorsaVia.Dimensions.Runner
 	}	
 }
 
-namespace NorsaVia.Dimensions.Runner 
+namespace SurveyToGo.Dimensions.Runner 
 {
 	/// <summary>
 	/// Script-visible value that can compare, convert, call members and act with an operator on a
@@ -39,7 +39,7 @@ namespace NorsaVia.Dimensions.Runner
 	}
 }
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Anything that can return its own item by a unique integer index or a unique Key

@@ -1,5 +1,5 @@
 using System;
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	namespace DimEnums
 	{

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Push re-declares the base method and only forwards to it.

@@ -1,6 +1,6 @@
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class RunArgs
     {

@@ -1,12 +1,10 @@
 using System;
 using System.Reflection;
-using DimScript.Framework;
-using DimScript.Framework.Scriptables;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Dimensions.Script;
+using static SurveyToGo.Logic.DimensionsLogic;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// This class will be the stack's object for a runner
@@ -223,7 +221,7 @@ namespace NorsaVia.Dimensions.Runner
 			bool result = false;
 			if (!mIsEmpty && !mIsNull)
 			{
-				object v = mScriptable.CastTo(DVar.eVT.Boolean);
+				object v = mScriptable.CastTo(DVar.eVT.Bool);
 				if (v != null)
 				{
                     // An empty DVar result counts as false, so the unboxing cast is applied only
@@ -401,7 +399,7 @@ namespace NorsaVia.Dimensions.Runner
 			{
                 // Empty or null operands give 0. Other values are cast through decimal, which
                 // drops any fraction.
-                return (long)(decimal)mScriptable.CastTo(DVar.eVT.decimalType);
+                return (long)(decimal)mScriptable.CastTo(DVar.eVT.Deci);
 			}
 			return 0;
 		}

@@ -4,13 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using DimRunner.BaseObjects.MDM;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Dimensions.Script;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Dimensions.Script;
 using System.Collections;
 
 #endregion
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Ordered list of category codes that scripts combine as sets; "+" is union, "-" difference,
@@ -217,10 +217,10 @@ namespace NorsaVia.Dimensions.Runner
             object ret = this;
             switch (dType)
             {
-                case DVar.eVT.DVarBool:
+                case DVar.eVT.Bool:
                     ret = (Count > 0);
                     break;
-                case DVar.eVT.DVarString:
+                case DVar.eVT.Str:
                     ret = ToString();
                     break;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using SurveyToGo.UserLogic.Interfaces;
 using DimRunner.Interfaces;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 
 namespace SurveyToGo.Dimensions.Runner
 {

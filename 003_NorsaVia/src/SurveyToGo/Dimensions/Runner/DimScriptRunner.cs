@@ -138,7 +138,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
               DimQuestion val = DimQuestion.FromQuestionVarName(this, s, CompositeQuestions);
               AddAssignableVariable(s, new RunnerOperand(val));
-              mIOM.Questions.Add(val);
+              ((DimQuestions)mIOM.Questions).Add(val);
             }
 
             ArrayList subChapters = mEngine.Survey.RootChapter.GetAllSubChapters();
@@ -146,7 +146,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
               DimQuestion val = DimQuestion.FromChapterVarName(this, q, subChapters);
               AddAssignableVariable(q, new RunnerOperand(val));
-              mIOM.Questions.Add(val);
+              ((DimQuestions)mIOM.Questions).Add(val);
             }
 
 
@@ -154,8 +154,8 @@ namespace SurveyToGo.Dimensions.Runner
             {
               var vali = new DimQuestionPage(this, null, page);
               AddAssignableVariable(page.Name, new RunnerOperand(vali));
-              mIOM.Questions.Add(vali);
-              mIOM.Pages.Add(vali);
+              ((DimQuestions)mIOM.Questions).Add(vali);
+              ((DimQuestions)mIOM.Pages).Add(vali);
               foreach (string q in page.Questions)
               {
                 // A page question not registered above throws KeyNotFoundException here.
@@ -167,7 +167,7 @@ namespace SurveyToGo.Dimensions.Runner
 
             // The first save point is the start of the survey, so going back from the first page
             // has a target.
-            mIOM.SavePoints.AddSavePoint(new DimQuestion(this, null, "_stgSurveyStart_", null), ExecutionInfo.EmptyArgs, 0);
+            ((DimSavePoints)mIOM.SavePoints).AddSavePoint(new DimQuestion(this, null, "_stgSurveyStart_", null), ExecutionInfo.EmptyArgs, 0);
             // The go delegate is attached last, after everything Go could touch has been set up.
             mGoEvent = inGoEvent;
         }
@@ -422,7 +422,7 @@ namespace SurveyToGo.Dimensions.Runner
                 LastAsked.PostAskInner();
             }
             mNullStates.Restore();
-            mIOM.SavePoints.GetPrevious().Go();
+            ((DimSavePoints)mIOM.SavePoints).GetPrevious().Go();
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace SurveyToGo.Dimensions.Runner
                         mNullStates.Push();
                         // mCurrQuestions must hold the previous page here; Run with a null save
                         // point after a command was stored relies on Ask having filled it.
-                        mIOM.SavePoints.AddSavePoint(mCurrQuestions[0], mNextCommnd.Copy(), mPageIndex);
+                        ((DimSavePoints)mIOM.SavePoints).AddSavePoint(mCurrQuestions[0], mNextCommnd.Copy(), mPageIndex);
                     }
                 }
                 else
@@ -576,7 +576,7 @@ namespace SurveyToGo.Dimensions.Runner
                         {
                             // A jump gives an explicit position. Without one, the position
                             // advances only if the operation did not move mCurrPos itself.
-                            // opOnError with -3 sets mCurrPos directly, and that must not be
+                            // scBranchOnError with -3 sets mCurrPos directly, and that must not be
                             // followed by a step.
                             if (newPos != -1)
                             {
@@ -656,7 +656,7 @@ namespace SurveyToGo.Dimensions.Runner
                             catch { }
 
                             int linePos = FindNextPos(inScript, oldLine);
-                            // The resume position is pushed even for -2, and opOnError with -3
+                            // The resume position is pushed even for -2, and scBranchOnError with -3
                             // pops it to continue after the failing statement.
                             CurrentScope.ErrorPositionBefore.Push(linePos);
                             mCurrPos = CurrentScope.OnError;
@@ -669,7 +669,7 @@ namespace SurveyToGo.Dimensions.Runner
                             else
                             {
                                 // The handler is disabled while it runs, so an error inside the
-                                // handler cannot jump back into it endlessly. opOnError with -3
+                                // handler cannot jump back into it endlessly. scBranchOnError with -3
                                 // puts it back from TempOnError.
                                 CurrentScope.TempOnError = CurrentScope.OnError;
                                 CurrentScope.OnError = -1;
@@ -757,29 +757,29 @@ namespace SurveyToGo.Dimensions.Runner
 
             switch (inOp.OpCode)
             {
-                case eDimOpCode.opPushLong:
-                case eDimOpCode.opPushDouble:
-                case eDimOpCode.opPushString:
-                case eDimOpCode.opPushBool:
+                case eDimOpCode.scPushNumeric:
+                case eDimOpCode.scPushReal:
+                case eDimOpCode.scPushLiteral:
+                case eDimOpCode.scPushBool:
                     {
                         IDimOperand operand = inOp.Operands[0];
                         mStack.Push(new RunnerOperand(this, operand));
                     }
                     break;
-                case eDimOpCode.opPushCategories:
+                case eDimOpCode.scPushCategorical:
                     {
                         IDimOperand operand = inOp.Operands[0];
                         RunnerOperand categories = new RunnerOperand(new ScriptableCategories(this, operand));
                         mStack.Push(categories);
                     }
                     break;
-                case eDimOpCode.opPushNull:
+                case eDimOpCode.scPushNull:
                     mStack.Push(mNull);
                     break;
-                case eDimOpCode.opPushEmpty:
+                case eDimOpCode.scPushEmpty:
                     mStack.Push(mEmpty);
                     break;
-                case eDimOpCode.opPushVariable:
+                case eDimOpCode.scPushVariable:
                     {
                         IDimOperand varName = inOp.Operands[0];
                         RunnerVar runnerVar;
@@ -797,7 +797,7 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opPushArrayElement:
+                case eDimOpCode.scPushArrayElement:
                     {
                         IDimOperand arrName = inOp.Operands[0];
                         RunnerVar arrVar;
@@ -843,49 +843,49 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opAdd:
-                    mStack.Push(PopAndAct(DVar.eAction.ADD));
+                case eDimOpCode.scOpAdd:
+                    mStack.Push(PopAndAct(DVar.eAction.Add));
                     break;
-                case eDimOpCode.opSubtract:
-                    mStack.Push(PopAndAct(DVar.eAction.SUBTRACT));
+                case eDimOpCode.scOpSub:
+                    mStack.Push(PopAndAct(DVar.eAction.Subtract));
                     break;
-                case eDimOpCode.opMultiply:
-                    mStack.Push(PopAndAct(DVar.eAction.MULTIPLY));
+                case eDimOpCode.scOpMul:
+                    mStack.Push(PopAndAct(DVar.eAction.Multiply));
                     break;
-                case eDimOpCode.opDivide:
-                    mStack.Push(PopAndAct(DVar.eAction.DIVIDE));
+                case eDimOpCode.scOpDiv:
+                    mStack.Push(PopAndAct(DVar.eAction.Divide));
                     break;
-                case eDimOpCode.opModulo:
-                    mStack.Push(PopAndAct(DVar.eAction.MODULO));
+                case eDimOpCode.scOpMod:
+                    mStack.Push(PopAndAct(DVar.eAction.Modulo));
                     break;
-                case eDimOpCode.opToString:
-                    mStack.Push(PopAndAct(DVar.eAction.ANYTHING_TO_STRING));
+                case eDimOpCode.scToString:
+                    mStack.Push(PopAndAct(DVar.eAction.AnythingToString));
                     break;
-                case eDimOpCode.opTestEqual:
-                case eDimOpCode.opTestNotEqual:
-                case eDimOpCode.opTestGreaterThan:
-                case eDimOpCode.opTestGreaterOrEqual:
-                case eDimOpCode.opTestSmallerThan:
-                case eDimOpCode.opTestSmallerOrEqual:
+                case eDimOpCode.scCmpEqual:
+                case eDimOpCode.scCmpNotEqual:
+                case eDimOpCode.scCmpGtr:
+                case eDimOpCode.scCmpGtrEqual:
+                case eDimOpCode.scCmpLess:
+                case eDimOpCode.scCmpLessEqual:
                     mStack.Push(new RunnerOperand(this, PopAndCompare(inOp.OpCode)));
                     break;
-                case eDimOpCode.opTestLike:
+                case eDimOpCode.scCmpLike:
                     throw new Exception("Not implemented");
-                case eDimOpCode.opTestIsNull:
+                case eDimOpCode.scCmpIsNull:
                     {
                         RunnerOperand operand = mStack.Pop();
                         bool isNull = operand == null || operand.IsNull;
                         mStack.Push(new RunnerOperand(this, isNull));
                     }
                     break;
-                case eDimOpCode.opTestIsNotNull:
+                case eDimOpCode.scCmpIsNotNull:
                     {
                         RunnerOperand operand = mStack.Pop();
                         bool isNull = operand == null || operand.IsNull;
                         mStack.Push(new RunnerOperand(this, !isNull));
                     }
                     break;
-                case eDimOpCode.opLogicalAnd:
+                case eDimOpCode.scLogicalAnd:
                     {
                         RunnerOperand op1 = mStack.Pop();
                         RunnerOperand op2 = mStack.Pop();
@@ -893,7 +893,7 @@ namespace SurveyToGo.Dimensions.Runner
                         mStack.Push(new RunnerOperand(this, result));
                     }
                     break;
-                case eDimOpCode.opLogicalOr:
+                case eDimOpCode.scLogicalOr:
                     {
                         RunnerOperand op1 = mStack.Pop();
                         RunnerOperand op2 = mStack.Pop();
@@ -901,7 +901,7 @@ namespace SurveyToGo.Dimensions.Runner
                         mStack.Push(new RunnerOperand(this, result));
                     }
                     break;
-                case eDimOpCode.opLogicalXor:
+                case eDimOpCode.scLogicalXOr:
                     {
                         RunnerOperand op1 = mStack.Pop();
                         RunnerOperand op2 = mStack.Pop();
@@ -909,15 +909,15 @@ namespace SurveyToGo.Dimensions.Runner
                         mStack.Push(new RunnerOperand(this, result));
                     }
                     break;
-                case eDimOpCode.opLogicalNot:
+                case eDimOpCode.scLogicalNot:
                     {
                         bool result = !mStack.Pop().ToBool();
                         mStack.Push(new RunnerOperand(this, result));
                     }
                     break;
-                case eDimOpCode.opLogicalImp:
+                case eDimOpCode.scLogicalImp:
                     throw new Exception("Not implemented");
-                case eDimOpCode.opCallFunction:
+                case eDimOpCode.scFunction:
                     {
                         string funcName = (string)inOp.Operands[0].Value;
                         int argCount = (int)inOp.Operands[1].Value;
@@ -954,7 +954,7 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opAssignVariable:
+                case eDimOpCode.scAssignVariable:
                     {
                         IDimOperand varName = inOp.Operands[0];
                         // isSet assigns the underlying object. An expandable existing value takes
@@ -1000,7 +1000,7 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opAssignArrayElement:
+                case eDimOpCode.scAssignArrayElement:
                     {
                         IDimOperand arrName = inOp.Operands[0];
                         // The value is popped before the index, so the index was pushed first.
@@ -1025,7 +1025,7 @@ namespace SurveyToGo.Dimensions.Runner
                         arrVar.Op.Array[index] = value;
                     }
                     break;
-                case eDimOpCode.opCallMethod:
+                case eDimOpCode.scCallMethod:
                     {
                         string methodName = (string)inOp.Operands[0].Value;
                         int argCount = (int)inOp.Operands[1].Value;
@@ -1050,7 +1050,7 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opSetMember:
+                case eDimOpCode.scSetMember:
                     {
                         string memberName = (string)inOp.Operands[0].Value;
                         int argCount = (int)inOp.Operands[1].Value;
@@ -1065,7 +1065,7 @@ namespace SurveyToGo.Dimensions.Runner
                         mStack.Pop().ToScriptable.CallSetMember(memberName, value, args);
                     }
                     break;
-                case eDimOpCode.opGetMember:
+                case eDimOpCode.scGetMember:
                     {
                         string memberName = (string)inOp.Operands[0].Value;
                         int argCount = (int)inOp.Operands[1].Value;
@@ -1110,7 +1110,7 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opNewObject:
+                case eDimOpCode.scNew:
                     {
                         IDimOperand typeOperand = inOp.Operands[0];
                         if (typeOperand.Value.ToString() == "mrScriptCoreLib.Enumerator")
@@ -1123,22 +1123,22 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opJump:
+                case eDimOpCode.scBranch:
                     outNewPos = (int)inOp.Operands[0].Value;
                     break;
-                case eDimOpCode.opJumpIfFalse:
+                case eDimOpCode.scBranchOnFalse:
                     if (!mStack.Pop().ToBool())
                     {
                         outNewPos = (int)inOp.Operands[0].Value;
                     }
                     break;
-                case eDimOpCode.opJumpIfTrue:
+                case eDimOpCode.scBranchOnTrue:
                     if (mStack.Pop().ToBool())
                     {
                         outNewPos = (int)inOp.Operands[0].Value;
                     }
                     break;
-                case eDimOpCode.opOnError:
+                case eDimOpCode.scBranchOnError:
                     {
                         int onErrorPos = (int)inOp.Operands[0].Value;
                         // -3 returns from an error handler to the statement after the failure and
@@ -1155,7 +1155,8 @@ namespace SurveyToGo.Dimensions.Runner
                         }
                     }
                     break;
-                case eDimOpCode.opNop:
+                case eDimOpCode.scLabel:
+                case eDimOpCode.scNop:
                     break;
                 default:
                     outError = "unknown operation: " + inOp.OpCode.ToString();
@@ -1312,22 +1313,22 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     switch (inOpCode)
                     {
-                        case eDimOpCode.opTestEqual:
+                        case eDimOpCode.scCmpEqual:
                             retVal = mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, true);
                             break;
-                        case eDimOpCode.opTestNotEqual:
+                        case eDimOpCode.scCmpNotEqual:
                             retVal = !mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, true);
                             break;
-                        case eDimOpCode.opTestGreaterThan:
+                        case eDimOpCode.scCmpGtr:
                             retVal = mGlobalFunctions.DBLContainsAllAndAnother(op1BaseScript, op2BaseScript);
                             break;
-                        case eDimOpCode.opTestGreaterOrEqual:
+                        case eDimOpCode.scCmpGtrEqual:
                             retVal = mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, false);
                             break;
-                        case eDimOpCode.opTestSmallerThan:
+                        case eDimOpCode.scCmpLess:
                             retVal = mGlobalFunctions.DBLContainsSomeButNoOthers(op1BaseScript, op2BaseScript);
                             break;
-                        case eDimOpCode.opTestSmallerOrEqual:
+                        case eDimOpCode.scCmpLessEqual:
                             retVal = mGlobalFunctions.ContainsAny(op1BaseScript, op2BaseScript, true);
                             break;
 
@@ -1338,22 +1339,22 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 switch (inOpCode)
                 {
-                    case eDimOpCode.opTestEqual:
+                    case eDimOpCode.scCmpEqual:
                         retVal = (op2.Compare(op1) == 0);
                         break;
-                    case eDimOpCode.opTestNotEqual:
+                    case eDimOpCode.scCmpNotEqual:
                         retVal = (op2.Compare(op1) != 0);
                         break;
-                    case eDimOpCode.opTestGreaterThan:
+                    case eDimOpCode.scCmpGtr:
                         retVal = (op2.Compare(op1) > 0);
                         break;
-                    case eDimOpCode.opTestGreaterOrEqual:
+                    case eDimOpCode.scCmpGtrEqual:
                         retVal = (op2.Compare(op1) >= 0);
                         break;
-                    case eDimOpCode.opTestSmallerThan:
+                    case eDimOpCode.scCmpLess:
                         retVal = (op2.Compare(op1) < 0);
                         break;
-                    case eDimOpCode.opTestSmallerOrEqual:
+                    case eDimOpCode.scCmpLessEqual:
                         retVal = (op2.Compare(op1) <= 0);
                         break;
                 }
@@ -1369,7 +1370,7 @@ namespace SurveyToGo.Dimensions.Runner
         {
             RunnerOperand op1 = mStack.Pop();
             RunnerOperand retVal = null;
-            if (inAction != DVar.eAction.ANYTHING_TO_STRING)
+            if (inAction != DVar.eAction.AnythingToString)
             {
                 retVal = mStack.Pop().Act(this, inAction, op1);
             }

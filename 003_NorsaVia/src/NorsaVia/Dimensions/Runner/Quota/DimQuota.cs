@@ -1,20 +1,20 @@
 #region Using Directives
 
 
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Dimensions.Runner.DimRunner.Interfaces.Quota;
-using NorsaVia.Dimensions.Runner.DimRunner.Interfaces.MDM;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using DimRunner.Interfaces.Quota;
+using DimRunner.Interfaces.MDM;
 
 #endregion
 
-namespace NorsaVia.Dimensions.Runner.Quota
+namespace SurveyToGo.Dimensions.Runner.Quota
 {
     /// <summary>
     /// Quota factory for the emulator: quota engine creation returns the runner's existing engine,
     /// and the other members only report that they are not implemented.
     /// </summary>
     public class DimQuotaFactory : DimBaseObject,
-                                        NorsaVia.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaFactory
+                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaFactory
     {
 
         public DimQuotaFactory(DimBaseObject inBaseObject)
@@ -64,7 +64,7 @@ namespace NorsaVia.Dimensions.Runner.Quota
     /// report not implemented and return placeholder values.
     /// </summary>
     public class DimQuotaEngine : DimBaseObject,
-                                        NorsaVia.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaEngine
+                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaEngine
     {
         private DimExpressionPool mExpressionPool;
         DimQuotaGroups mQuotaGroups;
@@ -295,7 +295,7 @@ namespace NorsaVia.Dimensions.Runner.Quota
     /// Execute return null.
     /// </summary>
     public class DimExpressionPool : DimBaseObject,
-                                        NorsaVia.Dimensions.Runner.DimRunner.Interfaces.Quota.IExpressionPool
+                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IExpressionPool
     {
         #region DimBaseObject Members
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Runner.DimEnums;
 using DimRunner.Interfaces.Quota;
-namespace NorsaVia.Dimensions.Runner.Quota
+namespace SurveyToGo.Dimensions.Runner.Quota
 {
     /// <summary>
     /// Emulator quota group: name, id, pend mode and pend limit are stored and read back, every
@@ -525,7 +525,7 @@ namespace NorsaVia.Dimensions.Runner.Quota
                 {
                     // The fake has id -1, normal pend mode and pend limit 999; it is not added to
                     // the list, so each miss builds a new object and Count stays unchanged.
-                    lIG = new DimQuotaGroup(this,Index.ToString(),-1, NorsaVia.Dimensions.Runner.DimEnums.QuotaPendModes.qpNormal, 999);
+                    lIG = new DimQuotaGroup(this,Index.ToString(),-1, SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes.qpNormal, 999);
                     // Reports the miss to the emulator so the script author sees the lookup
                     // failed.
                     this.Runner.DoEmulatorMessage("QuotaGroups - no such Item(" + Index.ToString() + ") creating fake");

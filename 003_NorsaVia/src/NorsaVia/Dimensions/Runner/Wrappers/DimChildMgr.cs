@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Script wrapper that forwards child-survey calls to the runner's engine without checking

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Read-only queries against named database stores in the engine, returned as script-indexable

@@ -1,10 +1,10 @@
 using System;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic.DimensionsLogic;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
+using static SurveyToGo.Logic.DimensionsLogic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     public class DimGeneral : DimWrapper
     {
@@ -20,21 +20,21 @@ namespace NorsaVia.Dimensions.Runner.Wrappers
         /// Each read wraps the engine's current collection in a new wrapper, so the wrappers hold
         /// no state of their own. InputParams is exposed read-only.
         /// </summary>
-        public DimMIVONEXVariablesRO InputParams { get { return new DimMIVONEXVariablesRO(Runner, Runner.Engine.InputParams); } }
+        public DimSTGVariablesRO InputParams { get { return new DimSTGVariablesRO(Runner, Runner.Engine.InputParams); } }
 
-        public DimMIVONEXVariables OutputParams { get { return new DimMIVONEXVariables(Runner, Runner.Engine.OutputParams); } }
-        public DimMIVONEXVariables GlobalVars { get { return new DimMIVONEXVariables(Runner, Runner.Engine.Globals); } }
-        public DimMIVONEXVariables Vars { get { return new DimMIVONEXVariables(Runner, Runner.Engine.Vars); } }
+        public DimSTGVariables OutputParams { get { return new DimSTGVariables(Runner, Runner.Engine.OutputParams); } }
+        public DimSTGVariables GlobalVars { get { return new DimSTGVariables(Runner, Runner.Engine.Globals); } }
+        public DimSTGVariables Vars { get { return new DimSTGVariables(Runner, Runner.Engine.Vars); } }
 
-        public DimMIVONEXLocationProps FindLocationByID(int inLocationID)
+        public DimSTGLocationProps FindLocationByID(int inLocationID)
         {
-            return new DimMIVONEXLocationProps(Runner,
+            return new DimSTGLocationProps(Runner,
                 Runner.Engine.UserAccesiableUserLogic.FindLocationByID(inLocationID));
         }
 
-        public DimMIVONEXLocationProps GetLocationProps()
+        public DimSTGLocationProps GetLocationProps()
         {
-            return new DimMIVONEXLocationProps(Runner,
+            return new DimSTGLocationProps(Runner,
                 Runner.Engine.UserAccesiableUserLogic.GetLocationProps());
         }
 

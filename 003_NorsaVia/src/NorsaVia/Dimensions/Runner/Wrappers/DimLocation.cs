@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Wraps device coordinates so scripts can read them when no fix exists: a null source gives

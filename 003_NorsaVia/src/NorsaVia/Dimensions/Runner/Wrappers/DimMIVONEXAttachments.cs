@@ -1,11 +1,11 @@
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
-    public class DimMIVONEXAttachments : DimWrapper
+    public class DimSTGAttachments : DimWrapper
     {
-        public DimMIVONEXAttachments(DimScriptRunner inRunner) : base(inRunner) { }
+        public DimSTGAttachments(DimScriptRunner inRunner) : base(inRunner) { }
 
         public bool HasAttachment(string inName)
         {

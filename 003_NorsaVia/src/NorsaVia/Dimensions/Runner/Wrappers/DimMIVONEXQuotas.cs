@@ -1,12 +1,12 @@
 using System.Text;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
-    public class DimMIVONEXQuotas : DimWrapper
+    public class DimSTGQuotas : DimWrapper
     {
-        public DimMIVONEXQuotas(DimScriptRunner inRunner) : base(inRunner) { }
+        public DimSTGQuotas(DimScriptRunner inRunner) : base(inRunner) { }
 
         /// <summary>
         /// Determines if any of the quotas have filled.

@@ -1,13 +1,13 @@
 using System;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
-    public class DimMIVONEXSubject : DimWrapper
+    public class DimSTGSubject : DimWrapper
     {
-        public DimMIVONEXSubject(DimScriptRunner inRunner) : base(inRunner) { }
+        public DimSTGSubject(DimScriptRunner inRunner) : base(inRunner) { }
         #region Public Access Methods
         public void FlagInterview(String inComment)
         {

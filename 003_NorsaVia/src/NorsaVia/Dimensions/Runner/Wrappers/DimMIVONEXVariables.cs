@@ -1,20 +1,20 @@
 using System;
-using NorsaVia.UserLogic;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Read-only view over a variable set. The one-argument constructor gets a fresh set from the
     /// engine.
     /// </summary>
-    public class DimMIVONEXVariablesRO : DimWrapper
+    public class DimSTGVariablesRO : DimWrapper
     {
         #region Constructors
         private IVariablesRO mVars;
-        public DimMIVONEXVariablesRO(DimScriptRunner inRunner) : this(inRunner, inRunner.Engine.CreateVars()) { }
-        public DimMIVONEXVariablesRO(DimScriptRunner inRunner, IVariablesRO inVars) : base(inRunner) { mVars = inVars; }
+        public DimSTGVariablesRO(DimScriptRunner inRunner) : this(inRunner, inRunner.Engine.CreateVars()) { }
+        public DimSTGVariablesRO(DimScriptRunner inRunner, IVariablesRO inVars) : base(inRunner) { mVars = inVars; }
         #endregion
 
         #region Members
@@ -65,15 +65,15 @@ namespace NorsaVia.Dimensions.Runner.Wrappers
     /// Writable view that keeps a second typed reference to the same set the base reads from, so
     /// writes show up in the read members at once.
     /// </summary>
-    public class DimMIVONEXVariables : DimMIVONEXVariablesRO
+    public class DimSTGVariables : DimSTGVariablesRO
     {
         #region Constructors
         private IVariables mVarsInfo;
         /// <summary>
         /// Starts from a new standalone VariableInfo, not any engine-held set.
         /// </summary>
-        public DimMIVONEXVariables(DimScriptRunner inRunner) : this(inRunner,new VariableInfo(false)) { }
-        public DimMIVONEXVariables(DimScriptRunner inRunner,IVariables inVars) : base(inRunner, inVars) { mVarsInfo = inVars; }
+        public DimSTGVariables(DimScriptRunner inRunner) : this(inRunner,new VariableInfo(false)) { }
+        public DimSTGVariables(DimScriptRunner inRunner,IVariables inVars) : base(inRunner, inVars) { mVarsInfo = inVars; }
         #endregion
 
         #region Members

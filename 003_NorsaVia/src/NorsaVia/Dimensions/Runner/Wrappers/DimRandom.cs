@@ -1,8 +1,8 @@
 using System;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Seeded random source for scripts. Replaying the same seed sequence gives the same

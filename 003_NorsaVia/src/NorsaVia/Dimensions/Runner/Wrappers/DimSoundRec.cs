@@ -1,7 +1,7 @@
 using System;
-using NorsaVia.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// During an interview restart, recording calls are not sent to the device. Recording intent is

@@ -1,7 +1,7 @@
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Script-facing wrapper over the engine's timer set, and every member forwards unchanged, so

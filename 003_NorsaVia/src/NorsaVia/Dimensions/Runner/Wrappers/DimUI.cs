@@ -1,10 +1,9 @@
 using System;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic.DeviceManager;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Script-facing access to banner layout, screen metrics and per-question font scaling. Only

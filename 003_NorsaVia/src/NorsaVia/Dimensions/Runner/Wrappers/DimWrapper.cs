@@ -1,7 +1,7 @@
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Base for script wrappers. Subclasses that opt into SupportsSaveable get Restore(null) during

@@ -1,9 +1,9 @@
 using System.Xml;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Loads an XML attachment of the survey for XPath queries by scripts. The members below need a

@@ -1,10 +1,10 @@
 using System;
 using System.Xml;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Script view of a single XML node. Its default member is the node name.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic;
+using SurveyToGo.Logic;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner.Wrappers
+namespace SurveyToGo.Dimensions.Runner.Wrappers
 {
     /// <summary>
     /// Attributes can be indexed by position, or by name when the text is not numeric. Count and
