@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
-using SurveyToGo.CodeGen;
 
 namespace SurveyToGo.Logic
 {
@@ -200,6 +199,17 @@ namespace SurveyToGo.Logic
             get
             {
                 return (Score)this.List[index];
+            }
+        }
+
+        /// <summary>
+        /// Typed enumeration, so that foreach over the scores gets Score items.
+        /// </summary>
+        public new System.Collections.Generic.IEnumerator<Score> GetEnumerator()
+        {
+            foreach (Score score in List)
+            {
+                yield return score;
             }
         }
 
