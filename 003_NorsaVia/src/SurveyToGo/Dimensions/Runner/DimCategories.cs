@@ -534,6 +534,10 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 return this.mAll[Index];
             }
+            set
+            {
+                this.Runner.DoEmulatorNotImplemented("DimCategories", "Item");
+            }
         }
 
         public override RunnerOperand CallGetMember(string inMember, RunnerOperand[] inArgs)

@@ -14,7 +14,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
     /// and the other members only report that they are not implemented.
     /// </summary>
     public class DimQuotaFactory : DimBaseObject,
-                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaFactory
+                                        DimRunner.Interfaces.Quota.IQuotaFactory
     {
 
         public DimQuotaFactory(DimBaseObject inBaseObject)
@@ -64,7 +64,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
     /// report not implemented and return placeholder values.
     /// </summary>
     public class DimQuotaEngine : DimBaseObject,
-                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IQuotaEngine
+                                        DimRunner.Interfaces.Quota.IQuotaEngine
     {
         private DimExpressionPool mExpressionPool;
         DimQuotaGroups mQuotaGroups;
@@ -295,7 +295,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
     /// Execute return null.
     /// </summary>
     public class DimExpressionPool : DimBaseObject,
-                                        SurveyToGo.Dimensions.Runner.DimRunner.Interfaces.Quota.IExpressionPool
+                                        DimRunner.Interfaces.Quota.IExpressionPool
     {
         #region DimBaseObject Members
 
