@@ -9,6 +9,14 @@ namespace SurveyToGo.Dimensions.Runner
     /// </summary>
     public class DimDebug : DimBaseObject, IDebugObject
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         DimDebugLogger mLogger;
 
         public DimDebug(DimScriptRunner inBase) : base(inBase)

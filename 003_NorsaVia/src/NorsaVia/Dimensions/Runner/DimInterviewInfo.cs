@@ -10,6 +10,14 @@ namespace SurveyToGo.Dimensions.Runner
     public class DimInterviewInfo : DimBaseObject, IInterviewInfo
     {
         /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
+        /// <summary>
         /// The parent object is passed to the base class.
         /// </summary>
         public DimInterviewInfo(DimBaseObject inO) : base(inO) { }

@@ -8,6 +8,14 @@ namespace SurveyToGo.Dimensions.Runner
     /// </summary>
     public class DimQuestionInfo : DimBaseObject, IQuestionInfo
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         private DimQuestion mQuestion;
 
         public DimQuestionInfo(DimQuestion inQuestion)

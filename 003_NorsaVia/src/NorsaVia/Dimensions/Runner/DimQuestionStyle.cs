@@ -5,6 +5,14 @@ namespace SurveyToGo.Dimensions.Runner
     public class DimQuestionStyle : DimBaseObject, IQuestionStyle
     {
         /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
+        /// <summary>
         /// Each of the three parts is created on first access by its getter.
         /// </summary>
         public DimStyle mStyle;

@@ -5,6 +5,14 @@ namespace SurveyToGo.Dimensions.Runner
     /// </summary>
     public class DimSignals : DimBaseObject
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         public DimSignals(DimBaseObject inBase)
             : base(inBase)
         {

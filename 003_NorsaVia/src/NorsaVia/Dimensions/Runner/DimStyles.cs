@@ -242,6 +242,14 @@ namespace SurveyToGo.Dimensions.Runner
 
     public class DimStyle : DimBaseObject, Interfaces.IStyle
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         private DimControlStyle mControl;
         private DimCellStyle mCell;
         private DimFontStyle mFont;
