@@ -32,7 +32,7 @@ namespace SurveyToGo.Dimensions.Runner
         Dictionary<string, DimCategory> mCategoriesByName;
         Dictionary<string, DimCategory> mCategoriesByCoding;
         bool mIgnoreFiltering;
-        OrderConstants mOrder = OrderConstants.oNone;
+        OrderConstants mOrder = OrderConstants.oNormal;
         int[] mCustomOrder;
         private Random mRandom;
 
@@ -381,7 +381,7 @@ namespace SurveyToGo.Dimensions.Runner
         public List<ICategory> GetFilteredCategories(bool inReturnCustomOrder)
         {
             List<ICategory> list = mCategories;
-            if (Order != OrderConstants.oNone)
+            if (Order != OrderConstants.oNormal)
             {
                 // Entries that match no category index come back null, which is why the filter
                 // loop skips nulls.

@@ -359,7 +359,7 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     return -1;
                 }
-                return mAnswer.Coding;
+                return (long)mAnswer.Coding;
             }
         }
 

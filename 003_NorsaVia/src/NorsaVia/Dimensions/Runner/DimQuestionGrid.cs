@@ -167,10 +167,10 @@ namespace SurveyToGo.Dimensions.Runner
                 c.RefreshText(true);
             }
 
-            //Do sorting only in the case that it's different from ASCpO
-            if (Categories.OrderAll != EOrderDimRunnerOption.ASCpO || mWasNotNormalTopics)
+            //Do sorting only in the case that it's different from oNormal
+            if (Categories.OrderAll != DimEnums.OrderConstants.oNormal || mWasNotNormalTopics)
             {
-                if (Categories.OrderAll == EOrderDimRunnerOption.ASCpO)
+                if (Categories.OrderAll == DimEnums.OrderConstants.oNormal)
                 {
                     mWasNotNormalTopics = false;
                     ExecuteQuestion.ResetSortTopics();
@@ -182,10 +182,10 @@ namespace SurveyToGo.Dimensions.Runner
                 }
             }
 
-            //Do sorting only in the case that it's different from ASCpO
-            if (AnswerCats.OrderAll != EOrderDimRunnerOption.ASCpO || mWasNotNormalAnswers)
+            //Do sorting only in the case that it's different from oNormal
+            if (AnswerCats.OrderAll != DimEnums.OrderConstants.oNormal || mWasNotNormalAnswers)
             {
-                if (AnswerCats.OrderAll == EOrderDimRunnerOption.ASCpO)
+                if (AnswerCats.OrderAll == DimEnums.OrderConstants.oNormal)
                 {
                     mWasNotNormalAnswers = false;
                     ExecuteQuestion.ResetSortAnswers();
@@ -354,7 +354,7 @@ namespace SurveyToGo.Dimensions.Runner
                 // The base order is reused only when it has one entry per category and the order
                 // is ascending. Otherwise, visible, non-header categories are walked in category
                 // order.
-                if (q != null && this.Categories.Count == q.Count && Categories.Order == EOrderDimRunnerOption.ASCpO)
+                if (q != null && this.Categories.Count == q.Count && Categories.Order == DimEnums.OrderConstants.oNormal)
                 {
                     foreach (object o in q)
                     {

@@ -54,7 +54,7 @@ namespace SurveyToGo.Dimensions.Runner
                 // Property text is formatted against this question first; the result must be a
                 // GUID string or the Guid constructor throws.
                 var formattedString = DimUtils.Format(this, (string)lQuestionProperties[customImage]);
-                this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.PositionTopicsOnImageAttachment, new Guid(formattedString));
+                this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.dblTopicsOnImage_Target, new Guid(formattedString));
             }
             
 
@@ -70,7 +70,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         protected override void DoPrepValidate()
         {
-            PositionTopicsOnImageAnswer lAnswer = PositionTopicsOnImageAnswer.Parse(this.ExecuteQuestion.CurrSubjectAnswer.PositionTopicsOnImageAnswer);
+            SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer lAnswer = SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer.Parse(this.ExecuteQuestion.CurrSubjectAnswer.PositionTopicsOnImageAnswer);
             // Targets are looked up among sibling questions when nested, else among the top-level
             // questions.
             Dictionary<string, IQuestion> lQuestions = mParentQuestion != null ? mParentQuestion.Questions : ((DimQuestions)Runner.IOM.Questions).mQuestions;

@@ -173,7 +173,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 List<object> result = new List<object>();
 
-                if (QFilter == null && QuestionOrder == EOrderDimRunnerOption.ASCpO)
+                if (QFilter == null && QuestionOrder == DimEnums.OrderConstants.oNormal)
                 {
                     result.AddRange(base.QuestionsOrdered);
                 }

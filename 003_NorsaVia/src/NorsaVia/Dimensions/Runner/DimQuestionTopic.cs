@@ -20,13 +20,13 @@ namespace SurveyToGo.Dimensions.Runner
 		private int[] mPreviousInvisibleTopics;
 
 		public DimQuestionTopic(DimScriptRunner inRunner, DimQuestionGrid inParentQuestion,
-				DimCategory inCategory) : base(inRunner, inParentQuestion, inCategory.IAnswer.VariableName)
+				DimCategory inCategory) : base(inRunner, inParentQuestion, inCategory.IAnswer.VariableName, null)
 		{
 			mCategory = inCategory;
 		}
 
 		public DimQuestionTopic(DimScriptRunner inRunner, DimQuestion inParentQuestion, DimCategory inCategory, 
-			string inName) : base(inRunner, inParentQuestion, inName)
+			string inName) : base(inRunner, inParentQuestion, inName, null)
 		{
 			mCategory = inCategory;
 		}
@@ -217,7 +217,7 @@ namespace SurveyToGo.Dimensions.Runner
                     }
                     else
                     {
-                        mCodes = new DimCategories(this, false, true);
+                        mCodes = new DimCategories(this, false, true, null);
                     }
                 }
                 return mCodes;

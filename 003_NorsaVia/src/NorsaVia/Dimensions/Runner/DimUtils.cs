@@ -645,7 +645,7 @@ namespace SurveyToGo.Dimensions.Runner
                                     }
                                     else
                                     {
-                                        auxHeader = quesDefLabel.ExecuteQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.PIC)[0].AttachmentID;
+                                        auxHeader = quesDefLabel.ExecuteQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.Question)[0].AttachmentID;
                                     }
                                 }
                             }
@@ -1067,11 +1067,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 switch (logicQues.QuestionType)
                 {
-                    case eQuestionType.Categorical_OneAnswer:
-                    case eQuestionType.Categorical_MultiAnswer:
-                    case eQuestionType.HierarchicalChild:
-                    case eQuestionType.TargetList:
-                    case eQuestionType.Category_TargetList:
+                    case eQuestionType.eqtAmerican:
                         if (logicQues.RenderCombo)
                         {
                             ct = ControlTypes.ctDropList;
@@ -1085,25 +1081,20 @@ namespace SurveyToGo.Dimensions.Runner
                             ct = ControlTypes.ctRadioButton;
                         }
                         break;
-                    case eQuestionType.Int:  //Long
-                    case eQuestionType.Decimal: //Double
+                    case eQuestionType.eqtNumeric:
                         ct = ControlTypes.ctNumber;
                         break;
-                    case eQuestionType.Text:
-                    case eQuestionType.Partial:  //aka Semi-Spontan
+                    case eQuestionType.eqtFreeText:
                         if (logicQues.ShowAsPassword)
                         {
                             ct = ControlTypes.ctPassword;
                         }
                         else
                         {
-                            ct = logicQues.SingleLineTextBox ? ControlTypes.ctEdit : ControlTypes.ctEditMulti;
+                            ct = logicQues.SingleLineTextBox ? ControlTypes.ctEdit : ControlTypes.ctMultiLineEdit;
                         }
                         break;
-                    case eQuestionType.Open_MultiLine:
-                    case eQuestionType.MultiPartial:  //aka Spontan
-                    case eQuestionType.TextStoredNumber:
-                    case eQuestionType.Signature:
+                    case eQuestionType.eqtMultiSelect:
                         if (logicQues.RenderList)
                         {
                             ct = ControlTypes.ctListBox;
@@ -1113,22 +1104,22 @@ namespace SurveyToGo.Dimensions.Runner
                             ct = ControlTypes.ctCheckButton;
                         }
                         break;
-                    case eQuestionType.Date_DateTime:
+                    case eQuestionType.eqtDateTime:
                         // Any format other than DateTime or DateOnly maps to the 24-hour time
                         // control.
-                        ct = logicQues.DateTimeFormat == eDateTimeFormat.DateTime ? ControlTypes.ctDateTime : (logicQues.DateTimeFormat == eDateTimeFormat.DateOnly ? ControlTypes.ctDate : ControlTypes.ctTime24);
+                        ct = logicQues.DateTimeFormat == eDateTimeFormat.DateAndTime ? ControlTypes.ctDateTime : (logicQues.DateTimeFormat == eDateTimeFormat.OnlyDate ? ControlTypes.ctDate : ControlTypes.ctTime);
                         break;
-                    case eQuestionType.Scale:
+                    case eQuestionType.eqtScale:
                         {
                             // A scale with RangeMax of 1 or less becomes a checkbox; larger ranges
                             // get a slider.
                             if (logicQues.RangeMax > 1)
                             {
-                                ct = ControlTypes.ctSlider;
+                                ct = ControlTypes.ctRange;
                             }
                             else
                             {
-                                ct = ControlTypes.ctCheckBox;
+                                ct = ControlTypes.ctCheckButton;
                             }
                         }
                         break;

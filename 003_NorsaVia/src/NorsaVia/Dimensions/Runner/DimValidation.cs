@@ -76,8 +76,8 @@ namespace SurveyToGo.Dimensions.Runner
 				{
 					switch (mQuestion.ExecuteQuestion.QuestionType)
 					{
-						case eQuestionType.qtText:
-						case eQuestionType.qtMemoField:
+						case eQuestionType.eqtFreeText:
+						case eQuestionType.eqtMultiText:
 							result = new ScriptableDvar(Runner, mQuestion.ExecuteQuestion.LogicQuestion.FreeTextLimit);
 							break;
 						default:
@@ -111,8 +111,8 @@ namespace SurveyToGo.Dimensions.Runner
 				{
 					switch (mQuestion.ExecuteQuestion.QuestionType)
 					{
-						case eQuestionType.qtText:
-						case eQuestionType.qtMemoField:
+						case eQuestionType.eqtFreeText:
+						case eQuestionType.eqtMultiText:
 							result = new ScriptableDvar(Runner, mQuestion.ExecuteQuestion.LogicQuestion.FreeTextLimitMin);
 							break;
 						default:
@@ -230,7 +230,7 @@ namespace SurveyToGo.Dimensions.Runner
                                 result = Runner.GlobalFunctions.Validate((DimResponse)mQuestion.Response, double.NaN, double.NaN, SupportedValidateExpression);
                                 if (!result && mQuestion.Errors.Count == 0)
                                 {
-                                    mQuestion.Errors.AddNew("Validation Error", Runner.Engine.GetSurveyText(eUIPartsSubType.InvRange));
+                                    mQuestion.Errors.AddNew("Validation Error", Runner.Engine.GetSurveyText(eUIPartsSubType.QuestionsErrMsgValueBetween));
                                 }
                             }
                         }
@@ -281,8 +281,8 @@ namespace SurveyToGo.Dimensions.Runner
 		public override void Restore(DimSaveableData inRestoreInformation)
 		{
 			base.Restore(inRestoreInformation);
-			MaxValue = inRestoreInformation.LoadWithDefault("MaxValue", null);
-			MinValue = inRestoreInformation.LoadWithDefault("MinValue", null);
+			MaxValue = inRestoreInformation.LoadWithDefault<object>("MaxValue", null);
+			MinValue = inRestoreInformation.LoadWithDefault<object>("MinValue", null);
 			ValidateExpression = inRestoreInformation.LoadWithDefault("ValidateExpression", mOrigValidateExpression);
 			Function = inRestoreInformation.LoadWithDefault("Function", (string)null);
 			Precision = inRestoreInformation.LoadWithDefault("Precision", -1);
