@@ -934,7 +934,7 @@ namespace SurveyToGo.Dimensions.Runner
                         {
                             if (DimBlackHole.IsBlackHole(funcName))
                             {
-                                string called = string.Format("{0}({1})", funcName, Utils.ToStringPrintArray<RunnerOperand>(args));
+                                string called = string.Format("{0}({1})", funcName, Logic.Utils.ToStringPrintArray<RunnerOperand>(args));
                                 DoEmulatorMessage(string.Format("Function [{0}] was called at Line[{1}]. This is not supported yet. \r\nUsing this call may result in unexpected results.\r\nCalled: {2}", funcName, inOp.Line, called));
                                 result = new RunnerOperand(new DimBlackHole(this, called));
                             }
