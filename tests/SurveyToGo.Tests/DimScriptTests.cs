@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DimRunner.BaseObjects.MDM;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.UserLogic.Interfaces;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    /// <summary>
+    /// The compiled Dimensions script document (004) and the runner's values, category sets and
+    /// global functions (003).
+    /// </summary>
+    public class DimScriptTests
+    {
+        private static DimScriptOp Op(int inPos, eDimOpCode inCode, int inLine, params DimOperand[] inOperands)
+        {
+            return new DimScriptOp { Pos = inPos, OpCode = inCode, Line = inLine, Operands = inOperands };
+        }
+
+        private static DimScriptDocument NewDocument()
+        {
+            DimScriptDocument doc = new DimScriptDocument();
+            doc.MainScript = new DimScript();
+            doc.MainScript.Operations.Add(Op(0, eDimOpCode.scPushNumeric, 1, new DimOperand(5)));
+            doc.MainScript.Operations.Add(Op(1, eDimOpCode.scPushCategorical, 1, new DimOperand { Array = new DimOperand[] { new DimOperand(1), new DimOperand(3) } }));
+            doc.MainScript.Operations.Add(Op(2, eDimOpCode.scFunction, 2, new DimOperand("Len"), new DimOperand(1), new DimOperand(true)));
+            doc.MainScript.Operations.Add(Op(3, eDimOpCode.scBranchOnFalse, 3, new DimOperand(0)));
+            doc.MainScript.LabelPositions.Add(new DimLabelPosition("Again", 3));
+
+            DimFunction sub = new DimFunction { FunctionName = "CheckAge", Parameters = new[] { "Age" }, Variables = new[] { "x" } };
+            sub.Operations.Add(Op(0, eDimOpCode.scPushLiteral, 10, new DimOperand("adult")));
+            doc.AddFunction(sub);
+
+            doc.Questions.Add("Q1");
+            doc.Chapters.Add("Block1");
+            DimPage page = new DimPage("P1");
+            page.Questions.Add("Q1");
+            page.Texts.Add(new CompoundLanguageText { LangID = 9, Text = "Intro", TextHTML = "<b>Intro</b>" });
+            doc.Pages.Add(page);
+            doc.CategoriesMap.Add(new DimCategoryMapItem { Name = "Yes", Value = 1 });
+            doc.CategoriesMap.Add(new DimCategoryMapItem { Name = "No", Value = 2 });
+            doc.CategoriesMap.Add(new DimCategoryMapItem { Name = "DontKnow", Value = 3 });
+            doc.CustomActions.Add(new DimCustomAction { ID = 4, ActionFunction = "Act", CheckFunction = "Chk" });
+            return doc;
+        }
+
+        private static ScriptableDvar Val(object inValue)
+        {
+            return new ScriptableDvar(null, DVar.Create(inValue));
+        }
+
+        private static ScriptableCategories Cats(params int[] inCodes)
+        {
+            List<ScriptableDvar> codes = new List<ScriptableDvar>();
+            foreach (int code in inCodes)
+                codes.Add(Val(code));
+            return new ScriptableCategories(null, codes.ToArray());
+        }
+
+        [Fact]
+        public void CompiledDocumentSurvivesTheCompressedXmlRoundTrip()
+        {
+            int length;
+            byte[] bytes = NewDocument().SerializeB(false, out length);
+
+            DimScriptDocument doc = DimScriptDocument.CreateFromCompressedBytes(bytes);
+
+            Assert.NotNull(doc);
+            Assert.Equal(4, doc.MainScript.Operations.Count);
+            DimScriptOp call = doc.MainScript.Operations[2];
+            Assert.Equal(eDimOpCode.scFunction, call.OpCode);
+            Assert.Equal(2, call.Line);
+            Assert.Equal("Len", call.Operands[0].Value);
+            Assert.Equal(1, call.Operands[1].Value);
+            Assert.Equal(true, call.Operands[2].Value);
+            Assert.Equal("{1, 3}", doc.MainScript.Operations[1].Operands[0].ToString());
+            int pos;
+            Assert.True(doc.TryGetLabelPosition("AGAIN", out pos));
+            Assert.Equal(3, pos);
+            Assert.True(doc.HasFunc("checkage"));
+            Assert.Equal(new[] { "Age" }, doc.FindFunc("CheckAge").Parameters);
+            Assert.Equal("adult", doc.FindFunc("CheckAge").Operations[0].Operands[0].Value);
+            Assert.Equal(new[] { "Q1" }, doc.Questions.ToArray());
+            Assert.Equal("<b>Intro</b>", doc.Pages[0].Texts[0].TextHTML);
+            Assert.Equal(2, doc.CatMap.get_NameToValue("no"));
+            DimCustomAction action;
+            Assert.True(doc.TryGetCustomAction(4, out action));
+            Assert.Equal("Chk", action.CheckFunction);
+        }
+
+        [Fact]
+        public void CategoryTextIsReadThroughTheDocumentsMap()
+        {
+            DimCategoryMap map = new DimCategoryMap(null, NewDocument().CatMap);
+
+            ScriptableCategories cats = map.FromGeneralString("{yes, 7, DONTKNOW}", true);
+
+            Assert.Equal("{1, 7, 3}", cats.ToString());
+            Assert.Equal(0, map.FromGeneralString("", true).Count);
+        }
+
+        [Fact]
+        public void UnknownCategoryNameIsLeftOutOrRejected()
+        {
+            DimCategoryMap map = new DimCategoryMap(null, NewDocument().CatMap);
+
+            Assert.Equal("{2}", map.FromGeneralString("{Maybe, No}", true).ToString());
+            Assert.Throws<KeyNotFoundException>(() => map.FromGeneralString("{Maybe, No}", false));
+        }
+
+        [Fact]
+        public void CategorySetsCompareAsTheirNamesSay()
+        {
+            DimGlobalFunctions functions = new DimGlobalFunctions(null);
+            ScriptableCategories answer = Cats(1, 3);
+
+            Assert.True(functions.ContainsAll(answer, Cats(3)));
+            Assert.False(functions.ContainsAll(answer, Cats(3), true));
+            Assert.True(functions.ContainsAll(answer, Cats(3, 1), true));
+            Assert.False(functions.ContainsAll(answer, Cats(1, 2)));
+            Assert.True(functions.ContainsAny(answer, Cats(2, 3)));
+            Assert.False(functions.ContainsAny(answer, Cats(2, 3), true));
+            Assert.True(functions.ContainsAny(answer, Cats(1, 2, 3), true));
+            Assert.False(functions.ContainsAny(answer, Cats(2)));
+            Assert.True(functions.DBLContainsAllAndAnother(answer, Cats(1)));
+            Assert.False(functions.DBLContainsAllAndAnother(answer, Cats(1, 3)));
+            Assert.True(functions.DBLContainsSomeButNoOthers(answer, Cats(1, 2, 3)));
+            Assert.False(functions.DBLContainsSomeButNoOthers(answer, Cats(1, 3)));
+        }
+
+        [Fact]
+        public void PlainValueComparedWithSetIsTakenAsItsCode()
+        {
+            DimGlobalFunctions functions = new DimGlobalFunctions(null);
+
+            Assert.True(functions.ContainsAll(Val(3), Cats(3), true));
+            Assert.True(functions.ContainsAny(Val("3"), Cats(2, 3)));
+            Assert.True(functions.IsEmpty(Cats()));
+            Assert.True(functions.IsEmpty(new ScriptableDvar(null, null)));
+            Assert.True(functions.IsEmpty(Val("")));
+            Assert.False(functions.IsEmpty(Val(0)));
+        }
+
+        [Fact]
+        public void ScriptValuesActAcrossValueTypes()
+        {
+            Assert.Equal(5, Val("2").Act(DVar.eAction.Add, Val(3)).ToDvar().ToInt());
+            Assert.Equal(3.5m, Val(7).Act(DVar.eAction.Divide, Val(2m)).ToDvar().ToDec());
+            Assert.Equal(1, Val(7).Act(DVar.eAction.Modulo, Val(3)).ToDvar().ToInt());
+            Assert.Equal("ab", Val("a").Act(DVar.eAction.Add, Val("b")).ToString());
+            Assert.Equal("12", Val(12).Act(DVar.eAction.AnythingToString, null).ToString());
+            Assert.Throws<NotSupportedException>(() => Val(1).Act(DVar.eAction.Add, Cats(1)));
+        }
+
+        [Fact]
+        public void ScriptValuesCompareAcrossValueTypes()
+        {
+            Assert.Equal(0, Val(5).CompareTo(Val("5")));
+            Assert.Equal(0, Val(5).CompareTo(Val(5m)));
+            Assert.Equal(-1, Val(2).CompareTo(Val(10)));
+            Assert.Equal(0, Val("Yes").CompareTo(Val("yes")));
+            Assert.Equal(-1, new ScriptableDvar(null, DVar.Create()).CompareTo(Val(1)));
+            Assert.NotEqual(0, Val(new DateTime(2020, 1, 2)).CompareTo(Val(1)));
+            Assert.True(Val(5).Equals(Val("5")));
+            Assert.True(new ScriptableDvar(null, null).Equals(new ScriptableDvar(null, null)));
+        }
+
+        [Fact]
+        public void ScriptValuesCastToTheAskedType()
+        {
+            Assert.Equal(true, Val("1").CastTo(DVar.eVT.Bool));
+            Assert.Equal(12m, Val("12").CastTo(DVar.eVT.Deci));
+            Assert.Equal(0, new ScriptableDvar(null, null).CastTo(DVar.eVT.Int));
+            Assert.Equal(string.Empty, new ScriptableDvar(null, DVar.Create()).CastTo(DVar.eVT.Str));
+            Assert.True(((DVar)Val("abc").CastTo(DVar.eVT.Int)).IsEmpty);
+        }
+
+        [Fact]
+        public void GlobalFunctionIsFoundWhateverItsCase()
+        {
+            DimGlobalFunctions functions = new DimGlobalFunctions(null);
+            RunnerOperand[] args = { new RunnerOperand(Cats(1, 3)), new RunnerOperand(Cats(3)) };
+
+            Assert.True(functions.CallFunction("containsany", args).ToBool());
+            Assert.False(functions.CallFunction("CONTAINSALL", new[] { args[0], args[1], new RunnerOperand(null, true) }).ToBool());
+            Assert.Equal("  7", functions.CallFunction("Format", new[] { new RunnerOperand(null, 7), new RunnerOperand(null, "d"), new RunnerOperand(null, 3), new RunnerOperand(null, -1) }).ToString());
+        }
+
+        [Fact]
+        public void UnknownGlobalFunctionIsReportedAsAnError()
+        {
+            DimGlobalFunctions functions = new DimGlobalFunctions(null);
+
+            Exception e = Assert.Throws<Exception>(() => functions.CallFunction("NoSuchFunction", new[] { new RunnerOperand(null, 1) }));
+            Assert.Contains("NoSuchFunction", e.Message);
+            Assert.Throws<Exception>(() => functions.CallFunction("CallFunction", new RunnerOperand[0]));
+        }
+    }
+}
