@@ -156,6 +156,14 @@ namespace SurveyToGo.Dimensions.Runner
 
 		#region Values
 		/// <summary>
+		/// Lets a script tell that it runs in this client.
+		/// </summary>
+		public bool IsSTG()
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// True for Null, an empty value, an empty text and an empty category set.
 		/// </summary>
 		public bool IsEmpty(IDimScriptable inValue)

@@ -42,12 +42,11 @@ namespace SurveyToGo.Dimensions.Runner
         public override ExecuteEngines.ExecuteEngine ExecuteEngine { get { return this.Runner.Engine; } }
 
         /// <summary>
-        /// Only an iterating chapter has categories to build.
+        /// The categories are the chapter's iterations (none when it does not iterate).
         /// </summary>
-        internal override void WakeUpLazyLoading()
+        protected override DimCategories CreateCategories()
         {
-            if (this.mLogicChapter.HasIteration)
-                base.WakeUpLazyLoading();
+            return new DimCategories(this, this.mLogicChapter);
         }
 
         /// <summary>

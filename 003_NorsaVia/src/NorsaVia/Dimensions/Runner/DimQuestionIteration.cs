@@ -39,8 +39,9 @@ namespace SurveyToGo.Dimensions.Runner
         /// <summary>
         /// An iteration has no categories of its own.
         /// </summary>
-        internal override void WakeUpLazyLoading()
+        protected override DimCategories CreateCategories()
         {
+            return new DimCategories(this);
         }
 
         public override String IterationValue
