@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Data;
 using DimRunner.BaseObjects.MDM;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
 using SurveyToGo.Dimensions.Runner;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.UserLogic.Interfaces;
@@ -198,5 +200,99 @@ namespace SurveyToGo.Tests
             Assert.Contains("NoSuchFunction", e.Message);
             Assert.Throws<Exception>(() => functions.CallFunction("CallFunction", new RunnerOperand[0]));
         }
+        #region Runner
+        /// <summary>
+        /// An engine over an empty survey and one subject: what the runner needs to run script
+        /// operations that ask no question.
+        /// </summary>
+        private class ScriptTestEngine : ExecuteEngine
+        {
+            public ScriptTestEngine(Survey inSurvey, Subject inSubject)
+            {
+                mSurvey = inSurvey;
+                mCurrSubject = inSubject;
+            }
+
+            public override string DimensionsPlatform { get { return string.Empty; } }
+            protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate) { return false; }
+            protected override bool ShouldUseHTML() { return false; }
+            protected override void DoNavigate(IdxChangeEventArgs inNavParams) { }
+            protected override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
+            protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID) { return 0; }
+            protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError) { outError = null; return null; }
+            public override string GetSurveyText(eUIPartsSubType inText) { return string.Empty; }
+            public override IVariables Globals { get { return null; } }
+            public override IVariables SurveyGlobals { get { return null; } }
+            public override IVariables UserGlobals { get { return null; } }
+            public override IVariables SurveyUserGlobals { get { return null; } }
+            public override IDownloadMgr GetDownLoadMgr() { return null; }
+            public override string FixLocalPath(string iPath) { return iPath; }
+            public override object ParseJson(string inJson) { return null; }
+            public override object ParseXml(string inXml) { return null; }
+            public override void ShowInterviewSummary() { }
+            public override DisplayInfo GetDisplayInfo() { return null; }
+            public override bool DisableAutomaticGPSUpdates { get; set; }
+            public override string[] GetAttachedFiles(int inQuesIndex, string iterID) { return new string[0]; }
+            public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID) { return new string[0]; }
+            public override int GetAttachedFilesCount() { return 0; }
+            public override int GetAttachedFilesCount(int inQuesIndex, string iterID) { return 0; }
+            public override int GetAttachmentSizeInKB(string inAttachName) { return 0; }
+            public override int GetRecordingLengthInSeconds(string inAttachName) { return 0; }
+            public override int ISubjectAdditionalData_GetAttachedFilesCount(int inSubjectID, int inQuesID, string inIterationValue) { return 0; }
+            public override void ViewAttachment(string inAttachmentName) { }
+        }
+
+        private static DimOperand Codes(params int[] inCodes)
+        {
+            DimOperand[] items = new DimOperand[inCodes.Length];
+            for (int i = 0; i < inCodes.Length; i++)
+                items[i] = new DimOperand(inCodes[i]);
+            return new DimOperand { Array = items };
+        }
+
+        [Fact]
+        public void CompiledScriptRunsToItsEndAndReportsAnUnknownFunction()
+        {
+            // x = 2 + "3" : ok = (x = 5) : has = ({1, 3} >= {3}) : NoSuchFunction() : after = x * 2
+            DimScript main = new DimScript();
+            main.Operations.Add(Op(0, eDimOpCode.scPushNumeric, 1, new DimOperand(2)));
+            main.Operations.Add(Op(1, eDimOpCode.scPushLiteral, 1, new DimOperand("3")));
+            main.Operations.Add(Op(2, eDimOpCode.scOpAdd, 1));
+            main.Operations.Add(Op(3, eDimOpCode.scAssignVariable, 1, new DimOperand("x"), new DimOperand(false)));
+            main.Operations.Add(Op(4, eDimOpCode.scPushVariable, 2, new DimOperand("x")));
+            main.Operations.Add(Op(5, eDimOpCode.scPushNumeric, 2, new DimOperand(5)));
+            main.Operations.Add(Op(6, eDimOpCode.scCmpEqual, 2));
+            main.Operations.Add(Op(7, eDimOpCode.scAssignVariable, 2, new DimOperand("ok"), new DimOperand(false)));
+            main.Operations.Add(Op(8, eDimOpCode.scPushCategorical, 3, Codes(1, 3)));
+            main.Operations.Add(Op(9, eDimOpCode.scPushCategorical, 3, Codes(3)));
+            main.Operations.Add(Op(10, eDimOpCode.scCmpGtrEqual, 3));
+            main.Operations.Add(Op(11, eDimOpCode.scAssignVariable, 3, new DimOperand("has"), new DimOperand(false)));
+            main.Operations.Add(Op(12, eDimOpCode.scFunction, 4, new DimOperand("NoSuchFunction"), new DimOperand(0), new DimOperand(false)));
+            main.Operations.Add(Op(13, eDimOpCode.scLabel, 5));
+            main.Operations.Add(Op(14, eDimOpCode.scPushVariable, 6, new DimOperand("x")));
+            main.Operations.Add(Op(15, eDimOpCode.scPushNumeric, 6, new DimOperand(2)));
+            main.Operations.Add(Op(16, eDimOpCode.scOpMul, 6));
+            main.Operations.Add(Op(17, eDimOpCode.scAssignVariable, 6, new DimOperand("after"), new DimOperand(false)));
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            Subject subject = new Subject();
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(new Survey(), subject), 1);
+
+            runner.Run(null);
+
+            RunnerVar x, ok, has, after;
+            Assert.True(runner.TryGetVariable("X", out x));
+            Assert.True(runner.TryGetVariable("ok", out ok));
+            Assert.True(runner.TryGetVariable("has", out has));
+            Assert.True(runner.TryGetVariable("after", out after));
+            Assert.Equal(5, x.Op.ToDvar().ToInt());
+            Assert.True(ok.Op.ToBool());
+            Assert.True(has.Op.ToBool());
+            Assert.Equal(10, after.Op.ToDvar().ToInt());
+            Assert.True(runner.RunArgs.outEOS);
+            Assert.Contains("NoSuchFunction", runner.Err.Description);
+            Assert.Equal(4, runner.Err.LineNumber);
+            Assert.Contains("NoSuchFunction", subject.FlaggedByRuntimeScriptErrorComment);
+        }
+        #endregion
     }
 }
