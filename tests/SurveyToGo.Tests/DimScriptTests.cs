@@ -293,6 +293,39 @@ namespace SurveyToGo.Tests
             Assert.Equal(4, runner.Err.LineNumber);
             Assert.Contains("NoSuchFunction", subject.FlaggedByRuntimeScriptErrorComment);
         }
+        [Fact]
+        public void GoingBackReturnsToThePreviousPageSavePoint()
+        {
+            Survey survey = new Survey();
+            foreach (string name in new[] { "Q1", "Q2" })
+            {
+                Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+                q.ShortID = name;
+                q.SetVariableName(name, false, false);
+            }
+            DimScript main = new DimScript();
+            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Q1")));
+            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            main.Operations.Add(Op(2, eDimOpCode.scPushVariable, 2, new DimOperand("Q2")));
+            main.Operations.Add(Op(3, eDimOpCode.scCallMethod, 2, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            doc.Questions.Add("Q1");
+            doc.Questions.Add("Q2");
+            List<DimRunner.ScriptRun.DimSavePoint> wentTo = new List<DimRunner.ScriptRun.DimSavePoint>();
+            DimScriptRunner runner = new DimScriptRunner(null, (sp, cont) => wentTo.Add(sp), null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+
+            runner.Run(null);
+            Assert.Equal("Q1", runner.CurrQuestions[0].FullName);
+            runner.GoNext();
+            runner.Run(null);
+            Assert.Equal("Q2", runner.CurrQuestions[0].FullName);
+            runner.GoBack();
+            Assert.Single(wentTo);
+            runner.Run(wentTo[0]);
+
+            Assert.Equal("Q1", runner.CurrQuestions[0].FullName);
+            Assert.Equal(0, runner.PageIndex);
+        }
         #endregion
     }
 }
