@@ -326,6 +326,24 @@ namespace SurveyToGo.Tests
             Assert.Equal("Q1", runner.CurrQuestions[0].FullName);
             Assert.Equal(0, runner.PageIndex);
         }
+        [Fact]
+        public void RestoredRunnerGetsBackItsScriptValues()
+        {
+            DimScript main = new DimScript();
+            main.Operations.Add(Op(0, eDimOpCode.scPushLiteral, 1, new DimOperand("five")));
+            main.Operations.Add(Op(1, eDimOpCode.scAssignVariable, 1, new DimOperand("x"), new DimOperand(false)));
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, new DimScriptDocument { MainScript = main }, new ScriptTestEngine(new Survey(), new Subject()), 1);
+            runner.Run(null);
+            RunnerVar x;
+            runner.TryGetVariable("x", out x);
+
+            DimSaveableData saved = runner.Save();
+            x.Op.ToScriptable.ValueRunnerOperand = new RunnerOperand(runner, 9);
+            runner.Restore(saved);
+
+            runner.TryGetVariable("x", out x);
+            Assert.Equal("five", x.Op.ToString());
+        }
         #endregion
     }
 }
