@@ -344,6 +344,31 @@ namespace SurveyToGo.Tests
             runner.TryGetVariable("x", out x);
             Assert.Equal("five", x.Op.ToString());
         }
+        [Fact]
+        public void AskingAChapterAsksItsQuestionsOnOnePage()
+        {
+            Survey survey = new Survey();
+            Chapter block = survey.RootChapter.Chapters.AddNew();
+            block.ID = 7;
+            block.Name = "Block1";
+            foreach (string name in new[] { "Q1", "Q2" })
+            {
+                Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+                q.ShortID = name;
+                q.SetVariableName(name, false, false);
+                q.ChapterID = block.ID;
+            }
+            DimScript main = new DimScript();
+            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Block1")));
+            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            doc.Chapters.Add("Block1");
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+
+            runner.Run(null);
+
+            Assert.Equal(new[] { "Block1.Q1", "Block1.Q2" }, runner.CurrQuestions.ConvertAll(q => q.FullName).ToArray());
+        }
         #endregion
     }
 }
