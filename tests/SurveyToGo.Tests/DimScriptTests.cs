@@ -369,6 +369,31 @@ namespace SurveyToGo.Tests
 
             Assert.Equal(new[] { "Block1.Q1", "Block1.Q2" }, runner.CurrQuestions.ConvertAll(q => q.FullName).ToArray());
         }
+        [Fact]
+        public void IteratedChapterGivesEachIterationItsOwnQuestions()
+        {
+            Survey survey = new Survey();
+            Chapter loop = survey.RootChapter.Chapters.AddNew();
+            loop.ID = 7;
+            loop.Name = "Loop1";
+            loop.IterateToMax = true;
+            loop.MaxIteration = 2;
+            Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+            q.ShortID = "Q1";
+            q.SetVariableName("Q1", false, false);
+            q.ChapterID = loop.ID;
+            DimScript main = new DimScript();
+            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Loop1")));
+            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            doc.Chapters.Add("Loop1");
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+
+            runner.Run(null);
+
+            Assert.Equal(new[] { "Loop1.1.Q1", "Loop1.2.Q1" }, runner.CurrQuestions.ConvertAll(x => x.FullName).ToArray());
+            Assert.Equal(new[] { "7:0;", "7:1;" }, runner.CurrExeQuestions.ConvertAll(x => x.PreSetIterationValue).ToArray());
+        }
         #endregion
     }
 }
