@@ -136,7 +136,7 @@ namespace SurveyToGo.Tests
             protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate) { return false; }
             protected override bool ShouldUseHTML() { return false; }
             protected override void DoNavigate(IdxChangeEventArgs inNavParams) { }
-            protected override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
+            protected internal override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
             protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID) { return 0; }
             protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError) { outError = null; return null; }
             public override string GetSurveyText(eUIPartsSubType inText) { return string.Empty; }
