@@ -1,7 +1,7 @@
 using DimRunner.Interfaces.CoreLib;
 using DimRunner.BaseObjects.CoreLib;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Script-visible debug object; logging goes to the emulator message output and message boxes
@@ -9,6 +9,14 @@ namespace NorsaVia.Dimensions.Runner
     /// </summary>
     public class DimDebug : DimBaseObject, IDebugObject
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         DimDebugLogger mLogger;
 
         public DimDebug(DimScriptRunner inBase) : base(inBase)

@@ -1,15 +1,22 @@
 using System;
-using DimScript.Runtime;
 using DimRunner.Interfaces;
 
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Dimensions InterviewInfo.
     /// </summary>
     public class DimInterviewInfo : DimBaseObject, IInterviewInfo
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         /// <summary>
         /// The parent object is passed to the base class.
         /// </summary>

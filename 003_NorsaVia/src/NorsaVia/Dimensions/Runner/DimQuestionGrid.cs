@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Logic;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
 using DimRunner.Interfaces;
-using NorsaVia.UserLogic;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Logic.dra.standard.smp;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.UserLogic.Interfaces;
+using SurveyToGo.UserLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.UserLogic.Interfaces;
 using DimRunner;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Grid (loop) question: each topic is a sub-question, and a separate category list holds the
@@ -168,10 +167,10 @@ namespace NorsaVia.Dimensions.Runner
                 c.RefreshText(true);
             }
 
-            //Do sorting only in the case that it's different from ASCpO
-            if (Categories.OrderAll != EOrderDimRunnerOption.ASCpO || mWasNotNormalTopics)
+            //Do sorting only in the case that it's different from oNormal
+            if (Categories.OrderAll != DimEnums.OrderConstants.oNormal || mWasNotNormalTopics)
             {
-                if (Categories.OrderAll == EOrderDimRunnerOption.ASCpO)
+                if (Categories.OrderAll == DimEnums.OrderConstants.oNormal)
                 {
                     mWasNotNormalTopics = false;
                     ExecuteQuestion.ResetSortTopics();
@@ -183,10 +182,10 @@ namespace NorsaVia.Dimensions.Runner
                 }
             }
 
-            //Do sorting only in the case that it's different from ASCpO
-            if (AnswerCats.OrderAll != EOrderDimRunnerOption.ASCpO || mWasNotNormalAnswers)
+            //Do sorting only in the case that it's different from oNormal
+            if (AnswerCats.OrderAll != DimEnums.OrderConstants.oNormal || mWasNotNormalAnswers)
             {
-                if (AnswerCats.OrderAll == EOrderDimRunnerOption.ASCpO)
+                if (AnswerCats.OrderAll == DimEnums.OrderConstants.oNormal)
                 {
                     mWasNotNormalAnswers = false;
                     ExecuteQuestion.ResetSortAnswers();
@@ -355,7 +354,7 @@ namespace NorsaVia.Dimensions.Runner
                 // The base order is reused only when it has one entry per category and the order
                 // is ascending. Otherwise, visible, non-header categories are walked in category
                 // order.
-                if (q != null && this.Categories.Count == q.Count && Categories.Order == EOrderDimRunnerOption.ASCpO)
+                if (q != null && this.Categories.Count == q.Count && Categories.Order == DimEnums.OrderConstants.oNormal)
                 {
                     foreach (object o in q)
                     {

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorsaVia.UserLogic.Interfaces;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.ExecuteEngines;
 using System.IO;
-using NorsaVia.Logic.QuestionAnswer;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
+using SurveyToGo.Logic.QuestionAnswer;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Image hot-spot question that copies each clicked position into the target variables named in
@@ -54,7 +54,7 @@ namespace NorsaVia.Dimensions.Runner
                 // Property text is formatted against this question first; the result must be a
                 // GUID string or the Guid constructor throws.
                 var formattedString = DimUtils.Format(this, (string)lQuestionProperties[customImage]);
-                this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.PositionTopicsOnImageAttachment, new Guid(formattedString));
+                this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.dblTopicsOnImage_Target, new Guid(formattedString));
             }
             
 
@@ -70,7 +70,7 @@ namespace NorsaVia.Dimensions.Runner
 
         protected override void DoPrepValidate()
         {
-            PositionTopicsOnImageAnswer lAnswer = PositionTopicsOnImageAnswer.Parse(this.ExecuteQuestion.CurrSubjectAnswer.PositionTopicsOnImageAnswer);
+            SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer lAnswer = SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer.Parse(this.ExecuteQuestion.CurrSubjectAnswer.PositionTopicsOnImageAnswer);
             // Targets are looked up among sibling questions when nested, else among the top-level
             // questions.
             Dictionary<string, IQuestion> lQuestions = mParentQuestion != null ? mParentQuestion.Questions : ((DimQuestions)Runner.IOM.Questions).mQuestions;

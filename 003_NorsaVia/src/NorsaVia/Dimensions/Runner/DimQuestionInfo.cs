@@ -1,7 +1,6 @@
-using DimScript.Runtime;
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Per-question statistics; only the on/off-path members are backed by the question, the
@@ -9,6 +8,14 @@ namespace NorsaVia.Dimensions.Runner
     /// </summary>
     public class DimQuestionInfo : DimBaseObject, IQuestionInfo
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         private DimQuestion mQuestion;
 
         public DimQuestionInfo(DimQuestion inQuestion)

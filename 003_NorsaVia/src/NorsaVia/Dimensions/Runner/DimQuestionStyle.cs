@@ -1,9 +1,17 @@
 using DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     public class DimQuestionStyle : DimBaseObject, IQuestionStyle
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         /// <summary>
         /// Each of the three parts is created on first access by its getter.
         /// </summary>

@@ -1,15 +1,12 @@
 using System;
-using DimScript.Framework;
 using DimRunner.Interfaces;
-using NorsaVia.Dimensions.Runner.DimEnums;
-using NorsaVia.Logic;
-using NorsaVia.Logic.DimensionsLogic;
-using NorsaVia.Dimensions.Script;
-using NorsaVia.Logic.Database;
-using NorsaVia.Logic.Generator;
-using NorsaVia.ExecuteEngines;
+using SurveyToGo.Dimensions.Runner.DimEnums;
+using SurveyToGo.Logic;
+using static SurveyToGo.Logic.DimensionsLogic;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.ExecuteEngines;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
 	/// <summary>
 	/// Asks a single row (topic) of a grid question as a standalone question, sharing the parent
@@ -23,13 +20,13 @@ namespace NorsaVia.Dimensions.Runner
 		private int[] mPreviousInvisibleTopics;
 
 		public DimQuestionTopic(DimScriptRunner inRunner, DimQuestionGrid inParentQuestion,
-				DimCategory inCategory) : base(inRunner, inParentQuestion, inCategory.IAnswer.VariableName)
+				DimCategory inCategory) : base(inRunner, inParentQuestion, inCategory.IAnswer.VariableName, null)
 		{
 			mCategory = inCategory;
 		}
 
 		public DimQuestionTopic(DimScriptRunner inRunner, DimQuestion inParentQuestion, DimCategory inCategory, 
-			string inName) : base(inRunner, inParentQuestion, inName)
+			string inName) : base(inRunner, inParentQuestion, inName, null)
 		{
 			mCategory = inCategory;
 		}
@@ -180,7 +177,7 @@ namespace NorsaVia.Dimensions.Runner
             if (!mCategory.IAnswer.IsAnswer && mCategory.IAnswer.IsOtherSpecify)
             {
                 object otherSpecVarNameO;
-                bool allPropsFetched = mCategory.IAnswer.Properties.TryGetValue(NorsaVia.Logic.DimensionsLogic.eDimProps_AnswerRuntime.DependentVariable.ToString(), out otherSpecVarNameO);
+                bool allPropsFetched = mCategory.IAnswer.Properties.TryGetValue(SurveyToGo.Logic.DimensionsLogic.eDimProps_AnswerRuntime.DependentVariable.ToString(), out otherSpecVarNameO);
 
                 if (allPropsFetched)
                 {
@@ -220,7 +217,7 @@ namespace NorsaVia.Dimensions.Runner
                     }
                     else
                     {
-                        mCodes = new DimCategories(this, false, true);
+                        mCodes = new DimCategories(this, false, true, null);
                     }
                 }
                 return mCodes;

@@ -1,10 +1,18 @@
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Signals object; sigError reports the emulator's not-implemented message and returns 0.
     /// </summary>
     public class DimSignals : DimBaseObject
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         public DimSignals(DimBaseObject inBase)
             : base(inBase)
         {

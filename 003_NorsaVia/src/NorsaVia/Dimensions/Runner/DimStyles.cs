@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Interfaces = DimRunner.Interfaces;
 
-namespace NorsaVia.Dimensions.Runner
+namespace SurveyToGo.Dimensions.Runner
 {
     /// <summary>
     /// Holds one style per QuestionStyleTypes value, keyed by the value's integer, all created up
@@ -242,6 +242,14 @@ namespace NorsaVia.Dimensions.Runner
 
     public class DimStyle : DimBaseObject, Interfaces.IStyle
     {
+        /// <summary>
+        /// No default member: the object has no value of its own.
+        /// </summary>
+        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        {
+            return "";
+        }
+
         private DimControlStyle mControl;
         private DimCellStyle mCell;
         private DimFontStyle mFont;
