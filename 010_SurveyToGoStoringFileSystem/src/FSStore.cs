@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Globalization;
 
-using SurveyToGo.Storing.Simple;
 using SurveyToGo.Logic;
 using SurveyToGo.ServerClientEnums;
 

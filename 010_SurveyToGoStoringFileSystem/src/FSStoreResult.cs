@@ -6,10 +6,7 @@ using System.IO;
 using System.Xml;
 
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.Answers;
-using SurveyToGo.Storing.Simple;
 using SurveyToGo.ServerClientEnums;
-using SurveyToGo.GeneralUtils.ClosedXML.Excel;
 using SurveyToGo.GeneralUtils;
 
 namespace SurveyToGo.Storing.FileSystem
