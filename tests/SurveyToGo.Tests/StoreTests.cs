@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using SurveyToGo.Logic;
+using SurveyToGo.Storing;
+using SurveyToGo.Storing.FileSystem;
+using Xunit;
+
+namespace SurveyToGo.Tests {
+	public class StoreTests : IDisposable {
+		private readonly string mRoot = Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid());
+
+		public void Dispose() {
+			if (Directory.Exists(mRoot)) {
+				Directory.Delete(mRoot, true);
+			}
+		}
+
+		/// <summary>
+		/// Stores a survey the way the package download does: a new .srv file, then the index.
+		/// </summary>
+		private Survey StoreSurvey(FSStoreFolder inFolder) {
+			Survey survey = new Survey();
+			survey.ID = Guid.NewGuid();
+			survey.mName = "Shop visit";
+			survey.mDescription = "Visits to the shops";
+			new FSStoreSurvey(survey, inFolder);
+			inFolder.UpdateIndex();
+			return survey;
+		}
+
+		private FSStoreFolder NewFolder() {
+			return new FSStoreFolder("Files", mRoot, true);
+		}
+
+		[Fact]
+		public void SavedSurveyIsListedLoadedByIdAndDeleted() {
+			FSStoreFolder folder = NewFolder();
+			folder.Create();
+			Survey saved = StoreSurvey(folder);
+
+			FSStoreFolder reopened = NewFolder();
+			ISurveyStoreSurvey listed = Assert.Single(reopened.Surveys);
+			Assert.Equal(saved.ID, listed.ID);
+			Assert.Equal("Shop visit", listed.Name);
+
+			Survey loaded = ((FSStoreSurvey)reopened.GetSurveyByID(saved.ID)).Survey;
+			Assert.Equal(saved.ID, loaded.ID);
+			Assert.Equal(saved.mName, loaded.mName);
+			Assert.Equal(saved.mDescription, loaded.mDescription);
+			Assert.Equal(saved.Questions.Count, loaded.Questions.Count);
+
+			reopened.GetSurveyByID(saved.ID).Delete(true);
+			Assert.False(NewFolder().ExistSurvey(saved.ID));
+			Assert.Empty(Directory.GetFiles(reopened.FullPath, "*.srv"));
+		}
+
+		[Fact]
+		public void MissingIndexIsRebuiltFromTheSurveyFiles() {
+			FSStoreFolder folder = NewFolder();
+			folder.Create();
+			Survey saved = StoreSurvey(folder);
+			File.Delete(Path.Combine(folder.FullPath, FSStoreFolder.IndexFileName));
+
+			Assert.Equal(saved.ID, Assert.Single(NewFolder().Surveys).ID);
+		}
+
+		[Fact]
+		public void SurveyMarkedDeletedIsFoundOnlyWithDeleted() {
+			FSStoreFolder folder = NewFolder();
+			folder.Create();
+			Survey saved = StoreSurvey(folder);
+			folder.GetSurveyByID(saved.ID).Delete(false);
+
+			FSStoreFolder reopened = NewFolder();
+			Assert.Null(reopened.GetSurveyByID(saved.ID));
+			Assert.True(reopened.GetSurveyByID(saved.ID, true, false).Deleted);
+		}
+	}
+}
