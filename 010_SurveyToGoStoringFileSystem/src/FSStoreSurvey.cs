@@ -477,7 +477,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public bool Deployed
 		{
-			get { return SurveyMode == eSurveyMode.sdmSurveyModeActive || SurveyMode == eSurveyMode.sdmSurveyModeClosed; }
+			get { return SurveyMode == eSurveyMode.Production || SurveyMode == eSurveyMode.Closed; }
 		}
 
 		/// <summary>
@@ -1060,7 +1060,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public eExternalSystems ExternalSystem
 		{
-			get { return eExternalSystems.Unknown; }
+			get { return eExternalSystems.None; }
 		}
 
 		/// <summary>
