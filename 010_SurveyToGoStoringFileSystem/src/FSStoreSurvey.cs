@@ -866,7 +866,7 @@ namespace SurveyToGo.Storing.FileSystem {
 			}
 			mData.Locale = mCultureInfo;
 			XmlTextWriter xw = new XmlTextWriter(mFullPath, System.Text.Encoding.Unicode);
-			using (xw.BaseStream)
+			using (xw)
 			{
 				try
 				{
