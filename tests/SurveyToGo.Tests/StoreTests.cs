@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using SurveyToGo.Logic;
 using SurveyToGo.Storing;
 using SurveyToGo.Storing.FileSystem;
@@ -23,6 +24,13 @@ namespace SurveyToGo.Tests {
 			survey.ID = Guid.NewGuid();
 			survey.mName = "Shop visit";
 			survey.mDescription = "Visits to the shops";
+			Question question = survey.Questions.AddNew(eQuestionType.eqtAmerican);
+			question.Text = "Which shop";
+			foreach (string text in new[] { "North", "South" }) {
+				Answer answer = question.Answers.AddNew();
+				answer.ID = question.Answers.GetNextAnswerID();
+				answer.Text = text;
+			}
 			new FSStoreSurvey(survey, inFolder);
 			inFolder.UpdateIndex();
 			return survey;
@@ -47,7 +55,10 @@ namespace SurveyToGo.Tests {
 			Assert.Equal(saved.ID, loaded.ID);
 			Assert.Equal(saved.mName, loaded.mName);
 			Assert.Equal(saved.mDescription, loaded.mDescription);
-			Assert.Equal(saved.Questions.Count, loaded.Questions.Count);
+			Question question = Assert.Single(loaded.Questions.Cast<Question>());
+			Assert.Equal("Which shop", question.Text);
+			Assert.Equal(eQuestionType.eqtAmerican, question.QuestionType);
+			Assert.Equal(2, ((FSStoreSurvey)reopened.GetSurveyByID(saved.ID)).Data.Tables["Answers"].Rows.Count);
 
 			reopened.GetSurveyByID(saved.ID).Delete(true);
 			Assert.False(NewFolder().ExistSurvey(saved.ID));
