@@ -477,7 +477,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public bool Deployed
 		{
-			get { return SurveyMode == eSurveyMode.sdmSurveyModeActive || SurveyMode == eSurveyMode.sdmSurveyModeClosed; }
+			get { return SurveyMode == eSurveyMode.Production || SurveyMode == eSurveyMode.Closed; }
 		}
 
 		/// <summary>
@@ -866,7 +866,7 @@ namespace SurveyToGo.Storing.FileSystem {
 			}
 			mData.Locale = mCultureInfo;
 			XmlTextWriter xw = new XmlTextWriter(mFullPath, System.Text.Encoding.Unicode);
-			using (xw.BaseStream)
+			using (xw)
 			{
 				try
 				{
@@ -1060,7 +1060,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public eExternalSystems ExternalSystem
 		{
-			get { return eExternalSystems.Unknown; }
+			get { return eExternalSystems.None; }
 		}
 
 		/// <summary>
