@@ -234,11 +234,7 @@ namespace SurveyToGo.Server
 
 				AuthInfoHeader lAuth;
 				object[] lResults = Call(lMethod, lHeader, lArgs, out lAuth);
-				lReply = WriteEnvelope(delegate(XmlWriter inWriter)
-				{
-					if (lMethod.HasHeaders)
-						sAuthHeader.Serialize(inWriter, lAuth);
-				}, delegate(XmlWriter inWriter) { lMethod.Response.Serialize(inWriter, lResults); });
+				lReply = WriteEnvelope(lMethod.HasHeaders ? delegate(XmlWriter inWriter) { sAuthHeader.Serialize(inWriter, lAuth); } : (Action<XmlWriter>)null, delegate(XmlWriter inWriter) { lMethod.Response.Serialize(inWriter, lResults); });
 			}
 			catch (Exception lEx)
 			{
@@ -280,11 +276,9 @@ namespace SurveyToGo.Server
 			MethodInfo lImpl = typeof(WSClientsServer).GetMethod(inMethod.Proxy.Name);
 			lock (mStore)
 			{
-				if (!inMethod.HasHeaders || lServer.Authenticate())
-				{
-					if (lImpl != null)
-						lResult = lImpl.Invoke(lServer, lCallArgs);
-				}
+				bool lAuthorized = !inMethod.HasHeaders || lServer.Authenticate();
+				if (lImpl != null && (lAuthorized || Array.IndexOf(WSClientsServer.kOpenMethods, inMethod.Proxy.Name) >= 0))
+					lResult = lImpl.Invoke(lServer, lCallArgs);
 			}
 			outAuth = lServer.Auth;
 

@@ -26,6 +26,10 @@ namespace SurveyToGo.Server
 		/// </summary>
 		private const int kDeletedPos = -999;
 		private const string kBuckets = "InstanceBuckets";
+		/// <summary>
+		/// Calls answered without a login: the options' "Test connection" asks the version first.
+		/// </summary>
+		public static readonly string[] kOpenMethods = { "GetVersion" };
 		#endregion
 
 		#region Privates
