@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GenericLib;
+using Lorbenix.GenericLib;
 
 namespace SurveyToGo.Logic
 {
@@ -212,6 +212,17 @@ namespace SurveyToGo.Logic
         public ScorePart this[int index]
         {
             get { return (ScorePart)this.List[index]; }
+        }
+
+        /// <summary>
+        /// Typed enumeration, so that foreach over the parts gets ScorePart items.
+        /// </summary>
+        public new IEnumerator<ScorePart> GetEnumerator()
+        {
+            foreach (ScorePart part in List)
+            {
+                yield return part;
+            }
         }
 
         public static String sTableName = "ScoreCatagoryPart";		

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 
-namespace NorsaVia.Logic
+namespace SurveyToGo.Logic
 {
     public class ValueDisplays
     {
@@ -409,7 +409,7 @@ namespace NorsaVia.Logic
         /// </summary>
         public static new MultiOtherSpecifyDataChoices CreateFromJSON(Question inQuestion, string inJSON)
         {
-            return (MultiOtherSpecifyDataChoices)CreateFromString(inQuestion, kMultiOtherSpecPrefix + inJSON);
+            return (MultiOtherSpecifyDataChoices)CreateFromString(inQuestion, kMultiOtherSpecPrefix + inJSON, null, (int[])null);
         }
 
         new public string this[int inAnswerID]
