@@ -315,7 +315,7 @@ namespace SurveyToGo.Server
 			SortedDictionary<int, int> lCounts = CountBuckets(inSurvey.ID);
 			Dictionary<int, DataRow> lMeta = new Dictionary<int, DataRow>();
 			if (inSurvey.Data.Tables.Contains("MetaBuckets"))
-				foreach (DataRow lRow in inSurvey.Data.Tables["MetaBuckets"].Rows)
+				foreach (DataRow lRow in inSurvey.Data.Tables["MetaBuckets"].Select("BucketID <> 0")) // 0: the root, holding the others
 				{
 					lMeta[Convert.ToInt32(lRow["BucketID"], CultureInfo.InvariantCulture)] = lRow;
 					if (!lCounts.ContainsKey(Convert.ToInt32(lRow["BucketID"], CultureInfo.InvariantCulture)))

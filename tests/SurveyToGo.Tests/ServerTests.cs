@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using SurveyToGo.Logic;
 using SurveyToGo.Server;
 using SurveyToGo.WebServices;
 using SurveyToGo.WebServices.Services.Clients;
@@ -49,24 +50,27 @@ namespace SurveyToGo.Tests
         }
 
         /// <summary>
-        /// A survey file as the client's store writes it: the survey's DataSet with its schema.
+        /// A survey made with the project's Survey class, with two quotas, in the file the client's
+        /// survey store writes: the DataSet of its Surveys collection, with schema.
         /// </summary>
         private void SaveSurvey(int inVersion)
         {
-            DataSet lSurvey = new DataSet("Survey");
-            DataTable lSurveys = lSurvey.Tables.Add("Surveys");
-            lSurveys.Columns.Add("SurveyID", typeof(Guid));
-            lSurveys.Columns.Add("Name", typeof(string));
-            lSurveys.Columns.Add("Version", typeof(int));
-            lSurveys.Rows.Add(mSurveyID, "Shoppers", inVersion);
-            DataTable lBuckets = lSurvey.Tables.Add("MetaBuckets");
-            lBuckets.Columns.Add("SurveyID", typeof(Guid));
-            lBuckets.Columns.Add("BucketID", typeof(int));
-            lBuckets.Columns.Add("BucketName", typeof(string));
-            lBuckets.Columns.Add("DefaultQuota", typeof(int));
-            lBuckets.Rows.Add(mSurveyID, 1, "Women", 50);
-            lBuckets.Rows.Add(mSurveyID, 2, "Men", 50);
-            lSurvey.WriteXml(Path.Combine(Directory.CreateDirectory(Path.Combine(mFolder, "surveys")).FullName, mSurveyID + ".srv"), XmlWriteMode.WriteSchema);
+            Survey lSurvey = new Survey();
+            lSurvey.ID = mSurveyID;
+            lSurvey.Name = "Shoppers";
+            lSurvey.mVersion = inVersion;
+            for (int i = 1; i <= 2; i++)
+            {
+                MetaBucket lBucket = lSurvey.RootMetaBucket.MetaBuckets.AddNew();
+                lBucket.ID = i;
+                lBucket.Name = i == 1 ? "Women" : "Men";
+                lBucket.DefaultQuota = 50;
+            }
+            Surveys lSurveys = new Surveys();
+            lSurveys.Add(lSurvey);
+            DataSet lData = new DataSet("Survey");
+            lSurveys.SaveToDataSet(ref lData);
+            lData.WriteXml(Path.Combine(Directory.CreateDirectory(Path.Combine(mFolder, "surveys")).FullName, mSurveyID + ".srv"), XmlWriteMode.WriteSchema);
         }
 
         private WSClients Connect(string inPassword)
@@ -119,8 +123,11 @@ namespace SurveyToGo.Tests
             ItemRemovingInfo[] lRemove;
             DataSet lPackage = GetPackage(Connect("secret"), new ItemVerInfo[0], out lRemove);
 
-            Assert.Equal(mSurveyID, (Guid)lPackage.Tables["Surveys"].Rows[0]["SurveyID"]);
-            Assert.Equal(2, lPackage.Tables["MetaBuckets"].Rows.Count);
+            Surveys lSurveys = new Surveys();
+            lSurveys.LoadFromDataSet(lPackage, true);
+            Survey lSurvey = (Survey)Assert.Single(lSurveys);
+            Assert.Equal(mSurveyID, lSurvey.ID);
+            Assert.Equal("Shoppers", lSurvey.Name);
             Assert.Equal("ann", lPackage.Tables["Users"].Rows[0]["Users_UserID"]);
             Assert.Equal(2, lPackage.Tables["InstanceBuckets"].Rows.Count);
             Assert.Empty(lRemove);
