@@ -37,6 +37,11 @@ namespace SurveyToGo.Server
 		/// Package blocks of the GetSurveyorPackageByVerBlocks calls whose sync is not completed, by cookie.
 		/// </summary>
 		private static readonly Dictionary<string, TransferBlock[]> sCookies = new Dictionary<string, TransferBlock[]>();
+		/// <summary>
+		/// The cookie of each user's latest package: a newer package drops the older one's blocks, since
+		/// the client confirms a sync only when it asked for URLs or asynchronous blocks.
+		/// </summary>
+		private static readonly Dictionary<string, string> sUserCookies = new Dictionary<string, string>();
 
 		private readonly DataStore mStore;
 		private readonly UserLoginInfoHeader mHeader;
@@ -205,9 +210,13 @@ namespace SurveyToGo.Server
 					lRemove.Add(new ItemRemovingInfo { ItemID = lID, Type = eItemType.SurveyItem });
 			outSurveysToRemove = lRemove.ToArray();
 
+			string lOldCookie;
+			if (sUserCookies.TryGetValue(UserID, out lOldCookie))
+				sCookies.Remove(lOldCookie);
 			outCookie = Guid.NewGuid().ToString();
 			outNumOfBlocks = lBlocks.Count;
 			sCookies[outCookie] = lBlocks.ToArray();
+			sUserCookies[UserID] = outCookie;
 			return lPackage;
 		}
 

@@ -21,6 +21,7 @@ namespace SurveyToGo.Tests
         private readonly SoapHost mHost;
         private readonly string mUrlBase;
         private readonly Guid mSurveyID = Guid.NewGuid();
+        private readonly Guid mCompiledID = Guid.NewGuid();
 
         public ServerTests()
         {
@@ -34,7 +35,7 @@ namespace SurveyToGo.Tests
             DataTable lTable = lUsers.Tables.Add("Users");
             foreach (string lColumn in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
                 lTable.Columns.Add(lColumn);
-            lTable.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurveyID.ToString());
+            lTable.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurveyID + ";" + mCompiledID);
             Directory.CreateDirectory(mFolder);
             lUsers.WriteXml(Path.Combine(mFolder, "users.xml"));
             SaveSurvey(3);
@@ -83,13 +84,19 @@ namespace SurveyToGo.Tests
 
         private DataSet GetPackage(WSClients inService, ItemVerInfo[] inClientItems, out ItemRemovingInfo[] outRemove)
         {
-            string lLogicVer = "1.0", lCookie;
-            bool lUrls = false, lAnswersUrl = false, lAsync = false;
+            string lCookie;
             int lBlocks, lItems;
-            DateTime? lProfileVer;
-            DataSet lPackage = inService.GetSurveyorPackageByVerBlocks(inClientItems, ref lLogicVer, 0, 0, true, null, ref lUrls, true, false, ref lAnswersUrl, ref lAsync, out outRemove, out lCookie, out lBlocks, out lItems, out lProfileVer);
+            DataSet lPackage = GetPackage(inService, inClientItems, out outRemove, out lCookie, out lBlocks, out lItems);
             Assert.Equal(0, lBlocks);
             return lPackage;
+        }
+
+        private DataSet GetPackage(WSClients inService, ItemVerInfo[] inClientItems, out ItemRemovingInfo[] outRemove, out string outCookie, out int outBlocks, out int outItems)
+        {
+            string lLogicVer = "1.0";
+            bool lUrls = false, lAnswersUrl = false, lAsync = false;
+            DateTime? lProfileVer;
+            return inService.GetSurveyorPackageByVerBlocks(inClientItems, ref lLogicVer, 0, 0, true, null, ref lUrls, true, false, ref lAnswersUrl, ref lAsync, out outRemove, out outCookie, out outBlocks, out outItems, out lProfileVer);
         }
 
         [Fact]
@@ -146,6 +153,38 @@ namespace SurveyToGo.Tests
 
             Assert.False(lPackage.Tables.Contains("Surveys"));
             Assert.Equal(lGone, Assert.Single(lRemove).ItemID);
+        }
+
+        [Fact]
+        public void CompiledSurveyComesInBlocksUntilTheSyncIsCompleted()
+        {
+            byte[] lDll = new byte[100000];
+            new Random(1).NextBytes(lDll);
+            lDll[0] = (byte)'M';
+            lDll[1] = (byte)'Z';
+            File.WriteAllBytes(Path.Combine(mFolder, "surveys", mCompiledID + ".srv"), lDll);
+            WSClients lService = Connect("secret");
+            ItemRemovingInfo[] lRemove;
+            string lCookie, lError;
+            int lBlocks, lItems;
+            bool lNoUnit;
+
+            GetPackage(lService, new ItemVerInfo[0], out lRemove, out lCookie, out lBlocks, out lItems);
+            Assert.Equal(1, lBlocks);
+            TransferBlock lBlock = lService.GetBlock(lCookie, 0, false, false, false, out lNoUnit);
+
+            Assert.False(lNoUnit);
+            Assert.Equal(lItems, lBlock.Parts.Length);
+            MemoryStream lData = new MemoryStream();
+            foreach (TransferItemPart lPart in lBlock.Parts)
+            {
+                Assert.Equal(eTransferItemType.SurveyItem, lPart.Type);
+                lData.Write(lPart.PartData, 0, lPart.PartData.Length);
+            }
+            Assert.Equal(lDll, lData.ToArray());
+            Assert.True(lService.UpdateSurveyorsSyncCompleted(lCookie, out lError));
+            Assert.Null(lService.GetBlock(lCookie, 0, false, false, false, out lNoUnit));
+            Assert.True(lNoUnit);
         }
 
         [Fact]
