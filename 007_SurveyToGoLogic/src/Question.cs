@@ -634,52 +634,78 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Gives every answer a fresh ID from 0 up, in list order, and logs each change.
+        /// Mends answer IDs: the next-ID counter moves past the highest ID in use and every answer
+        /// that repeats an earlier answer's ID gets a new one; each change is logged.
         /// </summary>
         public void REIDANSWERS(StringBuilder inSB) {
-            mNextAnswerID = 0;
+            int max = -1;
             foreach (Answer a in this.Answers) {
-                int newID = GetNextAnswerID();
-                if (a.ID != newID && inSB != null) {
-                    inSB.AppendFormat("Question {0}: answer ID {1} -> {2}\r\n", mID, a.ID, newID);
+                max = Math.Max(max, a.ID);
+            }
+            mNextAnswerID = Math.Max(mNextAnswerID, max + 1);
+            HashSet<int> seen = new HashSet<int>();
+            foreach (Answer a in this.Answers) {
+                if (!seen.Add(a.ID)) {
+                    int newID = GetNextAnswerID();
+                    if (inSB != null) {
+                        inSB.AppendFormat("Question[{0}] answer ID {1} -> {2}\r\n", mID, a.ID, newID);
+                    }
+                    a.ID = newID;
                 }
-                a.ID = newID;
             }
         }
 
         public void REIDTOPICS(StringBuilder inSB) {
-            mNextTopicID = 0;
+            int max = -1;
             foreach (Topic t in this.Topics) {
-                int newID = GetNextTopicID();
-                if (t.ID != newID && inSB != null) {
-                    inSB.AppendFormat("Question {0}: topic ID {1} -> {2}\r\n", mID, t.ID, newID);
+                max = Math.Max(max, t.ID);
+            }
+            mNextTopicID = Math.Max(mNextTopicID, max + 1);
+            HashSet<int> seen = new HashSet<int>();
+            foreach (Topic t in this.Topics) {
+                if (!seen.Add(t.ID)) {
+                    int newID = GetNextTopicID();
+                    if (inSB != null) {
+                        inSB.AppendFormat("Question[{0}] topic ID {1} -> {2}\r\n", mID, t.ID, newID);
+                    }
+                    t.ID = newID;
                 }
-                t.ID = newID;
             }
         }
 
         /// <summary>
-        /// True when two answers, or two topics, share an ID. outIsOnlyCarrier tells that the
-        /// clash is only between a carrier answer (an answer whose ID a topic also uses).
+        /// As SurveyScale.GetHasDuplicateAnswerID, for the answers and for the topics: true if an
+        /// ID repeats or if an answer (topic) already holds the next answer (topic) ID, the
+        /// "carrier" case that isOnlyCarrier reports.
         /// </summary>
         public bool GetHasDuplicateAnswerIDOrTopicID(out bool isOnlyCarrier, out string outError) {
-            isOnlyCarrier = false;
-            outError = string.Empty;
-            StringBuilder sb = new StringBuilder();
-            HashSet<int> ids = new HashSet<int>();
+            bool foundDup = false;
+            bool foundAsCarrier = false;
+            bool createError = false;
+            outError = null;
+            HashSet<int> answerIDs = new HashSet<int>();
             foreach (Answer a in this.Answers) {
-                if (!ids.Add(a.ID)) {
-                    sb.AppendFormat("Question {0} has duplicate answer ID {1}. ", mID, a.ID);
+                if (a.ID == mNextAnswerID) {
+                    foundDup = foundAsCarrier = true;
+                }
+                if (!answerIDs.Add(a.ID)) {
+                    foundDup = createError = true;
                 }
             }
             HashSet<int> topicIDs = new HashSet<int>();
             foreach (Topic t in this.Topics) {
+                if (t.ID == mNextTopicID) {
+                    foundDup = foundAsCarrier = true;
+                }
                 if (!topicIDs.Add(t.ID)) {
-                    sb.AppendFormat("Question {0} has duplicate topic ID {1}. ", mID, t.ID);
+                    foundDup = createError = true;
                 }
             }
-            outError = sb.ToString();
-            return outError.Length > 0;
+            isOnlyCarrier = foundDup && foundAsCarrier;
+            if (foundDup) {
+                outError = string.Format("Question[{0}] Duplicates[{1}]", mID, createError);
+            }
+            return foundDup;
         }
         #endregion ID allocation
 

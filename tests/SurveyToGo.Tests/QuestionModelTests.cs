@@ -186,6 +186,24 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void RepeatedAnswerIDIsFoundAndGivenANewID()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+            q.Answers[2].ID = 1;
+            bool onlyCarrier;
+            string error;
+            Assert.True(q.GetHasDuplicateAnswerIDOrTopicID(out onlyCarrier, out error));
+            Assert.Equal("Question[" + q.ID + "] Duplicates[True]", error);
+
+            System.Text.StringBuilder log = new System.Text.StringBuilder();
+            q.REIDANSWERS(log);
+            Assert.Equal(new[] { 0, 1, 3 }, new[] { q.Answers[0].ID, q.Answers[1].ID, q.Answers[2].ID });
+            Assert.False(q.GetHasDuplicateAnswerIDOrTopicID(out onlyCarrier, out error));
+            Assert.Contains("answer ID 1 -> 3", log.ToString());
+        }
+
+        [Fact]
         public void PanelHeightModeInheritsTheSurveyDefault()
         {
             Survey survey = new Survey();
