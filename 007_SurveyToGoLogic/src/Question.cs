@@ -42,7 +42,7 @@ namespace SurveyToGo.Logic
         private string mULValue = string.Empty;
         private bool mRandomed = false;
         private Dictionary<string, bool> mListSourceOtherSpecifyKeysDictionary = null;
-        private Dictionary<int, string> mVariableNamesCache = null;
+        private Dictionary<string, List<IAnswer>> mVariableNamesCache = null;
         #endregion Members
 
         #region ctor
@@ -715,16 +715,29 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Keeps the answers' and topics' variable names by ID while the questions are renumbered.
+        /// Indexes the answers' and topics' variable names (ignoring case) so that the uniqueness
+        /// checks of a renumbering pass need not walk every answer again.
         /// </summary>
         public void GenerateVariableNamesCache() {
-            mVariableNamesCache = new Dictionary<int, string>();
+            Dictionary<string, List<IAnswer>> cache = new Dictionary<string, List<IAnswer>>(StringComparer.OrdinalIgnoreCase);
             foreach (Answer a in this.Answers) {
-                mVariableNamesCache[a.ID] = a.VariableName;
+                AddToNamesCache(cache, a.VariableName, a);
             }
             foreach (Topic t in this.Topics) {
-                mVariableNamesCache[-1 - t.ID] = t.VariableName;
+                AddToNamesCache(cache, t.VariableName, t);
             }
+            mVariableNamesCache = cache;
+        }
+
+        private static void AddToNamesCache(Dictionary<string, List<IAnswer>> ioCache, string inName, IAnswer inOwner) {
+            if (inName == null) {
+                return;
+            }
+            List<IAnswer> owners;
+            if (!ioCache.TryGetValue(inName, out owners)) {
+                ioCache[inName] = owners = new List<IAnswer>();
+            }
+            owners.Add(inOwner);
         }
 
         public void ClearVariableNamesCache() {
@@ -769,7 +782,18 @@ namespace SurveyToGo.Logic
             return sb.ToString();
         }
 
+        /// <summary>
+        /// No answer or topic of this question other than inOwner has that variable name (case
+        /// ignored); answered from the names cache while one is built.
+        /// </summary>
         public bool IsUniqueVarName(IAnswer inOwner, string inVarName) {
+            if (mVariableNamesCache != null) {
+                List<IAnswer> owners;
+                if (inVarName == null || !mVariableNamesCache.TryGetValue(inVarName, out owners)) {
+                    return true;
+                }
+                return owners.TrueForAll(o => object.ReferenceEquals(o, inOwner));
+            }
             foreach (Answer a in this.Answers) {
                 if (!object.ReferenceEquals(a, inOwner) && string.Compare(a.VariableName, inVarName, true) == 0) {
                     return false;
