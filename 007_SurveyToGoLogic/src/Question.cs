@@ -42,7 +42,7 @@ namespace SurveyToGo.Logic
         private string mULValue = string.Empty;
         private bool mRandomed = false;
         private Dictionary<string, bool> mListSourceOtherSpecifyKeysDictionary = null;
-        private Dictionary<int, string> mVariableNamesCache = null;
+        private Dictionary<string, List<IAnswer>> mVariableNamesCache = null;
         #endregion Members
 
         #region ctor
@@ -634,52 +634,78 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Gives every answer a fresh ID from 0 up, in list order, and logs each change.
+        /// Mends answer IDs: the next-ID counter moves past the highest ID in use and every answer
+        /// that repeats an earlier answer's ID gets a new one; each change is logged.
         /// </summary>
         public void REIDANSWERS(StringBuilder inSB) {
-            mNextAnswerID = 0;
+            int max = -1;
             foreach (Answer a in this.Answers) {
-                int newID = GetNextAnswerID();
-                if (a.ID != newID && inSB != null) {
-                    inSB.AppendFormat("Question {0}: answer ID {1} -> {2}\r\n", mID, a.ID, newID);
+                max = Math.Max(max, a.ID);
+            }
+            mNextAnswerID = Math.Max(mNextAnswerID, max + 1);
+            HashSet<int> seen = new HashSet<int>();
+            foreach (Answer a in this.Answers) {
+                if (!seen.Add(a.ID)) {
+                    int newID = GetNextAnswerID();
+                    if (inSB != null) {
+                        inSB.AppendFormat("Question[{0}] answer ID {1} -> {2}\r\n", mID, a.ID, newID);
+                    }
+                    a.ID = newID;
                 }
-                a.ID = newID;
             }
         }
 
         public void REIDTOPICS(StringBuilder inSB) {
-            mNextTopicID = 0;
+            int max = -1;
             foreach (Topic t in this.Topics) {
-                int newID = GetNextTopicID();
-                if (t.ID != newID && inSB != null) {
-                    inSB.AppendFormat("Question {0}: topic ID {1} -> {2}\r\n", mID, t.ID, newID);
+                max = Math.Max(max, t.ID);
+            }
+            mNextTopicID = Math.Max(mNextTopicID, max + 1);
+            HashSet<int> seen = new HashSet<int>();
+            foreach (Topic t in this.Topics) {
+                if (!seen.Add(t.ID)) {
+                    int newID = GetNextTopicID();
+                    if (inSB != null) {
+                        inSB.AppendFormat("Question[{0}] topic ID {1} -> {2}\r\n", mID, t.ID, newID);
+                    }
+                    t.ID = newID;
                 }
-                t.ID = newID;
             }
         }
 
         /// <summary>
-        /// True when two answers, or two topics, share an ID. outIsOnlyCarrier tells that the
-        /// clash is only between a carrier answer (an answer whose ID a topic also uses).
+        /// As SurveyScale.GetHasDuplicateAnswerID, for the answers and for the topics: true if an
+        /// ID repeats or if an answer (topic) already holds the next answer (topic) ID, the
+        /// "carrier" case that isOnlyCarrier reports.
         /// </summary>
         public bool GetHasDuplicateAnswerIDOrTopicID(out bool isOnlyCarrier, out string outError) {
-            isOnlyCarrier = false;
-            outError = string.Empty;
-            StringBuilder sb = new StringBuilder();
-            HashSet<int> ids = new HashSet<int>();
+            bool foundDup = false;
+            bool foundAsCarrier = false;
+            bool createError = false;
+            outError = null;
+            HashSet<int> answerIDs = new HashSet<int>();
             foreach (Answer a in this.Answers) {
-                if (!ids.Add(a.ID)) {
-                    sb.AppendFormat("Question {0} has duplicate answer ID {1}. ", mID, a.ID);
+                if (a.ID == mNextAnswerID) {
+                    foundDup = foundAsCarrier = true;
+                }
+                if (!answerIDs.Add(a.ID)) {
+                    foundDup = createError = true;
                 }
             }
             HashSet<int> topicIDs = new HashSet<int>();
             foreach (Topic t in this.Topics) {
+                if (t.ID == mNextTopicID) {
+                    foundDup = foundAsCarrier = true;
+                }
                 if (!topicIDs.Add(t.ID)) {
-                    sb.AppendFormat("Question {0} has duplicate topic ID {1}. ", mID, t.ID);
+                    foundDup = createError = true;
                 }
             }
-            outError = sb.ToString();
-            return outError.Length > 0;
+            isOnlyCarrier = foundDup && foundAsCarrier;
+            if (foundDup) {
+                outError = string.Format("Question[{0}] Duplicates[{1}]", mID, createError);
+            }
+            return foundDup;
         }
         #endregion ID allocation
 
@@ -689,16 +715,29 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Keeps the answers' and topics' variable names by ID while the questions are renumbered.
+        /// Indexes the answers' and topics' variable names (ignoring case) so that the uniqueness
+        /// checks of a renumbering pass need not walk every answer again.
         /// </summary>
         public void GenerateVariableNamesCache() {
-            mVariableNamesCache = new Dictionary<int, string>();
+            Dictionary<string, List<IAnswer>> cache = new Dictionary<string, List<IAnswer>>(StringComparer.OrdinalIgnoreCase);
             foreach (Answer a in this.Answers) {
-                mVariableNamesCache[a.ID] = a.VariableName;
+                AddToNamesCache(cache, a.VariableName, a);
             }
             foreach (Topic t in this.Topics) {
-                mVariableNamesCache[-1 - t.ID] = t.VariableName;
+                AddToNamesCache(cache, t.VariableName, t);
             }
+            mVariableNamesCache = cache;
+        }
+
+        private static void AddToNamesCache(Dictionary<string, List<IAnswer>> ioCache, string inName, IAnswer inOwner) {
+            if (inName == null) {
+                return;
+            }
+            List<IAnswer> owners;
+            if (!ioCache.TryGetValue(inName, out owners)) {
+                ioCache[inName] = owners = new List<IAnswer>();
+            }
+            owners.Add(inOwner);
         }
 
         public void ClearVariableNamesCache() {
@@ -743,7 +782,18 @@ namespace SurveyToGo.Logic
             return sb.ToString();
         }
 
+        /// <summary>
+        /// No answer or topic of this question other than inOwner has that variable name (case
+        /// ignored); answered from the names cache while one is built.
+        /// </summary>
         public bool IsUniqueVarName(IAnswer inOwner, string inVarName) {
+            if (mVariableNamesCache != null) {
+                List<IAnswer> owners;
+                if (inVarName == null || !mVariableNamesCache.TryGetValue(inVarName, out owners)) {
+                    return true;
+                }
+                return owners.TrueForAll(o => object.ReferenceEquals(o, inOwner));
+            }
             foreach (Answer a in this.Answers) {
                 if (!object.ReferenceEquals(a, inOwner) && string.Compare(a.VariableName, inVarName, true) == 0) {
                     return false;
