@@ -201,47 +201,6 @@ namespace SurveyToGo.Tests
             Assert.Throws<Exception>(() => functions.CallFunction("CallFunction", new RunnerOperand[0]));
         }
         #region Runner
-        /// <summary>
-        /// An engine over an empty survey and one subject: what the runner needs to run script
-        /// operations that ask no question.
-        /// </summary>
-        private class ScriptTestEngine : ExecuteEngine
-        {
-            public ScriptTestEngine(Survey inSurvey, Subject inSubject)
-            {
-                mSurvey = inSurvey;
-                mCurrSubject = inSubject;
-            }
-
-            public override string DimensionsPlatform { get { return string.Empty; } }
-            protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate) { return false; }
-            protected override bool ShouldUseHTML() { return false; }
-            protected override void DoNavigate(IdxChangeEventArgs inNavParams) { }
-            protected internal override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
-            protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID) { return 0; }
-            protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError) { outError = null; return null; }
-            public override string GetSurveyText(eUIPartsSubType inText) { return string.Empty; }
-            public override IVariables Globals { get { return null; } }
-            public override IVariables SurveyGlobals { get { return null; } }
-            public override IVariables UserGlobals { get { return null; } }
-            public override IVariables SurveyUserGlobals { get { return null; } }
-            public override IDownloadMgr GetDownLoadMgr() { return null; }
-            public override string FixLocalPath(string iPath) { return iPath; }
-            public override object ParseJson(string inJson) { return null; }
-            public override object ParseXml(string inXml) { return null; }
-            public override void ShowInterviewSummary() { }
-            public override DisplayInfo GetDisplayInfo() { return null; }
-            public override bool DisableAutomaticGPSUpdates { get; set; }
-            public override string[] GetAttachedFiles(int inQuesIndex, string iterID) { return new string[0]; }
-            public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID) { return new string[0]; }
-            public override int GetAttachedFilesCount() { return 0; }
-            public override int GetAttachedFilesCount(int inQuesIndex, string iterID) { return 0; }
-            public override int GetAttachmentSizeInKB(string inAttachName) { return 0; }
-            public override int GetRecordingLengthInSeconds(string inAttachName) { return 0; }
-            public override int ISubjectAdditionalData_GetAttachedFilesCount(int inSubjectID, int inQuesID, string inIterationValue) { return 0; }
-            public override void ViewAttachment(string inAttachmentName) { }
-        }
-
         private static DimOperand Codes(params int[] inCodes)
         {
             DimOperand[] items = new DimOperand[inCodes.Length];
@@ -275,7 +234,7 @@ namespace SurveyToGo.Tests
             main.Operations.Add(Op(17, eDimOpCode.scAssignVariable, 6, new DimOperand("after"), new DimOperand(false)));
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             Subject subject = new Subject();
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(new Survey(), subject), 1);
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(new Survey(), subject), 1);
 
             runner.Run(null);
 
@@ -312,7 +271,7 @@ namespace SurveyToGo.Tests
             doc.Questions.Add("Q1");
             doc.Questions.Add("Q2");
             List<DimRunner.ScriptRun.DimSavePoint> wentTo = new List<DimRunner.ScriptRun.DimSavePoint>();
-            DimScriptRunner runner = new DimScriptRunner(null, (sp, cont) => wentTo.Add(sp), null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+            DimScriptRunner runner = new DimScriptRunner(null, (sp, cont) => wentTo.Add(sp), null, doc, new TestEngine(survey, new Subject()), 1);
 
             runner.Run(null);
             Assert.Equal("Q1", runner.CurrQuestions[0].FullName);
@@ -332,7 +291,7 @@ namespace SurveyToGo.Tests
             DimScript main = new DimScript();
             main.Operations.Add(Op(0, eDimOpCode.scPushLiteral, 1, new DimOperand("five")));
             main.Operations.Add(Op(1, eDimOpCode.scAssignVariable, 1, new DimOperand("x"), new DimOperand(false)));
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, new DimScriptDocument { MainScript = main }, new ScriptTestEngine(new Survey(), new Subject()), 1);
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, new DimScriptDocument { MainScript = main }, new TestEngine(new Survey(), new Subject()), 1);
             runner.Run(null);
             RunnerVar x;
             runner.TryGetVariable("x", out x);
@@ -363,7 +322,7 @@ namespace SurveyToGo.Tests
             main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             doc.Chapters.Add("Block1");
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);
 
             runner.Run(null);
 
@@ -387,7 +346,7 @@ namespace SurveyToGo.Tests
             main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             doc.Chapters.Add("Loop1");
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new ScriptTestEngine(survey, new Subject()), 1);
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);
 
             runner.Run(null);
 

@@ -121,46 +121,6 @@ namespace SurveyToGo.Tests
         #endregion
 
         #region QCUtils
-        /// <summary>
-        /// An engine over a survey and one subject, enough for the quality-control rules.
-        /// </summary>
-        private class QCTestEngine : ExecuteEngine
-        {
-            public QCTestEngine(Survey inSurvey, Subject inSubject)
-            {
-                mSurvey = inSurvey;
-                mCurrSubject = inSubject;
-            }
-
-            public override string DimensionsPlatform { get { return string.Empty; } }
-            protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate) { return false; }
-            protected override bool ShouldUseHTML() { return false; }
-            protected override void DoNavigate(IdxChangeEventArgs inNavParams) { }
-            protected internal override string GetEEString(eExecuteEngineStrings inString) { return inString.ToString(); }
-            protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID) { return 0; }
-            protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError) { outError = null; return null; }
-            public override string GetSurveyText(eUIPartsSubType inText) { return string.Empty; }
-            public override IVariables Globals { get { return null; } }
-            public override IVariables SurveyGlobals { get { return null; } }
-            public override IVariables UserGlobals { get { return null; } }
-            public override IVariables SurveyUserGlobals { get { return null; } }
-            public override IDownloadMgr GetDownLoadMgr() { return null; }
-            public override string FixLocalPath(string iPath) { return iPath; }
-            public override object ParseJson(string inJson) { return null; }
-            public override object ParseXml(string inXml) { return null; }
-            public override void ShowInterviewSummary() { }
-            public override DisplayInfo GetDisplayInfo() { return null; }
-            public override bool DisableAutomaticGPSUpdates { get; set; }
-            public override string[] GetAttachedFiles(int inQuesIndex, string iterID) { return new string[0]; }
-            public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID) { return new string[0]; }
-            public override int GetAttachedFilesCount() { return 0; }
-            public override int GetAttachedFilesCount(int inQuesIndex, string iterID) { return 0; }
-            public override int GetAttachmentSizeInKB(string inAttachName) { return 0; }
-            public override int GetRecordingLengthInSeconds(string inAttachName) { return 0; }
-            public override int ISubjectAdditionalData_GetAttachedFilesCount(int inSubjectID, int inQuesID, string inIterationValue) { return 0; }
-            public override void ViewAttachment(string inAttachmentName) { }
-        }
-
         private static bool IsFlagged(Subject inSubject, eQualityControlFlagNew inFlag)
         {
             return (inSubject.QualityControlFlagNew & (long)inFlag) != 0;
@@ -175,9 +135,9 @@ namespace SurveyToGo.Tests
             Subject aboveThreshold = new Subject();
 
             survey.FlagByAnswerCodePrecentage = 60;
-            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, atThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
+            QCUtils.FlagSurveyWithCounters(new TestEngine(survey, atThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
             survey.FlagByAnswerCodePrecentage = 50;
-            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, aboveThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
+            QCUtils.FlagSurveyWithCounters(new TestEngine(survey, aboveThreshold), QCUtils.eSurveyQualityControlQuestionFlags.AnswerCode, counters);
 
             Assert.False(QCUtils.IsSubjectFlagedWithAnyFlag(atThreshold));
             Assert.True(IsFlagged(aboveThreshold, eQualityControlFlagNew.ByAnswerCode));
@@ -194,10 +154,10 @@ namespace SurveyToGo.Tests
 
             survey.FlagByPartialRacingType = eFlagByPartialRacingType.Percent;
             survey.FlagByPartialRacingCount = 67;
-            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, byPercent), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
+            QCUtils.FlagSurveyWithCounters(new TestEngine(survey, byPercent), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
             survey.FlagByPartialRacingType = eFlagByPartialRacingType.Total;
             survey.FlagByPartialRacingCount = 2;
-            QCUtils.FlagSurveyWithCounters(new QCTestEngine(survey, byCount), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
+            QCUtils.FlagSurveyWithCounters(new TestEngine(survey, byCount), QCUtils.eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast, counters);
 
             Assert.Equal(66, counters.PercentageOfQuestionsAnsweredInLessThanXSecond);
             Assert.False(QCUtils.IsSubjectFlagedWithAnyFlag(byPercent));
@@ -208,7 +168,7 @@ namespace SurveyToGo.Tests
         public void QCUtils_ScriptFlagSetsTheScriptBitAndComment()
         {
             Subject subject = new Subject();
-            QCUtils.FlagInterview("checked by script", new QCTestEngine(new Survey(), subject));
+            QCUtils.FlagInterview("checked by script", new TestEngine(new Survey(), subject));
 
             Assert.True(IsFlagged(subject, eQualityControlFlagNew.ByScript));
             Assert.Equal(eQualityControlFlag.ByScript, subject.QualityControlFlag);
