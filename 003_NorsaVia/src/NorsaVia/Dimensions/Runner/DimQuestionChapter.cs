@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using SurveyToGo.Logic;
 
 namespace SurveyToGo.Dimensions.Runner
@@ -9,7 +8,7 @@ namespace SurveyToGo.Dimensions.Runner
     /// Its children are the chapter's questions and sub-chapters, or one iteration node per
     /// iteration; asking it asks them all on one page. The iterations are its categories.
     /// </summary>
-    public class DimQuestionChapter : DimQuestion
+    public class DimQuestionChapter : DimQuestionContainer
     {
         private Chapter mLogicChapter;
 
@@ -37,70 +36,12 @@ namespace SurveyToGo.Dimensions.Runner
             }
         }
 
-        public override Boolean IsContainer { get { return true; } }
-
-        public override ExecuteEngines.ExecuteEngine ExecuteEngine { get { return this.Runner.Engine; } }
-
         /// <summary>
         /// The categories are the chapter's iterations (none when it does not iterate).
         /// </summary>
         protected override DimCategories CreateCategories()
         {
             return new DimCategories(this, this.mLogicChapter);
-        }
-
-        /// <summary>
-        /// Visible while one of its children is.
-        /// </summary>
-        public override Boolean IsVisible
-        {
-            get
-            {
-                foreach (DimQuestion lQues in this.QuestionsOrdered)
-                {
-                    if (lQues.IsVisible)
-                        return true;
-                }
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// Answered when every child is; an empty chapter counts as unanswered.
-        /// </summary>
-        public override bool WasAnswered
-        {
-            get
-            {
-                bool lRetVal = false;
-                foreach (DimQuestion lQues in this.QuestionsOrdered)
-                {
-                    lRetVal = lQues.WasAnswered;
-                    if (!lRetVal)
-                        break;
-                }
-                return lRetVal;
-            }
-        }
-
-        internal override void DoAsk(bool? inAllowSuperGrid)
-        {
-            List<object> lQuestions = this.QuestionsOrdered;
-            if (lQuestions != null && lQuestions.Count > 0)
-            {
-                foreach (DimQuestion lQues in lQuestions)
-                    lQues.Ask(false, inAllowSuperGrid, false);
-            }
-            else
-            {
-                this.Runner.Ask(this, false);
-            }
-        }
-
-        internal override void PostAsk()
-        {
-            foreach (DimQuestion lQues in this.QuestionsOrdered)
-                lQues.PostAsk();
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using SurveyToGo.Logic;
 
 namespace SurveyToGo.Dimensions.Runner
@@ -8,7 +7,7 @@ namespace SurveyToGo.Dimensions.Runner
     /// One iteration of an iterating chapter: holds its own copy of the chapter's questions, which
     /// take their iteration value from it ("ChapterID:Iteration;" added to the outer iterations).
     /// </summary>
-    public class DimQuestionIteration : DimQuestion
+    public class DimQuestionIteration : DimQuestionContainer
     {
         private int mIteration;
         private String mIterationName;
@@ -31,10 +30,6 @@ namespace SurveyToGo.Dimensions.Runner
         }
 
         public override DimEnums.QuestionTypes QuestionType { get { return DimEnums.QuestionTypes.qtBlock; } }
-
-        public override Boolean IsContainer { get { return true; } }
-
-        public override ExecuteEngines.ExecuteEngine ExecuteEngine { get { return this.Runner.Engine; } }
 
         /// <summary>
         /// An iteration has no categories of its own.
@@ -65,54 +60,6 @@ namespace SurveyToGo.Dimensions.Runner
         public override String GetIterationName(string inIterationValue)
         {
             return this.mParentQuestion.GetIterationName(inIterationValue);
-        }
-
-        public override Boolean IsVisible
-        {
-            get
-            {
-                foreach (DimQuestion lQues in this.QuestionsOrdered)
-                {
-                    if (lQues.IsVisible)
-                        return true;
-                }
-                return false;
-            }
-        }
-
-        public override bool WasAnswered
-        {
-            get
-            {
-                bool lRetVal = false;
-                foreach (DimQuestion lQues in this.QuestionsOrdered)
-                {
-                    lRetVal = lQues.WasAnswered;
-                    if (!lRetVal)
-                        break;
-                }
-                return lRetVal;
-            }
-        }
-
-        internal override void DoAsk(bool? inAllowSuperGrid)
-        {
-            List<object> lQuestions = this.QuestionsOrdered;
-            if (lQuestions != null && lQuestions.Count > 0)
-            {
-                foreach (DimQuestion lQues in lQuestions)
-                    lQues.Ask(false, inAllowSuperGrid, false);
-            }
-            else
-            {
-                this.Runner.Ask(this, false);
-            }
-        }
-
-        internal override void PostAsk()
-        {
-            foreach (DimQuestion lQues in this.QuestionsOrdered)
-                lQues.PostAsk();
         }
     }
 }
