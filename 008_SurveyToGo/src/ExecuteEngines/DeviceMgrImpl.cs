@@ -2,7 +2,7 @@ using SurveyToGo.Pocket;
 using SurveyToGo.UserLogic.Interfaces;
 using System;
 using System.Windows.Forms;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.WebServices.Clients;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 

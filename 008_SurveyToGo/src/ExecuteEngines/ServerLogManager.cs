@@ -1,7 +1,7 @@
 using System;
-using SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
+using static SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
 using SurveyToGo.WebServices.Services.Clients;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.Pocket;
 
 namespace SurveyToGo.ExecuteEngines

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
-using SurveyToGo.Pocket.ResultsDAL;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
+using static SurveyToGo.Pocket.ResultsDAL;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.WebServices.Services.Clients;
 using System.Xml;
 

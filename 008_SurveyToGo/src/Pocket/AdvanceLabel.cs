@@ -6,12 +6,10 @@ namespace SurveyToGo.Pocket {
     using System.Windows.Forms;
     using Logic;
     using ExecuteEngines;
-    using Base;
     using HtmlRenderer;
     using HtmlRenderer.Entities;
-    using Logic.Export;
     using Microsoft.VisualBasic;
-    using Logic.DimensionsLogic;
+    using static SurveyToGo.Logic.DimensionsLogic;
 
     public class AdvancedLabel : Panel, ILabel {
 

@@ -2,9 +2,8 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Data.SqlClient;
-using SurveyToGo.Pocket.WebServices;
+using SurveyToGo.WebServices;
 using SurveyToGo.Pocket.ExtraTools;
-using ThoughtWorks.QRCode.Codec;
 using System.Windows.Forms;
 using SurveyToGo.UserLogic.Interfaces;
 

@@ -1,13 +1,12 @@
 using System;
 using SurveyToGo.WebServices;
 using System.Web.Services.Protocols;
-using SurveyToGo.Values;
 using SurveyToGo.WebServices.Services.Clients;
 using SurveyToGo.Logic;
 using SurveyToGo.ControlLib;
 using System.Windows.Forms;
 using System.Drawing;
-using ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 
 namespace SurveyToGo.Pocket {
   public class LogSender {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Resources;
 using System.Reflection;
 using System.Diagnostics;
-using SurveyToGo.Values;
 
 namespace SurveyToGo.Pocket {
 	public class Logger {

@@ -1,10 +1,10 @@
-using SurveyToGo.Values;
 using SurveyToGo.Logic;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Dimensions;
 using SurveyToGo.Dimensions.Runner;
 using SurveyToGo.ControlLib;
-using SurveyToGo.Dimensions.Runner.Dimensions;
+using DimEnums = SurveyToGo.Dimensions.Runner.DimEnums;
+using ISurveyExecutionProvider = SurveyToGo.ExecuteEngines.ISurveyExecutionProvider;
 
 namespace SurveyToGo.Pocket{
   public class MDDScript:ISurveyExecutionProvider{

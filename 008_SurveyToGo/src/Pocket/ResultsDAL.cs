@@ -3,7 +3,6 @@ namespace SurveyToGo.Pocket
 	#region using
 	using System;
 	using System.Data.SqlServerCe;
-	using SurveyToGo.Entities;
 	#endregion
 	
 	public sealed partial class ResultsDAL

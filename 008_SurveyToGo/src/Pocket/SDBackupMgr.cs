@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 using SurveyToGo.UserLogic;
-using SurveyToGo.ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 
 namespace SurveyToGo.Pocket {
     #region SDBackupMgr

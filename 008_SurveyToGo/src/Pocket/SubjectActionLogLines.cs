@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Windows.Forms;
 using Downloader;
-using UICommonLib;
-using UICommonLibWC;
-using UICommonLibWC.Pocket;
-using McAux;
 using SurveyToGo.Json;
 
 namespace SurveyToGo.Pocket

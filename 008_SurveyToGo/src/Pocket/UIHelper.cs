@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Data;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 using System.Globalization;
 using System.Drawing;
 using SurveyToGo.UserLogic.Interfaces;

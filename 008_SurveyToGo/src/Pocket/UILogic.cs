@@ -16,7 +16,6 @@ using SurveyToGo.Resources;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.QuestionsGUI;
-using SurveyToGo.ResourceManager;
 using SurveyToGo.Storing;
 using SurveyToGo.Storing.FileSystem;
 using SurveyToGo.UserLogic.Interfaces;
@@ -28,8 +27,6 @@ using SurveyToGo.ControlLib.Pocket;
 using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
-using SurveyToGo.Storing.FileSystem.Info;
-using SurveyToGo.Logic.InSurvey;
 
 namespace SurveyToGo.Pocket
 {

@@ -10,8 +10,7 @@ using SurveyToGo.Pocket.ClientCommon;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Resources;
 using SurveyToGo.WebServices;
-using SurveyToGo.WebServices.Clients;
-using SurveyToGo.WebServices.ClientWrappers;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.WebServices.Services.Clients;
 
 namespace SurveyToGo.Pocket

@@ -1,25 +1,18 @@
 using System.Windows.Forms;
 
 using Lorbenix.GenericLib;
-using Lorbenix.SurveyAndReport.ActivationLib;
-using Lorbenix.SurveyAndReport.Rtf;
 using Downloader;
-using ExecuteEngines;
+using SurveyToGo.ExecuteEngines;
 using SurveyToGo.API.Helper;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.ResultsDAL;
-using SurveyToGo.PocketSurveyGUI;
-using SurveyToGo.PocketSurveyGUI.PSDialogs;
+using static SurveyToGo.Pocket.ResultsDAL;
 using SurveyToGo.WebServices;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.WebServices.Services.Clients;
 using SurveyToGo.Pocket.ExtraTools;
 using System.Web.Services.Protocols;
-using System.Deployment.Application;
 
-using System.Deployment;
-using ThoughtWorks.QRCode.Codec.Data;
 using System.Drawing.Imaging;
 
 namespace SurveyToGo.Pocket

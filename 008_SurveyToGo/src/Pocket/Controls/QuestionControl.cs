@@ -8,7 +8,7 @@ using PCQuestionsGUI = SurveyToGo.PCQuestionsGUI;
 using FontLib = SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.QuestionsGUI;
 using System.Runtime.InteropServices;
-using Resources;
+using SurveyToGo.Resources;
 using SurveyToGo.Pocket.ExtraTools;
 using Microsoft.VisualBasic;
 using System.IO;

@@ -4,9 +4,6 @@ using System.Windows.Forms;
 using System.Resources;
 using SurveyToGo.Pocket.Properties;
 
-using SurveyToGo.Logic.Pocket;
-using SurveyToGo.ControlsV2.Events;
-using SurveyToGo.Pocket.Serials;
 
 namespace SurveyToGo.Pocket.ControlsV2
 {

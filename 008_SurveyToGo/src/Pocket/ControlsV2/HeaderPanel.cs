@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 
-using SurveyToGo.Logic.Pocket;
-using SurveyToGo.ControlsV2.Events;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket.Properties;
 

@@ -9,7 +9,7 @@ using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Controls;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
-using SurveyToGo.Controls.Pocket.TwoLineListControl;
+using static SurveyToGo.Controls.Pocket.TwoLineListControl;
 using SurveyToGo.Storing.FileSystem;
 
 namespace SurveyToGo.Pocket.ControlsV2

@@ -7,15 +7,14 @@ using System.Windows.Forms;
 
 using SurveyToGo;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ExtraTools;
+using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Resources;
 using SurveyToGo.Storing;
 using SurveyToGo.Storing.FileSystem;
-using SurveyToGo.Storing.Simple.Statements;
 
-using TouchTextBox;
+using SurveyToGo.ControlLib.TouchTextBox;
 
 namespace SurveyToGo.Pocket.ControlsV2
 {

@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
-using SurveyToGo.ExtraTools;
+using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.ControlLib;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
 
-using TouchTextBox;
+using SurveyToGo.ControlLib.TouchTextBox;
 
 namespace SurveyToGo.Pocket.ControlsV2
 {

@@ -6,13 +6,10 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 
-using GUI74074G.MuMe;
-using GUI74074G;
 using System.Xml;
 
 using SurveyToGo.Logic;
-using MuMeHolder;
-using SurveyToGo.Network;
+using static SurveyToGo.Pocket.MuMeHolder;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.WebServices.Services.Clients;
 using SurveyToGo.Storing.FileSystem;

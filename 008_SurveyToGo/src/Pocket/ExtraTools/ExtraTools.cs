@@ -9,7 +9,6 @@ using SurveyToGo.Logic;
 using SurveyToGo.ServerClientEnums;
 using SurveyToGo.WebServices;
 using SurveyToGo.ExecuteEngines;
-using SurveyToGo.Pocket.Logic;
 
 namespace SurveyToGo.Pocket.ExtraTools
 {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SurveyToGo.WebServices.Services.Clients;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.ExecuteEngines;
 using System.Diagnostics;
 

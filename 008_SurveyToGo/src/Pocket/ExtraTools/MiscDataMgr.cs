@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lorbenix.GenericLib;
-using Lorbenix.Surveys.Units.ResultsSpecific;
 using SurveyToGo.Logic;
-using SurveyToGo.Pocket.Logic.ResultsSpecific;
 
 namespace SurveyToGo.Pocket.ExtraTools
 {/// <summary>

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Xml;
 using System.Data.SqlServerCe;
 using SurveyToGo.Logic;
-using SurveyToGo.Dal.Local;
 using SurveyToGo.API.Helper;
 
 namespace SurveyToGo.Pocket.ExtraTools

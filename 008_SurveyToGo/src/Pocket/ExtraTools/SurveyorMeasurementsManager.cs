@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 using SurveyToGo.Logic;
 using SurveyToGo.ExecuteEngines;
-using SurveyToGo.ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 using SurveyToGo.WebServices;
 
 namespace SurveyToGo.Pocket.ExtraTools

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using SurveyToGo.Logic;
-using SurveyToGo.ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 
 namespace SurveyToGo.Pocket.ExtraTools
 {

@@ -5,7 +5,7 @@ using System.Data;
 using System.Xml;
 using System.IO;
 using SurveyToGo.Logic;
-using SurveyToGo.ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 
 namespace SurveyToGo.Pocket.ExtraTools
 {

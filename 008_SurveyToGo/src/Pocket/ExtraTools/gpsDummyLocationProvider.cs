@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using LocationApiLib;
-using SurveyToGo.ExtraTools;
 
 namespace SurveyToGo.Pocket.ExtraTools
 {

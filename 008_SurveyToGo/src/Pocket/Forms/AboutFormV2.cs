@@ -1,13 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SurveyToGo.Net;
 using SurveyToGo.Storing;
 using SurveyToGo.Pocket.ControlsV2;
-using SurveyToGo.DbLogic.Logic;
 
 using SurveyToGo;
-using SurveyToGo.DbLogic.Model;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket.FormsV2;
 using SurveyToGo.Pocket.Properties;

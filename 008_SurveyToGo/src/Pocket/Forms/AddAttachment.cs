@@ -6,7 +6,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using MuMeHolder;
+using static SurveyToGo.Pocket.MuMeHolder;
 
 using cswavrec;
 

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using SurveyToGo.Logic;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.PCQuestionsGUI;
 using SurveyToGo.Pocket.Forms;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Drawing;
 
 using SurveyToGo.Pocket.Forms;
-using SurveyToGo.Utilities;
 using SurveyToGo.Logic;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.ControlLib.Pocket;

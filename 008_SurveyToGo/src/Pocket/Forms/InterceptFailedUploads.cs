@@ -2,8 +2,8 @@ using System.Windows.Forms;
 
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Pocket.Properties;
-using SurveyToGo.Storage;
-using SurveyToGo.Storage.FileSystem;
+using SurveyToGo.Storing;
+using SurveyToGo.Storing.FileSystem;
 
 namespace SurveyToGo.Pocket.Forms
 {

@@ -11,7 +11,6 @@ using SurveyToGo.Pocket.Forms;
 using SurveyToGo.ControlLib.Pocket;
 
 using SurveyToGo.Pocket.Properties;
-using SurveyToGo.Utilities;
 
 #endregion
 

@@ -4,12 +4,7 @@ using SurveyToGo.Pocket;
 using SurveyToGo.Controls.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Resources;
-using SurveyToGo.Diagnostics.Pocket;
-using SurveyToGo.Resources.Pocket;
-using DimRunner.Pocket;
-using DimScript.Pocket;
 using System.Drawing.Imaging;
-using MPAudioRecorder;
 using WMPLib;
 using SurveyToGo.Storing.FileSystem;
 

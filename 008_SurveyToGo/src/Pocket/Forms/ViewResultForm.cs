@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using SurveyToGo.Diagnostics.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket.FormsV2;
 using SurveyToGo.Resources;

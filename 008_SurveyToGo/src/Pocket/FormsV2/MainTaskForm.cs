@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using SurveyToGo.Resources;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.Pocket.QuestionsControlExtra;
 
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.Pocket.WorkingWithUtils;
 
 using SurveyToGo.Pocket.ExtraTools;
 

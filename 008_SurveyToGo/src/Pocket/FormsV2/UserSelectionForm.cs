@@ -5,8 +5,8 @@ using System.Drawing;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.UserLogic.Impl.UserLogicImpl.ListSourceImpl;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.UserLogic.Impl.UserLogicImpl.ListSourceImpl;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ControlLib.Pocket;
 
 

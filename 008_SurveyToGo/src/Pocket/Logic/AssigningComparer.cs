@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using SurveyToGo.Logic;
-using SurveyToGo.Diagnostics.Pocket;
 
 
 
-namespace SurveyToGo.Pocket.Logic
+namespace SurveyToGo.Pocket
 {
     public class AssigningComparer : IComparer
     {

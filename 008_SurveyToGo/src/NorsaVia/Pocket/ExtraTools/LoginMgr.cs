@@ -5,17 +5,15 @@ using System.Net;
 using System.Text;
 using System.Web.Services.Protocols;
 using System.Xml;
-using NorsaVia.WebServices;
-using NorsaVia.WebServices.Services.Clients;
-using NorsaVia.ServerClientEnums;
+using SurveyToGo.WebServices;
+using SurveyToGo.WebServices.Services.Clients;
+using SurveyToGo.ServerClientEnums;
 using System.Security.Cryptography;
-using NorsaVia.ExecuteEngines;
-using NorsaVia.Engine;
-using NorsaVia.Data;
+using SurveyToGo.ExecuteEngines;
 using System.Globalization;
 using BCrypt.Net;
 
-namespace NorsaVia.Pocket.ExtraTools
+namespace SurveyToGo.Pocket.ExtraTools
 {
     public class LoginMgr
     {
