@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using WMPLib;
 using OpenNETCF.Multimedia.Audio;
-using SurveyToGo.CoreInt;
 using SurveyToGo.ControlLib.Pocket;
 
 namespace cswavrec

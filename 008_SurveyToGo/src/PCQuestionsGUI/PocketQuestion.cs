@@ -9,7 +9,7 @@ using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Pocket;
 using SurveyToGo.QuestionsGUI;
-using SurveyToGo.Pocket.UIHelper;
+using static SurveyToGo.Pocket.UIHelper;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

@@ -9,6 +9,8 @@ using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ControlLib;
 using SurveyToGo.Pocket;
 using SurveyToGo.ExecuteEngines;
+using PositionTopicsOnImageAnswer = SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer;
+using TopicOnImagePositioning = SurveyToGo.Logic.QuestionAnswer.TopicOnImagePositioning;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

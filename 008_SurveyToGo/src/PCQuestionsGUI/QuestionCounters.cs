@@ -11,9 +11,7 @@ using HtmlRenderer;
 using SurveyToGo.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
-using Logic.Pocket;
-using SurveyToGo.ExecuteEngines.QuestionExtraLabels;
-using SurveyToGo.Pocket.PocketMenu;
+using static SurveyToGo.ExecuteEngines.QuestionExtraLabels;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

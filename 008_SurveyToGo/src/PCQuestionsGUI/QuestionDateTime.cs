@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ExecuteEngines;
 using HtmlRenderer;
 

@@ -6,7 +6,7 @@ using System.Text;
 using HtmlRenderer;
 using HtmlRenderer.Entities;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;

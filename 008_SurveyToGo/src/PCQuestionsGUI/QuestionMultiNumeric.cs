@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
-using SurveyToGo.Pocket.Utils;
 using SurveyToGo.Pocket;
 using SurveyToGo.UserLogic.Interfaces;
 using HtmlRenderer;

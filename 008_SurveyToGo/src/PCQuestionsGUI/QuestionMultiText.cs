@@ -12,8 +12,7 @@ using SurveyToGo.Storing;
 using SurveyToGo.Pocket;
 
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
-using SurveyToGo.ControlLib.Pocket.ResourceManager;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ExecuteEngines;
 
 namespace SurveyToGo.PCQuestionsGUI

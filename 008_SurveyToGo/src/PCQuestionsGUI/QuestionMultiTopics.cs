@@ -8,7 +8,6 @@ using SurveyToGo.Logic;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Questions.HelperClasses;
-using ClassLibLoader;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

@@ -10,12 +10,12 @@ using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Questions.HelperClasses;
-using SurveyToGo.Pocket.UIHelper;
+using static SurveyToGo.Pocket.UIHelper;
 using SurveyToGo.PCQuestionsGUI.RankScale;
 using System.Diagnostics;
 using System.ComponentModel.Design;
 using SurveyToGo.ExecuteEngines;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

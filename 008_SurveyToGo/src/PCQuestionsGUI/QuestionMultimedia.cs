@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.MuMeHolder;
+using static SurveyToGo.Pocket.MuMeHolder;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket.ControlsV2;
 

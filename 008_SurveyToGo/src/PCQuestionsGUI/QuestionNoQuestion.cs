@@ -1,15 +1,13 @@
 using System;
 using System.Windows.Forms;
 
-using Pdac = Pdac;
 
 using SurveyToGo.Pocket.Controls;
 using SurveyToGo.Pocket;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 
 using SurveyToGo.Logic;
-using SurveyToGo.Base; 
 
 
 namespace SurveyToGo.PCQuestionsGUI

@@ -5,11 +5,9 @@ using System.Windows.Forms;
 using HtmlRenderer;
 using SurveyToGo.Pocket;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.Pocket.Controls;
-using Pdac = Pdac;
 using SurveyToGo.Logic;
-using SurveyToGo.Base; 
 
 namespace SurveyToGo.PCQuestionsGUI
 {

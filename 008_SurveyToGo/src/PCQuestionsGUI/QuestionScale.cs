@@ -2,11 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using SurveyToGo.Shared;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Pocket;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.DataSchema.Project;
 using SurveyToGo.ControlLib.Pocket;
 using CalteRix.Windows.MACUI;
 

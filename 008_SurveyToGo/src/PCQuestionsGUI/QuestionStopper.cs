@@ -7,7 +7,7 @@ using SurveyToGo.Logic;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using HtmlRenderer;
 
 namespace SurveyToGo.PCQuestionsGUI

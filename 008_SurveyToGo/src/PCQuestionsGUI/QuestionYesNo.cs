@@ -7,7 +7,7 @@ using SurveyToGo.ExecuteEngines;
 using System.Drawing;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 
 namespace SurveyToGo.PCQuestionsGUI
 {

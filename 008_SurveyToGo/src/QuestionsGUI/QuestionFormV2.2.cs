@@ -13,7 +13,6 @@ using SurveyToGo.ExecuteEngines;
 using SurveyToGo.UserLogic.Interfaces;
 using SurveyToGo.ControlLib.Pocket;
 using static SurveyToGo.ControlLib.Pocket.FontLib;
-using SurveyToGo.ExecuteEngines.QuestionRenderers;
 using HtmlRenderer;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket.FormsV2;

@@ -12,22 +12,15 @@ using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.DAL;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Pocket.Properties;
-using SurveyToGo.QuestionsGUI.CustomControls;
 using SurveyToGo.Resources;
 using SurveyToGo.UserLogic.Interfaces;
 using SurveyToGo.PCQuestionsGUI;
-using SurveyToGo.Pocket.DataViewAttachments;
 using SurveyToGo.Pocket.ExtraTools;
-using SurveyToGo.Pocket.Logic;
-using SurveyToGo.Pocket.UIParts;
 using SurveyToGo.Dimensions;
-using SurveyToGo.UserLogic.SQLite;
-using SurveyToGo.ControlLib.Pocket.LorbenixRater;
 using SurveyToGo.Dimensions.Runner;
 #endregion
 

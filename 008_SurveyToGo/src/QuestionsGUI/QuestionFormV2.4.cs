@@ -13,24 +13,9 @@ using SurveyToGo.Pocket.FormsV2;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.PCQuestionsGUI;
 using SurveyToGo.ExecuteEngines;
-using SurveyToGo.ExecuteEngines.ConditionHandling;
-using SurveyToGo.Logic.Content;
-using SurveyToGo.Logic.Generated;
-using SurveyToGo.Logic.Interface;
-using SurveyToGo.Logic.LogicProperties;
-using SurveyToGo.Logic.LogicProperties.Generated;
-using SurveyToGo.Logic.LogicProperties.Interfaces;
-using SurveyToGo.Logic.Messaging;
-using SurveyToGo.Logic.Misc;
-using SurveyToGo.Logic.Misc.AnswerExpressionOptions;
-using SurveyToGo.LogicRunner;
-using SurveyToGo.Main;
 using SurveyToGo.UserLogic;
-using SurveyToGo.UserLogic.Enums;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.UserLogic.LogEnums;
 using SurveyToGo.Storing;
-using SurveyToGo.Pocket.Touch_Text_Box;
 
 namespace SurveyToGo.QuestionsGUI
 {

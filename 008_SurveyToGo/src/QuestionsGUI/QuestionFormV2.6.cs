@@ -521,14 +521,6 @@ namespace SurveyToGo.QuestionsGUI
          return result;
       }
       #region Common Methods and Event Handlers
-      private Label TopBannerLabel
-      {
-         get
-         {
-            return (labelTopBanner);
-         }
-      }
-
       private int GetMaxQuestionHeight()
       {
          int maxQuestionHeight = kMaxWidth;

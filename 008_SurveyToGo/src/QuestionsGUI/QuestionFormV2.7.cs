@@ -7,21 +7,14 @@ using System.Threading;
 
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.Data.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Controls;
 using SurveyToGo.Pocket.FormsV2;
-using SurveyToGo.Pocket.ListHelper;
-using SurveyToGo.Pocket.Maps;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.PCQuestionsGUI;
-using SurveyToGo.Pocket.SkipLogic;
-using DimScript;
 using System.Net20;
 using HtmlRenderer;
-using SurveyToGo.Pocket.Translation;
-using SurveyToGo.Pocket.QuestionControls.V2;
 using HtmlRenderer.Renderers.FormsDrawboard;
 
 namespace SurveyToGo.QuestionsGUI

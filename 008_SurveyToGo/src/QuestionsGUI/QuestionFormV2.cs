@@ -13,11 +13,6 @@ using SurveyToGo.PCQuestionsGUI;
 using SurveyToGo.Pocket.Controls;
 using SurveyToGo.Pocket.FormsV2;
 using System.Net20;
-using System.Windows.Forms20;
-using SurveyToGo.DataAccess;
-using SurveyToGo.Pocket.Diagnostics;
-using OpenNETCF.WindowsCE;
-using OpenNETCF.Windows.Forms;
 using System.Drawing.Text;
 
 namespace SurveyToGo.QuestionsGUI

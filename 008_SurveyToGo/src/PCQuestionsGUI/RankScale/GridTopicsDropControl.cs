@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using SurveyToGo.Logic;
-using SurveyToGo.Pocket.NewQues.Main;
 
 namespace SurveyToGo.PCQuestionsGUI.RankScale
 {

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace NorsaVia.ControlLib.Pocket
+namespace SurveyToGo.ControlLib.Pocket
 {
     /// <summary>
     /// A widget for selecting a range of discrete values along a bar.

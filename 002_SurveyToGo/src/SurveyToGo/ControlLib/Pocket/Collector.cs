@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using System.Diagnostics;
 using CalteRix.Windows.MACUI;
-using LorbenixLib;
-using DblCapLib;
 
 namespace SurveyToGo.ControlLib.Pocket
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using LorbenixLib;
 
 namespace SurveyToGo.ControlLib.Pocket
 {

@@ -5,11 +5,8 @@ using System.Reflection;
 using System.Resources;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.Pocket;
 using SurveyToGo;
 using System.Drawing.Design;
-using SurveyToGo.Engine.PBModels;
-using SurveyToGo.Integration;
 
 namespace SurveyToGo.ControlLib.Pocket
 {

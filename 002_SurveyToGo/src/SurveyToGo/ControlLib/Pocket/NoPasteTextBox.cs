@@ -338,13 +338,6 @@ namespace SurveyToGo.ControlLib.Pocket
             }
         }
 
-        /// <summary>
-        /// Sets position and size in one assignment, so the control lays out once.
-        /// </summary>
-        void IBeforeAfterControl.set_Bounds(Rectangle value)
-        {
-            base.Bounds = value;
-        }
 
         #endregion
 

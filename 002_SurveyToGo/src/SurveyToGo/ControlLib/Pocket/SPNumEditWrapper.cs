@@ -299,6 +299,5 @@ namespace SurveyToGo.ControlLib.Pocket
         int IBeforeAfterControl.Bottom { get { return Bottom; } }
         bool IBeforeAfterControl.Visible { get { return Visible; } set { Visible = value; } }
         Padding IBeforeAfterControl.Margin { get { return Margin; } set { Margin = value; } }
-        void IBeforeAfterControl.set_Bounds(Rectangle value) { Bounds = value; }
     }
 }

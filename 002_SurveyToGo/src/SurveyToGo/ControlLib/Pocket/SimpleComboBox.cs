@@ -211,14 +211,6 @@ namespace SurveyToGo.ControlLib.Pocket
             }
         }
 
-        /// <summary>
-        /// Applies position and size in one assignment, so layout changes once instead of once per
-        /// property.
-        /// </summary>
-        void IBeforeAfterControl.set_Bounds(Rectangle value)
-        {
-            base.Bounds = value;
-        }
         #endregion
 
     }

@@ -324,14 +324,6 @@ namespace SurveyToGo.ControlLib.Pocket
             }
         }
 
-        /// <summary>
-        /// Sets position and size in one assignment, so it raises one layout change instead of
-        /// separate Location and Size changes.
-        /// </summary>
-        void IBeforeAfterControl.set_Bounds(Rectangle value)
-        {
-            base.Bounds = value;
-        }
 
         #endregion
 
