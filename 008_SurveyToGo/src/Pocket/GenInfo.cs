@@ -15,7 +15,6 @@ using Lorbenix.GenericLib;
 
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket.ExtraTools;
-using TB = SurveyToGo.ControlLib.Pocket.TouchButton;
 
 namespace SurveyToGo.Pocket
 {
@@ -275,49 +274,49 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.NoSTGBrand) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.NoSTGBrand) != 0);
             }
         }
         public static bool ClientGoesToTasks
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.ClientGoesToTasks) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientGoesToTasks) != 0);
             }
         }
         public static bool ClientHideTask
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.ClientHideTask) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientHideTask) != 0);
             }
         }
         public static bool SurveyorsCannotEditOptions
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.SurveyorsCannotEditOptions) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.SurveyorsCannotEditOptions) != 0);
             }
         }
         public static bool AllowUploadResultsFromOtherSurveyors
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.AllowUploadResultsFromOtherSurveyors) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.AllowUploadResultsFromOtherSurveyors) != 0);
             }
         }
         public static bool LockUserOnTooManyLoginAttempts
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.LockUserOnTooManyLoginAttempts) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.LockUserOnTooManyLoginAttempts) != 0);
             }
         }
         public static bool UseAlternativeEncryption
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.UseAlternativeEncryption) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.UseAlternativeEncryption) != 0);
             }
         }
 
@@ -325,14 +324,14 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgRights & Logic.eOrgRights.EnhancedClientSecurity) != 0);
+                return ((LoginMgr.Manager.OrgRights & ServerClientEnums.eStdOrgRights.CanUseEnhancedClientSecurity) != 0);
             }
         }
         public static bool ObfuscateSilentRecordings
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.ObfuscateSilentRecordings) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.ObfuscateSilentRecordings) != 0);
             }
         }
 
@@ -340,7 +339,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.ShowSilentAttachmentsCount) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.ShowSilentAttachmentsCount) != 0);
             }
         }
 
@@ -348,7 +347,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.BlockLoginWhenMissingSID) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.BlockLoginWhenMissingSID) != 0);
             }
         }
 
@@ -357,7 +356,7 @@ namespace SurveyToGo.Pocket
             get
             {
                 // New Flags2 enum
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.LockOrganizationName) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.LockOrganizationName) != 0);
             }
         }
 
@@ -1073,7 +1072,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.DefaultUseHTTPS) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.DefaultUseHTTPS) != 0);
             }
         }
 
@@ -1120,7 +1119,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.DoNotCheckServerConnectivity) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.DoNotCheckServerConnectivity) != 0);
             }
         }
 
