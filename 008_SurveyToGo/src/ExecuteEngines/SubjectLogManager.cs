@@ -106,7 +106,7 @@ namespace SurveyToGo.ExecuteEngines
             try
             {
                 string value;
-                DAL.GetDeviceSetting((int)eDeviceSettingsType.SubjectLogLastLineSent, string.Empty, out value);
+                DAL.GetDeviceSetting((int)eDeviceSetting.LastSyncedSubjectActionLogLineID, string.Empty, out value);
                 if (!string.IsNullOrEmpty(value))
                 {
                     outLastLogLineID = XmlConvert.ToInt32(value);

@@ -209,13 +209,13 @@ namespace SurveyToGo.Pocket
 				lHD.Fix();
 				switch (lHD.HTp)
 				{
-					case eHandlerType.Question:
+					case eHandlerType.ehtQuestion:
 						mQuestionTable[(int)lHD.QTp].Add(lHD.Key, lHD);
 						break;
-					case eHandlerType.Chapter:
+					case eHandlerType.ehtChapter:
 						mChapterTable[(int)lHD.CTp].Add(lHD.Key, lHD);
 						break;
-					case eHandlerType.CodeSnippet:
+					case eHandlerType.ehtSnippet:
 						mCodeSnippetsTable[(int)lHD.STp].Add(lHD.Key, lHD);
 						break;
 
@@ -312,7 +312,7 @@ namespace SurveyToGo.Pocket
 			eEnterQuestionResult retVal = eEnterQuestionResult.Error;
 
 			// Get the handler
-			HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.EnterQuestion, inQuestionIdx.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtEntranceRule, inQuestionIdx.ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -333,30 +333,30 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetQuestionDependencies(int inQuestionIdx, eQuestionDependencyType inType)
 		{
 			IDependencies retVal = null;
-			eQuestionHandlerType lType = eQuestionHandlerType.Unknown;
+			eQuestionHandlerType lType = eQuestionHandlerType.eqhtLast;
 			switch (inType)
 			{
 				case eQuestionDependencyType.EnterQuestion:
-					lType = eQuestionHandlerType.EnterQuestion;
+					lType = eQuestionHandlerType.eqhtEntranceRule;
 					break;
 				case eQuestionDependencyType.JumpToQuestion:
-					lType = eQuestionHandlerType.JumpToQuestion;
+					lType = eQuestionHandlerType.eqhtJumpingRule;
 					break;
 				case eQuestionDependencyType.Validate:
-					lType = eQuestionHandlerType.Validate;
+					lType = eQuestionHandlerType.eqhtValidationRule;
 					break;
 				case eQuestionDependencyType.GetValue:
-					lType = eQuestionHandlerType.GetValue;
+					lType = eQuestionHandlerType.eqhtExpression;
 					break;
 				case eQuestionDependencyType.StartQuestion:
-					lType = eQuestionHandlerType.Start;
+					lType = eQuestionHandlerType.eqhtStart;
 					break;
 				case eQuestionDependencyType.ExitQuestion:
-					lType = eQuestionHandlerType.Exit;
+					lType = eQuestionHandlerType.eqhtEnd;
 					break;
 			}
 
-			HData lHD = GetHandlerData(eHandlerType.Question, lType, inQuestionIdx.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, lType, inQuestionIdx.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -371,7 +371,7 @@ namespace SurveyToGo.Pocket
 			eJumpQuestionResult retVal = eJumpQuestionResult.Error;
 			bool Breakout = false;
 			// Check the General Jump Rule
-			HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.JumpToQuestion, (-1977).ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, (-1977).ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -406,7 +406,7 @@ namespace SurveyToGo.Pocket
 			}
 			if (Breakout == false)
 			{
-				lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.JumpToQuestion, inQuestionIdx.ToString());
+				lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, inQuestionIdx.ToString());
 				if (lHD != null)
 				{
 					int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -434,7 +434,7 @@ namespace SurveyToGo.Pocket
 		public IDestinationOptions GetJumpOptions(int inQuestionIdx)
 		{
 			IDestinationOptions retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.JumpToQuestion, inQuestionIdx.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, inQuestionIdx.ToString());
 			if (lHD != null)
 			{
 				retVal = new DestinationOptionsImpl(lHD.QJmp, lHD.CJmp, lHD.OJmp);
@@ -449,7 +449,7 @@ namespace SurveyToGo.Pocket
 			outMessage = string.Empty;
 			outWarning = eValidationWarning.None;
 
-			HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.Validate, inQuestionIdx.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtValidationRule, inQuestionIdx.ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -482,7 +482,7 @@ namespace SurveyToGo.Pocket
 			mImpl.SetQuesIdx(inQuestionIdx);
 			try
 			{
-				HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.GetValue, inQuestionIdx.ToString());
+				HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtExpression, inQuestionIdx.ToString());
 				if (lHD != null)
 				{
 					object retVal = CallFunction(lHD.Name, false);
@@ -515,7 +515,7 @@ namespace SurveyToGo.Pocket
 			mImpl.SetQuesIdx(inQuestionIdx);
 			try
 			{
-				HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.Start, inQuestionIdx.ToString());
+				HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtStart, inQuestionIdx.ToString());
 				if (lHD != null)
 				{
 					CallFunction(lHD.Name, false);
@@ -535,7 +535,7 @@ namespace SurveyToGo.Pocket
 			mImpl.SetQuesIdx(inQuestionIdx);
 			try
 			{
-				HData lHD = GetHandlerData(eHandlerType.Question, eQuestionHandlerType.Exit, inQuestionIdx.ToString());
+				HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtEnd, inQuestionIdx.ToString());
 				if (lHD != null)
 				{
 					CallFunction(lHD.Name, false);
@@ -553,7 +553,7 @@ namespace SurveyToGo.Pocket
 			int retBucket = -1;
 			try
 			{
-				HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.Bucket, inBucketID.ToString());
+				HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estBucket, inBucketID.ToString());
 				if (lHD != null)
 				{
 					DVar rtn = DVar.Create(CallFunction(lHD.Name, false, inBucketID)).GetAsType(DVar.eVT.Number);
@@ -568,7 +568,7 @@ namespace SurveyToGo.Pocket
 		public int[] GetBuckets()
 		{
 			List<int> retID = new List<int>();
-			foreach (string lHDKey in mCodeSnippetsTable[(int)eSnippetType.Bucket].Keys)
+			foreach (string lHDKey in mCodeSnippetsTable[(int)eSnippetType.estBucket].Keys)
 			{
 				retID.Add(Int32.Parse(lHDKey));
 			}
@@ -578,7 +578,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetBucketDependencies(int inBucketID)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.Bucket, inBucketID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estBucket, inBucketID.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -589,7 +589,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetTextReplacementDependencies(string inTextReplacemnetID)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.Replacement, inTextReplacemnetID);
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estTextReplacement, inTextReplacemnetID);
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -602,7 +602,7 @@ namespace SurveyToGo.Pocket
 			string lRetVal = string.Empty;
 			try
 			{
-				HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.Replacement, inTextReplacemnetID);
+				HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estTextReplacement, inTextReplacemnetID);
 				if (lHD != null)
 				{
 					lRetVal = CallFunction(lHD.Name, false, inIteratorIdx).ToString();
@@ -615,7 +615,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetChapterDependencies(int inChapterID, eChapterDependencyType inType)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.EnterChapter, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEntranceRule, inChapterID.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -628,7 +628,7 @@ namespace SurveyToGo.Pocket
 			outError = String.Empty;
 			eEnterChapterResult retVal = eEnterChapterResult.Error;
 			// Get the handler
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.EnterChapter, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEntranceRule, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -648,7 +648,7 @@ namespace SurveyToGo.Pocket
 		public void StartChapter(int inChapterID, int inIterationID, out string outError)
 		{
 			outError = String.Empty;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.StartChapter, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtStart, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -669,7 +669,7 @@ namespace SurveyToGo.Pocket
 		public void EndChapter(int inChapterID, int inIterationID, out string outError)
 		{
 			outError = String.Empty;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.ExitChapter, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEnd, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -690,7 +690,7 @@ namespace SurveyToGo.Pocket
 		public void IterationStartScript(int inChapterID, int inIterationIndex, out string outError)
 		{
 			outError = String.Empty;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.OnIterationStart, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtStartIteration, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -711,7 +711,7 @@ namespace SurveyToGo.Pocket
 		public void IterationEndScript(int inChapterID, int inIterationIndex, out string outError)
 		{
 			outError = String.Empty;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.OnIterationEnd, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEndIteration, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -733,7 +733,7 @@ namespace SurveyToGo.Pocket
 		{
 			outError = String.Empty;
 			bool lRetVal = false;
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.BreakIteration, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtBreakIteration, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -756,7 +756,7 @@ namespace SurveyToGo.Pocket
 		{
 			outError = String.Empty;
 			bool lRetVal = true; // default is enter = true
-			HData lHD = GetHandlerData(eHandlerType.Chapter, eChapterHandlerType.OnEnterIteration, inChapterID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEnterIteration, inChapterID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -778,7 +778,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetListSourceDependencies(int inListSourceID)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.ListSource, inListSourceID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estListSource, inListSourceID.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -789,7 +789,7 @@ namespace SurveyToGo.Pocket
 		public STGListItem[] GetListSource(int inListSourceID, int inQuestionIdx)
 		{
 			STGListItem[] retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.ListSource, inListSourceID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estListSource, inListSourceID.ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -826,7 +826,7 @@ namespace SurveyToGo.Pocket
 		public ListSourceHeader[] GetListSources()
 		{
 			List<ListSourceHeader> retVal = new List<ListSourceHeader>();
-			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.ListSource])
+			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.estListSource])
 			{
 				retVal.Add(UserLogicImpl.CreateListSourceHeader(Int32.Parse(lPair.Key), lPair.Value.DispName == null ? String.Empty : lPair.Value.DispName));
 			}
@@ -836,7 +836,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetAttachmentSourceDependencies(int inListSourceID)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.AttachmentSource, inListSourceID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estAttachmentSource, inListSourceID.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -947,7 +947,7 @@ namespace SurveyToGo.Pocket
 		public STGAttachmentItem[] GetAttachmentSource(int inListSourceID, int inQuestionIdx, AttachmentSourceParams ioParams, int inIterationID, int inChapterID)
 		{
 			STGAttachmentItem[] retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.AttachmentSource, inListSourceID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estAttachmentSource, inListSourceID.ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();
@@ -973,7 +973,7 @@ namespace SurveyToGo.Pocket
 		public AttachmentSourceHeader[] GetAttachmentSources()
 		{
 			List<AttachmentSourceHeader> retVal = new List<AttachmentSourceHeader>();
-			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.AttachmentSource])
+			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.estAttachmentSource])
 			{
 				retVal.Add(UserLogicImpl.CreateAttachmentSourceHeader(Int32.Parse(lPair.Key), lPair.Value.DispName == null ? String.Empty : lPair.Value.DispName));
 			}
@@ -984,7 +984,7 @@ namespace SurveyToGo.Pocket
 		public IDependencies GetCustomActionDependencies(int inCustomActionID)
 		{
 			IDependencies retVal = null;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.CustomAction, inCustomActionID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estCustomAction, inCustomActionID.ToString());
 			if (lHD != null)
 			{
 				retVal = new DependenciesImpl(lHD.QDep, lHD.CDep);
@@ -996,7 +996,7 @@ namespace SurveyToGo.Pocket
 		public CustomActionHeader[] GetCustomActions()
 		{
 			List<CustomActionHeader> retVal = new List<CustomActionHeader>();
-			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.CustomAction])
+			foreach (KeyValuePair<string, HData> lPair in mCodeSnippetsTable[(int)eSnippetType.estCustomAction])
 			{
 				retVal.Add(UserLogicImpl.CreateCustomActionHeader(Int32.Parse(lPair.Key), lPair.Value.DispName == null ? String.Empty : lPair.Value.DispName));
 			}
@@ -1006,7 +1006,7 @@ namespace SurveyToGo.Pocket
 		public bool CheckCustomAction(int inID)
 		{
 			bool retVal = false;
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.CustomAction, inID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estCustomAction, inID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -1020,7 +1020,7 @@ namespace SurveyToGo.Pocket
 
 		public void DoCustomAction(int inID)
 		{
-			HData lHD = GetHandlerData(eHandlerType.CodeSnippet, eSnippetType.CustomAction, inID.ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estCustomAction, inID.ToString());
 			if (lHD != null)
 			{
 				try
@@ -1148,13 +1148,13 @@ namespace SurveyToGo.Pocket
 			HData retVal = null;
 			switch (inType)
 			{
-				case eHandlerType.Question:
+				case eHandlerType.ehtQuestion:
 					mQuestionTable[Convert.ToInt32(inSubHandler)].TryGetValue(inKey, out retVal);
 					break;
-				case eHandlerType.Chapter:
+				case eHandlerType.ehtChapter:
 					mChapterTable[Convert.ToInt32(inSubHandler)].TryGetValue(inKey, out retVal);
 					break;
-				case eHandlerType.CodeSnippet:
+				case eHandlerType.ehtSnippet:
 					mCodeSnippetsTable[Convert.ToInt32(inSubHandler)].TryGetValue(inKey, out retVal);
 					break;
 			}

@@ -390,7 +390,7 @@ namespace SurveyToGo.Pocket
                 CollectionItem item = this.mCurrCollection[inIdx];
                 try
                 {
-                    ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentRemoved,
+                    ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentRemoved,
                                                             this.mSurvey,
                                                             this.mDeviceIndex,
                                                             String.Format("Name: [{0}] QuestionID: [{1}] Iteration: [{2}] Path: [{3}] ExtraInfo: [{4}]",
@@ -565,7 +565,7 @@ namespace SurveyToGo.Pocket
                         {
                             try
                             {
-                                ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentAdded,
+                                ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentAdded,
                                                                         this.mSurvey,
                                                                         this.mDeviceIndex,
                                                                         String.Format("Name: [{0}] QuestionID: [{1}] Iteration: [{2}] IterationValue[{3}] Path: [{4}]",
@@ -719,7 +719,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        ExecuteEngines.SubjectLogManager.AddLog(ServerClientEnums.eSubjectLogAction.AttachmentCollectionDeleteIgnored,
+                        ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentCollectionDeleteIgnored,
                                                                 inSurveyID,
                                                                 String.Empty,
                                                                 inDeviceIndex,
@@ -762,7 +762,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        ExecuteEngines.SubjectLogManager.AddLog(ServerClientEnums.eSubjectLogAction.AttachmentCollectionDeleteIgnored,
+                        ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentCollectionDeleteIgnored,
                                                                 inSurveyID,
                                                                 String.Empty,
                                                                 inDeviceIndex,
@@ -821,7 +821,7 @@ namespace SurveyToGo.Pocket
                     {
                         if (inAddLog)
                         {
-                            ExecuteEngines.SubjectLogManager.AddLog(ServerClientEnums.eSubjectLogAction.AttachmentFileDeleted, 
+                            ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentFileDeleted, 
                                                                     inSurveyID,
                                                                     string.Empty,
                                                                     inDeviceIndex,
@@ -893,7 +893,7 @@ namespace SurveyToGo.Pocket
                 #region LOG
                 try
                 {
-                    ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentCollectionSaving,
+                    ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentCollectionSaving,
                                                             this.mSurvey,
                                                             this.mDeviceIndex,
                                                             String.Format("Count[{0}]",
@@ -934,7 +934,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentCollectionSaved,
+                        ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentCollectionSaved,
                                                                 this.mSurvey,
                                                                 this.mDeviceIndex,
                                                                 String.Format("Count[{0}/{1}]",
@@ -953,7 +953,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentSavedFailedFULL,
+                        ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentSavedFailedFULL,
                                                                 this.mSurvey, 
                                                                 this.mDeviceIndex, 
                                                                 "failed to write all");
@@ -1143,7 +1143,7 @@ namespace SurveyToGo.Pocket
                             {
                                 if (!lItem.IsLorbenixRandom)
                                 {
-                                    ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentDeleted,
+                                    ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentDeleted,
                                                                             lItem.SurveyID,
                                                                             lItem.SurveyName,
                                                                             lItem.DeviceIndex,
@@ -1200,7 +1200,7 @@ namespace SurveyToGo.Pocket
                             ResultsDAL.DAL.DeleteAttachments(new int[] { (int)table.Rows[i][0] });
                             try
                             {
-                                ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentDeleted,
+                                ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentDeleted,
                                                                         lItem.SurveyID,
                                                                         lItem.SurveyName,
                                                                         lItem.DeviceIndex,
@@ -1490,7 +1490,7 @@ namespace SurveyToGo.Pocket
                         {
                             try
                             {
-                                ExecuteEngines.SubjectLogManager.AddLog(inAfterCancel? ServerClientEnums.eSubjectLogAction.AttachmentCollectionSavedCanceled : ServerClientEnums.eSubjectLogAction.AttachmentSaved,
+                                ExecuteEngines.SubjectLogManager.AddLog(inAfterCancel? eSubjectLogAction.AttachmentCollectionSavedCanceled : eSubjectLogAction.AttachmentSaved,
                                                                         inSurveyID,
                                                                         inSurveyName,
                                                                         inDisplayDeviceIndex,
@@ -1515,7 +1515,7 @@ namespace SurveyToGo.Pocket
                     {
                         try
                         {
-                            ExecuteEngines.SubjectLogManager.AddLog(SurveyToGo.ServerClientEnums.eSubjectLogAction.AttachmentNotSavedTooBig,
+                            ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentNotSavedTooBig,
                                                                     inSurveyID,
                                                                     inSurveyName,
                                                                     inDisplayDeviceIndex,
@@ -1549,7 +1549,7 @@ namespace SurveyToGo.Pocket
             {
                 try
                 {
-                    ExecuteEngines.SubjectLogManager.AddLog(ServerClientEnums.eSubjectLogAction.AttachmentNotSavedNotFound, 
+                    ExecuteEngines.SubjectLogManager.AddLog(eSubjectLogAction.AttachmentNotSavedNotFound, 
                                                             inSurveyID, 
                                                             inSurveyName, 
                                                             inDisplayDeviceIndex, 

@@ -226,9 +226,9 @@ namespace SurveyToGo.Pocket{
         return mSize;
       }
     }
-    private bool IsLink { get { return ((mFlags & (int)SurveyToGo.Logic.MuMeHolder.eMultimediatFlags.LINK) != 0); } }
-    public bool IsLorbenixRandom { get { return ((((int)mFlags) & ((int)MuMeHolder.eMultimediatFlags.LORBENIX_RANDOM)) != 0); } }
-    public bool IsLorbenixEncrypted { get { return ((((int)mFlags) & ((int)MuMeHolder.eMultimediatFlags.LORBENIX_ENCRYPTED)) != 0); } }
+    private bool IsLink { get { return ((mFlags & (int)eResultAttachmentFlags.IsLink) != 0); } }
+    public bool IsLorbenixRandom { get { return ((((int)mFlags) & ((int)eResultAttachmentFlags.LorbenixRandom)) != 0); } }
+    public bool IsLorbenixEncrypted { get { return ((((int)mFlags) & ((int)eResultAttachmentFlags.LorbenixEncrypted)) != 0); } }
 
     ///<summary>Checks that a file for the object exists</summary>
     public bool Exists{

@@ -223,27 +223,27 @@ namespace SurveyToGo.Pocket.ControlsV2
         //*****************************************************************************
         public eTaskStatus GetSelectedStatus()
         {
-            eTaskStatus eStatus = eTaskStatus.Available;
+            eTaskStatus eStatus = eTaskStatus.New;
 
             switch (this.ddlStatus.SelectedIndex)
             {
                 case 1:
-                    eStatus = eTaskStatus.Available;
+                    eStatus = eTaskStatus.New;
                     break;
                 case 2:
                     eStatus = eTaskStatus.Completed;
                     break;
                 case 3:
-                    eStatus = eTaskStatus.Started;
+                    eStatus = eTaskStatus.InProgress;
                     break;
                 case 4:
-                    eStatus = eTaskStatus.Cancelled;
+                    eStatus = eTaskStatus.Canceled;
                     break;
                 case 5:
-                    eStatus = eTaskStatus.Returned;
+                    eStatus = eTaskStatus.ReturnToSurveyor;
                     break;
                 case 6:
-                    eStatus = eTaskStatus.Rejected;
+                    eStatus = eTaskStatus.CanceledBySubject;
                     break;
             }
 
@@ -436,7 +436,7 @@ namespace SurveyToGo.Pocket.ControlsV2
 
             foreach (Task vTask in tasks)
             {
-                if ((vTask.Status == eTaskStatus.Started) || (vTask.Status == eTaskStatus.Completed) || (vTask.Status == eTaskStatus.Cancelled) || (vTask.Status == eTaskStatus.Returned) || (vTask.Status == eTaskStatus.Rejected))
+                if ((vTask.Status == eTaskStatus.InProgress) || (vTask.Status == eTaskStatus.Completed) || (vTask.Status == eTaskStatus.Canceled) || (vTask.Status == eTaskStatus.ReturnToSurveyor) || (vTask.Status == eTaskStatus.CanceledBySubject))
                 {
                     hasResults = true;
                 }
@@ -663,20 +663,20 @@ namespace SurveyToGo.Pocket.ControlsV2
                     Image img = null;
                     switch (mTask.Status)
                     {
-                        case eTaskStatus.Available:
+                        case eTaskStatus.New:
                             img = mList.Images[0];
                             break;
-                        case eTaskStatus.Rejected:
-                        case eTaskStatus.Cancelled:
+                        case eTaskStatus.CanceledBySubject:
+                        case eTaskStatus.Canceled:
                             img = mList.Images[1];
                             break;
-                        case eTaskStatus.Started:
+                        case eTaskStatus.InProgress:
                             img = mList.Images[2];
                             break;
                         case eTaskStatus.Completed:
                             img = mList.Images[3];
                             break;
-                        case eTaskStatus.Returned:
+                        case eTaskStatus.ReturnToSurveyor:
                             img = mList.Images[4];
                             break;
                     }

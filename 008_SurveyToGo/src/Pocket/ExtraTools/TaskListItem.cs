@@ -50,22 +50,22 @@ namespace SurveyToGo.Pocket.ExtraTools
         {
             switch (mTask.Status)
             {
-                case eTaskStatus.assigned:
+                case eTaskStatus.Assigned:
                     ImageIndex = 0;
                     break;
-                case eTaskStatus.started:
+                case eTaskStatus.InProgress:
                     ImageIndex = 1;
                     break;
-                case eTaskStatus.incomplete:
+                case eTaskStatus.SubjectDetached:
                     ImageIndex = 2;
                     break;
-                case eTaskStatus.complete:
+                case eTaskStatus.Completed:
                     ImageIndex = 3;
                     break;
-                case eTaskStatus.received:
+                case eTaskStatus.New:
                     ImageIndex = 4;
                     break;
-                case eTaskStatus.canceled:
+                case eTaskStatus.Canceled:
                     ImageIndex = 2;//incomplete
                     break;
             }

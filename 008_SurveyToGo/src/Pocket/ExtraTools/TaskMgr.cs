@@ -36,7 +36,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             get
             {
                 TaskFilter filter = new TaskFilter();
-                filter.Status = new int[] { (int)eTaskStatus.started, (int)eTaskStatus.assigned, (int)eTaskStatus.incomplete, (int)eTaskStatus.received };
+                filter.Status = new int[] { (int)eTaskStatus.InProgress, (int)eTaskStatus.Assigned, (int)eTaskStatus.SubjectDetached, (int)eTaskStatus.New };
                 return DAL.GetTasksCount(filter) > 0;
             }
         }
@@ -90,7 +90,7 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public void SubjectCanceledTask(Task ioTask)
         {
-            ioTask.Status = eTaskStatus.canceled;
+            ioTask.Status = eTaskStatus.Canceled;
             if (IsTaskIsInUserTask(ioTask.TaskID))
             {
                 DAL.UpdateUserTask(ioTask);
@@ -168,9 +168,9 @@ namespace SurveyToGo.Pocket.ExtraTools
         {
             TaskFilter commonFilter = new TaskFilter();
             commonFilter.SubjectIDs = inSubjects;
-            commonFilter.Status = new int[] { (int)eTaskStatus.complete, (int)eTaskStatus.assigned };
+            commonFilter.Status = new int[] { (int)eTaskStatus.Completed, (int)eTaskStatus.Assigned };
             commonFilter.Type = new int[] { (int)eTaskType.Task, (int)eTaskType.RouteStop };
-            DAL.SetUserTasksStatusAndClearSubjectID(commonFilter, (int)eTaskStatus.incomplete, null, false);
+            DAL.SetUserTasksStatusAndClearSubjectID(commonFilter, (int)eTaskStatus.SubjectDetached, null, false);
 
             commonFilter.Status = null;
             commonFilter.Type = new int[] { (int)eTaskType.PanelMember };
@@ -178,13 +178,13 @@ namespace SurveyToGo.Pocket.ExtraTools
 
             commonFilter.SubjectIDs = null;
             commonFilter.Type = new int[] { (int)eTaskType.Task };
-            commonFilter.Status = new int[] { (int)eTaskStatus.incomplete };
+            commonFilter.Status = new int[] { (int)eTaskStatus.SubjectDetached };
             DAL.MoveUserTasksToTasks(commonFilter, null, false);
         }
 
         public void SubjectCompletedTask(Task ioTask, int inSubjectID, bool inCompleted, bool inManuallySet)
         {
-            ioTask.Status = inCompleted ? eTaskStatus.complete : eTaskStatus.assigned;
+            ioTask.Status = inCompleted ? eTaskStatus.Completed : eTaskStatus.Assigned;
             ioTask.SubjectID = inSubjectID;
             if (inCompleted && inManuallySet)
             {
@@ -205,7 +205,7 @@ namespace SurveyToGo.Pocket.ExtraTools
         {
             TaskFilter filter = new TaskFilter();
             filter.TaskIDs = new int[] { ioTask.TaskID };
-            if (DAL.SetUserTasksStatusAndClearSubjectID(filter, (int)eTaskStatus.incomplete, null, false))
+            if (DAL.SetUserTasksStatusAndClearSubjectID(filter, (int)eTaskStatus.SubjectDetached, null, false))
             {
                 try
                 {

@@ -162,7 +162,7 @@ namespace SurveyToGo.Pocket.FormsV2
 			this.CloseButtonBox = true;
 			this.ControlBoxVisible = true;
 			this.FooterVisible = true;
-			this.FormBorderStyle = SurveyToGo.Pocket.Forms.BaseForm.eFormBorderStyle.Fixed;
+			this.FormBorderStyle = SurveyToGo.Pocket.FormsV2.BaseForm.eFormBorderStyle.Fixed;
 			this.HeaderVisible = true;
 			this.Icon = null;
 			this.MaximizeButtonBox = true;

@@ -135,17 +135,16 @@ namespace SurveyToGo.Pocket.FormsV2
 
             string resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskForm_StartButtonText);
             this.btnAcceptTask.Visible = false;
-            btnStartTask.Enabled = (mTask.StartDate <= DateTime.Now) && subjectEditable && (mTask.Status != eTaskStatus.CanceledTask);
+            btnStartTask.Enabled = (mTask.StartDate <= DateTime.Now) && subjectEditable && (mTask.Status != eTaskStatus.Canceled);
             switch (mTask.Status)
             {
-                case eTaskStatus.NewTask:
+                case eTaskStatus.New:
                     btnAcceptTask.Visible = true;
                     break;
-                case eTaskStatus.AcceptedTask:
+                case eTaskStatus.Assigned:
                     resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskFrom_CompleteButtonText);
                     break;
-                case eTaskStatus.CompleteTask:
-                case eTaskStatus.CompleteTaskManually:
+                case eTaskStatus.Completed:
                     resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskForm_EditButtonText);
                     break;
                 default:
@@ -168,9 +167,9 @@ namespace SurveyToGo.Pocket.FormsV2
                 commItem.CommentText = this.txtNewComment.Text.Trim();
                 if (mTask.AddNewUserComment(commItem))
                 {
-                    if (mTask.Status == eTaskStatus.NewTask )
+                    if (mTask.Status == eTaskStatus.New )
                     {
-                        mTask.Status = eTaskStatus.AcceptedTask;
+                        mTask.Status = eTaskStatus.Assigned;
                     }
                     TaskMgr.Manager.UpdateTask(mTask);
                     mTaskHasChanges = true;
@@ -222,7 +221,7 @@ namespace SurveyToGo.Pocket.FormsV2
 
             if (CancelReasonForm.AskCancelReason(this, out inReason))
             {
-                mTask.Status = eTaskStatus.CanceledTask;
+                mTask.Status = eTaskStatus.Canceled;
                 mTask.CancelText = string.Format("[{0}][{1}]: {2}\r\n",
                     DateTime.Now,
                     UILogic.Instance.Surveyor.mName,
@@ -388,7 +387,7 @@ namespace SurveyToGo.Pocket.FormsV2
                 if (UILogic.Instance.DeleteSubject(subjectID, mTask.SurveyID, out dummy))
                 {
                     mTask.SubjectID = -1;
-                    mTask.Status = eTaskStatus.NewTask;
+                    mTask.Status = eTaskStatus.New;
 
 
                     TaskMgr.Manager.UpdateTask(mTask);
@@ -414,15 +413,15 @@ namespace SurveyToGo.Pocket.FormsV2
         {
             //#9400
             this.btnSetAsComplete.Visible = inSubjectID > 0 && this.mAllowSetAsCompleted 
-                                                    && mTask.Status != eTaskStatus.CompleteTaskManually;
+                                                    && mTask.Status != eTaskStatus.Completed;
             this.btnSetAsComplete.Enabled = this.mAllowSetAsCompleted;
         }
 
         private void btnAcceptTask_Click(object sender, EventArgs e)
         {
-            if (mTask.Status == eTaskStatus.NewTask)
+            if (mTask.Status == eTaskStatus.New)
             {
-                mTask.Status = eTaskStatus.AcceptedTask;
+                mTask.Status = eTaskStatus.Assigned;
                 TaskMgr.Manager.UpdateTask(mTask);
                 mTaskHasChanges = true;
 
@@ -442,7 +441,7 @@ namespace SurveyToGo.Pocket.FormsV2
         private void btnSetAsCompleted_Click(object sender, EventArgs e)
         {
             //#8740
-            if (mAllowSetAsCompleted && mTask.Status != eTaskStatus.CompleteTaskManually)
+            if (mAllowSetAsCompleted && mTask.Status != eTaskStatus.Completed)
             {
                 int subjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
                 if (subjectID > 0)
