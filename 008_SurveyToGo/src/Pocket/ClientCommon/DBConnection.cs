@@ -23,6 +23,7 @@ namespace SurveyToGo.Pocket.ClientCommon
             if (sConnectionString == null && inConnectionString != null)
             {
                 sConnectionString = inConnectionString;
+                ResultsDAL.CreateDatabaseIfMissing(inConnectionString);
             }
             return true;
         }
