@@ -211,7 +211,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             get
             {
-                return UserLogic.Interfaces.eDeviceType.PC;
+                return UserLogic.Interfaces.eDeviceType.Desktop;
             }
         }
     }

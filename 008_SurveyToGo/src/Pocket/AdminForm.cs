@@ -212,7 +212,7 @@ namespace SurveyToGo.Pocket
 
             UploadMgr.SendDataParams parms = new UploadMgr.SendDataParams();
             parms.Service = GetWebService();
-            parms.Type = WebServices.Services.Clients.eDataType.Logs;
+            parms.Type = WebServices.Services.Clients.eDataType.Log;
 
             string error;
             if (StaticWaitActionDialog.Show(this, new StaticWaitActionDialog.DoActionHandler(SendData), parms, "Sending Logs...", Color.Black, Color.White, out error))
@@ -224,7 +224,7 @@ namespace SurveyToGo.Pocket
                 msg = msg + "Log Send failed: " + parms.Error + "\r\n";
             }
 
-            parms.Type = WebServices.Services.Clients.eDataType.ActionLogs;
+            parms.Type = WebServices.Services.Clients.eDataType.SubjectActionLog;
             if (StaticWaitActionDialog.Show(this, new StaticWaitActionDialog.DoActionHandler(SendData), parms, "Sending Subject Action Logs...", Color.Black, Color.White, out error))
             {
                 msg += "Action Log Sent succesfully\r\n";
@@ -234,7 +234,7 @@ namespace SurveyToGo.Pocket
                 msg = msg + "Action Log Send failed: " + parms.Error + "\r\n";
             }
 
-            parms.Type = WebServices.Services.Clients.eDataType.DeviceInfo;
+            parms.Type = WebServices.Services.Clients.eDataType.DeviceStatus;
             if (StaticWaitActionDialog.Show(this, new StaticWaitActionDialog.DoActionHandler(SendData), parms, "Sending Device Infos...", Color.Black, Color.White, out error))
             {
                 msg += "Device Info Sent succesfully\r\n";

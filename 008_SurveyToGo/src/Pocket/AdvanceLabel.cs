@@ -779,7 +779,7 @@ namespace SurveyToGo.Pocket {
         }
 
         public override eViewerType GetViewerType() {
-            return AttachViewData.GetViewerType((this.mTypeOverride != eSurveyAttachmentType.None) ?
+            return AttachViewData.GetViewerType((this.mTypeOverride != eSurveyAttachmentType.Unknown) ?
                 this.mTypeOverride :
                 Logic.SrvAttachHeader.GuessType(this.GetExtension()));
         }

@@ -22,17 +22,17 @@ namespace SurveyToGo.Pocket
             {
                 case eAttachmentType.AttachTypePhoto:
                 case eAttachmentType.AttachTypeVideoNoAudio:
-                    return eSurveyAttachmentType.PocketPCPhoto;
+                    return eSurveyAttachmentType.Picture;
                 case eAttachmentType.AttachTypeAudio:
-                    return eSurveyAttachmentType.PocketPCMedia;
+                    return eSurveyAttachmentType.Sound;
                 case eAttachmentType.AttachTypeVideo:
-                    return eSurveyAttachmentType.PocketPCVideo;
+                    return eSurveyAttachmentType.Video;
                 case eAttachmentType.AttachTypeHTML:
-                    return eSurveyAttachmentType.HTMLASPX;
+                    return eSurveyAttachmentType.HTML;
                 case eAttachmentType.AttachTypePDF:
                     return eSurveyAttachmentType.PDF;
                 default:
-                    return eSurveyAttachmentType.None;
+                    return eSurveyAttachmentType.Unknown;
             }
         }
         
@@ -100,37 +100,37 @@ namespace SurveyToGo.Pocket
 
         public static eViewerType GetViewerType(eSurveyAttachmentType inAttachType)
         {
-            eViewerType type = eViewerType.Unknow;
+            eViewerType type = eViewerType.Unknown;
 
             switch (inAttachType)
             {
-                case eSurveyAttachmentType.PocketPCPhoto:
+                case eSurveyAttachmentType.Picture:
                 case eSurveyAttachmentType.StartStopRecord:
                 case eSurveyAttachmentType.PhotoStartStopAudio:
-                    type = eViewerType.Image;
+                    type = eViewerType.Picture;
                     break;
-                case eSurveyAttachmentType.HTMLASPX:
-                    type = eViewerType.WebBrowser;
+                case eSurveyAttachmentType.HTML:
+                    type = eViewerType.HTML;
                     break;
                 case eSurveyAttachmentType.PocketPCQuickHistogram:
                     type = eViewerType.Chart;
                     break;
 
-                case eSurveyAttachmentType.PocketPCMedia:
+                case eSurveyAttachmentType.Sound:
                     type = eViewerType.Sound;
                     break;
 
-                case eSurveyAttachmentType.PocketPCVideo:
+                case eSurveyAttachmentType.Video:
                     type = eViewerType.Video;
                     break;
 
-                case eSurveyAttachmentType.Excel:
-                case eSurveyAttachmentType.Word:
+                case eSurveyAttachmentType.ExcelFile:
+                case eSurveyAttachmentType.WordDoc:
                     type = eViewerType.File;
                     break;
                 
                 default:
-                    type = eViewerType.Unknow;
+                    type = eViewerType.Unknown;
                     break;
             }
             return type;

@@ -133,17 +133,17 @@ namespace SurveyToGo.Pocket
                     {
                         switch (newDll.LoadMode)
                         {
-                        case eLoadMode.LoadMode_Session:
+                        case eLoadMode.OnceForSession:
                             {
                                 mSessionTable.Add(inID, instance);
                                 break;
                             }
-                        case eLoadMode.LoadMode_Survey:
+                        case eLoadMode.OnceForSurvey:
                             {
                                 mSurveyTable.Add(inID, instance);
                                 break;
                             }
-                        case eLoadMode.LoadMode_Subject:
+                        case eLoadMode.OnceForSubject:
                             {
                                 mSubjectTable.Add(inID, instance);
                                 break;

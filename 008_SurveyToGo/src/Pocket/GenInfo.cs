@@ -274,7 +274,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.NoSTGBrand) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.NoPCBranding) != 0);
             }
         }
         public static bool ClientGoesToTasks
@@ -288,7 +288,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientHideTask) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientHideTasks) != 0);
             }
         }
         public static bool SurveyorsCannotEditOptions
@@ -1072,7 +1072,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.DefaultUseHTTPS) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientUseHTTPS) != 0);
             }
         }
 

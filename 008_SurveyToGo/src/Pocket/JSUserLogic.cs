@@ -118,7 +118,7 @@ namespace SurveyToGo.Pocket
 				if (desiredType == typeof(DVar) || desiredType.IsSubclassOf(typeof(DVar)))
 				{
 					// For character.name for non-parent chapter scenarios
-					if (value is IScriptable && DVar.GetDVarType(value.GetType()) == DVar.eVT.Undefined)
+					if (value is IScriptable && DVar.GetDVarType(value.GetType()) == DVar.eVT.None)
 						value = ((IScriptable)value).GetDefaultValue(null);
 					lRetVal = DVar.CastToIntNoLoss(DVar.Create(value));
 				}
@@ -309,7 +309,7 @@ namespace SurveyToGo.Pocket
 		public eEnterQuestionResult EnterQuestion(int inQuestionIdx, out string outError)
 		{
 			outError = String.Empty;
-			eEnterQuestionResult retVal = eEnterQuestionResult.Error;
+			eEnterQuestionResult retVal = eEnterQuestionResult.eeqrNotImpl;
 
 			// Get the handler
 			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtEntranceRule, inQuestionIdx.ToString());
@@ -319,7 +319,7 @@ namespace SurveyToGo.Pocket
 				try
 				{
 					mImpl.SetQuesIdx(inQuestionIdx);
-					retVal = (bool)CallFunction(lHD.Name, false) ? eEnterQuestionResult.ShowQuestion : eEnterQuestionResult.Skip;
+					retVal = (bool)CallFunction(lHD.Name, false) ? eEnterQuestionResult.eeqrEnter : eEnterQuestionResult.eeqrSkip;
 				}
 				catch (Exception e)
 				{
@@ -336,22 +336,22 @@ namespace SurveyToGo.Pocket
 			eQuestionHandlerType lType = eQuestionHandlerType.eqhtLast;
 			switch (inType)
 			{
-				case eQuestionDependencyType.EnterQuestion:
+				case eQuestionDependencyType.eqdtEntrance:
 					lType = eQuestionHandlerType.eqhtEntranceRule;
 					break;
-				case eQuestionDependencyType.JumpToQuestion:
+				case eQuestionDependencyType.eqdtJump:
 					lType = eQuestionHandlerType.eqhtJumpingRule;
 					break;
-				case eQuestionDependencyType.Validate:
+				case eQuestionDependencyType.eqdtValidation:
 					lType = eQuestionHandlerType.eqhtValidationRule;
 					break;
-				case eQuestionDependencyType.GetValue:
+				case eQuestionDependencyType.eqdtExpression:
 					lType = eQuestionHandlerType.eqhtExpression;
 					break;
-				case eQuestionDependencyType.StartQuestion:
+				case eQuestionDependencyType.eqdtStart:
 					lType = eQuestionHandlerType.eqhtStart;
 					break;
-				case eQuestionDependencyType.ExitQuestion:
+				case eQuestionDependencyType.eqdtEnd:
 					lType = eQuestionHandlerType.eqhtEnd;
 					break;
 			}
@@ -368,7 +368,7 @@ namespace SurveyToGo.Pocket
 		{
 			outIdx = 0;
 			outError = String.Empty;
-			eJumpQuestionResult retVal = eJumpQuestionResult.Error;
+			eJumpQuestionResult retVal = eJumpQuestionResult.ejqrNone;
 			bool Breakout = false;
 			// Check the General Jump Rule
 			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, (-1977).ToString());
@@ -384,7 +384,7 @@ namespace SurveyToGo.Pocket
 					retVal = (eJumpQuestionResult)lJRV.retVal;
 					if (!lAdHoc)
 					{
-						if (retVal != eJumpQuestionResult.Error)
+						if (retVal != eJumpQuestionResult.ejqrNone)
 						{
 							outIdx = lJRV.outIdx;
 							outIdx = (lJRV.outIdx > 0) ? lJRV.outIdx - 1 : -1;
@@ -393,7 +393,7 @@ namespace SurveyToGo.Pocket
 					}
 					else
 					{
-						retVal = eJumpQuestionResult.Error;
+						retVal = eJumpQuestionResult.ejqrNone;
 						outError = "General jump rules was ignored becuase there was an exception in it's script";
 					}
 				}
@@ -416,7 +416,7 @@ namespace SurveyToGo.Pocket
 						mImpl.SetQuesIdx(inQuestionIdx);
 						CallFunction(lHD.Name, false, lJRV);
 						retVal = (eJumpQuestionResult)lJRV.retVal;
-						if (retVal != eJumpQuestionResult.Error)
+						if (retVal != eJumpQuestionResult.ejqrNone)
 						{
 							outIdx = lJRV.outIdx;
 						}
@@ -447,7 +447,7 @@ namespace SurveyToGo.Pocket
 			bool retVal = true;
 			outID = -1;
 			outMessage = string.Empty;
-			outWarning = eValidationWarning.None;
+			outWarning = eValidationWarning.evwHard;
 
 			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtValidationRule, inQuestionIdx.ToString());
 			if (lHD != null)
@@ -556,7 +556,7 @@ namespace SurveyToGo.Pocket
 				HData lHD = GetHandlerData(eHandlerType.ehtSnippet, eSnippetType.estBucket, inBucketID.ToString());
 				if (lHD != null)
 				{
-					DVar rtn = DVar.Create(CallFunction(lHD.Name, false, inBucketID)).GetAsType(DVar.eVT.Number);
+					DVar rtn = DVar.Create(CallFunction(lHD.Name, false, inBucketID)).GetAsType(DVar.eVT.Deci);
 					if (rtn != null)
 						retBucket = (int)rtn;
 				}
@@ -626,7 +626,7 @@ namespace SurveyToGo.Pocket
 		public eEnterChapterResult EnterChapter(int inChapterID, out string outError)
 		{
 			outError = String.Empty;
-			eEnterChapterResult retVal = eEnterChapterResult.Error;
+			eEnterChapterResult retVal = eEnterChapterResult.eecrNotImpl;
 			// Get the handler
 			HData lHD = GetHandlerData(eHandlerType.ehtChapter, eChapterHandlerType.echtEntranceRule, inChapterID.ToString());
 			if (lHD != null)
@@ -634,7 +634,7 @@ namespace SurveyToGo.Pocket
 				try
 				{
 					mImpl.SetChapterID(inChapterID);
-					retVal = (bool)CallFunction(lHD.Name, false) ? eEnterChapterResult.ShowChapter : eEnterChapterResult.Skip;
+					retVal = (bool)CallFunction(lHD.Name, false) ? eEnterChapterResult.eecrEnter : eEnterChapterResult.eecrSkip;
 				}
 				catch (Exception e)
 				{
@@ -1061,7 +1061,7 @@ namespace SurveyToGo.Pocket
 
 		public eQuotaFilledResult OnQuotaFilled(string inQuotaName, int inBucketID, eQuotaExceedActionType inActionType, eQuotaExceedType inExceedType, int inQuestionUserIndex)
 		{
-			eQuotaFilledResult retVal = eQuotaFilledResult.Allow;
+			eQuotaFilledResult retVal = eQuotaFilledResult.Default;
 			try
 			{
 				bool lSuc, lAdHoc;
@@ -1592,7 +1592,7 @@ namespace SurveyToGo.Pocket
 
 		public eUploadOfStoppedInterviewStatus OnUploadOfStoppedInterview()
 		{
-			eUploadOfStoppedInterviewStatus retVal = eUploadOfStoppedInterviewStatus.Undecided; // Use Enterprise-System settings
+			eUploadOfStoppedInterviewStatus retVal = eUploadOfStoppedInterviewStatus.Stopped; // Use Enterprise-System settings
       try
       {
         bool lSuc, lAdHoc;
@@ -1610,7 +1610,7 @@ namespace SurveyToGo.Pocket
           if (lSuc)
           {
             if ((lResult != null)&&(lResult is bool))
-              retVal = (bool)(lResult)?eUploadOfStoppedInterviewStatus.Allow:eUploadOfStoppedInterviewStatus.Undecided;
+              retVal = (bool)(lResult)?eUploadOfStoppedInterviewStatus.StoppedWithUpload:eUploadOfStoppedInterviewStatus.Stopped;
             else if (mSurvey != null)
               mSurvey.ReportScriptError("OnAllowUploadOfStoppedInterview - not returning value");
           }

@@ -31,7 +31,7 @@ namespace SurveyToGo.Pocket {
         outError += "Action Log Send failed: " + Params.Error + "\r\n";
       }
 
-      Params.Type = eDataType.DeviceInfo;
+      Params.Type = eDataType.DeviceStatus;
       if (StaticWaitActionDialog.Show(inParent, new StaticWaitActionDialog.DoActionHandler(SendData), Params, "Sending Device Infos...", Color.Black, Color.White, out dummy)) {
         outError += "Device Info Sent succesfully\r\n";
       } else {
@@ -59,7 +59,7 @@ namespace SurveyToGo.Pocket {
       try {
         if (inLastSyncedLineID != -1) {
           UploadMgr.SendDataParams Params = new UploadMgr.SendDataParams();
-          Params.Type = eDataType.SubjectActionLogPart;
+          Params.Type = eDataType.SubjectActionLogData;
           Params.Service = SurveyToGo.WebServices.Clients.Service;
           string id;
           DAL.GetDeviceSettingOrCreat(eDeviceSetting.UniqueInstallationID, string.Empty, Guid.NewGuid().ToString(), out id);

@@ -14,10 +14,10 @@ namespace SurveyToGo.Pocket{
       mEngine = inSPS;
     }
 
-    public bool HideBack { get { return this.CheckNavigation(DimEnums.NavigationTypes.Backward); } }
+    public bool HideBack { get { return this.CheckNavigation(DimEnums.NavigationTypes.nvPrev); } }
     public bool HideStart { get { return true; } }
     public bool HideEnd { get { return true; } }
-    public bool HideForward { get { return this.CheckNavigation(DimEnums.NavigationTypes.Forward); } }
+    public bool HideForward { get { return this.CheckNavigation(DimEnums.NavigationTypes.nvNext); } }
     
     private bool CheckNavigation(DimEnums.NavigationTypes inType) {
       bool retVal = true;

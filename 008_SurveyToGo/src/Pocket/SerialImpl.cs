@@ -176,7 +176,7 @@ namespace SurveyToGo.Pocket {
                     mThread = new ReaderThread();
                     mThread.Create(mPort, mListener, mFile, mFileMutex, mReadEvent);
 
-                    if ((inFlags & eSerialStartFlags.PauseOnStart) != 0) {
+                    if ((inFlags & eSerialStartFlags.PauseFile) != 0) {
                         mThread.PauseFile = true;
                     }
 

@@ -22,10 +22,10 @@ namespace SurveyToGo.Pocket
         {
             switch (inQuestion.DateTimeFormat)
             {
-                case eDateTimeFormat.Short:
+                case eDateTimeFormat.OnlyDate:
                     ioPicker.Format = DateTimePickerFormat.Short;
                     break;
-                case eDateTimeFormat.Time:
+                case eDateTimeFormat.OnlyTime:
                     ioPicker.Format = DateTimePickerFormat.Custom;
                     if (inQuestion.TreatAsTimeSpan)
                     {
@@ -48,7 +48,7 @@ namespace SurveyToGo.Pocket
                     }
                     ioPicker.ShowUpDown = true;
                     break;
-                case eDateTimeFormat.Long:
+                case eDateTimeFormat.DateAndTime:
                     ioPicker.Format = DateTimePickerFormat.Long;
                     break;
 
@@ -194,7 +194,7 @@ namespace SurveyToGo.Pocket
                         if (anAttachment != null)
                         {
                             AttachViewData aAttachData = AttachViewData.Create(inQuestion.Engine, anAttachment, anAttachment.Description, anAttachment.Name, true, false, false);
-                            if (aAttachData.GetViewerType() == eViewerType.Image)
+                            if (aAttachData.GetViewerType() == eViewerType.Picture)
                             {
                                 string aImageFile = aAttachData.GetFileName();
                                 if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))
@@ -1210,10 +1210,10 @@ namespace SurveyToGo.Pocket
                         aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NotInRange, true);
                         break;
                     case eNumericError.Precision:
-                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NumericPrecision, true);
+                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.Precision, true);
                         break;
                     case eNumericError.Scale:
-                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NumericScale, true);
+                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.Scale, true);
                         break;
                     case eNumericError.GlobalMaxNotReached:
                         aReturn += EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgNotGlobalMax, PocketQuestion.eQuestionStrings.QuestionsErrMsgNotGlobalMax, inQuestion.LogicQuestion.GlobalMax);
@@ -1253,16 +1253,16 @@ namespace SurveyToGo.Pocket
                 case eOtherSpecifyError.NotInRange:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgNotInRangeNumeric : eUIPartsSubType.QuestionsErrMsgNotInRangeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
-                case eOtherSpecifyError.TooLarge:
+                case eOtherSpecifyError.AboveRange:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooLargeNumeric : eUIPartsSubType.QuestionsErrMsgTooLargeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
-                case eOtherSpecifyError.TooSmall:
+                case eOtherSpecifyError.BelowRange:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooSmallNumeric : eUIPartsSubType.QuestionsErrMsgTooSmallText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
                     break;
-                case eOtherSpecifyError.NumericPrecision:
+                case eOtherSpecifyError.Precision:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericPrecision : inQuestion.ExecutionProvider.NumericPrecision });
                     break;
-                case eOtherSpecifyError.NumericScale:
+                case eOtherSpecifyError.Scale:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDecimalDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDecimalDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericScale : inQuestion.ExecutionProvider.NumericScale });
                     break;
             }
@@ -1338,7 +1338,7 @@ namespace SurveyToGo.Pocket
                         }
                     }
                 }
-                if (aAttachData != null && aAttachData.GetViewerType() == eViewerType.Image)
+                if (aAttachData != null && aAttachData.GetViewerType() == eViewerType.Picture)
                 {
                     string aImageFile = aAttachData.GetFileName();
                     if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))

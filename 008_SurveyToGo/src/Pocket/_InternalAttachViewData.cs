@@ -18,27 +18,27 @@ namespace SurveyToGo.Pocket
 
         public override Pocket.eViewerType GetViewerType()
         {
-            return GetViewerType((mTypeOverride != eSurveyAttachmentType.None) ? mTypeOverride : mAttachment.Type);
+            return GetViewerType((mTypeOverride != eSurveyAttachmentType.Unknown) ? mTypeOverride : mAttachment.Type);
         }
 
         public override string GetExtension()
         {
             string ext = string.Empty;
-            switch ((mTypeOverride != eSurveyAttachmentType.None) ? mTypeOverride : mAttachment.Type)
+            switch ((mTypeOverride != eSurveyAttachmentType.Unknown) ? mTypeOverride : mAttachment.Type)
             {
-                case eSurveyAttachmentType.Excel:
+                case eSurveyAttachmentType.ExcelFile:
                     ext = ".xls";
                     break;
-                case eSurveyAttachmentType.HTMLASPX:
+                case eSurveyAttachmentType.HTML:
                     ext = ".html";
                     break;
-                case eSurveyAttachmentType.PocketPCMedia:
+                case eSurveyAttachmentType.Sound:
                     ext = ".wma";
                     break;
-                case eSurveyAttachmentType.PocketPCVideo:
+                case eSurveyAttachmentType.Video:
                     ext = ".wmv";
                     break;
-                case eSurveyAttachmentType.Word:
+                case eSurveyAttachmentType.WordDoc:
                     ext = ".doc";
                     break;
                 default:

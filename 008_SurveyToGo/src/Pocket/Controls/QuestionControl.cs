@@ -331,7 +331,7 @@ namespace SurveyToGo.Pocket.Controls
                         var v = AttachViewData.CreateFromQuestions(mQuestion.Engine, mQuestion);
                         foreach (var d in v)
                         {
-                            if (d != null && d.GetViewerType() == eViewerType.Image)
+                            if (d != null && d.GetViewerType() == eViewerType.Picture)
                             {
                                 mCachedQuestionAttachments.Add(d);
                             }
@@ -356,7 +356,7 @@ namespace SurveyToGo.Pocket.Controls
                     if (attachment != null)
                     {
                         var a = AttachViewData.Create(mQuestion.Engine, attachment, attachment.Description, attachment.Name, true, false, false);
-                        if (a.GetViewerType() == eViewerType.Image)
+                        if (a.GetViewerType() == eViewerType.Picture)
                         {
                             var fileName = a.GetFileName();
                             if (!String.IsNullOrEmpty(fileName) && File.Exists(fileName))

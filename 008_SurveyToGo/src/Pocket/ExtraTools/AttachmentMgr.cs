@@ -105,7 +105,7 @@ namespace SurveyToGo.Pocket.ExtraTools
       public Dictionary<int, string> GetAllLocationStoreSDFPaths()
       {
          Dictionary<int, string> locationStoreSDFPaths = new Dictionary<int, string>();
-         SrvAttachHeader[] srvAttHdrByType = this.AttachmentHdrs.GetAllByType(eSurveyAttachmentType.LocationStoreSDF);
+         SrvAttachHeader[] srvAttHdrByType = this.AttachmentHdrs.GetAllByType(eSurveyAttachmentType.LocationStore);
 
          if (srvAttHdrByType != null)
          {
@@ -455,7 +455,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             SrvAttachHeader hdr = AttachmentHdrs[inAttachID];
             if (hdr != null)
             {
-               isDatabase = (hdr.Type == eSurveyAttachmentType.LocationStoreSDF ||
+               isDatabase = (hdr.Type == eSurveyAttachmentType.LocationStore ||
                   hdr.Type == eSurveyAttachmentType.SDB);
             }
 
@@ -629,7 +629,7 @@ namespace SurveyToGo.Pocket.ExtraTools
          {
             SrvAttachHeader hdr = hdrs1[i];
             
-            if (hdr.Type == eSurveyAttachmentType.LocationStoreSDF)
+            if (hdr.Type == eSurveyAttachmentType.LocationStore)
             {               
                if (hdr.ExtRefKey == inSurvey.QuickInfo.LocationStoreID)
                {

@@ -134,7 +134,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                                 { }
                             }
 
-                            if (lLocProp.KnownType != ePropKnownType.None)
+                            if (lLocProp.KnownType != ePropKnownType.Unknown)
                             {
                                 if (!outKnownPropsToColumns.ContainsKey(lLocProp.KnownType))
                                     outKnownPropsToColumns.Add(lLocProp.KnownType, lCol.Ordinal);

@@ -178,7 +178,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     {                       
                         GenInfo.ServerAddress = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.ServerAddress, null))) ? this.Profile.GetString(ePCProfileProps.ServerAddress, null) : "app.server.example";
                         GenInfo.URL = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.ServerURL, null))) ? this.Profile.GetString(ePCProfileProps.ServerURL, null) : "ws/";
-                        GenInfo.UserUseHTTPS = this.Profile.GetBool(ePCProfileProps.ServerHTTPSNA, false) ? (this.Profile.GetBool(ePCProfileProps.ServerHTTPS, true) ? GenInfo.eTriStateSetting.True : GenInfo.eTriStateSetting.False) : GenInfo.eTriStateSetting.NA;
+                        GenInfo.UserUseHTTPS = this.Profile.GetBool(ePCProfileProps.ServerHTTPSNA, false) ? (this.Profile.GetBool(ePCProfileProps.ServerHTTPS, true) ? GenInfo.eTriStateSetting.True : GenInfo.eTriStateSetting.False) : GenInfo.eTriStateSetting.Default;
                         GenInfo.ReadDefaultValues();
                         SurveyToGo.WebServices.Clients.UpdateUrl();
                     }

@@ -297,7 +297,7 @@ namespace SurveyToGo.Pocket.Forms
                 {
                     bool captured = false;
                     string returnAbsFname = string.Empty;
-                    if (DS_WebCamForm2.ShowWebCamForm(this, mPocketSurvey, null, mPCProps, absFName, eCollectType.Photo, out captured, out returnAbsFname))
+                    if (DS_WebCamForm2.ShowWebCamForm(this, mPocketSurvey, null, mPCProps, absFName, eCollectType.Picture, out captured, out returnAbsFname))
                     {
                         if (captured)
                         {

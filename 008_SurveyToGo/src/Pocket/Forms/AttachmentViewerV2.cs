@@ -51,7 +51,7 @@ namespace SurveyToGo.Pocket.Forms
 
 	  private void OnNextAttachment(object sender, EventArgs e)
 	  {
-	    if (this.attViewer1.GetCurrAttachViewerType == eViewerType.eVT_MP4)
+	    if (this.attViewer1.GetCurrAttachViewerType == eViewerType.Video)
 	    {
 	      if ((this.attViewer1.mFlags & eAttachFlags.ShowSkipButton) != 0)
 	      {

@@ -291,10 +291,10 @@ namespace SurveyToGo.Pocket.Forms
         {
             switch (Type)
             {
-                case eCollectType.mmImage:
+                case eCollectType.Picture:
                     webCamCapture1.DoCaptureImage();
                     break;
-                case eCollectType.mmVideo:
+                case eCollectType.Video:
                     webCamCapture1.DoCaptureVideo(mPath);
                     btnStopCapture.Enabled = true;
                     btnCapture.Enabled = false;
@@ -308,10 +308,10 @@ namespace SurveyToGo.Pocket.Forms
 
             switch (Type)
             {
-                case eCollectType.mmImage:
+                case eCollectType.Picture:
                     dlg.Filter = "Image Files (*.bmp;*.jpg;*.gif;*.png)|*.bmp;*.jpg;*.gif;*.png|All files (*.*)|*.*";
                     break;
-                case eCollectType.mmVideo:
+                case eCollectType.Video:
                     dlg.Filter = "Video Files (*.wmv;*.avi)|*.wmv;*.avi|All files (*.*)|*.*";
                     break;
             }
@@ -329,10 +329,10 @@ namespace SurveyToGo.Pocket.Forms
         {
             switch (Type)
             {
-                case eCollectType.mmImage:
+                case eCollectType.Picture:
                     DialogResult = DialogResult.Cancel;
                     break;
-                case eCollectType.mmVideo:
+                case eCollectType.Video:
                     if (webCamCapture1.Started)
                     {
                         webCamCapture1.Stop();
@@ -370,7 +370,7 @@ namespace SurveyToGo.Pocket.Forms
         {
             switch (Type)
             {
-                case eCollectType.mmVideo:
+                case eCollectType.Video:
                     if (webCamCapture1.Started)
                     {
                         webCamCapture1.Stop();

@@ -245,8 +245,8 @@ namespace SurveyToGo.Pocket.Forms
             this.buttonConduct.ForeColor = System.Drawing.Color.White;
             this.buttonConduct.Name = "buttonConduct";
             this.buttonConduct.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
             this.buttonConduct.Click += new System.EventHandler(this.buttonConduct_Click);
             // 
             // labelSurvey
@@ -824,8 +824,8 @@ namespace SurveyToGo.Pocket.Forms
             this.buttonBackup.ForeColor = System.Drawing.Color.White;
             this.buttonBackup.Name = "buttonBackup";
             this.buttonBackup.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
 
             this.buttonBackup.Click += new System.EventHandler(this.buttonBackup_Click);
             // 
@@ -860,8 +860,8 @@ namespace SurveyToGo.Pocket.Forms
             this.btnLanguages.ImageList = this.myImages;
             this.btnLanguages.Name = "btnLanguages";
             this.btnLanguages.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
             this.btnLanguages.Click += new System.EventHandler(this.btnLanguages_Click);
             // 
             // menuLanguages
@@ -890,8 +890,8 @@ namespace SurveyToGo.Pocket.Forms
             this.btnTools.ImageList = this.myImages;
             this.btnTools.Name = "btnTools";
             this.btnTools.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
             this.btnTools.Click += new System.EventHandler(this.btnTools_Click);
             // 
             // btnBack
@@ -903,8 +903,8 @@ namespace SurveyToGo.Pocket.Forms
             this.btnBack.ForeColor = System.Drawing.Color.White;
             this.btnBack.Name = "btnBack";
             this.btnBack.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
             this.btnBack.Click += new System.EventHandler(this.btnBack_Click);
             // 
             // btnPreview
@@ -916,8 +916,8 @@ namespace SurveyToGo.Pocket.Forms
             this.btnPreview.ForeColor = System.Drawing.Color.White;
             this.btnPreview.Name = "btnPreview";
             this.btnPreview.RoundCorners = ((SurveyToGo.ControlLib.Pocket.Corners)(((((SurveyToGo.ControlLib.Pocket.Corners.TopLeft | SurveyToGo.ControlLib.Pocket.Corners.TopRight)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerLeft)
-                        | SurveyToGo.ControlLib.Pocket.Corners.LowerRight))));
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomLeft)
+                        | SurveyToGo.ControlLib.Pocket.Corners.BottomRight))));
             this.btnPreview.Click += new System.EventHandler(this.btnPreview_Click);
             // 
             // lblSID
@@ -1602,7 +1602,7 @@ namespace SurveyToGo.Pocket.Forms
 					if (inSubject.HasFollowupChild)
 					{
 						int childSubjectID = -1;
-                        Guid childSurveyId = inSubject.CustomColumns.GetGuid(Logic.SubjectCustomColumns.eColumns.FollowUpChildSurveyId) ?? Guid.Empty;
+                        Guid childSurveyId = inSubject.CustomColumns.GetGuid(Logic.SubjectCustomColumns.eColumns.FollowupSurveyID) ?? Guid.Empty;
 						if (childSurveyId != Guid.Empty)
 						{
 							ChildSurveResult[] results = UILogic.Instance.GetChildSurveyResults(this.mPocketSurvey, childSurveyId, true, true);

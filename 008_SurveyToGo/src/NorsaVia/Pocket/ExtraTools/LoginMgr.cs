@@ -42,14 +42,14 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 try
                 {
-                    if (mUserRow == -1 || !string.Equals(UserID, UsersTable.Rows[mUserRow][eExtraColNames.UserKey.ToString()].ToString()))
+                    if (mUserRow == -1 || !string.Equals(UserID, UsersTable.Rows[mUserRow][eExtraColNames.Users_UserID.ToString()].ToString()))
                     {
                         mUserRow = 0;
                         int row = -1;
                         foreach (DataRow drow in UsersTable.Rows)
                         {
                             row++;
-                            if (string.Equals(UserID, drow[eExtraColNames.UserKey.ToString()].ToString()))
+                            if (string.Equals(UserID, drow[eExtraColNames.Users_UserID.ToString()].ToString()))
                             {
                                 mUserRow = row;
                                 break;
@@ -115,7 +115,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     try
                     {
-                        mFirstName = GetString(UsersTable, UserRow, eExtraColNames.FirstName.ToString());
+                        mFirstName = GetString(UsersTable, UserRow, eExtraColNames.Users_FirstName.ToString());
 
                     }
                     catch (Exception _e1)
@@ -139,7 +139,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     try
                     {
-                        mLastName = GetString(UsersTable, UserRow, eExtraColNames.LastName.ToString());
+                        mLastName = GetString(UsersTable, UserRow, eExtraColNames.Users_LastName.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -219,7 +219,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     try
                     {
-                        mOrgPassword = GetByteArray(UsersTable, UserRow, eExtraColNames.OrgPassword.ToString());
+                        mOrgPassword = GetByteArray(UsersTable, UserRow, eExtraColNames.Users_OrgPropsPassword.ToString());
 
                         if (GenInfo.EffectiveUseAlternativeEncryption ? ComparePasswordsAlt("", mOrgPassword) : ComparePasswords("", mOrgPassword))
                         {
@@ -248,7 +248,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgLoginAttempts.ToString());
+                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgPropsLoginAttemptsCount.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -276,7 +276,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgRights.ToString());
+                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgPropsRights.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -491,11 +491,11 @@ namespace SurveyToGo.Pocket.ExtraTools
         public eLoginResults LoginFromCache()
         {
             String usernameColumn = eExtraColNames.Users_UserID.ToString();
-            String orgNameColumn = eExtraColNames.OrgName.ToString();
-            String passwordColumn = eExtraColNames.Users_OrgUsrPassword.ToString();
-            String passwordColumnAlt = eExtraColNames.Users_OrgUsrPasswordAlt.ToString();
-            String userIDColumn = eExtraColNames.UserKey.ToString();
-            String orgIDColumn = eExtraColNames.Users_OrgKey.ToString();
+            String orgNameColumn = eExtraColNames.Users_OrgName.ToString();
+            String passwordColumn = eExtraColNames.Users_HashedPassword.ToString();
+            String passwordColumnAlt = eExtraColNames.Users_HashedPasswordAlt.ToString();
+            String userIDColumn = eExtraColNames.Users_UserID.ToString();
+            String orgIDColumn = eExtraColNames.Users_OrgID.ToString();
             String passwordSetByUserColumn = eExtraColNames.IsPasswordSetByUser.ToString();
             eLoginResults ret = eLoginResults.EmptyCache;
 
@@ -742,7 +742,7 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public void Update(DataSet inPackageDS)
         {
-            string passwordModCol = eExtraColNames.Users_OrgUsrPassword.ToString();
+            string passwordModCol = eExtraColNames.Users_HashedPassword.ToString();
             string passwordSetByUserCol = eExtraColNames.IsPasswordSetByUser.ToString();
             bool changed = false;
             DataTable newTable = inPackageDS.Tables["Users"];
@@ -785,7 +785,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                             }
                     }
                     DataRow currentRow = UsersTable.Rows.Find(keyValues);
-                    bool passwordSetByUser = UserID.Equals(newRow[eExtraColNames.UserKey.ToString()].ToString(), StringComparison.InvariantCultureIgnoreCase);
+                    bool passwordSetByUser = UserID.Equals(newRow[eExtraColNames.Users_UserID.ToString()].ToString(), StringComparison.InvariantCultureIgnoreCase);
                     if (currentRow == null)
                     {
                         DataRow _newRow = UsersTable.NewRow();
