@@ -1,0 +1,790 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using SurveyToGo.Pocket.ExtraTools;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.QuestionsGUI;
+using SurveyToGo.Storing.FileSystem;
+using SurveyToGo.UserLogic.Interfaces;
+
+namespace SurveyToGo.Pocket
+{
+    /// <summary>
+    /// The client's interview engine: runs one survey for one subject at a time on the desktop,
+    /// keeps the subjects of the survey (headers) for the lists, and stores answers, attachments,
+    /// buckets and globals through the client's own stores (ResultsDAL, MuMeHolder, Globals).
+    /// </summary>
+    public class PocketSurvey : ExecuteEngine
+    {
+        #region Members
+        public delegate void DisplayImageDelegate(string inImagePath, eViewerType inType);
+        public event DisplayImageDelegate DisplayImageClick;
+
+        private QuestionFormV2 mQuestionForm = null;
+        private FSStoreSurvey mStoreSurvey = null;
+        private Task mCurrTask = null;
+        private List<SubjectHeader> mSubjectHeaders = new List<SubjectHeader>();
+        private PCInstanceProp mPCProps = null;
+        private int mParentSubjectID = -1;
+        private DateTime? mClientDurationStart = null;
+        private Globals mGlobals = null;
+        private Globals mSurveyGlobals = null;
+        private Globals mUserGlobals = null;
+        private Globals mSurveyUserGlobals = null;
+        #endregion
+
+        #region Init
+        /// <summary>
+        /// Loads the survey of the store into the engine for the surveyor. A persistent subject
+        /// (an interview restored from the Persistency folder) becomes the current subject and
+        /// reopens at inPageIdx; a child survey gets the ID of its parent subject.
+        /// </summary>
+        public bool InitSurvey(FSStoreSurvey inStoreSurvey, Surveyor inSurveyor, Subject inPersistentSubject, int inPageIdx,
+            int? inParentSubjectID, out string outError)
+        {
+            mStoreSurvey = inStoreSurvey;
+            mParentSubjectID = inParentSubjectID.HasValue ? inParentSubjectID.Value : -1;
+            mPCProps = null;
+            mGlobals = mSurveyGlobals = mUserGlobals = mSurveyUserGlobals = null;
+
+            string ulPath = Path.Combine(GenInfo.FilesFullPath, "UL");
+            try
+            {
+                if (!Directory.Exists(ulPath))
+                {
+                    Directory.CreateDirectory(ulPath);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTrace("PocketSurvey::InitSurvey", ex);
+            }
+            string ulFile = Path.Combine(ulPath, inStoreSurvey.ID.ToString() + ".dll");
+            string tempUlFile = Path.Combine(ulPath, inStoreSurvey.ID.ToString() + "_" + Guid.NewGuid().ToString("N") + ".dll");
+
+            bool retVal = Init(inStoreSurvey.Survey, inSurveyor, ulFile, tempUlFile, inPersistentSubject, inPageIdx,
+                GenInfo.AppVersion, out outError);
+            if (retVal)
+            {
+                mUIMgr = CreateUIMgr();
+                ReloadSubjects(null);
+            }
+            else
+            {
+                Logger.AddTrace("PocketSurvey::InitSurvey failed - {0}", outError);
+            }
+            return retVal;
+        }
+
+        /// <summary>
+        /// The survey was chosen again while loaded: its subjects and props are read again.
+        /// </summary>
+        public void InitSurveyReload()
+        {
+            mPCProps = null;
+            ReloadSubjects(null);
+        }
+
+        public void UnInit()
+        {
+            try
+            {
+                StopClientDuration();
+                mQuestionForm = null;
+                mSubjectHeaders.Clear();
+                mCurrTask = null;
+                mCurrSubject = null;
+                mStoreSurvey = null;
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTrace("PocketSurvey::UnInit", ex);
+            }
+        }
+        #endregion
+
+        #region Subjects
+        public List<SubjectHeader> SubjectHeaders
+        {
+            get { return mSubjectHeaders; }
+        }
+
+        public int SubjectHeadersCount
+        {
+            get { return mSubjectHeaders.Count; }
+        }
+
+        /// <summary>
+        /// Reads the headers of the surveyor's subjects of this survey again from the results DB.
+        /// inProgress (may be null) is told how many headers were read.
+        /// </summary>
+        public void ReloadSubjects(Action<int> inProgress)
+        {
+            if (mSurvey == null || mSurveyor == null)
+            {
+                return;
+            }
+            try
+            {
+                List<SubjectHeader> headers = ResultsDAL.DAL.GetSubjectHeaders(mSurvey.ID, mSurveyor.ID);
+                mSubjectHeaders = headers ?? new List<SubjectHeader>();
+                if (inProgress != null)
+                {
+                    inProgress(mSubjectHeaders.Count);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTraceHard("PocketSurvey::ReloadSubjects", ex);
+            }
+        }
+
+        /// <summary>
+        /// Loads the complete subject of a header (answers and all) and makes it current.
+        /// </summary>
+        public void SetCurrentSubject(SubjectHeader inHeader)
+        {
+            Subject subject = ResultsDAL.DAL.GetSubject(inHeader.SurveyID, inHeader.SurveyorID, inHeader.ID, false);
+            if (subject != null)
+            {
+                CurrentSubject = subject;
+            }
+        }
+
+        public void ClearCurrentSubject()
+        {
+            mCurrSubject = null;
+        }
+
+        public Task CurrTask
+        {
+            get { return mCurrTask; }
+            set { mCurrTask = value; }
+        }
+
+        /// <summary>
+        /// A subject that ended filtered or completed no longer holds its task: the task goes back
+        /// to the other surveyors.
+        /// </summary>
+        public void ClearTaskIDIfNeeded(string inReason)
+        {
+            if (mCurrSubject != null && mCurrSubject.TaskID > 0 && mCurrTask != null && mCurrSubject.WasFilteredOut)
+            {
+                DoEmulatorMessage(string.Format("Clearing TaskID[{0}] of subject, Reason[{1}]", mCurrSubject.TaskID, inReason));
+                mCurrSubject.TaskID = -1;
+            }
+        }
+
+        /// <summary>
+        /// Works out the quota buckets the current subject counts in, after its end. A filtered
+        /// subject, a returned one or one of another surveyor counts in none. The buckets come
+        /// back as XML too (outXmlBuckets) for the upload.
+        /// </summary>
+        public BucketSubject[] UpdateBucketsForSubject(bool inFiltered, bool inIsReturned, bool inNotOriginalSurveyor,
+            string inDisplayDeviceIndex, bool inFinal, out string outXmlBuckets)
+        {
+            outXmlBuckets = null;
+            BucketSubject[] retVal = null;
+            if (inFiltered || inIsReturned || inNotOriginalSurveyor)
+            {
+                retVal = new BucketSubject[0];
+            }
+            else
+            {
+                retVal = CalcSubjectBuckets();
+                foreach (BucketSubject bucketSubject in retVal)
+                {
+                    bucketSubject.SubjectID = mCurrSubject.ID;
+                }
+            }
+            if (retVal.Length > 0)
+            {
+                XmlDocument doc = new XmlDocument();
+                XmlElement root = doc.CreateElement("Buckets");
+                doc.AppendChild(root);
+                foreach (BucketSubject bucketSubject in retVal)
+                {
+                    XmlElement elem = doc.CreateElement("Bucket");
+                    elem.SetAttribute("ID", bucketSubject.BucketID.ToString());
+                    elem.SetAttribute("InstanceID", bucketSubject.InstanceID.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    elem.SetAttribute("DeviceIndex", inDisplayDeviceIndex);
+                    root.AppendChild(elem);
+                }
+                outXmlBuckets = doc.OuterXml;
+            }
+            DoEmulatorMessage(string.Format("Buckets for subject: Count[{0}] Final[{1}]", retVal.Length, inFinal));
+            return retVal;
+        }
+
+        public int RecordCurrentSubjectAnswers(bool inSaveToDB, bool inCompleted, bool inEndOfSession, bool inUserInitiated,
+            bool inUploadOfStopped, string inReason)
+        {
+            return RecordCurrentSubjectAnswers(inSaveToDB, inCompleted, inEndOfSession, inUserInitiated, inUploadOfStopped, inReason, null, null);
+        }
+
+        /// <summary>
+        /// Stores the current subject's answers. With inSaveToDB the subject (and its quota buckets)
+        /// goes to the results DB, where a new subject gets its ID; without it only a snapshot is
+        /// kept in the Persistency folder, so that an interview cut off can be continued.
+        /// Returns the subject ID.
+        /// </summary>
+        public int RecordCurrentSubjectAnswers(bool inSaveToDB, bool inCompleted, bool inEndOfSession, bool inUserInitiated,
+            bool inUploadOfStopped, string inReason, BucketSubject[] inBuckets, string inXmlBuckets)
+        {
+            Subject subject = mCurrSubject;
+            if (subject == null)
+            {
+                return -1;
+            }
+            if (!inSaveToDB)
+            {
+                Persistency.Save(mSurvey.ID, WriteToClone(), CurrentPageIndex);
+                return subject.ID;
+            }
+
+            try
+            {
+                if (subject.mSurveyorID == Guid.Empty)
+                {
+                    subject.SetSurveyorID(mSurveyor.ID);
+                }
+                if (mCurrTask != null && subject.TaskID <= 0)
+                {
+                    subject.TaskID = mCurrTask.TaskID;
+                }
+                if (mParentSubjectID > 0)
+                {
+                    subject.ParentSubjectID = mParentSubjectID;
+                }
+                WriteToSubject(inCompleted, inUserInitiated, inUploadOfStopped);
+
+                if (ResultsDAL.DAL.SaveSubject(subject, mSurveyor, null))
+                {
+                    if (inBuckets != null)
+                    {
+                        int deleted;
+                        foreach (BucketSubject bucketSubject in inBuckets)
+                        {
+                            bucketSubject.SubjectID = subject.ID;
+                        }
+                        BucketMgr.Manager.UpdateBucketsForSubject(null, inBuckets, subject.ID, out deleted);
+                    }
+                    DoEmulatorMessage(string.Format("Subject saved ID[{0}] Completed[{1}] EndOfSession[{2}] Reason[{3}] Buckets[{4}]",
+                        subject.ID, inCompleted, inEndOfSession, inReason, inXmlBuckets));
+                    Persistency.Remove(mSurvey.ID);
+                }
+                else
+                {
+                    Logger.AddTrace("PocketSurvey::RecordCurrentSubjectAnswers - save failed, Reason[{0}]", inReason);
+                }
+                if (inEndOfSession)
+                {
+                    ReloadSubjects(null);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTraceHard("PocketSurvey::RecordCurrentSubjectAnswers " + inReason, ex);
+                throw;
+            }
+            return subject.ID;
+        }
+        #endregion
+
+        #region Attachments
+        /// <summary>
+        /// Makes the path of a new attachment file of the current subject (in the subject
+        /// attachment folder), for the current question when inLinkToQuestion.
+        /// </summary>
+        public bool CreateAttachFile(string inExt, bool inLinkToQuestion, ServerClientEnums.eAttachmentType inType, string inExtraInfo,
+            out string outFullPath, out string outError)
+        {
+            ExecuteQuestion ques = inLinkToQuestion ? CurrQuestion : null;
+            return CreateAttachFile(inExt, inLinkToQuestion, ques != null ? ques.ID : -1, ques != null ? GetCurrentSurveyIterationID() : -1,
+                ques != null ? GetCurrentSurveyIterationValue() : null, inType, inExtraInfo, out outFullPath, out outError);
+        }
+
+        public bool CreateAttachFile(string inExt, bool inLinkToQuestion, int inQuestionID, int inIterationID, string inIterationValue,
+            ServerClientEnums.eAttachmentType inType, string inExtraInfo, out string outFullPath, out string outError)
+        {
+            outFullPath = null;
+            outError = null;
+            try
+            {
+                outFullPath = UILogic.GetSubjectAttachFileName(inExt);
+                DoEmulatorMessage(string.Format("Attachment file created Type[{0}] Question[{1}] Iteration[{2}:{3}] Path[{4}] ExtraInfo[{5}]",
+                    inType, inLinkToQuestion ? inQuestionID : -1, inIterationID, inIterationValue, outFullPath, inExtraInfo));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                outError = ex.Message;
+                Logger.AddExceptionTrace("PocketSurvey::CreateAttachFile", ex);
+                return false;
+            }
+        }
+
+        private MuMeHolder.CollectionItem[] GetQuestionAttachments(int inQuesIndex, string inIterID)
+        {
+            ExecuteQuestion ques = GetQuestionByIdx(inQuesIndex);
+            if (ques == null)
+            {
+                return new MuMeHolder.CollectionItem[0];
+            }
+            int iterIdx;
+            int? iterationIdx = int.TryParse(inIterID, out iterIdx) ? (int?)iterIdx : null;
+            return MuMeHolder.MultiMedia.GetFromCollection(ques, iterationIdx, iterationIdx.HasValue ? null : inIterID);
+        }
+
+        public override string[] GetAttachedFiles(int inQuesIndex, string iterID)
+        {
+            return MuMeHolder.MultiMedia.GetCollectionPaths(GetQuestionAttachments(inQuesIndex, iterID));
+        }
+
+        public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID)
+        {
+            return MuMeHolder.MultiMedia.GetCollectionNames(GetQuestionAttachments(inQuesIndex, iterID));
+        }
+
+        public override int GetAttachedFilesCount()
+        {
+            return MuMeHolder.MultiMedia.GetCollectionCount();
+        }
+
+        public override int GetAttachedFilesCount(int inQuesIndex, string iterID)
+        {
+            return GetQuestionAttachments(inQuesIndex, iterID).Length;
+        }
+
+        public override int GetAttachmentSizeInKB(string inAttachName)
+        {
+            return MuMeHolder.MultiMedia.GetAttachmentSizeInKBByName(inAttachName);
+        }
+
+        public override int GetRecordingLengthInSeconds(string inAttachName)
+        {
+            string error;
+            return MuMeHolder.MultiMedia.GetAttachmentLengthByName(inAttachName, out error);
+        }
+
+        public override int ISubjectAdditionalData_GetAttachedFilesCount(int inSubjectID, int inQuesID, string inIterationValue)
+        {
+            return ResultsDAL.DAL.GetSubjectAttachmentsCountForQuestion(inSubjectID, inQuesID, inIterationValue);
+        }
+
+        public override void ViewAttachment(string inAttachmentName)
+        {
+            string path = MuMeHolder.MultiMedia.FindPathByName(inAttachmentName);
+            if (!string.IsNullOrEmpty(path))
+            {
+                OnDisplayImageClick(path);
+            }
+        }
+
+        /// <summary>
+        /// An image (or other attachment) in a question was clicked: the form that listens shows it.
+        /// </summary>
+        public void OnDisplayImageClick(string inImagePath)
+        {
+            if (DisplayImageClick != null)
+            {
+                DisplayImageClick(inImagePath, eViewerType.Picture);
+            }
+        }
+        #endregion
+
+        #region UI
+        public QuestionFormV2 QuestionForm
+        {
+            get { return mQuestionForm; }
+            set
+            {
+                mQuestionForm = value;
+                mUIMgr = value;
+            }
+        }
+
+        protected override IUIMgr CreateUIMgr()
+        {
+            return mQuestionForm != null ? mQuestionForm : base.CreateUIMgr();
+        }
+
+        protected override IDeviceMgr CreateDeviceMgr()
+        {
+            return new DeviceMgrImpl(this);
+        }
+
+        /// <summary>
+        /// The display props of the client (the org's PC instance props), or the survey's own
+        /// settings when the org has none.
+        /// </summary>
+        public PCInstanceProp PCProps
+        {
+            get
+            {
+                if (mPCProps == null)
+                {
+                    PCInstanceProps props = PCClientPropsMgr.Manager.Props;
+                    if (props != null && props.Count > 0)
+                    {
+                        mPCProps = props[0];
+                    }
+                    else
+                    {
+                        mPCProps = new PCInstanceProp();
+                        mPCProps.SetIsDefault();
+                        if (mSurvey != null)
+                        {
+                            mPCProps.CopyFromSurvey(mSurvey);
+                        }
+                    }
+                }
+                return mPCProps;
+            }
+        }
+
+        public PCInstanceProp ParentPCProps
+        {
+            get
+            {
+                PocketSurvey parent = mParentEngine as PocketSurvey;
+                return parent != null ? parent.PCProps : PCProps;
+            }
+        }
+
+        public bool GetPCProp(ePCInstancePropFlags inFlag)
+        {
+            return PCProps.GetPCPropsFlag(inFlag, mSurvey);
+        }
+
+        public bool RunInLoop
+        {
+            get { return GetPCProp(ePCInstancePropFlags.RunInLoop); }
+        }
+
+        /// <summary>Reset asks for no password when the props say so.</summary>
+        public bool LockResetMode
+        {
+            get { return !GetPCProp(ePCInstancePropFlags.NoPassForReset); }
+        }
+
+        /// <summary>Leaving the interview needs the exit password.</summary>
+        public bool LockDownMode
+        {
+            get { return !string.IsNullOrEmpty(PCProps.ExitPassword); }
+        }
+
+        public void OnGPSLocation(ICoordinates inCoordinates)
+        {
+            if (mCurrSubject == null || DisableAutomaticGPSUpdates)
+            {
+                return;
+            }
+            ILocation location = inCoordinates as ILocation;
+            if (location != null)
+            {
+                SetCurrentSubjectGPSLocation(false, location, "GPS", false, false);
+            }
+        }
+
+        /// <summary>Starts measuring the time the interview form is shown.</summary>
+        public void StartClientDuration()
+        {
+            mClientDurationStart = DateTime.Now;
+        }
+
+        /// <summary>Adds the time since StartClientDuration to the subject's duration.</summary>
+        public void StopClientDuration()
+        {
+            if (mClientDurationStart.HasValue)
+            {
+                TimeSpan span = DateTime.Now - mClientDurationStart.Value;
+                mClientDurationStart = null;
+                if (mCurrSubject != null)
+                {
+                    ChangeClientDuration(mCurrSubject, (int)span.TotalSeconds);
+                }
+            }
+        }
+
+        public override void ShowInterviewSummary()
+        {
+            if (mCurrSubject != null)
+            {
+                ViewResultForm.ViewResult(mQuestionForm, this, mCurrSubject, SubjectHeader.FromSubject(mCurrSubject));
+            }
+        }
+
+        public override DisplayInfo GetDisplayInfo()
+        {
+            DisplayInfo retVal = new DisplayInfo();
+            System.Drawing.Rectangle bounds = Screen.PrimaryScreen.Bounds;
+            retVal.WidthPixels = bounds.Width;
+            retVal.HeightPixels = bounds.Height;
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                retVal.Density = g.DpiX / 96f;
+                retVal.DiagonalInches = (float)(Math.Sqrt((double)bounds.Width * bounds.Width + (double)bounds.Height * bounds.Height) / g.DpiX);
+            }
+            return retVal;
+        }
+        #endregion
+
+        #region Callers' hooks
+        /// <summary>
+        /// Runs before the engine moves to another page: the time on the page so far is added to
+        /// the subject. Returns -6 when the engine should not move (nothing to move to), else -1.
+        /// </summary>
+        public int BeforeUpdatePageIndex(IdxChangeEventArgs e)
+        {
+            if (mClientDurationStart.HasValue)
+            {
+                StopClientDuration();
+                StartClientDuration();
+            }
+            return (mCurrSubject == null || PagesCount == 0) ? -6 : -1;
+        }
+
+        /// <summary>The page is about to be drawn: the script's page-rendering hook runs first.</summary>
+        public void HandleUIBeforeRenderCurrPage()
+        {
+            OnPreparePage();
+        }
+
+        /// <summary>A continued or edited interview: the execution data kept with the subject is read again.</summary>
+        public void CheckSerBagValues()
+        {
+            if (mCurrSubject != null && mCurrSubject.SerBag != null && mInfo == null)
+            {
+                LoadSerBag();
+            }
+        }
+
+        public bool EffectiveDoNotShowNumOfQuestions
+        {
+            get { return mSurvey != null && (mSurvey.DoNotShowNumOfQuestions || mSurvey.RunAsDimensions); }
+        }
+
+        /// <summary>Canceling the interview runs the script's cancel hook when the survey has a script.</summary>
+        public bool ULCancel
+        {
+            get { return mUserLogic != null; }
+        }
+
+        /// <summary>A submit waits for the page's pending work (downloads) before it ends the interview.</summary>
+        public bool UseSubmitPending
+        {
+            get { return mQuestionForm != null && mDownloadMgr != null; }
+        }
+
+        /// <summary>Super-grid columns beside the questions' own ones: the row-header column.</summary>
+        public int SuperGridColumnOffset
+        {
+            get { return SupportsSuperGrid ? 1 : 0; }
+        }
+
+        /// <summary>
+        /// Fills the subject props the progress report sends: the survey version, the surveyor and
+        /// the time of the report.
+        /// </summary>
+        public void InitSubjectProps()
+        {
+            if (mCurrSubject == null)
+            {
+                return;
+            }
+            mCurrSubject.SurveyVersion = mSurvey.Version;
+            if (mCurrSubject.mSurveyorID == Guid.Empty && mSurveyor != null)
+            {
+                mCurrSubject.SetSurveyorID(mSurveyor.ID);
+            }
+            mCurrSubject.SubmitTime = DateTime.Now;
+        }
+
+        /// <summary>The client and device the interview runs on, for the logs.</summary>
+        public static string InnerCreateInfoString()
+        {
+            return string.Format("Client Information:\r\n\tVersion: {0}\r\n\tDevice ID: {1}\r\n\tOS: {2}\r\n\tMachine: {3}\r\n\tUser: {4}\r\n\tTime: {5}",
+                GenInfo.AppVersionFull, GenInfo.DeviceID, Environment.OSVersion, Environment.MachineName,
+                LoginMgr.UserID, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        }
+
+        protected override string CreateInfoString()
+        {
+            return InnerCreateInfoString();
+        }
+        #endregion
+
+        #region Engine overrides
+        public override string DimensionsPlatform
+        {
+            get { return "PC"; }
+        }
+
+        protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate)
+        {
+            return SurveyorMeasurementsManager.Instance.HandleSurveyorMeasurement(mSurvey.ID, inCurrSubject, inLocation, inLocationUpdate);
+        }
+
+        protected override bool ShouldUseHTML()
+        {
+            return true;
+        }
+
+        protected override void DoNavigate(IdxChangeEventArgs inNavParams)
+        {
+            if (mQuestionForm != null)
+            {
+                mQuestionForm.DoExternalNavigate(inNavParams);
+            }
+        }
+
+        protected internal override string GetEEString(eExecuteEngineStrings inString)
+        {
+            eUIPartsSubType part = eUIPartsSubType.EEQuotaExceeded;
+            switch (inString)
+            {
+                case eExecuteEngineStrings.MissingAnswer:
+                    part = eUIPartsSubType.QuestionErrMissingAnswer;
+                    break;
+                case eExecuteEngineStrings.EndOfListMissing:
+                    part = eUIPartsSubType.QuestionsErrMsgEndOfListNotTicked;
+                    break;
+            }
+            return GetSurveyText(part);
+        }
+
+        public override string GetSurveyText(eUIPartsSubType inText)
+        {
+            return UILogic.GetSurveyText(this, inText);
+        }
+
+        protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID)
+        {
+            return UILogic.GetBucketCount(mSurvey.ID, bucketId, inIgnoreSubjectID, mSurvey.CapturedQuotasIgnoredForIncompleteInterviews);
+        }
+
+        protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError)
+        {
+            outError = null;
+            DataTable retVal = new DataTable();
+            try
+            {
+                string connString = string.IsNullOrEmpty(inPassword) ?
+                    string.Format("Data Source={0}", inPath) :
+                    string.Format("Data Source={0};Password={1}", inPath, inPassword);
+                using (SqlCeConnection conn = new SqlCeConnection(connString))
+                {
+                    conn.Open();
+                    using (SqlCeDataAdapter adapter = new SqlCeDataAdapter(inQuery, conn))
+                    {
+                        adapter.Fill(retVal);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                outError = ex.Message;
+                retVal = null;
+            }
+            return retVal;
+        }
+
+        public override IVariables Globals
+        {
+            get { return mGlobals ?? (mGlobals = new Globals(null, null)); }
+        }
+
+        public override IVariables SurveyGlobals
+        {
+            get { return mSurveyGlobals ?? (mSurveyGlobals = new Globals(mSurvey.ID, null)); }
+        }
+
+        public override IVariables UserGlobals
+        {
+            get { return mUserGlobals ?? (mUserGlobals = new Globals(null, mSurveyor.mUserID)); }
+        }
+
+        public override IVariables SurveyUserGlobals
+        {
+            get { return mSurveyUserGlobals ?? (mSurveyUserGlobals = new Globals(mSurvey.ID, mSurveyor.mUserID)); }
+        }
+
+        public override IDownloadMgr GetDownLoadMgr()
+        {
+            return new DownloadMgrImpl(this);
+        }
+
+        public override string FixLocalPath(string iPath)
+        {
+            return UILogic.FixLocalPath(iPath);
+        }
+
+        public override object ParseJson(string inJson)
+        {
+            return new SurveyToGo.Json.JsonParser().Parse(inJson);
+        }
+
+        public override object ParseXml(string inXml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(inXml);
+            return doc;
+        }
+
+        public override bool DisableAutomaticGPSUpdates
+        {
+            get { return mCurrSubject != null && mCurrSubject.DisableAutomaticGPSUpdates; }
+            set
+            {
+                if (mCurrSubject != null)
+                {
+                    mCurrSubject.DisableAutomaticGPSUpdates = value;
+                }
+            }
+        }
+
+        /// <summary>A survey whose script is JavaScript (no compiled script assembly) runs it through JSUserLogic.</summary>
+        protected override bool UseJavaScript
+        {
+            get
+            {
+                return mSurvey != null && !string.IsNullOrEmpty(mSurvey.ULSource)
+                    && (mSurvey.ULAssembly == null || mSurvey.ULAssembly.Length <= 1);
+            }
+        }
+
+        protected override IUserLogic CreateUserLogicFromJavaScript(string p)
+        {
+            return JSUserLogic.CreateUserLogic(mSurvey.mStringPool, mSurvey.Version, p, mSurvey.ULInvariantLocaleNewMode);
+        }
+
+        protected override void LogErrorHard(string inErrorFmt, params object[] inParams)
+        {
+            Logger.AddTrace(inErrorFmt, inParams);
+        }
+
+        public override IExternalQuotaMgr GetQuotaMgr(Guid inSurveyID)
+        {
+            return UILogic.Instance.GetQuotaMgr(inSurveyID);
+        }
+
+        public override string GetSDCard()
+        {
+            return UILogic.GetSDCardDir();
+        }
+
+        public override string GetRootDir()
+        {
+            return UILogic.GetRootDir();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+
+using SurveyToGo.Dimensions;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.Dimensions.Runner;
+using SurveyToGo.ExecuteEngines;
+
+namespace SurveyToGo.Pocket
+{
+    /// <summary>
+    /// The engine of a survey that runs as a Dimensions script: the survey's compiled script ops
+    /// are loaded into a DimScriptRunner over this engine, and navigation follows the script.
+    /// </summary>
+    public class ScriptablePocketSurvey : PocketSurvey
+    {
+        #region Members
+        private readonly Action<int> mCloseAction;
+        private DimScriptRunner mRunner = null;
+        #endregion
+
+        /// <param name="inCloseAction">called by the script with a log count when it wants the interview closed (may be null)</param>
+        public ScriptablePocketSurvey(Action<int> inCloseAction)
+        {
+            mCloseAction = inCloseAction;
+            SurveyExecutionProvider = new MDDScript(this);
+        }
+
+        public DimScriptRunner Runner
+        {
+            get { return mRunner; }
+        }
+
+        public override string DimensionsPlatform
+        {
+            get { return "Win32"; }
+        }
+
+        /// <summary>
+        /// After the survey is loaded the script document is read from the survey's compressed
+        /// script ops and a runner is made for it.
+        /// </summary>
+        protected override void SurveyLoaded()
+        {
+            base.SurveyLoaded();
+            mRunner = null;
+            byte[] ops = mSurvey.GetMDDScriptOpsCompressedBytes();
+            if (ops != null && ops.Length > 0)
+            {
+                DimScriptDocument doc = DimScriptDocument.CreateFromCompressedBytes(ops);
+                mRunner = new DimScriptRunner(null, null, mCloseAction, doc, this, Rand.Next());
+            }
+            else
+            {
+                DoEmulatorMessage("Dimensions script ops missing in survey");
+            }
+        }
+    }
+}
