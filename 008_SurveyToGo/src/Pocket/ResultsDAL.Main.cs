@@ -48,6 +48,7 @@ namespace SurveyToGo.Pocket
 			"CREATE TABLE SurveyorMeasurements ([UserID] nvarchar(256), [SurveyID] uniqueidentifier, [LastUniqueNum] uniqueidentifier, [DeviceTime] bigint, [UpTime] bigint, [CurrLatitude] float, [CurrLongitude] float, [CurrLocationTime] bigint, [PrevLatitude] float, [PrevLongitude] float, [PrevLocationTime] bigint)",
 		};
 
+		const string kSubjectsTable = "Subjects";
 		static readonly string[] sSubjectTables = { "SubjectAnswers", "SubjectScores", "SubjectLocations" };
 		const int kUploadChunkSize = 10;
 		const int kMaxActionLogLines = 20000;

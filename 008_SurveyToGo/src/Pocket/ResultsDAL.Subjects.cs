@@ -28,7 +28,7 @@ namespace SurveyToGo.Pocket
 			subjects.SaveToDataSet(ref ds);
 			return Run(inTrans, true, (c, t) =>
 			{
-				DataRow row = ds.Tables[Subjects.sTableName].Rows[0];
+				DataRow row = ds.Tables[kSubjectsTable].Rows[0];
 				int oldID = ioSubject.ID;
 				if (oldID > 0 && Convert.ToInt32(Scalar(c, t, "SELECT COUNT(*) FROM Subjects WHERE SubjectID = ?", oldID)) > 0)
 				{
@@ -71,7 +71,7 @@ namespace SurveyToGo.Pocket
 		private static DataSet ReadSubjectsSet(SqlCeConnection inConnection, SqlCeTransaction inTrans, string inWhere, object[] inValues, bool inWithNested)
 		{
 			DataSet ds = new DataSet();
-			DataTable subjects = Fill(inConnection, inTrans, Subjects.sTableName, "SELECT * FROM Subjects WHERE " + inWhere + " ORDER BY SubjectID", inValues);
+			DataTable subjects = Fill(inConnection, inTrans, kSubjectsTable, "SELECT * FROM Subjects WHERE " + inWhere + " ORDER BY SubjectID", inValues);
 			ds.Tables.Add(subjects);
 			if (inWithNested)
 			{
@@ -476,11 +476,11 @@ namespace SurveyToGo.Pocket
 				ds = new DataSet();
 				inSubjects.SaveToDataSet(ref ds);
 			}
-			if (ds == null || !ds.Tables.Contains(Subjects.sTableName))
+			if (ds == null || !ds.Tables.Contains(kSubjectsTable))
 				return false;
 			return Run(null, true, (c, t) =>
 			{
-				DataTable subjects = ds.Tables[Subjects.sTableName];
+				DataTable subjects = ds.Tables[kSubjectsTable];
 				foreach (DataRow row in subjects.Rows)
 				{
 					int serverSubjectID = Convert.ToInt32(row["SubjectID"]);
@@ -589,7 +589,7 @@ namespace SurveyToGo.Pocket
 			string where = "SubjectID IN (SELECT TOP " + kUploadChunkSize + " SubjectID FROM Subjects WHERE SurveyID = ? AND SurveyorID = ? AND SubjectID > ? AND Deleted = 0 AND Updated = 1 AND (Excluded IS NULL OR Excluded = 0) ORDER BY SubjectID)";
 			object[] values = new object[] { key.SurveyID, key.SurveyorID, key.LastSubjectID };
 			DataSet ds = Run(null, false, (c, t) => ReadSubjectsSet(c, t, where, values, true));
-			DataTable subjects = ds.Tables[Subjects.sTableName];
+			DataTable subjects = ds.Tables[kSubjectsTable];
 			List<int> ids = new List<int>();
 			List<int> completed = new List<int>();
 			foreach (DataRow row in subjects.Rows)
@@ -631,7 +631,7 @@ namespace SurveyToGo.Pocket
 		/// <summary>Keeps the uploaded subjects of a chunk, under their server IDs, in the archive.</summary>
 		public bool SaveToArchive(DataSet inChunk, int[] inServerSubjectIDs)
 		{
-			DataTable subjects = inChunk.Tables[Subjects.sTableName];
+			DataTable subjects = inChunk.Tables[kSubjectsTable];
 			return Run(null, true, (c, t) =>
 			{
 				for (int i = 0; i < subjects.Rows.Count; i++)
