@@ -77,7 +77,7 @@ namespace SurveyToGo.Pocket {
 
             //Context menu
             ContextMenu lContext = new ContextMenu();
-            MenuItem lDisplayNameItem = new MenuItem(UILogic.GetSurveyTextWithDefault(lSurvey, Logic.eUIPartsSubType.TouchHtmlImage), this.menuClick);
+            MenuItem lDisplayNameItem = new MenuItem(UILogic.GetSurveyTextWithDefault(lSurvey, Logic.eUIPartsSubType.ViewAnswerOrTopicImageFullScreen), this.menuClick);
             lContext.MenuItems.Add(lDisplayNameItem);
 
             mImage.ContextMenu = lContext;

@@ -20,17 +20,16 @@ namespace SurveyToGo.Pocket
         {
             switch (inType)
             {
-                case eAttachmentType.AttachTypePhoto:
-                case eAttachmentType.AttachTypeVideoNoAudio:
+                case eAttachmentType.Picture:
                     return eSurveyAttachmentType.Picture;
-                case eAttachmentType.AttachTypeAudio:
+                case eAttachmentType.Sound:
                     return eSurveyAttachmentType.Sound;
-                case eAttachmentType.AttachTypeVideo:
+                case eAttachmentType.Video:
                     return eSurveyAttachmentType.Video;
-                case eAttachmentType.AttachTypeHTML:
+                case eAttachmentType.Text:
                     return eSurveyAttachmentType.HTML;
-                case eAttachmentType.AttachTypePDF:
-                    return eSurveyAttachmentType.PDF;
+                case eAttachmentType.Document:
+                    return eSurveyAttachmentType.WordDoc;
                 default:
                     return eSurveyAttachmentType.Unknown;
             }
@@ -85,7 +84,7 @@ namespace SurveyToGo.Pocket
             Logic.Attachment att = inSurvey.Survey.Attachments.GetAttachment(inQC.AttachmentID);
             if (att != null)
             {
-                ret = new _InternalAttachViewData(inSurvey, att, inQC.Description, inQC.Name, inDoNotAutoStartAttachment, inQC.PlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+                ret = new _InternalAttachViewData(inSurvey, att, inQC.Description, inQC.Name, inDoNotAutoStartAttachment, inQC.PlaySoundNoUI, inMustWatchFull, eAttachmentType.None);
                 ret.IterationIdxUser = inQues.IterationIdxUser;
                 ret.QuestionIndex = inQues.mIdx;
             }
@@ -95,7 +94,7 @@ namespace SurveyToGo.Pocket
 
         public static AttachViewData Create(ExecuteEngine inSurvey, Logic.Attachment inAttachment, string inDescription, string inName, bool inDoNotAutostart, bool inPlaySoundNoUI, bool inMustWatchFull)
         {
-            return new _InternalAttachViewData(inSurvey, inAttachment, inDescription, inName, inDoNotAutostart, inPlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+            return new _InternalAttachViewData(inSurvey, inAttachment, inDescription, inName, inDoNotAutostart, inPlaySoundNoUI, inMustWatchFull, eAttachmentType.None);
         }
 
         public static eViewerType GetViewerType(eSurveyAttachmentType inAttachType)
@@ -105,15 +104,10 @@ namespace SurveyToGo.Pocket
             switch (inAttachType)
             {
                 case eSurveyAttachmentType.Picture:
-                case eSurveyAttachmentType.StartStopRecord:
-                case eSurveyAttachmentType.PhotoStartStopAudio:
                     type = eViewerType.Picture;
                     break;
                 case eSurveyAttachmentType.HTML:
                     type = eViewerType.HTML;
-                    break;
-                case eSurveyAttachmentType.PocketPCQuickHistogram:
-                    type = eViewerType.Chart;
                     break;
 
                 case eSurveyAttachmentType.Sound:
@@ -126,7 +120,7 @@ namespace SurveyToGo.Pocket
 
                 case eSurveyAttachmentType.ExcelFile:
                 case eSurveyAttachmentType.WordDoc:
-                    type = eViewerType.File;
+                    type = eViewerType.RunProccess;
                     break;
                 
                 default:
@@ -163,7 +157,7 @@ namespace SurveyToGo.Pocket
                             list.Add(avdTemp);
                     }
 
-                    STGAttachmentItem[] items = inQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.FileSystem);
+                    STGAttachmentItem[] items = inQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.Question);
                     if (items != null)
                     {
                         foreach (STGAttachmentItem item in items)

@@ -223,6 +223,7 @@ namespace SurveyToGo.Pocket
         ANRLogInfo,
         ConfigurationChanged,
         GPSInfo,
+        AttachmentCollectionSavedCanceled,
         Task_InProgress = 1000,
         Task_SurveyStarted = 1001,
         Task_Completed = 1002,

@@ -462,7 +462,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("SupportMinimize", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(SurveyToGo.Logic.ePCProfileProps.ShowMinimize, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(SurveyToGo.Logic.ePCProfileProps.SupportMinimize, result);
 
                 return result;
             }
@@ -560,7 +560,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("TouchEnabledTextBox", "False") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.UseTouchEnabledTextBox, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.TouchEnabledTextBox, result);
 
                 return result;
             }
@@ -576,7 +576,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("BreakServerSubjectsToFiles", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.BreakResultsToFiles, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.BreakServerSubjectsToFiles, result);
 
                 return result;
             }
@@ -606,7 +606,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.ShowKeyboard,
+                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Keyb_ShowKeyb,
                     (ConfigMgr.GetGeneralValue("ShowKeyboard", "False") == "True"));
             }
         }
@@ -615,7 +615,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoPopUpKeyboard,
+                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Keyb_AutoPop,
                     (ConfigMgr.GetGeneralValue("AutoPopUpKeyboard", "False") == "True"));
             }
         }
@@ -686,7 +686,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetAttachmentsAsURL", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GetBlocksAsUrl, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetAttachmentsAsURL, result);
 
                 return result;
             }
@@ -699,7 +699,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetSubjectAnswersAsURL", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GetResultsAsUrl, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetSubjectAnswersAsURL, result);
 
                 return result;
             }
@@ -712,7 +712,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetBlocksASync", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AsyncUrlBlocks, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetBlocksAsync, result);
 
                 return result;
             }
@@ -1209,7 +1209,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncSurveys,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Surveys,
                         SettingsAutoSyncSurveys);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1227,7 +1227,7 @@ namespace SurveyToGo.Pocket
                 try
                 {
 
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.AutoSyncInterval,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Sync_Interval,
                         SettingsAutoSyncInterval);
                 }
                 catch
@@ -1247,7 +1247,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncResults,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Results,
                         SettingsAutoSyncResults);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1263,7 +1263,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncSettings,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Version,
                         SettingsAutoSyncVersion);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1505,7 +1505,7 @@ namespace SurveyToGo.Pocket
                 try
                 {
 
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUseStaleTimeout,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_DoNotUseOldReadings,
                         bool.Parse(ConfigMgr.GetGeneralValue("gps_UseStaleTimeou", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1524,7 +1524,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.GpsStaleTimeout,
+                        result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Location_StaleTimeOut,
                             Int32.Parse(ConfigMgr.GetGeneralValue("gps_StaleTimeout", GPSStaleTimeOutDefault.ToString())));
                     }
                     catch (Exception ex) { ex.ToString(); }
@@ -1564,7 +1564,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUseDiagnostics,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_Diagnostic,
                         bool.Parse(ConfigMgr.GetGeneralValue("useGpsDiagnostics", Boolean.FalseString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1590,7 +1590,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsAlwaysUpdateOnNewRecords,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_AlwaysAttempToUpdate,
                         bool.Parse(ConfigMgr.GetGeneralValue("alwaysUpdate", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1621,7 +1621,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUse,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_UseGPS,
                         bool.Parse(ConfigMgr.GetGeneralValue("useGps", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1682,7 +1682,7 @@ namespace SurveyToGo.Pocket
                 UInt32 gpsInterval = SampleGPSDataForPositionDefault;
                 try
                 {
-                    gpsInterval = (UInt32)ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.GpsUpdatePositionMins,
+                    gpsInterval = (UInt32)ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Location_SamplingFrequency,
                         Int32.Parse(ConfigMgr.GetGeneralValue("SampleGPSDataForPositionInterval", SampleGPSDataForPositionDefault.ToString()))
                     );
                 }
@@ -1701,7 +1701,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsConstantUpdate,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_ConstantSampling,
                         bool.Parse(ConfigMgr.GetGeneralValue("constantGPSDataForPosition", Boolean.FalseString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1844,7 +1844,7 @@ namespace SurveyToGo.Pocket
                 int result = 19;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.AutoSyncResultsPackSize,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Sync_BatchSize,
                         SettingsSentResultsPackSize);
                     if (result == 0)
                     {

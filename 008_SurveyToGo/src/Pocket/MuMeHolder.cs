@@ -118,7 +118,7 @@ namespace SurveyToGo.Pocket
 				WindowsMediaPlayer lVCR = null;
                 if (Exists && !IsLink)
                 {
-                    if (Type == ServerClientEnums.eAttachmentType.Recording || Type == ServerClientEnums.eAttachmentType.Dictaphone)
+                    if (Type == ServerClientEnums.eAttachmentType.Sound)
                     {
                         try
                         {

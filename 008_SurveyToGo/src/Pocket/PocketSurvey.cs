@@ -575,13 +575,16 @@ namespace SurveyToGo.Pocket
         /// <summary>Canceling the interview runs the script's cancel hook when the survey has a script.</summary>
         public bool ULCancel
         {
-            get { return mUserLogic != null; }
+            get { return mUAUserLogic != null; }
         }
 
-        /// <summary>A submit waits for the page's pending work (downloads) before it ends the interview.</summary>
+        /// <summary>
+        /// A submit the script asks for is queued until the script's own call returns; meanwhile a
+        /// navigation must not end the interview a second time.
+        /// </summary>
         public bool UseSubmitPending
         {
-            get { return mQuestionForm != null && mDownloadMgr != null; }
+            get { return mUAUserLogic != null; }
         }
 
         /// <summary>Super-grid columns beside the questions' own ones: the row-header column.</summary>

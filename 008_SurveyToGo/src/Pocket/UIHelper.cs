@@ -35,13 +35,13 @@ namespace SurveyToGo.Pocket
                     {
                         switch (inQuestion.TimeFormat)
                         {
-                            case eTimeFormat._12hr:
+                            case eTimeFormat.LocaleDependent:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern : CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern;
                                 break;
-                            case eTimeFormat._24hr:
+                            case eTimeFormat.Force24Hours:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? "HH:mm" : "HH:mm:ss";
                                 break;
-                            case eTimeFormat._military:
+                            case eTimeFormat.Force12Hours:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? "hh:mm tt" : "hh:mm:ss tt";
                                 break;
                         }
@@ -343,22 +343,20 @@ namespace SurveyToGo.Pocket
         {
             switch (inSize)
             {
-                case eFontSize.VerySmall:
-                    return FontLib.eFontSize.VerySmall;
+                case eFontSize.XSmall:
+                    return FontLib.eFontSize.XSmall;
                 case eFontSize.Small:
                     return FontLib.eFontSize.Small;
-                case eFontSize.Medium:
-                    return FontLib.eFontSize.Medium;
+                case eFontSize.Regular:
+                    return FontLib.eFontSize.Regular;
                 case eFontSize.Large:
                     return FontLib.eFontSize.Large;
-                case eFontSize.VeryLarge:
-                    return FontLib.eFontSize.VeryLarge;
-                case eFontSize.ExtraLarge:
-                    return FontLib.eFontSize.ExtraLarge;
-                case eFontSize.MedLarge:
-                    return FontLib.eFontSize.MedLarge;
+                case eFontSize.Largest:
+                    return FontLib.eFontSize.Largest;
+                case eFontSize.XLarge:
+                    return FontLib.eFontSize.XLarge;
                 default:
-                    return FontLib.eFontSize.Medium;
+                    return FontLib.eFontSize.Regular;
             }
         }
         public static FontLib GetQuestionFontScaleLib(eFontSize? inFontScale)
@@ -419,7 +417,7 @@ namespace SurveyToGo.Pocket
                             case eQuestionFontStyle.BoldUnderline:
                                 inControl.Font = lib.Tahoma975BoldUnderline;
                                 break;
-                            case eQuestionFontStyle.Bold:
+                            case eQuestionFontStyle.Default:
                                 inControl.Font = lib.Tahoma975Bold;
                                 break;
                             case eQuestionFontStyle.Italic:
@@ -543,7 +541,7 @@ namespace SurveyToGo.Pocket
                             case eQuestionFontStyle.BoldUnderline:
                                 inControl.Font = lib.Tahoma975BoldUnderline;
                                 break;
-                            case eQuestionFontStyle.Bold:
+                            case eQuestionFontStyle.Default:
                                 inControl.Font = lib.Tahoma975Bold;
                                 break;
                             case eQuestionFontStyle.Italic:
@@ -1111,8 +1109,7 @@ namespace SurveyToGo.Pocket
             eOtherSpecifyType aOtherType = inQuestion.LogicQuestion.EffectiveOtherSpecifyType(inAnswer);
             switch (aOtherType)
             {
-                case eOtherSpecifyType.None:
-                case eOtherSpecifyType.RestrictedOneLine:
+                case eOtherSpecifyType.NormalTextBox:
                 default:
                     {
                         Control aOtherSpec;
@@ -1144,7 +1141,7 @@ namespace SurveyToGo.Pocket
                         aNewTextBox = (IBeforeAfterTextBox)Collector.Create(aOtherSpec);
                     }
                     break;
-                case eOtherSpecifyType.MultiLine:
+                case eOtherSpecifyType.BigTextBox:
                     {
                         ControlLib.TouchTextBox.TouchTextBox aOtherSpec;
                         if (!aBeforeAfterWrap)
@@ -1176,7 +1173,7 @@ namespace SurveyToGo.Pocket
                 case eOtherSpecifyType.Numeric:
                     aNewTextBox.InputType = eSPNumEditType.Numeric;
                     break;
-                case eOtherSpecifyType.MultiLine:
+                case eOtherSpecifyType.BigTextBox:
                     {
                         const int NUM_LINES = 4; // show 4 lines of text at once
                         aNewTextBox.Height = (int)(inQuestion.AnswerFont.GetHeight() * 1.1);
@@ -1251,13 +1248,13 @@ namespace SurveyToGo.Pocket
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgOtherSpecEmpty, PocketQuestion.eQuestionStrings.QuestionsErrMsgOtherSpecEmpty);
                     break;
                 case eOtherSpecifyError.NotInRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgNotInRangeNumeric : eUIPartsSubType.QuestionsErrMsgNotInRangeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBetween : eUIPartsSubType.QuestionFreeTextTooLongRange, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
                 case eOtherSpecifyError.AboveRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooLargeNumeric : eUIPartsSubType.QuestionsErrMsgTooLargeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueAbove : eUIPartsSubType.QuestionFreeTextTooLong, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
                 case eOtherSpecifyError.BelowRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooSmallNumeric : eUIPartsSubType.QuestionsErrMsgTooSmallText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBelow : eUIPartsSubType.QuestionFreeTextTooShort, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
                     break;
                 case eOtherSpecifyError.Precision:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericPrecision : inQuestion.ExecutionProvider.NumericPrecision });
@@ -1383,7 +1380,7 @@ namespace SurveyToGo.Pocket
                     this.SuspendLayout();
                     int[] arr = GetColumnWidths();
                     int minSize = GetOptimalColumnWidth();
-                    bool aRenderAsTable = (inQuestion.QuestionType == eQuestionType.SingleOption || inQuestion.QuestionType == eQuestionType.MultipleOption) && inQuestion.LogicQuestion.RenderAsTable;
+                    bool aRenderAsTable = (inQuestion.QuestionType == eQuestionType.eqtAmerican || inQuestion.QuestionType == eQuestionType.eqtMultiSelect) && inQuestion.LogicQuestion.RenderAsTable;
 
                     foreach (Control c in this.Controls)
                     {

@@ -254,7 +254,7 @@ namespace SurveyToGo.Pocket
                                 retVal.CountCurr = 0;
                                 retVal.CountExceed = 0;
                                 retVal.CountTarget = 0;
-                                retVal.ExceedAction = Bucket.ExceedActionType.ShowExceedDialog;
+                                retVal.ExceedAction = Bucket.ExceedActionType.Cancel;
                                 retVal.SurveyID = mSurveyID;
                                 retVal.UserID = mUserID;
                                 retVal.InstanceID = mInstanceID;
@@ -1966,7 +1966,7 @@ namespace SurveyToGo.Pocket
                 inOutputParams.ShowDoNotReview = true;
                 inOutputParams.ShowDoNotShowSurveyor = false;
                 inOutputParams.OnlyRenderQuestionWithAnswers = false;
-                inOutputParams.TextType = eTextType.HTML;
+                inOutputParams.TextType = eTextType.Default;
 
                 resultText = SurveyOutput.GetResultText(subject.IDForClient, inSurvey, subject, format, inOutputParams, Instance.Surveyor.mName, inAdditionalData);
 
@@ -2024,7 +2024,7 @@ namespace SurveyToGo.Pocket
                 inParams.UseHebrew = false;
                 inParams.ShowQASection = false;
                 inParams.ShowDoNotReview = true;
-                inParams.TextType = eTextType.HTML;
+                inParams.TextType = eTextType.Default;
 
                 surveyText = SurveyOutput.GetSurveyText(inSurvey, format, inParams);
                 string title;
@@ -2107,7 +2107,7 @@ namespace SurveyToGo.Pocket
             string retVal = string.Empty;
             switch (inText)
             {
-                case eUIPartsSubType.ResetCounterQuestionText:
+                case eUIPartsSubType.QuestionCounterResetText:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionCounterResetTextT))
                     {
                         retVal = ResMgr.GetString(PocketQuestion.eQuestionStrings.QuestionCounterResetText);
@@ -2118,7 +2118,7 @@ namespace SurveyToGo.Pocket
                     }
                     break;
 
-                case eUIPartsSubType.ResetNumericQuestionText:
+                case eUIPartsSubType.QuestionNumericResetText:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionNumericResetTextT))
                     {
                         retVal = ResMgr.GetString(PocketQuestion.eQuestionStrings.QuestionNumericResetText);
@@ -2129,7 +2129,7 @@ namespace SurveyToGo.Pocket
                     }
                     break;
 
-                case eUIPartsSubType.ResetStopperQuestionText:
+                case eUIPartsSubType.QuestionStopperResetText:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionStopperResetTextT))
                     {
                         retVal = ResMgr.GetString(PocketQuestion.eQuestionStrings.QuestionStopperResetText);
@@ -2239,7 +2239,7 @@ namespace SurveyToGo.Pocket
                     }
                     break;
 
-                case eUIPartsSubType.QuestionFormAddChildSurvey:
+                case eUIPartsSubType.QuestionFormAddChild:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionFormAddChildSurveyT))
                     {
                         retVal = ResMgr.GetString(eResStringsQuestionForm.QuestionFormAddChild);
@@ -2250,7 +2250,7 @@ namespace SurveyToGo.Pocket
                     }
                     break;
 
-                case eUIPartsSubType.QuestionFormEditChildSurvey:
+                case eUIPartsSubType.QuestionFormEditChild:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionFormEditChildSurveyT))
                     {
                         retVal = ResMgr.GetString(eResStringsQuestionForm.QuestionFormEditChild);
@@ -2261,7 +2261,7 @@ namespace SurveyToGo.Pocket
                     }
                     break;
 
-                case eUIPartsSubType.QuestionFormDoFastSwitch:
+                case eUIPartsSubType.QuestionFormFastSwitch:
                     if (string.IsNullOrEmpty(inPocketSurvey.Survey.QuestionFormDoFastSwitchT))
                     {
                         retVal = ResMgr.GetString(eResStringsQuestionForm.QuestionFormFastSwitch);
@@ -3550,7 +3550,7 @@ namespace SurveyToGo.Pocket
                     foreach (Bucket bucket in mPocketSurvey.Buckets)
                     {
                         bucketIds.Add(bucket.BucketID);
-                        if (bucket.ExceedAction == Bucket.ExceedActionType.ShowExceedDialog)
+                        if (bucket.ExceedAction == Bucket.ExceedActionType.Cancel)
                         {
                             retVal = false;
                             foundExceedQuota = true;

@@ -295,7 +295,7 @@ namespace SurveyToGo.Pocket
 			outErrorMsg = string.Empty;
 			outNoCredis = false;
 
-			Logger.AddEntry(eLogEntry.PPC0006, inSurveyID.ToString(), inSurveyor.ID.ToString());
+			Logger.AddEntry(eLogEntry.PPC0006I, inSurveyID.ToString(), inSurveyor.ID.ToString());
 
 			lock (getResultsLock)
 			{

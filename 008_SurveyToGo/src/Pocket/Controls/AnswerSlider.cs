@@ -83,7 +83,7 @@ namespace SurveyToGo.Pocket.Controls
         {
             this.mQuestion = question;
             mRaiseChanged = false;
-            mBar.SelectionHighlightMode = mQuestion.LogicQuestion.UseNeutralBG ? BarHighlightMode.WhiteBackgroundOnly : BarHighlightMode.BlackAndWhite;
+            mBar.SelectionHighlightMode = mQuestion.LogicQuestion.UseNeutralBG ? BarHighlightMode.None : BarHighlightMode.RangeAndTicks;
             
             // Get the visible answers only
             List<int> hiddenAnswers = question.InvisibleAnswerIndices;
@@ -171,11 +171,11 @@ namespace SurveyToGo.Pocket.Controls
             bool neutralBGMode = question.LogicQuestion.UseNeutralBG;
             if (isInt)
             {
-                mBar.SelectionHighlightMode = neutralBGMode ? BarHighlightMode.WhiteBackgroundOnly : BarHighlightMode.BlackAndWhite;
+                mBar.SelectionHighlightMode = neutralBGMode ? BarHighlightMode.None : BarHighlightMode.RangeAndTicks;
             }
             else
             {
-                mBar.SelectionHighlightMode = neutralBGMode ? BarHighlightMode.WhiteBackgroundOnly : BarHighlightMode.BlackAndWhiteBullet;
+                mBar.SelectionHighlightMode = neutralBGMode ? BarHighlightMode.None : BarHighlightMode.RangeOnly;
             }
             
             setSelectedValue(selectedValue);

@@ -109,7 +109,7 @@ namespace SurveyToGo.Pocket.ControlsV2
         {
             if (!((PCQuestionsGUI.QuestionMultimedia)(object)mQuestion).CanCapture())
             {
-                DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.LimitReached));
+                DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMultimediaReachedMaxAttachments));
                 return;
             }
 
@@ -131,7 +131,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                 case eCollectType.Custom:
                     using (OpenFileDialog openFileDialog = new OpenFileDialog())
                     {
-                        eAttachmentType eAtt = eAttachmentType.Other;
+                        eAttachmentType eAtt = eAttachmentType.Custom;
                         if (CollectType == eCollectType.Document)
                         {
                             openFileDialog.Filter = "Document Files |*.doc;*.docx;*.pdf;*.txt;*.csv;*.html;*.xls;*.xlsx";
@@ -172,7 +172,7 @@ namespace SurveyToGo.Pocket.ControlsV2
             {
                 if (!string.IsNullOrEmpty(FileName))
                 {
-                    if (DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.DeletePicture), "SurveyToGo", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                    if (DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMultimediaSureClear), "SurveyToGo", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
                         if (CollectType == eCollectType.Picture)
                         {
@@ -196,8 +196,8 @@ namespace SurveyToGo.Pocket.ControlsV2
         {
             if (mSoundPlayer == null)
             {
-                mSoundPlayer = new cswavrec.SoundRecControl(cswavrec.SoundRecControl.eView.Basic, GenInfo.UseNonDefaultMic ? GenInfo.SelectedMic : string.Empty, !GenInfo.EffectiveUseNewAudioRecording);
-                mSoundPlayer.View = cswavrec.SoundRecControl.eView.Basic;
+                mSoundPlayer = new cswavrec.SoundRecControl(cswavrec.SoundRecControl.eView.PC, GenInfo.UseNonDefaultMic ? GenInfo.SelectedMic : string.Empty, !GenInfo.EffectiveUseNewAudioRecording);
+                mSoundPlayer.View = cswavrec.SoundRecControl.eView.PC;
                 mSoundPlayer.ShowRecord = false;
                 mSoundPlayer.Recorded = true;
             }
@@ -213,7 +213,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                 UILogic.SaveSurveyAndKeepOnRunning(mPocketSurvey, false, false, sdLocation);
 
                 string err;
-                if (RecordingManager.Instance.CanActivate(eRecorders.Video, true, out err))
+                if (RecordingManager.Instance.CanActivate(eRecorders.MultimediaQuestionRecorder, true, out err))
                 {
                     if (RecordingManager.Instance.MediaRecorder != null)
                     {

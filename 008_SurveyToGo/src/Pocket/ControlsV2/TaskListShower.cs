@@ -209,7 +209,7 @@ namespace SurveyToGo.Pocket.ControlsV2
         {
             mLoading = true;
             this.ddlStatus.SelectedIndex = mSelectedStatus;
-            this.chkHideFutureTasks.Checked = ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.HideFutureAssignedTasks, false);
+            this.chkHideFutureTasks.Checked = ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_HideFutureTasks, false);
             LoadSurveys();
             LoadTasks();
             mLoading = false;
@@ -425,7 +425,7 @@ namespace SurveyToGo.Pocket.ControlsV2
             Tasks tasks = TaskMgr.Manager.GetTasks(inInstance);
             eTaskStatus eStatus = GetSelectedStatus();
 
-            btnExport.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.TasksExportDisallow, false);
+            btnExport.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotShowExportButton, false);
 
             int selectedTaskID = GetSelectedTaskID();
 

@@ -456,7 +456,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             if (hdr != null)
             {
                isDatabase = (hdr.Type == eSurveyAttachmentType.LocationStore ||
-                  hdr.Type == eSurveyAttachmentType.SDB);
+                  hdr.Type == eSurveyAttachmentType.SubjectStore);
             }
 
             if (isDatabase)

@@ -200,7 +200,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             
             for (int x = mAssignings.Count - 1; x >= 0; x--)
             {
-                if (mAssignings[x].SubjStoreID == eSpeicalSubjStoreID.CAWI.ToString())
+                if (mAssignings[x].SubjStoreID == eSpeicalSubjStoreID.STGWebSurveyor.ToString())
                 {
                     mCAWIAssignings.Add(mAssignings[x]);
                     mAssignings.RemoveAt(x);
@@ -324,7 +324,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                foreach (Assigning aAssigning in inAssigning)
                {
-                  if (aAssigning.SubSubjStoreID != eSpeicalSubjStoreID.Default.ToString())
+                  if (aAssigning.SubSubjStoreID != eSpeicalSubjStoreID.STGFree.ToString())
                   {
                      int mycount = ResultsDAL.DAL.GetCompletedSubjectsCountByAssigning(UILogic.Instance.Surveyor.ID, aAssigning.InstanceID, 
                                                                                        aAssigning.SubjStoreID, aAssigning.SubSubjStoreID, aAssigning.UserUnique);

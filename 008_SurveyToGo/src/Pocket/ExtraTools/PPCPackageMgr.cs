@@ -60,7 +60,7 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public static ServerClientEnums.eClientPlatform GetPlatform()
         {
-            return ServerClientEnums.eClientPlatform.WM_BASED;
+            return ServerClientEnums.eClientPlatform.PC;
         }
 
         public static bool PollServerBlocks(Control inCallingControl, IOnServerSyncProgress inProgress)

@@ -176,9 +176,9 @@ namespace SurveyToGo.Pocket.ExtraTools
                     Reload(false);
                     try
                     {                       
-                        GenInfo.ServerAddress = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.ServerAddress, null))) ? this.Profile.GetString(ePCProfileProps.ServerAddress, null) : "app.server.example";
-                        GenInfo.URL = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.ServerURL, null))) ? this.Profile.GetString(ePCProfileProps.ServerURL, null) : "ws/";
-                        GenInfo.UserUseHTTPS = this.Profile.GetBool(ePCProfileProps.ServerHTTPSNA, false) ? (this.Profile.GetBool(ePCProfileProps.ServerHTTPS, true) ? GenInfo.eTriStateSetting.True : GenInfo.eTriStateSetting.False) : GenInfo.eTriStateSetting.Default;
+                        GenInfo.ServerAddress = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.General_ServerAddress, null))) ? this.Profile.GetString(ePCProfileProps.General_ServerAddress, null) : "app.server.example";
+                        GenInfo.URL = (!string.IsNullOrEmpty(this.Profile.GetString(ePCProfileProps.General_ServerURL, null))) ? this.Profile.GetString(ePCProfileProps.General_ServerURL, null) : "ws/";
+                        GenInfo.UserUseHTTPS = this.Profile.GetBool(ePCProfileProps.General_ServerHTTPSOverride, false) ? (this.Profile.GetBool(ePCProfileProps.General_ServerHTTPS, true) ? GenInfo.eTriStateSetting.True : GenInfo.eTriStateSetting.False) : GenInfo.eTriStateSetting.Default;
                         GenInfo.ReadDefaultValues();
                         SurveyToGo.WebServices.Clients.UpdateUrl();
                     }

@@ -169,15 +169,15 @@ namespace SurveyToGo.Pocket.ExtraTools
             TaskFilter commonFilter = new TaskFilter();
             commonFilter.SubjectIDs = inSubjects;
             commonFilter.Status = new int[] { (int)eTaskStatus.Completed, (int)eTaskStatus.Assigned };
-            commonFilter.Type = new int[] { (int)eTaskType.Task, (int)eTaskType.RouteStop };
+            commonFilter.Type = new int[] { (int)eTaskType.Assigned, (int)eTaskType.Alternative };
             DAL.SetUserTasksStatusAndClearSubjectID(commonFilter, (int)eTaskStatus.SubjectDetached, null, false);
 
             commonFilter.Status = null;
-            commonFilter.Type = new int[] { (int)eTaskType.PanelMember };
+            commonFilter.Type = new int[] { (int)eTaskType.UserInitiated };
             DAL.DeleteUserTasks(commonFilter, null, false);
 
             commonFilter.SubjectIDs = null;
-            commonFilter.Type = new int[] { (int)eTaskType.Task };
+            commonFilter.Type = new int[] { (int)eTaskType.Assigned };
             commonFilter.Status = new int[] { (int)eTaskStatus.SubjectDetached };
             DAL.MoveUserTasksToTasks(commonFilter, null, false);
         }

@@ -186,7 +186,7 @@ namespace SurveyToGo.Pocket.Forms
         {
             if (this.gridSuyrveys.SelectedRows.Count > 0)
             {
-                string msgStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.AddAttachFormMessageBoxDeleteMultimedia);
+                string msgStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMultimediaSureClear);
                 if (DBLMessageBox.Show(this, msgStr, "SurveyToGo", MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                 {
@@ -214,7 +214,7 @@ namespace SurveyToGo.Pocket.Forms
                 string absFName = string.Empty;
                 string msg;
                 string attachdesc = "AddAttachment Form: Capturing new Audio";
-                if (RecordingManager.Instance.CanActivate(eRecorders.wavRecorder, true, out msg))
+                if (RecordingManager.Instance.CanActivate(eRecorders.AddAttachmentRecorder, true, out msg))
                 {
                     if (RecordingManager.Instance.MediaRecorder != null)
                     {
@@ -226,7 +226,7 @@ namespace SurveyToGo.Pocket.Forms
                         {
                         }
                     }
-                    if (mPocketSurvey.CreateAttachFile(GenInfo.EffectiveUseNewAudioRecording ? "wma" : "wav", true, eAttachmentType.Audio, attachdesc, out absFName, out msg))
+                    if (mPocketSurvey.CreateAttachFile(GenInfo.EffectiveUseNewAudioRecording ? "wma" : "wav", true, eAttachmentType.Sound, attachdesc, out absFName, out msg))
                     {
                         long recLenMs;
                         if (FormsV2.RecordForm.ShowRecordForm(mPocketSurvey, absFName, false, out recLenMs))
@@ -334,7 +334,7 @@ namespace SurveyToGo.Pocket.Forms
                 string absFName = string.Empty;
                 string msg;
                 string attachdesc = "AddAttachment Form: Capturing new video";
-                if (RecordingManager.Instance.CanActivate(eRecorders.wavRecorder, true, out msg))
+                if (RecordingManager.Instance.CanActivate(eRecorders.AddAttachmentRecorder, true, out msg))
                 {
                     if (RecordingManager.Instance.MediaRecorder != null)
                     {

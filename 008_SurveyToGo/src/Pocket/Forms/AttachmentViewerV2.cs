@@ -40,7 +40,7 @@ namespace SurveyToGo.Pocket.Forms
 			sForm.attViewer1.Init(inPocketSurvey, inQuestions, false, inFlags, sForm.btnClose_Click, sForm.OnNextAttachment);					
 		  sForm.btnPrev.Enabled = sForm.attViewer1.PrevButtonEnabled();
 		  sForm.btnNext.Enabled = sForm.attViewer1.NextButtonEnabled();
-		  sForm.btnSkipVideo.Text = UILogic.GetSurveyText(inPocketSurvey, eUIPartsSubType.SkipMedia);
+		  sForm.btnSkipVideo.Text = UILogic.GetSurveyText(inPocketSurvey, eUIPartsSubType.QuestionSkipVideo);
 		  sForm.btnClose.Enabled = sForm.btnSkipVideo.Enabled = sForm.pHeader.CloseButtonBox = sForm.attViewer1.CloseButtonEnabled();
 
       sForm.SetHeaderProps(inPocketSurvey, inPCProps);

@@ -84,15 +84,15 @@ namespace SurveyToGo.Pocket.Forms {
             switch (inState)
             {
                 // Complete
-                case eSubjectClientUIState.ok:
+                case eSubjectClientUIState.Completed:
                     i = 4;
                     break;
                 // Need to catch up
-                case eSubjectClientUIState.uploadAfterStopped:
+                case eSubjectClientUIState.Partial:
                     i = 3;
                     break;
                 // Return
-                case eSubjectClientUIState.returned:
+                case eSubjectClientUIState.Filtered:
                     i = 0;
                     break;
             }
@@ -122,7 +122,7 @@ namespace SurveyToGo.Pocket.Forms {
         {
             get
             {
-                return mAssigning.SubSubjStoreID == ServerClientEnums.eSpeicalSubjStoreID.anonymous.ToString();
+                return mAssigning.SubSubjStoreID == ServerClientEnums.eSpeicalSubjStoreID.STGAnonymous.ToString();
             }
         }
 

@@ -1092,9 +1092,9 @@ namespace SurveyToGo.Pocket.Forms
 			catch
 			{
 			}
-			if (!string.IsNullOrEmpty(UILogic.GetSurveyText(inPocketSurvey, Logic.eUIPartsSubType.TX_RunSurveyButton)))
+			if (!string.IsNullOrEmpty(UILogic.GetSurveyText(inPocketSurvey, Logic.eUIPartsSubType.InterviewStartPageRunButton)))
 			{
-				this.buttonConduct.Text = UILogic.GetSurveyText(inPocketSurvey, Logic.eUIPartsSubType.TX_RunSurveyButton);
+				this.buttonConduct.Text = UILogic.GetSurveyText(inPocketSurvey, Logic.eUIPartsSubType.InterviewStartPageRunButton);
 			}
 			this.labelAttachmentCount.Visible = this.labelSurvey.Visible = this.labelResults.Visible = this.labelResultsGood.Visible = this.labelResultsPartial.Visible = this.labelResultsFiltered.Visible = !inPocketSurvey.Survey.HideInterviewStatistics;
 
@@ -1261,7 +1261,7 @@ namespace SurveyToGo.Pocket.Forms
 					mSubjects.Add(new SubjectItemV2(subjectHeadet, showStopComment));
 					switch (subjectHeadet.UIState)
 					{
-						case Logic.eSubjectClientUIState.InComplete:
+						case Logic.eSubjectClientUIState.Filtered:
 							mFiltered+=1;
 							break;
 						case Logic.eSubjectClientUIState.Partial:

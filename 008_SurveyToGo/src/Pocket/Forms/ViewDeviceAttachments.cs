@@ -427,7 +427,7 @@ namespace SurveyToGo.Pocket.Forms
         {
             if (this.gridSuyrveys.SelectedRows.Count > 0)
             {
-                if (DBLMessageBox.Show(this, ResMgr.GetString(eUIPartsSubType.QUESTION_DELETE_ATTACH), "SurveyToGo", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                if (DBLMessageBox.Show(this, ResMgr.GetString(eUIPartsSubType.QuestionMultimediaSureClear), "SurveyToGo", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                 {
                     List<int> pkList = new List<int>();
                     List<string> pathList = new List<string>();

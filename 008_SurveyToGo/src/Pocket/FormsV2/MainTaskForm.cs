@@ -89,10 +89,10 @@ namespace SurveyToGo.Pocket.FormsV2
                 this.lblAdditionalInfo.Visible = false;
             }
 
-            btnAddComment.Visible = txtNewComment.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Task_AllowEditComment, false);
-            btnNextTask.Visible = btnPrevTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Task_ProhibitTaskNavigation, false);
-            btnCancelTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.ProhibiteCancelTask, false);
-            btnResetSubject.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.ProhibitResetTaskUIButton, true);
+            btnAddComment.Visible = txtNewComment.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowAddingComments, false);
+            btnNextTask.Visible = btnPrevTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowMovingBetweenTasks, false);
+            btnCancelTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowSendingCancelRequests, false);
+            btnResetSubject.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowReset, true);
             if (!string.IsNullOrEmpty(mTask.TaskData))
             {
                 this.lblTaskData.Text = "Task Additional Info: " + (!string.IsNullOrEmpty(mTask.TaskData) ? mTask.TaskData : string.Empty );

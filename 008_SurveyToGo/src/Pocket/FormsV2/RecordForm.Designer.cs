@@ -34,7 +34,7 @@ namespace SurveyToGo.Pocket.FormsV2
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RecordForm));
             this.bpMain = new SurveyToGo.ControlLib.Pocket.BodyPanel();
-            this.soundRecControl1 = new cswavrec.SoundRecControl(cswavrec.SoundRecControl.eView.Button,
+            this.soundRecControl1 = new cswavrec.SoundRecControl(cswavrec.SoundRecControl.eView.PC,
                                                                  GenInfo.UseNonDefaultMic ? GenInfo.SelectedMic : string.Empty,
                                                                  !GenInfo.EffectiveUseNewAudioRecording);
             this.btnClose = new SurveyToGo.ControlLib.Pocket.LorbenixButton();

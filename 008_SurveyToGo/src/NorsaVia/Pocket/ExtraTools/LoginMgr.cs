@@ -316,7 +316,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     }
                     else
                     {
-                        mOrgFlags = eOrgFlags.AllowLandscapeBinary;
+                        mOrgFlags = eOrgFlags.None;
                     }
                 }
                 return mOrgFlags.Value;

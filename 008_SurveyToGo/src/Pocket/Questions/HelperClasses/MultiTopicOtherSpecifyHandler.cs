@@ -207,7 +207,7 @@ namespace SurveyToGo.Pocket.Questions.HelperClasses
 					foreach (KeyValuePair<int, IBeforeAfterTextBox> kvp in mOtherSpecViews[inTopic.ID]) {
 						if ((textbox == null) || (kvp.Value != textbox)) {
 							if (kvp.Key != kOtherSpecTopicKey) {
-								if ((mQuestion.QuestionType == eQuestionType.DropDown) || (!inData.HasValue(inTopic.ID, kvp.Key))) {
+								if ((mQuestion.QuestionType == eQuestionType.eqtMultiTopicsSelect) || (!inData.HasValue(inTopic.ID, kvp.Key))) {
 									kvp.Value.Visible = false;
 								}
 							}
@@ -246,7 +246,7 @@ namespace SurveyToGo.Pocket.Questions.HelperClasses
 		{
 			int[][] result;
 
-			if (inQuestion.LogicQuestion.QuestionType == eQuestionType.DropDown) {
+			if (inQuestion.LogicQuestion.QuestionType == eQuestionType.eqtMultiTopicsSelect) {
 				int[] sortedChoices = inQuestion.CurrSubjectAnswer.GetChoicesIDs().GetSortedData(inQuestion.Topics, kOtherSpecSharedKey);
 				result = new int[sortedChoices.Length][];
 
@@ -264,7 +264,7 @@ namespace SurveyToGo.Pocket.Questions.HelperClasses
 		{
 			int[] result;
 
-			if (inQuestion.LogicQuestion.QuestionType == eQuestionType.DropDown) {
+			if (inQuestion.LogicQuestion.QuestionType == eQuestionType.eqtMultiTopicsSelect) {
 				result = new int[]{inQuestion.CurrSubjectAnswer.GetChoicesIDs().GetProperChoice(inTopic, kOtherSpecSharedKey)};
 			} else {
 				result = inQuestion.CurrSubjectAnswer.GetChoicesMultiIDs().GetProperChoice(inTopic, null);
