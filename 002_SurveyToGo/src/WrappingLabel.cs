@@ -17,7 +17,9 @@ public class WrappingLabel : Label
 		BottomLeft,
 		BottomRight,
 		Left,
-		BottomCenter
+		BottomCenter,
+		Above,
+		NoImage
 	}
 
 	public WrappingLabel(ImageLocation inLoc)
@@ -45,6 +47,10 @@ public class WrappingLabel : Label
 				break;
 			case ImageLocation.BottomCenter:
 				this.ImageAlign = ContentAlignment.BottomCenter;
+				break;
+			case ImageLocation.Above:
+				this.ImageAlign = ContentAlignment.TopCenter;
+				this.TextAlign = ContentAlignment.BottomCenter;
 				break;
 		}
 		this.AutoSize = true;

@@ -744,7 +744,8 @@ namespace SurveyToGo.Logic {
         ShowResetButton = 0x400,
         RunInLoop = 0x800,
         HideVirtualKeyboard = 0x1000,
-        NoPassForReset = 0x2000
+        NoPassForReset = 0x2000,
+        DoNotSaveQuestionFormSize = 0x4000
     }
 
     public enum ePCProfileProps

@@ -12,5 +12,7 @@ namespace SurveyToGo.Logic
         Video,
         Document,
         Custom,
+        Gps,
+        Signature,
     }
 }

@@ -209,6 +209,7 @@ namespace SurveyToGo.Logic
         QuestionMultimediaTakeCustom = 195,
         QuestionsOtherSpecText = 196,
         QuestionsOtherSpecCaption = 197,
-        SurveyScripterInstructions = 198
+        SurveyScripterInstructions = 198,
+        QuestionMultimediaSign = 199
     }
 }

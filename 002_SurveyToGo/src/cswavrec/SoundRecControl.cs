@@ -319,7 +319,7 @@ namespace cswavrec
                 this.Record(recorder);
 
                 RecordingManager.Instance.SetRecorder(eRecorders.MultimediaQuestionRecorder,
-                    SurveyToGo.UserLogic.Interfaces.eRecordingSource.Question);
+                    SurveyToGo.UserLogic.Interfaces.eRecordingSource.MultimediaQuestion);
             }
         }
 

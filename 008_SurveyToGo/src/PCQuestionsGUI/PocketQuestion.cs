@@ -109,7 +109,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (!string.IsNullOrEmpty(summary))
                 {
                     int priorHeight = mExtendScreenAnswersSummaryLabel.Height;
-                    mExtendScreenAnswersSummaryLabel.Text = string.Format(kAnswersSummaryFmt,UILogic.GetSurveyText(this.PocketSurvey, Logic.eUIPartsSubType.Summary_prefix), summary);
+                    mExtendScreenAnswersSummaryLabel.Text = string.Format(kAnswersSummaryFmt,UILogic.GetSurveyText(this.PocketSurvey, Logic.eUIPartsSubType.ExtendScreenAnswerSummary), summary);
                     mExtendScreenAnswersSummaryLabel.Parent.Visible = true;
                     if (priorHeight != mExtendScreenAnswersSummaryLabel.Height)
                         DoRelayout(null);
@@ -619,7 +619,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mQuesTextPanel = inQuesTextPanel;
 
             mCheckEndOfList.Font = AnswerFont;
-            mCheckEndOfList.Text = UILogic.GetSurveyText(PocketSurvey, Logic.eUIPartsSubType.PickList_EndofList);
+            mCheckEndOfList.Text = UILogic.GetSurveyText(PocketSurvey, Logic.eUIPartsSubType.QuestionFormEndOfListText);
             mAnswerPanel = inAnswersPanel;
             mAnswerPanel.Visible = !ExecutionProvider.DoNotRenderAnswers;
             mAnswerPanel.RightToLeft = RTL ? RightToLeft.Yes : RightToLeft.No;
@@ -741,7 +741,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (mShowAttachButton && !IsDualScreen)
                 {
-                    mBtnViewAttachments.Text = UILogic.GetSurveyText(PocketSurvey, Logic.eUIPartsSubType.Command_ViewAttachments);
+                    mBtnViewAttachments.Text = UILogic.GetSurveyText(PocketSurvey, Logic.eUIPartsSubType.QuestionFormView);
                     mBtnViewAttachments.Visible = true;
                 }
                 else

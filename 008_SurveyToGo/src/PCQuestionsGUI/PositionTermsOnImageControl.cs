@@ -179,7 +179,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 {
                     if (mUnorderedMode)
                     {
-                        mQuestion.UpdateErrorMsg(UILogic.GetSurveyText(((PocketQuestion)mQuestion).PocketSurvey, Logic.eUIPartsSubType.PositionTopicsOnImageError_Message__You_have_already_used_all_items));
+                        mQuestion.UpdateErrorMsg(UILogic.GetSurveyText(((PocketQuestion)mQuestion).PocketSurvey, Logic.eUIPartsSubType.QuestionPositionTopicsOnImageNoMoreTopics));
                     } // Else: Simply a find_topic_on_image. That's ok.
                 }
             }

@@ -56,7 +56,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mAnswer.Save(CurrSubjectAnswer);
 
             //Load the target image (unblurred)                       
-            string imagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.PositionTopicsOnImageBackground.ToString(), false);
+            string imagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblTopicsOnImage_Target.ToString(), false);
 
             if (string.IsNullOrEmpty(imagePath) == false)
             {
@@ -72,7 +72,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
             }
 
-            imagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.PositionTopicsOnImagePosition.ToString(), false);
+            imagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblTopicsOnImage_Pin.ToString(), false);
 
             if (string.IsNullOrEmpty(imagePath) == false)
             {
@@ -286,11 +286,11 @@ namespace SurveyToGo.PCQuestionsGUI
             
             bool jumpAhead = false;
 
-            if (mLogicQuestion.QuestionType == eQuestionType.PositionTopicsOnImageSingleMode)
+            if (mLogicQuestion.QuestionType == eQuestionType.eqtPositionTopicsOnImage)
             {
                 jumpAhead = mAnswer.Topics.Count == mTermTopics.Count;
             }
-            else if (mLogicQuestion.QuestionType == eQuestionType.PositionTopicsOnImageUnorderedMode)
+            else if (mLogicQuestion.QuestionType == eQuestionType.eqtMultiPositionTopicsOnImage)
             {
                 jumpAhead = true;
                 foreach (Topic t in Topics)

@@ -594,7 +594,7 @@ namespace SurveyToGo.PCQuestionsGUI
 			if (LogicQuestion.ShowAddComment)
 			{
 				mClickLabel = new LinkLabel();
-				mClickLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AnswerCommentAdd);
+				mClickLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 				mClickLabel.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 				mClickLabel.Click += new EventHandler(mClickLabel_Click);
 				mClickLabel.Font = ControlLib.Pocket.FontLib.PCAnswerFonts.Tahoma7BoldUnderLine;
@@ -719,7 +719,7 @@ namespace SurveyToGo.PCQuestionsGUI
 			{
 				mTextBoxAutoComplete.PartialList = true;
 				mTextBoxAutoComplete.FilterAfter = mLogicQuestion.AutoCompleteLongFilterAnswersAfter;
-				mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AutoComplete_LongPartialList);
+				mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAutoCompleteLong);
 			}
 			mTextBoxAutoComplete.Visible = true;
 			mTextBoxAutoComplete.Location = new Point(5, 3);
@@ -985,7 +985,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				}
 				else
 				{
-					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AnswerRequiredErrorMessage);
+					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectAnswer);
 				}
 			}
 		}

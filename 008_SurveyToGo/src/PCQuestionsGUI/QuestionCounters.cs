@@ -178,7 +178,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mHasImages = false;
             aImagePath = null;
 
-            aImagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.CounterPicture.ToString(), false);
+            aImagePath = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblCounterItem.ToString(), false);
             if (!String.IsNullOrEmpty(aImagePath) &&
                 mLogicQuestion.SupportGlobalMax)
             {
@@ -326,7 +326,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         {
                             aResetButton.Font = FontLib.PCTopicFonts.Tahoma9Regular;
                         }
-                        aResetButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Reset);
+                        aResetButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionCounterResetButtonText);
                         aResetButton.Visible = !mLogicQuestion.HideResetButton;
                         aResetButton.Bounds = mResetButtonRect;
                         aResetButton.Location = new System.Drawing.Point(mResetButtonRect.X, mResetButtonRect.Y);
@@ -544,7 +544,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (!WasAnsweredCorrectly)
             {
-                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AnswerTypeInvalid);
+                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgCountTopics);
 
                 if (mLogicQuestion.SupportGlobalMax)
                 {
@@ -554,11 +554,11 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (mLogicQuestion.MustReachGlobalMax &&
                         aTotal != mLogicQuestion.GlobalMax)
                     {
-                        ErrorMsg = String.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.CounterMustReachGlobalMax), mLogicQuestion.GlobalMax);
+                        ErrorMsg = String.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgNotGlobalMax), mLogicQuestion.GlobalMax);
                     }
                     else if (aTotal > mLogicQuestion.GlobalMax)
                     {
-                        ErrorMsg = String.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.CounterExceedsMaximum), mLogicQuestion.GlobalMax);
+                        ErrorMsg = String.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgGlobalMax), mLogicQuestion.GlobalMax);
                     }
                 }
             }
@@ -726,8 +726,8 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             mHandleTextChange = false;
 
-            string aCaption = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Warning);
-            string aQues = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.KeepWarning);
+            string aCaption = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionCounterResetCaption);
+            string aQues = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionCounterResetText);
 
             if (DBLMessageBox.Show(
                 null, aQues, aCaption,

@@ -57,18 +57,18 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (!mLogicQuestion.NoButton)
             {
-                if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.Date || mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time)
+                if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyDate || mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime)
                 {
                     mButton = Collector.Create(new Button());
                     mButton.Font = AnswerFont;
 
-                    if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time)
+                    if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime)
                     {
-                        mButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionDateTime_ButtonNow);
+                        mButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionDateTimeNow);
                     }
                     else
                     {
-                        mButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionDateTime_ButtonToday);
+                        mButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionDateTimeToday);
                     }
                     mButton.Bounds = new System.Drawing.Rectangle(PCAnswerFonts.ScaleByFont(50), mCalender.Bottom + PCAnswerFonts.ScaleByFont(3), PCAnswerFonts.ScaleByFont(120), PCAnswerFonts.ScaleByFont(20));
                     mButton.Click += new EventHandler(mButton_Click);
@@ -84,7 +84,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private void mButton_Click(object sender, EventArgs e)
         {
-            if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time)
+            if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime)
             {
                 mCalender.Value = DateTime.Now;
             }
@@ -110,7 +110,7 @@ namespace SurveyToGo.PCQuestionsGUI
             try
             {
                 DateTime currentDateTime = DateTime.Now;
-                if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time)
+                if (mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime)
                 {
                     mCalender.Value = base.LogicQuestion.StartEmpty ? mCalender.MinDate : currentDateTime;
                 }
@@ -174,7 +174,7 @@ namespace SurveyToGo.PCQuestionsGUI
             
             if ( !mLogicQuestion.NoButton )
             {
-                if ( mLogicQuestion.DateTimeFormat == eDateTimeFormat.Date || mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time )
+                if ( mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyDate || mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime )
                 {
                     calBottom = mButton.Bottom + PCAnswerFonts.ScaleByFont( 5 );
                 }
@@ -235,7 +235,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if ( !WasAnswered && !AllowNull )
             {
-                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionDateTime_AnswerRequired);
+                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectDate);
             }
         }
 
@@ -260,7 +260,7 @@ namespace SurveyToGo.PCQuestionsGUI
         public override bool SilentCaptureResult()
         {
             ResetSubjectAnswer();
-            CurrSubjectAnswer.DateTimeAnswer = DateTime.SpecifyKind(mLogicQuestion.DateTimeFormat == eDateTimeFormat.Time ? DateTime.Now : DateTime.Today, DateTimeKind.Unspecified);
+            CurrSubjectAnswer.DateTimeAnswer = DateTime.SpecifyKind(mLogicQuestion.DateTimeFormat == eDateTimeFormat.OnlyTime ? DateTime.Now : DateTime.Today, DateTimeKind.Unspecified);
 
             CurrSubjectAnswer.HasCode = false;
             return true;

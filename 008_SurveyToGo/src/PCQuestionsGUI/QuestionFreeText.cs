@@ -37,7 +37,7 @@ namespace SurveyToGo.PCQuestionsGUI
         private ComboBox mCombo;
         private SimpleDataList mSimpleDataList;
 
-        private eAmericanRenderMode mListRenderMode = eAmericanRenderMode.AmericanAutoCompleteShortList;
+        private eAmericanRenderMode mListRenderMode = eAmericanRenderMode.AutoComplete;
         private AutoCompleteTextBox mTextBoxAutoComplete;
         private AutoCompleListItem[] mItems;
         private Timer mTimer;
@@ -284,7 +284,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 mSignClear.Location = new Point(mSign.Left, mSign.Bottom + 3);
             }
 
-            mSignClear.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ClearButton);
+            mSignClear.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextSignatureClearButton);
             mSignClear.Click += clrBtn_Click;
         }
 
@@ -305,7 +305,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 mSignClear.Location = new Point(mSign.Left, mSign.Bottom + 3);
             }
 
-            mSignClear.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ClearButton);
+            mSignClear.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextSignatureClearButton);
             mSignClear.Click += clrBtn_Click;
         }
 
@@ -313,7 +313,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             mSimpleDataList = base.Engine.GetDataList(this, out mListRenderMode);
 
-            if (mListRenderMode == eAmericanRenderMode.AmericanComboBox)
+            if (mListRenderMode == eAmericanRenderMode.Combo)
             {
                 mCombo = Collector.Create(new ComboBox());
                 mCombo.Visible = true;
@@ -335,7 +335,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 mCombo.SelectedIndexChanged += answerChanged_combo;
             }
-            else if (mListRenderMode == eAmericanRenderMode.AmericanList)
+            else if (mListRenderMode == eAmericanRenderMode.List)
             {
                 mList = Collector.Create(new ListBox());
                 mList.Visible = true;
@@ -356,18 +356,18 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 mList.SelectedIndexChanged += answerChanged_list;
             }
-            else if (mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteShortList ||
-                        mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteLongList)
+            else if (mListRenderMode == eAmericanRenderMode.AutoComplete ||
+                        mListRenderMode == eAmericanRenderMode.AutoCompletePartial)
             {
                 bool lTouchTextBox = GenInfo.TouchEnabledTextBox;
                 mTextBoxAutoComplete = Collector.Create(new AutoCompleteTextBox(lTouchTextBox));
                 mTextBoxAutoComplete.SearchModeStartsWith = mLogicQuestion.AutoCompleteModeStartsWith;
 
-                if (mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteLongList)
+                if (mListRenderMode == eAmericanRenderMode.AutoCompletePartial)
                 {
                     mTextBoxAutoComplete.PartialList = true;
                     mTextBoxAutoComplete.FilterAfter = mLogicQuestion.AutoCompleteLongFilterAnswersAfter;
-                    mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.FilterMessage);
+                    mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAutoCompleteLong);
                 }
 
                 mTextBoxAutoComplete.Visible = true;
@@ -492,12 +492,12 @@ namespace SurveyToGo.PCQuestionsGUI
             if (base.LogicQuestion.AnswerFromList)
             {
                 SetKeyBoard(false);
-                if (mListRenderMode == eAmericanRenderMode.AmericanComboBox)
+                if (mListRenderMode == eAmericanRenderMode.Combo)
                 {
                     mCombo.Width = MaxWidth;
                     lReturnHeight = lTempTop = mCombo.Bottom + 5;
                 }
-                else if (mListRenderMode == eAmericanRenderMode.AmericanList)
+                else if (mListRenderMode == eAmericanRenderMode.List)
                 {
                     int lHeight = QuestionAnswerRequestedSize - 5;
                     mList.Width = MaxWidth - 5;
@@ -505,8 +505,8 @@ namespace SurveyToGo.PCQuestionsGUI
 
                     lTempTop = lReturnHeight = mList.Bottom;
                 }
-                else if (mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteShortList ||
-                            mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteLongList)
+                else if (mListRenderMode == eAmericanRenderMode.AutoComplete ||
+                            mListRenderMode == eAmericanRenderMode.AutoCompletePartial)
                 {
                     int lHeight = QuestionAnswerRequestedSize - 5;
                     mTextBoxAutoComplete.Top = lTempTop;
@@ -586,7 +586,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 lReturnHeight = UIHelper.ReArrangeRadios(this, mRadios, lReturnHeight);
             }
 
-            if (mLogicQuestion.AnswerFromList && (mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteLongList || mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteShortList))
+            if (mLogicQuestion.AnswerFromList && (mListRenderMode == eAmericanRenderMode.AutoCompletePartial || mListRenderMode == eAmericanRenderMode.AutoComplete))
             {
                 mUsesSIP = true;
             }
@@ -641,7 +641,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             mTimer.Enabled = false;
 
-            if (mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteLongList || mListRenderMode == eAmericanRenderMode.AmericanAutoCompleteShortList)
+            if (mListRenderMode == eAmericanRenderMode.AutoCompletePartial || mListRenderMode == eAmericanRenderMode.AutoComplete)
             {
                 mTextBoxAutoComplete.Focus();
             }
@@ -669,7 +669,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             try
                             {
                                 string lNotes = "Clearing Signature";
-                                MuMeHolder.MultiMedia.RemoveFromCollectionByQuestionID(LogicQuestion.ID, CurrSubjectAnswer.IterationIdx, CurrSubjectAnswer.IterationValue, eAttachmentType.Background, lNotes);
+                                MuMeHolder.MultiMedia.RemoveFromCollectionByQuestionID(LogicQuestion.ID, CurrSubjectAnswer.IterationIdx, CurrSubjectAnswer.IterationValue, eAttachmentType.Signiture, lNotes);
 
                                 string lTmpFN = GenInfo.GetTempFilePath();
                                 Bitmap lSignAsBmp;
@@ -681,7 +681,7 @@ namespace SurveyToGo.PCQuestionsGUI
                                     MuMeHolder.MultiMedia.PauseCollecting();
                                     lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Jpeg);
                                     MuMeHolder.MultiMedia.ResumeCollecting();
-                                    PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Rename, null, base.LogicQuestion.VariableName + ".jpg", false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Background, lNotes, false, true, false, out lFilename);
+                                    PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Move, null, base.LogicQuestion.VariableName + ".jpg", false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Signiture, lNotes, false, true, false, out lFilename);
                                 }
                                 else
                                 {
@@ -709,7 +709,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                                     MuMeHolder.MultiMedia.ResumeCollecting();
                                     lSignAsBmp.Dispose();
-                                    PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Rename, null, base.LogicQuestion.VariableName + lExt, false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Background, lNotes, false, true, false, out lFilename);
+                                    PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Move, null, base.LogicQuestion.VariableName + lExt, false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Signiture, lNotes, false, true, false, out lFilename);
                                 }
                             }
                             catch (Exception ex)
@@ -771,7 +771,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (base.LimitFreeTextMin)
             {
-                mLabelTxtLen.Text += UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QTextAtleast); //8 more
+                mLabelTxtLen.Text += UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextLettersNeeded); //8 more
                 mLabelTxtLen.Text += Math.Max(base.FreeTextLimitMin - mTextBox.Text.Length, 0).ToString();
             }
 
@@ -782,7 +782,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     mLabelTxtLen.Text += "  ";
                 }
 
-                mLabelTxtLen.Text += UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QTextRemaining); //80 chars left
+                mLabelTxtLen.Text += UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextLettersLeft); //80 chars left
                 mLabelTxtLen.Text += (base.FreeTextLimit - mTextBox.Text.Length).ToString();
             }
         }
@@ -793,11 +793,11 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (!WasAnswered)
                 {
-                    ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ResponseRequired);
+                    ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgNotAnswered);
                 }
                 else if (base.LimitFreeTextMin && base.LimitFreeText)
                 {
-                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.TextNeedsBetweenChars);
+                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextTooLongRange);
 
                     try
                     {
@@ -810,7 +810,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
                 else if (base.LimitFreeTextMin)
                 {
-                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.TextTooShortATLEAST);
+                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextTooShort);
 
                     try
                     {
@@ -823,7 +823,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
                 else
                 {
-                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.TextTooLong);
+                    string lMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionFreeTextTooLong);
 
                     try
                     {

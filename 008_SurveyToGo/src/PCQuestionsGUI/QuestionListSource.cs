@@ -30,7 +30,7 @@ namespace SurveyToGo.PCQuestionsGUI
         private string mOtherSpecText = null;
         private string mOtherAnswerKeySelected;
 
-        private eAmericanRenderMode mListRenderMode = eAmericanRenderMode.dynamicsourceAC;
+        private eAmericanRenderMode mListRenderMode = eAmericanRenderMode.AutoComplete;
 
         private bool mIsCheckedList = false;
 
@@ -72,16 +72,16 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 DoEmulatorMessage("Too many items in list reverting to auto complete");
             }
-            if ((mListRenderMode == eAmericanRenderMode.dynamicsourceAC) || (mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC))
+            if ((mListRenderMode == eAmericanRenderMode.AutoComplete) || (mListRenderMode == eAmericanRenderMode.AutoCompletePartial))
             {
                 mTextBoxAutoComplete = Collector.Create(new AutoCompleteTextBox(Pocket.GenInfo.TouchEnabledTextBox));
                 mTextBoxAutoComplete.SearchModeStartsWith = mLogicQuestion.AutoCompleteModeStartsWith;
 
-                if (mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC)
+                if (mListRenderMode == eAmericanRenderMode.AutoCompletePartial)
                 {
                     mTextBoxAutoComplete.PartialList = true;
                     mTextBoxAutoComplete.FilterAfter = mLogicQuestion.AutoCompleteLongFilterAnswersAfter;
-                    mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ListMsgMoreAns);
+                    mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAutoCompleteLong);
                 }
 
                 mTextBoxAutoComplete.Visible = true;
@@ -231,8 +231,8 @@ namespace SurveyToGo.PCQuestionsGUI
 
             int answerCount = 0;
             bool hasAnswers = false;
-            if ((mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC) ||
-                (mListRenderMode == eAmericanRenderMode.dynamicsourceAC))
+            if ((mListRenderMode == eAmericanRenderMode.AutoCompletePartial) ||
+                (mListRenderMode == eAmericanRenderMode.AutoComplete))
             {
                 if (mIsCheckedList)
                 {
@@ -444,7 +444,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             SetKeyBoard(false);
 
-            if ((mListRenderMode == eAmericanRenderMode.dynamicsourceAC) || (mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC))
+            if ((mListRenderMode == eAmericanRenderMode.AutoComplete) || (mListRenderMode == eAmericanRenderMode.AutoCompletePartial))
             {
                 int rbSpace = this.QuestionAnswerRequestedSize - 5;
                 mTextBoxAutoComplete.Top = topY;
@@ -473,7 +473,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 resultRequiredHeight = topY;
 
             }
-            if ((mListRenderMode == eAmericanRenderMode.dynamicsourceAC) || (mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC))
+            if ((mListRenderMode == eAmericanRenderMode.AutoComplete) || (mListRenderMode == eAmericanRenderMode.AutoCompletePartial))
             {
                 mUsesSIP = true;
             }
@@ -858,7 +858,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             mTimer.Enabled = false;
             //users claim to have issues with focus is on multi select on a combobox
-            if ((mListRenderMode == eAmericanRenderMode.dynamicsourceAC) || (mListRenderMode == eAmericanRenderMode.dynamicsourceLongAC))
+            if ((mListRenderMode == eAmericanRenderMode.AutoComplete) || (mListRenderMode == eAmericanRenderMode.AutoCompletePartial))
             {
                 mTextBoxAutoComplete.Focus();
             }
@@ -870,11 +870,11 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (!WasAnswered)
                 {
-                    ErrorMsg = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.ListSelectOne);
+                    ErrorMsg = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectAnswer);
                 }
                 else
                 {
-                    String range = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.ListSelectBtwMinMaxErrs);
+                    String range = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectBetween);
                     try
                     {
                         ErrorMsg = String.Format(range, RangeMin, RangeMax);
@@ -888,7 +888,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     //If the range not is satisfied it overrides the other specify message when both other specify and range errors exist.
                     if (!SpecificAllRequiredOtherSpecProvided())
                     {
-                        ErrorMsg = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.OtherSpecifyRequired);
+                        ErrorMsg = UILogic.GetSurveyText(this.PocketSurvey, eUIPartsSubType.QuestionsErrMsgOtherSpecEmpty);
                     }
                 }
             }

@@ -494,7 +494,7 @@ namespace SurveyToGo.PCQuestionsGUI
             if (LogicQuestion.ShowAddComment == true)
             {
                 mClickLabel = new LinkLabel();
-                mClickLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Optionalcomment);
+                mClickLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 
                 mClickLabel.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
                 mClickLabel.Click += mClickLabel_Click;
@@ -545,7 +545,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mTextBoxAutoComplete = Collector.Create(new AutoCompleteTextBox(GenInfo.TouchEnabledTextBox)); 
             
             mClearAll = Collector.Create(new Button());
-            mClearAll.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Clearallchoices);
+            mClearAll.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ClearAnswersButton);
             mClearAll.AutoSize = true;
             mClearAll.Click += mClearAll_Click;
 
@@ -554,7 +554,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 mTextBoxAutoComplete.PartialList = true;
                 mTextBoxAutoComplete.FilterAfter = mLogicQuestion.AutoCompleteLongFilterAnswersAfter;
-                mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.PartialListAutoText);
+                mTextBoxAutoComplete.PartialListText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAutoCompleteLong);
             }
 
             mClearAll.Visible = true;
@@ -616,8 +616,8 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private void mClearAll_Click(object sender, EventArgs e)
         {
-            var msg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Clearconfirm);
-            var caption = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Clearallchoices);
+            var msg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.SureYouWantToClear);
+            var caption = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ClearAnswersButton);
 
             if (MessageBox.Show(msg, caption, MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
@@ -1444,7 +1444,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 eOtherSpecifyError otherSpecError;
                 if (SpecificAllRequiredOtherSpecProvided(out otherSpecAnswer, out otherSpecError))
                 {
-                    var errMsgFormat = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.RangeError);
+                    var errMsgFormat = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectBetween);
                     var max = Math.Min(VisibleAnswerCount, (int)RangeMax);
 
                     try

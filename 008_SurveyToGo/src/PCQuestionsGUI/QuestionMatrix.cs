@@ -175,7 +175,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
         public override void Render()
         {
-            mHasHighLow = (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.HighLabel).Trim()) || (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.LowLabel).Trim()))) || (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.MiddleLabel).Trim()));
+            mHasHighLow = (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper).Trim()) || (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower).Trim()))) || (!string.IsNullOrEmpty(GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle).Trim()));
 
             InitRender();
 
@@ -416,7 +416,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (!WasAnsweredCorrectly)
             {
-                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.Text_QuestionNotAnsweredError);
+                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
             }
         }
 
@@ -446,15 +446,15 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (mLogicQuestion.FlipScale)
                 {
-                    mLblLow.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.HighLabel);
-                    mLblMiddle.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.MiddleLabel);
-                    mLblHigh.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.LowLabel);
+                    mLblLow.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper);
+                    mLblMiddle.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle);
+                    mLblHigh.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower);
                 }
                 else
                 {
-                    mLblLow.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.LowLabel);
-                    mLblMiddle.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.MiddleLabel);
-                    mLblHigh.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.HighLabel);
+                    mLblLow.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower);
+                    mLblMiddle.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle);
+                    mLblHigh.Text = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper);
                 }
             }
         }

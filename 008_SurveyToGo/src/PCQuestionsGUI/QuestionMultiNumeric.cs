@@ -80,12 +80,12 @@ namespace SurveyToGo.PCQuestionsGUI
                     switch (mLogicQuestion.NumericEditorType)
                     {
                         case  eNumericEditorType.TextBox:
-                        case  eNumericEditorType.TextBoxWithButtons:
-                        case  eNumericEditorType.TextBoxWithWheel:
+                        case  eNumericEditorType.TextBoxWithNumericPanel:
+                        case  eNumericEditorType.Calculator:
                             if (mNumBoxes[i] != null)
                                 mNumBoxes[i].Text = answer.ToString();
                             break;
-                        case  eNumericEditorType.StarRating:
+                        case  eNumericEditorType.RatingBar:
                             if (mRatingControls[i] != null)
                             {
                                 mRatingControls[i].StarCount = (int) RangeMax;
@@ -123,7 +123,7 @@ namespace SurveyToGo.PCQuestionsGUI
             int numTopics = Topics.Count;
             bool alt = mLogicQuestion.AltRowColors;
 
-            if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 mRatingControls = new RatingControls.StarRatingControl[numTopics];
             else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                 mSliders = new Pocket.Controls.AnswerSlider[numTopics];
@@ -156,7 +156,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 if (!ExecutionProvider.NotSelectable(topic))
                 {
-                    if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                    if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                     {
                         RatingControls.StarRatingControl starRating = Collector.Create(new RatingControls.StarRatingControl((int)(AnswerFont.Size * 1.6)));
                         starRating.StarCount = (int) RangeMax;
@@ -293,7 +293,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     else
                     {
                         Control currControl;
-                        if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                        if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                             currControl = mRatingControls[i];
                         else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                             currControl = mSliders[i];
@@ -372,10 +372,10 @@ namespace SurveyToGo.PCQuestionsGUI
             SPNumEditWrapper numEdit;
             decimal answerVal;
 
-            bool isSimpleControl = mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating || mLogicQuestion.NumericEditorType == eNumericEditorType.Slider;
+            bool isSimpleControl = mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar || mLogicQuestion.NumericEditorType == eNumericEditorType.Slider;
             for (int i = 0; i < Topics.Count; i++)
             {
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     RatingControls.StarRatingControl currRatingControl = mRatingControls[i];
                     if (currRatingControl != null)
@@ -429,7 +429,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             int idx = Topics[i].Index;
 
                             answerVal = arrVar[idx].ToDec();
-                            if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                             {
                                 RatingControls.StarRatingControl currRatingControl = mRatingControls[i];
                                 if (currRatingControl != null)
@@ -591,7 +591,7 @@ namespace SurveyToGo.PCQuestionsGUI
         public override void Enter()
         {
             base.Enter();
-            if (mLogicQuestion.NumericEditorType != eNumericEditorType.StarRating && mLogicQuestion.NumericEditorType != eNumericEditorType.Slider)
+            if (mLogicQuestion.NumericEditorType != eNumericEditorType.RatingBar && mLogicQuestion.NumericEditorType != eNumericEditorType.Slider)
             {
                 for (int i = 0; i < Topics.Count; i++)
                 {
@@ -619,10 +619,10 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (base.LogicQuestion.ShowTotalNumeric || base.LogicQuestion.ShowTotalNumericBottom)
             {
-                gMaxString = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.TotalNumZero);
+                gMaxString = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Total);
 
                 decimal sum = 0;
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     foreach (RatingControls.StarRatingControl o in mRatingControls)
                     {
@@ -650,7 +650,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 gMaxString += " " + sum.ToString();
                 if (base.LogicQuestion.MustReachGlobalMax)
                 {
-                    gMaxString += "   " + GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.TotalNumRemaining) + " " + (mLogicQuestion.OnlyIntegerInput ? (mLogicQuestion.GlobalMax - (int) sum).ToString() : ((decimal) mLogicQuestion.GlobalMax - sum).ToString());
+                    gMaxString += "   " + GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Remaining) + " " + (mLogicQuestion.OnlyIntegerInput ? (mLogicQuestion.GlobalMax - (int) sum).ToString() : ((decimal) mLogicQuestion.GlobalMax - sum).ToString());
                 }
             }
 
@@ -659,7 +659,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             for (int i = 0; i < Topics.Count; i++)
             {
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     if (mRatingControls[i] != null)
                     {

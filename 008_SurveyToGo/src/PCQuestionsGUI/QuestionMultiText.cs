@@ -396,7 +396,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		{
 			if(!this.WasAnsweredCorrectly)
 			{
-				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIPLETEXT_VALIDATION);
+				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 			}
 		}	
 

@@ -385,7 +385,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 				{
 					LinkLabel lLinkLabel = new LinkLabel();
-					lLinkLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.lblAddCommentsWithDots);
+					lLinkLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 					lLinkLabel.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 					lLinkLabel.Click += new EventHandler(clickLabel_Click);
 					lLinkLabel.Font = ControlLib.Pocket.FontLib.PCTopicFonts.Tahoma7BoldUnderLine;
@@ -1238,7 +1238,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				IAnswer lAnswer;
 				if (MultiTopicOtherSpecifyHandler.AllRequiredOtherSpecProvided(this, InvisibleTopicIndices, out lAnswer, out lError))
 				{
-					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.lblAllTopicsNotAnswered);
+					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 				}
 				else
 				{

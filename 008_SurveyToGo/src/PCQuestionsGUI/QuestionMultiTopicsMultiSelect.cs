@@ -668,7 +668,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
                     {
 					    LinkLabel labelComment = new LinkLabel();
-					    labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AddComment);
+					    labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 					    labelComment.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 					    labelComment.Click += new EventHandler(clickLabel_Click);
 					    labelComment.Font = PCTopicFonts.Tahoma7BoldUnderLine;
@@ -872,7 +872,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 					{
 						labelComment = new LinkLabel();
-						labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AddComment);
+						labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 						labelComment.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 						labelComment.Click += new EventHandler(clickLabel_Click);
 						labelComment.Font = PCTopicFonts.Tahoma7BoldUnderLine;
@@ -1749,11 +1749,11 @@ namespace SurveyToGo.PCQuestionsGUI
 				IAnswer specAnswer;
 				if (MultiTopicOtherSpecifyHandler.AllRequiredOtherSpecProvided(this, InvisibleTopicIndices, out specAnswer, out errorType))
 				{
-					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ReqAtleastOneChoice);
+					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 
 					if (!ValidateRanges())
 					{
-						ErrorMsg = string.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.RangesErr), RangeMin, RangeMax);
+						ErrorMsg = string.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgTopicsSelectBetween), RangeMin, RangeMax);
 					}
 				}
 				else

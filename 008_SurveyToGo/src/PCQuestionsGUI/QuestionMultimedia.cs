@@ -79,7 +79,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mBtnNext.Name = "mBtnNext";
             mBtnNext.Size = new System.Drawing.Size(92, 28);
             mBtnNext.TabIndex = 0;
-            mBtnNext.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_NEXT);
+            mBtnNext.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaNext);
             mBtnNext.Click += new System.EventHandler(this.mBtnNext_Click);
 
             mBtnBack = Collector.Create(new System.Windows.Forms.Button());
@@ -88,7 +88,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mBtnBack.Name = "mBtnNext";
             mBtnBack.Size = new System.Drawing.Size(92, 28);
             mBtnBack.TabIndex = 0;
-            mBtnBack.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_BACK);
+            mBtnBack.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaPrev);
             mBtnBack.Click += new System.EventHandler(this.mBtnBack_Click);
 
             mLabel = Collector.Create(new System.Windows.Forms.Label());
@@ -133,25 +133,25 @@ namespace SurveyToGo.PCQuestionsGUI
                 switch (base.LogicQuestion.CollectType)
                 {
 
-                    case SurveyToGo.Logic.eCollectType.CAMERA:
-                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_CAMERA);
+                    case SurveyToGo.Logic.eCollectType.Picture:
+                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaTakePic);
                         break;
-                    case SurveyToGo.Logic.eCollectType.VIDEO:
-                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_VIDEO);
+                    case SurveyToGo.Logic.eCollectType.Video:
+                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaCaptureVideo);
                         break;
-                    case SurveyToGo.Logic.eCollectType.AUDIO:
-                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_MICROPHONE);
+                    case SurveyToGo.Logic.eCollectType.Sound:
+                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaRecSound);
                         break;
-                    case SurveyToGo.Logic.eCollectType.GPS:
-                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_CAPTUREGPS);
+                    case SurveyToGo.Logic.eCollectType.Gps:
+                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionGPSCapture);
                         break;
-                    case SurveyToGo.Logic.eCollectType.SIGNATURE:
-                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_SIGN);
+                    case SurveyToGo.Logic.eCollectType.Signature:
+                        MultimediaCollector.ActionText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaSign);
                         break;
 
                 }
 
-                MultimediaCollector.ClearText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIMEDIA_CLEAR);
+                MultimediaCollector.ClearText = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaClear);
 
                 MultimediaCollector.CollectType = LogicQuestion.CollectType;
                 MultimediaCollector.Dock = DockStyle.Fill;
@@ -210,7 +210,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (!WasAnsweredCorrectly && mLogicQuestion.MultimediaQuestionLimitAttachments)
             {
-                string text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ERR_COLLECTOR);
+                string text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionMultimediaAttachmentsBetween);
                 try
                 {
                     ErrorMsg = string.Format(text, (int)RangeMin, (int)RangeMax);

@@ -84,10 +84,10 @@ namespace SurveyToGo.PCQuestionsGUI
         }
 
         mNumBox.OwnNumeric = true;
-        mNumBox.F1Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF1 );
-        mNumBox.F2Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF2 );
-        mNumBox.F3Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF3 );
-        mNumBox.ClearText = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.ClearCalculatorMemory );
+        mNumBox.F1Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericStore );
+        mNumBox.F2Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericSwitch );
+        mNumBox.F3Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericResetButtonText );
+        mNumBox.ClearText = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericClear );
       }
       else
       {
@@ -95,10 +95,10 @@ namespace SurveyToGo.PCQuestionsGUI
         mPanel.MaximumSize = mMaxInputPanelSize;
         mPanel.Bounds = inputPanelBounds;
         mPanel.ShowFLine = true;
-        mPanel.F1Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF1 );
-        mPanel.F2Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF2 );
-        mPanel.F3Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.CalculatorF3 );
-        mPanel.ClearText = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.ClearCalculatorMemory );
+        mPanel.F1Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericStore );
+        mPanel.F2Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericSwitch );
+        mPanel.F3Text = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericResetButtonText );
+        mPanel.ClearText = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericClear );
         mPanel.Func += new NumericInputPanel.FuncHanlder( mPanel_Func );
         mNumBox.NumericPanel = mPanel;
         mNumBox.Width = 75;
@@ -430,8 +430,8 @@ namespace SurveyToGo.PCQuestionsGUI
 //-------------------    
     private void MemClear()
     {
-      string msg = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.ConfirmationClearMemory );
-      string cap = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.ConfirmationClearMemoryTitle );
+      string msg = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericResetText );
+      string cap = UILogic.GetSurveyText( PocketSurvey , eUIPartsSubType.QuestionNumericResetCaption );
 
       DialogResult res = DBLMessageBox.Show( null , msg , cap , MessageBoxButtons.YesNo , MessageBoxIcon.Question , MessageBoxDefaultButton.Button2 );
       if( res == DialogResult.Yes )

@@ -51,7 +51,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             base.Render();
 
-            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingStars)
+            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
             {
                 int starSize = (int)(AnswerFont.Size * 1.6);
                 mRatingControl = Collector.Create(new StarRatingControl(starSize));
@@ -122,7 +122,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             InitRender();
 
-            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingStars)
+            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
             {
                 mRatingControl.StarCount = (int)RangeMax;
 
@@ -201,7 +201,7 @@ namespace SurveyToGo.PCQuestionsGUI
             Control loopCtrl;
             switch (mLogicQuestion.NumericEditorType)
             {
-                case eNumericEditorType.RatingStars:
+                case eNumericEditorType.RatingBar:
                     loopCtrl = mRatingControl;
                     break;
 
@@ -259,7 +259,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
         public override void UpdateRender()
         {
-            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingStars)
+            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
             {
                 mRatingControl.StarCount = (int)RangeMax;
             }
@@ -284,7 +284,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 ResetSubjectAnswer();
 
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingStars)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     CurrSubjectAnswer.DecAnswer = mRatingControl.SelectedStars;
                 }
@@ -409,7 +409,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             base.Enter();
             if (mRendered
-                && mLogicQuestion.NumericEditorType != eNumericEditorType.RatingStars
+                && mLogicQuestion.NumericEditorType != eNumericEditorType.RatingBar
                 && mLogicQuestion.NumericEditorType != eNumericEditorType.Slider)
             {
                 mNumBox.Focus();

@@ -82,7 +82,7 @@ namespace SurveyToGo.PCQuestionsGUI
 			mTrackBar.TickStyle = TickStyle.BottomRight;
 			mTrackBar.ValueChanged += new ValueChangedHandler(answerChanged);
 
-			string imagePath = UILogic.GetQuestionAttachmentPath(this, this.Survey, eQuestionCustomImages.ImageMin.ToString(), false);
+			string imagePath = UILogic.GetQuestionAttachmentPath(this, this.Survey, eQuestionCustomImages.dblScaleThumb.ToString(), false);
 			if (string.IsNullOrEmpty(imagePath) == false)
 			{
 				mTrackBar.ThumbImage = Image.FromFile(imagePath);
@@ -132,16 +132,16 @@ namespace SurveyToGo.PCQuestionsGUI
 			this.mLabelCurrRate.Left = 5;
 			this.mLabelCurrRate.AutoSize = true;
 
-			string labelLeftImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageLeft.ToString(), false);
+			string labelLeftImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleLowImage.ToString(), false);
 			UIHelper.AttachImageToLabel(mLableLow, labelLeftImage);
 
-			string labelMiddleImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageCenter.ToString(), false);
+			string labelMiddleImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleMiddleImage.ToString(), false);
 			UIHelper.AttachImageToLabel(mLableMiddle, labelMiddleImage);
 
-			string labelRightImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ImageRight.ToString(), false);
+			string labelRightImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleHighImage.ToString(), false);
 			UIHelper.AttachImageToLabel(mLableHigh, labelRightImage);
 
-			string settingsImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.ScaleImageSettings.ToString(), false);
+			string settingsImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleAboveImage.ToString(), false);
 			if (string.IsNullOrEmpty(settingsImage) == false)
 			{
 				Image img = Image.FromFile(settingsImage);
@@ -193,7 +193,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 		void UpdateCurrRateLabel()
 		{
-			mLabelCurrRate.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ScaleCurrentRateText) + mTrackBar.Value.ToString();
+			mLabelCurrRate.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionScaleCurrRate) + mTrackBar.Value.ToString();
 		}
 
 		void mCheckActivatePicker_CheckStateChanged(object sender, EventArgs e)
@@ -240,9 +240,9 @@ namespace SurveyToGo.PCQuestionsGUI
 			mLableMiddle.Top = 5;
 			mLableHigh.Top = 5;
 
-			this.mLableLow.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleLeft);
-			this.mLableMiddle.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleMiddle);
-			this.mLableHigh.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.ScaleRight);
+			this.mLableLow.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower);
+			this.mLableMiddle.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle);
+			this.mLableHigh.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper);
 
 			this.mCheckActivatePicker.Top = 3 + mLableLow.Height;
 
@@ -277,7 +277,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		protected override void UpdateErrorMsgNew()
 		{
 			if (false == this.WasAnswered && false == base.AllowNull)
-				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ErrMsgDefault);
+				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgSelectRate);
 		}
 		#endregion
 

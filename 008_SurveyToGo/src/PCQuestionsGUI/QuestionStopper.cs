@@ -77,7 +77,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                     mStartButton = new Button();
                     mStartButton.Font = FontLib.PCTopicFonts.Tahoma925UnderLine;
-                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonStart);
+                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperStart);
                     mStartButton.BackColor = Color.Green;
                     mStartButton.Click += new EventHandler(startButton_Click);
                     if (RTL)
@@ -102,13 +102,13 @@ namespace SurveyToGo.PCQuestionsGUI
                 {
                     mStartButton = new Button();
                     mStartButton.Font = font;
-                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonStart);
+                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperStart);
                     mStartButton.BackColor = Color.Green;
                     mStartButton.Click += new EventHandler(startButton_Click);
 
                     mLapButton = new Button();
                     mLapButton.Font = font;
-                    mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonLap) + "1";
+                    mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperLap) + "1";
                     mLapButton.Visible = false;
                     mLapButton.BackColor = Color.LightBlue;
                     mLapButton.Click += new EventHandler(lapButton_Click);
@@ -299,7 +299,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if(!WasAnsweredCorrectly)
             {
-                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AnswerNoNull);
+                ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgNotAnswered);
             }
        }
 
@@ -325,7 +325,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (!mTimer.Enabled)  // Start
             {
-                string msg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AreYouSureResetStopperQuestion);
+                string msg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperResetText);
                 string caption = ResMgr.GetString(eQuestionStrings.QuestionStopperResetCaption.ToString());
 
 
@@ -338,7 +338,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         ResetAllResults();
                     }
 
-                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonStop);
+                    mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperStop);
                     mStartButton.BackColor = Color.Red;
                     if (mLapButton != null)
                     {
@@ -418,12 +418,12 @@ namespace SurveyToGo.PCQuestionsGUI
         private void ResetStart()
         {
             mTimer.Enabled = false;
-            mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonStart);
+            mStartButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperStart);
             mStartButton.BackColor = Color.Green;
             if (mLapButton != null)
             {
                 mLapButton.Visible = false;
-                mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonLap) + "1";
+                mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperLap) + "1";
             }
         }
 
@@ -437,7 +437,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mTopicTimed++;
             if (mTopicTimed < Topics.Count)
             {
-                mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperButtonLap) + (mTopicTimed + 1).ToString();
+                mLapButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionStopperLap) + (mTopicTimed + 1).ToString();
             }
             else
             {

@@ -61,7 +61,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 mClickLabel = new LinkLabel();
                 mClickLabel.Text = UILogic.GetSurveyText(PocketSurvey, 
-                    eUIPartsSubType.AddACommentButtonCaption);
+                    eUIPartsSubType.QuestionsAddComment);
                 mClickLabel.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
                 mClickLabel.Click += new EventHandler(mClickLabel_Click);
                 mClickLabel.Font = PCAnswerFonts.Tahoma7BoldUnderLine;

@@ -203,9 +203,9 @@ namespace SurveyToGo.QuestionsGUI
 
             mRecordQuestionSize = true;
             NavigatorControl.SetTexts(ResMgr.GetString("NavigatorPosFormatFull"),
-                ResMgr.GetString("NavigatorPosEnd"), ResMgr.IsResourceRTL, ResMgr.AppTitle, UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.SubTitle));
+                ResMgr.GetString("NavigatorPosEnd"), ResMgr.IsResourceRTL, ResMgr.AppTitle, UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuesNavSureGoToStart));
 
-            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PreventFormResize, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PCWindowIsFixedSize, inSurvey.Survey))
             {
                 FormBorderStyle = eFormBorderStyle.Fixed;
                 pHeader.MaximizeButton = false;
@@ -226,7 +226,7 @@ namespace SurveyToGo.QuestionsGUI
             else
                 this.Height = GetQuestionFormHeight();
 
-            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.AlwaysMaximized, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PCClientMaximized, inSurvey.Survey))
             {
                 WindowState = FormWindowState.Maximized;
                 mRecordQuestionSize = false;
@@ -251,7 +251,7 @@ namespace SurveyToGo.QuestionsGUI
 
             SetHeaderProps(mPocketSurvey, inProps);
 
-            if (inProps.GetPCPropsFlag(ePCInstancePropFlags.HideSurveyNavigationButton, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(ePCInstancePropFlags.HideButtons, inSurvey.Survey))
             {
                 pMenuButtons.Visible = false;
                 pMenuButtons.Height = 0;
@@ -266,9 +266,9 @@ namespace SurveyToGo.QuestionsGUI
                 navigator.LoadColorSceme(inProps);
             else navigator.SetDefaultScheme();
 
-            FooterVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideFooter, inSurvey.Survey) || !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideQuestionKeyboard, inSurvey.Survey);
-            SurveyNameVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideFooter, inSurvey.Survey);
-            ShowKeyboard = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideQuestionKeyboard, inSurvey.Survey) && GenInfo.FinalShowKeyboard;
+            FooterVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideStatusPanel, inSurvey.Survey) || !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideVirtualKeyboard, inSurvey.Survey);
+            SurveyNameVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideStatusPanel, inSurvey.Survey);
+            ShowKeyboard = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideVirtualKeyboard, inSurvey.Survey) && GenInfo.FinalShowKeyboard;
 
             if (inProps.GetPCPropsFlag(ePCInstancePropFlags.DoNotSaveQuestionFormSize, inSurvey.Survey))
                 mRecordQuestionSize = false;
@@ -549,12 +549,12 @@ namespace SurveyToGo.QuestionsGUI
 			if(!mPocketSurvey.Survey.HideChildSurveyMenu && mPocketSurvey.Survey.ChildSurveys.Count > 0 && !mPocketSurvey.Survey.ChildSurveys.IsAllFollowup)
 			{
 				btnChildSurveys.Enabled = true;
-				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.ChildSurveyAdd);
+				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
 				if(tmpvar != null && tmpvar.Trim() != string.Empty)
 				{
 					menuAddChildSurvey.Text = tmpvar;
 				}
-				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.ChildSurveyEdit);
+				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
 				if(tmpvar != null && tmpvar.Trim() != string.Empty)
 				{
 					menuEditChildSurvey.Text = tmpvar;
@@ -613,7 +613,7 @@ namespace SurveyToGo.QuestionsGUI
 			if (mPocketSurvey.Survey.AllowFastSwitch)
 			{
 				ToolStripMenuItem menu = new ToolStripMenuItem();
-				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FastSwitchTitleSubTitle);
+				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
 
 				if( tmpStr != null && tmpStr.Trim() != String.Empty )
 					menu.Text = tmpStr;
@@ -642,7 +642,7 @@ namespace SurveyToGo.QuestionsGUI
                 if (menuFastSwitch.Items.Count > 0)
                 {
                     btnFastSwitch.Enabled = true;
-                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FastSwitchTitle);
+                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
 
                     if (tmpStr != null && tmpStr.Trim() != String.Empty)
                         this.btnFastSwitch.Text = tmpStr;

@@ -45,7 +45,7 @@ namespace SurveyToGo.QuestionsGUI
             if (this.mPocketSurvey.CurrentSubject.ShowVersionChange)
             {
                 this.mPocketSurvey.CurrentSubject.ShowVersionChange = false;
-                DBLMessageBox.Show(this, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.VersionChangeText), string.Empty);
+                DBLMessageBox.Show(this, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.QuestionFormSurveyChangedWarning), string.Empty);
             }
 
             if (this.mPocketSurvey.FirstQuesInCurrPage == null)
@@ -54,12 +54,12 @@ namespace SurveyToGo.QuestionsGUI
                 mHideBackButtonUL = false; 
                 mPocketSurvey.RunSurveyStartScript();
 
-                if (mPocketSurvey.Survey.RunAsDimensions && mPocketSurvey.SurveyStatus != eSurveyStatus.Empty && mPocketSurvey.SurveyStatus != eSurveyStatus.Stop)
+                if (mPocketSurvey.Survey.RunAsDimensions && mPocketSurvey.SurveyStatus != eSurveyStatus.New)
                 {
                     var dimPocketSurvey = (SurveyToGo.Pocket.ScriptablePocketSurvey)mPocketSurvey;
                     ((DimInterviewInfo)dimPocketSurvey.Runner.IOM.Info).InnerIsRestart = true;
                     IdxChangeEventArgs args = IdxChangeEventArgs.CreateEmptyArgs();
-                    args.NavDir = eNavDir.NavNext;
+                    args.NavDir = eNavDir.Next;
                     navigator_IndexChanged(this, args);
                     ((DimInterviewInfo)dimPocketSurvey.Runner.IOM.Info).InnerIsRestart = false;
                     switch (dimPocketSurvey.Runner.ShouldStartRecording)
@@ -84,12 +84,12 @@ namespace SurveyToGo.QuestionsGUI
                 }
 
             }
-            else if (mPocketSurvey.SurveyStatus == eSurveyStatus.Uploaded && mPocketSurvey.FirstTimeAfterReturn)
+            else if (mPocketSurvey.SurveyStatus == eSurveyStatus.EditNotCompleted && mPocketSurvey.FirstTimeAfterReturn)
             {
                 IdxChangeEventArgs e1 = IdxChangeEventArgs.CreateEmptyArgs();
                 e1.LogDescription = "Continuing Uploaded Stopped Interview";
                 e1.NewIndex = mPocketSurvey.CurrentPageIndex;
-                e1.NavDir = eNavDir.JumpToQuestion;
+                e1.NavDir = eNavDir.JumpToPageIdx;
                 mPocketSurvey.CurrentPageIndex = -1;
                 navigator_IndexChanged(this, e1);
             }

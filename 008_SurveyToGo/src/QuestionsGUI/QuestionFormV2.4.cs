@@ -31,7 +31,7 @@ namespace SurveyToGo.QuestionsGUI
 			if (e.NewIndex > mPocketSurvey.CurrentPageIndex &&
 				GetTimeOnPage() < mMinimumTimeOnPage)
 			{
-				string txt = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PreventPageExitMinimumTime);
+				string txt = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ForwardingBeforeMinimumtimeElapsedMessage);
 				if (!string.IsNullOrEmpty(txt) &&
 					!e.IsAutoAdvance)
 				{
@@ -53,7 +53,7 @@ namespace SurveyToGo.QuestionsGUI
 
 			int prevPageIndex = mPocketSurvey.CurrentPageIndex;
 
-            if (resultCode != -6 || (e.NavDir == eNavDir.Start && !e.Cancel))
+            if (resultCode != -6 || (e.NavDir == eNavDir.Home && !e.Cancel))
 			{
                 int updateResult = mPocketSurvey.UpdatePageIndex(e);
 
@@ -84,7 +84,7 @@ namespace SurveyToGo.QuestionsGUI
                             }
                             else if (!mPocketSurvey.Survey.DoNotPromptAnyMsgOnCancel)
                             {
-                                string msg = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.CancelMsg);
+                                string msg = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSurveyCanceled);
                                 if (!string.IsNullOrEmpty(e.QuotaName))
                                 {
                                     msg = msg + " [" + e.QuotaName + "]";
@@ -126,7 +126,7 @@ namespace SurveyToGo.QuestionsGUI
                             }
                             else if (!mPocketSurvey.Survey.DoNotPromptAnyMsgOnFilter)
                             {
-                                string msg = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FilterMsg);
+                                string msg = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSurveyFiltered);
                                 if (!string.IsNullOrEmpty(e.QuotaName))
                                 {
                                     msg = msg + " [" + e.QuotaName + "]";
@@ -156,7 +156,7 @@ namespace SurveyToGo.QuestionsGUI
                             {
                                 if (e.CantExitPage)
                                 {
-                                    DBLMessageBox.Show(this, e.Reason != string.Empty ? e.Reason : UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.DontLeavePage), ResMgr.AppTitle);
+                                    DBLMessageBox.Show(this, e.Reason != string.Empty ? e.Reason : UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormCannotExit), ResMgr.AppTitle);
 
                                     e.Cancel = true;
                                 }
@@ -297,7 +297,7 @@ namespace SurveyToGo.QuestionsGUI
 				labelCountdown.Visible = mShowCountdownBanner;
 				mCountdownTimer.Enabled = true;
 
-				string txt = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.MinimumTimeOnPage),
+				string txt = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMinimumTimeCountdownMessageFormat),
 					TimeSpanToString(remainingTime));
 
 
@@ -367,13 +367,13 @@ namespace SurveyToGo.QuestionsGUI
 			string result;
 			if (inSpan.TotalMinutes >= 1)
 			{
-				result = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.MinimumTimeWithMinutes),
+				result = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.TimeSpanMinutes),
 					(int)inSpan.TotalMinutes,
 					inSpan.Seconds);
 			}
 			else
 			{
-				result = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.MinimumTimeNoMinutes),
+				result = string.Format(UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.TimeSpanSeconds),
 				(int)Math.Ceiling(inSpan.TotalSeconds));
 			}
 
@@ -403,7 +403,7 @@ namespace SurveyToGo.QuestionsGUI
                 cswavrec.RecordingManager.Instance.ClearRecorder(false);
 
 				mPocketSurvey.StopClientDuration();
-				mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.Cancelled);
+				mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.LeaveSurvey);
 				mPocketSurvey.FinishSurvey();
 				mPocketSurvey.QuestionForm = null;
 
@@ -415,7 +415,7 @@ namespace SurveyToGo.QuestionsGUI
 						mPocketSurvey.CurrentSubject.ID != -1)
 					{
 						mPocketSurvey.CurrentSubject.WasStoppedWithoutSave = true;
-						Pocket.ResultsDAL.DAL.AppendSubjectFlag(mPocketSurvey.CurrentSubject, eSubjectFlags.StoppedWithoutSaveAction);
+						Pocket.ResultsDAL.DAL.AppendSubjectFlag(mPocketSurvey.CurrentSubject, eSubjectFlags.WasStoppedWithoutSave);
 
 						if (Pocket.MuMeHolder.MultiMedia.CurrCollection != null)
 						{
@@ -623,7 +623,7 @@ namespace SurveyToGo.QuestionsGUI
                         }
 
                         settings = mPrimarySettings.Clone();
-                        settings.RenderMode = (q.ExecutionProvider.IsSuperGridQuestion ? eRenderMode.SuperGrid : (mPrimarySettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.RenderOneQuestionPerLine) ? eRenderMode.Table : eRenderMode.Regular));
+                        settings.RenderMode = (q.ExecutionProvider.IsSuperGridQuestion ? eRenderMode.SuperGrid : (mPrimarySettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.IsTableLayout) ? eRenderMode.Table : eRenderMode.Regular));
                         settings.DoNotShowGridHeader = q.ExecutionProvider.DoNotShowGridHeader;
                         if (mSecondarySettings.IsEnabled && q.ExecutionProvider.IsSuperGridQuestion)
                         {
@@ -668,7 +668,7 @@ namespace SurveyToGo.QuestionsGUI
             else
             {
                 mSecondarySettings.RenderMode = eRenderMode.Regular;
-                mPrimarySettings.RenderMode = mPrimarySettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.RenderOneQuestionPerLine) ? eRenderMode.Table : eRenderMode.Regular;
+                mPrimarySettings.RenderMode = mPrimarySettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.IsTableLayout) ? eRenderMode.Table : eRenderMode.Regular;
 
                 mPrimarySettings.QuestionsOrig.AddRange(mPocketSurvey.CurrPage.Questions);
                 mPrimarySettings.QuestionsAll.AddRange(mPocketSurvey.CurrPage.GetAllQuestions());
@@ -849,7 +849,7 @@ namespace SurveyToGo.QuestionsGUI
                 Label label = new Label();
                 int oldLangID = mPocketSurvey.Survey.CurrentLanguageID;
                 mPocketSurvey.Survey.SetCurrentLanguageByID(mSecondarySettings.LanguageID);
-                label.Text = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ExtendedScreenWelcomeMessage);
+                label.Text = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ExtendScreenDefaultText);
                 mPocketSurvey.Survey.SetCurrentLanguageByID(oldLangID);
                 label.TextAlign = ContentAlignment.MiddleCenter;
                 label.Font = new Font(label.Font.FontFamily, 16f);

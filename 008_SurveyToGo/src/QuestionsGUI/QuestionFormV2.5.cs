@@ -103,14 +103,14 @@ namespace SurveyToGo.QuestionsGUI
 					{
 						controlQues.PocketQuestion.AnswersUpdated += inSettings.Form.question_UpdateAnswered;
 					}
-					if (controlQues.PocketQuestion.QuestionType == eQuestionType.Numeric && (controlQues.PocketQuestion.LogicQuestion.ShowTotalNumeric || controlQues.PocketQuestion.LogicQuestion.ShowTotalNumericBottom))
+					if (controlQues.PocketQuestion.QuestionType == eQuestionType.eqtNumeric && (controlQues.PocketQuestion.LogicQuestion.ShowTotalNumeric || controlQues.PocketQuestion.LogicQuestion.ShowTotalNumericBottom))
 					{
 						controlQues.PocketQuestion.AnswersUpdated += inSettings.CalculateSuperGridNumericTotal;
 					}
 				}
 				controlQues.TabStop = false;
 				inSettings.QuestionControls.Add(controlQues);
-				if (que.QuestionType != eQuestionType.Comment)
+				if (que.QuestionType != eQuestionType.eqtNoQuestion)
 				{
 					controlQues.TabIndex = tabIdx++;
 				}
@@ -163,7 +163,7 @@ namespace SurveyToGo.QuestionsGUI
 				{
 					outAutoShowAttachmentsControl = controlQues;
 				}
-				if (ques == null && que.QuestionType != eQuestionType.Comment)
+				if (ques == null && que.QuestionType != eQuestionType.eqtNoQuestion)
 				{
 					ques = controlQues;
 				}
@@ -241,7 +241,7 @@ namespace SurveyToGo.QuestionsGUI
 
 		private static void AdvanceIndex(RenderSettings inSettings, bool inIsSuperGrid, PocketQuestion inQuestion, ref int tableColIdx, ref int tableRowIdx)
 		{
-			if (inSettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.RunTable) || inIsSuperGrid)
+			if (inSettings.PocketSurvey.GetPCProp(ePCInstancePropFlags.IsTableLayout) || inIsSuperGrid)
 			{
 				tableColIdx++;
 				if (tableColIdx == inSettings.TablePanel.ColumnCount)
@@ -273,13 +273,13 @@ namespace SurveyToGo.QuestionsGUI
 			AnchorStyles anchorStyles = AnchorStyles.Left;
 			switch (inAlign)
 			{
-			case eRenderGridAlignment.Center:
+			case eRenderGridAlignment.Bottom:
 				anchorStyles = AnchorStyles.Bottom;
 				break;
-			case eRenderGridAlignment.Up:
+			case eRenderGridAlignment.Top:
 				anchorStyles = AnchorStyles.Top;
 				break;
-			case eRenderGridAlignment.Left:
+			case eRenderGridAlignment.Center:
 				anchorStyles = AnchorStyles.Left;
 				break;
 			}
@@ -552,20 +552,20 @@ namespace SurveyToGo.QuestionsGUI
 			DialogResult dialogResult;
 			if (this.mPocketSurvey.Survey.HideSaveButton)
 			{
-				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_ConfirmCancelOnceSaveIsHidden);
+				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.QuestionFormSureToCancelNoSave);
 				dialogResult = DBLMessageBox.Show(this, text, strCaptionSureToCancel, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 				outCancel = true;
 			}
 			else
 			{
-				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_ConfirmCancel);
+				text = UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.QuestionFormSureToCancel);
 				dialogResult = DBLMessageBox.Show(this, text, strCaptionSureToCancel, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3);
 				outCancel = (dialogResult == DialogResult.No);
 				if (dialogResult == DialogResult.Yes && this.mPocketSurvey.Survey.RequestStopComment)
 				{
-					SubjectCustomColumns.eInterviewExtraField column = SubjectCustomColumns.eInterviewExtraField.Comment;
+					SubjectCustomColumns.eInterviewExtraField column = SubjectCustomColumns.eInterviewExtraField.InterviewStopComment;
 
-					SmallEditV2 smallEditV = new SmallEditV2(this.mPocketSurvey.CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eInterviewExtraField>(column), this.mPocketSurvey.RTL, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.msg_QuestionForm_EnterCommentMsg));
+					SmallEditV2 smallEditV = new SmallEditV2(this.mPocketSurvey.CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eInterviewExtraField>(column), this.mPocketSurvey.RTL, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.InterviewStopComment));
 					if (smallEditV.ShowDialog() == DialogResult.OK)
 					{
 						this.mPocketSurvey.CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eInterviewExtraField>(column, smallEditV.Comment);

@@ -170,7 +170,7 @@ namespace SurveyToGo.QuestionsGUI
 
          if (doReset)
          {
-            string m = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ResetSubjectComfirm);
+            string m = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSureToReset);
             if (!inDoNotAsk && (VALLEVEXMessageBox.Show(this, m, "SurveyToGo", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Cancel))
             {
                doReset = false;
@@ -186,7 +186,7 @@ namespace SurveyToGo.QuestionsGUI
       private bool OnReset()
       {
          if (timerAutoSave != null) timerAutoSave.Enabled = false;
-         mPocketSurvey.SubjectEnded(eEndReason.Reset);
+         mPocketSurvey.SubjectEnded(eEndReason.Canceled);
          LeaveForm();
          mClosing = true;
          DialogResult = DialogResult.Yes;
@@ -196,7 +196,7 @@ namespace SurveyToGo.QuestionsGUI
       private bool OnCancel(bool inFromCode)
       {
          if (timerAutoSave != null) timerAutoSave.Enabled = false;
-         mPocketSurvey.SubjectEnded(eEndReason.Reset);
+         mPocketSurvey.SubjectEnded(eEndReason.Canceled);
          LeaveForm();
          mClosing = true;
          DialogResult = inFromCode ? DialogResult.Abort : DialogResult.Cancel;
@@ -223,14 +223,14 @@ namespace SurveyToGo.QuestionsGUI
                }
                else if (mPocketSurvey.Survey.AllowUploadOfStoppedInterviews && !mPocketSurvey.CurrentSubject.IsReturned)
                {
-                  if (mPocketSurvey.CurrentSubject.Status == eSubjectStatus.Stopped ||
-                    mPocketSurvey.CurrentSubject.Status == eSubjectStatus.Filtered) // Upload of Stopped Interviews
+                  if (mPocketSurvey.CurrentSubject.UIState == eSubjectClientUIState.Partial ||
+                    mPocketSurvey.CurrentSubject.UIState == eSubjectClientUIState.Filtered) // Upload of Stopped Interviews
                   {
                      if (GenInfo.ServerFeatureVersion >= 1) // get state info
                      {
                         switch (mPocketSurvey.CallUploadOfStoppedInterview())
                         {
-                           case eUploadOfStoppedInterviewStatus.Upload: // state is Upload of Stopped
+                           case eUploadOfStoppedInterviewStatus.StoppedWithUpload: // state is Upload of Stopped
                               mPocketSurvey.DoEmulatorMessage("Upload Of Stopped Interview - Setting to Upload");
                               uploadOfStoppedInterview = true;
                               break;
@@ -258,7 +258,7 @@ namespace SurveyToGo.QuestionsGUI
                }
             }
 
-            mPocketSurvey.SubjectEnded(inCompleted ? eEndReason.Completed : eEndReason.Stopped);
+            mPocketSurvey.SubjectEnded(inCompleted ? eEndReason.Submit : eEndReason.Saved);
 
             Cursor.Current = Cursors.WaitCursor;
             LeaveForm(false);
@@ -267,7 +267,7 @@ namespace SurveyToGo.QuestionsGUI
             {// If completion code is enabled set the QC code so that it is sent up
                try
                {
-               SurveyToGo.ExecuteEngines.QCUtils.FlagSubjectIfNeeded(eQualityControlFlagNew.SystemFlaggedCompleted, this.mPocketSurvey);
+               SurveyToGo.ExecuteEngines.QCUtils.FlagSubjectIfNeeded(eQualityControlFlagNew.ByDuration | eQualityControlFlagNew.ByNoGps | eQualityControlFlagNew.OddHours | eQualityControlFlagNew.TooManySessions | eQualityControlFlagNew.ByNoSilentRecordings | eQualityControlFlagNew.ByBacktracking | eQualityControlFlagNew.ByGPSCapturedAtEnd, this.mPocketSurvey);
             }
             catch
             {
@@ -636,7 +636,7 @@ namespace SurveyToGo.QuestionsGUI
       private void OnSave()
       {
          UILogic.SaveSurveyAndKeepOnRunning(mPocketSurvey, true, true, "Save called");
-         VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.SaveCompleted), ResMgr.AppTitle);
+         VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSaved), ResMgr.AppTitle);
       }
 
       private void menuStrip_OnNote(object sender, System.EventArgs e)
@@ -718,7 +718,7 @@ namespace SurveyToGo.QuestionsGUI
       internal bool ShouldSubmit()
       {
          bool submit = false;
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.SubmitComfirm), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnSubmitText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             submit = true;
          }
@@ -728,7 +728,7 @@ namespace SurveyToGo.QuestionsGUI
       {
          bool filter = false;
 
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FilterComfirm), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnFilterText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             filter = true;
          }
@@ -737,7 +737,7 @@ namespace SurveyToGo.QuestionsGUI
       internal bool ShouldCancel()
       {
          bool cancel = false;
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.CancelComfirm), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnCancelText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             if (timerAutoSave != null) timerAutoSave.Enabled = false;
             cancel = true;

@@ -36,7 +36,7 @@ namespace SurveyToGo.QuestionsGUI
                 var aUploadViaQueue = true;
                 try
                 {
-                    if (mPocketSurvey.CreateAttachFile("jpg", true, ServerClientEnums.eAttachmentType.AND_SILENT_SCREENSHOT, aAttachmentName, out aFullFileName, out aFileName))
+                    if (mPocketSurvey.CreateAttachFile("jpg", true, ServerClientEnums.eAttachmentType.Picture, aAttachmentName, out aFullFileName, out aFileName))
                     {
                         using (Bitmap bmp = new Bitmap(panelQuestions.Width, panelQuestions.Height))
                         {
@@ -56,8 +56,8 @@ namespace SurveyToGo.QuestionsGUI
                                 break;
                             }
                         }
-                        if (!mPocketSurvey.AttachFileToSubject(aFullFileName, ServerClientEnums.eAttachFileAction.COPY_FILE, string.Empty, Path.GetFileName(aFullFileName),
-                            true, -1, null, ServerClientEnums.eAttachmentType.AND_SILENT_SCREENSHOT, aAttachmentName, aUploadViaQueue, true, hasPII, out aFileName))
+                        if (!mPocketSurvey.AttachFileToSubject(aFullFileName, ServerClientEnums.eAttachFileAction.Copy, string.Empty, Path.GetFileName(aFullFileName),
+                            true, -1, null, ServerClientEnums.eAttachmentType.Picture, aAttachmentName, aUploadViaQueue, true, hasPII, out aFileName))
                         {
                             mPocketSurvey.AddSurveyErrorLog(aFileName);
                         }
@@ -428,7 +428,7 @@ namespace SurveyToGo.QuestionsGUI
 
                 foreach (var aControl in QuestionControls)
                 {
-                    if (aControl.PocketQuestion.QuestionType == eQuestionType.Numeric)
+                    if (aControl.PocketQuestion.QuestionType == eQuestionType.eqtNumeric)
                     {
                         if (aControl.PocketQuestion.LogicQuestion.ShowTotalNumeric || aControl.PocketQuestion.LogicQuestion.ShowTotalNumericBottom)
                         {
@@ -451,7 +451,7 @@ namespace SurveyToGo.QuestionsGUI
                     string aTotal = aTotalsRow.Item1.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Total);
                     if (aTotalsRow.Item1.LogicQuestion.SupportGlobalMax)
                     {
-                        var aBalanceLabel = aTotalsRow.Item1.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.BalanceSubtotal);
+                        var aBalanceLabel = aTotalsRow.Item1.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Remaining);
                         var aBalance = aTotalsRow.Item1.LogicQuestion.OnlyIntegerInput ? (aTotalsRow.Item1.LogicQuestion.GlobalMax - (int)aTotalsRow.Item2).ToString() : (aTotalsRow.Item1.LogicQuestion.GlobalMax - aTotalsRow.Item2).ToString();
                         aTotalsText = string.Format("{0} {1} {2} {3}", aTotal, aTotalsRow.Item2, aBalanceLabel, aBalance);
                     }

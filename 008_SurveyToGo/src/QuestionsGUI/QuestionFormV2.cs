@@ -312,7 +312,7 @@ namespace SurveyToGo.QuestionsGUI
                 {
                     mClientDurationSkip = false;
                     mPocketSurvey.StopClientDuration();
-                    mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.MinimizeOutApplication);
+                    mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.HideSurvey);
                     PauseTimeCounting();
                 }
                 else
@@ -328,10 +328,10 @@ namespace SurveyToGo.QuestionsGUI
                 mPocketSurvey.StartClientDuration();
                 if (!mClientDurationSkip)
                 {
-                    SurveyDurationLog.eSurveyDurationAction lAction = SurveyDurationLog.eSurveyDurationAction.None;
+                    SurveyDurationLog.eSurveyDurationAction lAction = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
                     if (mClientDurationSkipVeryFirst)
                     {
-                        lAction = SurveyDurationLog.eSurveyDurationAction.RestoreNormal;
+                        lAction = SurveyDurationLog.eSurveyDurationAction.EnterSurvey;
                         mClientDurationSkipVeryFirst = false;
                     }
                     mPocketSurvey.AddSurveyDuration(lAction);
@@ -389,34 +389,34 @@ namespace SurveyToGo.QuestionsGUI
 
         private void InitMoreUI()
         {
-            string str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_StopButton);
+            string str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormStop);
             if (str != null && str.Trim() != string.Empty)
                 btnStop.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_SaveButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSave);
             if (str != null && str.Trim() != string.Empty)
                 btnSave.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_YellowNoteButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormNote);
             if (str != null && str.Trim() != string.Empty)
                 btnNote.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_CollectFilesButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormAttach);
             if (str != null && str.Trim() != string.Empty)
                 btnAttach.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_ViewFilesButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormView);
             if (str != null && str.Trim() != string.Empty)
                 btnViewAttachments.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.LanguageMenuButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormLanguages);
             if (str != null && str.Trim() != string.Empty)
                 btnLanguages.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ActionMenuButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormAction);
             if (str != null && str.Trim() != string.Empty)
                 btnActions.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.ChildSurveyMenuButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormChildSurvey);
             if (str != null && str.Trim() != string.Empty)
                 btnChildSurveys.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_SaveForMeButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSaveForMe);
             if (str != null && str.Trim() != string.Empty)
                 menuSaveForMe.Text = str;
-            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PocketForm_MoreButton);
+            str = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormTools);
             if (str != null && str.Trim() != string.Empty)
                 btnTools.Text = str;
         }
@@ -424,7 +424,7 @@ namespace SurveyToGo.QuestionsGUI
         protected void MyInitComponent()
         {
             //Init the NavigatorControl
-            navigator = new NavigatorControl(NavigatorControl.eNavigatorRenderStyle.PocketForm);
+            navigator = new NavigatorControl(NavigatorControl.eNavigatorRenderStyle.PC);
             navigator.TabStop = false;
             navigator.TabIndex = 2;
             navigator.Dock = DockStyle.Bottom;
@@ -478,9 +478,9 @@ namespace SurveyToGo.QuestionsGUI
         {
             outSubject = null;
             outCanceled = false;
-            mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.OpenChildSurvey);
+            mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.StartChildSurvey);
             bool lReturn = UILogic.Instance.StartChildQuestionForm(inSurveyID, inSubjectID, this, false, mPocketSurvey, false, inExternalParams, out outCanceled, out bool _, out outSubject, out IVariables _);
-            mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.Continue); 
+            mPocketSurvey.AddSurveyDuration(SurveyDurationLog.eSurveyDurationAction.ShowSurvey); 
             return lReturn;
         }
 
@@ -567,21 +567,21 @@ namespace SurveyToGo.QuestionsGUI
 
                 switch (inSurvey.SurveyStatus)
                 {
-                    case eSurveyStatus.NotStarted:
+                    case eSurveyStatus.New:
                         SubjectLogManager.AddLog(eSubjectLogAction.Started, inSurvey, inSurvey.CurrentSubject, string.Format("SurveyVersion[{0}], SurveyDisplayIndex[{1}] {2}", inSurvey.Survey.Version, lIdx, lTask));
                         break;
                     
-                    case eSurveyStatus.ContinueAtLastQuestion:
+                    case eSurveyStatus.EditNotCompleted:
                         {
                             SubjectLogManager.AddLog(eSubjectLogAction.Continued, inSurvey, inSurvey.CurrentSubject, lSubject + inSurvey.SurveyStatus.ToString() + lTask);
                             inSurvey.CheckSerBagValues();
                         }
                         break;
 
-                    case eSurveyStatus.AppendLastQuestion:
-                    case eSurveyStatus.Edit:
-                    case eSurveyStatus.ModifySinceCompletion:
-                    case eSurveyStatus.ImportResume:
+                    case eSurveyStatus.EditTextReturn:
+                    case eSurveyStatus.EditCompleted:
+                    case eSurveyStatus.EditReturned:
+                    case eSurveyStatus.EditObserverInProgress:
                         {
                             SubjectLogManager.AddLog(eSubjectLogAction.Editing, inSurvey, inSurvey.CurrentSubject, lSubject + inSurvey.SurveyStatus.ToString() + lTask);
                             inSurvey.CheckSerBagValues();

@@ -824,7 +824,7 @@ namespace SurveyToGo.ControlLib.Pocket
         {
           LEvent.Fwd = false;
           LEvent.NewIndex = 1;
-          LEvent.NavDir = eNavDir.First;
+          LEvent.NavDir = eNavDir.Home;
           // Start is disabled at once so a second click cannot arrive before UpdateState runs.
           mStartButton.Enabled = false;
           mAfterBack = true;
@@ -846,7 +846,7 @@ namespace SurveyToGo.ControlLib.Pocket
       else if (sender == mForwardButton)
       {
         LEvent.NewIndex++;
-        LEvent.NavDir = eNavDir.Forward;
+        LEvent.NavDir = eNavDir.Next;
         LEvent.LogDescription = inLogClick ? "Next Button Click" : string.Empty;
       }
       else if (sender == mFinishButton)
@@ -854,7 +854,7 @@ namespace SurveyToGo.ControlLib.Pocket
         // Count + 1 points one past the last question, which UpdateState treats as past the end
         // and shows the end text.
         LEvent.NewIndex = Count + 1;
-        LEvent.NavDir = eNavDir.Forward;
+        LEvent.NavDir = eNavDir.Next;
         LEvent.LogDescription = inLogClick ? "Finish Button Click" : string.Empty;
       }
       else if (sender == mEndButton)
