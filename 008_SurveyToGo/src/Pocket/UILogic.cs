@@ -1549,7 +1549,7 @@ namespace SurveyToGo.Pocket
                 mStoreFolder.GenerateIndexFile();
             }
 
-            XmlSurveyDesc[] xmlSurveyDescs = mStoreFolder.Description;
+            XmlSurveyDesc[] xmlSurveyDescs = XmlSurveyDesc.FromFolder(mStoreFolder);
             return true;
         }
 
