@@ -145,7 +145,7 @@ namespace SurveyToGo.Resources
         public static String GetAboutText(string inVersion, string inDeviceID, bool inWhiteLabel, string inSID)
         {
             String aboutStr = String.Format("{2}PC Surveyor\nCopyright (c){3}2001-2017.\nAll rights reserved\n\nVersion: {0}.UltraUrial\n[Logic Version: {1}]\nSID:{4} DeviceID:{5}\n",  
-                new object[] { inVersion, Utils.Version,
+                new object[] { inVersion, Logic.Utils.Version,
                     
                 inWhiteLabel ? "" : "Lorbenix SurveyToGo - ", 
                 " ", 

@@ -171,7 +171,7 @@ namespace SurveyToGo.QuestionsGUI
          if (doReset)
          {
             string m = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSureToReset);
-            if (!inDoNotAsk && (VALLEVEXMessageBox.Show(this, m, "SurveyToGo", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Cancel))
+            if (!inDoNotAsk && (DBLMessageBox.Show(this, m, "SurveyToGo", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Cancel))
             {
                doReset = false;
             }
@@ -636,7 +636,7 @@ namespace SurveyToGo.QuestionsGUI
       private void OnSave()
       {
          UILogic.SaveSurveyAndKeepOnRunning(mPocketSurvey, true, true, "Save called");
-         VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSaved), ResMgr.AppTitle);
+         DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormSaved), ResMgr.AppTitle);
       }
 
       private void menuStrip_OnNote(object sender, System.EventArgs e)
@@ -697,7 +697,7 @@ namespace SurveyToGo.QuestionsGUI
 
       private void surveyDeviceIDToolStripMenuItem_Click(object sender, System.EventArgs e)
       {
-         SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, mPocketSurvey.CurrentSubject.GetSurveyDisplayDeviceIndex());
+         SurveyToGo.ControlLib.Pocket.DBLMessageBox.Show(this, mPocketSurvey.CurrentSubject.GetSurveyDisplayDeviceIndex());
       }
 
       private void tsBtnEditChildSurveysEditAll_Click(object sender, EventArgs e)
@@ -718,7 +718,7 @@ namespace SurveyToGo.QuestionsGUI
       internal bool ShouldSubmit()
       {
          bool submit = false;
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnSubmitText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnSubmitText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             submit = true;
          }
@@ -728,7 +728,7 @@ namespace SurveyToGo.QuestionsGUI
       {
          bool filter = false;
 
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnFilterText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnFilterText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             filter = true;
          }
@@ -737,7 +737,7 @@ namespace SurveyToGo.QuestionsGUI
       internal bool ShouldCancel()
       {
          bool cancel = false;
-         if (SurveyToGo.ControlLib.Pocket.VALLEVEXMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnCancelText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
+         if (SurveyToGo.ControlLib.Pocket.DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.PromptOnCancelText), ResMgr.AppTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
          {
             if (timerAutoSave != null) timerAutoSave.Enabled = false;
             cancel = true;
