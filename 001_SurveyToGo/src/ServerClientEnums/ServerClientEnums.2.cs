@@ -526,7 +526,8 @@ namespace SurveyToGo.ServerClientEnums
         STG_SubjectID, // Subject ID
         STG_ExpirationDate, // Quota expiration date
         STG_ExtraProps, // Could be used for special cases to store some custom information
-        STG_SMSNotifys
+        STG_SMSNotifys,
+        IsPasswordSetByUser // client-side Users cache: the user set the cached password himself
     }; // eExtraColNames
 
     #endregion eExtraColName

@@ -1,5 +1,5 @@
 using System;
-using static SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
+using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.WebServices.Services.Clients;
 using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.Pocket;

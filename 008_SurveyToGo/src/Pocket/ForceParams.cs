@@ -52,9 +52,9 @@ namespace SurveyToGo.Pocket
 				mEnabledByQuestion = true;
 
 				int imageProps = inQuestion.LogicQuestion.ImageTextProps;
-				ImageAlign = (ContentAlignment)Utils.GetImageAlign(imageProps);
-				TextAlign = (ContentAlignment)Utils.GetTextAlign(imageProps);
-				TextImageRelation = (eTextImageRelation)Utils.GetTextImageRelation(imageProps);
+				ImageAlign = (ContentAlignment)Logic.Utils.GetImageAlign(imageProps);
+				TextAlign = (ContentAlignment)Logic.Utils.GetTextAlign(imageProps);
+				TextImageRelation = (eTextImageRelation)Logic.Utils.GetTextImageRelation(imageProps);
 
 				Views = new List<AdvancedLabel>();
 

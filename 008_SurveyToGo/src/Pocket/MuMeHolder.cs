@@ -584,7 +584,7 @@ namespace SurveyToGo.Pocket
                         {
                             outError = String.Format("File is too big. Max File Size: {0} Current file size: {1}",
                                                      GenInfo.MaxFileSize,
-                                                     Utils.GetFileSizeString(found.GetFileSize()));
+                                                     Logic.Utils.GetFileSizeString(found.GetFileSize()));
                         }
                     }
                     else

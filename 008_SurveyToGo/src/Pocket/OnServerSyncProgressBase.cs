@@ -65,7 +65,7 @@ namespace SurveyToGo.Pocket
 
         public void SetFileDownloadStart(int inIndex, long inFileSize)
         {
-            mCurrFileTotalSizeString[inIndex] = Utils.GetFileSizeString(inFileSize);
+            mCurrFileTotalSizeString[inIndex] = Logic.Utils.GetFileSizeString(inFileSize);
             mCurrFileTotalSize[inIndex] = inFileSize;
         }
 
@@ -75,7 +75,7 @@ namespace SurveyToGo.Pocket
             {
                 mTotalFileDownloadProgress = (int)(++mCompletedFileCount * mFileFactor) + kFileParts;
 
-                if ((mTotalFilesCount - mCompletedFileCount) < SurveyToGo.ExecuteEngines.OnServer.kDLRunnerThreadCount)
+                if ((mTotalFilesCount - mCompletedFileCount) < ExtraTools.URLDownloader.kThreadCount)
                 {
                     ReportSecondary(mTotalFileDownloadProgress, inIndex, -1, string.Empty);
                 }
@@ -86,7 +86,7 @@ namespace SurveyToGo.Pocket
         public void SetFileDownloadProgress(int inIndex, int inAttachmentIndex, long inCurr)
         {
             float lFactor = ((float)inCurr / mCurrFileTotalSize[inIndex]);
-            ReportSecondary(mTotalFileDownloadProgress, inIndex,  (int)(lFactor * 100), string.Format("Attachment [{0}/{1}] {2:F2}% [{3}/{4}] ", inAttachmentIndex + 1, mTotalFilesCount, lFactor * 100, Utils.GetFileSizeString(inCurr), mCurrFileTotalSizeString[inIndex]));
+            ReportSecondary(mTotalFileDownloadProgress, inIndex,  (int)(lFactor * 100), string.Format("Attachment [{0}/{1}] {2:F2}% [{3}/{4}] ", inAttachmentIndex + 1, mTotalFilesCount, lFactor * 100, Logic.Utils.GetFileSizeString(inCurr), mCurrFileTotalSizeString[inIndex]));
         }
 
         public void Initialize(int inThreadIndex, int inItemIndex)
@@ -98,7 +98,7 @@ namespace SurveyToGo.Pocket
         {
             ReportSecondary((int)(mTotalFileDownloadProgress + mFileFactor), 0, 100, "Finalizing Download Process");
 
-            for (int lIndex = 1; lIndex < SurveyToGo.ExecuteEngines.OnServer.kDLRunnerThreadCount; lIndex++)
+            for (int lIndex = 1; lIndex < ExtraTools.URLDownloader.kThreadCount; lIndex++)
             {
                 ReportSecondary((int)(mTotalFileDownloadProgress + mFileFactor), lIndex, -1, string.Empty);
             }

@@ -66,14 +66,15 @@ namespace SurveyToGo.Pocket
             {
                 Logger.AddExceptionTrace("PocketSurvey::InitSurvey", ex);
             }
-            string ulFile = Path.Combine(ulPath, inStoreSurvey.ID.ToString() + ".dll");
-            string tempUlFile = Path.Combine(ulPath, inStoreSurvey.ID.ToString() + "_" + Guid.NewGuid().ToString("N") + ".dll");
+            // The script module is written once per survey version (an existing file is used as is).
+            string ulName = string.Format("{0}_{1}", inStoreSurvey.ID.ToString("N"), inStoreSurvey.Survey.Version);
+            string ulFile = Path.Combine(ulPath, ulName + ".dll");
+            string tempUlFile = Path.Combine(ulPath, ulName + "_run.dll");
 
             bool retVal = Init(inStoreSurvey.Survey, inSurveyor, ulFile, tempUlFile, inPersistentSubject, inPageIdx,
                 GenInfo.AppVersion, out outError);
             if (retVal)
             {
-                mUIMgr = CreateUIMgr();
                 ReloadSubjects(null);
             }
             else
@@ -151,7 +152,7 @@ namespace SurveyToGo.Pocket
         /// </summary>
         public void SetCurrentSubject(SubjectHeader inHeader)
         {
-            Subject subject = ResultsDAL.DAL.GetSubject(inHeader.SurveyID, inHeader.SurveyorID, inHeader.ID, false);
+            Subject subject = ResultsDAL.DAL.GetSubject(inHeader.SurveyID, Guid.Empty, inHeader.ID, false);
             if (subject != null)
             {
                 CurrentSubject = subject;
@@ -540,22 +541,23 @@ namespace SurveyToGo.Pocket
         #region Callers' hooks
         /// <summary>
         /// Runs before the engine moves to another page: the time on the page so far is added to
-        /// the subject. Returns -6 when the engine should not move (nothing to move to), else -1.
+        /// the subject. Returns -6 when the move was already done and the new page shown (the
+        /// engine then keeps its page index), else -1.
         /// </summary>
-        public int BeforeUpdatePageIndex(IdxChangeEventArgs e)
+        public virtual int BeforeUpdatePageIndex(IdxChangeEventArgs e)
         {
             if (mClientDurationStart.HasValue)
             {
                 StopClientDuration();
                 StartClientDuration();
             }
-            return (mCurrSubject == null || PagesCount == 0) ? -6 : -1;
+            return -1;
         }
 
-        /// <summary>The page is about to be drawn: the script's page-rendering hook runs first.</summary>
-        public void HandleUIBeforeRenderCurrPage()
+        /// <summary>The page is about to be drawn: the table of contents follows it.</summary>
+        public virtual void HandleUIBeforeRenderCurrPage()
         {
-            OnPreparePage();
+            UpdateTOC();
         }
 
         /// <summary>A continued or edited interview: the execution data kept with the subject is read again.</summary>

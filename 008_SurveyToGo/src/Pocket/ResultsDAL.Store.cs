@@ -58,6 +58,11 @@ namespace SurveyToGo.Pocket
 		private static Tasks ToTasks(DataTable inTable)
 		{
 			inTable.TableName = "Tasks";
+			// Task reads its text columns by casting, so an empty text comes back as "" rather than NULL
+			foreach (DataRow row in inTable.Rows)
+				foreach (DataColumn col in inTable.Columns)
+					if (col.DataType == typeof(string) && row[col] is DBNull)
+						row[col] = string.Empty;
 			DataSet ds = new DataSet();
 			ds.Tables.Add(inTable);
 			Tasks tasks = new Tasks();

@@ -47,12 +47,39 @@ namespace SurveyToGo.Pocket
             if (ops != null && ops.Length > 0)
             {
                 DimScriptDocument doc = DimScriptDocument.CreateFromCompressedBytes(ops);
-                mRunner = new DimScriptRunner(null, null, mCloseAction, doc, this, Rand.Next());
+                mRunner = new DimScriptRunner(null, (inSavePoint, inContinuation) => mRunner.Run(inSavePoint, inContinuation),
+                    mCloseAction, doc, this, Rand.Next());
             }
             else
             {
                 DoEmulatorMessage("Dimensions script ops missing in survey");
             }
+        }
+
+        /// <summary>
+        /// Forward and back are the script's: the runner finishes the page shown and runs on to
+        /// the next one it asks (which it has shown), or returns to the save point of the page
+        /// before. Other moves are the engine's.
+        /// </summary>
+        public override int BeforeUpdatePageIndex(IdxChangeEventArgs e)
+        {
+            int retVal = base.BeforeUpdatePageIndex(e);
+            if (mRunner != null)
+            {
+                switch (e.NavDir)
+                {
+                    case eNavDir.Next:
+                        mRunner.GoNext();
+                        mRunner.Run(null);
+                        retVal = -6;
+                        break;
+                    case eNavDir.Back:
+                        mRunner.GoBack();
+                        retVal = -6;
+                        break;
+                }
+            }
+            return retVal;
         }
     }
 }

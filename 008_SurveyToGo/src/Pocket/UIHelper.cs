@@ -246,21 +246,21 @@ namespace SurveyToGo.Pocket
                 Image img = GetImage(inQuestion, inAnswer, inQuestion.LogicQuestion.Survey.Attachments, inAnswer is Answer ? inQuestion.AnswersAttachments : inQuestion.TopicsAttachments, out textAlign, out imagePath);
                 if (inTextAlignOverride.HasValue)
                 {
-                    textAlign = Utils.SetTextAlign(textAlign, (int)inTextAlignOverride.Value);
+                    textAlign = Logic.Utils.SetTextAlign(textAlign, (int)inTextAlignOverride.Value);
                 }
                 if (inImageAlignOverride.HasValue)
                 {
-                    textAlign = Utils.SetImageAlign(textAlign, (int)inImageAlignOverride.Value);
+                    textAlign = Logic.Utils.SetImageAlign(textAlign, (int)inImageAlignOverride.Value);
                 }
                 if (inTextImageRelateOverride.HasValue)
                 {
-                    textAlign = Utils.SetTextImageRelation(textAlign, (int)inTextImageRelateOverride.Value);
+                    textAlign = Logic.Utils.SetTextImageRelation(textAlign, (int)inTextImageRelateOverride.Value);
                 }
                 if (img != null)
                 {
                     if (textAlign == 0)
                     {
-                        if ((inAnswer.Question != null) && (Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
+                        if ((inAnswer.Question != null) && (Logic.Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
                         {
                             textAlign = inAnswer.Question.ImageTextProps;
                         }
@@ -271,9 +271,9 @@ namespace SurveyToGo.Pocket
                     }
                     inControl.Image = img;
                     inControl.ImagePath = imagePath;
-                    inControl.ImageAlign = (ContentAlignment)Utils.GetImageAlign(textAlign);
-                    inControl.TextAlign = (ContentAlignment)Utils.GetTextAlign(textAlign);
-                    inControl.TextImageRelation = (HtmlRenderer.eTextImageRelation)Utils.GetTextImageRelation(textAlign);
+                    inControl.ImageAlign = (ContentAlignment)Logic.Utils.GetImageAlign(textAlign);
+                    inControl.TextAlign = (ContentAlignment)Logic.Utils.GetTextAlign(textAlign);
+                    inControl.TextImageRelation = (HtmlRenderer.eTextImageRelation)Logic.Utils.GetTextImageRelation(textAlign);
                 }
             }
             catch { }
@@ -281,7 +281,7 @@ namespace SurveyToGo.Pocket
             {
                 if(textAlign == 0)
                 {
-                    if ((inAnswer.Question != null) && (Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
+                    if ((inAnswer.Question != null) && (Logic.Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
                     {
                         textAlign = inAnswer.Question.ImageTextProps;
                     }
@@ -290,7 +290,7 @@ namespace SurveyToGo.Pocket
                         textAlign = inAnswer.ImageTextProps;
                     }
                 }
-                inControl.TextAlign = (ContentAlignment)Utils.GetTextAlign(textAlign);
+                inControl.TextAlign = (ContentAlignment)Logic.Utils.GetTextAlign(textAlign);
             }
             catch { }
         }

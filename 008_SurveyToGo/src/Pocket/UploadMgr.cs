@@ -115,26 +115,26 @@ namespace SurveyToGo.Pocket
 				{
 					retVal = false;
 
-					switch (AuthInfoHeader.LoginError)
+					switch (Clients.AuthInfoHeader.LoginError)
 					{
 						case eLoginError.INVALID_RESPONSE:
-							outErrorMsg = AuthInfoHeader.ErrorMessage;
+							outErrorMsg = Clients.AuthInfoHeader.ErrorMessage;
 							break;
 						case eLoginError.UNAUTHORIZED_ACCESS:
-							outErrorMsg = AuthInfoHeader.ErrorMessage;
+							outErrorMsg = Clients.AuthInfoHeader.ErrorMessage;
 							break;
 						case eLoginError.NOT_PAID:
-							outErrorMsg = AuthInfoHeader.ErrorMessage;
+							outErrorMsg = Clients.AuthInfoHeader.ErrorMessage;
 							outNoCredis = true;
 							break;
 						case eLoginError.NOT_ACTIVE:
-							outErrorMsg = AuthInfoHeader.ErrorMessage;
+							outErrorMsg = Clients.AuthInfoHeader.ErrorMessage;
 							break;
 						default:
-							if (AuthInfoHeader.DeletedSurvey)
+							if (Clients.AuthInfoHeader.DeletedSurvey)
 							{
 								outErrorMsg = string.Format(ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults), string.Empty);
-								Logger.AddEntry(eLogEntry.PPC0043E, AuthInfoHeader.ErrorMessage);
+								Logger.AddEntry(eLogEntry.PPC0043E, Clients.AuthInfoHeader.ErrorMessage);
 
 								//remove the returned subjects of the deleted survey
 								if (outSubjectReturn != null && outSubjectReturn.Length > 0)
@@ -178,13 +178,13 @@ namespace SurveyToGo.Pocket
 							{
 								outErrorMsg = ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults_ServerVersion);
 							}
-							else if (AuthInfoHeader.ShowErrorMessage)
+							else if (Clients.AuthInfoHeader.ShowErrorMessage)
 							{
-								outErrorMsg = string.Format(ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults_with_reason), AuthInfoHeader.ErrorMessage);
+								outErrorMsg = string.Format(ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults_with_reason), Clients.AuthInfoHeader.ErrorMessage);
 							}
 							else
 							{
-								outErrorMsg = string.Format(ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults), AuthInfoHeader.ErrorMessage);
+								outErrorMsg = string.Format(ResMgr.GetString(eResStringsResultsDal.err_ResultsDal_UploadResults), Clients.AuthInfoHeader.ErrorMessage);
 							}
 							break;
 					}
@@ -486,7 +486,7 @@ namespace SurveyToGo.Pocket
 				}
 				else
 				{
-					outError = AuthInfoHeader.ErrorMessage;
+					outError = Clients.AuthInfoHeader.ErrorMessage;
 				}
 
 				Logger.AddEntry(eLogEntry.PPC0015I, retVal);
@@ -565,7 +565,7 @@ namespace SurveyToGo.Pocket
 									SubjectLogManager.AddLog(eSubjectLogAction.AttachmentRevertedToLocal, inItem.SurveyID, inItem.SurveyName, inItem.DeviceIndex, string.Format("Name: [{0}] QuestionID: [{1}] Iteration: [{2}] Path: [{3}]", inItem.Name, inItem.QuestionID, inItem.IterationIdx, inItem.FullPath));
 								}
 
-								outError = AuthInfoHeader.ErrorMessage;
+								outError = Clients.AuthInfoHeader.ErrorMessage;
 							}
 						}
 						else

@@ -318,7 +318,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                     {
                         // First check if the survey is locally too.
                         Boolean foundSurvey = false;
-                        if (!Utils.IsFlagSet(assigning.Flags, AssignmentFlags.SKIP) && assigning.CanExecute)
+                        if (!Logic.Utils.IsFlagSet(assigning.Flags, AssignmentFlags.SKIP) && assigning.CanExecute)
                         {
                             foreach (NewSurveyItem item in surveyHeaderInfos)
                             {

@@ -65,7 +65,7 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public static bool PollServerBlocks(Control inCallingControl, IOnServerSyncProgress inProgress)
         {
-            string lVersion = Utils.VersionNoRevision;
+            string lVersion = Logic.Utils.VersionNoRevision;
             int lItemCount;
             DataSet lPackageDS = null;
             bool lReturn = true;
@@ -215,7 +215,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                                         Logger.AddTrace("PollServerBlocks Failed ExtractServerSubjectFromPackage: {0}", string.Empty);
                                     else
                                     {
-                                        Logger.AddTrace(string.Format("PollServerBlocks Succeeded. STG Downloaded[{0}], External Downloaded[{1}], Elapsed Time[{2}]", Utils.GetFileSizeString(lParams.TotalDownloaded), Utils.GetFileSizeString(lExternalTotalDownloaded), DateTime.Now - lParams.StartTime));
+                                        Logger.AddTrace(string.Format("PollServerBlocks Succeeded. STG Downloaded[{0}], External Downloaded[{1}], Elapsed Time[{2}]", Logic.Utils.GetFileSizeString(lParams.TotalDownloaded), Logic.Utils.GetFileSizeString(lExternalTotalDownloaded), DateTime.Now - lParams.StartTime));
                                         lDone = true;
                                     }
                                 }
@@ -376,7 +376,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 System.Threading.Interlocked.Add(ref inParams.TotalDownloaded, lBlock.Size);
                 if (inParams.Progress != null)
                     inParams.Progress.SetBlockDone();
-                Logger.AddReleaseTrace("Thread[{4}] Got Block[{0}/{1}], Downloaded[{2}], Elapsed Time[{3}]", inIndex + 1, inParams.BlockCount, Utils.GetFileSizeString(inParams.TotalDownloaded), DateTime.Now - inParams.StartTime, inThreadIndex);
+                Logger.AddReleaseTrace("Thread[{4}] Got Block[{0}/{1}], Downloaded[{2}], Elapsed Time[{3}]", inIndex + 1, inParams.BlockCount, Logic.Utils.GetFileSizeString(inParams.TotalDownloaded), DateTime.Now - inParams.StartTime, inThreadIndex);
                 lReturn = true;
             }
             else if (outNoUnit)
@@ -477,12 +477,12 @@ namespace SurveyToGo.Pocket.ExtraTools
                 lID = (int)lRow["SubjectID"];
                 // if it's marked as completed mark it as restored from local, clear it here and it will be set later in the reswaler for server results
                 if (lRow["Completed"] is bool && (bool)lRow["Completed"])
-                    lRow["Flags2"] = Convert.ToInt64(lRow["Flags2"]) | (long)SurveyToGo.Logic.Subject.Flags2Mask.CompletedWasSetFromLocalResults;
+                    lRow["Flags2"] = Convert.ToInt64(lRow["Flags2"]) | (long)SurveyToGo.Logic.eSubjectFlags2.FirstTimeOpenedAfterReturnedWasCompleted;
 
                 lRow["SurveyorID"] = inSurveyorID;
                 lRow["Completed"] = false;
-                lRow["Flags"] = (int)lRow["Flags"] | (int)SurveyToGo.Logic.Subject.FlagsMask.IsDirty | (int)SurveyToGo.Logic.Subject.FlagsMask.IsReturned;
-                lRow["Flags2"] = Convert.ToInt64(lRow["Flags2"]) & ~((long)SurveyToGo.Logic.Subject.Flags2Mask.FirstTimeOpenedAfterReturned);
+                lRow["Flags"] = ((int)lRow["Flags"] | (int)SurveyToGo.Logic.eSubjectFlags.IsReturned) & ~((int)SurveyToGo.Logic.eSubjectFlags.FirstTimeOpenedAfterReturned);
+                lRow["Flags2"] = Convert.ToInt64(lRow["Flags2"]) | (long)SurveyToGo.Logic.eSubjectFlags2.IsDirty;
                 lRow["ServerID"] = lID;
             }
             ioSubjectsToDelete.Add(lID);

@@ -57,7 +57,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 mErrorOccured = false;
 
-                int itemsCount = inAttachmentTable[(int)WebServices.Services.Clients.eAttType.ImageURL].Count + inAttachmentTable[(int)WebServices.Services.Clients.eAttType.AudioURL].Count;
+                int itemsCount = inAttachmentTable[(int)WebServices.Services.Clients.eTransferItemType.TransferURL].Count + inAttachmentTable[(int)WebServices.Services.Clients.eTransferItemType.TransferSharedURL].Count;
 
                 if (inProgress != null)
                 {
@@ -65,8 +65,8 @@ namespace SurveyToGo.Pocket.ExtraTools
                 }
 
                 mItems = new List<TransferItemInfo>(itemsCount);
-                AddTransferItems(inAttachmentTable[(int)WebServices.Services.Clients.eAttType.ImageURL]);
-                AddTransferItems(inAttachmentTable[(int)WebServices.Services.Clients.eAttType.AudioURL]);
+                AddTransferItems(inAttachmentTable[(int)WebServices.Services.Clients.eTransferItemType.TransferURL]);
+                AddTransferItems(inAttachmentTable[(int)WebServices.Services.Clients.eTransferItemType.TransferSharedURL]);
 
                 mResetEvent = new ManualResetEvent(false);
 

@@ -46,32 +46,17 @@ namespace SurveyToGo.Pocket.Forms
 
         #region Login
         /// <summary>
-        /// Logs in with what was typed: online first when asked, from the cache when the server
-        /// can't be reached and users are cached. True when logged in.
+        /// Logs in with what was typed; tells why when it fails. True when logged in.
         /// </summary>
         public bool DoLogin()
         {
-            string user = txtUser.Text.Trim();
-            string org = txtOrg.Text.Trim();
             eLoginResults result;
-
             Cursor.Current = Cursors.WaitCursor;
             try
             {
                 lblPhase.Text = ResMgr.GetString(eResStringsLogin.lbl_LoginForm_LoginPhase1);
                 lblPhase.Refresh();
-                result = LoginMgr.Manager.Login(user, txtPassword.Text, org, chkOnline.Checked);
-                if (chkOnline.Checked && IsConnectionFailure(result) && !LoginMgr.Manager.CacheIsEmpty)
-                {
-                    lblPhase.Text = ResMgr.GetString(eResStringsLogin.lbl_LoginForm_LoginPhase2);
-                    lblPhase.Refresh();
-                    result = LoginMgr.Manager.Login(user, txtPassword.Text, org, false);
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.AddExceptionTraceHard("LoginForm::DoLogin", ex);
-                result = eLoginResults.UnKnown;
+                result = Login(txtUser.Text.Trim(), txtPassword.Text, txtOrg.Text.Trim(), chkOnline.Checked);
             }
             finally
             {
@@ -79,22 +64,50 @@ namespace SurveyToGo.Pocket.Forms
                 Cursor.Current = Cursors.Default;
             }
 
-            bool loggedIn = (result == eLoginResults.LoggedIn || result == eLoginResults.LoggedInFromCache);
-            if (loggedIn)
+            if (result == eLoginResults.LoggedInFromCache)
             {
-                GenInfo.LastLoggedInUser = user;
-                GenInfo.LastLoggedInUserOrg = org;
-                if (result == eLoginResults.LoggedInFromCache)
-                {
-                    MsgBox.Show(this, ResMgr.GetString(eResStringsLogin.msg_LginFrom_LoginCachedUserMode), ResMgr.AppTitle);
-                }
+                MsgBox.Show(this, ResMgr.GetString(eResStringsLogin.msg_LginFrom_LoginCachedUserMode), ResMgr.AppTitle);
             }
-            else
+            else if (result != eLoginResults.LoggedIn)
             {
                 MsgBox.Show(this, ResMgr.GetString((eResStringsLoginErr)result),
                     ResMgr.GetString(eResStringsLogin.msg_ttl_LoginForm_LoginFailed));
             }
-            return loggedIn;
+            return IsLoggedIn(result);
+        }
+
+        /// <summary>
+        /// Logs in online first when asked, from the cached users when the server can't be
+        /// reached; a login is remembered for the next start.
+        /// </summary>
+        public static eLoginResults Login(string inUser, string inPassword, string inOrg, bool inOnline)
+        {
+            eLoginResults result;
+            try
+            {
+                result = LoginMgr.Manager.Login(inUser, inPassword, inOrg, inOnline);
+                if (inOnline && IsConnectionFailure(result) && !LoginMgr.Manager.CacheIsEmpty)
+                {
+                    result = LoginMgr.Manager.Login(inUser, inPassword, inOrg, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTraceHard("LoginForm::Login", ex);
+                result = eLoginResults.UnKnown;
+            }
+
+            if (IsLoggedIn(result))
+            {
+                GenInfo.LastLoggedInUser = inUser;
+                GenInfo.LastLoggedInUserOrg = inOrg;
+            }
+            return result;
+        }
+
+        static bool IsLoggedIn(eLoginResults inResult)
+        {
+            return inResult == eLoginResults.LoggedIn || inResult == eLoginResults.LoggedInFromCache;
         }
 
         static bool IsConnectionFailure(eLoginResults inResult)
