@@ -1,0 +1,137 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.ExtraTools;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.Server;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    /// <summary>
+    /// The client's start: its settings file, the built-in defaults, the survey-link argument,
+    /// the login window and the login against the stand-in server.
+    /// </summary>
+    public class ClientStartTests
+    {
+        [Fact]
+        public void SettingsAreKeptInTheConfigFile()
+        {
+            ConfigMgr.SetGeneralValue("ClientStartTests", 42);
+
+            Assert.True(ConfigMgr.HasGeneralValue("ClientStartTests"));
+            Assert.Equal("42", ConfigMgr.GetGeneralValue("ClientStartTests", "0"));
+            Assert.Contains("key=\"ClientStartTests\" value=\"42\"", File.ReadAllText(ConfigMgr.ConfigFilePath));
+        }
+
+        [Fact]
+        public void AMissingSettingGivesItsDefault()
+        {
+            Assert.False(ConfigMgr.HasGeneralValue("ClientStartTestsMissing"));
+            Assert.Equal("x", ConfigMgr.GetGeneralValue("ClientStartTestsMissing", "x"));
+            Assert.Equal(string.Empty, ConfigMgr.GetGeneralValue("ClientStartTestsMissing"));
+        }
+
+        [Fact]
+        public void TheDefaultServerIsTheStandInServerOnThisMachine()
+        {
+            GenInfo.ServerAddress = GenInfo.kDefaultServerAddress;
+
+            GenInfo.ReadDefaultValues();
+
+            Assert.Equal("127.0.0.1:8080", GenInfo.ServerAddress);
+        }
+
+        [Fact]
+        public void ASurveyLinkArgumentStartsFromThatSurvey()
+        {
+            Guid surveyID = Guid.NewGuid();
+            try
+            {
+                Startup.ReadArguments(new[] { "/s:" + surveyID });
+
+                Assert.Equal(eStartupMode.FromSurveyLink, Startup.StartupMode);
+                Assert.Equal(surveyID, Startup.SurveyLinkID);
+                Assert.True(Startup.NeedToLoadStartupLinkSurvey);
+                Assert.True(Startup.NeedToRunStartupLinkSurvey);
+            }
+            finally
+            {
+                Startup.StartupMode = eStartupMode.Normal;
+                Startup.SurveyLinkID = Guid.Empty;
+                Startup.NeedToLoadStartupLinkSurvey = Startup.NeedToRunStartupLinkSurvey = false;
+            }
+        }
+
+        [Fact]
+        public void OtherArgumentsKeepTheNormalStart()
+        {
+            Startup.ReadArguments(new[] { "/s:not-a-survey", "/x" });
+
+            Assert.Equal(eStartupMode.Normal, Startup.StartupMode);
+            Assert.False(Startup.NeedToLoadStartupLinkSurvey);
+        }
+
+        [Fact]
+        public void TheLoginWindowOpensWithTheLastLogin()
+        {
+            GenInfo.LastLoggedInUser = "ann";
+            GenInfo.LastLoggedInUserOrg = "Acme";
+
+            using (LoginForm form = new LoginForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                Assert.Equal("ann", form.Controls.Find("txtUser", true)[0].Text);
+                Assert.Equal("Acme", form.Controls.Find("txtOrg", true)[0].Text);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void LoginAgainstTheServerSucceedsWithTheRightPasswordOnly()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "stg-login-" + Guid.NewGuid().ToString("N"));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            DataSet users = new DataSet();
+            DataTable table = users.Tables.Add("Users");
+            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
+                table.Columns.Add(column);
+            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", "*");
+            Directory.CreateDirectory(folder);
+            users.WriteXml(Path.Combine(folder, "users.xml"));
+
+            string oldServer = GenInfo.ServerAddress;
+            try
+            {
+                using (SoapHost host = new SoapHost(port, folder))
+                {
+                    host.Start();
+                    GenInfo.ServerAddress = "127.0.0.1:" + port;
+                    ConfigMgr.SetGeneralValue("URL", "ws/");
+                    ConfigMgr.SetGeneralValue("UseHTTPS2", "False");
+                    ConfigMgr.SetGeneralValue("UseIEProxy", "False");
+                    Startup.Init();
+
+                    Assert.NotEqual(eLoginResults.LoggedIn, LoginForm.Login("ann", "wrong", "Acme", true));
+                    Assert.Equal(eLoginResults.LoggedIn, LoginForm.Login("ann", "secret", "Acme", true));
+                    Assert.Equal("ann", GenInfo.LastLoggedInUser);
+                }
+            }
+            finally
+            {
+                GenInfo.ServerAddress = oldServer;
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
