@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Globalization;
+using CalteRix.Windows.MACUI;
+using SurveyToGo.ControlLib;
+using SurveyToGo.ControlLib.Pocket;
+using SurveyToGo.Utils;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    // 002: the control library's number boxes, rank list, track bar, grid filter and time zones.
+    public class ControlLibTests
+    {
+        [Fact]
+        public void NumericBoxTakesKeypadInputAndKeepsValueInRange()
+        {
+            using (NumericTextBox lBox = new NumericTextBox(false))
+            using (NumericInputPanel lPanel = new NumericInputPanel(false))
+            {
+                int lChanges = 0;
+                lBox.ValueChanged += delegate { lChanges++; };
+                lBox.NumericPanel = lPanel;
+                lPanel.Text = "42";
+                Assert.Equal("42", lBox.Text);
+                Assert.Equal(42m, lBox.Value);
+                Assert.True(lChanges > 0);
+
+                lBox.Minimum = 0;
+                lBox.Maximum = 100;
+                lBox.Value = 250;
+                Assert.Equal(100m, lBox.Value);
+                Assert.Equal("100", lPanel.Text);
+            }
+        }
+
+        [Fact]
+        public void NumberKindsOfTheScreensAcceptTheirNumbers()
+        {
+            string lSep = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+            using (SPNumEdit lBox = new SPNumEdit(false))
+            {
+                lBox.InputType = eSPNumEditType.Dec;
+                lBox.Text = "12" + lSep + "5";
+                Assert.Equal(string.Empty, lBox.Text);
+                lBox.Text = "12";
+                Assert.Equal("12", lBox.Text);
+
+                lBox.InputType = eSPNumEditType.DecComma;
+                lBox.Text = "12" + lSep + "5";
+                Assert.Equal(12.5m, lBox.Value);
+
+                lBox.InputType = eSPNumEditType.NegativeInteger;
+                lBox.Text = "-7";
+                Assert.Equal(-7m, lBox.Value);
+            }
+        }
+
+        [Fact]
+        public void RankListGivesIdsInRankOrderAndClears()
+        {
+            using (ListViewRating lRating = new ListViewRating())
+            {
+                lRating.AddItemChecked("b", 20, false);
+                lRating.AddItemChecked("a", 10, false);
+                lRating.AddItem("c", 30, false);
+                Assert.Equal(new[] { 20, 10 }, lRating.Tags);
+
+                bool lChanged = false;
+                lRating.OrderChange += delegate { lChanged = true; };
+                lRating.ClearChecked();
+                Assert.Empty(lRating.Tags);
+                Assert.True(lChanged);
+            }
+        }
+
+        [Fact]
+        public void TrackBarClampsValueAndReportsOnlyChanges()
+        {
+            using (MACTrackBar lBar = new MACTrackBar())
+            {
+                List<decimal> lReported = new List<decimal>();
+                lBar.ValueChanged += (s, v) => lReported.Add(v);
+                lBar.Minimum = 1;
+                lBar.Maximum = 5;
+                lBar.Value = 9;
+                lBar.Value = 5;
+                Assert.Equal(5, lBar.Value);
+                Assert.Equal(new List<decimal> { 1, 5 }, lReported);
+            }
+        }
+
+        [Fact]
+        public void GridFilterMatchesQuotedTextNumbersAndBlanks()
+        {
+            DataTable lTable = new DataTable();
+            lTable.Columns.Add("Name", typeof(string));
+            lTable.Columns.Add("Age", typeof(decimal));
+            lTable.Rows.Add("O'Brien", 30.5m);
+            lTable.Rows.Add("Smith", 40m);
+            lTable.Rows.Add(DBNull.Value, 30.5m);
+            DataView lView = new DataView(lTable);
+
+            lView.RowFilter = DataGridViewAutoFilterColumnHeaderCell.BuildFilter("Name", "O'Brien");
+            Assert.Equal(1, lView.Count);
+            lView.RowFilter = DataGridViewAutoFilterColumnHeaderCell.BuildFilter("Age", 30.5m);
+            Assert.Equal(2, lView.Count);
+            lView.RowFilter = DataGridViewAutoFilterColumnHeaderCell.BuildFilter("Name", DBNull.Value);
+            Assert.Equal(1, lView.Count);
+        }
+
+        [Fact]
+        public void TimeZoneAppliesDaylightBetweenItsChanges()
+        {
+            // Daylight from the last Sunday of March to the last Sunday of October, 02:00.
+            SimpleTimeZone lZone = new SimpleTimeZone(TimeSpan.FromHours(1), "Std", "S", TimeSpan.FromHours(1), "Day", "D",
+                new DaylightTimeChange(3, DayOfWeek.Sunday, 5, TimeSpan.FromHours(2)),
+                new DaylightTimeChange(10, DayOfWeek.Sunday, 5, TimeSpan.FromHours(2)),
+                new SystemTime(), new SystemTime());
+            Assert.Equal(new DateTime(2024, 3, 31, 2, 0, 0), lZone.GetDaylightChanges(2024).Start);
+            Assert.Equal(TimeSpan.FromHours(2), lZone.GetUtcOffset(new DateTime(2024, 7, 1, 12, 0, 0)));
+            Assert.Equal(TimeSpan.FromHours(1), lZone.GetUtcOffset(new DateTime(2024, 12, 1, 12, 0, 0)));
+            Assert.Equal(-60, lZone.DayLightBias);
+        }
+
+        [Fact]
+        public void AlignedRectangleSitsWhereAsked()
+        {
+            Rectangle lBounds = new Rectangle(10, 20, 100, 50);
+            Assert.Equal(new Rectangle(50, 40, 20, 10), ControlUtil.GetAlignedRectangle(lBounds, 20, 10, MyContentAlignment.MiddleCenter));
+            Assert.Equal(new Rectangle(90, 60, 20, 10), ControlUtil.GetAlignedRectangle(lBounds, 20, 10, MyContentAlignment.BottomRight));
+        }
+    }
+}
