@@ -27,7 +27,6 @@ namespace SurveyToGo.Tests
             Subject subject = new Subject(-1, inSurveyID, sSurveyorID);
             subject.mName = "Respondent";
             subject.Completed = inCompleted;
-            subject.Updated = true;
             subject.InitSubjectAnswers();
             subject.InitSubjectScores();
             subject.InitSubjectLocation();

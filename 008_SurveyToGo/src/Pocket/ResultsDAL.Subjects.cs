@@ -18,10 +18,11 @@ namespace SurveyToGo.Pocket
 		/// <summary>
 		/// Writes the subject with its answers, scores and locations. A new subject (ID -1) gets its
 		/// local ID here; an existing one is replaced. The surveyor, when given, is remembered for the
-		/// device-wide lists.
+		/// device-wide lists. A saved subject has changed on the device and is due for upload.
 		/// </summary>
 		public bool SaveSubject(Subject ioSubject, Surveyor inSurveyor, SqlCeTransaction inTrans)
 		{
+			ioSubject.Updated = true;
 			Subjects subjects = new Subjects();
 			subjects.Add(ioSubject);
 			DataSet ds = new DataSet();
