@@ -143,6 +143,8 @@ namespace HtmlRenderer
         bool AutoSize { get; set; }
         AnchorStyles Anchor { get; set; }
         Size MaximumSize { get; set; }
+        Size MinimumSize { get; set; }
+        Color BackColor { get; set; }
         RightToLeft RightToLeft { get; set; }
     }
 

@@ -1168,10 +1168,10 @@ namespace SurveyToGo.Pocket
             switch (aOtherType)
             {
                 case eOtherSpecifyType.Integer:
-                    aNewTextBox.InputType = eSPNumEditType.Integer;
+                    ((IBeforeAfterNumeric)aNewTextBox).InputType = eSPNumEditType.Integer;
                     break;
                 case eOtherSpecifyType.Numeric:
-                    aNewTextBox.InputType = eSPNumEditType.Numeric;
+                    ((IBeforeAfterNumeric)aNewTextBox).InputType = eSPNumEditType.Numeric;
                     break;
                 case eOtherSpecifyType.BigTextBox:
                     {
@@ -1248,13 +1248,13 @@ namespace SurveyToGo.Pocket
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgOtherSpecEmpty, PocketQuestion.eQuestionStrings.QuestionsErrMsgOtherSpecEmpty);
                     break;
                 case eOtherSpecifyError.NotInRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBetween : eUIPartsSubType.QuestionFreeTextTooLongRange, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBetween : eUIPartsSubType.QuestionFreeTextTooLongRange, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueBetween : PocketQuestion.eQuestionStrings.QuestionFreeTextTooLongRange, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
                 case eOtherSpecifyError.AboveRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueAbove : eUIPartsSubType.QuestionFreeTextTooLong, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueAbove : eUIPartsSubType.QuestionFreeTextTooLong, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueAbove : PocketQuestion.eQuestionStrings.QuestionFreeTextTooLong, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
                 case eOtherSpecifyError.BelowRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBelow : eUIPartsSubType.QuestionFreeTextTooShort, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBelow : eUIPartsSubType.QuestionFreeTextTooShort, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueBelow : PocketQuestion.eQuestionStrings.QuestionFreeTextTooShort, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
                     break;
                 case eOtherSpecifyError.Precision:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericPrecision : inQuestion.ExecutionProvider.NumericPrecision });

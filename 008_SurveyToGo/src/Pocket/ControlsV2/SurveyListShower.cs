@@ -313,7 +313,7 @@ namespace SurveyToGo.Pocket.ControlsV2
             {
                 if (SurveyToGo.Pocket.ExtraTools.LoginMgr.IsLoggedInAsCachedUser)
                 {
-                    List<Assigning> assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
+                    Assigning[] assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
                     foreach (Assigning assigning in assignings)
                     {
                         // First check if the survey is locally too.

@@ -40,7 +40,7 @@ namespace SurveyToGo.Pocket.ExtraTools
 						if (messages != null && messages.Length > 0) {
 							var forceUploadLogs = false;
 							foreach (var message in messages) {
-								if(message.MsgType == eUserPendingMessagesType.ForceUploadLogs)
+								if(message.MsgType == ServerClientEnums.eUserPendingMessagesType.SendLog)
 									forceUploadLogs = true;
 							}
 							if (forceUploadLogs) {
