@@ -175,7 +175,7 @@ public class WrappingButton : Button, ILabel
 			}
 			else
 			{
-				this.TextImageRelation = value;
+				this.TextImageRelation = (TextImageRelation)value;
 				base.Text = mText;
 			}
 		}

@@ -90,7 +90,7 @@ public class WrappingCheckBox : CheckBox, ICheckBox
 			}
 			else
 			{
-				this.TextImageRelation = value;
+				this.TextImageRelation = (TextImageRelation)value;
 				base.Text = mText;
 			}
 		}

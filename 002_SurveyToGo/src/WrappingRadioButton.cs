@@ -111,7 +111,7 @@ public class WrappingRadioButton : RadioButton, IRadioButton
 			}
 			else
 			{
-				this.TextImageRelation = value;
+				this.TextImageRelation = (TextImageRelation)value;
 				base.Text = mText;
 			}
 		}

@@ -80,6 +80,14 @@ namespace SurveyToGo.Logic
                 ((int)mUnit).ToString(CultureInfo.InvariantCulture) });
         }
 
+        /// <summary>
+        /// Creates the font described by the current name, size, style and unit.
+        /// </summary>
+        public Font ConvertToFont()
+        {
+            return new Font(mName, mSize, mStyle, mUnit);
+        }
+
         #endregion
     }
 }

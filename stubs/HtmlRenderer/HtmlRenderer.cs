@@ -145,6 +145,7 @@ namespace HtmlRenderer
         Size MaximumSize { get; set; }
         Size MinimumSize { get; set; }
         Color BackColor { get; set; }
+        DockStyle Dock { get; set; }
         RightToLeft RightToLeft { get; set; }
     }
 

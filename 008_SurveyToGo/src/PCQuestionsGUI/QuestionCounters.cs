@@ -286,7 +286,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             
                             if (mLogicQuestion.LimitCounter)
                             {
-                                ((SPNumEdit)aCounterLabel).Max = (decimal?)RangeMax;
+                                ((SPNumEdit)aCounterLabel).Max = (decimal)RangeMax;
                             }
 
                             ((SPNumEdit)aCounterLabel).ValidateOnKeyPressed = true;

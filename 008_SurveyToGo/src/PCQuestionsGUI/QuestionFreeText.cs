@@ -212,7 +212,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             mLabelTxtLen = Collector.Create(new Label());
             mTextBox = CreateBox(this);
-            mTextBox.ReadOnly = ExecutionProvider.ReadOnly();
+            mTextBox.ReadOnly = ExecutionProvider.ReadOnly(null);
             mTextBox.BorderStyle = BorderStyle.FixedSingle;
             mTextBox.TextChanged += answerChanged;
             mTextBox.KeyPress += mTextBox_KeyPress;
@@ -437,11 +437,11 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (HasAttachments)
                 {
-                    List<AttachViewData> lAttachs = AttachViewData.CreateFromQuestions(this.Engine, this);
+                    AttachViewData[] lAttachs = AttachViewData.CreateFromQuestions(this.Engine, this);
 
                     foreach (AttachViewData lCurrentAttach in lAttachs)
                     {
-                        if (lCurrentAttach.GetViewerType() == eViewerType.Image)
+                        if (lCurrentAttach.GetViewerType() == eViewerType.Picture)
                         {
                             lBMPToUse = new Bitmap(UILogic.CreateBmp(lCurrentAttach.GetFileName()));
                             break;
@@ -607,7 +607,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (inArgs.Item != null)
                 {
                     CurrSubjectAnswer.TextAnswer = inArgs.Item.TextID;
-                    CurrSubjectAnswer.SetAdditionalText(inArgs.Item.Text);
+                    CurrSubjectAnswer.SetAdditionalText(inArgs.Item.Text, false);
                 }
 
                 ErrorMsg = string.Empty;
@@ -627,7 +627,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (sender.Equals(lControl) && lControl is IButtonBase && ((IButtonBase)lControl).Checked)
                     {
                         CurrSubjectAnswer.TextAnswer = lControl.Tag.ToString();
-                        CurrSubjectAnswer.SetAdditionalText(lControl.Text);
+                        CurrSubjectAnswer.SetAdditionalText(lControl.Text, false);
                     }
                 }
 
@@ -909,7 +909,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
                     else
                     {
-                        lReturnValue = base.AllowNull || base.ExecutionProvider.ReadOnly();
+                        lReturnValue = base.AllowNull || base.ExecutionProvider.ReadOnly(null);
                     }
 
                     if (Answers.Count > 0 && !lReturnValue)

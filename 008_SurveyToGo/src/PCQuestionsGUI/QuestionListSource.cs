@@ -347,7 +347,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             ClearHidden(hasAnswers, answerCount);
-            DoRelayout();
+            DoRelayout(null);
         }
 
         /// <summary>

@@ -74,8 +74,8 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (InvisibleTopicIndices.Contains(topic.Index))
                     continue;
 
-                decimal answer = choices.GetProperChoice(topic, AnswerChoice.NullDecimal);
-                if (answer != AnswerChoice.NullDecimal)
+                decimal answer = choices.GetProperChoice(topic, SubjectAnswer.kMissingDecimal);
+                if (answer != SubjectAnswer.kMissingDecimal)
                 {
                     switch (mLogicQuestion.NumericEditorType)
                     {
@@ -94,7 +94,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             break;
                         case  eNumericEditorType.Slider:
                             if (mSliders[i] != null)
-                                mSliders[i].setSelectedValue(answer != AnswerChoice.NullDecimal? (float) answer: (float?) null);
+                                mSliders[i].setSelectedValue(answer != SubjectAnswer.kMissingDecimal? (float) answer: (float?) null);
                             break;
                     }
                 }
@@ -113,7 +113,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
             }
 
-            DoRelayout();
+            DoRelayout(null);
         }
 
         private void InitRender()
@@ -148,7 +148,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 ILabel topicLabel = null;
                 if (topic.EffectiveShowTopicLabel)
                 {
-                    topicLabel = UIHelper.CreateControl<ILabel>(this, topic, htmlImageLoad: HtmlImageLoad, cssData: ForceParamsRows);
+                    topicLabel = UIHelper.CreateControl<ILabel>(this, topic, null, null, HtmlImageLoad, ForceParamsRows);
                     topicLabel.Location = new System.Drawing.Point(4, 0);
                     topicLabel.Parent = mTopicPanels[i];
                     mTopicLabels[i] = topicLabel;
@@ -170,7 +170,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                     {
                         var slider = Collector.Create(new Pocket.Controls.AnswerSlider(AnswerFont));
-                        slider.InitNumeric(this);
+                        slider.InitNumeric(this, null);
                         slider.NumericAnswerChanged += answerChanged;
                         slider.Parent = mTopicPanels[i];
                         mSliders[i] = slider;
@@ -363,7 +363,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             ResetSubjectAnswer();
 
-            CurrSubjectAnswer.InitChoicesDec(Topics.Count, AnswerChoice.NullDecimal, GetTopicsOrder());
+            CurrSubjectAnswer.InitChoicesDec(Topics.Count, SubjectAnswer.kMissingDecimal, GetTopicsOrder());
             CurrSubjectAnswer.TopicScaleID = mLogicQuestion.TopicScaleID;
 
             if (base.LogicQuestion.ShowTotalNumeric || base.LogicQuestion.ShowTotalNumericBottom)
@@ -415,14 +415,14 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (isSimpleControl)
                 {
                     mRendered = false;
-                    var tempArr = CurrSubjectAnswer.GetChoicesDec().GetSortedData(Topics, AnswerChoice.NullDecimal);
+                    var tempArr = CurrSubjectAnswer.GetChoicesDec().GetSortedData(Topics, SubjectAnswer.kMissingDecimal);
                     DVar[] arrVar = new DVar[tempArr.Length];
                     for (int i = 0; i < tempArr.Length; i++)
-                        arrVar[i] = tempArr[i] != AnswerChoice.NullDecimal ? DVar.Create(tempArr[i]) : DVar.Create();
+                        arrVar[i] = tempArr[i] != SubjectAnswer.kMissingDecimal ? DVar.Create(tempArr[i]) : DVar.Create();
                     if (PocketSurvey.OnMultiTopicDynamicContentRefresh(mIdx + 1, arrVar))
                     {
                         for (int i = 0; i < tempArr.Length; i++)
-                            CurrSubjectAnswer.SetChoiceDec(i, DVar.IsNullOrEmpty(arrVar[i]) ? AnswerChoice.NullDecimal : arrVar[i].ToDec());
+                            CurrSubjectAnswer.SetChoiceDec(i, DVar.IsNullOrEmpty(arrVar[i]) ? SubjectAnswer.kMissingDecimal : arrVar[i].ToDec());
 
                         for (int i = 0; i < Topics.Count; i++)
                         {
@@ -524,10 +524,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         if (InvisibleTopicIndices.IndexOf(currTopic.Index) != -1 || Array.IndexOf(UnselecableTopicIndices, currTopic.Index) != -1)
                             continue;
 
-                        decimal answer = answers.GetProperChoice(currTopic, AnswerChoice.NullDecimal);
+                        decimal answer = answers.GetProperChoice(currTopic, SubjectAnswer.kMissingDecimal);
                         bool valid = true;
                         bool precValid = true;
-                        if (answer == AnswerChoice.NullDecimal)
+                        if (answer == SubjectAnswer.kMissingDecimal)
                         {
                             if (!AllowNull && !ExecutionProvider.ReadOnly(currTopic))
                             {
@@ -537,7 +537,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             else
                                 answer = 0;
                         }
-                        else if (answer < RangeMin || answer > RangeMax || Utils.ValidateDecimal(answer, NumericPrecision, NumericScale, out valid, out precValid) == false)
+                        else if (answer < RangeMin || answer > RangeMax || Logic.Utils.ValidateDecimal(answer, NumericPrecision, NumericScale, out valid, out precValid) == false)
                         {
                             isAllInRange = false;
                             if (valid == false)

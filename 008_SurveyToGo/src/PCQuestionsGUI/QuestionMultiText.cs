@@ -113,7 +113,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					lTopicLabel = null;
 					if (lTopic.EffectiveShowTopicLabel)
 					{
-						lTopicLabel = this.CreateControl<HtmlRenderer.ILabel>((IAnswer)lTopic, null, null, HtmlImageLoad, ForceParamsRows);
+						lTopicLabel = UIHelper.CreateControl<HtmlRenderer.ILabel>(this, (IAnswer)lTopic, null, null, HtmlImageLoad, ForceParamsRows);
 						lTopicLabel.Location = new Point(4, 0); 	// may overlap textbox
 						lTopicLabel.Parent = mTopicPanels[i];
 						mTopicLabels[i] = lTopicLabel;

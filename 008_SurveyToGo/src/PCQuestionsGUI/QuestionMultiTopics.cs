@@ -341,7 +341,7 @@ namespace SurveyToGo.PCQuestionsGUI
 						{
 							SurveyToGo.Pocket.Controls.AnswerSlider lSlider = Collector.Create(new SurveyToGo.Pocket.Controls.AnswerSlider(AnswerFont));
 							lSlider.Tag = lCurrentRow;
-							lSlider.InitTextual(this);
+							lSlider.InitTextual(this, null);
 
 							lSlider.TextualAnswerChanged += slider_TextualAnswerChanged;
 							mSliders[currRow] = lSlider;
@@ -718,8 +718,8 @@ namespace SurveyToGo.PCQuestionsGUI
 				if (label != null && !label.IsAnswer)
 				{
 					if (base.LogicQuestion.RenderAsTable) SetTopicLabelsText(label, inComment);
-					else ((inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(label), inComment));
-					DoRelayout();
+					else (inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(label), inComment);
+					DoRelayout(null);
 				}
 			}
 		}
@@ -1026,7 +1026,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					}
 					CurrSubjectAnswer.SetOtherSpecAnswersTopicChoices(lEmptyOtherSpec);
 					ErrorMsg = string.Empty;
-					DoRelayout();
+					DoRelayout(null);
 
 					OnAnswerUpdated();
 				}
@@ -1060,7 +1060,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				}
 				mOtherSpec.SaveOtherSpecAnswers();
 				ErrorMsg = string.Empty;
-				DoRelayout();
+				DoRelayout(null);
 				OnAnswerUpdated();
 			}
 		}

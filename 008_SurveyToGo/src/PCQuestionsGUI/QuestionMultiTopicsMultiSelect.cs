@@ -618,7 +618,7 @@ namespace SurveyToGo.PCQuestionsGUI
 						//Add "other specify" support
 						if (tTopic.IsOtherSpecify)
 						{
-							mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic);
+							mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, null, false, null);
 						}
 
 						mRadioArrays[iTopic] = new Control[Answers.Count];
@@ -651,7 +651,7 @@ namespace SurveyToGo.PCQuestionsGUI
 								    radio.Click += new EventHandler(answerChanged_Radio);
 								    radio.Visible = visible;
 								    radio.Left = 5;
-								    mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, tAnswer);
+								    mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, tAnswer, false, null);
 
 								    tControl = radio;
 							    }
@@ -1042,7 +1042,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
                     }
                     // Measure Text Width
-                    Font font = UIHelper.GetAnswerFont(this);
+                    Font font = UIHelper.GetAnswerFont(this, false, false, false);
                     mTableLayoutPanelWrapperWidth = ((charsCount * (TextRenderer.MeasureText("www", font).Width / 4)) * mTableLayoutPanel.ColumnCount) + SystemInformation.VerticalScrollBarWidth + 1;
 
                     if (mTableLayoutPanelWrapperWidth > MaxWidth)
@@ -1086,7 +1086,7 @@ namespace SurveyToGo.PCQuestionsGUI
 			}
 			else
 			{
-				DoRelayout();
+				DoRelayout(null);
 			}
 		}
 
@@ -1134,7 +1134,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					else
 					{
 						(inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(answer), inComment);
-						DoRelayout();
+						DoRelayout(null);
 					}
 				}
 			}
@@ -1471,7 +1471,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
             CurrSubjectAnswer.SetOtherSpecAnswersTopicChoices(newData);
             ErrorMsg = string.Empty;
-            DoRelayout();
+            DoRelayout(null);
             OnAnswerUpdated();
 		}
 
@@ -1666,9 +1666,9 @@ namespace SurveyToGo.PCQuestionsGUI
 					for (int i = 0; i < Topics.Count; i++)
 					{
 					    Topic topic = Topics[i];
-						if (topic.IsOtherSpecify && choices.HasTopicValue(topic.ID))
+						if (topic.IsOtherSpecify && data.HasTopicValue(topic.ID))
 						{
-							data.SetTopicValue(topic.ID, choices.GetTopicValue(topic.ID));
+							newData.SetTopicValue(topic.ID, data.GetTopicValue(topic.ID));
 						}
 						int[] topicChoices;
 						if (base.LogicQuestion.KeepClickOrder)
@@ -1734,7 +1734,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				ErrorMsg = string.Empty;
 				if (!mLogicQuestion.RenderAsTable)
 				{
-					DoRelayout();
+					DoRelayout(null);
 				}
 				OnAnswerUpdated();
 			}

@@ -272,7 +272,7 @@ namespace SurveyToGo.PCQuestionsGUI
             SurveyToGo.ServerClientEnums.eAttachmentType attachType = base.GetAttachmentType();
             try
             {
-                List<CollectionItem> list = MuMeHolder.MultiMedia.
+                CollectionItem[] list = MuMeHolder.MultiMedia.
                    GetFromCollection(this, CurrSubjectAnswer.IterationIdx, CurrSubjectAnswer.IterationValue);
 
                 foreach (CollectionItem item in list)
@@ -317,7 +317,7 @@ namespace SurveyToGo.PCQuestionsGUI
             if (!base.LogicQuestion.MultimediaQuestionLimitAttachments)
                 return true;
 
-            int subjIterId = PocketSurvey.GetIterationIdByIdx(mCurrIdx, base.CurrSubjectAnswer.IterationIdx);
+            string subjIterId = PocketSurvey.GetIterationIdByIdx(mCurrIdx, base.CurrSubjectAnswer.IterationIdx);
             bool ret = PocketSurvey.GetAttachedFilesCount(base.LogicQuestion.mIndex, subjIterId) < LogicQuestion.RangeMax;
 
             return ret;

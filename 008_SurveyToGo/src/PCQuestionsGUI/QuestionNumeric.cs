@@ -336,7 +336,7 @@ namespace SurveyToGo.PCQuestionsGUI
         valid = ( inQuestion.CurrSubjectAnswer.IsEmpty() && ( inQuestion.AllowNull || inQuestion.ExecutionProvider.ReadOnly( null ) ) ) ||
           ( ( inQuestion.CurrSubjectAnswer.DecAnswer >= inQuestion.RangeMin ) &&
           ( inQuestion.CurrSubjectAnswer.DecAnswer <= inQuestion.RangeMax ) &&
-          Utils.ValidateDecimal( inQuestion.CurrSubjectAnswer.DecAnswer , inQuestion.NumericPrecision , inQuestion.NumericScale , out validPrecision , out validScale ) );
+          Logic.Utils.ValidateDecimal( inQuestion.CurrSubjectAnswer.DecAnswer , inQuestion.NumericPrecision , inQuestion.NumericScale , out validPrecision , out validScale ) );
         if( !valid )
         {
           if( !validPrecision )

@@ -390,7 +390,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         UIHelper.SetTextPropsPC(PocketSurvey.PCProps, this, Topics[0], topicLabel.Control );
                     }
 
-                    UIHelper.SetAnswerImage<IControl>( this, Topics[0], topicLabel, LogicQuestion.Survey.Attachments );
+                    UIHelper.SetAnswerImage( this, Topics[0], topicLabel, LogicQuestion.Survey.Attachments, null, null, null );
                 }
             }
             else

@@ -13,6 +13,7 @@ using SurveyToGo.ExecuteEngines;
 using SurveyToGo.UserLogic.Interfaces;
 using SurveyToGo.ControlLib.Pocket;
 using static SurveyToGo.ControlLib.Pocket.FontLib;
+using eFontSize = SurveyToGo.ControlLib.Pocket.FontLib.eFontSize;
 using HtmlRenderer;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket.FormsV2;
@@ -122,7 +123,7 @@ namespace SurveyToGo.QuestionsGUI
 			try
 			{
 				int Indx;
-                Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.ProgramGUILogo);	//First new location for this attachment type.
+                Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.PCLogo);	//First new location for this attachment type.
                 if (Indx == -1)
                     Indx =mPocketSurvey.Survey.Attachments.FindAttachment("stgLogo");	//Try the old name, which is probably the only one the will match.
 
@@ -134,7 +135,7 @@ namespace SurveyToGo.QuestionsGUI
 					{
 						Image BGIm = System.Drawing.Image.FromFile(path);
 						Image img = null;
-						Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.ProgramGUILogoBackground);   //First new location for this attachment type.
+						Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.LogoBG);   //First new location for this attachment type.
                         if (Indx == -1)
                             Indx = mPocketSurvey.Survey.Attachments.FindAttachment("stgLogoBG");    //Try the old name, which is probably the only one the will match.
 						if(Indx != -1)
@@ -289,14 +290,14 @@ namespace SurveyToGo.QuestionsGUI
 
             if (inProps.FontFactor != -1)
             {
-                eFontSize fs = eFontSize.FontSize10;
+                eFontSize fs = eFontSize.Regular;
 
                 switch (inProps.FontFactor)
                 {
-                    case 0: fs = eFontSize.FontSize10; break;
+                    case 0: fs = eFontSize.Regular; break;
                     case 1: fs = eFontSize.FontSize15; break;
                     case 2: fs = eFontSize.FontSize20; break;
-                    case 3: fs = eFontSize.FontSize24; break;
+                    case 3: fs = eFontSize.XLarge; break;
                 }
 
                 PCGeneralFonts.SetDefaultFont((Font)null, false);
@@ -386,7 +387,7 @@ namespace SurveyToGo.QuestionsGUI
             if (mPrimarySettings.QuestionFont != null)
             {
                 PCQuestionFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCQuestionFonts.Tahoma975Bold.Size);
-                PCGeneralFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCGeneralFonts.Tahoma975Bold.Size, eFontSize.FontSize24);
+                PCGeneralFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCGeneralFonts.Tahoma975Bold.Size, eFontSize.XLarge);
                 ControlLib.Pocket.FontLib.SetDefaultQuestionFont(mPrimarySettings.QuestionFont, false);
                 mSecondarySettings.QuestionFont = mPrimarySettings.QuestionFont;
             }

@@ -597,7 +597,7 @@ namespace SurveyToGo.QuestionsGUI
             try
             {
                 string lMessage;
-                foreach (Attachment lAttachmentHdr in inSurvey.Survey.Attachments.GetByType(eSurveyAttachmentType.Subject))
+                foreach (Attachment lAttachmentHdr in inSurvey.Survey.Attachments.GetByType(eSurveyAttachmentType.SubjectStore))
                 {
 
                     int lReturn = SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.GetAttachmentVersion(lAttachmentHdr.ExtRefKey, inSurvey.Survey, out lMessage);
@@ -610,7 +610,7 @@ namespace SurveyToGo.QuestionsGUI
             {
                 foreach (SrvAttachHeader lLocationHdr in SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.AttachmentHdrs)
                 {
-                    if (lLocationHdr.Type == eSurveyAttachmentType.Locations && lLocationHdr.ExtRefKey == mPocketSurvey.Survey.LocationStoreID)
+                    if (lLocationHdr.Type == eSurveyAttachmentType.LocationStore && lLocationHdr.ExtRefKey == mPocketSurvey.Survey.LocationStoreID)
                     {
                         inSurvey.DoEmulatorMessage(string.Format("Location store [{0}], ExtRef[{1}], Version[{2}], ID[{3}]", lLocationHdr.Name, lLocationHdr.ExtRefKey, lLocationHdr.Version, lLocationHdr.AttachID));
                     }

@@ -57,6 +57,8 @@ namespace SurveyToGo.ControlLib.Pocket
             Regular = 0,
             Large = 2,
             Largest = 8,
+            FontSize15 = 5,
+            FontSize20 = 10,
             XLarge = 14
         }
 
