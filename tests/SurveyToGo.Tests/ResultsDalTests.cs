@@ -85,7 +85,7 @@ namespace SurveyToGo.Tests
             Guid survey = Guid.NewGuid();
             Subject subject = NewSubject(survey, false, "1");
 
-            Assert.True(ResultsDAL.DAL.SetCompleted(subject, null, true, true, true));
+            Assert.True(ResultsDAL.DAL.SetCompleted(SubjectHeader.FromSubject(subject), null, true, true, true));
             SubjectHeader header = ResultsDAL.DAL.GetSubjectHeader(survey, sSurveyorID, subject.ID, false);
             Assert.True(header.Completed);
             Assert.True(header.WasManuallyCompletedOnClient);

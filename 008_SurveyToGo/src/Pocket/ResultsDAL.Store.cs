@@ -525,41 +525,42 @@ namespace SurveyToGo.Pocket
 		#endregion
 
 		#region globals
-		public int GetGlobalsCount(Guid inSurveyID, string inUserID)
+		// a global of no survey is kept under Guid.Empty
+		public int GetGlobalsCount(Guid? inSurveyID, string inUserID)
 		{
-			return ScalarInt("SELECT COUNT(*) FROM Globals WHERE SurveyID = ? AND UserID = ?", inSurveyID, inUserID);
+			return ScalarInt("SELECT COUNT(*) FROM Globals WHERE SurveyID = ? AND UserID = ?", inSurveyID ?? Guid.Empty, inUserID);
 		}
 
-		public List<string> GetGlobalKeys(Guid inSurveyID, string inUserID)
+		public List<string> GetGlobalKeys(Guid? inSurveyID, string inUserID)
 		{
 			List<string> retVal = new List<string>();
-			foreach (DataRow row in Fill("Globals", "SELECT VarName FROM Globals WHERE SurveyID = ? AND UserID = ? ORDER BY VarName", inSurveyID, inUserID).Rows)
+			foreach (DataRow row in Fill("Globals", "SELECT VarName FROM Globals WHERE SurveyID = ? AND UserID = ? ORDER BY VarName", inSurveyID ?? Guid.Empty, inUserID).Rows)
 				retVal.Add(GetString(row[0]));
 			return retVal;
 		}
 
-		public string GetGlobal(Guid inSurveyID, string inUserID, string inName)
+		public string GetGlobal(Guid? inSurveyID, string inUserID, string inName)
 		{
-			return GetString(Run(null, false, (c, t) => Scalar(c, t, "SELECT Value FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID, inUserID, inName)));
+			return GetString(Run(null, false, (c, t) => Scalar(c, t, "SELECT Value FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID ?? Guid.Empty, inUserID, inName)));
 		}
 
-		public void SetGlobal(Guid inSurveyID, string inUserID, string inName, string inValue)
+		public void SetGlobal(Guid? inSurveyID, string inUserID, string inName, string inValue)
 		{
 			Run(null, true, (c, t) =>
 			{
-				Exec(c, t, "DELETE FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID, inUserID, inName);
-				return Exec(c, t, "INSERT INTO Globals (SurveyID, UserID, VarName, Value) VALUES (?, ?, ?, ?)", inSurveyID, inUserID, inName, inValue);
+				Exec(c, t, "DELETE FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID ?? Guid.Empty, inUserID, inName);
+				return Exec(c, t, "INSERT INTO Globals (SurveyID, UserID, VarName, Value) VALUES (?, ?, ?, ?)", inSurveyID ?? Guid.Empty, inUserID, inName, inValue);
 			});
 		}
 
-		public void RemoveGlobal(Guid inSurveyID, string inUserID, string inName)
+		public void RemoveGlobal(Guid? inSurveyID, string inUserID, string inName)
 		{
-			Exec("DELETE FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID, inUserID, inName);
+			Exec("DELETE FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID ?? Guid.Empty, inUserID, inName);
 		}
 
-		public bool IsGlobalDefined(Guid inSurveyID, string inUserID, string inName)
+		public bool IsGlobalDefined(Guid? inSurveyID, string inUserID, string inName)
 		{
-			return ScalarInt("SELECT COUNT(*) FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID, inUserID, inName) > 0;
+			return ScalarInt("SELECT COUNT(*) FROM Globals WHERE SurveyID = ? AND UserID = ? AND VarName = ?", inSurveyID ?? Guid.Empty, inUserID, inName) > 0;
 		}
 		#endregion
 

@@ -8,6 +8,7 @@ namespace SurveyToGo.Pocket
 	using System.IO;
 	using SurveyToGo.Logic;
 	using SurveyToGo.Pocket.ClientCommon;
+	using SurveyToGo.Pocket.ExtraTools;
 	using SurveyToGo.WebServices.Services.Clients;
 	#endregion
 
@@ -346,16 +347,16 @@ namespace SurveyToGo.Pocket
 		}
 
 		/// <summary>
-		/// Marks the subject completed (or not). A manual change is flagged on the subject; a completed
-		/// subject is due for upload again.
+		/// Marks the subject completed (or not), with the header's flags (a manual completion is
+		/// flagged on it); the subject is due for upload again.
 		/// </summary>
-		public bool SetCompleted(Subject ioSubject, SqlCeTransaction inTrans, bool inKeepAllVisitedAnswers, bool inManually, bool inCompleted)
+		public bool SetCompleted(SubjectHeader ioSubject, SqlCeTransaction inTrans, bool inKeepAllVisitedAnswers, bool inManually, bool inCompleted)
 		{
 			ioSubject.Completed = inCompleted;
 			if (inManually && inCompleted)
 				ioSubject.WasManuallyCompletedOnClient = true;
 			return Run(inTrans, false, (c, t) =>
-				Exec(c, t, "UPDATE Subjects SET Completed = ?, Flags = ?, Updated = 1 WHERE SubjectID = ?", inCompleted, ioSubject.Flags, ioSubject.ID) > 0);
+				Exec(c, t, "UPDATE Subjects SET Completed = ?, Flags = ?, Flags2 = ?, Updated = 1 WHERE SubjectID = ?", inCompleted, ioSubject.Flags, ioSubject.Flags2, ioSubject.ID) > 0);
 		}
 
 		public bool SetSubjectDeleted(int inSubjectID)
@@ -466,58 +467,63 @@ namespace SurveyToGo.Pocket
 		}
 
 		/// <summary>
-		/// Keeps the subjects the server returned (from the package tables, or already loaded) as
-		/// local subjects; their answers follow them to their new local IDs.
+		/// Keeps the subjects the server returned as local subjects: those of the package's tables
+		/// and those read from the package's answer files (inSubjects, loaded by the caller from the
+		/// files of inFilesTable). Their answers follow them to their new local IDs.
 		/// </summary>
-		public bool AddServerResults(DataSet inPackageDS, Subjects inSubjects, DataTable inFilesTable)
+		public bool AddServerResults(DataSet inPackageDS, Subjects inSubjects, Dictionary<Guid, TransferItemInfo>[] inFilesTable)
 		{
-			DataSet ds = inPackageDS;
-			if (inSubjects != null)
+			List<DataSet> sets = new List<DataSet>();
+			if (inPackageDS != null && inPackageDS.Tables.Contains(kSubjectsTable))
+				sets.Add(inPackageDS);
+			// one set per loaded subject: all its nested rows are its own
+			for (int i = 0; inSubjects != null && i < inSubjects.Count; i++)
 			{
-				ds = new DataSet();
-				inSubjects.SaveToDataSet(ref ds);
+				Subjects one = new Subjects();
+				one.Add(inSubjects[i]);
+				DataSet ds = new DataSet();
+				one.SaveToDataSet(ref ds);
+				sets.Add(ds);
 			}
-			if (ds == null || !ds.Tables.Contains(kSubjectsTable))
-				return false;
 			return Run(null, true, (c, t) =>
 			{
-				DataTable subjects = ds.Tables[kSubjectsTable];
-				foreach (DataRow row in subjects.Rows)
-				{
-					int serverSubjectID = Convert.ToInt32(row["SubjectID"]);
-					DataTable copy = subjects.Clone();
-					foreach (DataColumn col in subjects.Columns)
-						if (!ColumnExists(c, t, "Subjects", col.ColumnName))
-							copy.Columns.Remove(col.ColumnName);
-					DataRow newRow = copy.NewRow();
-					foreach (DataColumn col in copy.Columns)
-						newRow[col.ColumnName] = row[col.ColumnName];
-					copy.Rows.Add(newRow);
-					InsertRow(c, t, "Subjects", newRow, "SubjectID");
-					int localID = LastIdentity(c, t);
-					Exec(c, t, "UPDATE Subjects SET Updated = 0 WHERE SubjectID = ?", localID);
-					foreach (string table in sSubjectTables)
-					{
-						if (!ds.Tables.Contains(table))
-							continue;
-						foreach (DataRow nested in ds.Tables[table].Select("SubjectID = " + serverSubjectID))
-						{
-							DataRow nestedCopy = nested.Table.Clone().Rows.Add(nested.ItemArray);
-							nestedCopy["SubjectID"] = localID;
-							InsertRow(c, t, table, nestedCopy);
-						}
-					}
-				}
+				foreach (DataSet ds in sets)
+					AddServerSubjects(c, t, ds);
 				return true;
 			});
 		}
 
-		private static bool ColumnExists(SqlCeConnection inConnection, SqlCeTransaction inTrans, string inTable, string inColumn)
+		private static void AddServerSubjects(SqlCeConnection inConnection, SqlCeTransaction inTrans, DataSet inSet)
 		{
-			foreach (DataColumn col in Fill(inConnection, inTrans, inTable, "SELECT * FROM " + inTable + " WHERE 1 = 0").Columns)
-				if (string.Equals(col.ColumnName, inColumn, StringComparison.OrdinalIgnoreCase))
-					return true;
-			return false;
+			DataTable subjects = inSet.Tables[kSubjectsTable];
+			DataTable kept = subjects.Clone();
+			DataTable dbColumns = Fill(inConnection, inTrans, kSubjectsTable, "SELECT * FROM Subjects WHERE 1 = 0");
+			foreach (DataColumn col in subjects.Columns)
+				if (!dbColumns.Columns.Contains(col.ColumnName))
+					kept.Columns.Remove(col.ColumnName);
+			foreach (DataRow row in subjects.Rows)
+			{
+				int serverSubjectID = Convert.ToInt32(row["SubjectID"]);
+				DataRow newRow = kept.NewRow();
+				foreach (DataColumn col in kept.Columns)
+					newRow[col.ColumnName] = row[col.ColumnName];
+				kept.Rows.Add(newRow);
+				InsertRow(inConnection, inTrans, "Subjects", newRow, "SubjectID");
+				int localID = LastIdentity(inConnection, inTrans);
+				Exec(inConnection, inTrans, "UPDATE Subjects SET Updated = 0 WHERE SubjectID = ?", localID);
+				foreach (string table in sSubjectTables)
+				{
+					if (!inSet.Tables.Contains(table))
+						continue;
+					DataRow[] nestedRows = subjects.Rows.Count == 1 ? inSet.Tables[table].Select() : inSet.Tables[table].Select("SubjectID = " + serverSubjectID);
+					foreach (DataRow nested in nestedRows)
+					{
+						DataRow nestedCopy = nested.Table.Clone().Rows.Add(nested.ItemArray);
+						nestedCopy["SubjectID"] = localID;
+						InsertRow(inConnection, inTrans, table, nestedCopy);
+					}
+				}
+			}
 		}
 
 		/// <summary>Local subject IDs of the subjects with the given server IDs, by server ID.</summary>
