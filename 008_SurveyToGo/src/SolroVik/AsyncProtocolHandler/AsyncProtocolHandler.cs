@@ -1,5 +1,4 @@
 using System;
-using Lorbenix.HttpLib;
 
 namespace SolroVik.AsyncProtocolHandler 
 {
