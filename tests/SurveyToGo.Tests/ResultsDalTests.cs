@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlServerCe;
 using System.IO;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
@@ -140,6 +141,27 @@ namespace SurveyToGo.Tests
             DataSet again = ResultsDAL.DAL.ChunkStart(ResultsDAL.DAL.StartGetResults(survey, surveyor), true, out ids, out completed, out notUsed);
             Assert.NotNull(again);
             Assert.Equal(new[] { done.ID }, ids);
+        }
+
+        [Fact]
+        public void OlderDatabaseGetsTheTablesItLacks()
+        {
+            string connStr = "Data Source=" + Path.Combine(Path.GetTempPath(), "ResultsDalOld_" + Guid.NewGuid().ToString("N") + ".sdf");
+            using (SqlCeEngine engine = new SqlCeEngine(connStr))
+                engine.CreateDatabase();
+            using (SqlCeConnection connection = new SqlCeConnection(connStr))
+            {
+                connection.Open();
+                new SqlCeCommand("CREATE TABLE Globals ([SurveyID] uniqueidentifier, [UserID] nvarchar(256), [VarName] nvarchar(256), [Value] ntext)", connection).ExecuteNonQuery();
+            }
+
+            Assert.True(ResultsDAL.CreateDatabaseIfMissing(connStr));
+            Assert.False(ResultsDAL.CreateDatabaseIfMissing(connStr));
+            using (SqlCeConnection connection = new SqlCeConnection(connStr))
+            {
+                connection.Open();
+                Assert.Equal(0, Convert.ToInt32(new SqlCeCommand("SELECT COUNT(*) FROM Subjects", connection).ExecuteScalar()));
+            }
         }
     }
 }

@@ -152,31 +152,57 @@ namespace SurveyToGo.Pocket
 		}
 
 		/// <summary>
-		/// Makes the database file with its tables when it is missing; an existing file is left as it is.
+		/// Makes the database file when it is missing, and in it every table it lacks (a file made
+		/// by an older client gets the tables added since). True when anything was made.
 		/// </summary>
 		public static bool CreateDatabaseIfMissing(string inConnectionString)
 		{
+			bool retVal = false;
 			string path = new SqlCeConnection(inConnectionString).DataSource;
-			if (File.Exists(path))
-				return false;
-			string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-			if (!Directory.Exists(dir))
-				Directory.CreateDirectory(dir);
-			using (SqlCeEngine engine = new SqlCeEngine(inConnectionString))
-				engine.CreateDatabase();
+			if (!File.Exists(path))
+			{
+				string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+				if (!Directory.Exists(dir))
+					Directory.CreateDirectory(dir);
+				using (SqlCeEngine engine = new SqlCeEngine(inConnectionString))
+					engine.CreateDatabase();
+				retVal = true;
+			}
 			using (SqlCeConnection connection = new SqlCeConnection(inConnectionString))
 			{
 				connection.Open();
 				foreach (string sql in sSchema)
 				{
-					using (SqlCeCommand cmd = connection.CreateCommand())
+					string table = sql.Split(' ')[2];
+					if (!TableExists(connection, table))
 					{
-						cmd.CommandText = sql;
-						cmd.ExecuteNonQuery();
+						using (SqlCeCommand cmd = connection.CreateCommand())
+						{
+							cmd.CommandText = sql;
+							cmd.ExecuteNonQuery();
+						}
+						retVal = true;
 					}
 				}
 			}
-			return true;
+			return retVal;
+		}
+
+		private static bool TableExists(SqlCeConnection inConnection, string inTable)
+		{
+			try
+			{
+				using (SqlCeCommand cmd = inConnection.CreateCommand())
+				{
+					cmd.CommandText = "SELECT COUNT(*) FROM " + inTable + " WHERE 1 = 0";
+					cmd.ExecuteScalar();
+				}
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		public static string GetSafeSurveyName(string inSurveyName)
