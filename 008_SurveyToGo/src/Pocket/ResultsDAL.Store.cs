@@ -363,8 +363,8 @@ namespace SurveyToGo.Pocket
 		public int GetSubjectAttachmentsCountForQuestion(int inSubjectID, int inQuestionID, string inIterationValue)
 		{
 			if (inIterationValue == null)
-				return ScalarInt("SELECT COUNT(*) FROM Attachments WHERE SubjectID = ? AND QuestionID = ?", inSubjectID, inQuestionID);
-			return ScalarInt("SELECT COUNT(*) FROM Attachments WHERE SubjectID = ? AND QuestionID = ? AND IterationValue = ?", inSubjectID, inQuestionID, inIterationValue);
+				return ScalarInt("SELECT COUNT(*) FROM Attachments WHERE SubjectID = ? AND Uploaded = 0 AND QuestionID = ?", inSubjectID, inQuestionID);
+			return ScalarInt("SELECT COUNT(*) FROM Attachments WHERE SubjectID = ? AND Uploaded = 0 AND QuestionID = ? AND IterationValue = ?", inSubjectID, inQuestionID, inIterationValue);
 		}
 
 		public void UpdateAttachmentBytesTransfered(MultimediaItem[] inItems)
