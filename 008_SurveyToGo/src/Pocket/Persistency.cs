@@ -1,7 +1,6 @@
 using System;
-using System.Globalization;
+using System.Data;
 using System.IO;
-using System.Xml;
 
 using SurveyToGo.Logic;
 
@@ -16,8 +15,8 @@ namespace SurveyToGo.Pocket
     {
         #region Constants
         private const string kRootElement = "Persistency";
-        private const string kSubjectElement = "Subject";
-        private const string kPageIdxAttribute = "PageIdx";
+        private const string kStateTable = "PersistencyState";
+        private const string kPageIdxColumn = "PageIdx";
         #endregion
 
         private static string GetFilePath(Guid inSurveyID)
@@ -31,7 +30,8 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// Keeps the subject and its page as the snapshot of the survey (replacing an older one).
+        /// Keeps the subject (with its answers, scores and locations) and its page as the snapshot of
+        /// the survey, replacing an older one.
         /// </summary>
         public static void Save(Guid inSurveyID, Subject inSubject, int inPageIdx)
         {
@@ -40,18 +40,14 @@ namespace SurveyToGo.Pocket
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Indent = false;
-                using (XmlWriter writer = XmlWriter.Create(tempPath, settings))
-                {
-                    writer.WriteStartElement(kRootElement);
-                    writer.WriteAttributeString(kPageIdxAttribute, inPageIdx.ToString(CultureInfo.InvariantCulture));
-                    writer.WriteStartElement(kSubjectElement);
-                    inSubject.SaveToXmlWriter(writer, null, null, true);
-                    inSubject.SaveNestedCollectionsToXml(writer);
-                    writer.WriteEndElement();
-                    writer.WriteEndElement();
-                }
+                Subjects subjects = new Subjects();
+                subjects.Add(inSubject);
+                DataSet ds = new DataSet(kRootElement);
+                subjects.SaveToDataSet(ref ds);
+                DataTable state = ds.Tables.Add(kStateTable);
+                state.Columns.Add(kPageIdxColumn, typeof(int));
+                state.Rows.Add(inPageIdx);
+                ds.WriteXml(tempPath, XmlWriteMode.WriteSchema);
                 if (File.Exists(path))
                 {
                     File.Delete(path);
@@ -65,27 +61,24 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// Reads the snapshot of the survey into ioSubject (a new subject when null) and returns
-        /// the page index it was on (0 when the snapshot can't be read).
+        /// Reads the snapshot of the survey into ioSubject and returns the page index it was on.
+        /// When the snapshot can't be read, ioSubject stays as it was and the page is 0.
         /// </summary>
         public static int Load(Guid inSurveyID, ref Subject ioSubject)
         {
             int retVal = 0;
-            if (ioSubject == null)
-            {
-                ioSubject = new Subject(-1, inSurveyID);
-            }
             try
             {
-                using (XmlReader reader = XmlReader.Create(GetFilePath(inSurveyID)))
+                DataSet ds = new DataSet();
+                ds.ReadXml(GetFilePath(inSurveyID), XmlReadMode.ReadSchema);
+                Subjects subjects = new Subjects();
+                subjects.LoadFromDataSet(ds, true);
+                if (subjects.Count > 0)
                 {
-                    if (reader.ReadToFollowing(kRootElement))
+                    ioSubject = subjects[0];
+                    if (ds.Tables.Contains(kStateTable) && ds.Tables[kStateTable].Rows.Count > 0)
                     {
-                        int.TryParse(reader.GetAttribute(kPageIdxAttribute), NumberStyles.Integer, CultureInfo.InvariantCulture, out retVal);
-                        if (reader.ReadToFollowing(kSubjectElement))
-                        {
-                            ioSubject.LoadFromNestedXmlReader(reader.ReadSubtree(), ioSubject.GetNestedElements(), true);
-                        }
+                        retVal = (int)ds.Tables[kStateTable].Rows[0][kPageIdxColumn];
                     }
                 }
             }
