@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
+using System.Threading;
 using CalteRix.Windows.MACUI;
 using SurveyToGo.ControlLib;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Utils;
+using cswavrec;
 using Xunit;
 
 namespace SurveyToGo.Tests
@@ -123,6 +126,41 @@ namespace SurveyToGo.Tests
             Assert.Equal(TimeSpan.FromHours(2), lZone.GetUtcOffset(new DateTime(2024, 7, 1, 12, 0, 0)));
             Assert.Equal(TimeSpan.FromHours(1), lZone.GetUtcOffset(new DateTime(2024, 12, 1, 12, 0, 0)));
             Assert.Equal(-60, lZone.DayLightBias);
+        }
+
+        [Fact]
+        public void SoundControlPlaysTheRecordingToItsEnd()
+        {
+            // A fifth of a second of 8 kHz 8-bit mono silence.
+            string lPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wav");
+            using (BinaryWriter lWriter = new BinaryWriter(File.Create(lPath)))
+            {
+                byte[] lData = new byte[1600];
+                lWriter.Write("RIFF".ToCharArray()); lWriter.Write(36 + lData.Length); lWriter.Write("WAVE".ToCharArray());
+                lWriter.Write("fmt ".ToCharArray()); lWriter.Write(16); lWriter.Write((short)1); lWriter.Write((short)1);
+                lWriter.Write(8000); lWriter.Write(8000); lWriter.Write((short)1); lWriter.Write((short)8);
+                lWriter.Write("data".ToCharArray()); lWriter.Write(lData.Length); lWriter.Write(lData);
+            }
+            try
+            {
+                using (SoundRecControl lControl = new SoundRecControl(false))
+                {
+                    lControl.SetPath(lPath);
+                    lControl.Play();
+                    Assert.Equal(SoundRecControl.eRecorderState.Playing, lControl.State);
+                    // The end is posted to the control's thread: run its messages while waiting.
+                    for (int i = 0; i < 50 && lControl.State != SoundRecControl.eRecorderState.Stopped; i++)
+                    {
+                        Thread.Sleep(100);
+                        System.Windows.Forms.Application.DoEvents();
+                    }
+                    Assert.Equal(SoundRecControl.eRecorderState.Stopped, lControl.State);
+                }
+            }
+            finally
+            {
+                File.Delete(lPath);
+            }
         }
 
         [Fact]
