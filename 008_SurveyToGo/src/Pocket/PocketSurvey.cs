@@ -171,12 +171,13 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// A subject that ended filtered or completed no longer holds its task: the task goes back
-        /// to the other surveyors.
+        /// A filtered subject of a task that takes no filtered subjects no longer holds the task:
+        /// the task stays open for the other surveyors.
         /// </summary>
         public void ClearTaskIDIfNeeded(string inReason)
         {
-            if (mCurrSubject != null && mCurrSubject.TaskID > 0 && mCurrTask != null && mCurrSubject.WasFilteredOut)
+            if (mCurrSubject != null && mCurrSubject.TaskID > 0 && mCurrTask != null && mCurrSubject.WasFilteredOut
+                && mCurrTask.DoNotAssignFilterSubjects)
             {
                 DoEmulatorMessage(string.Format("Clearing TaskID[{0}] of subject, Reason[{1}]", mCurrSubject.TaskID, inReason));
                 mCurrSubject.TaskID = -1;
@@ -476,10 +477,10 @@ namespace SurveyToGo.Pocket
             get { return !GetPCProp(ePCInstancePropFlags.NoPassForReset); }
         }
 
-        /// <summary>Leaving the interview needs the exit password.</summary>
+        /// <summary>The interview takes the full screen (kiosk): leaving it needs the exit password.</summary>
         public bool LockDownMode
         {
-            get { return !string.IsNullOrEmpty(PCProps.ExitPassword); }
+            get { return GetPCProp(ePCInstancePropFlags.TakeFullScreen); }
         }
 
         public void OnGPSLocation(ICoordinates inCoordinates)
