@@ -180,7 +180,7 @@ namespace SurveyToGo.ControlLib.Pocket
         }
 
         /// <summary>
-        /// Shows or hides the own keypad in the box's parent at InputPanelBounds.
+        /// Shows or hides the own keypad under the box, at InputPanelBounds.
         /// </summary>
         public bool DroppedDown
         {
@@ -203,8 +203,9 @@ namespace SurveyToGo.ControlLib.Pocket
                     mOwnPanel.F3Text = mF3Text;
                     mOwnPanel.ClearText = mClearText;
                     mOwnPanel.Bounds = mInputPanelBounds;
-                    if (mOwnPanel.Parent != Parent)
-                        Parent.Controls.Add(mOwnPanel);
+                    Control lHost = PanelHost;
+                    if (mOwnPanel.Parent != lHost)
+                        lHost.Controls.Add(mOwnPanel);
                     mOwnPanel.Visible = true;
                     mOwnPanel.BringToFront();
                 }
@@ -229,6 +230,15 @@ namespace SurveyToGo.ControlLib.Pocket
                 if (ActivePanel != null)
                     ActivePanel.ReadOnly = value;
             }
+        }
+
+        /// <summary>
+        /// Where the own keypad goes: the box's parent, or, when the box sits in a before/after
+        /// wrapper, the wrapper's parent (InputPanelBounds is in its coordinates).
+        /// </summary>
+        private Control PanelHost
+        {
+            get { return (Parent is IBeforeAfterControl && Parent.Parent != null) ? Parent.Parent : Parent; }
         }
 
         private NumericInputPanel ActivePanel
