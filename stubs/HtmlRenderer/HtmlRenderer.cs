@@ -143,6 +143,9 @@ namespace HtmlRenderer
         bool AutoSize { get; set; }
         AnchorStyles Anchor { get; set; }
         Size MaximumSize { get; set; }
+        Size MinimumSize { get; set; }
+        Color BackColor { get; set; }
+        DockStyle Dock { get; set; }
         RightToLeft RightToLeft { get; set; }
     }
 

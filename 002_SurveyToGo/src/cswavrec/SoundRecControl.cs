@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using WMPLib;
 using OpenNETCF.Multimedia.Audio;
-using SurveyToGo.CoreInt;
 using SurveyToGo.ControlLib.Pocket;
 
 namespace cswavrec
@@ -320,7 +319,7 @@ namespace cswavrec
                 this.Record(recorder);
 
                 RecordingManager.Instance.SetRecorder(eRecorders.MultimediaQuestionRecorder,
-                    SurveyToGo.UserLogic.Interfaces.eRecordingSource.Question);
+                    SurveyToGo.UserLogic.Interfaces.eRecordingSource.MultimediaQuestion);
             }
         }
 

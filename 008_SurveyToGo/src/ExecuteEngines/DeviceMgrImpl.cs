@@ -2,7 +2,7 @@ using SurveyToGo.Pocket;
 using SurveyToGo.UserLogic.Interfaces;
 using System;
 using System.Windows.Forms;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.WebServices.Clients;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 
@@ -211,7 +211,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             get
             {
-                return UserLogic.Interfaces.eDeviceType.PC;
+                return UserLogic.Interfaces.eDeviceType.Desktop;
             }
         }
     }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
-using SurveyToGo.Pocket.ResultsDAL;
-using SurveyToGo.WebServices.Clients;
+using static SurveyToGo.Pocket.ExtraTools.MiscDataMgr;
+using static SurveyToGo.Pocket.ResultsDAL;
+using static SurveyToGo.WebServices.Clients;
 using SurveyToGo.WebServices.Services.Clients;
 using System.Xml;
 
@@ -106,7 +106,7 @@ namespace SurveyToGo.ExecuteEngines
             try
             {
                 string value;
-                DAL.GetDeviceSetting((int)eDeviceSettingsType.SubjectLogLastLineSent, string.Empty, out value);
+                DAL.GetDeviceSetting((int)eDeviceSetting.LastSyncedSubjectActionLogLineID, string.Empty, out value);
                 if (!string.IsNullOrEmpty(value))
                 {
                     outLastLogLineID = XmlConvert.ToInt32(value);

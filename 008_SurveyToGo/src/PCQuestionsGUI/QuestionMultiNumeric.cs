@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
-using SurveyToGo.Pocket.Utils;
 using SurveyToGo.Pocket;
 using SurveyToGo.UserLogic.Interfaces;
 using HtmlRenderer;
@@ -75,18 +74,18 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (InvisibleTopicIndices.Contains(topic.Index))
                     continue;
 
-                decimal answer = choices.GetProperChoice(topic, AnswerChoice.NullDecimal);
-                if (answer != AnswerChoice.NullDecimal)
+                decimal answer = choices.GetProperChoice(topic, SubjectAnswer.kMissingDecimal);
+                if (answer != SubjectAnswer.kMissingDecimal)
                 {
                     switch (mLogicQuestion.NumericEditorType)
                     {
                         case  eNumericEditorType.TextBox:
-                        case  eNumericEditorType.TextBoxWithButtons:
-                        case  eNumericEditorType.TextBoxWithWheel:
+                        case  eNumericEditorType.TextBoxWithNumericPanel:
+                        case  eNumericEditorType.Calculator:
                             if (mNumBoxes[i] != null)
                                 mNumBoxes[i].Text = answer.ToString();
                             break;
-                        case  eNumericEditorType.StarRating:
+                        case  eNumericEditorType.RatingBar:
                             if (mRatingControls[i] != null)
                             {
                                 mRatingControls[i].StarCount = (int) RangeMax;
@@ -95,7 +94,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             break;
                         case  eNumericEditorType.Slider:
                             if (mSliders[i] != null)
-                                mSliders[i].setSelectedValue(answer != AnswerChoice.NullDecimal? (float) answer: (float?) null);
+                                mSliders[i].setSelectedValue(answer != SubjectAnswer.kMissingDecimal? (float) answer: (float?) null);
                             break;
                     }
                 }
@@ -114,7 +113,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
             }
 
-            DoRelayout();
+            DoRelayout(null);
         }
 
         private void InitRender()
@@ -124,7 +123,7 @@ namespace SurveyToGo.PCQuestionsGUI
             int numTopics = Topics.Count;
             bool alt = mLogicQuestion.AltRowColors;
 
-            if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 mRatingControls = new RatingControls.StarRatingControl[numTopics];
             else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                 mSliders = new Pocket.Controls.AnswerSlider[numTopics];
@@ -149,7 +148,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 ILabel topicLabel = null;
                 if (topic.EffectiveShowTopicLabel)
                 {
-                    topicLabel = UIHelper.CreateControl<ILabel>(this, topic, htmlImageLoad: HtmlImageLoad, cssData: ForceParamsRows);
+                    topicLabel = UIHelper.CreateControl<ILabel>(this, topic, null, null, HtmlImageLoad, ForceParamsRows);
                     topicLabel.Location = new System.Drawing.Point(4, 0);
                     topicLabel.Parent = mTopicPanels[i];
                     mTopicLabels[i] = topicLabel;
@@ -157,7 +156,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 if (!ExecutionProvider.NotSelectable(topic))
                 {
-                    if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                    if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                     {
                         RatingControls.StarRatingControl starRating = Collector.Create(new RatingControls.StarRatingControl((int)(AnswerFont.Size * 1.6)));
                         starRating.StarCount = (int) RangeMax;
@@ -171,7 +170,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                     {
                         var slider = Collector.Create(new Pocket.Controls.AnswerSlider(AnswerFont));
-                        slider.InitNumeric(this);
+                        slider.InitNumeric(this, null);
                         slider.NumericAnswerChanged += answerChanged;
                         slider.Parent = mTopicPanels[i];
                         mSliders[i] = slider;
@@ -294,7 +293,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     else
                     {
                         Control currControl;
-                        if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                        if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                             currControl = mRatingControls[i];
                         else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
                             currControl = mSliders[i];
@@ -364,7 +363,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             ResetSubjectAnswer();
 
-            CurrSubjectAnswer.InitChoicesDec(Topics.Count, AnswerChoice.NullDecimal, GetTopicsOrder());
+            CurrSubjectAnswer.InitChoicesDec(Topics.Count, SubjectAnswer.kMissingDecimal, GetTopicsOrder());
             CurrSubjectAnswer.TopicScaleID = mLogicQuestion.TopicScaleID;
 
             if (base.LogicQuestion.ShowTotalNumeric || base.LogicQuestion.ShowTotalNumericBottom)
@@ -373,10 +372,10 @@ namespace SurveyToGo.PCQuestionsGUI
             SPNumEditWrapper numEdit;
             decimal answerVal;
 
-            bool isSimpleControl = mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating || mLogicQuestion.NumericEditorType == eNumericEditorType.Slider;
+            bool isSimpleControl = mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar || mLogicQuestion.NumericEditorType == eNumericEditorType.Slider;
             for (int i = 0; i < Topics.Count; i++)
             {
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     RatingControls.StarRatingControl currRatingControl = mRatingControls[i];
                     if (currRatingControl != null)
@@ -416,21 +415,21 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (isSimpleControl)
                 {
                     mRendered = false;
-                    var tempArr = CurrSubjectAnswer.GetChoicesDec().GetSortedData(Topics, AnswerChoice.NullDecimal);
+                    var tempArr = CurrSubjectAnswer.GetChoicesDec().GetSortedData(Topics, SubjectAnswer.kMissingDecimal);
                     DVar[] arrVar = new DVar[tempArr.Length];
                     for (int i = 0; i < tempArr.Length; i++)
-                        arrVar[i] = tempArr[i] != AnswerChoice.NullDecimal ? DVar.Create(tempArr[i]) : DVar.Create();
+                        arrVar[i] = tempArr[i] != SubjectAnswer.kMissingDecimal ? DVar.Create(tempArr[i]) : DVar.Create();
                     if (PocketSurvey.OnMultiTopicDynamicContentRefresh(mIdx + 1, arrVar))
                     {
                         for (int i = 0; i < tempArr.Length; i++)
-                            CurrSubjectAnswer.SetChoiceDec(i, DVar.IsNullOrEmpty(arrVar[i]) ? AnswerChoice.NullDecimal : arrVar[i].ToDec());
+                            CurrSubjectAnswer.SetChoiceDec(i, DVar.IsNullOrEmpty(arrVar[i]) ? SubjectAnswer.kMissingDecimal : arrVar[i].ToDec());
 
                         for (int i = 0; i < Topics.Count; i++)
                         {
                             int idx = Topics[i].Index;
 
                             answerVal = arrVar[idx].ToDec();
-                            if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                            if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                             {
                                 RatingControls.StarRatingControl currRatingControl = mRatingControls[i];
                                 if (currRatingControl != null)
@@ -525,10 +524,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         if (InvisibleTopicIndices.IndexOf(currTopic.Index) != -1 || Array.IndexOf(UnselecableTopicIndices, currTopic.Index) != -1)
                             continue;
 
-                        decimal answer = answers.GetProperChoice(currTopic, AnswerChoice.NullDecimal);
+                        decimal answer = answers.GetProperChoice(currTopic, SubjectAnswer.kMissingDecimal);
                         bool valid = true;
                         bool precValid = true;
-                        if (answer == AnswerChoice.NullDecimal)
+                        if (answer == SubjectAnswer.kMissingDecimal)
                         {
                             if (!AllowNull && !ExecutionProvider.ReadOnly(currTopic))
                             {
@@ -538,7 +537,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             else
                                 answer = 0;
                         }
-                        else if (answer < RangeMin || answer > RangeMax || Utils.ValidateDecimal(answer, NumericPrecision, NumericScale, out valid, out precValid) == false)
+                        else if (answer < RangeMin || answer > RangeMax || Logic.Utils.ValidateDecimal(answer, NumericPrecision, NumericScale, out valid, out precValid) == false)
                         {
                             isAllInRange = false;
                             if (valid == false)
@@ -592,7 +591,7 @@ namespace SurveyToGo.PCQuestionsGUI
         public override void Enter()
         {
             base.Enter();
-            if (mLogicQuestion.NumericEditorType != eNumericEditorType.StarRating && mLogicQuestion.NumericEditorType != eNumericEditorType.Slider)
+            if (mLogicQuestion.NumericEditorType != eNumericEditorType.RatingBar && mLogicQuestion.NumericEditorType != eNumericEditorType.Slider)
             {
                 for (int i = 0; i < Topics.Count; i++)
                 {
@@ -620,10 +619,10 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (base.LogicQuestion.ShowTotalNumeric || base.LogicQuestion.ShowTotalNumericBottom)
             {
-                gMaxString = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.TotalNumZero);
+                gMaxString = GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Total);
 
                 decimal sum = 0;
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     foreach (RatingControls.StarRatingControl o in mRatingControls)
                     {
@@ -651,7 +650,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 gMaxString += " " + sum.ToString();
                 if (base.LogicQuestion.MustReachGlobalMax)
                 {
-                    gMaxString += "   " + GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.TotalNumRemaining) + " " + (mLogicQuestion.OnlyIntegerInput ? (mLogicQuestion.GlobalMax - (int) sum).ToString() : ((decimal) mLogicQuestion.GlobalMax - sum).ToString());
+                    gMaxString += "   " + GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Remaining) + " " + (mLogicQuestion.OnlyIntegerInput ? (mLogicQuestion.GlobalMax - (int) sum).ToString() : ((decimal) mLogicQuestion.GlobalMax - sum).ToString());
                 }
             }
 
@@ -660,7 +659,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             for (int i = 0; i < Topics.Count; i++)
             {
-                if (mLogicQuestion.NumericEditorType == eNumericEditorType.StarRating)
+                if (mLogicQuestion.NumericEditorType == eNumericEditorType.RatingBar)
                 {
                     if (mRatingControls[i] != null)
                     {

@@ -12,8 +12,7 @@ using SurveyToGo.Storing;
 using SurveyToGo.Pocket;
 
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ControlLib.Pocket.FontLib;
-using SurveyToGo.ControlLib.Pocket.ResourceManager;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 using SurveyToGo.ExecuteEngines;
 
 namespace SurveyToGo.PCQuestionsGUI
@@ -114,7 +113,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					lTopicLabel = null;
 					if (lTopic.EffectiveShowTopicLabel)
 					{
-						lTopicLabel = this.CreateControl<HtmlRenderer.ILabel>((IAnswer)lTopic, null, null, HtmlImageLoad, ForceParamsRows);
+						lTopicLabel = UIHelper.CreateControl<HtmlRenderer.ILabel>(this, (IAnswer)lTopic, null, null, HtmlImageLoad, ForceParamsRows);
 						lTopicLabel.Location = new Point(4, 0); 	// may overlap textbox
 						lTopicLabel.Parent = mTopicPanels[i];
 						mTopicLabels[i] = lTopicLabel;
@@ -397,7 +396,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		{
 			if(!this.WasAnsweredCorrectly)
 			{
-				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.MULTIPLETEXT_VALIDATION);
+				this.ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 			}
 		}	
 

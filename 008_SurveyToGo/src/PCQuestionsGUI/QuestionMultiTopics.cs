@@ -8,7 +8,6 @@ using SurveyToGo.Logic;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Questions.HelperClasses;
-using ClassLibLoader;
 
 namespace SurveyToGo.PCQuestionsGUI
 {
@@ -342,7 +341,7 @@ namespace SurveyToGo.PCQuestionsGUI
 						{
 							SurveyToGo.Pocket.Controls.AnswerSlider lSlider = Collector.Create(new SurveyToGo.Pocket.Controls.AnswerSlider(AnswerFont));
 							lSlider.Tag = lCurrentRow;
-							lSlider.InitTextual(this);
+							lSlider.InitTextual(this, null);
 
 							lSlider.TextualAnswerChanged += slider_TextualAnswerChanged;
 							mSliders[currRow] = lSlider;
@@ -386,7 +385,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 				{
 					LinkLabel lLinkLabel = new LinkLabel();
-					lLinkLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.lblAddCommentsWithDots);
+					lLinkLabel.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 					lLinkLabel.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 					lLinkLabel.Click += new EventHandler(clickLabel_Click);
 					lLinkLabel.Font = ControlLib.Pocket.FontLib.PCTopicFonts.Tahoma7BoldUnderLine;
@@ -719,8 +718,8 @@ namespace SurveyToGo.PCQuestionsGUI
 				if (label != null && !label.IsAnswer)
 				{
 					if (base.LogicQuestion.RenderAsTable) SetTopicLabelsText(label, inComment);
-					else ((inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(label), inComment));
-					DoRelayout();
+					else (inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(label), inComment);
+					DoRelayout(null);
 				}
 			}
 		}
@@ -1027,7 +1026,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					}
 					CurrSubjectAnswer.SetOtherSpecAnswersTopicChoices(lEmptyOtherSpec);
 					ErrorMsg = string.Empty;
-					DoRelayout();
+					DoRelayout(null);
 
 					OnAnswerUpdated();
 				}
@@ -1061,7 +1060,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				}
 				mOtherSpec.SaveOtherSpecAnswers();
 				ErrorMsg = string.Empty;
-				DoRelayout();
+				DoRelayout(null);
 				OnAnswerUpdated();
 			}
 		}
@@ -1239,7 +1238,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				IAnswer lAnswer;
 				if (MultiTopicOtherSpecifyHandler.AllRequiredOtherSpecProvided(this, InvisibleTopicIndices, out lAnswer, out lError))
 				{
-					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.lblAllTopicsNotAnswered);
+					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 				}
 				else
 				{

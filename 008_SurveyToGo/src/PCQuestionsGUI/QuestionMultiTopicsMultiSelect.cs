@@ -10,12 +10,12 @@ using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Questions.HelperClasses;
-using SurveyToGo.Pocket.UIHelper;
+using static SurveyToGo.Pocket.UIHelper;
 using SurveyToGo.PCQuestionsGUI.RankScale;
 using System.Diagnostics;
 using System.ComponentModel.Design;
 using SurveyToGo.ExecuteEngines;
-using SurveyToGo.ControlLib.Pocket.FontLib;
+using static SurveyToGo.ControlLib.Pocket.FontLib;
 
 namespace SurveyToGo.PCQuestionsGUI
 {
@@ -618,7 +618,7 @@ namespace SurveyToGo.PCQuestionsGUI
 						//Add "other specify" support
 						if (tTopic.IsOtherSpecify)
 						{
-							mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic);
+							mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, null, false, null);
 						}
 
 						mRadioArrays[iTopic] = new Control[Answers.Count];
@@ -651,7 +651,7 @@ namespace SurveyToGo.PCQuestionsGUI
 								    radio.Click += new EventHandler(answerChanged_Radio);
 								    radio.Visible = visible;
 								    radio.Left = 5;
-								    mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, tAnswer);
+								    mOtherSpec.CreateOtherSpecView(mTopicPanels[iTopic], tTopic, tAnswer, false, null);
 
 								    tControl = radio;
 							    }
@@ -668,7 +668,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
                     {
 					    LinkLabel labelComment = new LinkLabel();
-					    labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AddComment);
+					    labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 					    labelComment.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 					    labelComment.Click += new EventHandler(clickLabel_Click);
 					    labelComment.Font = PCTopicFonts.Tahoma7BoldUnderLine;
@@ -872,7 +872,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 					{
 						labelComment = new LinkLabel();
-						labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.AddComment);
+						labelComment.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsAddComment);
 						labelComment.TextAlign = RTL ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 						labelComment.Click += new EventHandler(clickLabel_Click);
 						labelComment.Font = PCTopicFonts.Tahoma7BoldUnderLine;
@@ -1042,7 +1042,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
                     }
                     // Measure Text Width
-                    Font font = UIHelper.GetAnswerFont(this);
+                    Font font = UIHelper.GetAnswerFont(this, false, false, false);
                     mTableLayoutPanelWrapperWidth = ((charsCount * (TextRenderer.MeasureText("www", font).Width / 4)) * mTableLayoutPanel.ColumnCount) + SystemInformation.VerticalScrollBarWidth + 1;
 
                     if (mTableLayoutPanelWrapperWidth > MaxWidth)
@@ -1086,7 +1086,7 @@ namespace SurveyToGo.PCQuestionsGUI
 			}
 			else
 			{
-				DoRelayout();
+				DoRelayout(null);
 			}
 		}
 
@@ -1134,7 +1134,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					else
 					{
 						(inSender as ILabel).Control.Text = string.Format("{0}: {1}", GetITextAsHtml(answer), inComment);
-						DoRelayout();
+						DoRelayout(null);
 					}
 				}
 			}
@@ -1471,7 +1471,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
             CurrSubjectAnswer.SetOtherSpecAnswersTopicChoices(newData);
             ErrorMsg = string.Empty;
-            DoRelayout();
+            DoRelayout(null);
             OnAnswerUpdated();
 		}
 
@@ -1666,9 +1666,9 @@ namespace SurveyToGo.PCQuestionsGUI
 					for (int i = 0; i < Topics.Count; i++)
 					{
 					    Topic topic = Topics[i];
-						if (topic.IsOtherSpecify && choices.HasTopicValue(topic.ID))
+						if (topic.IsOtherSpecify && data.HasTopicValue(topic.ID))
 						{
-							data.SetTopicValue(topic.ID, choices.GetTopicValue(topic.ID));
+							newData.SetTopicValue(topic.ID, data.GetTopicValue(topic.ID));
 						}
 						int[] topicChoices;
 						if (base.LogicQuestion.KeepClickOrder)
@@ -1734,7 +1734,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				ErrorMsg = string.Empty;
 				if (!mLogicQuestion.RenderAsTable)
 				{
-					DoRelayout();
+					DoRelayout(null);
 				}
 				OnAnswerUpdated();
 			}
@@ -1749,11 +1749,11 @@ namespace SurveyToGo.PCQuestionsGUI
 				IAnswer specAnswer;
 				if (MultiTopicOtherSpecifyHandler.AllRequiredOtherSpecProvided(this, InvisibleTopicIndices, out specAnswer, out errorType))
 				{
-					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.ReqAtleastOneChoice);
+					ErrorMsg = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgAnswerTopics);
 
 					if (!ValidateRanges())
 					{
-						ErrorMsg = string.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.RangesErr), RangeMin, RangeMax);
+						ErrorMsg = string.Format(UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionsErrMsgTopicsSelectBetween), RangeMin, RangeMax);
 					}
 				}
 				else

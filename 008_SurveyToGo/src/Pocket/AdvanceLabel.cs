@@ -6,12 +6,10 @@ namespace SurveyToGo.Pocket {
     using System.Windows.Forms;
     using Logic;
     using ExecuteEngines;
-    using Base;
     using HtmlRenderer;
     using HtmlRenderer.Entities;
-    using Logic.Export;
     using Microsoft.VisualBasic;
-    using Logic.DimensionsLogic;
+    using static SurveyToGo.Logic.DimensionsLogic;
 
     public class AdvancedLabel : Panel, ILabel {
 
@@ -79,7 +77,7 @@ namespace SurveyToGo.Pocket {
 
             //Context menu
             ContextMenu lContext = new ContextMenu();
-            MenuItem lDisplayNameItem = new MenuItem(UILogic.GetSurveyTextWithDefault(lSurvey, Logic.eUIPartsSubType.TouchHtmlImage), this.menuClick);
+            MenuItem lDisplayNameItem = new MenuItem(UILogic.GetSurveyTextWithDefault(lSurvey, Logic.eUIPartsSubType.ViewAnswerOrTopicImageFullScreen), this.menuClick);
             lContext.MenuItems.Add(lDisplayNameItem);
 
             mImage.ContextMenu = lContext;
@@ -781,7 +779,7 @@ namespace SurveyToGo.Pocket {
         }
 
         public override eViewerType GetViewerType() {
-            return AttachViewData.GetViewerType((this.mTypeOverride != eSurveyAttachmentType.None) ?
+            return AttachViewData.GetViewerType((this.mTypeOverride != eSurveyAttachmentType.Unknown) ?
                 this.mTypeOverride :
                 Logic.SrvAttachHeader.GuessType(this.GetExtension()));
         }

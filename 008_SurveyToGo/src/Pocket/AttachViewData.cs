@@ -20,19 +20,18 @@ namespace SurveyToGo.Pocket
         {
             switch (inType)
             {
-                case eAttachmentType.AttachTypePhoto:
-                case eAttachmentType.AttachTypeVideoNoAudio:
-                    return eSurveyAttachmentType.PocketPCPhoto;
-                case eAttachmentType.AttachTypeAudio:
-                    return eSurveyAttachmentType.PocketPCMedia;
-                case eAttachmentType.AttachTypeVideo:
-                    return eSurveyAttachmentType.PocketPCVideo;
-                case eAttachmentType.AttachTypeHTML:
-                    return eSurveyAttachmentType.HTMLASPX;
-                case eAttachmentType.AttachTypePDF:
-                    return eSurveyAttachmentType.PDF;
+                case eAttachmentType.Picture:
+                    return eSurveyAttachmentType.Picture;
+                case eAttachmentType.Sound:
+                    return eSurveyAttachmentType.Sound;
+                case eAttachmentType.Video:
+                    return eSurveyAttachmentType.Video;
+                case eAttachmentType.Text:
+                    return eSurveyAttachmentType.HTML;
+                case eAttachmentType.Document:
+                    return eSurveyAttachmentType.WordDoc;
                 default:
-                    return eSurveyAttachmentType.None;
+                    return eSurveyAttachmentType.Unknown;
             }
         }
         
@@ -85,7 +84,7 @@ namespace SurveyToGo.Pocket
             Logic.Attachment att = inSurvey.Survey.Attachments.GetAttachment(inQC.AttachmentID);
             if (att != null)
             {
-                ret = new _InternalAttachViewData(inSurvey, att, inQC.Description, inQC.Name, inDoNotAutoStartAttachment, inQC.PlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+                ret = new _InternalAttachViewData(inSurvey, att, inQC.Description, inQC.Name, inDoNotAutoStartAttachment, inQC.PlaySoundNoUI, inMustWatchFull, eAttachmentType.None);
                 ret.IterationIdxUser = inQues.IterationIdxUser;
                 ret.QuestionIndex = inQues.mIdx;
             }
@@ -95,42 +94,37 @@ namespace SurveyToGo.Pocket
 
         public static AttachViewData Create(ExecuteEngine inSurvey, Logic.Attachment inAttachment, string inDescription, string inName, bool inDoNotAutostart, bool inPlaySoundNoUI, bool inMustWatchFull)
         {
-            return new _InternalAttachViewData(inSurvey, inAttachment, inDescription, inName, inDoNotAutostart, inPlaySoundNoUI, inMustWatchFull, eAttachmentType.Undefined);
+            return new _InternalAttachViewData(inSurvey, inAttachment, inDescription, inName, inDoNotAutostart, inPlaySoundNoUI, inMustWatchFull, eAttachmentType.None);
         }
 
         public static eViewerType GetViewerType(eSurveyAttachmentType inAttachType)
         {
-            eViewerType type = eViewerType.Unknow;
+            eViewerType type = eViewerType.Unknown;
 
             switch (inAttachType)
             {
-                case eSurveyAttachmentType.PocketPCPhoto:
-                case eSurveyAttachmentType.StartStopRecord:
-                case eSurveyAttachmentType.PhotoStartStopAudio:
-                    type = eViewerType.Image;
+                case eSurveyAttachmentType.Picture:
+                    type = eViewerType.Picture;
                     break;
-                case eSurveyAttachmentType.HTMLASPX:
-                    type = eViewerType.WebBrowser;
-                    break;
-                case eSurveyAttachmentType.PocketPCQuickHistogram:
-                    type = eViewerType.Chart;
+                case eSurveyAttachmentType.HTML:
+                    type = eViewerType.HTML;
                     break;
 
-                case eSurveyAttachmentType.PocketPCMedia:
+                case eSurveyAttachmentType.Sound:
                     type = eViewerType.Sound;
                     break;
 
-                case eSurveyAttachmentType.PocketPCVideo:
+                case eSurveyAttachmentType.Video:
                     type = eViewerType.Video;
                     break;
 
-                case eSurveyAttachmentType.Excel:
-                case eSurveyAttachmentType.Word:
-                    type = eViewerType.File;
+                case eSurveyAttachmentType.ExcelFile:
+                case eSurveyAttachmentType.WordDoc:
+                    type = eViewerType.RunProccess;
                     break;
                 
                 default:
-                    type = eViewerType.Unknow;
+                    type = eViewerType.Unknown;
                     break;
             }
             return type;
@@ -163,7 +157,7 @@ namespace SurveyToGo.Pocket
                             list.Add(avdTemp);
                     }
 
-                    STGAttachmentItem[] items = inQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.FileSystem);
+                    STGAttachmentItem[] items = inQuestion.GetAttachmentItems(eQuestionAttachmentSourceType.Question);
                     if (items != null)
                     {
                         foreach (STGAttachmentItem item in items)

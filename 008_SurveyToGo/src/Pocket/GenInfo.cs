@@ -15,7 +15,6 @@ using Lorbenix.GenericLib;
 
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Pocket.ExtraTools;
-using TB = SurveyToGo.ControlLib.Pocket.TouchButton;
 
 namespace SurveyToGo.Pocket
 {
@@ -275,49 +274,49 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.NoSTGBrand) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.NoPCBranding) != 0);
             }
         }
         public static bool ClientGoesToTasks
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.ClientGoesToTasks) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientGoesToTasks) != 0);
             }
         }
         public static bool ClientHideTask
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.ClientHideTask) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientHideTasks) != 0);
             }
         }
         public static bool SurveyorsCannotEditOptions
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.SurveyorsCannotEditOptions) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.SurveyorsCannotEditOptions) != 0);
             }
         }
         public static bool AllowUploadResultsFromOtherSurveyors
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.AllowUploadResultsFromOtherSurveyors) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.AllowUploadResultsFromOtherSurveyors) != 0);
             }
         }
         public static bool LockUserOnTooManyLoginAttempts
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.LockUserOnTooManyLoginAttempts) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.LockUserOnTooManyLoginAttempts) != 0);
             }
         }
         public static bool UseAlternativeEncryption
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.UseAlternativeEncryption) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.UseAlternativeEncryption) != 0);
             }
         }
 
@@ -325,14 +324,14 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgRights & Logic.eOrgRights.EnhancedClientSecurity) != 0);
+                return ((LoginMgr.Manager.OrgRights & ServerClientEnums.eStdOrgRights.CanUseEnhancedClientSecurity) != 0);
             }
         }
         public static bool ObfuscateSilentRecordings
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.ObfuscateSilentRecordings) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.ObfuscateSilentRecordings) != 0);
             }
         }
 
@@ -340,7 +339,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.ShowSilentAttachmentsCount) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.ShowSilentAttachmentsCount) != 0);
             }
         }
 
@@ -348,7 +347,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.BlockLoginWhenMissingSID) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.BlockLoginWhenMissingSID) != 0);
             }
         }
 
@@ -357,7 +356,7 @@ namespace SurveyToGo.Pocket
             get
             {
                 // New Flags2 enum
-                return ((LoginMgr.Manager.OrgFlags2 & Logic.eOrgFlags2.LockOrganizationName) != 0);
+                return ((LoginMgr.Manager.OrgFlags2 & ServerClientEnums.eOrgFlags2.LockOrganizationName) != 0);
             }
         }
 
@@ -463,7 +462,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("SupportMinimize", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(SurveyToGo.Logic.ePCProfileProps.ShowMinimize, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(SurveyToGo.Logic.ePCProfileProps.SupportMinimize, result);
 
                 return result;
             }
@@ -561,7 +560,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("TouchEnabledTextBox", "False") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.UseTouchEnabledTextBox, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.TouchEnabledTextBox, result);
 
                 return result;
             }
@@ -577,7 +576,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("BreakServerSubjectsToFiles", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.BreakResultsToFiles, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.BreakServerSubjectsToFiles, result);
 
                 return result;
             }
@@ -607,7 +606,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.ShowKeyboard,
+                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Keyb_ShowKeyb,
                     (ConfigMgr.GetGeneralValue("ShowKeyboard", "False") == "True"));
             }
         }
@@ -616,7 +615,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoPopUpKeyboard,
+                return ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Keyb_AutoPop,
                     (ConfigMgr.GetGeneralValue("AutoPopUpKeyboard", "False") == "True"));
             }
         }
@@ -687,7 +686,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetAttachmentsAsURL", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GetBlocksAsUrl, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetAttachmentsAsURL, result);
 
                 return result;
             }
@@ -700,7 +699,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetSubjectAnswersAsURL", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GetResultsAsUrl, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetSubjectAnswersAsURL, result);
 
                 return result;
             }
@@ -713,7 +712,7 @@ namespace SurveyToGo.Pocket
             {
                 bool result = (ConfigMgr.GetGeneralValue("GetBlocksASync", "True") == "True");
 
-                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AsyncUrlBlocks, result);
+                result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AdvancedConnection_GetBlocksAsync, result);
 
                 return result;
             }
@@ -1073,7 +1072,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.DefaultUseHTTPS) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.ClientUseHTTPS) != 0);
             }
         }
 
@@ -1120,7 +1119,7 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                return ((LoginMgr.Manager.OrgFlags & Logic.eOrgFlags.DoNotCheckServerConnectivity) != 0);
+                return ((LoginMgr.Manager.OrgFlags & ServerClientEnums.eOrgFlags.DoNotCheckServerConnectivity) != 0);
             }
         }
 
@@ -1210,7 +1209,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncSurveys,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Surveys,
                         SettingsAutoSyncSurveys);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1228,7 +1227,7 @@ namespace SurveyToGo.Pocket
                 try
                 {
 
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.AutoSyncInterval,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Sync_Interval,
                         SettingsAutoSyncInterval);
                 }
                 catch
@@ -1248,7 +1247,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncResults,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Results,
                         SettingsAutoSyncResults);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1264,7 +1263,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.AutoSyncSettings,
+                    result = AutoSync && ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Sync_Version,
                         SettingsAutoSyncVersion);
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1506,7 +1505,7 @@ namespace SurveyToGo.Pocket
                 try
                 {
 
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUseStaleTimeout,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_DoNotUseOldReadings,
                         bool.Parse(ConfigMgr.GetGeneralValue("gps_UseStaleTimeou", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1525,7 +1524,7 @@ namespace SurveyToGo.Pocket
                 {
                     try
                     {
-                        result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.GpsStaleTimeout,
+                        result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Location_StaleTimeOut,
                             Int32.Parse(ConfigMgr.GetGeneralValue("gps_StaleTimeout", GPSStaleTimeOutDefault.ToString())));
                     }
                     catch (Exception ex) { ex.ToString(); }
@@ -1565,7 +1564,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUseDiagnostics,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_Diagnostic,
                         bool.Parse(ConfigMgr.GetGeneralValue("useGpsDiagnostics", Boolean.FalseString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1591,7 +1590,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsAlwaysUpdateOnNewRecords,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_AlwaysAttempToUpdate,
                         bool.Parse(ConfigMgr.GetGeneralValue("alwaysUpdate", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1622,7 +1621,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsUse,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_UseGPS,
                         bool.Parse(ConfigMgr.GetGeneralValue("useGps", Boolean.TrueString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1683,7 +1682,7 @@ namespace SurveyToGo.Pocket
                 UInt32 gpsInterval = SampleGPSDataForPositionDefault;
                 try
                 {
-                    gpsInterval = (UInt32)ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.GpsUpdatePositionMins,
+                    gpsInterval = (UInt32)ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Location_SamplingFrequency,
                         Int32.Parse(ConfigMgr.GetGeneralValue("SampleGPSDataForPositionInterval", SampleGPSDataForPositionDefault.ToString()))
                     );
                 }
@@ -1702,7 +1701,7 @@ namespace SurveyToGo.Pocket
                 bool result = false;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.GpsConstantUpdate,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetBool(Logic.ePCProfileProps.Location_ConstantSampling,
                         bool.Parse(ConfigMgr.GetGeneralValue("constantGPSDataForPosition", Boolean.FalseString)));
                 }
                 catch (Exception ex) { ex.ToString(); }
@@ -1845,7 +1844,7 @@ namespace SurveyToGo.Pocket
                 int result = 19;
                 try
                 {
-                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.AutoSyncResultsPackSize,
+                    result = ExtraTools.ProfileDataMgr.Manager.Profile.GetInt(Logic.ePCProfileProps.Sync_BatchSize,
                         SettingsSentResultsPackSize);
                     if (result == 0)
                     {

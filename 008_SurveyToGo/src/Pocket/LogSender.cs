@@ -1,13 +1,12 @@
 using System;
 using SurveyToGo.WebServices;
 using System.Web.Services.Protocols;
-using SurveyToGo.Values;
 using SurveyToGo.WebServices.Services.Clients;
 using SurveyToGo.Logic;
 using SurveyToGo.ControlLib;
 using System.Windows.Forms;
 using System.Drawing;
-using ResultsDAL;
+using static SurveyToGo.Pocket.ResultsDAL;
 
 namespace SurveyToGo.Pocket {
   public class LogSender {
@@ -32,7 +31,7 @@ namespace SurveyToGo.Pocket {
         outError += "Action Log Send failed: " + Params.Error + "\r\n";
       }
 
-      Params.Type = eDataType.DeviceInfo;
+      Params.Type = eDataType.DeviceStatus;
       if (StaticWaitActionDialog.Show(inParent, new StaticWaitActionDialog.DoActionHandler(SendData), Params, "Sending Device Infos...", Color.Black, Color.White, out dummy)) {
         outError += "Device Info Sent succesfully\r\n";
       } else {
@@ -60,7 +59,7 @@ namespace SurveyToGo.Pocket {
       try {
         if (inLastSyncedLineID != -1) {
           UploadMgr.SendDataParams Params = new UploadMgr.SendDataParams();
-          Params.Type = eDataType.SubjectActionLogPart;
+          Params.Type = eDataType.SubjectActionLogData;
           Params.Service = SurveyToGo.WebServices.Clients.Service;
           string id;
           DAL.GetDeviceSettingOrCreat(eDeviceSetting.UniqueInstallationID, string.Empty, Guid.NewGuid().ToString(), out id);

@@ -1,10 +1,10 @@
-using SurveyToGo.Values;
 using SurveyToGo.Logic;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Dimensions;
 using SurveyToGo.Dimensions.Runner;
 using SurveyToGo.ControlLib;
-using SurveyToGo.Dimensions.Runner.Dimensions;
+using DimEnums = SurveyToGo.Dimensions.Runner.DimEnums;
+using ISurveyExecutionProvider = SurveyToGo.ExecuteEngines.ISurveyExecutionProvider;
 
 namespace SurveyToGo.Pocket{
   public class MDDScript:ISurveyExecutionProvider{
@@ -14,10 +14,10 @@ namespace SurveyToGo.Pocket{
       mEngine = inSPS;
     }
 
-    public bool HideBack { get { return this.CheckNavigation(DimEnums.NavigationTypes.Backward); } }
+    public bool HideBack { get { return this.CheckNavigation(DimEnums.NavigationTypes.nvPrev); } }
     public bool HideStart { get { return true; } }
     public bool HideEnd { get { return true; } }
-    public bool HideForward { get { return this.CheckNavigation(DimEnums.NavigationTypes.Forward); } }
+    public bool HideForward { get { return this.CheckNavigation(DimEnums.NavigationTypes.nvNext); } }
     
     private bool CheckNavigation(DimEnums.NavigationTypes inType) {
       bool retVal = true;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Data;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
-using SurveyToGo.Logic.DimensionsLogic;
+using static SurveyToGo.Logic.DimensionsLogic;
 using System.Globalization;
 using System.Drawing;
 using SurveyToGo.UserLogic.Interfaces;
@@ -22,10 +22,10 @@ namespace SurveyToGo.Pocket
         {
             switch (inQuestion.DateTimeFormat)
             {
-                case eDateTimeFormat.Short:
+                case eDateTimeFormat.OnlyDate:
                     ioPicker.Format = DateTimePickerFormat.Short;
                     break;
-                case eDateTimeFormat.Time:
+                case eDateTimeFormat.OnlyTime:
                     ioPicker.Format = DateTimePickerFormat.Custom;
                     if (inQuestion.TreatAsTimeSpan)
                     {
@@ -35,20 +35,20 @@ namespace SurveyToGo.Pocket
                     {
                         switch (inQuestion.TimeFormat)
                         {
-                            case eTimeFormat._12hr:
+                            case eTimeFormat.LocaleDependent:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern : CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern;
                                 break;
-                            case eTimeFormat._24hr:
+                            case eTimeFormat.Force24Hours:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? "HH:mm" : "HH:mm:ss";
                                 break;
-                            case eTimeFormat._military:
+                            case eTimeFormat.Force12Hours:
                                 ioPicker.CustomFormat = inQuestion.NoSeconds ? "hh:mm tt" : "hh:mm:ss tt";
                                 break;
                         }
                     }
                     ioPicker.ShowUpDown = true;
                     break;
-                case eDateTimeFormat.Long:
+                case eDateTimeFormat.DateAndTime:
                     ioPicker.Format = DateTimePickerFormat.Long;
                     break;
 
@@ -194,7 +194,7 @@ namespace SurveyToGo.Pocket
                         if (anAttachment != null)
                         {
                             AttachViewData aAttachData = AttachViewData.Create(inQuestion.Engine, anAttachment, anAttachment.Description, anAttachment.Name, true, false, false);
-                            if (aAttachData.GetViewerType() == eViewerType.Image)
+                            if (aAttachData.GetViewerType() == eViewerType.Picture)
                             {
                                 string aImageFile = aAttachData.GetFileName();
                                 if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))
@@ -246,21 +246,21 @@ namespace SurveyToGo.Pocket
                 Image img = GetImage(inQuestion, inAnswer, inQuestion.LogicQuestion.Survey.Attachments, inAnswer is Answer ? inQuestion.AnswersAttachments : inQuestion.TopicsAttachments, out textAlign, out imagePath);
                 if (inTextAlignOverride.HasValue)
                 {
-                    textAlign = Utils.SetTextAlign(textAlign, (int)inTextAlignOverride.Value);
+                    textAlign = Logic.Utils.SetTextAlign(textAlign, (int)inTextAlignOverride.Value);
                 }
                 if (inImageAlignOverride.HasValue)
                 {
-                    textAlign = Utils.SetImageAlign(textAlign, (int)inImageAlignOverride.Value);
+                    textAlign = Logic.Utils.SetImageAlign(textAlign, (int)inImageAlignOverride.Value);
                 }
                 if (inTextImageRelateOverride.HasValue)
                 {
-                    textAlign = Utils.SetTextImageRelation(textAlign, (int)inTextImageRelateOverride.Value);
+                    textAlign = Logic.Utils.SetTextImageRelation(textAlign, (int)inTextImageRelateOverride.Value);
                 }
                 if (img != null)
                 {
                     if (textAlign == 0)
                     {
-                        if ((inAnswer.Question != null) && (Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
+                        if ((inAnswer.Question != null) && (Logic.Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
                         {
                             textAlign = inAnswer.Question.ImageTextProps;
                         }
@@ -271,9 +271,9 @@ namespace SurveyToGo.Pocket
                     }
                     inControl.Image = img;
                     inControl.ImagePath = imagePath;
-                    inControl.ImageAlign = (ContentAlignment)Utils.GetImageAlign(textAlign);
-                    inControl.TextAlign = (ContentAlignment)Utils.GetTextAlign(textAlign);
-                    inControl.TextImageRelation = (HtmlRenderer.eTextImageRelation)Utils.GetTextImageRelation(textAlign);
+                    inControl.ImageAlign = (ContentAlignment)Logic.Utils.GetImageAlign(textAlign);
+                    inControl.TextAlign = (ContentAlignment)Logic.Utils.GetTextAlign(textAlign);
+                    inControl.TextImageRelation = (HtmlRenderer.eTextImageRelation)Logic.Utils.GetTextImageRelation(textAlign);
                 }
             }
             catch { }
@@ -281,7 +281,7 @@ namespace SurveyToGo.Pocket
             {
                 if(textAlign == 0)
                 {
-                    if ((inAnswer.Question != null) && (Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
+                    if ((inAnswer.Question != null) && (Logic.Utils.GetAnswerImageInheritProps(inAnswer.ImageTextProps)))
                     {
                         textAlign = inAnswer.Question.ImageTextProps;
                     }
@@ -290,7 +290,7 @@ namespace SurveyToGo.Pocket
                         textAlign = inAnswer.ImageTextProps;
                     }
                 }
-                inControl.TextAlign = (ContentAlignment)Utils.GetTextAlign(textAlign);
+                inControl.TextAlign = (ContentAlignment)Logic.Utils.GetTextAlign(textAlign);
             }
             catch { }
         }
@@ -343,22 +343,20 @@ namespace SurveyToGo.Pocket
         {
             switch (inSize)
             {
-                case eFontSize.VerySmall:
-                    return FontLib.eFontSize.VerySmall;
+                case eFontSize.XSmall:
+                    return FontLib.eFontSize.XSmall;
                 case eFontSize.Small:
                     return FontLib.eFontSize.Small;
-                case eFontSize.Medium:
-                    return FontLib.eFontSize.Medium;
+                case eFontSize.Regular:
+                    return FontLib.eFontSize.Regular;
                 case eFontSize.Large:
                     return FontLib.eFontSize.Large;
-                case eFontSize.VeryLarge:
-                    return FontLib.eFontSize.VeryLarge;
-                case eFontSize.ExtraLarge:
-                    return FontLib.eFontSize.ExtraLarge;
-                case eFontSize.MedLarge:
-                    return FontLib.eFontSize.MedLarge;
+                case eFontSize.Largest:
+                    return FontLib.eFontSize.Largest;
+                case eFontSize.XLarge:
+                    return FontLib.eFontSize.XLarge;
                 default:
-                    return FontLib.eFontSize.Medium;
+                    return FontLib.eFontSize.Regular;
             }
         }
         public static FontLib GetQuestionFontScaleLib(eFontSize? inFontScale)
@@ -419,7 +417,7 @@ namespace SurveyToGo.Pocket
                             case eQuestionFontStyle.BoldUnderline:
                                 inControl.Font = lib.Tahoma975BoldUnderline;
                                 break;
-                            case eQuestionFontStyle.Bold:
+                            case eQuestionFontStyle.Default:
                                 inControl.Font = lib.Tahoma975Bold;
                                 break;
                             case eQuestionFontStyle.Italic:
@@ -543,7 +541,7 @@ namespace SurveyToGo.Pocket
                             case eQuestionFontStyle.BoldUnderline:
                                 inControl.Font = lib.Tahoma975BoldUnderline;
                                 break;
-                            case eQuestionFontStyle.Bold:
+                            case eQuestionFontStyle.Default:
                                 inControl.Font = lib.Tahoma975Bold;
                                 break;
                             case eQuestionFontStyle.Italic:
@@ -1111,8 +1109,7 @@ namespace SurveyToGo.Pocket
             eOtherSpecifyType aOtherType = inQuestion.LogicQuestion.EffectiveOtherSpecifyType(inAnswer);
             switch (aOtherType)
             {
-                case eOtherSpecifyType.None:
-                case eOtherSpecifyType.RestrictedOneLine:
+                case eOtherSpecifyType.NormalTextBox:
                 default:
                     {
                         Control aOtherSpec;
@@ -1144,7 +1141,7 @@ namespace SurveyToGo.Pocket
                         aNewTextBox = (IBeforeAfterTextBox)Collector.Create(aOtherSpec);
                     }
                     break;
-                case eOtherSpecifyType.MultiLine:
+                case eOtherSpecifyType.BigTextBox:
                     {
                         ControlLib.TouchTextBox.TouchTextBox aOtherSpec;
                         if (!aBeforeAfterWrap)
@@ -1171,12 +1168,12 @@ namespace SurveyToGo.Pocket
             switch (aOtherType)
             {
                 case eOtherSpecifyType.Integer:
-                    aNewTextBox.InputType = eSPNumEditType.Integer;
+                    ((IBeforeAfterNumeric)aNewTextBox).InputType = eSPNumEditType.Integer;
                     break;
                 case eOtherSpecifyType.Numeric:
-                    aNewTextBox.InputType = eSPNumEditType.Numeric;
+                    ((IBeforeAfterNumeric)aNewTextBox).InputType = eSPNumEditType.Numeric;
                     break;
-                case eOtherSpecifyType.MultiLine:
+                case eOtherSpecifyType.BigTextBox:
                     {
                         const int NUM_LINES = 4; // show 4 lines of text at once
                         aNewTextBox.Height = (int)(inQuestion.AnswerFont.GetHeight() * 1.1);
@@ -1210,10 +1207,10 @@ namespace SurveyToGo.Pocket
                         aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NotInRange, true);
                         break;
                     case eNumericError.Precision:
-                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NumericPrecision, true);
+                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.Precision, true);
                         break;
                     case eNumericError.Scale:
-                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.NumericScale, true);
+                        aReturn = UIHelper.GetErrorMessage(inQuestion, inAnswer, eOtherSpecifyError.Scale, true);
                         break;
                     case eNumericError.GlobalMaxNotReached:
                         aReturn += EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgNotGlobalMax, PocketQuestion.eQuestionStrings.QuestionsErrMsgNotGlobalMax, inQuestion.LogicQuestion.GlobalMax);
@@ -1251,18 +1248,18 @@ namespace SurveyToGo.Pocket
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgOtherSpecEmpty, PocketQuestion.eQuestionStrings.QuestionsErrMsgOtherSpecEmpty);
                     break;
                 case eOtherSpecifyError.NotInRange:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgNotInRangeNumeric : eUIPartsSubType.QuestionsErrMsgNotInRangeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgNotInRangeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBetween : eUIPartsSubType.QuestionFreeTextTooLongRange, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueBetween : PocketQuestion.eQuestionStrings.QuestionFreeTextTooLongRange, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin, inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
-                case eOtherSpecifyError.TooLarge:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooLargeNumeric : eUIPartsSubType.QuestionsErrMsgTooLargeText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooLargeText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
+                case eOtherSpecifyError.AboveRange:
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueAbove : eUIPartsSubType.QuestionFreeTextTooLong, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueAbove : PocketQuestion.eQuestionStrings.QuestionFreeTextTooLong, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMax : inQuestion.ExecutionProvider.RangeMax });
                     break;
-                case eOtherSpecifyError.TooSmall:
-                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgTooSmallNumeric : eUIPartsSubType.QuestionsErrMsgTooSmallText, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallNumeric : PocketQuestion.eQuestionStrings.QuestionsErrMsgTooSmallText, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
+                case eOtherSpecifyError.BelowRange:
+                    aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, inIsNumeric ? eUIPartsSubType.QuestionsErrMsgValueBelow : eUIPartsSubType.QuestionFreeTextTooShort, inIsNumeric ? PocketQuestion.eQuestionStrings.QuestionsErrMsgValueBelow : PocketQuestion.eQuestionStrings.QuestionFreeTextTooShort, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecRangeMin : inQuestion.ExecutionProvider.RangeMin });
                     break;
-                case eOtherSpecifyError.NumericPrecision:
+                case eOtherSpecifyError.Precision:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericPrecision : inQuestion.ExecutionProvider.NumericPrecision });
                     break;
-                case eOtherSpecifyError.NumericScale:
+                case eOtherSpecifyError.Scale:
                     aMsg += UIHelper.EncapsulateErrorMessage(inQuestion, eUIPartsSubType.QuestionsErrMsgTooManyDecimalDigits, PocketQuestion.eQuestionStrings.QuestionsErrMsgTooManyDecimalDigits, new object[] { inAnswer != null ? inAnswer.ExecutionProvider.OtherSpecNumericScale : inQuestion.ExecutionProvider.NumericScale });
                     break;
             }
@@ -1338,7 +1335,7 @@ namespace SurveyToGo.Pocket
                         }
                     }
                 }
-                if (aAttachData != null && aAttachData.GetViewerType() == eViewerType.Image)
+                if (aAttachData != null && aAttachData.GetViewerType() == eViewerType.Picture)
                 {
                     string aImageFile = aAttachData.GetFileName();
                     if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))
@@ -1383,7 +1380,7 @@ namespace SurveyToGo.Pocket
                     this.SuspendLayout();
                     int[] arr = GetColumnWidths();
                     int minSize = GetOptimalColumnWidth();
-                    bool aRenderAsTable = (inQuestion.QuestionType == eQuestionType.SingleOption || inQuestion.QuestionType == eQuestionType.MultipleOption) && inQuestion.LogicQuestion.RenderAsTable;
+                    bool aRenderAsTable = (inQuestion.QuestionType == eQuestionType.eqtAmerican || inQuestion.QuestionType == eQuestionType.eqtMultiSelect) && inQuestion.LogicQuestion.RenderAsTable;
 
                     foreach (Control c in this.Controls)
                     {

@@ -13,7 +13,7 @@ using SurveyToGo.ExecuteEngines;
 using SurveyToGo.UserLogic.Interfaces;
 using SurveyToGo.ControlLib.Pocket;
 using static SurveyToGo.ControlLib.Pocket.FontLib;
-using SurveyToGo.ExecuteEngines.QuestionRenderers;
+using eFontSize = SurveyToGo.ControlLib.Pocket.FontLib.eFontSize;
 using HtmlRenderer;
 using SurveyToGo.Resources;
 using SurveyToGo.Pocket.FormsV2;
@@ -123,7 +123,7 @@ namespace SurveyToGo.QuestionsGUI
 			try
 			{
 				int Indx;
-                Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.ProgramGUILogo);	//First new location for this attachment type.
+                Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.PCLogo);	//First new location for this attachment type.
                 if (Indx == -1)
                     Indx =mPocketSurvey.Survey.Attachments.FindAttachment("stgLogo");	//Try the old name, which is probably the only one the will match.
 
@@ -135,7 +135,7 @@ namespace SurveyToGo.QuestionsGUI
 					{
 						Image BGIm = System.Drawing.Image.FromFile(path);
 						Image img = null;
-						Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.ProgramGUILogoBackground);   //First new location for this attachment type.
+						Indx = mPocketSurvey.Survey.Attachments.FindAttachment(Logic.eSurveyAttachmentType.LogoBG);   //First new location for this attachment type.
                         if (Indx == -1)
                             Indx = mPocketSurvey.Survey.Attachments.FindAttachment("stgLogoBG");    //Try the old name, which is probably the only one the will match.
 						if(Indx != -1)
@@ -204,9 +204,9 @@ namespace SurveyToGo.QuestionsGUI
 
             mRecordQuestionSize = true;
             NavigatorControl.SetTexts(ResMgr.GetString("NavigatorPosFormatFull"),
-                ResMgr.GetString("NavigatorPosEnd"), ResMgr.IsResourceRTL, ResMgr.AppTitle, UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.SubTitle));
+                ResMgr.GetString("NavigatorPosEnd"), ResMgr.IsResourceRTL, ResMgr.AppTitle, UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuesNavSureGoToStart));
 
-            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PreventFormResize, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PCWindowIsFixedSize, inSurvey.Survey))
             {
                 FormBorderStyle = eFormBorderStyle.Fixed;
                 pHeader.MaximizeButton = false;
@@ -227,7 +227,7 @@ namespace SurveyToGo.QuestionsGUI
             else
                 this.Height = GetQuestionFormHeight();
 
-            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.AlwaysMaximized, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.PCClientMaximized, inSurvey.Survey))
             {
                 WindowState = FormWindowState.Maximized;
                 mRecordQuestionSize = false;
@@ -252,7 +252,7 @@ namespace SurveyToGo.QuestionsGUI
 
             SetHeaderProps(mPocketSurvey, inProps);
 
-            if (inProps.GetPCPropsFlag(ePCInstancePropFlags.HideSurveyNavigationButton, inSurvey.Survey))
+            if (inProps.GetPCPropsFlag(ePCInstancePropFlags.HideButtons, inSurvey.Survey))
             {
                 pMenuButtons.Visible = false;
                 pMenuButtons.Height = 0;
@@ -267,9 +267,9 @@ namespace SurveyToGo.QuestionsGUI
                 navigator.LoadColorSceme(inProps);
             else navigator.SetDefaultScheme();
 
-            FooterVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideFooter, inSurvey.Survey) || !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideQuestionKeyboard, inSurvey.Survey);
-            SurveyNameVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideFooter, inSurvey.Survey);
-            ShowKeyboard = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideQuestionKeyboard, inSurvey.Survey) && GenInfo.FinalShowKeyboard;
+            FooterVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideStatusPanel, inSurvey.Survey) || !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideVirtualKeyboard, inSurvey.Survey);
+            SurveyNameVisible = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideStatusPanel, inSurvey.Survey);
+            ShowKeyboard = !inProps.GetPCPropsFlag(Logic.ePCInstancePropFlags.HideVirtualKeyboard, inSurvey.Survey) && GenInfo.FinalShowKeyboard;
 
             if (inProps.GetPCPropsFlag(ePCInstancePropFlags.DoNotSaveQuestionFormSize, inSurvey.Survey))
                 mRecordQuestionSize = false;
@@ -290,14 +290,14 @@ namespace SurveyToGo.QuestionsGUI
 
             if (inProps.FontFactor != -1)
             {
-                eFontSize fs = eFontSize.FontSize10;
+                eFontSize fs = eFontSize.Regular;
 
                 switch (inProps.FontFactor)
                 {
-                    case 0: fs = eFontSize.FontSize10; break;
+                    case 0: fs = eFontSize.Regular; break;
                     case 1: fs = eFontSize.FontSize15; break;
                     case 2: fs = eFontSize.FontSize20; break;
-                    case 3: fs = eFontSize.FontSize24; break;
+                    case 3: fs = eFontSize.XLarge; break;
                 }
 
                 PCGeneralFonts.SetDefaultFont((Font)null, false);
@@ -387,7 +387,7 @@ namespace SurveyToGo.QuestionsGUI
             if (mPrimarySettings.QuestionFont != null)
             {
                 PCQuestionFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCQuestionFonts.Tahoma975Bold.Size);
-                PCGeneralFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCGeneralFonts.Tahoma975Bold.Size, eFontSize.FontSize24);
+                PCGeneralFonts.RecalcFontFactor(mPrimarySettings.QuestionFont.Size, PCGeneralFonts.Tahoma975Bold.Size, eFontSize.XLarge);
                 ControlLib.Pocket.FontLib.SetDefaultQuestionFont(mPrimarySettings.QuestionFont, false);
                 mSecondarySettings.QuestionFont = mPrimarySettings.QuestionFont;
             }
@@ -550,12 +550,12 @@ namespace SurveyToGo.QuestionsGUI
 			if(!mPocketSurvey.Survey.HideChildSurveyMenu && mPocketSurvey.Survey.ChildSurveys.Count > 0 && !mPocketSurvey.Survey.ChildSurveys.IsAllFollowup)
 			{
 				btnChildSurveys.Enabled = true;
-				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.ChildSurveyAdd);
+				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
 				if(tmpvar != null && tmpvar.Trim() != string.Empty)
 				{
 					menuAddChildSurvey.Text = tmpvar;
 				}
-				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.ChildSurveyEdit);
+				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
 				if(tmpvar != null && tmpvar.Trim() != string.Empty)
 				{
 					menuEditChildSurvey.Text = tmpvar;
@@ -614,7 +614,7 @@ namespace SurveyToGo.QuestionsGUI
 			if (mPocketSurvey.Survey.AllowFastSwitch)
 			{
 				ToolStripMenuItem menu = new ToolStripMenuItem();
-				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FastSwitchTitleSubTitle);
+				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
 
 				if( tmpStr != null && tmpStr.Trim() != String.Empty )
 					menu.Text = tmpStr;
@@ -643,7 +643,7 @@ namespace SurveyToGo.QuestionsGUI
                 if (menuFastSwitch.Items.Count > 0)
                 {
                     btnFastSwitch.Enabled = true;
-                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.FastSwitchTitle);
+                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
 
                     if (tmpStr != null && tmpStr.Trim() != String.Empty)
                         this.btnFastSwitch.Text = tmpStr;

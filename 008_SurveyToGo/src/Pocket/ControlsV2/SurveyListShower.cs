@@ -7,15 +7,14 @@ using System.Windows.Forms;
 
 using SurveyToGo;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.ExtraTools;
+using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Resources;
 using SurveyToGo.Storing;
 using SurveyToGo.Storing.FileSystem;
-using SurveyToGo.Storing.Simple.Statements;
 
-using TouchTextBox;
+using SurveyToGo.ControlLib.TouchTextBox;
 
 namespace SurveyToGo.Pocket.ControlsV2
 {
@@ -314,12 +313,12 @@ namespace SurveyToGo.Pocket.ControlsV2
             {
                 if (SurveyToGo.Pocket.ExtraTools.LoginMgr.IsLoggedInAsCachedUser)
                 {
-                    List<Assigning> assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
+                    Assigning[] assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
                     foreach (Assigning assigning in assignings)
                     {
                         // First check if the survey is locally too.
                         Boolean foundSurvey = false;
-                        if (!Utils.IsFlagSet(assigning.Flags, AssignmentFlags.SKIP) && assigning.CanExecute)
+                        if (!Logic.Utils.IsFlagSet(assigning.Flags, AssignmentFlags.SKIP) && assigning.CanExecute)
                         {
                             foreach (NewSurveyItem item in surveyHeaderInfos)
                             {

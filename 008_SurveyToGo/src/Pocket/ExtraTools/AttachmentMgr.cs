@@ -6,13 +6,10 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 
-using GUI74074G.MuMe;
-using GUI74074G;
 using System.Xml;
 
 using SurveyToGo.Logic;
-using MuMeHolder;
-using SurveyToGo.Network;
+using static SurveyToGo.Pocket.MuMeHolder;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.WebServices.Services.Clients;
 using SurveyToGo.Storing.FileSystem;
@@ -108,7 +105,7 @@ namespace SurveyToGo.Pocket.ExtraTools
       public Dictionary<int, string> GetAllLocationStoreSDFPaths()
       {
          Dictionary<int, string> locationStoreSDFPaths = new Dictionary<int, string>();
-         SrvAttachHeader[] srvAttHdrByType = this.AttachmentHdrs.GetAllByType(eSurveyAttachmentType.LocationStoreSDF);
+         SrvAttachHeader[] srvAttHdrByType = this.AttachmentHdrs.GetAllByType(eSurveyAttachmentType.LocationStore);
 
          if (srvAttHdrByType != null)
          {
@@ -458,8 +455,8 @@ namespace SurveyToGo.Pocket.ExtraTools
             SrvAttachHeader hdr = AttachmentHdrs[inAttachID];
             if (hdr != null)
             {
-               isDatabase = (hdr.Type == eSurveyAttachmentType.LocationStoreSDF ||
-                  hdr.Type == eSurveyAttachmentType.SDB);
+               isDatabase = (hdr.Type == eSurveyAttachmentType.LocationStore ||
+                  hdr.Type == eSurveyAttachmentType.SubjectStore);
             }
 
             if (isDatabase)
@@ -632,7 +629,7 @@ namespace SurveyToGo.Pocket.ExtraTools
          {
             SrvAttachHeader hdr = hdrs1[i];
             
-            if (hdr.Type == eSurveyAttachmentType.LocationStoreSDF)
+            if (hdr.Type == eSurveyAttachmentType.LocationStore)
             {               
                if (hdr.ExtRefKey == inSurvey.QuickInfo.LocationStoreID)
                {

@@ -6,7 +6,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using MuMeHolder;
+using static SurveyToGo.Pocket.MuMeHolder;
 
 using cswavrec;
 
@@ -186,7 +186,7 @@ namespace SurveyToGo.Pocket.Forms
         {
             if (this.gridSuyrveys.SelectedRows.Count > 0)
             {
-                string msgStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.AddAttachFormMessageBoxDeleteMultimedia);
+                string msgStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMultimediaSureClear);
                 if (DBLMessageBox.Show(this, msgStr, "SurveyToGo", MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                 {
@@ -214,7 +214,7 @@ namespace SurveyToGo.Pocket.Forms
                 string absFName = string.Empty;
                 string msg;
                 string attachdesc = "AddAttachment Form: Capturing new Audio";
-                if (RecordingManager.Instance.CanActivate(eRecorders.wavRecorder, true, out msg))
+                if (RecordingManager.Instance.CanActivate(eRecorders.AddAttachmentRecorder, true, out msg))
                 {
                     if (RecordingManager.Instance.MediaRecorder != null)
                     {
@@ -226,7 +226,7 @@ namespace SurveyToGo.Pocket.Forms
                         {
                         }
                     }
-                    if (mPocketSurvey.CreateAttachFile(GenInfo.EffectiveUseNewAudioRecording ? "wma" : "wav", true, eAttachmentType.Audio, attachdesc, out absFName, out msg))
+                    if (mPocketSurvey.CreateAttachFile(GenInfo.EffectiveUseNewAudioRecording ? "wma" : "wav", true, eAttachmentType.Sound, attachdesc, out absFName, out msg))
                     {
                         long recLenMs;
                         if (FormsV2.RecordForm.ShowRecordForm(mPocketSurvey, absFName, false, out recLenMs))
@@ -297,7 +297,7 @@ namespace SurveyToGo.Pocket.Forms
                 {
                     bool captured = false;
                     string returnAbsFname = string.Empty;
-                    if (DS_WebCamForm2.ShowWebCamForm(this, mPocketSurvey, null, mPCProps, absFName, eCollectType.Photo, out captured, out returnAbsFname))
+                    if (DS_WebCamForm2.ShowWebCamForm(this, mPocketSurvey, null, mPCProps, absFName, eCollectType.Picture, out captured, out returnAbsFname))
                     {
                         if (captured)
                         {
@@ -334,7 +334,7 @@ namespace SurveyToGo.Pocket.Forms
                 string absFName = string.Empty;
                 string msg;
                 string attachdesc = "AddAttachment Form: Capturing new video";
-                if (RecordingManager.Instance.CanActivate(eRecorders.wavRecorder, true, out msg))
+                if (RecordingManager.Instance.CanActivate(eRecorders.AddAttachmentRecorder, true, out msg))
                 {
                     if (RecordingManager.Instance.MediaRecorder != null)
                     {

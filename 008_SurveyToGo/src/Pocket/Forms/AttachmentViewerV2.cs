@@ -40,7 +40,7 @@ namespace SurveyToGo.Pocket.Forms
 			sForm.attViewer1.Init(inPocketSurvey, inQuestions, false, inFlags, sForm.btnClose_Click, sForm.OnNextAttachment);					
 		  sForm.btnPrev.Enabled = sForm.attViewer1.PrevButtonEnabled();
 		  sForm.btnNext.Enabled = sForm.attViewer1.NextButtonEnabled();
-		  sForm.btnSkipVideo.Text = UILogic.GetSurveyText(inPocketSurvey, eUIPartsSubType.SkipMedia);
+		  sForm.btnSkipVideo.Text = UILogic.GetSurveyText(inPocketSurvey, eUIPartsSubType.QuestionSkipVideo);
 		  sForm.btnClose.Enabled = sForm.btnSkipVideo.Enabled = sForm.pHeader.CloseButtonBox = sForm.attViewer1.CloseButtonEnabled();
 
       sForm.SetHeaderProps(inPocketSurvey, inPCProps);
@@ -51,7 +51,7 @@ namespace SurveyToGo.Pocket.Forms
 
 	  private void OnNextAttachment(object sender, EventArgs e)
 	  {
-	    if (this.attViewer1.GetCurrAttachViewerType == eViewerType.eVT_MP4)
+	    if (this.attViewer1.GetCurrAttachViewerType == eViewerType.Video)
 	    {
 	      if ((this.attViewer1.mFlags & eAttachFlags.ShowSkipButton) != 0)
 	      {

@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using SurveyToGo.Resources;
 using SurveyToGo.Logic;
 using SurveyToGo.UserLogic.Interfaces;
-using SurveyToGo.Pocket.QuestionsControlExtra;
 
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.Pocket.WorkingWithUtils;
 
 using SurveyToGo.Pocket.ExtraTools;
 
@@ -91,10 +89,10 @@ namespace SurveyToGo.Pocket.FormsV2
                 this.lblAdditionalInfo.Visible = false;
             }
 
-            btnAddComment.Visible = txtNewComment.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Task_AllowEditComment, false);
-            btnNextTask.Visible = btnPrevTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Task_ProhibitTaskNavigation, false);
-            btnCancelTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.ProhibiteCancelTask, false);
-            btnResetSubject.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.ProhibitResetTaskUIButton, true);
+            btnAddComment.Visible = txtNewComment.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowAddingComments, false);
+            btnNextTask.Visible = btnPrevTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowMovingBetweenTasks, false);
+            btnCancelTask.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowSendingCancelRequests, false);
+            btnResetSubject.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotAllowReset, true);
             if (!string.IsNullOrEmpty(mTask.TaskData))
             {
                 this.lblTaskData.Text = "Task Additional Info: " + (!string.IsNullOrEmpty(mTask.TaskData) ? mTask.TaskData : string.Empty );
@@ -137,17 +135,16 @@ namespace SurveyToGo.Pocket.FormsV2
 
             string resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskForm_StartButtonText);
             this.btnAcceptTask.Visible = false;
-            btnStartTask.Enabled = (mTask.StartDate <= DateTime.Now) && subjectEditable && (mTask.Status != eTaskStatus.CanceledTask);
+            btnStartTask.Enabled = (mTask.StartDate <= DateTime.Now) && subjectEditable && (mTask.Status != eTaskStatus.Canceled);
             switch (mTask.Status)
             {
-                case eTaskStatus.NewTask:
+                case eTaskStatus.New:
                     btnAcceptTask.Visible = true;
                     break;
-                case eTaskStatus.AcceptedTask:
+                case eTaskStatus.Assigned:
                     resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskFrom_CompleteButtonText);
                     break;
-                case eTaskStatus.CompleteTask:
-                case eTaskStatus.CompleteTaskManually:
+                case eTaskStatus.Completed:
                     resStartButtonText = ResMgr.GetString(eTaskFormTexts.TaskForm_EditButtonText);
                     break;
                 default:
@@ -170,9 +167,9 @@ namespace SurveyToGo.Pocket.FormsV2
                 commItem.CommentText = this.txtNewComment.Text.Trim();
                 if (mTask.AddNewUserComment(commItem))
                 {
-                    if (mTask.Status == eTaskStatus.NewTask )
+                    if (mTask.Status == eTaskStatus.New )
                     {
-                        mTask.Status = eTaskStatus.AcceptedTask;
+                        mTask.Status = eTaskStatus.Assigned;
                     }
                     TaskMgr.Manager.UpdateTask(mTask);
                     mTaskHasChanges = true;
@@ -224,7 +221,7 @@ namespace SurveyToGo.Pocket.FormsV2
 
             if (CancelReasonForm.AskCancelReason(this, out inReason))
             {
-                mTask.Status = eTaskStatus.CanceledTask;
+                mTask.Status = eTaskStatus.Canceled;
                 mTask.CancelText = string.Format("[{0}][{1}]: {2}\r\n",
                     DateTime.Now,
                     UILogic.Instance.Surveyor.mName,
@@ -390,7 +387,7 @@ namespace SurveyToGo.Pocket.FormsV2
                 if (UILogic.Instance.DeleteSubject(subjectID, mTask.SurveyID, out dummy))
                 {
                     mTask.SubjectID = -1;
-                    mTask.Status = eTaskStatus.NewTask;
+                    mTask.Status = eTaskStatus.New;
 
 
                     TaskMgr.Manager.UpdateTask(mTask);
@@ -416,15 +413,15 @@ namespace SurveyToGo.Pocket.FormsV2
         {
             //#9400
             this.btnSetAsComplete.Visible = inSubjectID > 0 && this.mAllowSetAsCompleted 
-                                                    && mTask.Status != eTaskStatus.CompleteTaskManually;
+                                                    && mTask.Status != eTaskStatus.Completed;
             this.btnSetAsComplete.Enabled = this.mAllowSetAsCompleted;
         }
 
         private void btnAcceptTask_Click(object sender, EventArgs e)
         {
-            if (mTask.Status == eTaskStatus.NewTask)
+            if (mTask.Status == eTaskStatus.New)
             {
-                mTask.Status = eTaskStatus.AcceptedTask;
+                mTask.Status = eTaskStatus.Assigned;
                 TaskMgr.Manager.UpdateTask(mTask);
                 mTaskHasChanges = true;
 
@@ -444,7 +441,7 @@ namespace SurveyToGo.Pocket.FormsV2
         private void btnSetAsCompleted_Click(object sender, EventArgs e)
         {
             //#8740
-            if (mAllowSetAsCompleted && mTask.Status != eTaskStatus.CompleteTaskManually)
+            if (mAllowSetAsCompleted && mTask.Status != eTaskStatus.Completed)
             {
                 int subjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
                 if (subjectID > 0)
