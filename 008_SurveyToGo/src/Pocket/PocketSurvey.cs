@@ -390,6 +390,57 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>A file attached to the subject joins the subject's multimedia collection.</summary>
+        protected override bool HandleAttachmentAddToCollection(string inFilePath, string inName, string inDescription, int inQuestionID,
+            ServerClientEnums.eAttachmentType? inType, ref int refFlags, int inIterationID, string inIterationValue, string inExtraInfo, out string outError)
+        {
+            return MuMeHolder.MultiMedia.AddToCollection(inFilePath, inName, inDescription, inQuestionID, inType, refFlags,
+                inIterationID, inIterationValue, inExtraInfo, out outError);
+        }
+
+        protected override int GetGlobalAttachmentCount()
+        {
+            return MuMeHolder.MultiMedia.GetCollectionCount();
+        }
+
+        protected override int GetQuestionAttachmentCount(ExecuteQuestion inCurrent, string inIterationValue)
+        {
+            return inCurrent == null ? 0 : MuMeHolder.MultiMedia.GetFromCollection(inCurrent, null, inIterationValue).Length;
+        }
+
+        public override bool RemoveAttachment(string inPath, string inExtraInfo)
+        {
+            return MuMeHolder.MultiMedia.RemoveByPath(inPath, inExtraInfo);
+        }
+
+        public override string[] GetAttachments()
+        {
+            return MuMeHolder.MultiMedia.GetCollectionPaths();
+        }
+
+        public override string[] GetAttachmentNames()
+        {
+            return MuMeHolder.MultiMedia.GetCollectionNames();
+        }
+
+        public override string GetAttachmentByName(string inName)
+        {
+            return MuMeHolder.MultiMedia.FindPathByName(inName);
+        }
+
+        public override bool GetIsShowAttachOptionEnabled()
+        {
+            return mQuestionForm != null && mQuestionForm.IsCollectAttachmentEnabled();
+        }
+
+        public override void SetIsShowAttachOptionEnabled(bool inEnable)
+        {
+            if (mQuestionForm != null)
+            {
+                mQuestionForm.SetCollectAttachments(inEnable);
+            }
+        }
+
         /// <summary>
         /// An image (or other attachment) in a question was clicked: the form that listens shows it.
         /// </summary>
@@ -625,6 +676,108 @@ namespace SurveyToGo.Pocket
         protected override string CreateInfoString()
         {
             return InnerCreateInfoString();
+        }
+        #endregion
+
+        #region Child surveys
+        protected override bool DoStartChildSurvey(Guid inSurveyID, IVariablesRO inExternalParams, out bool outCanceled, out Subject outSubject)
+        {
+            return DoEditChildSurvey(inSurveyID, -1, inExternalParams, out outCanceled, out outSubject);
+        }
+
+        /// <summary>A child survey (a new one for subject -1) runs in its own question form over this one.</summary>
+        protected override bool DoEditChildSurvey(Guid inSurveyID, int inSubjectID, IVariablesRO inExternalParams, out bool outCanceled, out Subject outSubject)
+        {
+            outCanceled = false;
+            outSubject = null;
+            if (mQuestionForm == null)
+            {
+                return false;
+            }
+            return mQuestionForm.EditChildSurvey(inSurveyID, inSubjectID, inExternalParams, out outCanceled, out outSubject);
+        }
+
+        protected override void DoDeleteChildSurvey(Guid inSurveyID, int inSubjectID)
+        {
+            bool isUploading;
+            UILogic.Instance.DeleteSubject(inSubjectID, inSurveyID, out isUploading);
+        }
+
+        protected override IChildSurveyResult DoGetChildSurvey(int inChildID)
+        {
+            return UILogic.Instance.GetChildSurveyResult(this, inChildID);
+        }
+
+        protected override int[] DoGetChildSurveys(Guid inSurveyID, bool inComplete, bool inIncomplete)
+        {
+            ChildSurveResult[] results = UILogic.Instance.GetChildSurveyResults(this, inSurveyID, inComplete, inIncomplete);
+            int[] retVal = new int[results.Length];
+            for (int i = 0; i < results.Length; i++)
+            {
+                retVal[i] = results[i].SubjectID;
+            }
+            return retVal;
+        }
+
+        protected override int DoGetChildSurveyCount(Guid inSurveyID)
+        {
+            return UILogic.Instance.GetChildSurveyResults(this, inSurveyID, true, true).Length;
+        }
+        #endregion
+
+        #region Device
+        public override ISerial GetSerial(string inPort)
+        {
+            return SerialCollection.Instance[inPort];
+        }
+
+        public override ISerial TryGetSerial(string inPort)
+        {
+            return SerialCollection.Instance.TryGet(inPort);
+        }
+
+        /// <summary>Asks the user for a file to open or to save.</summary>
+        public override string GetUserFile(bool inOpen, string inPrompt)
+        {
+            using (FileDialog dialog = inOpen ? (FileDialog)new OpenFileDialog() : new SaveFileDialog())
+            {
+                dialog.Title = inPrompt;
+                return dialog.ShowDialog(mQuestionForm) == DialogResult.OK ? dialog.FileName : null;
+            }
+        }
+
+        public override string[] GetUserFiles(bool inOpen, string inPrompt)
+        {
+            if (!inOpen)
+            {
+                string file = GetUserFile(false, inPrompt);
+                return file == null ? null : new string[] { file };
+            }
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                dialog.Title = inPrompt;
+                dialog.Multiselect = true;
+                return dialog.ShowDialog(mQuestionForm) == DialogResult.OK ? dialog.FileNames : null;
+            }
+        }
+
+        public override bool RunProcess(string inProcName, string inParams)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(inProcName, inParams);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTrace("PocketSurvey::RunProcess", ex);
+                return false;
+            }
+        }
+
+        public override bool RunFile(string inProcName, string inParams)
+        {
+            return RunProcess(FixLocalPath(inProcName), inParams);
         }
         #endregion
 
