@@ -534,16 +534,20 @@ namespace SurveyToGo.Pocket
             get { return GetPCProp(ePCInstancePropFlags.TakeFullScreen); }
         }
 
+        /// <summary>
+        /// A GPS reading while the interview runs becomes the subject's location, unless the
+        /// location was set by hand (or by the script) and automatic updates are off.
+        /// </summary>
         public void OnGPSLocation(ICoordinates inCoordinates)
         {
             if (mCurrSubject == null || DisableAutomaticGPSUpdates)
             {
                 return;
             }
-            ILocation location = inCoordinates as ILocation;
-            if (location != null)
+            ISimpleCoordinates coordinates = inCoordinates as ISimpleCoordinates;
+            if (coordinates != null && coordinates.IsValid)
             {
-                SetCurrentSubjectGPSLocation(false, location, "GPS", false, false);
+                SetCurrentSubjectGPSLocation(false, new SimpleLocation(coordinates), "GPS", false, false);
             }
         }
 
