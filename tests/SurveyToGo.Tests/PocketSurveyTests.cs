@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using Lorbenix.GenericLib;
+using SurveyToGo.Dimensions.Script;
+using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
@@ -26,21 +28,25 @@ namespace SurveyToGo.Tests
 
         static PocketSurvey NewEngine(string inScript, out string outError)
         {
+            return InitEngine(new PocketSurvey(), new Survey(), inScript, out outError);
+        }
+
+        static PocketSurvey InitEngine(PocketSurvey ioEngine, Survey inSurvey, string inScript, out string outError)
+        {
             UserLogicContents contents = new UserLogicContents();
             contents.Items = new HData[0];
             contents.Source = inScript;
             string source;
             GenSerializer.SerializeObjectToString(contents, out source);
 
-            Survey survey = new Survey();
+            Survey survey = inSurvey;
             survey.ID = Guid.NewGuid();
             survey.ULSource = source;
             Surveyor surveyor = new Surveyor("Surveyor", "Org", "user1");
             surveyor.ID = Guid.NewGuid();
 
-            PocketSurvey engine = new PocketSurvey();
-            engine.Init(survey, surveyor, null, null, null, 0, "test", out outError);
-            return engine;
+            ioEngine.Init(survey, surveyor, null, null, null, 0, "test", out outError);
+            return ioEngine;
         }
 
         [Fact]
@@ -101,6 +107,43 @@ namespace SurveyToGo.Tests
             Assert.False(Persistency.Exists(engine.Survey.ID));
             Assert.Equal(1, engine.SubjectHeadersCount);
             Assert.True(engine.SubjectHeaders[0].Completed);
+        }
+
+        [Fact]
+        public void ADimensionsSurveyGoesForwardAndBackThroughItsScript()
+        {
+            Survey survey = new Survey();
+            survey.RunAsDimensions = true;
+            DimScript main = new DimScript();
+            int pos = 0;
+            foreach (string name in new[] { "Q1", "Q2" })
+            {
+                Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+                q.ShortID = name;
+                q.SetVariableName(name, false, false);
+                main.Operations.Add(new DimScriptOp { Pos = pos, OpCode = eDimOpCode.scPushVariable, Line = pos + 1, Operands = new[] { new DimOperand(name) } });
+                main.Operations.Add(new DimScriptOp { Pos = pos + 1, OpCode = eDimOpCode.scCallMethod, Line = pos + 1,
+                    Operands = new[] { new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false) } });
+                pos += 2;
+            }
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            doc.Questions.Add("Q1");
+            doc.Questions.Add("Q2");
+            int length;
+            byte[] ops = doc.SerializeB(false, out length);
+            survey.MDDScriptOps = Convert.ToBase64String(ops, 0, length);
+            string error;
+            ScriptablePocketSurvey engine = (ScriptablePocketSurvey)InitEngine(new ScriptablePocketSurvey(null), survey, "function JSDBLInitAllScript() { }", out error);
+            engine.CurrentSubject = new Subject(-1, survey.ID, engine.Surveyor.ID);
+
+            Assert.Equal(-6, engine.BeforeUpdatePageIndex(IdxChangeEventArgs.CreateStartOfSurveyEventArg()));
+            Assert.Equal("Q1", engine.Runner.CurrQuestions[0].FullName);
+            engine.BeforeUpdatePageIndex(IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+            Assert.Equal("Q2", engine.Runner.CurrQuestions[0].FullName);
+            IdxChangeEventArgs back = IdxChangeEventArgs.CreateEmptyArgs();
+            back.NavDir = eNavDir.Back;
+            Assert.Equal(-6, engine.BeforeUpdatePageIndex(back));
+            Assert.Equal("Q1", engine.Runner.CurrQuestions[0].FullName);
         }
     }
 }
