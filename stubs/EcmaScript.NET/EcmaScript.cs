@@ -552,7 +552,22 @@ namespace EcmaScript.NET.Types.Cli
         {
             if (hint != typeof(string) && mObject is IConvertible && !(mObject is string) && !(mObject is DateTime))
                 return System.Convert.ToDouble(mObject, CultureInfo.InvariantCulture);
+            double number;
+            if (hint != typeof(string) && TryDoubleValue(mObject, out number))
+                return number;
             return mObject == null ? "null" : mObject.ToString();
+        }
+
+        // A .NET object with a public doubleValue() method is a number to scripts (as in the engine's
+        // Java-object conversion).
+        static bool TryDoubleValue(object inValue, out double outNumber)
+        {
+            outNumber = 0;
+            MethodInfo method = inValue == null ? null : inValue.GetType().GetMethod("doubleValue", BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+            if (method == null || method.ReturnType != typeof(double))
+                return false;
+            outNumber = (double)method.Invoke(inValue, null);
+            return true;
         }
         #endregion
 
@@ -608,6 +623,9 @@ namespace EcmaScript.NET.Types.Cli
                 outValue = result;
                 return true;
             }
+            double doubleValue;
+            if (!(inValue is IConvertible) && (type.IsPrimitive || type.IsEnum || type == typeof(decimal)) && TryDoubleValue(inValue, out doubleValue))
+                inValue = doubleValue;
             if (inValue is IConvertible && (type.IsPrimitive || type.IsEnum || type == typeof(decimal)))
             {
                 try

@@ -50,14 +50,20 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void AJavaScriptSurveyRunsItsScriptWithTheScriptApiAsGlobals()
+        public void AJavaScriptSurveyRunsItsScriptWithTheScriptApiAndQuestionsAsGlobals()
         {
+            Survey survey = new Survey();
+            foreach (string name in new[] { "Q1", "Q2" })
+            {
+                survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName(name, false, false);
+            }
             string error;
-            PocketSurvey engine = NewEngine("var seenIdx = -5; function JSDBLInitAllScript() { seenIdx = GetQuesIdx(); }", out error);
+            PocketSurvey engine = InitEngine(new PocketSurvey(), survey,
+                "var seenIdx = -5; function JSDBLInitAllScript() { SetQuesIdx(Q2); seenIdx = GetQuesIdx(); }", out error);
 
             Assert.True(string.IsNullOrEmpty(error), error);
             JSUserLogic logic = (JSUserLogic)engine.UserLogic;
-            Assert.Equal((double)((JSUserLogicImpl)logic.GetUA()).GetQuesIdx(), logic.Scope.Get("seenIdx", logic.Scope));
+            Assert.Equal(2.0, logic.Scope.Get("seenIdx", logic.Scope));
         }
 
         [Fact]
