@@ -84,6 +84,7 @@ namespace SurveyToGo.Pocket.FormsV2
             base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.pHeader.MinimizeButton = GenInfo.SupportMinimize;
             this.pHeader.MaximizeButton = GenInfo.SupportMaximize;
+            this.pHeader.ResetButtonVisible = false;
             this.ResumeLayout(false);
         }
         #endregion
