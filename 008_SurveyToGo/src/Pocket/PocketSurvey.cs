@@ -786,6 +786,7 @@ namespace SurveyToGo.Pocket
         #endregion
 
         #region Engine overrides
+        /// <summary>The platform name Dimensions scripts read (IOM.Info.Renderer).</summary>
         public override string DimensionsPlatform
         {
             get { return "PC"; }

@@ -1,6 +1,5 @@
 using System;
 
-using SurveyToGo.Dimensions;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.Dimensions.Runner;
 using SurveyToGo.ExecuteEngines;
@@ -18,7 +17,8 @@ namespace SurveyToGo.Pocket
         private DimScriptRunner mRunner = null;
         #endregion
 
-        /// <param name="inCloseAction">called by the script with a log count when it wants the interview closed (may be null)</param>
+        /// <param name="inCloseAction">given to the runner, which calls it with the script's error count
+        /// each time the count passes another hundred (may be null)</param>
         public ScriptablePocketSurvey(Action<int> inCloseAction)
         {
             mCloseAction = inCloseAction;
@@ -28,11 +28,6 @@ namespace SurveyToGo.Pocket
         public DimScriptRunner Runner
         {
             get { return mRunner; }
-        }
-
-        public override string DimensionsPlatform
-        {
-            get { return "Win32"; }
         }
 
         /// <summary>
