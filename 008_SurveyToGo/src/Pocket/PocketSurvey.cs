@@ -28,7 +28,6 @@ namespace SurveyToGo.Pocket
         public event DisplayImageDelegate DisplayImageClick;
 
         private QuestionFormV2 mQuestionForm = null;
-        private FSStoreSurvey mStoreSurvey = null;
         private Task mCurrTask = null;
         private List<SubjectHeader> mSubjectHeaders = new List<SubjectHeader>();
         private PCInstanceProp mPCProps = null;
@@ -49,7 +48,6 @@ namespace SurveyToGo.Pocket
         public bool InitSurvey(FSStoreSurvey inStoreSurvey, Surveyor inSurveyor, Subject inPersistentSubject, int inPageIdx,
             int? inParentSubjectID, out string outError)
         {
-            mStoreSurvey = inStoreSurvey;
             mParentSubjectID = inParentSubjectID.HasValue ? inParentSubjectID.Value : -1;
             mPCProps = null;
             mGlobals = mSurveyGlobals = mUserGlobals = mSurveyUserGlobals = null;
@@ -102,7 +100,6 @@ namespace SurveyToGo.Pocket
                 mSubjectHeaders.Clear();
                 mCurrTask = null;
                 mCurrSubject = null;
-                mStoreSurvey = null;
             }
             catch (Exception ex)
             {
