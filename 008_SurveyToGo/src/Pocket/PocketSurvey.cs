@@ -762,6 +762,49 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>
+        /// Sends an e-mail through the server in the background. The script learns the result
+        /// through its OnSendEmailResult hook, with the ticket returned here.
+        /// </summary>
+        public override string SendEmail(string inProviderName, string inSubject, string inFrom, string inTo, string inCC, string inBCC,
+            string inMessage, bool inIsMessageHTML)
+        {
+            string ticket = Guid.NewGuid().ToString();
+            IUserLogic userLogic = UserLogic;
+            Guid surveyID = mSurvey.ID;
+            Control invoker = mQuestionForm;
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate
+            {
+                bool result = false;
+                string error = null;
+                try
+                {
+                    result = SurveyToGo.WebServices.Clients.Service.SendEmail(inProviderName, inSubject, inFrom, inTo, inCC, inBCC,
+                        inMessage, inIsMessageHTML, surveyID, out error);
+                }
+                catch (Exception ex)
+                {
+                    error = ex.Message;
+                }
+                Action report = delegate
+                {
+                    if (userLogic != null)
+                    {
+                        userLogic.OnSendEmailResult(ticket, result, error);
+                    }
+                };
+                if (invoker != null && invoker.IsHandleCreated)
+                {
+                    invoker.BeginInvoke(report);
+                }
+                else
+                {
+                    report();
+                }
+            });
+            return ticket;
+        }
+
         public override bool RunProcess(string inProcName, string inParams)
         {
             try
