@@ -151,5 +151,28 @@ namespace SurveyToGo.Tests
             Assert.Equal(-6, engine.BeforeUpdatePageIndex(back));
             Assert.Equal("Q1", engine.Runner.CurrQuestions[0].FullName);
         }
+
+        [Fact]
+        public void ANewAttachmentFileJoinsTheSubjectsCollectionUntilRemoved()
+        {
+            string error;
+            PocketSurvey engine = NewEngine("function JSDBLInitAllScript() { }", out error);
+            engine.CurrentSubject = new Subject(-1, engine.Survey.ID, engine.Surveyor.ID);
+            MuMeHolder.MultiMedia.StartCollecting(-1, engine, "1");
+            try
+            {
+                string path;
+                Assert.True(engine.CreateAttachFile("jpg", false, ServerClientEnums.eAttachmentType.Picture, "test", out path, out error), error);
+
+                Assert.Equal(1, engine.GetAttachedFilesCount());
+                Assert.Equal(path, engine.GetAttachmentByName(Path.GetFileName(path)));
+                Assert.True(engine.RemoveAttachment(path, "test"));
+                Assert.Equal(0, engine.GetAttachedFilesCount());
+            }
+            finally
+            {
+                MuMeHolder.MultiMedia.StopCollecting();
+            }
+        }
     }
 }

@@ -299,8 +299,9 @@ namespace SurveyToGo.Pocket
 
         #region Attachments
         /// <summary>
-        /// Makes the path of a new attachment file of the current subject (in the subject
-        /// attachment folder), for the current question when inLinkToQuestion.
+        /// Makes a new attachment file of the current subject (in the subject attachment folder),
+        /// for the current question when inLinkToQuestion, and enters it in the subject's
+        /// multimedia collection; the caller then records into it (or removes it again).
         /// </summary>
         public bool CreateAttachFile(string inExt, bool inLinkToQuestion, ServerClientEnums.eAttachmentType inType, string inExtraInfo,
             out string outFullPath, out string outError)
@@ -318,9 +319,14 @@ namespace SurveyToGo.Pocket
             try
             {
                 outFullPath = UILogic.GetSubjectAttachFileName(inExt);
-                DoEmulatorMessage(string.Format("Attachment file created Type[{0}] Question[{1}] Iteration[{2}:{3}] Path[{4}] ExtraInfo[{5}]",
-                    inType, inLinkToQuestion ? inQuestionID : -1, inIterationID, inIterationValue, outFullPath, inExtraInfo));
-                return true;
+                int questionID = inLinkToQuestion ? inQuestionID : -1;
+                ExecuteQuestion ques = questionID != -1 ? GetQuestionByID(questionID) : null;
+                int flags = GetDefaultAttachmentFlags(ques != null ? ques.LogicQuestion : null);
+                bool retVal = MuMeHolder.MultiMedia.AddToCollection(outFullPath, Path.GetFileName(outFullPath), string.Empty, questionID,
+                    inType, flags, inLinkToQuestion ? inIterationID : -1, inLinkToQuestion ? inIterationValue : null, inExtraInfo, out outError);
+                DoEmulatorMessage(string.Format("Attachment file created Type[{0}] Question[{1}] Iteration[{2}:{3}] Path[{4}] ExtraInfo[{5}] Added[{6}]",
+                    inType, questionID, inIterationID, inIterationValue, outFullPath, inExtraInfo, retVal));
+                return retVal;
             }
             catch (Exception ex)
             {
