@@ -574,11 +574,13 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>Shows the interview's answers so far (the result view of the subject).</summary>
         public override void ShowInterviewSummary()
         {
             if (mCurrSubject != null)
             {
-                ViewResultForm.ViewResult(mQuestionForm, this, mCurrSubject, SubjectHeader.FromSubject(mCurrSubject));
+                Subject answersSoFar = WriteToClone();
+                ViewResultForm.ViewResult(mQuestionForm, this, answersSoFar, SubjectHeader.FromSubject(answersSoFar));
             }
         }
 
