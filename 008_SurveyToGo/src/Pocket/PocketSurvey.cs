@@ -28,7 +28,6 @@ namespace SurveyToGo.Pocket
         public event DisplayImageDelegate DisplayImageClick;
 
         private QuestionFormV2 mQuestionForm = null;
-        private FSStoreSurvey mStoreSurvey = null;
         private Task mCurrTask = null;
         private List<SubjectHeader> mSubjectHeaders = new List<SubjectHeader>();
         private PCInstanceProp mPCProps = null;
@@ -49,7 +48,6 @@ namespace SurveyToGo.Pocket
         public bool InitSurvey(FSStoreSurvey inStoreSurvey, Surveyor inSurveyor, Subject inPersistentSubject, int inPageIdx,
             int? inParentSubjectID, out string outError)
         {
-            mStoreSurvey = inStoreSurvey;
             mParentSubjectID = inParentSubjectID.HasValue ? inParentSubjectID.Value : -1;
             mPCProps = null;
             mGlobals = mSurveyGlobals = mUserGlobals = mSurveyUserGlobals = null;
@@ -102,7 +100,6 @@ namespace SurveyToGo.Pocket
                 mSubjectHeaders.Clear();
                 mCurrTask = null;
                 mCurrSubject = null;
-                mStoreSurvey = null;
             }
             catch (Exception ex)
             {
@@ -302,8 +299,9 @@ namespace SurveyToGo.Pocket
 
         #region Attachments
         /// <summary>
-        /// Makes the path of a new attachment file of the current subject (in the subject
-        /// attachment folder), for the current question when inLinkToQuestion.
+        /// Makes a new attachment file of the current subject (in the subject attachment folder),
+        /// for the current question when inLinkToQuestion, and enters it in the subject's
+        /// multimedia collection; the caller then records into it (or removes it again).
         /// </summary>
         public bool CreateAttachFile(string inExt, bool inLinkToQuestion, ServerClientEnums.eAttachmentType inType, string inExtraInfo,
             out string outFullPath, out string outError)
@@ -321,9 +319,14 @@ namespace SurveyToGo.Pocket
             try
             {
                 outFullPath = UILogic.GetSubjectAttachFileName(inExt);
-                DoEmulatorMessage(string.Format("Attachment file created Type[{0}] Question[{1}] Iteration[{2}:{3}] Path[{4}] ExtraInfo[{5}]",
-                    inType, inLinkToQuestion ? inQuestionID : -1, inIterationID, inIterationValue, outFullPath, inExtraInfo));
-                return true;
+                int questionID = inLinkToQuestion ? inQuestionID : -1;
+                ExecuteQuestion ques = questionID != -1 ? GetQuestionByID(questionID) : null;
+                int flags = GetDefaultAttachmentFlags(ques != null ? ques.LogicQuestion : null);
+                bool retVal = MuMeHolder.MultiMedia.AddToCollection(outFullPath, Path.GetFileName(outFullPath), string.Empty, questionID,
+                    inType, flags, inLinkToQuestion ? inIterationID : -1, inLinkToQuestion ? inIterationValue : null, inExtraInfo, out outError);
+                DoEmulatorMessage(string.Format("Attachment file created Type[{0}] Question[{1}] Iteration[{2}:{3}] Path[{4}] ExtraInfo[{5}] Added[{6}]",
+                    inType, questionID, inIterationID, inIterationValue, outFullPath, inExtraInfo, retVal));
+                return retVal;
             }
             catch (Exception ex)
             {
@@ -571,11 +574,13 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>Shows the interview's answers so far (the result view of the subject).</summary>
         public override void ShowInterviewSummary()
         {
             if (mCurrSubject != null)
             {
-                ViewResultForm.ViewResult(mQuestionForm, this, mCurrSubject, SubjectHeader.FromSubject(mCurrSubject));
+                Subject answersSoFar = WriteToClone();
+                ViewResultForm.ViewResult(mQuestionForm, this, answersSoFar, SubjectHeader.FromSubject(answersSoFar));
             }
         }
 
@@ -765,6 +770,49 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>
+        /// Sends an e-mail through the server in the background. The script learns the result
+        /// through its OnSendEmailResult hook, with the ticket returned here.
+        /// </summary>
+        public override string SendEmail(string inProviderName, string inSubject, string inFrom, string inTo, string inCC, string inBCC,
+            string inMessage, bool inIsMessageHTML)
+        {
+            string ticket = Guid.NewGuid().ToString();
+            IUserLogic userLogic = UserLogic;
+            Guid surveyID = mSurvey.ID;
+            Control invoker = mQuestionForm;
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate
+            {
+                bool result = false;
+                string error = null;
+                try
+                {
+                    result = SurveyToGo.WebServices.Clients.Service.SendEmail(inProviderName, inSubject, inFrom, inTo, inCC, inBCC,
+                        inMessage, inIsMessageHTML, surveyID, out error);
+                }
+                catch (Exception ex)
+                {
+                    error = ex.Message;
+                }
+                Action report = delegate
+                {
+                    if (userLogic != null)
+                    {
+                        userLogic.OnSendEmailResult(ticket, result, error);
+                    }
+                };
+                if (invoker != null && invoker.IsHandleCreated)
+                {
+                    invoker.BeginInvoke(report);
+                }
+                else
+                {
+                    report();
+                }
+            });
+            return ticket;
+        }
+
         public override bool RunProcess(string inProcName, string inParams)
         {
             try
@@ -786,6 +834,7 @@ namespace SurveyToGo.Pocket
         #endregion
 
         #region Engine overrides
+        /// <summary>The platform name Dimensions scripts read (IOM.Info.Renderer).</summary>
         public override string DimensionsPlatform
         {
             get { return "PC"; }
