@@ -10,10 +10,6 @@ using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Server;
 using Xunit;
 
-// The client's web-service settings (Clients.BaseInit), its config file and GenInfo are
-// process-wide: tests that set them (here and in WebServicesTests) must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SurveyToGo.Tests
 {
     /// <summary>
