@@ -7,6 +7,7 @@ using System.Text;
 using SurveyToGo.Logic;
 
 using SurveyToGo.UserLogic;
+using SurveyToGo.UserLogic.Impl;
 using System.Data;
 using MissingPermissionException = System.ApplicationException;
 
@@ -1002,6 +1003,15 @@ namespace SurveyToGo.ExecuteEngines
                                 catch { }
                             }
                         }
+                    }
+                    else if (string.IsNullOrEmpty(this.mSurvey.ULSource))
+                    {
+                        // A survey without a script runs on the scripts' base class: no handlers.
+                        UserLogicImpl emptyLogic = new UserLogicImpl();
+                        this.mUserLogic = emptyLogic;
+                        this.mUserLogic.Init(this);
+                        this.mUAUserLogic = emptyLogic;
+                        res = true;
                     }
                 }
                 catch (Exception e)

@@ -1,0 +1,149 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using SurveyToGo.ExecuteEngines;
+using SurveyToGo.Logic;
+using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.ClientCommon;
+using SurveyToGo.Server;
+using SurveyToGo.WebServices;
+using SurveyToGo.WebServices.Services.Clients;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    /// <summary>
+    /// The client's interview job end to end: a survey without a script runs page by page in the
+    /// client's engine, the subject is saved in the local database and uploaded by UploadMgr to
+    /// the stand-in server on a free loopback port.
+    /// </summary>
+    public class ClientInterviewTests : IDisposable
+    {
+        static readonly string sDir = Path.Combine(Path.GetTempPath(), "ClientInterviewTests_" + Guid.NewGuid().ToString("N"));
+        private readonly string mServerDir = Path.Combine(sDir, "server-" + Guid.NewGuid().ToString("N"));
+        private readonly SoapHost mHost;
+        private readonly Survey mSurvey = new Survey();
+
+        static ClientInterviewTests()
+        {
+            DBConnection.Init("Data Source=" + Path.Combine(sDir, "MainDB.sdf"));
+            GenInfo.PersistencyPath = Path.Combine(sDir, "Persistency");
+        }
+
+        public ClientInterviewTests()
+        {
+            mSurvey.ID = Guid.NewGuid();
+            mSurvey.Name = "Bakery";
+            Chapter chapter = mSurvey.RootChapter.Chapters.AddNew();
+            chapter.ID = mSurvey.GetNextChapterID();
+            chapter.Name = "Visit";
+            Question single = mSurvey.Questions.AddNew(eQuestionType.eqtAmerican);
+            single.Chapter = chapter;
+            single.ChapterID = chapter.ID;
+            single.Text = "Did you buy?";
+            foreach (string text in new[] { "Yes", "No" })
+            {
+                Answer answer = single.Answers.AddNew();
+                answer.ID = single.Answers.GetNextAnswerID();
+                answer.Index = single.Answers.Count - 1;
+                answer.Text = text;
+            }
+            Question free = mSurvey.Questions.AddNew(eQuestionType.eqtFreeText);
+            free.Chapter = chapter;
+            free.ChapterID = chapter.ID;
+            free.Text = "What?";
+            MetaBucket bucket = mSurvey.RootMetaBucket.MetaBuckets.AddNew();
+            bucket.ID = 1;
+            bucket.Name = "All";
+            bucket.DefaultQuota = 10;
+
+            // the server: the user and the survey (with its quota) in its data folder
+            DataSet users = new DataSet();
+            DataTable table = users.Tables.Add("Users");
+            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
+                table.Columns.Add(column);
+            table.Rows.Add("ann", Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurvey.ID.ToString());
+            Directory.CreateDirectory(Path.Combine(mServerDir, "surveys"));
+            users.WriteXml(Path.Combine(mServerDir, "users.xml"));
+            Surveys surveys = new Surveys();
+            surveys.Add(mSurvey);
+            DataSet data = new DataSet("Survey");
+            surveys.SaveToDataSet(ref data);
+            data.WriteXml(Path.Combine(mServerDir, "surveys", mSurvey.ID + ".srv"), XmlWriteMode.WriteSchema);
+
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            mHost = new SoapHost(port, mServerDir);
+            mHost.Start();
+
+            // what the login sets up: the service at the server's address, with the user's header
+            Clients.BaseInit(new StaticKeeper(), new STDLocalSettings(false, false, "http://127.0.0.1:" + port + "/ws/", "", "", "", "", true, 0, false, "", "", ""));
+            Clients.Init(new UserInfo("Acme", "ann", "secret", string.Empty, 7, "test", -1), eAuthClientType.DataMerge3_Store,
+                "7", string.Empty, new ServiceWrapperImpl(Clients.CreateService()), "test", string.Empty);
+        }
+
+        public void Dispose()
+        {
+            mHost.Dispose();
+        }
+
+        static int Navigate(PocketSurvey inEngine, IdxChangeEventArgs inArgs)
+        {
+            int result = inEngine.BeforeUpdatePageIndex(inArgs);
+            return result != -6 ? inEngine.UpdatePageIndex(inArgs) : result;
+        }
+
+        static IdxChangeEventArgs Next()
+        {
+            IdxChangeEventArgs args = IdxChangeEventArgs.CreateEmptyArgs();
+            args.NavDir = eNavDir.Next;
+            return args;
+        }
+
+        [Fact]
+        public void AnInterviewRunsPageByPageIsSavedAndUploadedToTheServer()
+        {
+            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
+            surveyor.ID = Guid.NewGuid();
+            PocketSurvey engine = new PocketSurvey();
+            string error;
+            Assert.True(engine.Init(mSurvey, surveyor, null, null, null, 0, "test", out error), error);
+
+            // a new subject, as the question form starts it
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            engine.RunSurveyInitScript(true);
+            engine.RunSurveyStartScript();
+            Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+            Assert.Equal(mSurvey.Questions[0], engine.FirstQuesInCurrPage.LogicQuestion);
+            engine.SetSubjectAnswerData(0, "1", null, null);
+            Navigate(engine, Next());
+            Assert.Equal(mSurvey.Questions[1], engine.FirstQuesInCurrPage.LogicQuestion);
+            engine.SetSubjectAnswerData(1, "fresh bread", null, null);
+            Assert.Equal(-2, Navigate(engine, Next()));
+
+            // finished as the question form finishes it
+            engine.SubjectEnded(eEndReason.Submit);
+            string bucketXml;
+            BucketSubject[] buckets = engine.UpdateBucketsForSubject(false, false, false, engine.CurrentSubject.GetDisplayDeviceIndex(), true, out bucketXml);
+            int id = engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit", buckets, bucketXml);
+
+            Subject saved = ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false);
+            Assert.True(saved.Completed);
+            Assert.Equal(2, saved.SubjectAnswers.Count);
+            Assert.Equal(mSurvey.Questions[0].Answers[1].ID, ((SubjectAnswer)saved.SubjectAnswers[0]).IDAnswer);
+            Assert.Equal("fresh bread", ((SubjectAnswer)saved.SubjectAnswers[1]).TextAnswer);
+
+            bool noCredits;
+            Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, surveyor, out noCredits, out error), error);
+
+            Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+            DataTable quotas = Clients.Service.GetBucketData(mSurvey.ID, true, true, true).Tables[0];
+            Assert.Equal(1, (int)quotas.Select("BucketID = 1")[0]["CountCurr"]);
+            Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
+        }
+    }
+}
