@@ -89,6 +89,7 @@ namespace SurveyToGo.Logic
             q.mRTFText = inChapter.RTFText;
             q.mDescription = inChapter.Name;
             q.IsChapterHeader = true;
+            q.DontRenderQuestion = inChapter.DontRender;
             q.mAnswers = new Answers(q);
             q.mTopics = new Topics(q);
             q.mQuestionAttachments = new QuestionAttachments(q);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using SurveyToGo.ExecuteEngines;
@@ -97,6 +98,11 @@ namespace SurveyToGo.Tests
             return result != -6 ? inEngine.UpdatePageIndex(inArgs) : result;
         }
 
+        static IQuestionRO[] OnPage(PocketSurvey inEngine)
+        {
+            return inEngine.CurrPage.GetAllQuestions().Where(q => !q.IsChapterIntro).Select(q => (IQuestionRO)q.LogicQuestion).ToArray();
+        }
+
         static IdxChangeEventArgs Next()
         {
             IdxChangeEventArgs args = IdxChangeEventArgs.CreateEmptyArgs();
@@ -118,10 +124,10 @@ namespace SurveyToGo.Tests
             engine.RunSurveyInitScript(true);
             engine.RunSurveyStartScript();
             Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
-            Assert.Equal(mSurvey.Questions[0], engine.FirstQuesInCurrPage.LogicQuestion);
+            Assert.Equal(new[] { mSurvey.Questions[0] }, OnPage(engine));
             engine.SetSubjectAnswerData(0, "1", null, null);
             Navigate(engine, Next());
-            Assert.Equal(mSurvey.Questions[1], engine.FirstQuesInCurrPage.LogicQuestion);
+            Assert.Equal(new[] { mSurvey.Questions[1] }, OnPage(engine));
             engine.SetSubjectAnswerData(1, "fresh bread", null, null);
             Assert.Equal(-2, Navigate(engine, Next()));
 

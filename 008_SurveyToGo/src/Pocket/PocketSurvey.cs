@@ -8,6 +8,7 @@ using System.Xml;
 
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
+using SurveyToGo.PCQuestionsGUI;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.QuestionsGUI;
@@ -848,6 +849,36 @@ namespace SurveyToGo.Pocket
         protected override bool ShouldUseHTML()
         {
             return true;
+        }
+
+        /// <summary>The questions of the interview are the client's question screens, one class per question type.</summary>
+        protected override ExecuteQuestion DoCreateExecuteQuestion(Question inQuestion)
+        {
+            switch (inQuestion.QuestionType)
+            {
+                case eQuestionType.eqtYesNo: return new QuestionYesNo(inQuestion);
+                case eQuestionType.eqtAmerican: return new QuestionAmerican(inQuestion);
+                case eQuestionType.eqtNumeric: return new QuestionNumeric(inQuestion);
+                case eQuestionType.eqtFreeText: return new QuestionFreeText(inQuestion);
+                case eQuestionType.eqtMultiSelect:
+                case eQuestionType.eqtMassiveMultiSelect: return new QuestionMSelect(inQuestion);
+                case eQuestionType.eqtRating: return new QuestionRating(inQuestion);
+                case eQuestionType.eqtScale: return new QuestionScale(inQuestion);
+                case eQuestionType.eqtMatrix: return new QuestionMatrix(inQuestion);
+                case eQuestionType.eqtMultiTopics: return new QuestionMultiTopics(inQuestion);
+                case eQuestionType.eqtNoQuestion: return new QuestionNoQuestion(inQuestion);
+                case eQuestionType.eqtDateTime: return new QuestionDateTime(inQuestion);
+                case eQuestionType.eqtCounters: return new QuestionCounters(inQuestion);
+                case eQuestionType.eqtStopper: return new QuestionStopper(inQuestion);
+                case eQuestionType.eqtMultiText: return new QuestionMultiText(inQuestion);
+                case eQuestionType.eqtMultiNumeric: return new QuestionMultiNumeric(inQuestion);
+                case eQuestionType.eqtMultimedia: return new QuestionMultimedia(inQuestion);
+                case eQuestionType.eqtMultiTopicsSelect: return new QuestionMultiTopicsMultiSelect(inQuestion);
+                case eQuestionType.eqtListSource: return new QuestionListSource(inQuestion);
+                case eQuestionType.eqtPositionTopicsOnImage:
+                case eQuestionType.eqtMultiPositionTopicsOnImage: return new PositionTopicsOnImageQuestion(inQuestion);
+                default: return new PocketQuestion(inQuestion);
+            }
         }
 
         protected override void DoNavigate(IdxChangeEventArgs inNavParams)
