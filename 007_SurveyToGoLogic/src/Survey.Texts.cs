@@ -668,8 +668,8 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// Gives each device bucket its name from the survey's bucket names and returns the
-        /// buckets that have one.
+        /// Gives each of the survey's device buckets its name from the survey's bucket names and
+        /// returns the buckets that have one.
         /// </summary>
         public List<Bucket> FixBucketNames(Buckets inBuckets)
         {
@@ -677,7 +677,7 @@ namespace SurveyToGo.Logic
             for (int i = 0; i < inBuckets.Count; i++)
             {
                 Bucket bucket = inBuckets[i];
-                BucketName name = BucketNames.GetBucketNameByID(bucket.BucketID);
+                BucketName name = bucket.SurveyID == ID ? BucketNames.GetBucketNameByID(bucket.BucketID) : null;
                 if (name != null)
                 {
                     bucket.Name = name.Name;

@@ -55,10 +55,18 @@ namespace SurveyToGo.Tests
             free.Chapter = chapter;
             free.ChapterID = chapter.ID;
             free.Text = "What?";
+            single.ID = 1;
+            free.ID = 2;
+            // one quota: those who did not buy
+            mSurvey.UseAdvancedQuotasHandling = true;
             MetaBucket bucket = mSurvey.RootMetaBucket.MetaBuckets.AddNew();
             bucket.ID = 1;
-            bucket.Name = "All";
+            bucket.Name = "Not bought";
             bucket.DefaultQuota = 10;
+            BucketName name = mSurvey.BucketNames.AddNew();
+            name.BucketID = 1;
+            name.Name = "Not bought";
+            name.Hash = "1;Q" + single.ID + ":A" + single.Answers[1].ID;
 
             // the server: the user and the survey (with its quota) in its data folder
             DataSet users = new DataSet();
@@ -115,6 +123,8 @@ namespace SurveyToGo.Tests
         {
             Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
             surveyor.ID = Guid.NewGuid();
+            // the survey's quotas as a sync brings them to the device
+            Assert.True(UILogic.ReloadSurveyQuotasFromServer(mSurvey.ID, false));
             PocketSurvey engine = new PocketSurvey();
             string error;
             Assert.True(engine.Init(mSurvey, surveyor, null, null, null, 0, "test", out error), error);
@@ -147,8 +157,9 @@ namespace SurveyToGo.Tests
             Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, surveyor, out noCredits, out error), error);
 
             Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
-            DataTable quotas = Clients.Service.GetBucketData(mSurvey.ID, true, true, true).Tables[0];
-            Assert.Equal(1, (int)quotas.Select("BucketID = 1")[0]["CountCurr"]);
+            // the server counts the subject in its quota, and live quotas bring the count back
+            Assert.True(engine.ReloadQuotas());
+            Assert.Equal(1, Assert.Single(engine.Buckets).CountCurr);
             Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
         }
     }

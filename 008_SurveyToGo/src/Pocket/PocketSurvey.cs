@@ -851,6 +851,24 @@ namespace SurveyToGo.Pocket
             return true;
         }
 
+        /// <summary>The survey's quotas as the device holds them (BucketMgr) are the buckets the interview counts in.</summary>
+        protected override void BuildBucketQuestions()
+        {
+            SetBuckets(BucketMgr.Manager.GetSurveyBuckets(mSurvey));
+            base.BuildBucketQuestions();
+        }
+
+        /// <summary>Live quotas: the server's counts replace the device's, and the engine takes them.</summary>
+        protected override bool ReloadSurveyQuotas()
+        {
+            bool retVal = UILogic.ReloadSurveyQuotasFromServer(mSurvey.ID, false);
+            if (retVal)
+            {
+                SetBuckets(BucketMgr.Manager.GetSurveyBuckets(mSurvey));
+            }
+            return retVal;
+        }
+
         /// <summary>The questions of the interview are the client's question screens, one class per question type.</summary>
         protected override ExecuteQuestion DoCreateExecuteQuestion(Question inQuestion)
         {
