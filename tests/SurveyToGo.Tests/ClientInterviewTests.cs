@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
@@ -26,6 +27,7 @@ namespace SurveyToGo.Tests
         private readonly string mServerDir = Path.Combine(sDir, "server-" + Guid.NewGuid().ToString("N"));
         private readonly SoapHost mHost;
         private readonly Survey mSurvey = new Survey();
+        private readonly bool mClientLoad = Survey.ClientLoad;
 
         static ClientInterviewTests()
         {
@@ -98,6 +100,9 @@ namespace SurveyToGo.Tests
         public void Dispose()
         {
             mHost.Dispose();
+            // the client (UILogic) switches the model to client loading for the whole process: the
+            // model tests that follow may expect the designer's behaviour
+            typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mClientLoad);
         }
 
         static int Navigate(PocketSurvey inEngine, IdxChangeEventArgs inArgs)
