@@ -100,6 +100,7 @@ namespace SurveyToGo.Tests
         public void Dispose()
         {
             mHost.Dispose();
+            Directory.Delete(mServerDir, true);
             // the client (UILogic) switches the model to client loading for the whole process: the
             // model tests that follow may expect the designer's behaviour
             typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mClientLoad);
@@ -150,6 +151,7 @@ namespace SurveyToGo.Tests
             engine.SubjectEnded(eEndReason.Submit);
             string bucketXml;
             BucketSubject[] buckets = engine.UpdateBucketsForSubject(false, false, false, engine.CurrentSubject.GetDisplayDeviceIndex(), true, out bucketXml);
+            Assert.Equal(1, Assert.Single(buckets).BucketID);
             int id = engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit", buckets, bucketXml);
 
             Subject saved = ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false);
