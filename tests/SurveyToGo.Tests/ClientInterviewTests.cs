@@ -31,6 +31,7 @@ namespace SurveyToGo.Tests
 
         static ClientInterviewTests()
         {
+            GenInfo.CreateDefaults();
             DBConnection.Init("Data Source=" + Path.Combine(sDir, "MainDB.sdf"));
             GenInfo.PersistencyPath = Path.Combine(sDir, "Persistency");
         }

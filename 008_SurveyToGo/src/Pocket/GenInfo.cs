@@ -1905,7 +1905,7 @@ namespace SurveyToGo.Pocket
             }
         }
 
-        protected void CreateDefaults()
+        public static void CreateDefaults()
         {
             Directory.CreateDirectory(FilesFullPath);
         }

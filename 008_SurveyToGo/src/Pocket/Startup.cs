@@ -89,6 +89,7 @@ namespace SurveyToGo.Pocket
 
             GenInfo.ReadVersionKey();
             GenInfo.ReadDefaultValues();
+            GenInfo.CreateDefaults();
             Logger.SetLoggerPath(Path.Combine(GenInfo.LorbenixDirPath, "STGLog.txt"), false);
 
             ReadArguments(inArgs);
