@@ -8,7 +8,7 @@
 //   package/*.xml         further package tables (PCInstanceProps, WebInstanceProps, LocationProps,
 //                         Subjects...) as DataSet XML; rows go to the users assigned to their SurveyID
 //   messages/<user>.xml   pending messages of a user (UserPendingMessagesWire[] as XML)
-//   counters/, results/<SurveyID>/<ServerID>.xml, attachments/, uploads/<ticket>/, logs/: kept by the server
+//   counters/, instances/<SurveyID>, results/<SurveyID>/<ServerID>.xml, attachments/, uploads/<ticket>/, logs/: kept by the server
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -73,6 +73,18 @@ namespace SurveyToGo.Server
 			lValue++;
 			File.WriteAllText(lFile, lValue.ToString(CultureInfo.InvariantCulture));
 			return lValue;
+		}
+
+		/// <summary>
+		/// The instance of a survey (its assignings and quotas): a number given once from the
+		/// counter InstanceID and kept in instances/SurveyID.
+		/// </summary>
+		public decimal InstanceID(Guid inSurveyID)
+		{
+			string lFile = Path.Combine(Dir("instances"), inSurveyID.ToString());
+			if (!File.Exists(lFile))
+				File.WriteAllText(lFile, NextCounter("InstanceID").ToString(CultureInfo.InvariantCulture));
+			return decimal.Parse(File.ReadAllText(lFile).Trim(), CultureInfo.InvariantCulture);
 		}
 		#endregion
 

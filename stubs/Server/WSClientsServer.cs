@@ -10,6 +10,8 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
+using SurveyToGo.Logic;
+using SurveyToGo.ServerClientEnums;
 using SurveyToGo.WebServices.Services.Clients;
 
 namespace SurveyToGo.Server
@@ -180,12 +182,14 @@ namespace SurveyToGo.Server
 			lPackage.Tables.Add(UsersTable());
 			List<TransferBlock> lBlocks = new List<TransferBlock>();
 			HashSet<Guid> lAssigned = new HashSet<Guid>();
+			List<DataStore.SurveyFile> lAssignedSurveys = new List<DataStore.SurveyFile>();
 			outNumOfItems = 0;
 			foreach (DataStore.SurveyFile lSurvey in mStore.ReadSurveys())
 			{
 				if (!IsAssigned(lSurvey.ID))
 					continue;
 				lAssigned.Add(lSurvey.ID);
+				lAssignedSurveys.Add(lSurvey);
 				if (lSurvey.Data != null)
 					lPackage.Merge(BucketsTable(lSurvey, !inDoNotTakeExtraBucketsColumns));
 				int lClientVersion;
@@ -202,6 +206,7 @@ namespace SurveyToGo.Server
 			}
 			if (!lPackage.Tables.Contains(kBuckets))
 				lPackage.Tables.Add(BucketsTable(null, !inDoNotTakeExtraBucketsColumns));
+			lPackage.Merge(AssigningsTable(lAssignedSurveys));
 			AddPackageTables(lPackage, lAssigned);
 
 			List<ItemRemovingInfo> lRemove = new List<ItemRemovingInfo>();
@@ -240,25 +245,51 @@ namespace SurveyToGo.Server
 		}
 
 		/// <summary>
-		/// The organisation's users in the client's Users table: the password as the SHA-1 of its
-		/// UTF-16 text, as the client checks it for an offline login.
+		/// The organisation's users in the client's Users table (columns named by eExtraColNames): the
+		/// password as the SHA-1 of its UTF-16 text, as the client checks it for an offline login.
 		/// </summary>
 		private DataTable UsersTable()
 		{
 			DataTable lTable = new DataTable("Users");
-			lTable.Columns.Add("Users_UserID", typeof(string));
-			lTable.Columns.Add("OrgName", typeof(string));
-			lTable.Columns.Add("Users_OrgUsrPassword", typeof(byte[]));
-			lTable.Columns.Add("UserKey", typeof(string));
-			lTable.Columns.Add("Users_OrgKey", typeof(string));
-			lTable.Columns.Add("FirstName", typeof(string));
-			lTable.Columns.Add("LastName", typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_UserID.ToString(), typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_UserName.ToString(), typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_OrgName.ToString(), typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_OrgID.ToString(), typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_HashedPassword.ToString(), typeof(byte[]));
+			lTable.Columns.Add(eExtraColNames.Users_FirstName.ToString(), typeof(string));
+			lTable.Columns.Add(eExtraColNames.Users_LastName.ToString(), typeof(string));
 			using (SHA1 lSha = SHA1.Create())
 				foreach (DataRow lRow in mUser.Table.Rows)
 					if (string.Equals(lRow["Organization"].ToString(), mUser["Organization"].ToString(), StringComparison.OrdinalIgnoreCase))
-						lTable.Rows.Add(lRow["UserName"], lRow["Organization"], lSha.ComputeHash(Encoding.Unicode.GetBytes(lRow["Password"].ToString())),
-							lRow["UserID"], lRow["OrgID"], lRow["FirstName"], lRow["LastName"]);
+						lTable.Rows.Add(lRow["UserID"], lRow["UserName"], lRow["Organization"], lRow["OrgID"],
+							lSha.ComputeHash(Encoding.Unicode.GetBytes(lRow["Password"].ToString())), lRow["FirstName"], lRow["LastName"]);
 			return lTable;
+		}
+
+		/// <summary>
+		/// The user's assignings (the client's SurveyorsInstancesSubjects table): each assigned survey
+		/// on its instance, free surveying without a quota.
+		/// </summary>
+		private DataSet AssigningsTable(List<DataStore.SurveyFile> inSurveys)
+		{
+			Assignings lAssignings = new Assignings();
+			foreach (DataStore.SurveyFile lSurvey in inSurveys)
+			{
+				Assigning lAssigning = new Assigning();
+				lAssigning.InstanceID = mStore.InstanceID(lSurvey.ID);
+				lAssigning.UserID = UserID;
+				lAssigning.OrgID = mUser["OrgID"].ToString();
+				lAssigning.IsUser = true;
+				lAssigning.UserUnique = string.Empty;
+				lAssigning.SubjStoreID = lAssigning.SubSubjStoreID = eSpeicalSubjStoreID.STGFree.ToString();
+				lAssigning.Quata = -1;
+				lAssigning.SurveyID = lSurvey.ID;
+				lAssigning.Version = lSurvey.Version;
+				lAssignings.Add(lAssigning);
+			}
+			DataSet lSet = new DataSet();
+			lAssignings.SaveToDataSet(ref lSet);
+			return lSet;
 		}
 
 		/// <summary>
@@ -336,7 +367,7 @@ namespace SurveyToGo.Server
 				lMeta.TryGetValue(lCount.Key, out lMetaRow);
 				int lTarget = lMetaRow != null && lMetaRow.Table.Columns.Contains("DefaultQuota") ? Convert.ToInt32(lMetaRow["DefaultQuota"], CultureInfo.InvariantCulture) : -1;
 				DataRow lRow = lTable.NewRow();
-				lRow["InstanceID"] = 0m;
+				lRow["InstanceID"] = mStore.InstanceID(inSurvey.ID);
 				lRow["SurveyID"] = inSurvey.ID;
 				lRow["BucketID"] = lCount.Key;
 				lRow["CountCurr"] = lCount.Value;

@@ -490,7 +490,7 @@ namespace SurveyToGo.Pocket.ExtraTools
         }
         public eLoginResults LoginFromCache()
         {
-            String usernameColumn = eExtraColNames.Users_UserID.ToString();
+            String usernameColumn = eExtraColNames.Users_UserName.ToString();
             String orgNameColumn = eExtraColNames.Users_OrgName.ToString();
             String passwordColumn = eExtraColNames.Users_HashedPassword.ToString();
             String passwordColumnAlt = eExtraColNames.Users_HashedPasswordAlt.ToString();
