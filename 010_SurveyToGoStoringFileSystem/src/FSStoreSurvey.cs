@@ -773,6 +773,9 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public Attachments LoadAttachments()
 		{
+			// a survey kept as a DataSet (from a package's survey tables) has no assembly
+			if (!this.Compiled)
+				return this.Survey.Attachments;
 			Assembly a = Assembly.LoadFrom(GetTempAssemblyFile(false));
 			object loadDataObject = a.CreateInstance("SurveyToGo.Logic.Generated.SurveyData");
 			Survey survey = new Survey();

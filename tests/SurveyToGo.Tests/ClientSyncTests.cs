@@ -1,0 +1,118 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Lorbenix.GenericLib;
+using SurveyToGo.Logic;
+using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.ExtraTools;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.Server;
+using SurveyToGo.ServerClientEnums;
+using SurveyToGo.UserLogic;
+using SurveyToGo.UserLogic.Impl;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    /// <summary>
+    /// The client's survey sync against the stand-in server: login, package download into the
+    /// survey store, quotas, then an offline login from the cached users.
+    /// </summary>
+    public class ClientSyncTests
+    {
+        [Fact]
+        public void SyncedSurveyLandsInTheStoreAndTheCachedUsersAllowAnOfflineLogin()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "stg-sync-" + Guid.NewGuid().ToString("N"));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            Guid surveyID = Guid.NewGuid();
+            DataSet users = new DataSet();
+            DataTable table = users.Tables.Add("Users");
+            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
+                table.Columns.Add(column);
+            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", surveyID.ToString());
+            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "bob", "pass", "Bob", "Jones", "*");
+            Directory.CreateDirectory(Path.Combine(folder, "surveys"));
+            users.WriteXml(Path.Combine(folder, "users.xml"));
+
+            Survey survey = new Survey();
+            survey.ID = surveyID;
+            survey.Name = "Shoppers";
+            survey.mVersion = 2;
+            survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName("Age", false, false);
+            survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName("Visits", false, false);
+            UserLogicContents logic = new UserLogicContents();
+            logic.Items = new HData[0];
+            logic.Source = "function JSDBLInitAllScript() { }";
+            string source;
+            GenSerializer.SerializeObjectToString(logic, out source);
+            survey.ULSource = source;
+            MetaBucket bucket = survey.RootMetaBucket.MetaBuckets.AddNew();
+            bucket.ID = 1;
+            bucket.Name = "Women";
+            bucket.DefaultQuota = 50;
+            Surveys surveys = new Surveys();
+            surveys.Add(survey);
+            DataSet data = new DataSet("Survey");
+            surveys.SaveToDataSet(ref data);
+            data.WriteXml(Path.Combine(folder, "surveys", surveyID + ".srv"), XmlWriteMode.WriteSchema);
+
+            string oldServer = GenInfo.ServerAddress;
+            try
+            {
+                using (SoapHost host = new SoapHost(port, folder))
+                {
+                    host.Start();
+                    GenInfo.ServerAddress = "127.0.0.1:" + port;
+                    ConfigMgr.SetGeneralValue("URL", "ws/");
+                    ConfigMgr.SetGeneralValue("UseHTTPS2", "False");
+                    ConfigMgr.SetGeneralValue("UseIEProxy", "False");
+                    Startup.Init();
+
+                    Assert.Equal(eLoginResults.LoggedIn, LoginForm.Login("ann", "secret", "Acme", true));
+                    UILogic.IsLoggedin = true;
+                    UILogic.Instance.Init(new Surveyor(LoginMgr.Username, LoginMgr.OrgID, LoginMgr.UserID));
+                    UILogic.Instance.CreateIndex();
+                    try
+                    {
+                        Assert.True(UILogic.Instance.SyncSurveys(true));
+
+                        UILogic.Instance.ReloadSurveys();
+                        AssigningMgr.Manager.Reload(false);
+                        Assert.Single(UILogic.Instance.StoreSurveys.Where(s => s.ID == surveyID));
+                        Assert.True(AssigningMgr.Manager.IsSurveyAssigned(surveyID));
+                        Assert.True(UILogic.Instance.SetCurrentSurvey(surveyID));
+                        Survey loaded = UILogic.Instance.PocketSurvey.Survey;
+                        Assert.Equal(new[] { "Age", "Visits" }, loaded.Questions.Cast<Question>().Select(q => q.VariableName).ToArray());
+
+                        SurveyQuotaInfo quota = Assert.Single(UILogic.GetServerSurveyQutoaInfo(surveyID, false));
+                        Assert.Equal("Women", quota.QuotaName);
+                        Assert.Equal(50, quota.CountTarget);
+                    }
+                    finally
+                    {
+                        UILogic.Instance.Kill();
+                        UILogic.IsLoggedin = false;
+                    }
+                }
+
+                // the server is gone: the users cached by the sync let the client in offline
+                Assert.NotEqual(eLoginResults.LoggedIn, LoginForm.Login("ann", "wrong", "Acme", false));
+                Assert.Contains(LoginForm.Login("ann", "secret", "Acme", false), new[] { eLoginResults.LoggedIn, eLoginResults.LoggedInFromCache });
+                Assert.Contains(LoginForm.Login("bob", "pass", "Acme", false), new[] { eLoginResults.LoggedIn, eLoginResults.LoggedInFromCache });
+            }
+            finally
+            {
+                GenInfo.ServerAddress = oldServer;
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
