@@ -83,6 +83,8 @@ namespace SurveyToGo.Tests
                     try
                     {
                         Assert.True(UILogic.Instance.SyncSurveys(true));
+                        // a second sync merges the users into the cached ones
+                        Assert.True(UILogic.Instance.SyncSurveys(true));
 
                         UILogic.Instance.ReloadSurveys();
                         AssigningMgr.Manager.Reload(false);
