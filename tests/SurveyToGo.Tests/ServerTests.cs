@@ -135,7 +135,7 @@ namespace SurveyToGo.Tests
             Survey lSurvey = (Survey)Assert.Single(lSurveys);
             Assert.Equal(mSurveyID, lSurvey.ID);
             Assert.Equal("Shoppers", lSurvey.Name);
-            Assert.Equal("ann", lPackage.Tables["Users"].Rows[0]["Users_UserID"]);
+            Assert.Equal("ann", lPackage.Tables["Users"].Rows[0]["Users_UserName"]);
             Assert.Equal(2, lPackage.Tables["InstanceBuckets"].Rows.Count);
             Assert.Empty(lRemove);
         }
