@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Lorbenix.GenericLib;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
@@ -102,6 +103,8 @@ namespace SurveyToGo.Tests
                     {
                         UILogic.Instance.Kill();
                         UILogic.IsLoggedin = false;
+                        // UILogic sets the model's client load state for the process; the model tests build surveys without it
+                        typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
                     }
                 }
 
