@@ -66,6 +66,7 @@ namespace SurveyToGo.Tests
             data.WriteXml(Path.Combine(folder, "surveys", surveyID + ".srv"), XmlWriteMode.WriteSchema);
 
             string oldServer = GenInfo.ServerAddress;
+            bool clientLoad = Survey.ClientLoad;
             try
             {
                 using (SoapHost host = new SoapHost(port, folder))
@@ -104,7 +105,7 @@ namespace SurveyToGo.Tests
                         UILogic.Instance.Kill();
                         UILogic.IsLoggedin = false;
                         // UILogic sets the model's client load state for the process; the model tests build surveys without it
-                        typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+                        typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clientLoad);
                     }
                 }
 
