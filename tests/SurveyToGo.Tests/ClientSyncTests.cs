@@ -110,7 +110,7 @@ namespace SurveyToGo.Tests
                 }
 
                 // the server is gone: the users cached by the sync let the client in offline
-                Assert.NotEqual(eLoginResults.LoggedIn, LoginForm.Login("ann", "wrong", "Acme", false));
+                Assert.Equal(eLoginResults.NoOffLineUser, LoginForm.Login("ann", "wrong", "Acme", false));
                 Assert.Contains(LoginForm.Login("ann", "secret", "Acme", false), new[] { eLoginResults.LoggedIn, eLoginResults.LoggedInFromCache });
                 Assert.Contains(LoginForm.Login("bob", "pass", "Acme", false), new[] { eLoginResults.LoggedIn, eLoginResults.LoggedInFromCache });
             }
