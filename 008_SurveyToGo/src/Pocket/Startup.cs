@@ -154,15 +154,8 @@ namespace SurveyToGo.Pocket
                 UILogic.IsLoggedin = true;
                 UILogic.Instance.Init(new Surveyor(LoginMgr.Username, LoginMgr.OrgID, LoginMgr.UserID));
                 UILogic.Instance.CreateIndex();
-                DlgUtil.SetIdleTimer(IdleLockTimeout);
-                if (IdleLockTimeout != -1)
-                {
-                    DlgUtil.StartIdleTime();
-                }
+                DialogResult result = ShowIdleLocked(SelectSurveyFormV2.Form(true), IdleLockTimeout);
 
-                DialogResult result = DlgUtil.DoModal(null, SelectSurveyFormV2.Form(true));
-
-                DlgUtil.StopIdleTime();
                 UILogic.Instance.Kill();
                 UILogic.IsLoggedin = false;
                 if (result != DialogResult.OK)
@@ -170,6 +163,32 @@ namespace SurveyToGo.Pocket
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows the window with the idle lock on while it is open (inIdleMS -1: off). DlgUtil reaches the
+        /// lock's timer through the active window's handle, so the lock starts once the window is shown
+        /// and stops as it closes (the closed login has no handle left).
+        /// </summary>
+        internal static DialogResult ShowIdleLocked(ISTGForm inForm, int inIdleMS)
+        {
+            DlgUtil.SetIdleTimer(inIdleMS);
+            EventHandler start = delegate
+            {
+                if (inIdleMS != -1)
+                {
+                    DlgUtil.StartIdleTime();
+                }
+            };
+            FormClosedEventHandler stop = delegate { DlgUtil.StopIdleTime(); };
+            inForm.Form.Shown += start;
+            inForm.Form.FormClosed += stop;
+
+            DialogResult result = DlgUtil.DoModal(null, inForm);
+
+            inForm.Form.Shown -= start;
+            inForm.Form.FormClosed -= stop;
+            return result;
         }
 
         /// <summary>
