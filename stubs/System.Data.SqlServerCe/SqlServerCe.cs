@@ -8,7 +8,7 @@
 // - values are stored as SQLite text/integer/real/blob (Guid as text, DateTime as "yyyy-MM-dd
 //   HH:mm:ss.fff", bit as 0/1) and come back in the types of the declared columns (Guid, bool,
 //   DateTime, int, string, byte[] from image/varbinary columns); 64-bit integers of columns not declared BIGINT come back as int;
-// - the dialect constructs TOP n, GETDATE(), @@IDENTITY and "int IDENTITY(1,1)" columns are rewritten
+// - the dialect constructs TOP n (or TOP (?)), GETDATE(), @@IDENTITY and "int IDENTITY(1,1)" columns are rewritten
 //   to LIMIT n, the local time, last_insert_rowid() and INTEGER PRIMARY KEY AUTOINCREMENT;
 // - SqlCeEngine.Compact is VACUUM (INTO the destination file), Upgrade a copy (SQLite files need none).
 using System.Collections;
@@ -198,7 +198,7 @@ namespace System.Data.SqlServerCe
         }
 
         static readonly Regex sLiterals = new Regex(@"'(?:[^']|'')*'|""[^""]*""|\[[^\]]*\]");
-        static readonly Regex sTop = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(?:\(\s*(\d+)\s*\)|(\d+))", RegexOptions.IgnoreCase);
+        static readonly Regex sTop = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(?:\(\s*(\d+|@__p\d+)\s*\)|(\d+))", RegexOptions.IgnoreCase);
         static readonly Regex sIdentity = new Regex(@"\b(?:INT|INTEGER|BIGINT)(?:\s+NOT\s+NULL)?\s+IDENTITY\s*(?:\(\s*\d+\s*,\s*\d+\s*\))?(?:\s+NOT\s+NULL)?(?:\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
 
         // Rewrites the statement for SQLite, leaving quoted text alone; counts the `?` placeholders.

@@ -322,9 +322,16 @@ namespace SurveyToGo.Pocket
 			return Convert.ToInt32(Scalar(inConnection, inTrans, "SELECT @@IDENTITY"));
 		}
 
-		private static string InList(int[] inIDs)
+		/// <summary>"(?, ?, ...)": one placeholder an ID, the IDs added to the values in order.</summary>
+		private static string InList(int[] inIDs, List<object> ioValues)
 		{
-			return "(" + DBUtils.GetIntArrAsString(inIDs) + ")";
+			string[] marks = new string[inIDs.Length];
+			for (int i = 0; i < inIDs.Length; i++)
+			{
+				marks[i] = "?";
+				ioValues.Add(inIDs[i]);
+			}
+			return "(" + string.Join(", ", marks) + ")";
 		}
 
 		private static bool IsEmpty(int[] inIDs)

@@ -39,13 +39,13 @@ namespace SurveyToGo.Pocket
 			if (inFilter != null)
 			{
 				if (inFilter.Status != null)
-					where += " AND Status IN " + InList(inFilter.Status);
+					where += " AND Status IN " + InList(inFilter.Status, ioValues);
 				if (inFilter.Type != null)
-					where += " AND Type IN " + InList(inFilter.Type);
+					where += " AND Type IN " + InList(inFilter.Type, ioValues);
 				if (inFilter.SubjectIDs != null)
-					where += " AND SubjectID IN " + InList(inFilter.SubjectIDs);
+					where += " AND SubjectID IN " + InList(inFilter.SubjectIDs, ioValues);
 				if (inFilter.TaskIDs != null)
-					where += " AND TaskID IN " + InList(inFilter.TaskIDs);
+					where += " AND TaskID IN " + InList(inFilter.TaskIDs, ioValues);
 				if (inFilter.InstanceID > 0)
 				{
 					where += " AND InstanceID = ?";
@@ -173,14 +173,18 @@ namespace SurveyToGo.Pocket
 		{
 			if (IsEmpty(inBatchIDs))
 				return true;
-			return Run(inTrans, true, (c, t) => Exec(c, t, "DELETE FROM TaskBatches WHERE BatchID IN " + InList(inBatchIDs)) >= 0);
+			List<object> values = new List<object>();
+			string sql = "DELETE FROM TaskBatches WHERE BatchID IN " + InList(inBatchIDs, values);
+			return Run(inTrans, true, (c, t) => Exec(c, t, sql, values.ToArray()) >= 0);
 		}
 
 		public bool DeleteTasks(int[] inBatchIDs, SqlCeTransaction inTrans)
 		{
 			if (IsEmpty(inBatchIDs))
 				return true;
-			return Run(inTrans, true, (c, t) => Exec(c, t, "DELETE FROM Tasks WHERE BatchID IN " + InList(inBatchIDs)) >= 0);
+			List<object> values = new List<object>();
+			string sql = "DELETE FROM Tasks WHERE BatchID IN " + InList(inBatchIDs, values);
+			return Run(inTrans, true, (c, t) => Exec(c, t, sql, values.ToArray()) >= 0);
 		}
 
 		/// <summary>Adds the package's rows of the table, replacing the rows kept under the same key.</summary>
@@ -326,14 +330,18 @@ namespace SurveyToGo.Pocket
 		{
 			if (IsEmpty(inSubjectIDs))
 				return true;
-			return Run(inTrans, false, (c, t) => Exec(c, t, "DELETE FROM Attachments WHERE Uploaded = 0 AND SubjectID IN " + InList(inSubjectIDs)) >= 0);
+			List<object> values = new List<object>();
+			string sql = "DELETE FROM Attachments WHERE Uploaded = 0 AND SubjectID IN " + InList(inSubjectIDs, values);
+			return Run(inTrans, false, (c, t) => Exec(c, t, sql, values.ToArray()) >= 0);
 		}
 
 		public bool DeleteAttachments(int[] inIDs)
 		{
 			if (IsEmpty(inIDs))
 				return false;
-			return Exec("DELETE FROM Attachments WHERE ID IN " + InList(inIDs)) > 0;
+			List<object> values = new List<object>();
+			string sql = "DELETE FROM Attachments WHERE ID IN " + InList(inIDs, values);
+			return Exec(sql, values.ToArray()) > 0;
 		}
 
 		private const string kSelAttach = "SELECT ID, FullPath, SubjectID, SurveyID, Uploaded, Idx, QuestionID, Name, Description, ByteTransfered, Flags, ServerID, Type, SurveyorID, IterationIdx, DeviceIndex, SurveyName, ClientAssignedID, IterationValue FROM Attachments";
@@ -390,8 +398,11 @@ namespace SurveyToGo.Pocket
 		/// <summary>Attachments the server lost are sent again from the start.</summary>
 		public void RevertBackToLocals(int[] inServerIDs)
 		{
-			if (!IsEmpty(inServerIDs))
-				Exec("UPDATE Attachments SET ServerID = 0, ByteTransfered = 0 WHERE ServerID IN " + InList(inServerIDs));
+			if (IsEmpty(inServerIDs))
+				return;
+			List<object> values = new List<object>();
+			string sql = "UPDATE Attachments SET ServerID = 0, ByteTransfered = 0 WHERE ServerID IN " + InList(inServerIDs, values);
+			Exec(sql, values.ToArray());
 		}
 		#endregion
 
@@ -458,14 +469,21 @@ namespace SurveyToGo.Pocket
 
 		public bool DeleteSubjectsBuckets(int[] inSubjectIDs, SqlCeTransaction inTrans, out int outDeleted)
 		{
-			outDeleted = IsEmpty(inSubjectIDs) ? 0 : Run(inTrans, false, (c, t) => Exec(c, t, "DELETE FROM SubjectBuckets WHERE SubjectID IN " + InList(inSubjectIDs)));
+			outDeleted = 0;
+			if (IsEmpty(inSubjectIDs))
+				return true;
+			List<object> values = new List<object>();
+			string sql = "DELETE FROM SubjectBuckets WHERE SubjectID IN " + InList(inSubjectIDs, values);
+			outDeleted = Run(inTrans, false, (c, t) => Exec(c, t, sql, values.ToArray()));
 			return true;
 		}
 
 		/// <summary>The subjects' quota memberships, as the table the server takes.</summary>
 		public DataTable GetBucketsDataTableForSubjects(int[] inSubjectIDs)
 		{
-			return Fill(BucketSubjects.sTableName, "SELECT InstanceID, SurveyID, UserID, BucketID, SubjectID FROM SubjectBuckets WHERE SubjectID IN " + (IsEmpty(inSubjectIDs) ? "(-1)" : InList(inSubjectIDs)));
+			List<object> values = new List<object>();
+			string sql = "SELECT InstanceID, SurveyID, UserID, BucketID, SubjectID FROM SubjectBuckets WHERE SubjectID IN " + (IsEmpty(inSubjectIDs) ? "(-1)" : InList(inSubjectIDs, values));
+			return Fill(BucketSubjects.sTableName, sql, values.ToArray());
 		}
 
 		public bool GetBucketInfo(int[] inSubjectIDs, out BucketInfo[] outBuckets, out string outError)
@@ -475,7 +493,9 @@ namespace SurveyToGo.Pocket
 			try
 			{
 				List<BucketInfo> list = new List<BucketInfo>();
-				foreach (DataRow row in Fill("Buckets", "SELECT BucketID, SurveyID, COUNT(*) FROM SubjectBuckets WHERE SubjectID IN " + (IsEmpty(inSubjectIDs) ? "(-1)" : InList(inSubjectIDs)) + " GROUP BY BucketID, SurveyID").Rows)
+				List<object> values = new List<object>();
+				string sql = "SELECT BucketID, SurveyID, COUNT(*) FROM SubjectBuckets WHERE SubjectID IN " + (IsEmpty(inSubjectIDs) ? "(-1)" : InList(inSubjectIDs, values)) + " GROUP BY BucketID, SurveyID";
+				foreach (DataRow row in Fill("Buckets", sql, values.ToArray()).Rows)
 				{
 					BucketInfo info = new BucketInfo();
 					info.BucketID = Convert.ToInt32(row[0]);
@@ -647,7 +667,7 @@ namespace SurveyToGo.Pocket
 		/// </summary>
 		public string ReadSubjectActionLogLines(ref int ioFromLine, int inChunkSize)
 		{
-			SubjectActionLogLines lines = ReadActionLogLines("SELECT TOP " + inChunkSize + kSelActionLog + " WHERE ID > ? ORDER BY ID", ioFromLine);
+			SubjectActionLogLines lines = ReadActionLogLines("SELECT TOP (?)" + kSelActionLog + " WHERE ID > ? ORDER BY ID", inChunkSize, ioFromLine);
 			if (lines.Count == 0)
 				return null;
 			ioFromLine = lines[lines.Count - 1].ID;
@@ -718,10 +738,13 @@ namespace SurveyToGo.Pocket
 		{
 			if (IsEmpty(inIDs))
 				return new MiscDataMgr.BaseMiscData[0];
+			List<object> values = new List<object>();
+			values.Add(inSurveyorID);
+			string where = "SurveyorID = ? AND ID IN " + InList(inIDs, values);
 			return Run(null, true, (c, t) =>
 			{
 				List<MiscDataMgr.BaseMiscData> retVal = new List<MiscDataMgr.BaseMiscData>();
-				foreach (DataRow row in Fill(c, t, "MiscData", "SELECT ID, UserID, DateInserted, Type, DataXML, Retry FROM MiscData WHERE SurveyorID = ? AND ID IN " + InList(inIDs) + " ORDER BY ID", inSurveyorID).Rows)
+				foreach (DataRow row in Fill(c, t, "MiscData", "SELECT ID, UserID, DateInserted, Type, DataXML, Retry FROM MiscData WHERE " + where + " ORDER BY ID", values.ToArray()).Rows)
 				{
 					MiscDataMgr.BaseMiscData data = new MiscDataMgr.BaseMiscData();
 					data.ID = Convert.ToInt32(row[0]);
@@ -732,7 +755,7 @@ namespace SurveyToGo.Pocket
 					data.Retry = row[5] is DBNull ? 0 : Convert.ToInt32(row[5]);
 					retVal.Add(data);
 				}
-				Exec(c, t, "UPDATE MiscData SET Marked = 1 WHERE SurveyorID = ? AND ID IN " + InList(inIDs), inSurveyorID);
+				Exec(c, t, "UPDATE MiscData SET Marked = 1 WHERE " + where, values.ToArray());
 				return retVal.ToArray();
 			});
 		}
@@ -740,14 +763,22 @@ namespace SurveyToGo.Pocket
 		/// <summary>Items that failed to send wait for the next try.</summary>
 		public void UnMarkMiscData(int[] inIDs, Guid inSurveyorID)
 		{
-			if (!IsEmpty(inIDs))
-				Exec("UPDATE MiscData SET Marked = 0, Retry = Retry + 1 WHERE SurveyorID = ? AND ID IN " + InList(inIDs), inSurveyorID);
+			if (IsEmpty(inIDs))
+				return;
+			List<object> values = new List<object>();
+			values.Add(inSurveyorID);
+			string sql = "UPDATE MiscData SET Marked = 0, Retry = Retry + 1 WHERE SurveyorID = ? AND ID IN " + InList(inIDs, values);
+			Exec(sql, values.ToArray());
 		}
 
 		public void DeleteMiscData(int[] inIDs, Guid inSurveyorID)
 		{
-			if (!IsEmpty(inIDs))
-				Exec("DELETE FROM MiscData WHERE SurveyorID = ? AND ID IN " + InList(inIDs), inSurveyorID);
+			if (IsEmpty(inIDs))
+				return;
+			List<object> values = new List<object>();
+			values.Add(inSurveyorID);
+			string sql = "DELETE FROM MiscData WHERE SurveyorID = ? AND ID IN " + InList(inIDs, values);
+			Exec(sql, values.ToArray());
 		}
 		#endregion
 

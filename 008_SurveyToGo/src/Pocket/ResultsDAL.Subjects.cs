@@ -168,9 +168,9 @@ namespace SurveyToGo.Pocket
 			if (!inIncludeCompleted)
 				where += " AND Completed = 0";
 			if (inSubjectIDs != null)
-				where += " AND SubjectID IN " + (inSubjectIDs.Length > 0 ? InList(inSubjectIDs) : "(-1)");
+				where += " AND SubjectID IN " + (inSubjectIDs.Length > 0 ? InList(inSubjectIDs, values) : "(-1)");
 			if (!IsEmpty(inExcludeSubjectIDs))
-				where += " AND SubjectID NOT IN " + InList(inExcludeSubjectIDs);
+				where += " AND SubjectID NOT IN " + InList(inExcludeSubjectIDs, values);
 			if (inUserUnique != null)
 			{
 				where += " AND UserUnique = ?";
@@ -181,7 +181,9 @@ namespace SurveyToGo.Pocket
 				where += " AND SubjectID > ?";
 				values.Add(inFromSubjectID);
 			}
-			string top = inMaxCount > 0 ? "TOP " + inMaxCount + " " : string.Empty;
+			string top = inMaxCount > 0 ? "TOP (?) " : string.Empty;
+			if (inMaxCount > 0)
+				values.Insert(0, inMaxCount);
 			DataTable table = Fill("Subjects", "SELECT " + top + "SubjectID, SurveyID, SID, DeviceIndex, Completed FROM Subjects WHERE " + where + " ORDER BY SubjectID", values.ToArray());
 			List<SubjectInfo> retVal = new List<SubjectInfo>();
 			foreach (DataRow row in table.Rows)
@@ -213,7 +215,7 @@ namespace SurveyToGo.Pocket
 			if (inCompletedOnly)
 				where += " AND Completed = 1";
 			if (!IsEmpty(inIgnoreSubjectIDs))
-				where += " AND SubjectID NOT IN " + InList(inIgnoreSubjectIDs);
+				where += " AND SubjectID NOT IN " + InList(inIgnoreSubjectIDs, values);
 			if (inSkipExcluded)
 				where += " AND (Excluded IS NULL OR Excluded = 0)";
 			return ScalarInt("SELECT COUNT(*) FROM Subjects WHERE " + where, values.ToArray());
@@ -397,8 +399,11 @@ namespace SurveyToGo.Pocket
 		{
 			return Run(null, true, (c, t) =>
 			{
-				string where = "SurveyID = ? AND SurveyorID = ?" + (inSubjectIDs != null ? " AND SubjectID IN " + (inSubjectIDs.Length > 0 ? InList(inSubjectIDs) : "(-1)") : string.Empty);
-				DeleteSubjects(c, t, where, new object[] { inSurveyID, inSurveyorID });
+				List<object> values = new List<object>();
+				values.Add(inSurveyID);
+				values.Add(inSurveyorID);
+				string where = "SurveyID = ? AND SurveyorID = ?" + (inSubjectIDs != null ? " AND SubjectID IN " + (inSubjectIDs.Length > 0 ? InList(inSubjectIDs, values) : "(-1)") : string.Empty);
+				DeleteSubjects(c, t, where, values.ToArray());
 				if (inWithArchive)
 					Exec(c, t, "DELETE FROM SubjectsArchive WHERE SurveyID = ? AND SurveyorID = ?", inSurveyID, inSurveyorID);
 				return true;
@@ -411,7 +416,10 @@ namespace SurveyToGo.Pocket
 				return false;
 			return Run(null, true, (c, t) =>
 			{
-				DeleteSubjects(c, t, "SurveyID = ? AND SubjectID IN " + InList(inSubjectIDs), new object[] { inSurveyID });
+				List<object> values = new List<object>();
+				values.Add(inSurveyID);
+				string where = "SurveyID = ? AND SubjectID IN " + InList(inSubjectIDs, values);
+				DeleteSubjects(c, t, where, values.ToArray());
 				return true;
 			});
 		}
@@ -434,7 +442,9 @@ namespace SurveyToGo.Pocket
 			Dictionary<int, string> retVal = new Dictionary<int, string>();
 			if (IsEmpty(inTaskIDs))
 				return retVal;
-			foreach (DataRow row in Fill("Subjects", "SELECT TaskID, SubjectData FROM Subjects WHERE Deleted = 0 AND TaskID IN " + InList(inTaskIDs)).Rows)
+			List<object> values = new List<object>();
+			string sql = "SELECT TaskID, SubjectData FROM Subjects WHERE Deleted = 0 AND TaskID IN " + InList(inTaskIDs, values);
+			foreach (DataRow row in Fill("Subjects", sql, values.ToArray()).Rows)
 				retVal[Convert.ToInt32(row[0])] = GetString(row[1]);
 			return retVal;
 		}
@@ -461,7 +471,9 @@ namespace SurveyToGo.Pocket
 				return true;
 			return Run(null, true, (c, t) =>
 			{
-				DeleteSubjects(c, t, "ServerID IN " + InList(inServerIDs), null);
+				List<object> values = new List<object>();
+				string where = "ServerID IN " + InList(inServerIDs, values);
+				DeleteSubjects(c, t, where, values.ToArray());
 				return true;
 			});
 		}
@@ -532,7 +544,9 @@ namespace SurveyToGo.Pocket
 			outHash = new Dictionary<int, int>();
 			if (IsEmpty(inServerIDs))
 				return false;
-			foreach (DataRow row in Fill("Subjects", "SELECT ServerID, SubjectID FROM Subjects WHERE ServerID IN " + InList(inServerIDs)).Rows)
+			List<object> values = new List<object>();
+			string sql = "SELECT ServerID, SubjectID FROM Subjects WHERE ServerID IN " + InList(inServerIDs, values);
+			foreach (DataRow row in Fill("Subjects", sql, values.ToArray()).Rows)
 				outHash[Convert.ToInt32(row[0])] = Convert.ToInt32(row[1]);
 			return outHash.Count > 0;
 		}
@@ -625,10 +639,12 @@ namespace SurveyToGo.Pocket
 				key.LastSubjectID = Math.Max(key.LastSubjectID, id);
 			if (!inUploaded)
 				return false;
+			List<object> values = new List<object>();
+			string ids = InList(inSubjectIDs, values);
 			return Run(null, true, (c, t) =>
 			{
-				DeleteSubjects(c, t, "Completed = 1 AND SubjectID IN " + InList(inSubjectIDs), null);
-				Exec(c, t, "UPDATE Subjects SET Updated = 0 WHERE SubjectID IN " + InList(inSubjectIDs));
+				DeleteSubjects(c, t, "Completed = 1 AND SubjectID IN " + ids, values.ToArray());
+				Exec(c, t, "UPDATE Subjects SET Updated = 0 WHERE SubjectID IN " + ids, values.ToArray());
 				return true;
 			});
 		}
