@@ -200,7 +200,7 @@ namespace SurveyToGo.Pocket.Controls
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("AttViewer: " + ex.Message);
+                Logger.AddExceptionTrace("AttViewer::ShowAt", ex);
             }
             Show(lData.GetViewerType(), lPath, lData.DisplayName, lData);
             UpdateNav();
@@ -293,7 +293,7 @@ namespace SurveyToGo.Pocket.Controls
             catch (Exception ex)
             {
                 // No browser engine here: offer the file instead.
-                Trace.WriteLine("AttViewer: " + ex.Message);
+                Logger.AddExceptionTrace("AttViewer::CreateBrowserView", ex);
                 return CreateFileView(inPath, inDescription, true);
             }
         }
@@ -309,7 +309,7 @@ namespace SurveyToGo.Pocket.Controls
             lLink.LinkClicked += delegate
             {
                 try { Process.Start(inPath); }
-                catch (Exception ex) { Trace.WriteLine("AttViewer: " + ex.Message); }
+                catch (Exception ex) { Logger.AddExceptionTrace("AttViewer::CreateFileView", ex); }
             };
             return lLink;
         }
@@ -364,7 +364,7 @@ namespace SurveyToGo.Pocket.Controls
                 {
                     lMedia.Finished -= MediaViewer_Finished;
                     try { lWasPlaying = lMedia.Unload(); }
-                    catch (Exception ex) { Trace.WriteLine("AttViewer: " + ex.Message); }
+                    catch (Exception ex) { Logger.AddExceptionTrace("AttViewer::CloseApp", ex); }
                 }
                 PictureBox lBox = mViewer as PictureBox;
                 if (lBox != null && lBox.Image != null)
