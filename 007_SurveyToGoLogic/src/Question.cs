@@ -677,9 +677,9 @@ namespace SurveyToGo.Logic
         /// <summary>
         /// As SurveyScale.GetHasDuplicateAnswerID, for the answers and for the topics: true if an
         /// ID repeats or if an answer (topic) already holds the next answer (topic) ID, the
-        /// "carrier" case that isOnlyCarrier reports.
+        /// "carrier" case that outIsOnlyCarrier reports.
         /// </summary>
-        public bool GetHasDuplicateAnswerIDOrTopicID(out bool isOnlyCarrier, out string outError) {
+        public bool GetHasDuplicateAnswerIDOrTopicID(out bool outIsOnlyCarrier, out string outError) {
             bool foundDup = false;
             bool foundAsCarrier = false;
             bool createError = false;
@@ -702,7 +702,7 @@ namespace SurveyToGo.Logic
                     foundDup = createError = true;
                 }
             }
-            isOnlyCarrier = foundDup && foundAsCarrier;
+            outIsOnlyCarrier = foundDup && foundAsCarrier;
             if (foundDup) {
                 outError = string.Format("Question[{0}] Duplicates[{1}]", mID, createError);
             }

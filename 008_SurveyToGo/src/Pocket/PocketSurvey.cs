@@ -349,14 +349,14 @@ namespace SurveyToGo.Pocket
             return MuMeHolder.MultiMedia.GetFromCollection(ques, iterationIdx, iterationIdx.HasValue ? null : inIterID);
         }
 
-        public override string[] GetAttachedFiles(int inQuesIndex, string iterID)
+        public override string[] GetAttachedFiles(int inQuesIndex, string inIterID)
         {
-            return MuMeHolder.MultiMedia.GetCollectionPaths(GetQuestionAttachments(inQuesIndex, iterID));
+            return MuMeHolder.MultiMedia.GetCollectionPaths(GetQuestionAttachments(inQuesIndex, inIterID));
         }
 
-        public override string[] GetAttachedFilesNames(int inQuesIndex, string iterID)
+        public override string[] GetAttachedFilesNames(int inQuesIndex, string inIterID)
         {
-            return MuMeHolder.MultiMedia.GetCollectionNames(GetQuestionAttachments(inQuesIndex, iterID));
+            return MuMeHolder.MultiMedia.GetCollectionNames(GetQuestionAttachments(inQuesIndex, inIterID));
         }
 
         public override int GetAttachedFilesCount()
@@ -364,9 +364,9 @@ namespace SurveyToGo.Pocket
             return MuMeHolder.MultiMedia.GetCollectionCount();
         }
 
-        public override int GetAttachedFilesCount(int inQuesIndex, string iterID)
+        public override int GetAttachedFilesCount(int inQuesIndex, string inIterID)
         {
-            return GetQuestionAttachments(inQuesIndex, iterID).Length;
+            return GetQuestionAttachments(inQuesIndex, inIterID).Length;
         }
 
         public override int GetAttachmentSizeInKB(string inAttachName)
@@ -927,9 +927,9 @@ namespace SurveyToGo.Pocket
             return UILogic.GetSurveyText(this, inText);
         }
 
-        protected override int GetBucketCount(int bucketId, int inIgnoreSubjectID)
+        protected override int GetBucketCount(int inBucketID, int inIgnoreSubjectID)
         {
-            return UILogic.GetBucketCount(mSurvey.ID, bucketId, inIgnoreSubjectID, mSurvey.CapturedQuotasIgnoredForIncompleteInterviews);
+            return UILogic.GetBucketCount(mSurvey.ID, inBucketID, inIgnoreSubjectID, mSurvey.CapturedQuotasIgnoredForIncompleteInterviews);
         }
 
         protected override DataTable GetDataTable(string inPath, string inPassword, string inQuery, out string outError)
@@ -983,9 +983,9 @@ namespace SurveyToGo.Pocket
             return new DownloadMgrImpl(this);
         }
 
-        public override string FixLocalPath(string iPath)
+        public override string FixLocalPath(string inPath)
         {
-            return UILogic.FixLocalPath(iPath);
+            return UILogic.FixLocalPath(inPath);
         }
 
         public override object ParseJson(string inJson)
@@ -1022,9 +1022,9 @@ namespace SurveyToGo.Pocket
             }
         }
 
-        protected override IUserLogic CreateUserLogicFromJavaScript(string p)
+        protected override IUserLogic CreateUserLogicFromJavaScript(string inSource)
         {
-            return JSUserLogic.CreateUserLogic(mSurvey.mStringPool, mSurvey.Version, p, mSurvey.ULInvariantLocaleNewMode);
+            return JSUserLogic.CreateUserLogic(mSurvey.mStringPool, mSurvey.Version, inSource, mSurvey.ULInvariantLocaleNewMode);
         }
 
         protected override void LogErrorHard(string inErrorFmt, params object[] inParams)

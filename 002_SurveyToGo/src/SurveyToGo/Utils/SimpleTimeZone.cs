@@ -85,28 +85,28 @@ namespace SurveyToGo.Utils
         #endregion
 
         #region Constructors
-        public SimpleTimeZone(TimeSpan standardOffset, string standardName, string standardAbbreviation, SystemTime inDayLight, SystemTime inStd)
+        public SimpleTimeZone(TimeSpan inStandardOffset, string inStandardName, string inStandardAbbreviation, SystemTime inDayLight, SystemTime inStd)
         {
-            _standardOffset = standardOffset;
-            _standardName = standardName;
-            _standardAbbreviation = standardAbbreviation;
-            _daylightName = standardName;
-            _daylightAbbreviation = standardAbbreviation;
+            _standardOffset = inStandardOffset;
+            _standardName = inStandardName;
+            _standardAbbreviation = inStandardAbbreviation;
+            _daylightName = inStandardName;
+            _daylightAbbreviation = inStandardAbbreviation;
             _dayLight = inDayLight;
             _std = inStd;
         }
 
-        public SimpleTimeZone(TimeSpan standardOffset, string standardName, string standardAbbreviation,
-            TimeSpan daylightDelta, string daylightName, string daylightAbbreviation,
-            DaylightTimeChange daylightTimeChangeStart, DaylightTimeChange daylightTimeChangeEnd,
+        public SimpleTimeZone(TimeSpan inStandardOffset, string inStandardName, string inStandardAbbreviation,
+            TimeSpan inDaylightDelta, string inDaylightName, string inDaylightAbbreviation,
+            DaylightTimeChange inDaylightTimeChangeStart, DaylightTimeChange inDaylightTimeChangeEnd,
             SystemTime inDayLight, SystemTime inStd)
-            : this(standardOffset, standardName, standardAbbreviation, inDayLight, inStd)
+            : this(inStandardOffset, inStandardName, inStandardAbbreviation, inDayLight, inStd)
         {
-            _daylightDelta = daylightDelta;
-            _daylightName = daylightName;
-            _daylightAbbreviation = daylightAbbreviation;
-            _daylightTimeChangeStart = daylightTimeChangeStart;
-            _daylightTimeChangeEnd = daylightTimeChangeEnd;
+            _daylightDelta = inDaylightDelta;
+            _daylightName = inDaylightName;
+            _daylightAbbreviation = inDaylightAbbreviation;
+            _daylightTimeChangeStart = inDaylightTimeChangeStart;
+            _daylightTimeChangeEnd = inDaylightTimeChangeEnd;
         }
         #endregion
 

@@ -83,9 +83,9 @@ namespace DimRunner.ScriptRun
             get { return true; }
         }
 
-        protected override object CallGetIndexer(RunnerOperand[] args)
+        protected override object CallGetIndexer(RunnerOperand[] inArgs)
         {
-            return this[HandleArg(args[0])];
+            return this[HandleArg(inArgs[0])];
         }
 
         public void AddSavePoint(DimQuestion inQuestion, ExecutionInfo inExecutionInfo, int inPageIndex)

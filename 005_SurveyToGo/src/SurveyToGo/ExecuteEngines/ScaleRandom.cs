@@ -18,38 +18,38 @@ namespace SurveyToGo.ExecuteEngines
 		public bool GroupRandom;
 
 		#region ToXmlElement
-		public static void ToXmlElement(XmlDocument document, XmlElement element, Dictionary<int, ScaleRandom> inRandom)
+		public static void ToXmlElement(XmlDocument inDocument, XmlElement ioElement, Dictionary<int, ScaleRandom> inRandom)
 		{
 			if (inRandom != null)
 			{
 				foreach (KeyValuePair<int, ScaleRandom> kvp in inRandom)
 				{
 					ScaleRandom random = kvp.Value;
-					XmlElement randomXML = document.CreateElement("SR");
+					XmlElement randomXML = inDocument.CreateElement("SR");
 
-					XmlElement scaleIDXML = document.CreateElement("SI");
+					XmlElement scaleIDXML = inDocument.CreateElement("SI");
 					scaleIDXML.InnerText = random.ScaleID.ToString();
 					randomXML.AppendChild(scaleIDXML);
 
-					XmlElement randomArrayXML = document.CreateElement("RA");
+					XmlElement randomArrayXML = inDocument.CreateElement("RA");
 					randomArrayXML.InnerText = Utils.IntArrayToString(random.RandomArray);
 					randomXML.AppendChild(randomArrayXML);
 
-					XmlElement groupRandomXML = document.CreateElement("GR");
+					XmlElement groupRandomXML = inDocument.CreateElement("GR");
 					groupRandomXML.InnerText = XmlConvert.ToString(random.GroupRandom);
 					randomXML.AppendChild(groupRandomXML);
 
-					element.AppendChild(randomXML);
+					ioElement.AppendChild(randomXML);
 				}
 			}
 		}
 		#endregion
 
 		#region FromXmlElement
-		public static Dictionary<int, ScaleRandom> FromXmlElement(XmlElement element)
+		public static Dictionary<int, ScaleRandom> FromXmlElement(XmlElement inElement)
 		{
 			Dictionary<int, ScaleRandom> outRandom = new Dictionary<int, ScaleRandom>();
-			XmlNodeList list = element.ChildNodes;
+			XmlNodeList list = inElement.ChildNodes;
 			for (int gnc = 0; gnc < list.Count; gnc++)
 			{
 				if (list[gnc].NodeType != XmlNodeType.Element)

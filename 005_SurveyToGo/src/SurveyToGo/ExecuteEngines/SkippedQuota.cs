@@ -13,29 +13,29 @@ namespace SurveyToGo.ExecuteEngines
 		public int BucketID;
 
 		#region ToXmlElement
-		public static void ToXmlElement(XmlDocument document, XmlElement element, Dictionary<int, SkippedQuota> inQuotas)
+		public static void ToXmlElement(XmlDocument inDocument, XmlElement ioElement, Dictionary<int, SkippedQuota> inQuotas)
 		{
 			if (inQuotas != null)
 			{
 				foreach (KeyValuePair<int, SkippedQuota> kvp in inQuotas)
 				{
-					XmlElement quotaXML = document.CreateElement("SQ");
+					XmlElement quotaXML = inDocument.CreateElement("SQ");
 
-					XmlElement bucketIDXML = document.CreateElement("BI");
+					XmlElement bucketIDXML = inDocument.CreateElement("BI");
 					bucketIDXML.InnerText = kvp.Value.BucketID.ToString();
 					quotaXML.AppendChild(bucketIDXML);
 
-					element.AppendChild(quotaXML);
+					ioElement.AppendChild(quotaXML);
 				}
 			}
 		}
 		#endregion
 
 		#region FromXmlElement
-		public static Dictionary<int, SkippedQuota> FromXmlElement(XmlElement element)
+		public static Dictionary<int, SkippedQuota> FromXmlElement(XmlElement inElement)
 		{
 			Dictionary<int, SkippedQuota> outQuotas = new Dictionary<int, SkippedQuota>();
-			XmlNodeList list = element.ChildNodes;
+			XmlNodeList list = inElement.ChildNodes;
 			for (int gnc = 0; gnc < list.Count; gnc++)
 			{
 				if (list[gnc].NodeType != XmlNodeType.Element)

@@ -34,26 +34,26 @@ namespace SurveyToGo.ExecuteEngines
 			return outTimers;
 		}
 
-		public TimerInfo GetTimer(string name)
+		public TimerInfo GetTimer(string inName)
 		{
 			TimerInfo outTimer;
-			mTimers.TryGetValue(name.ToUpper(), out outTimer);
+			mTimers.TryGetValue(inName.ToUpper(), out outTimer);
 			return outTimer;
 		}
 
 		/// <summary>
-		/// A null value removes the entry.
+		/// A null inValue removes the entry.
 		/// </summary>
-		public void SetTimer(string name, TimerInfo value)
+		public void SetTimer(string inName, TimerInfo inValue)
 		{
-			name = name.ToUpper();
-			if (value == null)
+			inName = inName.ToUpper();
+			if (inValue == null)
 			{
-				mTimers.Remove(name);
+				mTimers.Remove(inName);
 			}
 			else
 			{
-				mTimers[name] = value;
+				mTimers[inName] = inValue;
 			}
 			mDirty.SetDirty();
 		}
@@ -72,9 +72,9 @@ namespace SurveyToGo.ExecuteEngines
 		/// <summary>
 		/// Reads the "T" entries ToXMLElement writes; entries without a key are dropped.
 		/// </summary>
-		public void FromXmlElement(XmlElement mainElement)
+		public void FromXmlElement(XmlElement inMainElement)
 		{
-			XmlNodeList childNodes = mainElement.ChildNodes;
+			XmlNodeList childNodes = inMainElement.ChildNodes;
 			for (int i = 0; i < childNodes.Count; i++)
 			{
 				if (childNodes[i].Name != "T")
@@ -101,22 +101,22 @@ namespace SurveyToGo.ExecuteEngines
 		#endregion
 
 		#region ToXMLElement
-		public void ToXMLElement(XmlDocument document, XmlElement mainElem)
+		public void ToXMLElement(XmlDocument inDocument, XmlElement ioMainElem)
 		{
 			foreach (TimerInfo theTimer in mTimers.Values)
 			{
-				XmlElement timerElem = document.CreateElement("T");
-				AppendValue(document, timerElem, "K", theTimer.Key);
-				AppendValue(document, timerElem, "TO", XmlConvert.ToString(theTimer.TimeoutMS));
-				AppendValue(document, timerElem, "R", XmlConvert.ToString(theTimer.Reactivate));
-				AppendValue(document, timerElem, "E", XmlConvert.ToString(theTimer.Enabled));
-				mainElem.AppendChild(timerElem);
+				XmlElement timerElem = inDocument.CreateElement("T");
+				AppendValue(inDocument, timerElem, "K", theTimer.Key);
+				AppendValue(inDocument, timerElem, "TO", XmlConvert.ToString(theTimer.TimeoutMS));
+				AppendValue(inDocument, timerElem, "R", XmlConvert.ToString(theTimer.Reactivate));
+				AppendValue(inDocument, timerElem, "E", XmlConvert.ToString(theTimer.Enabled));
+				ioMainElem.AppendChild(timerElem);
 			}
 		}
 
-		private static void AppendValue(XmlDocument document, XmlElement inParent, string inName, string inValue)
+		private static void AppendValue(XmlDocument inDocument, XmlElement inParent, string inName, string inValue)
 		{
-			XmlElement valueElem = document.CreateElement(inName);
+			XmlElement valueElem = inDocument.CreateElement(inName);
 			valueElem.InnerText = inValue;
 			inParent.AppendChild(valueElem);
 		}

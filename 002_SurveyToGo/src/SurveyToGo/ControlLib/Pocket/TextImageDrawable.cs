@@ -69,12 +69,12 @@ namespace SurveyToGo.ControlLib.Pocket
             return new SizeF(width, height);
         }
 
-        public void Draw(Graphics g, SizeF contentSize)
+        public void Draw(Graphics inCanvas, SizeF inContentSize)
         {
             float top = 0;
             if (mImage != null)
             {
-                g.DrawImage(mImage, (contentSize.Width - mImage.Width) / 2f, 0, mImage.Width, mImage.Height);
+                inCanvas.DrawImage(mImage, (inContentSize.Width - mImage.Width) / 2f, 0, mImage.Width, mImage.Height);
                 top = mImage.Height + kSpacing;
             }
             if (mText.Length > 0)
@@ -84,7 +84,7 @@ namespace SurveyToGo.ControlLib.Pocket
                     format.Alignment = StringAlignment.Center;
                     if (mRightToLeft)
                         format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
-                    g.DrawString(mText, mFont, mBrush, new RectangleF(0, top, contentSize.Width, Math.Max(0, contentSize.Height - top)), format);
+                    inCanvas.DrawString(mText, mFont, mBrush, new RectangleF(0, top, inContentSize.Width, Math.Max(0, inContentSize.Height - top)), format);
                 }
             }
         }

@@ -98,14 +98,14 @@ namespace SurveyToGo.Dimensions.Runner
 		/// Arithmetic with another plain value through the DVar operators. AnythingToString takes
 		/// no second operand and gives the text of this value.
 		/// </summary>
-		public override RunnerOperand Act(DVar.eAction inAction, IDimScriptable op2)
+		public override RunnerOperand Act(DVar.eAction inAction, IDimScriptable inOp2)
 		{
 			if (inAction == DVar.eAction.AnythingToString)
 				return new RunnerOperand(Runner, ToString());
 
-			ScriptableDvar other = op2 as ScriptableDvar;
+			ScriptableDvar other = inOp2 as ScriptableDvar;
 			if (other == null)
-				throw new NotSupportedException(string.Format("Cannot perform {0} on [{1}] and [{2}]", inAction, this, op2));
+				throw new NotSupportedException(string.Format("Cannot perform {0} on [{1}] and [{2}]", inAction, this, inOp2));
 
 			DVar result;
 			switch (inAction)
