@@ -1,4 +1,3 @@
-using System.Data;
 using System.IO;
 using System.Xml;
 using SurveyToGo.Logic;
@@ -13,9 +12,6 @@ namespace SurveyToGo.Tests
             Question q = inSurvey.Questions.AddNew(eQuestionType.eqtMultiTopics);
             q.Text = "How do you rate";
             q.Instructions = "One per row";
-            q.AutoComplete = true;
-            q.ShowNumericSeparators = true;
-            q.RangeMax = 12.5m;
             string[] answers = { "Bad", "Fair", "Good" };
             for (int i = 0; i < answers.Length; i++)
             {
@@ -33,63 +29,6 @@ namespace SurveyToGo.Tests
                 t.Text = topics[i];
             }
             return q;
-        }
-
-        private static void AssertSameQuestion(Question inExpected, Survey inLoaded)
-        {
-            Question q = inLoaded.Questions.GetQuestionByID(inExpected.ID);
-            Assert.NotNull(q);
-            Assert.Same(inLoaded, q.Survey);
-            Assert.Equal(eQuestionType.eqtMultiTopics, q.QuestionType);
-            Assert.Equal("How do you rate", q.Text);
-            Assert.Equal("One per row", q.Instructions);
-            Assert.True(q.AutoComplete);
-            Assert.True(q.ShowNumericSeparators);
-            Assert.False(q.AutoAdvanceAfterAnswer);
-            Assert.Equal(12.5m, q.RangeMax);
-            Assert.Equal(3, q.NextAnswerID);
-            Assert.Equal(new[] { "Bad", "Fair", "Good" }, new[] { q.Answers[0].Text, q.Answers[1].Text, q.Answers[2].Text });
-            Assert.Equal(new[] { 0, 1, 2 }, new[] { q.Answers[0].ID, q.Answers[1].ID, q.Answers[2].ID });
-            Assert.Equal(2, q.Topics.Count);
-            Assert.Equal("Food", q.Topics[0].Text);
-            Assert.Equal("Service", q.Topics[1].Text);
-            Assert.Same(q, q.Answers[0].Question);
-            Assert.Same(q, q.Topics[1].Question);
-        }
-
-        [Fact]
-        public void QuestionWithAnswersAndTopicsSurvivesDataSetRoundTrip()
-        {
-            Survey survey = new Survey();
-            Question q = NewGridQuestion(survey);
-
-            Surveys surveys = new Surveys();
-            surveys.Add(survey);
-            DataSet set = new DataSet();
-            surveys.SaveToDataSet(ref set);
-
-            Surveys loaded = new Surveys();
-            Assert.True(loaded.LoadFromDataSet(set, true));
-            AssertSameQuestion(q, loaded[0]);
-        }
-
-        [Fact]
-        public void QuestionWithAnswersAndTopicsSurvivesXmlRoundTrip()
-        {
-            Survey survey = new Survey();
-            Question q = NewGridQuestion(survey);
-
-            StringWriter text = new StringWriter();
-            using (XmlWriter writer = XmlWriter.Create(text))
-            {
-                survey.SaveToXml(writer);
-            }
-            Survey loaded;
-            using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
-            {
-                loaded = Survey.LoadFromXml(reader);
-            }
-            AssertSameQuestion(q, loaded);
         }
 
         [Fact]

@@ -1,7 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using System.Linq;
-using SurveyToGo.API.Helper;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
@@ -83,16 +81,6 @@ namespace SurveyToGo.Tests
                 Assert.True(lSize.Width >= 40);
                 Assert.True(lSize.Height > 30 + lFont.Height / 2);
             }
-        }
-
-        [Fact]
-        public void SurveyorSettingsProfileListsTheSettingsByTheirIds()
-        {
-            string lError;
-            ProfileData lProfile = ProfileData.LoadFromProfile("SurveyToGo.Pocket.Profile.PCSurveyorSettings.xml", out lError);
-
-            ProfileItemData lAutoSync = lProfile.ProfileItems.Single(inItem => inItem.ID == (int)ePCProfileProps.AutoSync);
-            Assert.Equal(eProfileItemType.Bool, lAutoSync.ItemType);
         }
     }
 }

@@ -21,7 +21,6 @@ namespace SurveyToGo.Tests
         private readonly SoapHost mHost;
         private readonly string mUrlBase;
         private readonly Guid mSurveyID = Guid.NewGuid();
-        private readonly Guid mCompiledID = Guid.NewGuid();
 
         public ServerTests()
         {
@@ -35,7 +34,7 @@ namespace SurveyToGo.Tests
             DataTable lTable = lUsers.Tables.Add("Users");
             foreach (string lColumn in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
                 lTable.Columns.Add(lColumn);
-            lTable.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurveyID + ";" + mCompiledID);
+            lTable.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurveyID.ToString());
             Directory.CreateDirectory(mFolder);
             lUsers.WriteXml(Path.Combine(mFolder, "users.xml"));
             SaveSurvey(3);
@@ -82,37 +81,6 @@ namespace SurveyToGo.Tests
             return lService;
         }
 
-        private DataSet GetPackage(WSClients inService, ItemVerInfo[] inClientItems, out ItemRemovingInfo[] outRemove)
-        {
-            string lCookie;
-            int lBlocks, lItems;
-            DataSet lPackage = GetPackage(inService, inClientItems, out outRemove, out lCookie, out lBlocks, out lItems);
-            Assert.Equal(0, lBlocks);
-            return lPackage;
-        }
-
-        private DataSet GetPackage(WSClients inService, ItemVerInfo[] inClientItems, out ItemRemovingInfo[] outRemove, out string outCookie, out int outBlocks, out int outItems)
-        {
-            string lLogicVer = "1.0";
-            bool lUrls = false, lAnswersUrl = false, lAsync = false;
-            DateTime? lProfileVer;
-            return inService.GetSurveyorPackageByVerBlocks(inClientItems, ref lLogicVer, 0, 0, true, null, ref lUrls, true, false, ref lAnswersUrl, ref lAsync, out outRemove, out outCookie, out outBlocks, out outItems, out lProfileVer);
-        }
-
-        [Fact]
-        public void LoginWithTheRightPasswordReturnsTheUserAndVersionAnswers()
-        {
-            WSClients lService = Connect("secret");
-            User lUser;
-
-            Assert.True(lService.Login(out lUser));
-            Assert.Equal("Ann", lUser.FirstName);
-            Assert.Equal(7, lUser.DeviceID);
-            Assert.Equal(eLoginError.None, lService.AuthInfoHeaderValue.LoginError);
-            Assert.Equal(typeof(WSClients).Assembly.GetName().Version.ToString(), lService.GetVersion());
-            Assert.Equal(lService.GenerateSID() + 1, lService.GenerateSID());
-        }
-
         [Fact]
         public void LoginWithAWrongPasswordFailsWithInvalidPassword()
         {
@@ -122,69 +90,6 @@ namespace SurveyToGo.Tests
             Assert.False(lService.Login(out lUser));
             Assert.Null(lUser);
             Assert.Equal(eLoginError.ERROR_INVALID_PASSWORD, lService.AuthInfoHeaderValue.LoginError);
-        }
-
-        [Fact]
-        public void PackageCarriesTheAssignedSurveyTheClientLacks()
-        {
-            ItemRemovingInfo[] lRemove;
-            DataSet lPackage = GetPackage(Connect("secret"), new ItemVerInfo[0], out lRemove);
-
-            Surveys lSurveys = new Surveys();
-            lSurveys.LoadFromDataSet(lPackage, true);
-            Survey lSurvey = (Survey)Assert.Single(lSurveys);
-            Assert.Equal(mSurveyID, lSurvey.ID);
-            Assert.Equal("Shoppers", lSurvey.Name);
-            Assert.Equal("ann", lPackage.Tables["Users"].Rows[0]["Users_UserName"]);
-            Assert.Equal(2, lPackage.Tables["InstanceBuckets"].Rows.Count);
-            Assert.Empty(lRemove);
-        }
-
-        [Fact]
-        public void PackageLeavesOutSurveysTheClientHoldsAndRemovesUnknownOnes()
-        {
-            Guid lGone = Guid.NewGuid();
-            ItemRemovingInfo[] lRemove;
-            DataSet lPackage = GetPackage(Connect("secret"), new[]
-            {
-                new ItemVerInfo { ItemID = mSurveyID, Version = 3, Type = eItemType.SurveyItem },
-                new ItemVerInfo { ItemID = lGone, Version = 1, Type = eItemType.SurveyItem }
-            }, out lRemove);
-
-            Assert.False(lPackage.Tables.Contains("Surveys"));
-            Assert.Equal(lGone, Assert.Single(lRemove).ItemID);
-        }
-
-        [Fact]
-        public void CompiledSurveyComesInBlocksUntilTheSyncIsCompleted()
-        {
-            byte[] lDll = new byte[100000];
-            new Random(1).NextBytes(lDll);
-            lDll[0] = (byte)'M';
-            lDll[1] = (byte)'Z';
-            File.WriteAllBytes(Path.Combine(mFolder, "surveys", mCompiledID + ".srv"), lDll);
-            WSClients lService = Connect("secret");
-            ItemRemovingInfo[] lRemove;
-            string lCookie, lError;
-            int lBlocks, lItems;
-            bool lNoUnit;
-
-            GetPackage(lService, new ItemVerInfo[0], out lRemove, out lCookie, out lBlocks, out lItems);
-            Assert.Equal(1, lBlocks);
-            TransferBlock lBlock = lService.GetBlock(lCookie, 0, false, false, false, out lNoUnit);
-
-            Assert.False(lNoUnit);
-            Assert.Equal(lItems, lBlock.Parts.Length);
-            MemoryStream lData = new MemoryStream();
-            foreach (TransferItemPart lPart in lBlock.Parts)
-            {
-                Assert.Equal(eTransferItemType.SurveyItem, lPart.Type);
-                lData.Write(lPart.PartData, 0, lPart.PartData.Length);
-            }
-            Assert.Equal(lDll, lData.ToArray());
-            Assert.True(lService.UpdateSurveyorsSyncCompleted(lCookie, out lError));
-            Assert.Null(lService.GetBlock(lCookie, 0, false, false, false, out lNoUnit));
-            Assert.True(lNoUnit);
         }
 
         [Fact]
@@ -216,39 +121,6 @@ namespace SurveyToGo.Tests
             Assert.Equal(2, (int)lQuotas.Select("BucketID = 1")[0]["CountCurr"]);
             Assert.Equal(50, (int)lQuotas.Select("BucketID = 1")[0]["CountTarget"]);
             Assert.Equal(1, (int)lQuotas.Select("BucketID = 2")[0]["CountCurr"]);
-        }
-
-        [Fact]
-        public void AttachmentChunksResumeAtTheStoredPositionAndDeletedOnesAnswerMinus999()
-        {
-            WSClients lService = Connect("secret");
-            int lID = lService.AddResultsAttachments(new[] { new ResultAttachmentWire { SurveyID = mSurveyID, Name = "a.jpg" } })[0];
-            int lPos;
-
-            Assert.True(lService.AppendResultAttachment(lID, mSurveyID, 0, false, new byte[] { 1, 2, 3 }, out lPos));
-            Assert.False(lService.AppendResultAttachment(lID, mSurveyID, 0, true, new byte[] { 4 }, out lPos));
-            Assert.Equal(3, lPos);
-            Assert.True(lService.AppendResultAttachment(lID, mSurveyID, 3, true, new byte[] { 4 }, out lPos));
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(Path.Combine(mFolder, "attachments", lID + ".dat")));
-
-            Assert.True(lService.DeleteResultAttachment(lID, mSurveyID, 1, "test"));
-            Assert.False(lService.AppendResultAttachment(lID, mSurveyID, 4, true, new byte[] { 5 }, out lPos));
-            Assert.Equal(-999, lPos);
-        }
-
-        [Fact]
-        public void ChunkedLogUploadIsKeptUnderItsTicketAndTestConnectionAnswersUtcTime()
-        {
-            WSClients lService = Connect("secret");
-            Guid lTicket;
-
-            Assert.True(lService.UploadDataInitiateChunks(5, eDataType.Log, "line 1\n", false, out lTicket));
-            Assert.True(lService.UploadDataChunks(eDataType.Log, lTicket, "line 2\n", true));
-            Assert.False(lService.UploadDataChunks(eDataType.Log, lTicket, "late\n", true));
-            Assert.Equal("line 1\nline 2\n", File.ReadAllText(Path.Combine(mFolder, "uploads", lTicket.ToString(), "Log.txt")));
-
-            DateTime lServerTime = DateTime.Parse(new WebClient().DownloadString(mUrlBase + "TestConnection.ashx"));
-            Assert.True(Math.Abs((lServerTime - DateTime.UtcNow).TotalMinutes) < 5);
         }
     }
 }

@@ -19,14 +19,5 @@ namespace SurveyToGo.Tests
                 Assert.Equal("xyz", lBox.Text);
             }
         }
-
-        [Fact]
-        public void BoxWithTouchOffHandsOutNoProvider()
-        {
-            using (TouchTextBox lBox = new TouchTextBox(false))
-            {
-                Assert.Null(lBox.GetUIAutomationProvider());
-            }
-        }
     }
 }

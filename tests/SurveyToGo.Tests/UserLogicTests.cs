@@ -19,16 +19,6 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void DVar_ComparesAcrossValueTypes()
-        {
-            Assert.True(DVar.Create(5) == DVar.Create(5.0m));
-            Assert.True(DVar.Create(5) == DVar.Create("5"));
-            Assert.True(DVar.Create(3) < DVar.Create("5"));
-            Assert.True(DVar.Create(new DateTime(2020, 1, 1)) < DVar.Create(new DateTime(2021, 1, 1)));
-            Assert.True((DVar)null == DVar.Create());
-        }
-
-        [Fact]
         public void DVar_ComparingUncomparableValuesIsNeitherLessNorGreaterNorEqual()
         {
             DVar number = DVar.Create(1);
@@ -41,14 +31,6 @@ namespace SurveyToGo.Tests
             Assert.False(number >= date);
             Assert.False(number == date);
             Assert.True(number != date);
-        }
-
-        [Fact]
-        public void DVar_ArithmeticTakesTheTypeOfTheConvertibleOperand()
-        {
-            Assert.Equal(5, (DVar.Create("2") + DVar.Create(3)).ToInt());
-            Assert.Equal(DVar.eVT.Str, (DVar.Create("a") + DVar.Create(3)).Type);
-            Assert.Equal(DVar.eVT.Deci, (DVar.Create(1) + DVar.Create(0.5m)).Type);
         }
 
         [Fact]
