@@ -65,6 +65,7 @@ namespace SurveyToGo.ControlLib
             else if (inCol.DataType == typeof(Image))
             {
                 RetVal = new DataGridViewImageColumn();
+                RetVal.CellTemplate = new NullImageCell();
             }
             else if (inCol.ExtendedProperties.ContainsKey("SpecialType"))
             {
@@ -81,6 +82,20 @@ namespace SurveyToGo.ControlLib
             RetVal.Name = inCol.ColumnName;
             RetVal.DataPropertyName = inCol.ColumnName;
             return RetVal;
+        }
+
+        /// <summary>
+        /// Image cell that shows a row without an image (DBNull) as an empty cell, on Windows as under
+        /// Mono (whose image cell converts DBNull to Image and throws, and paints null as a missing image).
+        /// </summary>
+        private class NullImageCell : DataGridViewImageCell
+        {
+            private static readonly Image sEmpty = new Bitmap(1, 1);
+
+            protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+            {
+                return value is DBNull ? sEmpty : base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
+            }
         }
     }
 }

@@ -750,7 +750,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                 }
             }
             //*****************************************************************************
-            readonly static private int[] kStatusOrder = { 99, 1, 2, 3, 4, 99, 0, 7 };
+            readonly static private int[] kStatusOrder = { 99, 1, 2, 3, 4, 99, 0, 7, 2 }; // a detached task sorts with the accepted ones
             public int CompareTo(object obj)
             {
                 TaskUIWrapper wr = obj as TaskUIWrapper;
