@@ -135,16 +135,25 @@ namespace SurveyToGo.Pocket
 		public bool UpdateUserTask(Task inTask)
 		{
 			DataSet ds = TaskSet(inTask, true);
-			return Run(null, true, (c, t) => UpdateWithAdapter(mDbaUserTasks, ds, t, c));
+			Task kept = null;
+			bool retVal = Run(null, true, (c, t) =>
+			{
+				kept = KeptTask(c, t, "UserTasks", inTask.TaskID);
+				return UpdateWithAdapter(mDbaUserTasks, ds, t, c);
+			});
+			LogTaskChanges(inTask, kept);
+			return retVal;
 		}
 
 		/// <summary>A task the user acted on moves from the received tasks to the user's tasks.</summary>
 		public bool MoveTaskToUserTask(Task inTask)
 		{
 			DataSet ds = TaskSet(inTask, false);
-			return Run(null, true, (c, t) =>
+			Task kept = null;
+			bool retVal = Run(null, true, (c, t) =>
 			{
 				EnsureTaskCommands(c);
+				kept = KeptTask(c, t, "Tasks", inTask.TaskID);
 				Exec(c, t, "DELETE FROM UserTasks WHERE TaskID = ?", inTask.TaskID);
 				UpdateWithAdapter(mDbaUserTasks, ds, t, c);
 				mCmdDelTaskByID.Transaction = t;
@@ -152,6 +161,9 @@ namespace SurveyToGo.Pocket
 				DBConnection.ExecuteNonQuery(mCmdDelTaskByID);
 				return true;
 			});
+			LogTask(eSubjectLogAction.Task_MovedToUserTasks, inTask, string.Empty);
+			LogTaskChanges(inTask, kept);
+			return retVal;
 		}
 
 		public TaskIDVersionForUser[] GetTaskBatchesVersions()
@@ -219,7 +231,12 @@ namespace SurveyToGo.Pocket
 
 		public bool AddTasks(DataSet inPackageDS, SqlCeTransaction inTrans)
 		{
-			return AddPackageRows(inPackageDS, "Tasks", "TaskID", mDbaTasks, inTrans);
+			bool retVal = AddPackageRows(inPackageDS, "Tasks", "TaskID", mDbaTasks, inTrans);
+			if (retVal && inPackageDS != null && inPackageDS.Tables.Contains("Tasks"))
+				foreach (DataRow row in inPackageDS.Tables["Tasks"].Rows)
+					if (row.RowState != DataRowState.Deleted)
+						LogTask(eSubjectLogAction.Task_Synced, Convert.ToInt32(row["TaskID"]), row["SurveyID"] is Guid ? (Guid)row["SurveyID"] : Guid.Empty, (eTaskStatus)Convert.ToInt32(row["Status"]), string.Empty);
+			return retVal;
 		}
 
 		public bool DeleteTasksWhenAlreadyInUserTasks(SqlCeTransaction inTrans)
@@ -232,14 +249,30 @@ namespace SurveyToGo.Pocket
 			List<object> values = new List<object>();
 			values.Add(inStatus);
 			string where = TaskWhere(inFilter, inAllUsers, values);
-			return Run(inTrans, false, (c, t) => Exec(c, t, "UPDATE UserTasks SET Status = ?, SubjectID = -1 WHERE " + where, values.ToArray()) > 0);
+			Tasks changed = null;
+			bool retVal = Run(inTrans, false, (c, t) =>
+			{
+				changed = KeptTasks(c, t, where, values.GetRange(1, values.Count - 1));
+				return Exec(c, t, "UPDATE UserTasks SET Status = ?, SubjectID = -1 WHERE " + where, values.ToArray()) > 0;
+			});
+			foreach (Task task in changed)
+				LogTask(eSubjectLogAction.Task_ClearSubjectAndStatusAfterFilter, task.TaskID, task.SurveyID, (eTaskStatus)inStatus, string.Format(", SubjectID[{0}]", task.SubjectID));
+			return retVal;
 		}
 
 		public bool DeleteUserTasks(TaskFilter inFilter, SqlCeTransaction inTrans, bool inAllUsers)
 		{
 			List<object> values = new List<object>();
 			string where = TaskWhere(inFilter, inAllUsers, values);
-			return Run(inTrans, false, (c, t) => Exec(c, t, "DELETE FROM UserTasks WHERE " + where, values.ToArray()) >= 0);
+			Tasks deleted = null;
+			bool retVal = Run(inTrans, false, (c, t) =>
+			{
+				deleted = KeptTasks(c, t, where, values);
+				return Exec(c, t, "DELETE FROM UserTasks WHERE " + where, values.ToArray()) >= 0;
+			});
+			foreach (Task task in deleted)
+				LogTask(eSubjectLogAction.Task_Deleted, task, string.Empty);
+			return retVal;
 		}
 
 		/// <summary>User tasks that match go back to the received tasks.</summary>
@@ -249,12 +282,67 @@ namespace SurveyToGo.Pocket
 			string where = TaskWhere(inFilter, inAllUsers, values);
 			List<object> twice = new List<object>(values);
 			twice.AddRange(values);
-			return Run(inTrans, true, (c, t) =>
+			Tasks moved = null;
+			bool retVal = Run(inTrans, true, (c, t) =>
 			{
+				moved = KeptTasks(c, t, where, values);
 				Exec(c, t, "DELETE FROM Tasks WHERE TaskID IN (SELECT TaskID FROM UserTasks WHERE " + where + ")", values.ToArray());
 				Exec(c, t, "INSERT INTO Tasks SELECT * FROM UserTasks WHERE " + where, values.ToArray());
 				return Exec(c, t, "DELETE FROM UserTasks WHERE " + where, values.ToArray()) >= 0;
 			});
+			foreach (Task task in moved)
+				LogTask(eSubjectLogAction.Task_Reset, task, string.Empty);
+			return retVal;
+		}
+		#endregion
+
+		#region task action log
+		// the action log codes of the statuses a task change sets (back to New: a reset)
+		private static readonly Dictionary<eTaskStatus, eSubjectLogAction> sTaskStatusActions = new Dictionary<eTaskStatus, eSubjectLogAction>
+		{
+			{ eTaskStatus.InProgress, eSubjectLogAction.Task_InProgress },
+			{ eTaskStatus.Completed, eSubjectLogAction.Task_Completed },
+			{ eTaskStatus.Canceled, eSubjectLogAction.Task_Canceled },
+			{ eTaskStatus.CanceledBySubject, eSubjectLogAction.Task_CanceledBySubject },
+			{ eTaskStatus.New, eSubjectLogAction.Task_Reset },
+		};
+
+		/// <summary>The task as the table keeps it before a change, or null.</summary>
+		private static Task KeptTask(SqlCeConnection inConnection, SqlCeTransaction inTrans, string inTable, int inTaskID)
+		{
+			Tasks tasks = ToTasks(Fill(inConnection, inTrans, inTable, "SELECT * FROM " + inTable + " WHERE TaskID = ?", inTaskID));
+			return tasks.Count > 0 ? tasks[0] : null;
+		}
+
+		/// <summary>The user tasks a filtered change takes, read before it.</summary>
+		private static Tasks KeptTasks(SqlCeConnection inConnection, SqlCeTransaction inTrans, string inWhere, List<object> inValues)
+		{
+			return ToTasks(Fill(inConnection, inTrans, "UserTasks", "SELECT * FROM UserTasks WHERE " + inWhere, inValues.ToArray()));
+		}
+
+		/// <summary>
+		/// Logs what a write changed in the task against the row kept before it: the status it took
+		/// and a comment added (with its text), a cancel with its reason.
+		/// </summary>
+		private static void LogTaskChanges(Task inTask, Task inKept)
+		{
+			eSubjectLogAction action;
+			if (inKept != null && inKept.Status != inTask.Status && sTaskStatusActions.TryGetValue(inTask.Status, out action))
+				LogTask(action, inTask, inTask.Status == eTaskStatus.Canceled ? string.Format(", Reason[{0}]", (inTask.CancelText ?? string.Empty).Trim()) : string.Empty);
+			TaskCommentElemt[] comments = inTask.GetAppendCommentItems();
+			if (comments.Length > 0 && (inTask.AppendCommentText ?? string.Empty) != (inKept == null ? string.Empty : inKept.AppendCommentText ?? string.Empty))
+				LogTask(eSubjectLogAction.Task_CommentAdded, inTask, string.Format(", Comment[{0}]", comments[0].CommentText));
+		}
+
+		private static void LogTask(eSubjectLogAction inAction, Task inTask, string inDetails)
+		{
+			LogTask(inAction, inTask.TaskID, inTask.SurveyID, inTask.Status, inDetails);
+		}
+
+		/// <summary>Logs a task change in the action log, which the results sync uploads to the server.</summary>
+		private static void LogTask(eSubjectLogAction inAction, int inTaskID, Guid inSurveyID, eTaskStatus inStatus, string inDetails)
+		{
+			ExecuteEngines.SubjectLogManager.AddLog(inAction, inSurveyID, string.Empty, string.Empty, string.Format("TaskID[{0}], Status[{1}]{2}", inTaskID, inStatus, inDetails));
 		}
 		#endregion
 
