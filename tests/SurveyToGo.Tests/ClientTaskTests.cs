@@ -1,0 +1,145 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using SurveyToGo.Logic;
+using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.ClientCommon;
+using SurveyToGo.Pocket.ControlsV2;
+using SurveyToGo.Pocket.ExtraTools;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.Server;
+using SurveyToGo.WebServices;
+using SurveyToGo.WebServices.Services.Clients;
+using Xunit;
+
+namespace SurveyToGo.Tests
+{
+    /// <summary>
+    /// The task list: its layout where the survey list window puts it, a task without a status icon,
+    /// and the user's task changes reaching the server through the action log.
+    /// </summary>
+    public class ClientTaskTests
+    {
+        static readonly string sDir = Path.Combine(Path.GetTempPath(), "ClientTaskTests_" + Guid.NewGuid().ToString("N"));
+
+        static ClientTaskTests()
+        {
+            GenInfo.CreateDefaults();
+            DBConnection.Init("Data Source=" + Path.Combine(sDir, "MainDB.sdf"));
+        }
+
+        [Fact]
+        public void TaskListShowsItsGridAndBothFiltersWhereTheSurveyListWindowPutsIt()
+        {
+            using (TaskListShower shower = new TaskListShower())
+            {
+                new System.ComponentModel.ComponentResourceManager(typeof(SelectSurveyFormV2)).ApplyResources(shower, "taskList");
+                TaskFilterGridView grid = (TaskFilterGridView)shower.Controls.Find("filterableDataGridView1", true)[0];
+                grid.PerformLayout();
+                Rectangle view = grid.View.Bounds;
+                view.Offset(grid.Location);
+
+                Assert.True(view.Height > 200);
+                Assert.True(shower.ClientRectangle.Contains(view));
+                Assert.True(shower.ClientRectangle.Contains(shower.Controls.Find("ddlSurveys", true)[0].Bounds));
+                Assert.True(shower.ClientRectangle.Contains(shower.Controls.Find("ddlStatus", true)[0].Bounds));
+            }
+        }
+
+        [Fact]
+        public void TaskWithoutStatusIconPaintsAnEmptyCell()
+        {
+            DataTable tasks = new DataTable();
+            tasks.Columns.Add(TaskListShower.eTasksColumn.StatusIcon.ToString(), typeof(Image));
+            tasks.Columns.Add(TaskListShower.eTasksColumn.TaskName.ToString(), typeof(string));
+            tasks.Rows.Add(null, "Accepted task");
+            using (Form form = new Form())
+            using (TaskFilterGridView grid = new TaskFilterGridView())
+            {
+                grid.Dock = DockStyle.Fill;
+                form.Controls.Add(grid);
+                form.Show();
+                grid.SetData(tasks);
+
+                // the cell is formatted (as for painting) as an image: Mono's image cell threw on DBNull
+                Assert.IsAssignableFrom<Image>(Assert.Single(grid.View.Rows.Cast<DataGridViewRow>()).Cells[0].FormattedValue);
+                using (Bitmap shot = new Bitmap(grid.Width, grid.Height))
+                    grid.View.DrawToBitmap(shot, new Rectangle(Point.Empty, grid.View.Size));
+            }
+        }
+
+        [Fact]
+        public void AcceptCommentAndCancelOfATaskReachTheServersActionLog()
+        {
+            string serverDir = Path.Combine(sDir, "server-" + Guid.NewGuid().ToString("N"));
+            DataSet users = new DataSet();
+            DataTable table = users.Tables.Add("Users");
+            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
+                table.Columns.Add(column);
+            table.Rows.Add("ann", Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", "");
+            Directory.CreateDirectory(serverDir);
+            users.WriteXml(Path.Combine(serverDir, "users.xml"));
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            using (SoapHost host = new SoapHost(port, serverDir))
+            {
+                host.Start();
+                Clients.BaseInit(new StaticKeeper(), new STDLocalSettings(false, false, "http://127.0.0.1:" + port + "/ws/", "", "", "", "", true, 0, false, "", "", ""));
+                Clients.Init(new UserInfo("Acme", "ann", "secret", string.Empty, 7, "test", -1), eAuthClientType.DataMerge3_Store,
+                    "7", string.Empty, new ServiceWrapperImpl(Clients.CreateService()), "test", string.Empty);
+
+                // a task as the package sync brings it
+                Guid surveyID = Guid.NewGuid();
+                Task received = new Task();
+                received.TaskID = 501;
+                received.BatchID = 9;
+                received.UserID = "ann";
+                received.SurveyID = surveyID;
+                received.Name = "Visit the bakery";
+                received.DueDate = received.StartDate = received.CompleteDate = received.RecordUpdateDate = DateTime.Today;
+                Tasks package = new Tasks();
+                package.Add(received);
+                DataSet packageDS = new DataSet();
+                package.SaveToDataSet(ref packageDS);
+                TaskMgr.Manager.Update(packageDS, new ItemRemovingInfo[0]);
+
+                // accepted, commented and canceled with a reason, as the task window does it
+                ResultsDAL.TaskFilter filter = new ResultsDAL.TaskFilter();
+                filter.TaskIDs = new[] { 501 };
+                Task task = TaskMgr.Manager.GetTasks(filter)[0];
+                task.Status = eTaskStatus.Assigned;
+                TaskMgr.Manager.UpdateTask(task);
+                TaskCommentElemt comment = new TaskCommentElemt();
+                comment.DateUTC = DateTime.UtcNow;
+                comment.UserName = "ann";
+                comment.CommentText = "Closed on Mondays";
+                task.AddNewUserComment(comment);
+                TaskMgr.Manager.UpdateTask(task);
+                task.Status = eTaskStatus.Canceled;
+                task.CancelText = "Shop moved away";
+                TaskMgr.Manager.UpdateTask(task);
+
+                Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
+                bool noCredits;
+                string error;
+                Assert.True(UploadMgr.UploadDataToServer(surveyID, surveyor, out noCredits, out error), error);
+
+                string log = File.ReadAllText(Directory.GetFiles(Path.Combine(serverDir, "uploads", "actionlog"), "*.log").Single());
+                string[] lines = Regex.Matches(log, "{[^{}]*TaskID\\[501\\][^{}]*}").Cast<Match>().Select(m => m.Value).ToArray();
+                Assert.Contains(lines, l => l.Contains("\"Action\":" + (int)eSubjectLogAction.Task_MovedToUserTasks) && l.Contains("Status[Assigned]"));
+                Assert.Contains(lines, l => l.Contains("\"Action\":" + (int)eSubjectLogAction.Task_CommentAdded) && l.Contains("Closed on Mondays"));
+                Assert.Contains(lines, l => l.Contains("\"Action\":" + (int)eSubjectLogAction.Task_Canceled) && l.Contains("Shop moved away"));
+            }
+            Directory.Delete(serverDir, true);
+        }
+    }
+}
