@@ -1,5 +1,8 @@
+using System;
+using System.Data;
 using Lorbenix.GenericLib;
 using SurveyToGo.Pocket;
+using SurveyToGo.Pocket.ControlsV2;
 using SurveyToGo.ServerClientEnums;
 using Xunit;
 
@@ -43,6 +46,20 @@ namespace SurveyToGo.Tests
             Assert.False(AttachmentTypeHandler.ShouldCollect(".exe"));
             Assert.Equal(eViewerType.Picture, AttachmentTypeHandler.GetViewerType(eAttachmentType.Signiture));
             Assert.Equal(eViewerType.Unknown, AttachmentTypeHandler.GetViewerType(eAttachmentType.Text));
+        }
+
+        [Fact]
+        public void TheTaskGridsMessagesComeOutInWords()
+        {
+            using (TaskFilterGridView grid = new TaskFilterGridView())
+            {
+                DataTable tasks = new DataTable();
+                tasks.Columns.Add("TaskName");
+                tasks.Rows.Add("Visit");
+                grid.SetData(tasks);
+                Assert.Equal("Lines: 1", grid.Controls.Find("lblFilteredLines", true)[0].Text);
+                Assert.Equal("Data succesfully exported to Excel. Do you want to open it?", MsgFormatter.GetLocalizedMessage(grid, "FileSuccess"));
+            }
         }
     }
 }

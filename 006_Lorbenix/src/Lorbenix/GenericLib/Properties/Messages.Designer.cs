@@ -339,7 +339,7 @@ namespace Lorbenix.GenericLib.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Export Excel succeeded! {0} Lines {1}.
+        ///   Looks up a localized string similar to Lines: {0}.
         /// </summary>
         internal static string FilterableDataGridView_LinesFmt {
             get {
@@ -1471,7 +1471,7 @@ namespace Lorbenix.GenericLib.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Export Excel succeeded! {0} Lines {1}.
+        ///   Looks up a localized string similar to Lines: {0}.
         /// </summary>
         internal static string TaskFilterGridView_LinesFmt {
             get {
