@@ -142,6 +142,10 @@ namespace SurveyToGo.Pocket
         {
             sInvoker = new Control();
             sInvoker.CreateControl();
+            // Application.Exit (e.g. Admin's Clear DB) closes every form, but under Mono it ends only
+            // the innermost dialog's loop: the outer dialogs' loops go on with no window left. A loop
+            // left without forms ends the program.
+            Application.Idle += delegate { if (Application.OpenForms.Count == 0) Environment.Exit(0); };
             while (true)
             {
                 LoginForm login = new LoginForm();
