@@ -115,41 +115,100 @@ namespace SurveyToGo.Tests
             Assert.True(engine.SubjectHeaders[0].Completed);
         }
 
-        [Fact]
-        public void ADimensionsSurveyGoesForwardAndBackThroughItsScript()
+        static DimScriptOp Op(DimScript ioScript, eDimOpCode inCode, params object[] inOperands)
         {
+            DimOperand[] operands = Array.ConvertAll(inOperands, o => o is DimOperand ? (DimOperand)o : new DimOperand(o));
+            DimScriptOp op = new DimScriptOp { Pos = ioScript.Operations.Count, OpCode = inCode, Line = ioScript.Operations.Count + 1, Operands = operands };
+            ioScript.Operations.Add(op);
+            return op;
+        }
+
+        static void Ask(DimScript ioScript, string inName)
+        {
+            Op(ioScript, eDimOpCode.scPushVariable, inName);
+            Op(ioScript, eDimOpCode.scCallMethod, "Ask", 0, 0, false);
+        }
+
+        /// <summary>The form's move: the engine's hook first, then the engine's own move unless the hook made it (-6).</summary>
+        static int Navigate(PocketSurvey inEngine, eNavDir inDir, out IdxChangeEventArgs outArgs)
+        {
+            outArgs = IdxChangeEventArgs.CreateEmptyArgs();
+            outArgs.NavDir = inDir;
+            int result = inEngine.BeforeUpdatePageIndex(outArgs);
+            return result != -6 ? inEngine.UpdatePageIndex(outArgs) : result;
+        }
+
+        static void AnswerOnPage(PocketSurvey inEngine, decimal inValue)
+        {
+            ExecuteQuestion question = inEngine.CurrPage.Questions[0];
+            SubjectAnswer answer = question.GetSubjectAnswer(null, true);
+            answer.DecAnswer = inValue;
+            question.SetAnswerNull(false, answer);
+        }
+
+        [Fact]
+        public void ADimensionsSurveyShowsTheScriptsPagesAndEndsWithTheScript()
+        {
+            // Q1.Ask() : If Q1 < 18 Then Q2.Ask() : Q3.Ask() : Q4.Response.Value = Q3 * 7
             Survey survey = new Survey();
             survey.RunAsDimensions = true;
-            DimScript main = new DimScript();
-            int pos = 0;
-            foreach (string name in new[] { "Q1", "Q2" })
+            foreach (string name in new[] { "Q1", "Q2", "Q3", "Q4" })
             {
-                Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+                Question q = survey.Questions.AddNew(name == "Q2" ? eQuestionType.eqtFreeText : eQuestionType.eqtNumeric);
+                q.ID = survey.Questions.Count;
                 q.ShortID = name;
                 q.SetVariableName(name, false, false);
-                main.Operations.Add(new DimScriptOp { Pos = pos, OpCode = eDimOpCode.scPushVariable, Line = pos + 1, Operands = new[] { new DimOperand(name) } });
-                main.Operations.Add(new DimScriptOp { Pos = pos + 1, OpCode = eDimOpCode.scCallMethod, Line = pos + 1,
-                    Operands = new[] { new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false) } });
-                pos += 2;
+                q.RangeMax = 100;
+                q.NumericPrecision = 3;
             }
+            DimScript main = new DimScript();
+            Ask(main, "Q1");
+            Op(main, eDimOpCode.scPushVariable, "Q1");
+            Op(main, eDimOpCode.scPushNumeric, 18);
+            Op(main, eDimOpCode.scCmpLess);
+            DimScriptOp skip = Op(main, eDimOpCode.scBranchOnFalse, 0);
+            Ask(main, "Q2");
+            skip.Operands[0] = new DimOperand(main.Operations.Count);
+            Ask(main, "Q3");
+            Op(main, eDimOpCode.scPushVariable, "Q4");
+            Op(main, eDimOpCode.scGetMember, "Response", 0);
+            Op(main, eDimOpCode.scPushVariable, "Q3");
+            Op(main, eDimOpCode.scPushNumeric, 7);
+            Op(main, eDimOpCode.scOpMul);
+            Op(main, eDimOpCode.scSetMember, "Value", 0);
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
-            doc.Questions.Add("Q1");
-            doc.Questions.Add("Q2");
+            doc.Questions.AddRange(new[] { "Q1", "Q2", "Q3", "Q4" });
             int length;
             byte[] ops = doc.SerializeB(false, out length);
             survey.MDDScriptOps = Convert.ToBase64String(ops, 0, length);
             string error;
             ScriptablePocketSurvey engine = (ScriptablePocketSurvey)InitEngine(new ScriptablePocketSurvey(null), survey, "function JSDBLInitAllScript() { }", out error);
-            engine.CurrentSubject = new Subject(-1, survey.ID, engine.Surveyor.ID);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            IdxChangeEventArgs args;
 
-            Assert.Equal(-6, engine.BeforeUpdatePageIndex(IdxChangeEventArgs.CreateStartOfSurveyEventArg()));
-            Assert.Equal("Q1", engine.Runner.CurrQuestions[0].FullName);
-            engine.BeforeUpdatePageIndex(IdxChangeEventArgs.CreateStartOfSurveyEventArg());
-            Assert.Equal("Q2", engine.Runner.CurrQuestions[0].FullName);
-            IdxChangeEventArgs back = IdxChangeEventArgs.CreateEmptyArgs();
-            back.NavDir = eNavDir.Back;
-            Assert.Equal(-6, engine.BeforeUpdatePageIndex(back));
-            Assert.Equal("Q1", engine.Runner.CurrQuestions[0].FullName);
+            Assert.Equal(-6, Navigate(engine, eNavDir.Next, out args));
+            Assert.Equal("Q1", engine.CurrPage.Questions[0].VarName);
+            Assert.Equal(0, engine.CurrentPageIndex);
+            Assert.Equal(-6, Navigate(engine, eNavDir.Next, out args));
+            Assert.True(args.Cancel && args.CantExitPage);
+            Assert.Equal("Q1", engine.CurrPage.Questions[0].VarName);
+            AnswerOnPage(engine, 16);
+            Navigate(engine, eNavDir.Next, out args);
+            Assert.Equal("Q2", engine.CurrPage.Questions[0].VarName);
+            Navigate(engine, eNavDir.Back, out args);
+            Assert.Equal("Q1", engine.CurrPage.Questions[0].VarName);
+            AnswerOnPage(engine, 30);
+            Navigate(engine, eNavDir.Next, out args);
+            Assert.Equal("Q3", engine.CurrPage.Questions[0].VarName);
+            Assert.Equal(1, engine.CurrentPageIndex);
+            AnswerOnPage(engine, 2);
+            Assert.Equal(-2, Navigate(engine, eNavDir.Next, out args));
+
+            engine.SubjectEnded(eEndReason.Submit);
+            int id = engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit");
+            Subject saved = ResultsDAL.DAL.GetSubject(survey.ID, Guid.Empty, id, false);
+            Assert.Equal(30, saved.SubjectAnswers.GetAnswerByQuestionIDAndIteration(1, string.Empty).DecAnswer);
+            Assert.Equal(14, saved.SubjectAnswers.GetAnswerByQuestionIDAndIteration(4, string.Empty).DecAnswer);
         }
 
         [Fact]

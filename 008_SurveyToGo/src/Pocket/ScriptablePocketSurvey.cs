@@ -14,7 +14,9 @@ namespace SurveyToGo.Pocket
     {
         #region Members
         private readonly Action<int> mCloseAction;
+        private DimScriptDocument mDocument = null;
         private DimScriptRunner mRunner = null;
+        private readonly ExecutePage mCurrPage = new ExecutePage();
         #endregion
 
         /// <param name="inCloseAction">given to the runner, which calls it with the script's error count
@@ -32,18 +34,17 @@ namespace SurveyToGo.Pocket
 
         /// <summary>
         /// After the survey is loaded the script document is read from the survey's compressed
-        /// script ops and a runner is made for it.
+        /// script ops.
         /// </summary>
         protected override void SurveyLoaded()
         {
             base.SurveyLoaded();
             mRunner = null;
+            mDocument = null;
             byte[] ops = mSurvey.GetMDDScriptOpsCompressedBytes();
             if (ops != null && ops.Length > 0)
             {
-                DimScriptDocument doc = DimScriptDocument.CreateFromCompressedBytes(ops);
-                mRunner = new DimScriptRunner(null, (inSavePoint, inContinuation) => mRunner.Run(inSavePoint, inContinuation),
-                    mCloseAction, doc, this, Rand.Next());
+                mDocument = DimScriptDocument.CreateFromCompressedBytes(ops);
             }
             else
             {
@@ -52,9 +53,28 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// Forward and back are the script's: the runner finishes the page shown and runs on to
-        /// the next one it asks (which it has shown), or returns to the save point of the page
-        /// before. Other moves are the engine's.
+        /// Each subject gets a runner of its own, made once the engine has set the subject up: the
+        /// runner's questions (which take the subject's saved answers) become the engine's
+        /// questions, so the answers the form and the scripts give are the ones saved.
+        /// </summary>
+        protected override void InnerReset(bool inResetSubject)
+        {
+            base.InnerReset(inResetSubject);
+            if (mDocument != null)
+            {
+                ClearmQuestions();
+                mRunner = new DimScriptRunner(null, (inSavePoint, inContinuation) => mRunner.Run(inSavePoint, inContinuation),
+                    mCloseAction, mDocument, this, Rand.Next());
+                mCurrPage.Questions.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Forward and back are the script's: the page shown must pass the engine's checks
+        /// (required answers, validations) before the runner finishes it and runs on to the next
+        /// page it asks, or the runner returns to the save point of the page before. Either way
+        /// the form is given the runner's questions as the current page. A script that asks
+        /// nothing more ends the survey (-2). Other moves are the engine's.
         /// </summary>
         public override int BeforeUpdatePageIndex(IdxChangeEventArgs e)
         {
@@ -64,17 +84,65 @@ namespace SurveyToGo.Pocket
                 switch (e.NavDir)
                 {
                     case eNavDir.Next:
+                        if (!CanExitPage(e))
+                        {
+                            e.Cancel = true;
+                            return -6;
+                        }
                         mRunner.GoNext();
                         mRunner.Run(null);
-                        retVal = -6;
+                        SetPageFromRunner();
+                        retVal = mRunner.RunArgs.outEOS ? -2 : -6;
                         break;
                     case eNavDir.Back:
                         mRunner.GoBack();
+                        SetPageFromRunner();
                         retVal = -6;
                         break;
                 }
             }
             return retVal;
         }
+
+        /// <summary>The end of the script is the end of the survey: the engine's own pages are not moved through.</summary>
+        public override int UpdatePageIndex(IdxChangeEventArgs e, bool pushNavEvent)
+        {
+            return mRunner != null && mRunner.RunArgs.outEOS ? -2 : base.UpdatePageIndex(e, pushNavEvent);
+        }
+
+        private void SetPageFromRunner()
+        {
+            mCurrPage.Questions.Clear();
+            mCurrPage.Questions.AddRange(mRunner.CurrExeQuestions);
+        }
+
+        #region Script page
+        /// <summary>The page the script asked last (DimQuestion.UpdatePage rebuilds it in place).</summary>
+        public override ExecutePage CurrPage
+        {
+            get { return mRunner != null ? mCurrPage : base.CurrPage; }
+        }
+
+        public override int CurrentPageIndex
+        {
+            get { return mRunner != null ? mRunner.PageIndex : base.CurrentPageIndex; }
+        }
+
+        public override int VisiblePageIndex
+        {
+            get { return mRunner != null ? CurrentPageIndex : base.VisiblePageIndex; }
+        }
+
+        /// <summary>A script has no page count of its own: its number of operations stands for it.</summary>
+        public override int PagesCount
+        {
+            get { return mRunner != null ? mRunner.PagesCount : base.PagesCount; }
+        }
+
+        public override int VisiblePagesCount
+        {
+            get { return mRunner != null ? PagesCount : base.VisiblePagesCount; }
+        }
+        #endregion
     }
 }
