@@ -598,6 +598,59 @@ namespace SurveyToGo.Pocket
             }
             return retVal;
         }
+
+        /// <summary>A script's prompt shows in the question form's message box.</summary>
+        public override void Prompt(string inPrompt)
+        {
+            if (mQuestionForm != null)
+            {
+                mQuestionForm.ShowMsgBox(inPrompt, MessageBoxButtons.OK);
+            }
+        }
+
+        /// <summary>A script's question shows in the question form's message box; the button pressed is the answer.</summary>
+        public override eAskResult Ask(string inPrompt, eAskButtons inButtons)
+        {
+            if (mQuestionForm == null)
+            {
+                return eAskResult.None;
+            }
+            MessageBoxButtons buttons = inButtons == eAskButtons.YesNo ? MessageBoxButtons.YesNo :
+                inButtons == eAskButtons.YesNoCancel ? MessageBoxButtons.YesNoCancel : MessageBoxButtons.OKCancel;
+            switch (mQuestionForm.ShowMsgBox(inPrompt, buttons))
+            {
+                case DialogResult.OK: return eAskResult.OK;
+                case DialogResult.Yes: return eAskResult.Yes;
+                case DialogResult.No: return eAskResult.No;
+                case DialogResult.Cancel: return eAskResult.Cancel;
+                default: return eAskResult.None;
+            }
+        }
+
+        /// <summary>
+        /// Asks once the script's own call has returned; the script's OnAskResult hook gets the
+        /// answer with the ticket.
+        /// </summary>
+        public override void AsyncAsk(string inTicket, string inPrompt, eAskButtons inButtons)
+        {
+            IUserLogic userLogic = UserLogic;
+            Action ask = delegate
+            {
+                eAskResult result = Ask(inPrompt, inButtons);
+                if (userLogic != null)
+                {
+                    userLogic.OnAskResult(inTicket, result);
+                }
+            };
+            if (mQuestionForm != null && mQuestionForm.IsHandleCreated)
+            {
+                mQuestionForm.BeginInvoke(ask);
+            }
+            else
+            {
+                ask();
+            }
+        }
         #endregion
 
         #region Callers' hooks
