@@ -9,7 +9,8 @@
 //   go to the script as CliObject (arrays as CliArray), whose public members the script reads, sets
 //   and calls, a member marked [EcmaScriptProperty] under the attribute's name;
 // - arguments of .NET members are converted by CliObject.CoerceType, which asks the convert master
-//   (CliObject.SetConvertMaster) first, when one is set;
+//   (CliObject.SetConvertMaster) first, when one is set; a method with a params array takes the
+//   trailing arguments into it, when no overload takes them one to one;
 // - OptimizationLevel is kept but changes nothing: Jint always interprets.
 using System;
 using System.Collections.Generic;
@@ -688,16 +689,15 @@ namespace EcmaScript.NET.Types.Cli
 
         public object Call(Context cx, IScriptable scope, IScriptable thisObj, object[] args)
         {
+            // A method taking the arguments one to one is preferred to one whose params array takes the trailing ones.
+            for (int pass = 0; pass < 2; pass++)
             foreach (MethodInfo method in mMethods)
             {
                 ParameterInfo[] parameters = method.GetParameters();
-                if (parameters.Length != args.Length || method.ContainsGenericParameters)
+                if (method.ContainsGenericParameters)
                     continue;
-                object[] values = new object[args.Length];
-                bool fits = true;
-                for (int i = 0; i < args.Length && fits; i++)
-                    fits = TryCoerce(parameters[i].ParameterType, args[i], out values[i]);
-                if (!fits)
+                object[] values;
+                if (!TryBind(parameters, args, pass == 1, out values))
                     continue;
                 try
                 {
@@ -713,5 +713,35 @@ namespace EcmaScript.NET.Types.Cli
         }
 
         static bool TryCoerce(Type inType, object inValue, out object outValue) { return CliObject.TryCoerce(inType, inValue, out outValue); }
+
+        // The arguments one to one, or (inExpand) the trailing ones into the method's params array.
+        static bool TryBind(ParameterInfo[] inParameters, object[] inArgs, bool inExpand, out object[] outValues)
+        {
+            outValues = new object[inParameters.Length];
+            int last = inParameters.Length - 1;
+            if (!inExpand)
+            {
+                bool fits = inParameters.Length == inArgs.Length;
+                for (int i = 0; i < inArgs.Length && fits; i++)
+                    fits = TryCoerce(inParameters[i].ParameterType, inArgs[i], out outValues[i]);
+                return fits;
+            }
+            if (last < 0 || inArgs.Length < last || !inParameters[last].IsDefined(typeof(ParamArrayAttribute), false))
+                return false;
+            Type elementType = inParameters[last].ParameterType.GetElementType();
+            Array rest = Array.CreateInstance(elementType, inArgs.Length - last);
+            for (int i = 0; i < inArgs.Length; i++)
+            {
+                object value;
+                if (!TryCoerce(i < last ? inParameters[i].ParameterType : elementType, inArgs[i], out value))
+                    return false;
+                if (i < last)
+                    outValues[i] = value;
+                else
+                    rest.SetValue(value, i - last);
+            }
+            outValues[last] = rest;
+            return true;
+        }
     }
 }

@@ -1,11 +1,15 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Lorbenix.GenericLib;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
+using SurveyToGo.QuestionsGUI;
 using SurveyToGo.UserLogic;
 using SurveyToGo.UserLogic.Impl;
 using Xunit;
@@ -64,6 +68,43 @@ namespace SurveyToGo.Tests
             Assert.True(string.IsNullOrEmpty(error), error);
             JSUserLogic logic = (JSUserLogic)engine.UserLogic;
             Assert.Equal(2.0, logic.Scope.Get("seenIdx", logic.Scope));
+        }
+
+        [Fact]
+        public void AJavaScriptSurveysPromptAndQuestionsShowInTheQuestionFormAndTheirAnswersSetQuestions()
+        {
+            Survey survey = new Survey();
+            foreach (string name in new[] { "Q1", "Q2" })
+            {
+                survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName(name, false, false);
+            }
+            string error;
+            PocketSurvey engine = InitEngine(new PocketSurvey(), survey, "function JSDBLInitAllScript() { }" +
+                " function StartSurvey() { Prompt('Welcome'); if (Ask('Visited today?', 2) == 2) SetAnswer(Q1, 5); AsyncAsk('t1', 'Coffee?', 2); }" +
+                " function OnAskResult(ticket, result) { if (ticket == 't1' && result == 2) SetAnswer(Q2, 3); }", out error);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            int shown = 0;
+            using (QuestionFormV2 form = new QuestionFormV2())
+            using (Timer press = new Timer { Interval = 50 })
+            {
+                typeof(QuestionFormV2).GetField("mPocketSurvey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, engine);
+                engine.QuestionForm = form;
+                // the surveyor presses Yes (OK) in each message box
+                press.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    {
+                        shown++;
+                        box.DialogResult = DialogResult.Yes;
+                    }
+                };
+                press.Start();
+                engine.RunSurveyInitScript();
+            }
+
+            Assert.Equal(3, shown);
+            Assert.Equal(5, engine.GetQuestionByIdx(0).CurrSubjectAnswer.DecAnswer);
+            Assert.Equal(3, engine.GetQuestionByIdx(1).CurrSubjectAnswer.DecAnswer);
         }
 
         [Fact]
