@@ -133,6 +133,7 @@ namespace SurveyToGo.Pocket
             string connectionString = DBConnectionString;
             ResultsDAL.CreateDatabaseIfMissing(connectionString);
             DBConnection.Init(connectionString);
+            MuMeHolder.MultiMedia.Init();
         }
 
         /// <summary>

@@ -97,7 +97,11 @@ namespace SurveyToGo.Pocket.Forms
         {
             if (e.Image != null)
             {
-                e.Image.Save(mPath);
+                // through a stream: Mono maps the path's backslashes for file calls, not for GDI+
+                using (System.IO.FileStream file = System.IO.File.Create(mPath))
+                {
+                    e.Image.Save(file, e.Image.RawFormat);
+                }
                 webCamCapture1.Stop();
                 this.DialogResult = DialogResult.OK;
                 mIsAttachedFile = false;
