@@ -1,7 +1,8 @@
 // Stand-in for LocationApiLib, the COM interop of the Windows Location API (not to be had here).
 // It is a location device that reports the latitude and longitude set in the program's settings
-// (appSettings "LocationApiLib.Latitude" and "LocationApiLib.Longitude" of the .exe.config); with
-// no such settings it reports LOCATION_REPORT_NOT_SUPPORTED. Only the members the client calls.
+// (appSettings "LocationApiLib.Latitude" and "LocationApiLib.Longitude" of the .exe.config, as they
+// stand at each report); with no such settings it reports LOCATION_REPORT_NOT_SUPPORTED. Only the
+// members the client calls.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -95,11 +96,13 @@ namespace LocationApiLib
 
         public void Connect() { }
 
+        /// <summary>The position set now: the config file is read each time (Mono's AppSettings never reloads it).</summary>
         private static bool TryGetPosition(out double outLatitude, out double outLongitude)
         {
+            KeyValueConfigurationCollection settings = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
             outLongitude = 0;
-            return double.TryParse(ConfigurationManager.AppSettings["LocationApiLib.Latitude"], NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
-                & double.TryParse(ConfigurationManager.AppSettings["LocationApiLib.Longitude"], NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
+            return double.TryParse(settings["LocationApiLib.Latitude"] != null ? settings["LocationApiLib.Latitude"].Value : null, NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
+                & double.TryParse(settings["LocationApiLib.Longitude"] != null ? settings["LocationApiLib.Longitude"].Value : null, NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
         }
 
         public LOCATION_REPORT_STATUS GetReportStatus(Guid inReportType)

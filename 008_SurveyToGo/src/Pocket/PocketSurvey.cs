@@ -555,6 +555,25 @@ namespace SurveyToGo.Pocket
             }
         }
 
+        /// <summary>
+        /// A new subject takes the current position; when the settings ask for a fresh fix on new
+        /// interviews, that fix sets the location as it comes.
+        /// </summary>
+        protected override void DoInitNewSubjectValues(Subject ioSubject)
+        {
+            Location location;
+            if (GPSLocationMgr.Manager.GetCurrentPositionWithInfo(OnNewSubjectLocation, null, true, out location))
+            {
+                OnGPSLocation(new CoordinatesImpl(location));
+            }
+        }
+
+        private void OnNewSubjectLocation(object sender, LocationChangedArgs inArgs)
+        {
+            GPSLocationMgr.Manager.Provider.UnRegisterLocationChanged(OnNewSubjectLocation);
+            OnGPSLocation(new CoordinatesImpl(inArgs.Location));
+        }
+
         /// <summary>Starts measuring the time the interview form is shown.</summary>
         public void StartClientDuration()
         {

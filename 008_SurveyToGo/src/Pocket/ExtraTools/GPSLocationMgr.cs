@@ -927,6 +927,11 @@ namespace SurveyToGo.Pocket.ExtraTools
                 if (key != 0)
                 {
                     mIntervalToLocationListners.RemoveFromList(key, inListener.GetHashCode());
+                    // an interval no listener asks for any more is not the minimum to report at
+                    if (mIntervalToLocationListners[key].Count == 0)
+                    {
+                        mIntervalToLocationListners.Remove(key);
+                    }
                 }
 
                 if (mLocationChanged == null || mLocationChanged.GetInvocationList().Length == 0)
