@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
@@ -128,7 +127,7 @@ namespace SurveyToGo.Pocket
 
     #region Shortcuts
     /// <summary>
-    /// Shell shortcuts (.lnk) to the program, made through the Windows Script Host.
+    /// Shell shortcuts (.lnk) to the program, made through the Windows Script Host's object model.
     /// </summary>
     public static class Shortcuts
     {
@@ -173,23 +172,16 @@ namespace SurveyToGo.Pocket
             {
                 string folder = inFolder ?? Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
                 string target = Path.IsPathRooted(inTarget) ? inTarget : Path.Combine(GenInfo.AppDir, inTarget);
-                Type shellType = Type.GetTypeFromProgID("WScript.Shell");
-                if (shellType != null)
+                IWshRuntimeLibrary.IWshShortcut link = (IWshRuntimeLibrary.IWshShortcut)new IWshRuntimeLibrary.WshShell().CreateShortcut(Path.Combine(folder, inName + ".lnk"));
+                link.TargetPath = target;
+                link.WorkingDirectory = Path.GetDirectoryName(target);
+                link.IconLocation = inIcon ?? (target + ",0");
+                if (inArguments != null)
                 {
-                    object shell = Activator.CreateInstance(shellType);
-                    object link = shellType.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shell,
-                        new object[] { Path.Combine(folder, inName + ".lnk") });
-                    Type linkType = link.GetType();
-                    linkType.InvokeMember("TargetPath", BindingFlags.SetProperty, null, link, new object[] { target });
-                    linkType.InvokeMember("WorkingDirectory", BindingFlags.SetProperty, null, link, new object[] { Path.GetDirectoryName(target) });
-                    linkType.InvokeMember("IconLocation", BindingFlags.SetProperty, null, link, new object[] { inIcon ?? (target + ",0") });
-                    if (inArguments != null)
-                    {
-                        linkType.InvokeMember("Arguments", BindingFlags.SetProperty, null, link, new object[] { inArguments });
-                    }
-                    linkType.InvokeMember("Save", BindingFlags.InvokeMethod, null, link, null);
-                    retVal = true;
+                    link.Arguments = inArguments;
                 }
+                link.Save();
+                retVal = true;
             }
             catch (Exception ex)
             {
