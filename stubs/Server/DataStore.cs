@@ -8,7 +8,9 @@
 //   package/*.xml         further package tables (PCInstanceProps, WebInstanceProps, LocationProps,
 //                         Subjects...) as DataSet XML; rows go to the users assigned to their SurveyID
 //   messages/<user>.xml   pending messages of a user (UserPendingMessagesWire[] as XML)
-//   counters/, instances/<SurveyID>, results/<SurveyID>/<ServerID>.xml, attachments/, uploads/<ticket>/, logs/: kept by the server
+//   survey-attachments/<Type>/<AttachmentID>.<Version>   survey attachments, Type an eSurveyAttachmentType
+//   cab/<Platform>[.<VersionType>].cab                    the client package of a platform (eClientPlatform)
+//   counters/, instances/<SurveyID>, results/<SurveyID>/<ServerID>.xml, attachments/, uploads/<ticket>/, mail/<ticket>.eml, logs/: kept by the server
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -602,6 +602,97 @@ namespace SurveyToGo.Server
 		}
 		#endregion
 
+		#region Survey attachments and the client package
+		/// <summary>
+		/// The files of a survey attachment, survey-attachments/Type/AttachmentID.Version, with its
+		/// type: the name (or number) of its folder as an eSurveyAttachmentType.
+		/// </summary>
+		private string[] SurveyAttachmentFiles(Guid inAttachmentID, out eSurveyAttachmentType outType)
+		{
+			foreach (string lDir in Directory.GetDirectories(mStore.Dir("survey-attachments")))
+			{
+				string[] lFiles = Directory.GetFiles(lDir, inAttachmentID + ".*");
+				if (lFiles.Length > 0 && Enum.TryParse(Path.GetFileName(lDir), true, out outType))
+					return lFiles;
+			}
+			outType = eSurveyAttachmentType.Unknown;
+			return new string[0];
+		}
+
+		/// <summary>
+		/// The data of the attachment's newest version, when that version is at least inMinVersion;
+		/// outMaxVersion is the newest version (0 for an unknown attachment).
+		/// </summary>
+		public byte[] GetSurveyAttachmentWithVersion(Guid inAttachment, int inPlatform, int inMinVersion, out int outMaxVersion)
+		{
+			eSurveyAttachmentType lType;
+			string lNewest = null;
+			outMaxVersion = 0;
+			foreach (string lFile in SurveyAttachmentFiles(inAttachment, out lType))
+			{
+				int lVersion;
+				if (int.TryParse(Path.GetExtension(lFile).TrimStart('.'), NumberStyles.None, CultureInfo.InvariantCulture, out lVersion) && lVersion >= outMaxVersion)
+				{
+					outMaxVersion = lVersion;
+					lNewest = lFile;
+				}
+			}
+			return lNewest != null && outMaxVersion >= inMinVersion ? File.ReadAllBytes(lNewest) : null;
+		}
+
+		/// <summary>
+		/// The attachment's eSurveyAttachmentType (Unknown when there is no such attachment).
+		/// </summary>
+		public int GetAttachmentTypeByID(Guid inAttachmentID)
+		{
+			eSurveyAttachmentType lType;
+			SurveyAttachmentFiles(inAttachmentID, out lType);
+			return (int)lType;
+		}
+
+		/// <summary>
+		/// The client package of the platform (an eClientPlatform) and version type:
+		/// cab/Platform.cab, or cab/Platform.VersionType.cab for a version type; none (null, with
+		/// the reason in the reply header) when the folder lacks it.
+		/// </summary>
+		public byte[] GetPPCcabNoComp(string inVersionType, int inPlatform)
+		{
+			string lName = ((eClientPlatform)inPlatform) + (string.IsNullOrEmpty(inVersionType) ? string.Empty : "." + inVersionType) + ".cab";
+			string lFile = Path.Combine(mStore.Dir("cab"), lName);
+			if (File.Exists(lFile))
+				return File.ReadAllBytes(lFile);
+			mAuth.ErrorMessage = "No client package " + lName + " on the server";
+			return null;
+		}
+		#endregion
+
+		#region E-mail
+		/// <summary>
+		/// Keeps the e-mail as mail/Ticket.eml (its headers, a blank line, the message) instead of
+		/// sending it; an e-mail without a recipient is refused.
+		/// </summary>
+		public bool SendEmail(string inProviderName, string inSubject, string inFrom, string inTo, string inCC, string inBCC, string inMessage, bool inIsMessageHTML, Guid inSurveyID, out string outError)
+		{
+			if (string.IsNullOrEmpty(inTo) && string.IsNullOrEmpty(inCC) && string.IsNullOrEmpty(inBCC))
+			{
+				outError = "The e-mail has no recipient";
+				return false;
+			}
+			Guid lTicket = Guid.NewGuid();
+			StringBuilder lMail = new StringBuilder();
+			lMail.AppendFormat(CultureInfo.InvariantCulture, "Date: {0:R}\r\nFrom: {1}\r\nTo: {2}\r\n", DateTime.UtcNow, inFrom, inTo);
+			if (!string.IsNullOrEmpty(inCC))
+				lMail.AppendFormat("Cc: {0}\r\n", inCC);
+			if (!string.IsNullOrEmpty(inBCC))
+				lMail.AppendFormat("Bcc: {0}\r\n", inBCC);
+			lMail.AppendFormat("Subject: {0}\r\nMessage-ID: <{1}@stand-in>\r\nX-Provider: {2}\r\nX-Survey: {3}\r\nX-User: {4}\r\n", inSubject, lTicket, inProviderName, inSurveyID, mUser["UserName"]);
+			lMail.AppendFormat("Content-Type: text/{0}; charset=utf-8\r\n\r\n{1}", inIsMessageHTML ? "html" : "plain", inMessage);
+			File.WriteAllText(Path.Combine(mStore.Dir("mail"), lTicket + ".eml"), lMail.ToString());
+			outError = null;
+			return true;
+		}
+		#endregion
+
 		#region Messages
 		/// <summary>
 		/// Hands over the messages waiting in messages/UserName.xml and moves them to messages/delivered.
