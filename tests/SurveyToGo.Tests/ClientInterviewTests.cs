@@ -1,14 +1,21 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Lorbenix.GenericLib;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
+using SurveyToGo.Pocket.Forms;
+using SurveyToGo.UserLogic;
+using SurveyToGo.UserLogic.Impl;
 using SurveyToGo.Server;
 using SurveyToGo.WebServices;
 using SurveyToGo.WebServices.Services.Clients;
@@ -169,6 +176,109 @@ namespace SurveyToGo.Tests
             Assert.True(engine.ReloadQuotas());
             Assert.Equal(1, Assert.Single(engine.Buckets).CountCurr);
             Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
+        }
+
+        static PocketSurvey StartEngine(Survey inSurvey)
+        {
+            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
+            surveyor.ID = Guid.NewGuid();
+            PocketSurvey engine = new PocketSurvey();
+            string error;
+            Assert.True(engine.Init(inSurvey, surveyor, null, null, null, 0, "test", out error), error);
+            return engine;
+        }
+
+        /// <summary>The position the Location API reports (its settings; empty: none).</summary>
+        static void SetDevicePosition(string inLatitude, string inLongitude)
+        {
+            ConfigMgr.SetGeneralValue("LocationApiLib.Latitude", inLatitude);
+            ConfigMgr.SetGeneralValue("LocationApiLib.Longitude", inLongitude);
+        }
+
+        [Fact]
+        public void ANewInterviewTakesTheDevicePositionAndUploadsIt()
+        {
+            Assert.True(UILogic.ReloadSurveyQuotasFromServer(mSurvey.ID, false));
+            PocketSurvey engine = StartEngine(mSurvey);
+
+            // a device without a position: the new subject has none
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            Thread.Sleep(500);
+            Assert.True(double.IsNaN(engine.CurrentSubject.Latitude));
+
+            SetDevicePosition("32.0853", "34.7818");
+            try
+            {
+                engine.ResetWithoutSurveyInitScript(true, null, null, false);
+                for (int i = 0; i < 50 && double.IsNaN(engine.CurrentSubject.Latitude); i++)
+                    Thread.Sleep(100);
+                engine.SubjectEnded(eEndReason.Submit);
+                string bucketXml;
+                BucketSubject[] buckets = engine.UpdateBucketsForSubject(false, false, false, engine.CurrentSubject.GetDisplayDeviceIndex(), true, out bucketXml);
+                int id = engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit", buckets, bucketXml);
+
+                Subject saved = ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false);
+                Assert.Equal(32.0853, saved.Latitude, 4);
+                Assert.Equal(34.7818, saved.Longitude, 4);
+                bool noCredits;
+                string error;
+                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, engine.Surveyor, out noCredits, out error), error);
+                string uploaded = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml")));
+                Assert.Contains("<Latitude>32.0853</Latitude>", uploaded);
+            }
+            finally
+            {
+                SetDevicePosition(string.Empty, string.Empty);
+            }
+        }
+
+        [Fact]
+        public void TheWebcamFormTakesAPhotoIntoTheAttachmentFile()
+        {
+            PocketSurvey engine = StartEngine(mSurvey);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            string path = UILogic.GetSubjectAttachFileName("jpg");
+            // the user presses Capture
+            System.Windows.Forms.Timer press = new System.Windows.Forms.Timer { Interval = 200 };
+            press.Tick += delegate
+            {
+                Form form = Application.OpenForms.OfType<DS_WebCamForm2>().FirstOrDefault();
+                if (form != null)
+                {
+                    press.Stop();
+                    ((Button)typeof(DS_WebCamForm2).GetField("btnCapture", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+                }
+            };
+            press.Start();
+            bool attachedFile;
+            string fileName;
+
+            Assert.True(DS_WebCamForm2.ShowWebCamForm(null, engine, null, null, path, eCollectType.Picture, out attachedFile, out fileName));
+            Assert.False(attachedFile);
+            using (Image photo = Image.FromStream(new MemoryStream(File.ReadAllBytes(path))))
+                Assert.True(photo.Width > 1 && photo.Height > 1);
+        }
+
+        [Fact]
+        public void AScriptEmailGoesThroughTheServerAndTheScriptHearsItsTicket()
+        {
+            UserLogicContents contents = new UserLogicContents();
+            contents.Items = new HData[0];
+            contents.Source = "var heard = ''; function JSDBLInitAllScript() { } function OnSendEmailResult(t, r, e) { heard = t + ':' + r; }";
+            string source;
+            GenSerializer.SerializeObjectToString(contents, out source);
+            mSurvey.ULSource = source;
+            PocketSurvey engine = StartEngine(mSurvey);
+            JSUserLogic logic = (JSUserLogic)engine.UserLogic;
+
+            string ticket = engine.SendEmail("smtp", "Visit", "ann@acme.test", "boss@acme.test", "", "", "The shop was open.", false);
+            for (int i = 0; i < 50 && (string)logic.Scope.Get("heard", logic.Scope) == ""; i++)
+                Thread.Sleep(100);
+
+            Assert.Equal(ticket + ":true", logic.Scope.Get("heard", logic.Scope));
+            string mail = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "mail"))));
+            Assert.Contains("To: boss@acme.test", mail);
+            Assert.Contains("Subject: Visit", mail);
         }
     }
 }

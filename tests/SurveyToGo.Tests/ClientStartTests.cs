@@ -76,6 +76,33 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void TheDesktopIconOptionMakesAndRemovesTheShortcutToTheClient()
+        {
+            // the desktop folder, as Mono finds it
+            string desktop = Path.Combine(Path.GetTempPath(), "stg-desktop-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(desktop);
+            string oldDesktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            try
+            {
+                string link = Path.Combine(desktop, "SurveyToGo.lnk");
+                Shortcuts.AddStartupShortcut(true, Environment.SpecialFolder.Desktop);
+
+                Assert.True(File.Exists(link));
+                Assert.Contains(Application.ExecutablePath, System.Text.Encoding.Default.GetString(File.ReadAllBytes(link)));
+
+                Shortcuts.AddStartupShortcut(false, Environment.SpecialFolder.Desktop);
+
+                Assert.False(File.Exists(link));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", oldDesktop);
+                Directory.Delete(desktop, true);
+            }
+        }
+
+        [Fact]
         public void LoginAgainstTheServerLogsTheUserIn()
         {
             string folder = Path.Combine(Path.GetTempPath(), "stg-login-" + Guid.NewGuid().ToString("N"));
