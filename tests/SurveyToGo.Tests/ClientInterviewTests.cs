@@ -39,7 +39,8 @@ namespace SurveyToGo.Tests
         static ClientInterviewTests()
         {
             GenInfo.CreateDefaults();
-            DBConnection.Init("Data Source=" + Path.Combine(sDir, "MainDB.sdf"));
+            // the client's start: its database and the attachments' table
+            Startup.Init();
             GenInfo.PersistencyPath = Path.Combine(sDir, "Persistency");
         }
 
@@ -279,6 +280,46 @@ namespace SurveyToGo.Tests
             string mail = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "mail"))));
             Assert.Contains("To: boss@acme.test", mail);
             Assert.Contains("Subject: Visit", mail);
+        }
+
+        [Fact]
+        public void ARecordedAnswerAndAnAttachedFileAreStoredAndUploaded()
+        {
+            mSurvey.AcceptMultimedia = true;
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                PocketSurvey engine = new PocketSurvey();
+                string error;
+                Assert.True(engine.Init(mSurvey, UILogic.Instance.Surveyor, null, null, null, 0, "test", out error), error);
+                engine.ResetWithoutSurveyInitScript(true, null, null, false);
+                Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+                MuMeHolder.MultiMedia.StartCollecting(-1, engine, "1");
+
+                // the answer's recording as the record button makes it: its file, the save as the
+                // record form opens, then the sound; and a file the surveyor attaches
+                string recording;
+                Assert.True(engine.CreateAttachFile("wav", true, ServerClientEnums.eAttachmentType.Sound, "test", out recording, out error), error);
+                UILogic.SaveSurveyAndKeepOnRunning(engine, false, false, "Showing Record Form");
+                File.WriteAllBytes(recording, new byte[64]);
+                string file = Path.Combine(mServerDir, "receipt.txt");
+                File.WriteAllText(file, "bread 2.50");
+                Assert.True(engine.AttachFileToSubject(file, true, "receipt", "receipt.txt", false, "test", out error), error);
+
+                engine.SetSubjectAnswerData(0, "1", null, null);
+                engine.SubjectEnded(eEndReason.Submit);
+                int id = engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit", null, null);
+                MuMeHolder.MultiMedia.SaveCollection(id, mSurvey.ID, false);
+                Assert.Equal(2, ResultsDAL.DAL.GetSubjectAttachments(id).Rows.Count);
+
+                bool noCredits;
+                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, UILogic.Instance.Surveyor, out noCredits, out error), error);
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(mServerDir, "attachments"), "*.dat").Length);
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
         }
     }
 }

@@ -320,6 +320,8 @@ namespace SurveyToGo.Pocket
             try
             {
                 outFullPath = UILogic.GetSubjectAttachFileName(inExt);
+                // the empty file stands in the collection until recorded into (a save meanwhile keeps only existing files)
+                File.Create(outFullPath).Close();
                 int questionID = inLinkToQuestion ? inQuestionID : -1;
                 ExecuteQuestion ques = questionID != -1 ? GetQuestionByID(questionID) : null;
                 int flags = GetDefaultAttachmentFlags(ques != null ? ques.LogicQuestion : null);

@@ -125,7 +125,7 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// Web-service settings and the results database (created when missing).
+        /// Web-service settings and the results database (created when missing), with the attachments' table.
         /// </summary>
         public static void Init()
         {
