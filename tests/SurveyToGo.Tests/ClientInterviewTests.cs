@@ -282,6 +282,42 @@ namespace SurveyToGo.Tests
             Assert.Contains("Subject: Visit", mail);
         }
 
+
+        /// <summary>An interview of the logged-in surveyor, answered and saved (finished or not) as the question form saves it.</summary>
+        int SaveInterview(bool inCompleted)
+        {
+            PocketSurvey engine = new PocketSurvey();
+            string error;
+            Assert.True(engine.Init(mSurvey, UILogic.Instance.Surveyor, null, null, null, 0, "test", out error), error);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+            engine.SetSubjectAnswerData(0, "1", null, null);
+            return engine.RecordCurrentSubjectAnswers(true, inCompleted, true, true, false, "test", null, null);
+        }
+
+        [Fact]
+        public void AnUnfinishedInterviewOfAnEarlierLoginIsListedAndUploadedAfterTheNextLogin()
+        {
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            int id = SaveInterview(false);
+            UILogic.Instance.Kill();
+
+            // logged out and in again: a new surveyor ID for the same user
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                Assert.Equal(id, Assert.Single(ResultsDAL.DAL.GetSubjectHeaders(mSurvey.ID, UILogic.Instance.Surveyor.ID)).ID);
+                bool noCredits;
+                string error;
+                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, UILogic.Instance.Surveyor, out noCredits, out error), error);
+                Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
         [Fact]
         public void ARecordedAnswerAndAnAttachedFileAreStoredAndUploaded()
         {

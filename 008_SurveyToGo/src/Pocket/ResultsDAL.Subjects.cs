@@ -340,6 +340,26 @@ namespace SurveyToGo.Pocket
 			if (moves.Count > 0)
 				ExecuteEngines.SubjectLogManager.AddLogGeneral(eSubjectLogAction.FixSurveyorLongUserName, string.Format("Surveyors merged[{0}]", moves.Count));
 		}
+
+		/// <summary>
+		/// Each login gives the surveyor a new ID: the data kept under the user's earlier IDs (same
+		/// organization and user) moves to it, and it is the one kept for the user.
+		/// </summary>
+		public void RegisterSurveyor(Surveyor inSurveyor)
+		{
+			Run(null, true, (c, t) =>
+			{
+				foreach (DataRow row in Fill(c, t, "Surveyors", "SELECT SurveyorID FROM Surveyors WHERE OrgID = ? AND UserID = ? AND SurveyorID <> ?",
+					inSurveyor.mOrganizationID, inSurveyor.mUserID, inSurveyor.ID).Rows)
+				{
+					foreach (string table in new string[] { "Subjects", "Attachments", "SubjectsArchive", "MiscData" })
+						Exec(c, t, "UPDATE " + table + " SET SurveyorID = ? WHERE SurveyorID = ?", inSurveyor.ID, row[0]);
+					Exec(c, t, "DELETE FROM Surveyors WHERE SurveyorID = ?", row[0]);
+				}
+				RegisterSurveyor(c, t, inSurveyor);
+				return true;
+			});
+		}
 		#endregion
 
 		#region state changes

@@ -677,6 +677,7 @@ namespace SurveyToGo.Pocket
             mExternalQuotaMgr = null;
             mSurveysNames = new Dictionary<Guid, string>();
             mSurveyor.ID = Guid.NewGuid();
+            ResultsDAL.DAL.RegisterSurveyor(mSurveyor);
             ConnectionMgr.Manager.StartPolling();
             ConnectionMgr.Manager.StateChanged += new EventHandler(Manager_StateChanged);
             SystemEvents.TimeChanged += new EventHandler(OnTimeChanged);
