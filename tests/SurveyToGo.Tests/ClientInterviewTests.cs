@@ -319,6 +319,23 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void SyncResultsUploadsTheSubjectsOfEverySurvey()
+        {
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                int id = SaveInterview(true);
+                Assert.True(UILogic.Instance.SyncResults(true));
+                Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+                Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
+        [Fact]
         public void ARecordedAnswerAndAnAttachedFileAreStoredAndUploaded()
         {
             mSurvey.AcceptMultimedia = true;

@@ -606,7 +606,7 @@ namespace SurveyToGo.Pocket
 		#endregion
 
 		#region upload chunks
-		/// <summary>Starts an upload pass over the survey's changed subjects of the surveyor.</summary>
+		/// <summary>Starts an upload pass over the surveyor's changed subjects of the survey (of every survey for Guid.Empty).</summary>
 		public object StartGetResults(Guid inSurveyID, Surveyor inSurveyor)
 		{
 			UploadKey key = new UploadKey();
@@ -627,9 +627,10 @@ namespace SurveyToGo.Pocket
 			if (inFirst)
 				key.LastSubjectID = 0;
 			outDeletedIDs = new int[0];
-			string where = "SubjectID IN (SELECT TOP " + kUploadChunkSize + " SubjectID FROM Subjects WHERE SurveyID = ? AND SurveyorID = ? AND SubjectID > ? AND Deleted = 0 AND Updated = 1 AND (Excluded IS NULL OR Excluded = 0) ORDER BY SubjectID)";
-			object[] values = new object[] { key.SurveyID, key.SurveyorID, key.LastSubjectID };
-			DataSet ds = Run(null, false, (c, t) => ReadSubjectsSet(c, t, where, values, true));
+			List<object> values = new List<object>();
+			string where = "SubjectID IN (SELECT TOP " + kUploadChunkSize + " SubjectID FROM Subjects WHERE " + SubjectWhere(key.SurveyID, key.SurveyorID, false, values) + " AND SubjectID > ? AND Updated = 1 AND (Excluded IS NULL OR Excluded = 0) ORDER BY SubjectID)";
+			values.Add(key.LastSubjectID);
+			DataSet ds = Run(null, false, (c, t) => ReadSubjectsSet(c, t, where, values.ToArray(), true));
 			DataTable subjects = ds.Tables[kSubjectsTable];
 			List<int> ids = new List<int>();
 			List<int> completed = new List<int>();
