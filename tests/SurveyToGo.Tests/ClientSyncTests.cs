@@ -79,6 +79,11 @@ namespace SurveyToGo.Tests
                     Startup.Init();
 
                     Assert.Equal(eLoginResults.LoggedIn, LoginForm.Login("ann", "secret", "Acme", true));
+                    // the first login keeps the SID the server generated for the device (its first)
+                    string sid;
+                    ResultsDAL.DAL.GetDeviceSetting((int)ResultsDAL.DevSettingsLocationType.DevSettingInternet, LoginMgr.UserID, out sid);
+                    Assert.Equal("1", sid);
+                    Assert.Equal(1, GenInfo.SID);
                     UILogic.IsLoggedin = true;
                     UILogic.Instance.Init(new Surveyor(LoginMgr.Username, LoginMgr.OrgID, LoginMgr.UserID));
                     UILogic.Instance.CreateIndex();

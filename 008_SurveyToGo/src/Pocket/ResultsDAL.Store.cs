@@ -682,17 +682,18 @@ namespace SurveyToGo.Pocket
 			});
 		}
 
+		/// <summary>Reads the setting: true when read, a setting never stored reading as null (DoCheckSID then asks for an SID).</summary>
 		public bool GetDeviceSetting(int inType, string inUserID, out string outValue)
 		{
 			object value = Run(null, false, (c, t) => Scalar(c, t, "SELECT Value FROM DeviceSettings WHERE Type = ? AND UserID = ?", inType, inUserID ?? string.Empty));
 			outValue = GetString(value);
-			return value != null;
+			return true;
 		}
 
 		/// <summary>Reads the setting, first storing the default when it is not set.</summary>
 		public bool GetDeviceSettingOrCreat(eDeviceSetting inType, string inUserID, string inDefault, out string outValue)
 		{
-			if (GetDeviceSetting((int)inType, inUserID, out outValue))
+			if (GetDeviceSetting((int)inType, inUserID, out outValue) && outValue != null)
 				return true;
 			outValue = inDefault;
 			return InsDeviceSetting((int)inType, inUserID, inDefault);
