@@ -1,6 +1,9 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Linq;
 using SurveyToGo.ControlLib.Pocket;
+using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Forms;
@@ -81,6 +84,74 @@ namespace SurveyToGo.Tests
                 Assert.True(lSize.Width >= 40);
                 Assert.True(lSize.Height > 30 + lFont.Height / 2);
             }
+        }
+
+
+        /// <summary>A new interview of a one-question survey, shown in the question form as the client starts it.</summary>
+        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion)
+        {
+            Survey lSurvey = new Survey();
+            lSurvey.ID = Guid.NewGuid();
+            Chapter lChapter = lSurvey.RootChapter.Chapters.AddNew();
+            lChapter.ID = lSurvey.GetNextChapterID();
+            Question lQuestion = lSurvey.Questions.AddNew(inType);
+            lQuestion.Chapter = lChapter;
+            lQuestion.ChapterID = lChapter.ID;
+            lQuestion.ID = 1;
+            lQuestion.Text = "Question";
+            foreach (string lText in inTopics)
+            {
+                Topic lTopic = lQuestion.Topics.AddNew();
+                lTopic.ID = lQuestion.Topics.GetNextTopicID();
+                lTopic.Index = lQuestion.Topics.Count - 1;
+                lTopic.Text = lText;
+            }
+            Surveyor lSurveyor = new Surveyor("Ann", "Acme", "ann");
+            lSurveyor.ID = Guid.NewGuid();
+            PocketSurvey lEngine = new PocketSurvey();
+            string lError;
+            Assert.True(lEngine.Init(lSurvey, lSurveyor, null, null, null, 0, "test", out lError), lError);
+
+            QuestionFormV2 lForm = new QuestionFormV2();
+            lForm.InitQForm(lEngine);
+            lForm.Reset(lEngine, true, false, null, null, null);
+            lForm.Show();
+            // the form goes to the first page on a timer once it has loaded
+            DateTime lEnd = DateTime.Now.AddSeconds(10);
+            do
+            {
+                Application.DoEvents();
+                outQuestion = lEngine.FirstQuesInCurrPage == null ? null : lEngine.CurrPage.GetAllQuestions().First(q => !q.IsChapterIntro);
+            }
+            while ((outQuestion == null || !outQuestion.Rendered) && DateTime.Now < lEnd);
+            return lForm;
+        }
+
+        private static T[] Find<T>(Control inParent) where T : Control
+        {
+            return inParent.Controls.Cast<Control>().SelectMany(c => (c is T ? new[] { (T)c } : new T[0]).Concat(Find<T>(c))).ToArray();
+        }
+
+        [Fact]
+        public void FreeTextQuestionShowsItsBoxAndTakesTheTypedText()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtFreeText, new string[0], out lQuestion))
+            {
+                Find<TextBoxBase>(lForm).Single(b => b.Multiline).Text = "Nice shop";
+
+                Assert.Equal("Nice shop", lQuestion.CurrSubjectAnswer.TextAnswer);
+            }
+        }
+
+        [Fact]
+        public void SurveyorSettingsProfileListsTheSettingsByTheirIds()
+        {
+            string lError;
+            ProfileData lProfile = ProfileData.LoadFromProfile("SurveyToGo.Pocket.Profile.PCSurveyorSettings.xml", out lError);
+
+            ProfileItemData lAutoSync = lProfile.ProfileItems.Single(inItem => inItem.ID == (int)ePCProfileProps.AutoSync);
+            Assert.Equal(eProfileItemType.Bool, lAutoSync.ItemType);
         }
     }
 }

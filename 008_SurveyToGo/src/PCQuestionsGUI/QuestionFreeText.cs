@@ -96,6 +96,73 @@ namespace SurveyToGo.PCQuestionsGUI
 
         #region Methods
 
+        public override void Render()
+        {
+            InitRender();
+
+            string lAnswer = CurrSubjectAnswer.HasCode ? string.Empty : CurrSubjectAnswer.TextAnswer;
+            List<IControl> lRadios = mRadios ?? new List<IControl>();
+
+            if (base.LogicQuestion.AnswerFromList)
+            {
+                int lSelected = Array.FindIndex(mSimpleDataList.Items, inItem => inItem.Value == lAnswer);
+
+                if (mListRenderMode == eAmericanRenderMode.Combo)
+                {
+                    mCombo.SelectedIndex = lSelected;
+                    AnswerPanel.Controls.Add(mCombo);
+                }
+                else if (mListRenderMode == eAmericanRenderMode.List)
+                {
+                    mList.SelectedIndex = lSelected;
+                    AnswerPanel.Controls.Add(mList);
+                }
+                else if (mListRenderMode == eAmericanRenderMode.AutoComplete ||
+                            mListRenderMode == eAmericanRenderMode.AutoCompletePartial)
+                {
+                    mTextBoxAutoComplete.SetSelected(lAnswer);
+                    AnswerPanel.Controls.Add(mTextBoxAutoComplete);
+                    AnswerPanel.Controls.Add(mList);
+                }
+            }
+            else if (base.LogicQuestion.ShowAsSignature || base.LogicQuestion.ShowAsPaintOnImage)
+            {
+                mSign.Lines = SignatureControl.GetStringAsPointList(lAnswer);
+                AnswerPanel.Controls.Add(mSign);
+                AnswerPanel.Controls.Add(mSignClear);
+            }
+            else
+            {
+                mTextBox.Text = lAnswer;
+                AnswerPanel.Controls.Add(mTextBox.Ctrl);
+
+                if (base.LimitFreeText || base.LimitFreeTextMin)
+                {
+                    UpdateLabelTxtLen();
+                    AnswerPanel.Controls.Add(mLabelTxtLen);
+                }
+
+                int lCode;
+                lAnswer = CurrSubjectAnswer.HasCode && GetSafeIDAnswer(-1, out lCode) ? lCode.ToString() : null;
+            }
+
+            //radios of a list, or the special codes beside the text box
+            foreach (IControl lControl in lRadios)
+            {
+                if (lControl is IButtonBase)
+                {
+                    ((IButtonBase)lControl).Checked = lControl.Tag.ToString() == lAnswer;
+                }
+
+                if (lControl != null)
+                {
+                    AnswerPanel.Controls.Add(lControl.Control);
+                }
+            }
+
+            DoRelayout(null);
+        }
+
         private void InitRender()
         {
             base.Render();
