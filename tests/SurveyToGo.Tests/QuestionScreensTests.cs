@@ -145,6 +145,24 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void CounterButtonsCountUpAndDown()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtCounters, new[] { "Red", "Blue" }, out lQuestion))
+            {
+                Button[] lButtons = Find<Button>(lForm);
+                Button lPlus = lButtons.First(b => b.Text == "+");
+                for (int i = 0; i < 3; i++)
+                {
+                    lPlus.PerformClick();
+                }
+                lButtons.First(b => b.Text == "-").PerformClick();
+
+                Assert.Equal(new[] { 2, 0 }, lQuestion.CurrSubjectAnswer.GetChoicesNums().UnSortedData);
+            }
+        }
+
+        [Fact]
         public void SurveyorSettingsProfileListsTheSettingsByTheirIds()
         {
             string lError;

@@ -57,6 +57,21 @@ namespace SurveyToGo.PCQuestionsGUI
         #region DLLImports
         [DllImport("user32.dll", EntryPoint = "MessageBeep")]
         protected static extern Int32 MessageBeep(UInt32 n);
+
+        /// <summary>
+        /// MessageBeep where the platform has it; under Mono user32.dll has no such entry point
+        /// (or no such library), and there is no beep.
+        /// </summary>
+        protected static void Beep(UInt32 inType)
+        {
+            try
+            {
+                MessageBeep(inType);
+            }
+            catch (TypeLoadException)
+            {
+            }
+        }
         #endregion
 
 

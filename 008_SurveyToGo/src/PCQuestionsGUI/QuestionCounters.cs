@@ -517,7 +517,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
 
                 OnAnswerUpdated();
-                MessageBeep(0xFFFFFFFF);
+                Beep(0xFFFFFFFF);
                 ErrorMsg = string.Empty;
             }
 

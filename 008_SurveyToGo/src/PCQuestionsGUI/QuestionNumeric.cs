@@ -417,7 +417,7 @@ namespace SurveyToGo.PCQuestionsGUI
     private void Switch()
     {
       if( mFirstIsActive && mNumBox.Value == 0 )
-        MessageBeep( 300 );
+        Beep( 300 );
       else
       {
         NumericTextBox numFrom = ( mFirstIsActive ) ? mNumBox : mNumBox2;

@@ -358,7 +358,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
             }
 
-            PocketQuestion.MessageBeep(0XFFFFFFFF);
+            PocketQuestion.Beep(0XFFFFFFFF);
         }
 
         private void StoppStopper()
@@ -444,7 +444,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 ResetStart();
             }
 
-            PocketQuestion.MessageBeep(0XFFFFFFFF);
+            PocketQuestion.Beep(0XFFFFFFFF);
         }
         
         private void mTimer_Tick(object sender, EventArgs e)
