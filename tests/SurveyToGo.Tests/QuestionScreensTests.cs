@@ -163,6 +163,19 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void DateTodayButtonAnswersToday()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtDateTime, new string[0], out lQuestion))
+            {
+                string lToday = UILogic.GetSurveyTextWithDefault(lQuestion.LogicQuestion.Survey, eUIPartsSubType.QuestionDateTimeToday);
+                Find<Button>(lForm).Single(b => b.Text == lToday).PerformClick();
+
+                Assert.Equal(DateTime.Today, lQuestion.CurrSubjectAnswer.DateTimeAnswer);
+            }
+        }
+
+        [Fact]
         public void SurveyorSettingsProfileListsTheSettingsByTheirIds()
         {
             string lError;

@@ -46,7 +46,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mCheckActivatePicker.Bounds = new System.Drawing.Rectangle(PCAnswerFonts.ScaleByFont(5), PCAnswerFonts.ScaleByFont(3), PCAnswerFonts.ScaleByFont(16), PCAnswerFonts.ScaleByFont(20));
             mCheckActivatePicker.Checked = false;
             mCheckActivatePicker.Font = AnswerFont;
-            mCheckActivatePicker.CheckStateChanged += new EventHandler(mCheckActivatePicker_CheckStateChanged);
+            mCheckActivatePicker.CheckedChanged += new EventHandler(mCheckActivatePicker_CheckedChanged);
 
             mCalender.Bounds = new System.Drawing.Rectangle(mCheckActivatePicker.Right + PCAnswerFonts.ScaleByFont(4), PCAnswerFonts.ScaleByFont(3), PCAnswerFonts.ScaleByFont(180), PCAnswerFonts.ScaleByFont(20));
             mCalender.MinDate = DateTime.MinValue;
@@ -239,7 +239,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
         }
 
-        private void mCheckActivatePicker_CheckStateChanged(object sender, EventArgs e)
+        private void mCheckActivatePicker_CheckedChanged(object sender, EventArgs e)
         {
             if ((mRendered) && (mCheckActivatePicker != null))
             {
