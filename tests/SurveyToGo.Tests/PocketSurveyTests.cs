@@ -128,6 +128,25 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void ALanguageChosenOutsideAnInterviewIsTheNextInterviewsLanguage()
+        {
+            Survey survey = new Survey();
+            survey.SurveyLanguages.CreateDefaultLanguage();
+            SurveyLanguage french = survey.SurveyLanguages.AddNew();
+            french.LangID = survey.GetNexLangID();
+            french.Name = "French";
+            french.LangNetCode = "fr-FR";
+            string error;
+            PocketSurvey engine = InitEngine(new PocketSurvey(), survey, "function JSDBLInitAllScript() { }", out error);
+
+            // as the survey's main form sets it, before any subject
+            Assert.True(engine.SetCurrentLanguage(french.LangID));
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+
+            Assert.Equal("French[fr-FR]", engine.CurrentSubject.CustomColumns.GetString(SubjectCustomColumns.eColumns.LastUsedLanguage));
+        }
+
+        [Fact]
         public void AnInterviewInProgressIsKeptAsASnapshotUntilItIsSaved()
         {
             string error;

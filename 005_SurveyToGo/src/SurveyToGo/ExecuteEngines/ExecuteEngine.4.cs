@@ -473,7 +473,9 @@ namespace SurveyToGo.ExecuteEngines
         public virtual bool SetCurrentLanguage(int inCurrLangID)
         {
             bool result = mSurvey.SetCurrentLanguageByID(inCurrLangID);
-            if (result)
+            // Outside an interview (no subject, e.g. from the survey's main form) only the
+            // survey's texts change; the next subject takes the language from them.
+            if (result && CurrentSubject != null)
             {
                 CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.CurrentSurveyLanguage, LangInfo);
                 DoEmulatorMessage("Setting Language to " + CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eColumns>(SubjectCustomColumns.eColumns.CurrentSurveyLanguage));
