@@ -128,6 +128,18 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void OnlyTheScriptsOwnCancelIsTakenForAUserLogicCancel()
+        {
+            string error;
+            PocketSurvey engine = NewEngine("function JSDBLInitAllScript() { } function OnPageRendered() { CancelSubject(); }", out error);
+
+            // the user's Stop, then No, asks ULCancel: it must not delete a modified result
+            Assert.False(engine.ULCancel);
+            engine.SendRenderCurrPage();
+            Assert.True(engine.ULCancel);
+        }
+
+        [Fact]
         public void ALanguageChosenOutsideAnInterviewIsTheNextInterviewsLanguage()
         {
             Survey survey = new Survey();

@@ -38,6 +38,7 @@ namespace SurveyToGo.Pocket
         private Globals mSurveyGlobals = null;
         private Globals mUserGlobals = null;
         private Globals mSurveyUserGlobals = null;
+        private bool mULCancel = false;
         #endregion
 
         #region Init
@@ -465,8 +466,10 @@ namespace SurveyToGo.Pocket
             get { return mQuestionForm; }
             set
             {
+                // Set as each interview starts: no script has cancelled it yet.
                 mQuestionForm = value;
                 mUIMgr = value;
+                mULCancel = false;
             }
         }
 
@@ -710,10 +713,13 @@ namespace SurveyToGo.Pocket
             get { return mSurvey != null && (mSurvey.DoNotShowNumOfQuestions || mSurvey.RunAsDimensions); }
         }
 
-        /// <summary>Canceling the interview runs the script's cancel hook when the survey has a script.</summary>
+        /// <summary>
+        /// The survey's script cancelled the interview (CancelSubject); a cancel the user chose
+        /// (Stop, then No) is not one.
+        /// </summary>
         public bool ULCancel
         {
-            get { return mUAUserLogic != null; }
+            get { return mULCancel; }
         }
 
         /// <summary>
@@ -913,6 +919,16 @@ namespace SurveyToGo.Pocket
         public override string DimensionsPlatform
         {
             get { return "PC"; }
+        }
+
+        /// <summary>The script cancels the interview: the question form ends it as cancelled by code.</summary>
+        public override void CancelSubject(int inCancelQuestionIndex)
+        {
+            mULCancel = true;
+            if (mQuestionForm != null)
+            {
+                mQuestionForm.DoStop(false, true, "UL Cancel");
+            }
         }
 
         protected override bool HandleSurveyorMeasurements(Subject inCurrSubject, ILocation inLocation, bool inLocationUpdate)
