@@ -13,6 +13,7 @@ using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
+using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.UserLogic;
 using SurveyToGo.UserLogic.Impl;
@@ -368,6 +369,36 @@ namespace SurveyToGo.Tests
                 bool noCredits;
                 Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, UILogic.Instance.Surveyor, out noCredits, out error), error);
                 Assert.Equal(2, Directory.GetFiles(Path.Combine(mServerDir, "attachments"), "*.dat").Length);
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
+        [Fact]
+        public void ACancelledInterviewsProgressReportReachesTheServer()
+        {
+            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
+            UILogic.Instance.Init(surveyor);
+            try
+            {
+                PocketSurvey engine = new PocketSurvey();
+                string error;
+                Assert.True(engine.Init(mSurvey, surveyor, null, null, null, 0, "test", out error), error);
+                engine.ResetWithoutSurveyInitScript(true, null, null, false);
+
+                // reported as the client reports a cancelled interview it deletes
+                Assert.True(UploadMgr.AddSubjectProgressReport(engine.CurrentSubject, true));
+                MiscDataMgr.Manager.UploadData();
+
+                // the server keeps what it got in its logs (the client's own timer may have sent it)
+                string reports = Path.Combine(mServerDir, "logs", "SubjectProgressReports");
+                string expected = "STG_WebServices\">" + engine.CurrentSubject.UniqueNum + "</UniqueNum>";
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (!(Directory.Exists(reports) && Directory.GetFiles(reports).Any(f => File.ReadAllText(f).Contains(expected))) && DateTime.Now < end)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Contains(expected, string.Concat(Directory.GetFiles(reports).Select(File.ReadAllText)));
             }
             finally
             {

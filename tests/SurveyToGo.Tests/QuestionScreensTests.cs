@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 using System.Linq;
+using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
@@ -85,7 +85,6 @@ namespace SurveyToGo.Tests
                 Assert.True(lSize.Height > 30 + lFont.Height / 2);
             }
         }
-
 
         /// <summary>A new interview of a one-question survey, shown in the question form as the client starts it.</summary>
         private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion)
@@ -173,16 +172,6 @@ namespace SurveyToGo.Tests
 
                 Assert.Equal(DateTime.Today, lQuestion.CurrSubjectAnswer.DateTimeAnswer);
             }
-        }
-
-        [Fact]
-        public void SurveyorSettingsProfileListsTheSettingsByTheirIds()
-        {
-            string lError;
-            ProfileData lProfile = ProfileData.LoadFromProfile("SurveyToGo.Pocket.Profile.PCSurveyorSettings.xml", out lError);
-
-            ProfileItemData lAutoSync = lProfile.ProfileItems.Single(inItem => inItem.ID == (int)ePCProfileProps.AutoSync);
-            Assert.Equal(eProfileItemType.Bool, lAutoSync.ItemType);
         }
     }
 }

@@ -560,19 +560,6 @@ namespace SurveyToGo.Pocket
             }
         }
 
-        /// <summary>
-        /// A new subject takes the current position; when the settings ask for a fresh fix on new
-        /// interviews, that fix sets the location as it comes.
-        /// </summary>
-        protected override void DoInitNewSubjectValues(Subject ioSubject)
-        {
-            Location location;
-            if (GPSLocationMgr.Manager.GetCurrentPositionWithInfo(OnNewSubjectLocation, null, true, out location))
-            {
-                OnGPSLocation(new CoordinatesImpl(location));
-            }
-        }
-
         private void OnNewSubjectLocation(object sender, LocationChangedArgs inArgs)
         {
             GPSLocationMgr.Manager.Provider.UnRegisterLocationChanged(OnNewSubjectLocation);
@@ -919,6 +906,21 @@ namespace SurveyToGo.Pocket
         public override string DimensionsPlatform
         {
             get { return "PC"; }
+        }
+
+        /// <summary>
+        /// A new subject gets the unique number its progress reports go by, and takes the current
+        /// position; when the settings ask for a fresh fix on new interviews, that fix sets the
+        /// location as it comes.
+        /// </summary>
+        protected override void DoInitNewSubjectValues(Subject ioSubject)
+        {
+            ioSubject.UniqueNum = Guid.NewGuid();
+            Location location;
+            if (GPSLocationMgr.Manager.GetCurrentPositionWithInfo(OnNewSubjectLocation, null, true, out location))
+            {
+                OnGPSLocation(new CoordinatesImpl(location));
+            }
         }
 
         /// <summary>The script cancels the interview: the question form ends it as cancelled by code.</summary>
