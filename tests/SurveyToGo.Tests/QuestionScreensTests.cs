@@ -14,6 +14,13 @@ namespace SurveyToGo.Tests
 {
     public class QuestionScreensTests
     {
+        static QuestionScreensTests()
+        {
+            // the client's start: its database, which the interview's engine writes to
+            GenInfo.CreateDefaults();
+            Startup.Init();
+        }
+
         [Fact]
         public void InterviewWindowOpensWithQuestionAreaFillingIt()
         {

@@ -1,5 +1,6 @@
 using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using SurveyToGo.Logic;
 using Xunit;
@@ -187,6 +188,8 @@ namespace SurveyToGo.Tests
         [Fact]
         public void NamingHelpersGiveUniqueVariableNamesAndDefaultCodings()
         {
+            // the designer's codings: a client (UILogic) started earlier in the process switches the model to client loading
+            typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Survey survey = new Survey();
             Question q = AddQuestion(survey, survey.RootChapter, eQuestionType.eqtAmerican, "Q", new[] { "One", "Two" }, new string[0]);
             Answer first = q.Answers[0];
