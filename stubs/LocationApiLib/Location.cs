@@ -5,10 +5,11 @@
 // members the client calls.
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Globalization;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Xml;
 
 namespace LocationApiLib
 {
@@ -96,13 +97,29 @@ namespace LocationApiLib
 
         public void Connect() { }
 
-        /// <summary>The position set now: the config file is read each time (Mono's AppSettings never reloads it).</summary>
+        private static string sLatitude, sLongitude;
+
+        /// <summary>
+        /// The position set now: the config file is read each time (Mono's AppSettings never reloads
+        /// it), sharing it with the program's own writes; a file caught while written keeps the last.
+        /// </summary>
         private static bool TryGetPosition(out double outLatitude, out double outLongitude)
         {
-            KeyValueConfigurationCollection settings = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
+            try
+            {
+                XmlDocument config = new XmlDocument();
+                using (FileStream file = new FileStream(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+                    config.Load(file);
+                XmlNode lat = config.SelectSingleNode("/configuration/appSettings/add[@key='LocationApiLib.Latitude']/@value");
+                XmlNode lon = config.SelectSingleNode("/configuration/appSettings/add[@key='LocationApiLib.Longitude']/@value");
+                sLatitude = lat != null ? lat.Value : null;
+                sLongitude = lon != null ? lon.Value : null;
+            }
+            catch (IOException) { }
+            catch (XmlException) { }
             outLongitude = 0;
-            return double.TryParse(settings["LocationApiLib.Latitude"] != null ? settings["LocationApiLib.Latitude"].Value : null, NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
-                & double.TryParse(settings["LocationApiLib.Longitude"] != null ? settings["LocationApiLib.Longitude"].Value : null, NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
+            return double.TryParse(sLatitude, NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
+                & double.TryParse(sLongitude, NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
         }
 
         public LOCATION_REPORT_STATUS GetReportStatus(Guid inReportType)
