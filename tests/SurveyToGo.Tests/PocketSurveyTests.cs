@@ -263,6 +263,7 @@ namespace SurveyToGo.Tests
             Assert.Equal(0, engine.CurrentPageIndex);
             Assert.Equal(-6, Navigate(engine, eNavDir.Next, out args));
             Assert.True(args.Cancel && args.CantExitPage);
+            Assert.NotEqual(string.Empty, typeof(ExecuteQuestion).GetProperty("ErrorMsg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine.CurrPage.Questions[0]));
             Assert.Equal("Q1", engine.CurrPage.Questions[0].VarName);
             AnswerOnPage(engine, 16);
             Navigate(engine, eNavDir.Next, out args);

@@ -72,9 +72,10 @@ namespace SurveyToGo.Pocket
         /// <summary>
         /// Forward and back are the script's: the page shown must pass the engine's checks
         /// (required answers, validations) before the runner finishes it and runs on to the next
-        /// page it asks, or the runner returns to the save point of the page before. Either way
-        /// the form is given the runner's questions as the current page. A script that asks
-        /// nothing more ends the survey (-2). Other moves are the engine's.
+        /// page it asks (a page that does not pass shows its questions' error messages, as the
+        /// engine's own pages do), or the runner returns to the save point of the page before.
+        /// Either way the form is given the runner's questions as the current page. A script that
+        /// asks nothing more ends the survey (-2). Other moves are the engine's.
         /// </summary>
         public override int BeforeUpdatePageIndex(IdxChangeEventArgs e)
         {
@@ -86,6 +87,12 @@ namespace SurveyToGo.Pocket
                     case eNavDir.Next:
                         if (!CanExitPage(e))
                         {
+                            string reason;
+                            UpdateErrorMessages(out reason);
+                            if (reason != string.Empty)
+                            {
+                                e.Reason = reason;
+                            }
                             e.Cancel = true;
                             return -6;
                         }
