@@ -59,6 +59,22 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void AWindowShownAgainAfterALogoutClosesAsCancelled()
+        {
+            using (LoginForm form = new LoginForm())
+            {
+                // the survey list window, logged out of (OK) and shown again after the next login, then closed
+                bool lLoggedOut = false;
+                form.Shown += delegate
+                {
+                    form.BeginInvoke(new MethodInvoker(delegate { if (lLoggedOut) form.Close(); else form.DialogResult = DialogResult.OK; lLoggedOut = true; }));
+                };
+                Assert.Equal(DialogResult.OK, Startup.ShowIdleLocked(form, -1));
+                Assert.Equal(DialogResult.Cancel, Startup.ShowIdleLocked(form, -1));
+            }
+        }
+
+        [Fact]
         public void TheLoginWindowOpensWithTheLastLogin()
         {
             GenInfo.LastLoggedInUser = "ann";

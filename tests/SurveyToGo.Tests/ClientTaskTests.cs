@@ -75,6 +75,40 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void TaskListScrolledToItsLastColumnsTakesTheNextFilter()
+        {
+            Func<int, DataTable> tasks = delegate(int inCount)
+            {
+                DataTable table = new DataTable();
+                foreach (TaskListShower.eTasksColumn column in Enum.GetValues(typeof(TaskListShower.eTasksColumn)))
+                    table.Columns.Add(column.ToString(), typeof(string));
+                for (int i = 0; i < inCount; i++)
+                    table.Rows.Add(table.Columns.Cast<DataColumn>().Select(c => (object)("Task " + i)).ToArray());
+                return table;
+            };
+            using (Form form = new Form())
+            using (TaskFilterGridView grid = new TaskFilterGridView())
+            {
+                grid.Dock = DockStyle.Fill;
+                form.Controls.Add(grid);
+                form.Show();
+                grid.SetData(tasks(5));
+                Application.DoEvents();
+
+                // the user drags the grid's scroll bar to its last columns, then picks a status
+                HScrollBar bar = grid.View.Controls.OfType<HScrollBar>().Single();
+                bar.Value = bar.Maximum - bar.LargeChange;
+                typeof(ScrollBar).GetMethod("OnScroll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(bar, new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, bar.Value) });
+                grid.ClearAll();
+                grid.SetData(tasks(2));
+                Application.DoEvents();
+
+                Assert.Equal(2, grid.View.Rows.Count);
+            }
+        }
+
+        [Fact]
         public void AcceptCommentAndCancelOfATaskReachTheServersActionLog()
         {
             string serverDir = Path.Combine(sDir, "server-" + Guid.NewGuid().ToString("N"));

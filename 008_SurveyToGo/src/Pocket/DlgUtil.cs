@@ -48,6 +48,8 @@ namespace SurveyToGo.Pocket {
                 }
             }
 
+            // a window shown again (the survey list after a logout) starts without its last result, as ShowDialog does on Windows (Mono keeps it)
+            inToShow.Form.DialogResult = System.Windows.Forms.DialogResult.None;
             System.Windows.Forms.DialogResult result = inToShow.Form.ShowDialog(owner);
 
             if (inShower != null) {

@@ -458,6 +458,14 @@ namespace SurveyToGo.ControlLib
     /// </summary>
     private void RestartDataGridView()
     {
+      // Mono keeps the grid scrolled to its last shown column through Columns.Clear, so painting and binding
+      // the next columns index past them: moving the current cell to the first column scrolls back while they are there
+      DataGridViewRow currentRow = dataGridView1.CurrentRow;
+      if (currentRow != null && dataGridView1.Columns[0].Visible)
+      {
+        dataGridView1.CurrentCell = null;
+        dataGridView1.CurrentCell = currentRow.Cells[0];
+      }
       dataGridView1.Columns.Clear();
       dataGridView1.DataSource = null;
       mBindingSource.Filter = null;
