@@ -1,15 +1,12 @@
 // Stand-in for LocationApiLib, the COM interop of the Windows Location API (not to be had here).
-// It is a location device that reports the latitude and longitude set in the program's settings
-// (appSettings "LocationApiLib.Latitude" and "LocationApiLib.Longitude" of the .exe.config, as they
-// stand at each report); with no such settings it reports LOCATION_REPORT_NOT_SUPPORTED. Only the
-// members the client calls.
+// It is a location device that reports the latitude and longitude set in the program's environment
+// (LOCATIONAPILIB_LATITUDE and LOCATIONAPILIB_LONGITUDE, as they stand at each report); with no such
+// settings it reports LOCATION_REPORT_NOT_SUPPORTED. Only the members the client calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
-using System.Xml;
 
 namespace LocationApiLib
 {
@@ -97,29 +94,15 @@ namespace LocationApiLib
 
         public void Connect() { }
 
-        private static string sLatitude, sLongitude;
-
         /// <summary>
-        /// The position set now: the config file is read each time (Mono's AppSettings never reloads
-        /// it), sharing it with the program's own writes; a file caught while written keeps the last.
+        /// The position set now: the environment is read at each report (the program's config file is not:
+        /// under Mono any read of it while the program saves its settings fails the save).
         /// </summary>
         private static bool TryGetPosition(out double outLatitude, out double outLongitude)
         {
-            try
-            {
-                XmlDocument config = new XmlDocument();
-                using (FileStream file = new FileStream(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
-                    config.Load(file);
-                XmlNode lat = config.SelectSingleNode("/configuration/appSettings/add[@key='LocationApiLib.Latitude']/@value");
-                XmlNode lon = config.SelectSingleNode("/configuration/appSettings/add[@key='LocationApiLib.Longitude']/@value");
-                sLatitude = lat != null ? lat.Value : null;
-                sLongitude = lon != null ? lon.Value : null;
-            }
-            catch (IOException) { }
-            catch (XmlException) { }
             outLongitude = 0;
-            return double.TryParse(sLatitude, NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
-                & double.TryParse(sLongitude, NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
+            return double.TryParse(Environment.GetEnvironmentVariable("LOCATIONAPILIB_LATITUDE"), NumberStyles.Float, CultureInfo.InvariantCulture, out outLatitude)
+                & double.TryParse(Environment.GetEnvironmentVariable("LOCATIONAPILIB_LONGITUDE"), NumberStyles.Float, CultureInfo.InvariantCulture, out outLongitude);
         }
 
         public LOCATION_REPORT_STATUS GetReportStatus(Guid inReportType)

@@ -193,8 +193,8 @@ namespace SurveyToGo.Tests
         /// <summary>The position the Location API reports (its settings; empty: none).</summary>
         static void SetDevicePosition(string inLatitude, string inLongitude)
         {
-            ConfigMgr.SetGeneralValue("LocationApiLib.Latitude", inLatitude);
-            ConfigMgr.SetGeneralValue("LocationApiLib.Longitude", inLongitude);
+            Environment.SetEnvironmentVariable("LOCATIONAPILIB_LATITUDE", inLatitude);
+            Environment.SetEnvironmentVariable("LOCATIONAPILIB_LONGITUDE", inLongitude);
         }
 
         [Fact]
