@@ -235,6 +235,14 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void ANewSubjectKeepsTheDevicesUTCOffset()
+        {
+            PocketSurvey engine = StartEngine(mSurvey);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            Assert.Equal((short)TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).TotalMinutes, engine.CurrentSubject.OrigUTCMins);
+        }
+
+        [Fact]
         public void TheWebcamFormTakesAPhotoIntoTheAttachmentFile()
         {
             PocketSurvey engine = StartEngine(mSurvey);

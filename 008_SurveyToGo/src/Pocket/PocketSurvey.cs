@@ -909,13 +909,14 @@ namespace SurveyToGo.Pocket
         }
 
         /// <summary>
-        /// A new subject gets the unique number its progress reports go by, and takes the current
-        /// position; when the settings ask for a fresh fix on new interviews, that fix sets the
-        /// location as it comes.
+        /// A new subject gets the unique number its progress reports go by and the device's UTC
+        /// offset in minutes, and takes the current position; when the settings ask for a fresh fix
+        /// on new interviews, that fix sets the location as it comes.
         /// </summary>
         protected override void DoInitNewSubjectValues(Subject ioSubject)
         {
             ioSubject.UniqueNum = Guid.NewGuid();
+            ioSubject.OrigUTCMins = (short)TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).TotalMinutes;
             Location location;
             if (GPSLocationMgr.Manager.GetCurrentPositionWithInfo(OnNewSubjectLocation, null, true, out location))
             {
