@@ -328,6 +328,22 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void AResultSavedAfterTheSurveyListCountedItsResultsCountsThere()
+        {
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                Assert.Equal(0, UILogic.Instance.GetSurveyResultCount(mSurvey.ID));
+                SaveInterview(true);
+                Assert.Equal(1, UILogic.Instance.GetSurveyResultCount(mSurvey.ID));
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
+        [Fact]
         public void SyncResultsUploadsTheSubjectsOfEverySurvey()
         {
             UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));

@@ -232,7 +232,7 @@ namespace SurveyToGo.Pocket
 
         /// <summary>
         /// Stores the current subject's answers. With inSaveToDB the subject (and its quota buckets)
-        /// goes to the results DB, where a new subject gets its ID; without it only a snapshot is
+        /// goes to the results DB, where a new subject gets its ID and counts among the survey's results; without it only a snapshot is
         /// kept in the Persistency folder, so that an interview cut off can be continued.
         /// Returns the subject ID.
         /// </summary>
@@ -266,8 +266,13 @@ namespace SurveyToGo.Pocket
                 }
                 WriteToSubject(inCompleted, inUserInitiated, inUploadOfStopped);
 
+                bool isNew = subject.ID <= 0;
                 if (ResultsDAL.DAL.SaveSubject(subject, mSurveyor, null))
                 {
+                    if (isNew)
+                    {
+                        UILogic.Instance.IncResultCount(mSurvey.ID);
+                    }
                     if (inBuckets != null)
                     {
                         int deleted;
