@@ -1,20 +1,15 @@
 using System;
-using System.Data;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
-using SurveyToGo.Server;
 using Xunit;
 
 namespace SurveyToGo.Tests
 {
     /// <summary>
-    /// The client's start: its settings file, the built-in defaults, the survey-link argument,
-    /// the login window and the login against the stand-in server.
+    /// The client's start: its settings file, the survey-link argument and the login window.
     /// </summary>
     public class ClientStartTests
     {
@@ -115,46 +110,6 @@ namespace SurveyToGo.Tests
             {
                 Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", oldDesktop);
                 Directory.Delete(desktop, true);
-            }
-        }
-
-        [Fact]
-        public void LoginAgainstTheServerLogsTheUserIn()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "stg-login-" + Guid.NewGuid().ToString("N"));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-
-            DataSet users = new DataSet();
-            DataTable table = users.Tables.Add("Users");
-            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
-                table.Columns.Add(column);
-            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", "*");
-            Directory.CreateDirectory(folder);
-            users.WriteXml(Path.Combine(folder, "users.xml"));
-
-            string oldServer = GenInfo.ServerAddress;
-            try
-            {
-                using (SoapHost host = new SoapHost(port, folder))
-                {
-                    host.Start();
-                    GenInfo.ServerAddress = "127.0.0.1:" + port;
-                    ConfigMgr.SetGeneralValue("URL", "ws/");
-                    ConfigMgr.SetGeneralValue("UseHTTPS2", "False");
-                    ConfigMgr.SetGeneralValue("UseIEProxy", "False");
-                    Startup.Init();
-
-                    Assert.Equal(eLoginResults.LoggedIn, LoginForm.Login("ann", "secret", "Acme", true));
-                    Assert.Equal("ann", GenInfo.LastLoggedInUser);
-                }
-            }
-            finally
-            {
-                GenInfo.ServerAddress = oldServer;
-                Directory.Delete(folder, true);
             }
         }
     }

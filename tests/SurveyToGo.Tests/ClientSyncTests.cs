@@ -79,6 +79,7 @@ namespace SurveyToGo.Tests
                     Startup.Init();
 
                     Assert.Equal(eLoginResults.LoggedIn, LoginForm.Login("ann", "secret", "Acme", true));
+                    Assert.Equal("ann", GenInfo.LastLoggedInUser);
                     // the first login keeps the SID the server generated for the device (its first)
                     string sid;
                     ResultsDAL.DAL.GetDeviceSetting((int)ResultsDAL.DevSettingsLocationType.DevSettingInternet, LoginMgr.UserID, out sid);
