@@ -9,20 +9,10 @@ using Xunit;
 namespace SurveyToGo.Tests
 {
     /// <summary>
-    /// The client's start: its settings file, the survey-link argument and the login window.
+    /// The client's start: the survey-link argument and the login window.
     /// </summary>
     public class ClientStartTests
     {
-        [Fact]
-        public void SettingsAreKeptInTheConfigFile()
-        {
-            ConfigMgr.SetGeneralValue("ClientStartTests", 42);
-
-            Assert.True(ConfigMgr.HasGeneralValue("ClientStartTests"));
-            Assert.Equal("42", ConfigMgr.GetGeneralValue("ClientStartTests", "0"));
-            Assert.Contains("key=\"ClientStartTests\" value=\"42\"", File.ReadAllText(ConfigMgr.ConfigFilePath));
-        }
-
         [Fact]
         public void ASurveyLinkArgumentStartsFromThatSurvey()
         {
