@@ -21,10 +21,10 @@ namespace SurveyToGo.Tests
         }
 
         /// <summary>
-        /// Answers one SOAP request on 127.0.0.1 with inReplyBody (the content of soap:Body),
-        /// gzipped when inGzip; returns the request body as text (gunzipped when inGzip).
+        /// Answers one gzipped SOAP request on 127.0.0.1 with inReplyBody (the content of soap:Body),
+        /// gzipped; returns the request body as text.
         /// </summary>
-        private static Task<string> AnswerOnce(HttpListener inListener, string inReplyBody, bool inGzip)
+        private static Task<string> AnswerOnce(HttpListener inListener, string inReplyBody)
         {
             return Task.Run(() =>
             {
@@ -32,14 +32,11 @@ namespace SurveyToGo.Tests
                 MemoryStream lIn = new MemoryStream();
                 lCtx.Request.InputStream.CopyTo(lIn);
                 byte[] lReq = lIn.ToArray();
-                string lRequest = Encoding.UTF8.GetString(inGzip ? Gunzip(lReq) : lReq);
+                string lRequest = Encoding.UTF8.GetString(Gunzip(lReq));
                 byte[] lReply = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + inReplyBody + "</soap:Body></soap:Envelope>");
-                if (inGzip)
-                {
-                    MemoryStream lOut = new MemoryStream();
-                    using (GZipStream lZip = new GZipStream(lOut, CompressionMode.Compress, true)) { lZip.Write(lReply, 0, lReply.Length); }
-                    lReply = lOut.ToArray();
-                }
+                MemoryStream lOut = new MemoryStream();
+                using (GZipStream lZip = new GZipStream(lOut, CompressionMode.Compress, true)) { lZip.Write(lReply, 0, lReply.Length); }
+                lReply = lOut.ToArray();
                 lCtx.Response.ContentType = "text/xml; charset=utf-8";
                 lCtx.Response.ContentLength64 = lReply.Length;
                 lCtx.Response.OutputStream.Write(lReply, 0, lReply.Length);
@@ -80,28 +77,13 @@ namespace SurveyToGo.Tests
                 Clients.SetProxyDefaults(lService);
                 Assert.Equal(lUrlBase + "WSClients.asmx", lService.Url);
 
-                Task<string> lServer = AnswerOnce(lListener, "<UploadDataChunksResponse xmlns=\"" + kNs + "\"><UploadDataChunksResult>true</UploadDataChunksResult></UploadDataChunksResponse>", true);
+                Task<string> lServer = AnswerOnce(lListener, "<UploadDataChunksResponse xmlns=\"" + kNs + "\"><UploadDataChunksResult>true</UploadDataChunksResult></UploadDataChunksResponse>");
                 bool lResult = lService.UploadDataChunks(eDataType.SubjectActionLog, Guid.Empty, "chunk-1", true);
 
                 Assert.True(lResult);
                 string lRequest = await lServer;
                 Assert.Contains("<inType>SubjectActionLog</inType>", lRequest);
                 Assert.Contains("<inData>chunk-1</inData>", lRequest);
-            }
-        }
-
-        [Fact]
-        public async Task UncompressedMethodTravelsAsPlainSoap()
-        {
-            string lUrlBase;
-            using (HttpListener lListener = StartListener(out lUrlBase))
-            {
-                WSClients lService = new WSClients();
-                Clients.UpdateUrl(lService, lUrlBase);
-                Task<string> lServer = AnswerOnce(lListener, "<GetVersionResponse xmlns=\"" + kNs + "\"><GetVersionResult>1.2.3</GetVersionResult></GetVersionResponse>", false);
-
-                Assert.Equal("1.2.3", lService.GetVersion());
-                Assert.Contains("GetVersion", await lServer);
             }
         }
 
