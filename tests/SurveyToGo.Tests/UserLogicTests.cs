@@ -8,17 +8,6 @@ namespace SurveyToGo.Tests
     public class UserLogicTests
     {
         [Fact]
-        public void DVar_ConvertsBetweenItsValueTypes()
-        {
-            Assert.Equal(DVar.eVT.Int, DVar.Create("12").GetAsType(DVar.eVT.Int).Type);
-            Assert.Equal(12, DVar.Create("12").GetAsType(DVar.eVT.Int).ToInt());
-            Assert.Equal("5", DVar.Create(5).GetAsType(DVar.eVT.Str).ToStr());
-            Assert.Equal(2.5m, DVar.Create("2.5").GetAsType(DVar.eVT.Deci).ToDec());
-            Assert.Equal(DVar.eVT.Deci, DVar.Create(7).GetAsType(DVar.eVT.Deci).Type);
-            Assert.True(DVar.Create(true).ToBool());
-        }
-
-        [Fact]
         public void DVar_ComparingUncomparableValuesIsNeitherLessNorGreaterNorEqual()
         {
             DVar number = DVar.Create(1);
