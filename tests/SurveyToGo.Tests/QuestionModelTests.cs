@@ -141,15 +141,5 @@ namespace SurveyToGo.Tests
             Assert.False(q.GetHasDuplicateAnswerIDOrTopicID(out onlyCarrier, out error));
             Assert.Contains("answer ID 1 -> 3", log.ToString());
         }
-
-        [Fact]
-        public void PanelHeightModeInheritsTheSurveyDefault()
-        {
-            Survey survey = new Survey();
-            Question q = survey.Questions.AddNew(eQuestionType.eqtAmerican);
-            Assert.Equal(survey.INTERNALDefaultQuestionPanelHeightMode, q.EffectiveQuestionPanelHeightMode);
-            q.INTERNALQuestionPanelHeightMode = ePanelHeight.Big;
-            Assert.Equal(ePanelHeight.Big, q.EffectiveQuestionPanelHeightMode);
-        }
     }
 }

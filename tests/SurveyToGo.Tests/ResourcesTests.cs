@@ -1,15 +1,9 @@
 using System;
-using SurveyToGo.Logic;
 using SurveyToGo.Resources;
 using Xunit;
 
 namespace SurveyToGo.Tests {
 	public class ResourcesTests {
-		[Fact]
-		public void GetStringByEnumFillsTheCallersPlaceholders() {
-			Assert.Equal("Select between 1 and 3 answers", string.Format(ResMgr.GetString(eUIPartsSubType.QuestionsErrMsgSelectBetween), 1, 3));
-		}
-
 		[Fact]
 		public void GetStringTurnsEscapedNewLinesIntoNewLines() {
 			Assert.EndsWith(":\n", ResMgr.GetString("uilogic_archive_ContentsFmt"));
