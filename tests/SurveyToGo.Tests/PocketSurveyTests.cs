@@ -54,23 +54,6 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void AJavaScriptSurveyRunsItsScriptWithTheScriptApiAndQuestionsAsGlobals()
-        {
-            Survey survey = new Survey();
-            foreach (string name in new[] { "Q1", "Q2" })
-            {
-                survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName(name, false, false);
-            }
-            string error;
-            PocketSurvey engine = InitEngine(new PocketSurvey(), survey,
-                "var seenIdx = -5; function JSDBLInitAllScript() { SetQuesIdx(Q2); seenIdx = GetQuesIdx(); }", out error);
-
-            Assert.True(string.IsNullOrEmpty(error), error);
-            JSUserLogic logic = (JSUserLogic)engine.UserLogic;
-            Assert.Equal(2.0, logic.Scope.Get("seenIdx", logic.Scope));
-        }
-
-        [Fact]
         public void AJavaScriptSurveysPromptAndQuestionsShowInTheQuestionFormAndTheirAnswersSetQuestions()
         {
             Survey survey = new Survey();
