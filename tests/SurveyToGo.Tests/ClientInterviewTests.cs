@@ -1,26 +1,19 @@
 using System;
-using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Lorbenix.GenericLib;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
-using SurveyToGo.UserLogic;
-using SurveyToGo.UserLogic.Impl;
 using SurveyToGo.Server;
-using SurveyToGo.WebServices;
-using SurveyToGo.WebServices.Services.Clients;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -52,21 +45,8 @@ namespace SurveyToGo.Tests
             Chapter chapter = mSurvey.RootChapter.Chapters.AddNew();
             chapter.ID = mSurvey.GetNextChapterID();
             chapter.Name = "Visit";
-            Question single = mSurvey.Questions.AddNew(eQuestionType.eqtAmerican);
-            single.Chapter = chapter;
-            single.ChapterID = chapter.ID;
-            single.Text = "Did you buy?";
-            foreach (string text in new[] { "Yes", "No" })
-            {
-                Answer answer = single.Answers.AddNew();
-                answer.ID = single.Answers.GetNextAnswerID();
-                answer.Index = single.Answers.Count - 1;
-                answer.Text = text;
-            }
-            Question free = mSurvey.Questions.AddNew(eQuestionType.eqtFreeText);
-            free.Chapter = chapter;
-            free.ChapterID = chapter.ID;
-            free.Text = "What?";
+            Question single = AddQuestion(mSurvey, chapter, eQuestionType.eqtAmerican, "Did you buy?", new[] { "Yes", "No" }, new string[0]);
+            Question free = AddQuestion(mSurvey, chapter, eQuestionType.eqtFreeText, "What?", new string[0], new string[0]);
             single.ID = 1;
             free.ID = 2;
             // one quota: those who did not buy
@@ -80,40 +60,17 @@ namespace SurveyToGo.Tests
             name.Name = "Not bought";
             name.Hash = "1;Q" + single.ID + ":A" + single.Answers[1].ID;
 
-            // the server: the user and the survey (with its quota) in its data folder
-            DataSet users = new DataSet();
-            DataTable table = users.Tables.Add("Users");
-            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
-                table.Columns.Add(column);
-            table.Rows.Add("ann", Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", mSurvey.ID.ToString());
-            Directory.CreateDirectory(Path.Combine(mServerDir, "surveys"));
-            users.WriteXml(Path.Combine(mServerDir, "users.xml"));
-            Surveys surveys = new Surveys();
-            surveys.Add(mSurvey);
-            DataSet data = new DataSet("Survey");
-            surveys.SaveToDataSet(ref data);
-            data.WriteXml(Path.Combine(mServerDir, "surveys", mSurvey.ID + ".srv"), XmlWriteMode.WriteSchema);
-
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            mHost = new SoapHost(port, mServerDir);
-            mHost.Start();
-
-            // what the login sets up: the service at the server's address, with the user's header
-            Clients.BaseInit(new StaticKeeper(), new STDLocalSettings(false, false, "http://127.0.0.1:" + port + "/ws/", "", "", "", "", true, 0, false, "", "", ""));
-            Clients.Init(new UserInfo("Acme", "ann", "secret", string.Empty, 7, "test", -1), eAuthClientType.DataMerge3_Store,
-                "7", string.Empty, new ServiceWrapperImpl(Clients.CreateService()), "test", string.Empty);
+            // the server: the user and the survey (with its quota)
+            int port;
+            mHost = StartServer(mServerDir, new[] { new[] { "ann", "secret", mSurvey.ID.ToString() } }, out port, mSurvey);
+            ConnectClients(port);
         }
 
         public void Dispose()
         {
             mHost.Dispose();
             Directory.Delete(mServerDir, true);
-            // the client (UILogic) switches the model to client loading for the whole process: the
-            // model tests that follow may expect the designer's behaviour
-            typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mClientLoad);
+            SetClientLoad(mClientLoad);
         }
 
         static int Navigate(PocketSurvey inEngine, IdxChangeEventArgs inArgs)
@@ -137,13 +94,9 @@ namespace SurveyToGo.Tests
         [Fact]
         public void AnInterviewRunsPageByPageIsSavedAndUploadedToTheServer()
         {
-            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
-            surveyor.ID = Guid.NewGuid();
             // the survey's quotas as a sync brings them to the device
             Assert.True(UILogic.ReloadSurveyQuotasFromServer(mSurvey.ID, false));
-            PocketSurvey engine = new PocketSurvey();
-            string error;
-            Assert.True(engine.Init(mSurvey, surveyor, null, null, null, 0, "test", out error), error);
+            PocketSurvey engine = StartEngine(mSurvey);
 
             // a new subject, as the question form starts it
             engine.ResetWithoutSurveyInitScript(true, null, null, false);
@@ -170,24 +123,13 @@ namespace SurveyToGo.Tests
             Assert.Equal(mSurvey.Questions[0].Answers[1].ID, ((SubjectAnswer)saved.SubjectAnswers[0]).IDAnswer);
             Assert.Equal("fresh bread", ((SubjectAnswer)saved.SubjectAnswers[1]).TextAnswer);
 
-            bool noCredits;
-            Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, surveyor, out noCredits, out error), error);
+            Upload(mSurvey.ID, engine.Surveyor);
 
             Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
             // the server counts the subject in its quota, and live quotas bring the count back
             Assert.True(engine.ReloadQuotas());
             Assert.Equal(1, Assert.Single(engine.Buckets).CountCurr);
             Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
-        }
-
-        static PocketSurvey StartEngine(Survey inSurvey)
-        {
-            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
-            surveyor.ID = Guid.NewGuid();
-            PocketSurvey engine = new PocketSurvey();
-            string error;
-            Assert.True(engine.Init(inSurvey, surveyor, null, null, null, 0, "test", out error), error);
-            return engine;
         }
 
         /// <summary>The position the Location API reports (its settings; empty: none).</summary>
@@ -222,9 +164,7 @@ namespace SurveyToGo.Tests
                 Subject saved = ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false);
                 Assert.Equal(32.0853, saved.Latitude, 4);
                 Assert.Equal(34.7818, saved.Longitude, 4);
-                bool noCredits;
-                string error;
-                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, engine.Surveyor, out noCredits, out error), error);
+                Upload(mSurvey.ID, engine.Surveyor);
                 string uploaded = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml")));
                 Assert.Contains("<Latitude>32.0853</Latitude>", uploaded);
             }
@@ -264,12 +204,7 @@ namespace SurveyToGo.Tests
         [Fact]
         public void AScriptEmailGoesThroughTheServerAndTheScriptHearsItsTicket()
         {
-            UserLogicContents contents = new UserLogicContents();
-            contents.Items = new HData[0];
-            contents.Source = "var heard = ''; function JSDBLInitAllScript() { } function OnSendEmailResult(t, r, e) { heard = t + ':' + r; }";
-            string source;
-            GenSerializer.SerializeObjectToString(contents, out source);
-            mSurvey.ULSource = source;
+            mSurvey.ULSource = ScriptSource("var heard = ''; function JSDBLInitAllScript() { } function OnSendEmailResult(t, r, e) { heard = t + ':' + r; }");
             PocketSurvey engine = StartEngine(mSurvey);
             JSUserLogic logic = (JSUserLogic)engine.UserLogic;
 
@@ -287,9 +222,7 @@ namespace SurveyToGo.Tests
         /// <summary>An interview of the logged-in surveyor, answered and saved (finished or not) as the question form saves it.</summary>
         int SaveInterview(bool inCompleted)
         {
-            PocketSurvey engine = new PocketSurvey();
-            string error;
-            Assert.True(engine.Init(mSurvey, UILogic.Instance.Surveyor, null, null, null, 0, "test", out error), error);
+            PocketSurvey engine = StartEngine(mSurvey, UILogic.Instance.Surveyor);
             engine.ResetWithoutSurveyInitScript(true, null, null, false);
             Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
             engine.SetSubjectAnswerData(0, "1", null, null);
@@ -308,9 +241,7 @@ namespace SurveyToGo.Tests
             try
             {
                 Assert.Equal(id, Assert.Single(ResultsDAL.DAL.GetSubjectHeaders(mSurvey.ID, UILogic.Instance.Surveyor.ID)).ID);
-                bool noCredits;
-                string error;
-                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, UILogic.Instance.Surveyor, out noCredits, out error), error);
+                Upload(mSurvey.ID, UILogic.Instance.Surveyor);
                 Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
             }
             finally
@@ -343,11 +274,10 @@ namespace SurveyToGo.Tests
             UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
             try
             {
-                PocketSurvey engine = new PocketSurvey();
-                string error;
-                Assert.True(engine.Init(mSurvey, UILogic.Instance.Surveyor, null, null, null, 0, "test", out error), error);
+                PocketSurvey engine = StartEngine(mSurvey, UILogic.Instance.Surveyor);
                 engine.ResetWithoutSurveyInitScript(true, null, null, false);
                 Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+                string error;
                 MuMeHolder.MultiMedia.StartCollecting(-1, engine, "1");
 
                 // the answer's recording as the record button makes it: its file, the save as the
@@ -366,8 +296,7 @@ namespace SurveyToGo.Tests
                 MuMeHolder.MultiMedia.SaveCollection(id, mSurvey.ID, false);
                 Assert.Equal(2, ResultsDAL.DAL.GetSubjectAttachments(id).Rows.Count);
 
-                bool noCredits;
-                Assert.True(UploadMgr.UploadDataToServer(mSurvey.ID, UILogic.Instance.Surveyor, out noCredits, out error), error);
+                Upload(mSurvey.ID, UILogic.Instance.Surveyor);
                 Assert.Equal(2, Directory.GetFiles(Path.Combine(mServerDir, "attachments"), "*.dat").Length);
             }
             finally
@@ -383,9 +312,7 @@ namespace SurveyToGo.Tests
             UILogic.Instance.Init(surveyor);
             try
             {
-                PocketSurvey engine = new PocketSurvey();
-                string error;
-                Assert.True(engine.Init(mSurvey, surveyor, null, null, null, 0, "test", out error), error);
+                PocketSurvey engine = StartEngine(mSurvey, surveyor);
                 engine.ResetWithoutSurveyInitScript(true, null, null, false);
 
                 // reported as the client reports a cancelled interview it deletes

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using SurveyToGo.Pocket;
-using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using Xunit;
 

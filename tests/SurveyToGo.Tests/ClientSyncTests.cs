@@ -1,20 +1,14 @@
 using System;
-using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using Lorbenix.GenericLib;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Server;
 using SurveyToGo.ServerClientEnums;
-using SurveyToGo.UserLogic;
-using SurveyToGo.UserLogic.Impl;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -28,50 +22,26 @@ namespace SurveyToGo.Tests
         public void SyncedSurveyLandsInTheStoreAndTheCachedUsersAllowAnOfflineLogin()
         {
             string folder = Path.Combine(Path.GetTempPath(), "stg-sync-" + Guid.NewGuid().ToString("N"));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-
             Guid surveyID = Guid.NewGuid();
-            DataSet users = new DataSet();
-            DataTable table = users.Tables.Add("Users");
-            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
-                table.Columns.Add(column);
-            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", surveyID.ToString());
-            table.Rows.Add(Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), "Acme", "bob", "pass", "Bob", "Jones", "*");
-            Directory.CreateDirectory(Path.Combine(folder, "surveys"));
-            users.WriteXml(Path.Combine(folder, "users.xml"));
-
             Survey survey = new Survey();
             survey.ID = surveyID;
             survey.Name = "Shoppers";
             survey.mVersion = 2;
             survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName("Age", false, false);
             survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName("Visits", false, false);
-            UserLogicContents logic = new UserLogicContents();
-            logic.Items = new HData[0];
-            logic.Source = "function JSDBLInitAllScript() { }";
-            string source;
-            GenSerializer.SerializeObjectToString(logic, out source);
-            survey.ULSource = source;
+            survey.ULSource = ScriptSource("function JSDBLInitAllScript() { }");
             MetaBucket bucket = survey.RootMetaBucket.MetaBuckets.AddNew();
             bucket.ID = 1;
             bucket.Name = "Women";
             bucket.DefaultQuota = 50;
-            Surveys surveys = new Surveys();
-            surveys.Add(survey);
-            DataSet data = new DataSet("Survey");
-            surveys.SaveToDataSet(ref data);
-            data.WriteXml(Path.Combine(folder, "surveys", surveyID + ".srv"), XmlWriteMode.WriteSchema);
 
             string oldServer = GenInfo.ServerAddress;
             bool clientLoad = Survey.ClientLoad;
             try
             {
-                using (SoapHost host = new SoapHost(port, folder))
+                int port;
+                using (SoapHost host = StartServer(folder, new[] { new[] { "ann", "secret", surveyID.ToString() }, new[] { "bob", "pass", "*" } }, out port, survey))
                 {
-                    host.Start();
                     GenInfo.ServerAddress = "127.0.0.1:" + port;
                     ConfigMgr.SetGeneralValue("URL", "ws/");
                     ConfigMgr.SetGeneralValue("UseHTTPS2", "False");
@@ -110,8 +80,7 @@ namespace SurveyToGo.Tests
                     {
                         UILogic.Instance.Kill();
                         UILogic.IsLoggedin = false;
-                        // UILogic sets the model's client load state for the process; the model tests build surveys without it
-                        typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, clientLoad);
+                        SetClientLoad(clientLoad);
                     }
                 }
 

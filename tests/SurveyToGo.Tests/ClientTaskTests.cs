@@ -3,8 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SurveyToGo.Logic;
@@ -14,9 +12,9 @@ using SurveyToGo.Pocket.ControlsV2;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Server;
-using SurveyToGo.WebServices;
 using SurveyToGo.WebServices.Services.Clients;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -112,24 +110,10 @@ namespace SurveyToGo.Tests
         public void AcceptCommentAndCancelOfATaskReachTheServersActionLog()
         {
             string serverDir = Path.Combine(sDir, "server-" + Guid.NewGuid().ToString("N"));
-            DataSet users = new DataSet();
-            DataTable table = users.Tables.Add("Users");
-            foreach (string column in new[] { "UserID", "OrgID", "Organization", "UserName", "Password", "FirstName", "LastName", "Surveys" })
-                table.Columns.Add(column);
-            table.Rows.Add("ann", Guid.NewGuid().ToString(), "Acme", "ann", "secret", "Ann", "Smith", "");
-            Directory.CreateDirectory(serverDir);
-            users.WriteXml(Path.Combine(serverDir, "users.xml"));
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            using (SoapHost host = new SoapHost(port, serverDir))
+            int port;
+            using (SoapHost host = StartServer(serverDir, new[] { new[] { "ann", "secret", "" } }, out port))
             {
-                host.Start();
-                Clients.BaseInit(new StaticKeeper(), new STDLocalSettings(false, false, "http://127.0.0.1:" + port + "/ws/", "", "", "", "", true, 0, false, "", "", ""));
-                Clients.Init(new UserInfo("Acme", "ann", "secret", string.Empty, 7, "test", -1), eAuthClientType.DataMerge3_Store,
-                    "7", string.Empty, new ServiceWrapperImpl(Clients.CreateService()), "test", string.Empty);
+                ConnectClients(port);
 
                 // a task as the package sync brings it
                 Guid surveyID = Guid.NewGuid();
@@ -163,9 +147,7 @@ namespace SurveyToGo.Tests
                 TaskMgr.Manager.UpdateTask(task);
 
                 Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
-                bool noCredits;
-                string error;
-                Assert.True(UploadMgr.UploadDataToServer(surveyID, surveyor, out noCredits, out error), error);
+                Upload(surveyID, surveyor);
 
                 string log = File.ReadAllText(Directory.GetFiles(Path.Combine(serverDir, "uploads", "actionlog"), "*.log").Single());
                 string[] lines = Regex.Matches(log, "{[^{}]*TaskID\\[501\\][^{}]*}").Cast<Match>().Select(m => m.Value).ToArray();

@@ -8,6 +8,7 @@ using SurveyToGo.Dimensions.Runner;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.UserLogic.Interfaces;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -17,23 +18,18 @@ namespace SurveyToGo.Tests
     /// </summary>
     public class DimScriptTests
     {
-        private static DimScriptOp Op(int inPos, eDimOpCode inCode, int inLine, params DimOperand[] inOperands)
-        {
-            return new DimScriptOp { Pos = inPos, OpCode = inCode, Line = inLine, Operands = inOperands };
-        }
-
         private static DimScriptDocument NewDocument()
         {
             DimScriptDocument doc = new DimScriptDocument();
             doc.MainScript = new DimScript();
-            doc.MainScript.Operations.Add(Op(0, eDimOpCode.scPushNumeric, 1, new DimOperand(5)));
-            doc.MainScript.Operations.Add(Op(1, eDimOpCode.scPushCategorical, 1, new DimOperand { Array = new DimOperand[] { new DimOperand(1), new DimOperand(3) } }));
-            doc.MainScript.Operations.Add(Op(2, eDimOpCode.scFunction, 2, new DimOperand("Len"), new DimOperand(1), new DimOperand(true)));
-            doc.MainScript.Operations.Add(Op(3, eDimOpCode.scBranchOnFalse, 3, new DimOperand(0)));
+            Op(doc.MainScript, eDimOpCode.scPushNumeric, 5);
+            Op(doc.MainScript, eDimOpCode.scPushCategorical, Codes(1, 3));
+            Op(doc.MainScript, eDimOpCode.scFunction, "Len", 1, true);
+            Op(doc.MainScript, eDimOpCode.scBranchOnFalse, 0);
             doc.MainScript.LabelPositions.Add(new DimLabelPosition("Again", 3));
 
             DimFunction sub = new DimFunction { FunctionName = "CheckAge", Parameters = new[] { "Age" }, Variables = new[] { "x" } };
-            sub.Operations.Add(Op(0, eDimOpCode.scPushLiteral, 10, new DimOperand("adult")));
+            Op(sub, eDimOpCode.scPushLiteral, "adult");
             doc.AddFunction(sub);
 
             doc.Questions.Add("Q1");
@@ -74,7 +70,7 @@ namespace SurveyToGo.Tests
             Assert.Equal(4, doc.MainScript.Operations.Count);
             DimScriptOp call = doc.MainScript.Operations[2];
             Assert.Equal(eDimOpCode.scFunction, call.OpCode);
-            Assert.Equal(2, call.Line);
+            Assert.Equal(3, call.Line);
             Assert.Equal("Len", call.Operands[0].Value);
             Assert.Equal(1, call.Operands[1].Value);
             Assert.Equal(true, call.Operands[2].Value);
@@ -214,24 +210,24 @@ namespace SurveyToGo.Tests
         {
             // x = 2 + "3" : ok = (x = 5) : has = ({1, 3} >= {3}) : NoSuchFunction() : after = x * 2
             DimScript main = new DimScript();
-            main.Operations.Add(Op(0, eDimOpCode.scPushNumeric, 1, new DimOperand(2)));
-            main.Operations.Add(Op(1, eDimOpCode.scPushLiteral, 1, new DimOperand("3")));
-            main.Operations.Add(Op(2, eDimOpCode.scOpAdd, 1));
-            main.Operations.Add(Op(3, eDimOpCode.scAssignVariable, 1, new DimOperand("x"), new DimOperand(false)));
-            main.Operations.Add(Op(4, eDimOpCode.scPushVariable, 2, new DimOperand("x")));
-            main.Operations.Add(Op(5, eDimOpCode.scPushNumeric, 2, new DimOperand(5)));
-            main.Operations.Add(Op(6, eDimOpCode.scCmpEqual, 2));
-            main.Operations.Add(Op(7, eDimOpCode.scAssignVariable, 2, new DimOperand("ok"), new DimOperand(false)));
-            main.Operations.Add(Op(8, eDimOpCode.scPushCategorical, 3, Codes(1, 3)));
-            main.Operations.Add(Op(9, eDimOpCode.scPushCategorical, 3, Codes(3)));
-            main.Operations.Add(Op(10, eDimOpCode.scCmpGtrEqual, 3));
-            main.Operations.Add(Op(11, eDimOpCode.scAssignVariable, 3, new DimOperand("has"), new DimOperand(false)));
-            main.Operations.Add(Op(12, eDimOpCode.scFunction, 4, new DimOperand("NoSuchFunction"), new DimOperand(0), new DimOperand(false)));
-            main.Operations.Add(Op(13, eDimOpCode.scLabel, 5));
-            main.Operations.Add(Op(14, eDimOpCode.scPushVariable, 6, new DimOperand("x")));
-            main.Operations.Add(Op(15, eDimOpCode.scPushNumeric, 6, new DimOperand(2)));
-            main.Operations.Add(Op(16, eDimOpCode.scOpMul, 6));
-            main.Operations.Add(Op(17, eDimOpCode.scAssignVariable, 6, new DimOperand("after"), new DimOperand(false)));
+            Op(main, eDimOpCode.scPushNumeric, 2);
+            Op(main, eDimOpCode.scPushLiteral, "3");
+            Op(main, eDimOpCode.scOpAdd);
+            Op(main, eDimOpCode.scAssignVariable, "x", false);
+            Op(main, eDimOpCode.scPushVariable, "x");
+            Op(main, eDimOpCode.scPushNumeric, 5);
+            Op(main, eDimOpCode.scCmpEqual);
+            Op(main, eDimOpCode.scAssignVariable, "ok", false);
+            Op(main, eDimOpCode.scPushCategorical, Codes(1, 3));
+            Op(main, eDimOpCode.scPushCategorical, Codes(3));
+            Op(main, eDimOpCode.scCmpGtrEqual);
+            Op(main, eDimOpCode.scAssignVariable, "has", false);
+            Op(main, eDimOpCode.scFunction, "NoSuchFunction", 0, false);
+            Op(main, eDimOpCode.scLabel);
+            Op(main, eDimOpCode.scPushVariable, "x");
+            Op(main, eDimOpCode.scPushNumeric, 2);
+            Op(main, eDimOpCode.scOpMul);
+            Op(main, eDimOpCode.scAssignVariable, "after", false);
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             Subject subject = new Subject();
             DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(new Survey(), subject), 1);
@@ -249,7 +245,7 @@ namespace SurveyToGo.Tests
             Assert.Equal(10, after.Op.ToDvar().ToInt());
             Assert.True(runner.RunArgs.outEOS);
             Assert.Contains("NoSuchFunction", runner.Err.Description);
-            Assert.Equal(4, runner.Err.LineNumber);
+            Assert.Equal(13, runner.Err.LineNumber);
             Assert.Contains("NoSuchFunction", subject.FlaggedByRuntimeScriptErrorComment);
         }
         [Fact]
@@ -263,10 +259,8 @@ namespace SurveyToGo.Tests
                 q.SetVariableName(name, false, false);
             }
             DimScript main = new DimScript();
-            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Q1")));
-            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
-            main.Operations.Add(Op(2, eDimOpCode.scPushVariable, 2, new DimOperand("Q2")));
-            main.Operations.Add(Op(3, eDimOpCode.scCallMethod, 2, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            Ask(main, "Q1");
+            Ask(main, "Q2");
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             doc.Questions.Add("Q1");
             doc.Questions.Add("Q2");
@@ -289,8 +283,8 @@ namespace SurveyToGo.Tests
         public void RestoredRunnerGetsBackItsScriptValues()
         {
             DimScript main = new DimScript();
-            main.Operations.Add(Op(0, eDimOpCode.scPushLiteral, 1, new DimOperand("five")));
-            main.Operations.Add(Op(1, eDimOpCode.scAssignVariable, 1, new DimOperand("x"), new DimOperand(false)));
+            Op(main, eDimOpCode.scPushLiteral, "five");
+            Op(main, eDimOpCode.scAssignVariable, "x", false);
             DimScriptRunner runner = new DimScriptRunner(null, null, null, new DimScriptDocument { MainScript = main }, new TestEngine(new Survey(), new Subject()), 1);
             runner.Run(null);
             RunnerVar x;
@@ -318,8 +312,7 @@ namespace SurveyToGo.Tests
                 q.ChapterID = block.ID;
             }
             DimScript main = new DimScript();
-            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Block1")));
-            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            Ask(main, "Block1");
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             doc.Chapters.Add("Block1");
             DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);
@@ -342,8 +335,7 @@ namespace SurveyToGo.Tests
             q.SetVariableName("Q1", false, false);
             q.ChapterID = loop.ID;
             DimScript main = new DimScript();
-            main.Operations.Add(Op(0, eDimOpCode.scPushVariable, 1, new DimOperand("Loop1")));
-            main.Operations.Add(Op(1, eDimOpCode.scCallMethod, 1, new DimOperand("Ask"), new DimOperand(0), new DimOperand(0), new DimOperand(false)));
+            Ask(main, "Loop1");
             DimScriptDocument doc = new DimScriptDocument { MainScript = main };
             doc.Chapters.Add("Loop1");
             DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);

@@ -3,16 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Lorbenix.GenericLib;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
 using SurveyToGo.QuestionsGUI;
-using SurveyToGo.UserLogic;
-using SurveyToGo.UserLogic.Impl;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -37,15 +35,9 @@ namespace SurveyToGo.Tests
 
         static PocketSurvey InitEngine(PocketSurvey ioEngine, Survey inSurvey, string inScript, out string outError)
         {
-            UserLogicContents contents = new UserLogicContents();
-            contents.Items = new HData[0];
-            contents.Source = inScript;
-            string source;
-            GenSerializer.SerializeObjectToString(contents, out source);
-
             Survey survey = inSurvey;
             survey.ID = Guid.NewGuid();
-            survey.ULSource = source;
+            survey.ULSource = ScriptSource(inScript);
             Surveyor surveyor = new Surveyor("Surveyor", "Org", "user1");
             surveyor.ID = Guid.NewGuid();
 
@@ -168,20 +160,6 @@ namespace SurveyToGo.Tests
             Assert.False(Persistency.Exists(engine.Survey.ID));
             Assert.Equal(1, engine.SubjectHeadersCount);
             Assert.True(engine.SubjectHeaders[0].Completed);
-        }
-
-        static DimScriptOp Op(DimScript ioScript, eDimOpCode inCode, params object[] inOperands)
-        {
-            DimOperand[] operands = Array.ConvertAll(inOperands, o => o is DimOperand ? (DimOperand)o : new DimOperand(o));
-            DimScriptOp op = new DimScriptOp { Pos = ioScript.Operations.Count, OpCode = inCode, Line = ioScript.Operations.Count + 1, Operands = operands };
-            ioScript.Operations.Add(op);
-            return op;
-        }
-
-        static void Ask(DimScript ioScript, string inName)
-        {
-            Op(ioScript, eDimOpCode.scPushVariable, inName);
-            Op(ioScript, eDimOpCode.scCallMethod, "Ask", 0, 0, false);
         }
 
         /// <summary>The form's move: the engine's hook first, then the engine's own move unless the hook made it (-6).</summary>

@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using SurveyToGo.Logic;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -9,25 +10,8 @@ namespace SurveyToGo.Tests
     {
         private static Question NewGridQuestion(Survey inSurvey)
         {
-            Question q = inSurvey.Questions.AddNew(eQuestionType.eqtMultiTopics);
-            q.Text = "How do you rate";
+            Question q = AddQuestion(inSurvey, inSurvey.RootChapter, eQuestionType.eqtMultiTopics, "How do you rate", new[] { "Bad", "Fair", "Good" }, new[] { "Food", "Service" });
             q.Instructions = "One per row";
-            string[] answers = { "Bad", "Fair", "Good" };
-            for (int i = 0; i < answers.Length; i++)
-            {
-                Answer a = q.Answers.AddNew();
-                a.ID = q.Answers.GetNextAnswerID();
-                a.Index = i;
-                a.Text = answers[i];
-            }
-            string[] topics = { "Food", "Service" };
-            for (int i = 0; i < topics.Length; i++)
-            {
-                Topic t = q.Topics.AddNew();
-                t.ID = q.Topics.GetNextTopicID();
-                t.Index = i;
-                t.Text = topics[i];
-            }
             return q;
         }
 

@@ -9,6 +9,7 @@ using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.QuestionsGUI;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -49,23 +50,7 @@ namespace SurveyToGo.Tests
         [Fact]
         public void SurveyPrintsAsHtmlWithChaptersQuestionsAndAnswers()
         {
-            Survey lSurvey = new Survey();
-            lSurvey.Name = "Shop visit";
-            lSurvey.SurveyLanguages.CreateDefaultLanguage();
-            Chapter lChapter = lSurvey.RootChapter.Chapters.AddNew();
-            lChapter.ID = lSurvey.GetNextChapterID();
-            lChapter.Name = "Visit";
-            Question lQuestion = lSurvey.Questions.AddNew(eQuestionType.eqtAmerican);
-            lQuestion.Chapter = lChapter;
-            lQuestion.ChapterID = lChapter.ID;
-            lQuestion.Text = "Did you buy?";
-            foreach (string lText in new[] { "Yes", "No" })
-            {
-                Answer lAnswer = lQuestion.Answers.AddNew();
-                lAnswer.ID = lQuestion.Answers.GetNextAnswerID();
-                lAnswer.Index = lQuestion.Answers.Count - 1;
-                lAnswer.Text = lText;
-            }
+            Survey lSurvey = BuildSurvey();
 
             string lTitle;
             string lHtml = UILogic.GetSurveyHTML(lSurvey, out lTitle);
@@ -100,23 +85,9 @@ namespace SurveyToGo.Tests
             lSurvey.ID = Guid.NewGuid();
             Chapter lChapter = lSurvey.RootChapter.Chapters.AddNew();
             lChapter.ID = lSurvey.GetNextChapterID();
-            Question lQuestion = lSurvey.Questions.AddNew(inType);
-            lQuestion.Chapter = lChapter;
-            lQuestion.ChapterID = lChapter.ID;
+            Question lQuestion = AddQuestion(lSurvey, lChapter, inType, "Question", new string[0], inTopics);
             lQuestion.ID = 1;
-            lQuestion.Text = "Question";
-            foreach (string lText in inTopics)
-            {
-                Topic lTopic = lQuestion.Topics.AddNew();
-                lTopic.ID = lQuestion.Topics.GetNextTopicID();
-                lTopic.Index = lQuestion.Topics.Count - 1;
-                lTopic.Text = lText;
-            }
-            Surveyor lSurveyor = new Surveyor("Ann", "Acme", "ann");
-            lSurveyor.ID = Guid.NewGuid();
-            PocketSurvey lEngine = new PocketSurvey();
-            string lError;
-            Assert.True(lEngine.Init(lSurvey, lSurveyor, null, null, null, 0, "test", out lError), lError);
+            PocketSurvey lEngine = StartEngine(lSurvey);
 
             QuestionFormV2 lForm = new QuestionFormV2();
             lForm.InitQForm(lEngine);

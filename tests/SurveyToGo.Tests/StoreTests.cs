@@ -5,6 +5,7 @@ using SurveyToGo.Logic;
 using SurveyToGo.Storing;
 using SurveyToGo.Storing.FileSystem;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests {
 	public class StoreTests : IDisposable {
@@ -24,13 +25,7 @@ namespace SurveyToGo.Tests {
 			survey.ID = Guid.NewGuid();
 			survey.mName = "Shop visit";
 			survey.mDescription = "Visits to the shops";
-			Question question = survey.Questions.AddNew(eQuestionType.eqtAmerican);
-			question.Text = "Which shop";
-			foreach (string text in new[] { "North", "South" }) {
-				Answer answer = question.Answers.AddNew();
-				answer.ID = question.Answers.GetNextAnswerID();
-				answer.Text = text;
-			}
+			AddQuestion(survey, survey.RootChapter, eQuestionType.eqtAmerican, "Which shop", new[] { "North", "South" }, new string[0]);
 			new FSStoreSurvey(survey, inFolder);
 			inFolder.UpdateIndex();
 			return survey;

@@ -1,78 +1,14 @@
 using System.Data;
 using System.IO;
-using System.Reflection;
 using System.Xml;
 using SurveyToGo.Logic;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
     public class SurveyModelTests
     {
-        private static Question AddQuestion(Survey inSurvey, Chapter inChapter, eQuestionType inType, string inText, string[] inAnswers, string[] inTopics)
-        {
-            Question q = inSurvey.Questions.AddNew(inType);
-            q.Chapter = inChapter;
-            q.ChapterID = inChapter.ID;
-            q.Text = inText;
-            for (int i = 0; i < inAnswers.Length; i++)
-            {
-                Answer a = q.Answers.AddNew();
-                a.ID = q.Answers.GetNextAnswerID();
-                a.Index = i;
-                a.Text = inAnswers[i];
-            }
-            for (int i = 0; i < inTopics.Length; i++)
-            {
-                Topic t = q.Topics.AddNew();
-                t.ID = q.Topics.GetNextTopicID();
-                t.Index = i;
-                t.Text = inTopics[i];
-            }
-            return q;
-        }
-
-        /// <summary>
-        /// A survey in two languages with one chapter, a single choice, a grid and a free text
-        /// question, some flags of every flag word, and French texts for an answer, the chapter
-        /// and a question.
-        /// </summary>
-        private static Survey BuildSurvey()
-        {
-            Survey survey = new Survey();
-            survey.Name = "Shop visit";
-            survey.SurveyLanguages.CreateDefaultLanguage();
-            SurveyLanguage french = survey.SurveyLanguages.AddNew();
-            french.LangID = survey.GetNexLangID();
-            french.Name = "French";
-            french.LangNetCode = "fr-FR";
-
-            Chapter chapter = survey.RootChapter.Chapters.AddNew();
-            chapter.ID = survey.GetNextChapterID();
-            chapter.Name = "Visit";
-            chapter.Text = "About the visit";
-
-            Question single = AddQuestion(survey, chapter, eQuestionType.eqtAmerican, "Did you buy?", new[] { "Yes", "No" }, new string[0]);
-            AddQuestion(survey, chapter, eQuestionType.eqtMultiTopics, "Rate", new[] { "Bad", "Good" }, new[] { "Food", "Service" });
-            AddQuestion(survey, chapter, eQuestionType.eqtFreeText, "Comments", new string[0], new string[0]);
-
-            survey.HideBack = true;
-            survey.IsSurveyRTL = true;
-            survey.AcceptNFC = true;
-            survey.UseLastVisitedQuesID = true;
-            survey.DontCaptureIP = true;
-            survey.CAWIFlipyFlip = eCAWIFlipyFlip.FlipyFlip;
-            survey.FlagIfDuredLessThan = 120;
-            survey.FlagIfConductedAfter = 21.5;
-
-            Assert.True(survey.SetCurrentLanguageByID(french.LangID));
-            single.Answers[0].TranslatedText = "Oui";
-            chapter.TranslatedText = "Sur la visite";
-            survey.SetTranslatedText(single, "Avez-vous acheté ?", eSurveyTextSubType.PlainText, french.LangID);
-            survey.SetCurrentLanguageByID(-1);
-            return survey;
-        }
-
         private static void AssertSameSurvey(Survey inExpected, Survey inLoaded)
         {
             Assert.Equal(inExpected.ID, inLoaded.ID);
@@ -188,8 +124,8 @@ namespace SurveyToGo.Tests
         [Fact]
         public void NamingHelpersGiveUniqueVariableNamesAndDefaultCodings()
         {
-            // the designer's codings: a client (UILogic) started earlier in the process switches the model to client loading
-            typeof(Survey).GetField("sClientLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            // the designer's codings, whatever client ran before
+            SetClientLoad(false);
             Survey survey = new Survey();
             Question q = AddQuestion(survey, survey.RootChapter, eQuestionType.eqtAmerican, "Q", new[] { "One", "Two" }, new string[0]);
             Answer first = q.Answers[0];
