@@ -101,6 +101,9 @@ namespace SurveyToGo.Tests
             Assert.True(survey.SetCurrentLanguageByID(7));
             Assert.Equal("Como califica", q.TranslatedText);
             Assert.Equal("One per row", q.TranslatedInstructionText);
+            // an unknown language leaves the current one
+            Assert.False(survey.SetCurrentLanguageByID(99));
+            Assert.Equal(7, survey.CurrentLanguageID);
 
             Survey copy = new Survey();
             Question target = copy.Questions.AddNew(eQuestionType.eqtMultiTopics);

@@ -84,32 +84,6 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
-        public void SwitchingLanguageChangesTranslatedTexts()
-        {
-            Survey survey = BuildSurvey();
-            Question single = survey.Questions[0];
-            Chapter chapter = survey.RootChapter.Chapters[0];
-            int french = survey.SurveyLanguages.GetByNetCode("fr-FR").LangID;
-
-            Assert.Equal(-1, survey.CurrentLanguageID);
-            Assert.Equal("Yes", single.Answers[0].TranslatedText);
-            Assert.Equal("About the visit", chapter.TranslatedText);
-            Assert.Equal("Did you buy?", single.TranslatedText);
-
-            Assert.True(survey.SetCurrentLanguageByID(french));
-            Assert.Equal("French", survey.CurrentLanguage.Name);
-            Assert.Equal("Oui", single.Answers[0].TranslatedText);
-            Assert.Equal("Sur la visite", chapter.TranslatedText);
-            Assert.Equal("Avez-vous acheté ?", single.TranslatedText);
-            // Not translated: the item's own text.
-            Assert.Equal("No", single.Answers[1].TranslatedText);
-
-            // An unknown language leaves the current one.
-            Assert.False(survey.SetCurrentLanguageByID(99));
-            Assert.Equal(french, survey.CurrentLanguageID);
-        }
-
-        [Fact]
         public void ChangedSourceTextMarksTranslationsOutDated()
         {
             Survey survey = BuildSurvey();
