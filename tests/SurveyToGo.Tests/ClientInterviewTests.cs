@@ -17,11 +17,7 @@ using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The client's interview job end to end: a survey without a script runs page by page in the
-    /// client's engine, the subject is saved in the local database and uploaded by UploadMgr to
-    /// the stand-in server on a free loopback port.
-    /// </summary>
+    /// <summary>The client's interviews end to end: run, saved, uploaded to the stand-in server.</summary>
     public class ClientInterviewTests : IDisposable
     {
         static readonly string sDir = Path.Combine(Path.GetTempPath(), "ClientInterviewTests_" + Guid.NewGuid().ToString("N"));
@@ -60,7 +56,6 @@ namespace SurveyToGo.Tests
             name.Name = "Not bought";
             name.Hash = "1;Q" + single.ID + ":A" + single.Answers[1].ID;
 
-            // the server: the user and the survey (with its quota)
             int port;
             mHost = StartServer(mServerDir, new[] { new[] { "ann", "secret", mSurvey.ID.ToString() } }, out port, mSurvey);
             ConnectClients(port);
@@ -219,7 +214,7 @@ namespace SurveyToGo.Tests
         }
 
 
-        /// <summary>An interview of the logged-in surveyor, answered and saved (finished or not) as the question form saves it.</summary>
+        /// <summary>An interview of the logged-in surveyor, saved as the question form saves it.</summary>
         int SaveInterview(bool inCompleted)
         {
             PocketSurvey engine = StartEngine(mSurvey, UILogic.Instance.Surveyor);

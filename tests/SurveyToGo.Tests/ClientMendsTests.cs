@@ -7,10 +7,6 @@ using Xunit;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// Client rules that read enum members by the names the declared enums carry: which viewer
-    /// opens an attachment, and which icon a task shows in the task list.
-    /// </summary>
     public class ClientMendsTests
     {
         [Fact]

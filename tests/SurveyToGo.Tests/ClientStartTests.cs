@@ -7,9 +7,6 @@ using Xunit;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The client's start: the survey-link argument and the login window.
-    /// </summary>
     public class ClientStartTests
     {
         [Fact]

@@ -12,10 +12,6 @@ using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The client's survey sync against the stand-in server: login, package download into the
-    /// survey store, quotas, then an offline login from the cached users.
-    /// </summary>
     public class ClientSyncTests
     {
         [Fact]

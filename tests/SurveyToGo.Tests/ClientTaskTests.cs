@@ -18,10 +18,6 @@ using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The task list: its layout where the survey list window puts it, a task without a status icon,
-    /// and the user's task changes reaching the server through the action log.
-    /// </summary>
     public class ClientTaskTests
     {
         static readonly string sDir = Path.Combine(Path.GetTempPath(), "ClientTaskTests_" + Guid.NewGuid().ToString("N"));

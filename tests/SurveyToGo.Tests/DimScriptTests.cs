@@ -12,10 +12,7 @@ using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The compiled Dimensions script document (004) and the runner's values, category sets and
-    /// global functions (003).
-    /// </summary>
+    /// <summary>The compiled Dimensions script document (004) and its runner (003).</summary>
     public class DimScriptTests
     {
         private static DimScriptDocument NewDocument()

@@ -14,10 +14,7 @@ using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The client's interview engine (PocketSurvey) over a survey whose script is JavaScript, the
-    /// snapshot of the interview in progress (Persistency) and the results store.
-    /// </summary>
+    /// <summary>The client's interview engine (PocketSurvey) over JavaScript and Dimensions surveys.</summary>
     public class PocketSurveyTests
     {
         static readonly string sDir = Path.Combine(Path.GetTempPath(), "PocketSurveyTests_" + Guid.NewGuid().ToString("N"));

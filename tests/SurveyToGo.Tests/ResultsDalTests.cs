@@ -10,9 +10,7 @@ using Xunit;
 
 namespace SurveyToGo.Tests
 {
-    // The client's results store (ResultsDAL over the shared DBConnection) on a fresh MainDB.sdf,
-    // made with its tables by DBConnection.Init. DBConnection keeps the first connection string it
-    // is given, so all tests share one file and each works on its own survey.
+    // DBConnection keeps the first connection string it is given: one MainDB.sdf, a survey per test.
     public class ResultsDalTests
     {
         static readonly string sDBPath = Path.Combine(Path.GetTempPath(), "ResultsDalTests_" + Guid.NewGuid().ToString("N"), "MainDB.sdf");

@@ -17,9 +17,7 @@ namespace SurveyToGo.Tests {
 			}
 		}
 
-		/// <summary>
-		/// Stores a survey the way the package download does: a new .srv file, then the index.
-		/// </summary>
+		/// <summary>Stores a survey as the package download does: a new .srv file, then the index.</summary>
 		private Survey StoreSurvey(FSStoreFolder inFolder) {
 			Survey survey = new Survey();
 			survey.ID = Guid.NewGuid();

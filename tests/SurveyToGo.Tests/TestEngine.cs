@@ -5,10 +5,7 @@ using SurveyToGo.UserLogic.Interfaces;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// An engine over a survey and one subject: enough for the quality-control rules and for the
-    /// runner's script operations that ask no question.
-    /// </summary>
+    /// <summary>An engine over a survey and one subject, for the QC rules and the script runner.</summary>
     internal class TestEngine : ExecuteEngine
     {
         public TestEngine(Survey inSurvey, Subject inSubject)

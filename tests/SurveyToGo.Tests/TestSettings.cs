@@ -24,10 +24,7 @@ namespace SurveyToGo.Tests
     /// <summary>Setup that several test classes share.</summary>
     internal static class TestSettings
     {
-        /// <summary>
-        /// The stand-in server on a free loopback port over inFolder: Acme's users (name, which is also
-        /// the user ID, password, surveys) in users.xml and inSurveys in surveys/.
-        /// </summary>
+        /// <summary>The stand-in server on a free port over inFolder: Acme's users (name = ID, password, surveys), inSurveys.</summary>
         public static SoapHost StartServer(string inFolder, string[][] inUsers, out int outPort, params Survey[] inSurveys)
         {
             DataSet users = new DataSet();
@@ -122,11 +119,7 @@ namespace SurveyToGo.Tests
             return q;
         }
 
-        /// <summary>
-        /// A survey in two languages with one chapter, a single choice, a grid and a free text
-        /// question, some flags of every flag word, and French texts for an answer, the chapter
-        /// and a question.
-        /// </summary>
+        /// <summary>A survey in two languages: a chapter, a single choice, a grid, a free text, flags, French texts.</summary>
         public static Survey BuildSurvey()
         {
             Survey survey = new Survey();

@@ -31,9 +31,7 @@ namespace SurveyToGo.Tests
         }
 
         #region Script base class
-        /// <summary>
-        /// A compiled script as the survey designer writes it: handlers registered in AddHandlers.
-        /// </summary>
+        /// <summary>A compiled script as the designer writes it: handlers registered in AddHandlers.</summary>
         private class QuotaAndJumpScript : UserLogicImpl
         {
             protected override bool AddHandlers()

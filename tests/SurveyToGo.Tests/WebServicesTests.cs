@@ -20,10 +20,7 @@ namespace SurveyToGo.Tests
             return new STDLocalSettings(false, false, inUrlBase, inProxy, "", "", "", inUseDefaultTimeouts, inTimeout, false, "", "", "");
         }
 
-        /// <summary>
-        /// Answers one gzipped SOAP request on 127.0.0.1 with inReplyBody (the content of soap:Body),
-        /// gzipped; returns the request body as text.
-        /// </summary>
+        /// <summary>Answers one gzipped SOAP request with inReplyBody (gzipped); returns the request's text.</summary>
         private static Task<string> AnswerOnce(HttpListener inListener, string inReplyBody)
         {
             return Task.Run(() =>
