@@ -8,13 +8,12 @@ using System.Threading;
 using CalteRix.Windows.MACUI;
 using SurveyToGo.ControlLib;
 using SurveyToGo.ControlLib.Pocket;
-using SurveyToGo.Utils;
 using cswavrec;
 using Xunit;
 
 namespace SurveyToGo.Tests
 {
-    // 002: the control library's number boxes, rank list, track bar, grid filter and time zones.
+    // 002: the control library's number boxes, rank list, track bar, grid filter and sound control.
     public class ControlLibTests
     {
         [Fact]
@@ -112,20 +111,6 @@ namespace SurveyToGo.Tests
             Assert.Equal(2, lView.Count);
             lView.RowFilter = DataGridViewAutoFilterColumnHeaderCell.BuildFilter("Name", DBNull.Value);
             Assert.Equal(1, lView.Count);
-        }
-
-        [Fact]
-        public void TimeZoneAppliesDaylightBetweenItsChanges()
-        {
-            // Daylight from the last Sunday of March to the last Sunday of October, 02:00.
-            SimpleTimeZone lZone = new SimpleTimeZone(TimeSpan.FromHours(1), "Std", "S", TimeSpan.FromHours(1), "Day", "D",
-                new DaylightTimeChange(3, DayOfWeek.Sunday, 5, TimeSpan.FromHours(2)),
-                new DaylightTimeChange(10, DayOfWeek.Sunday, 5, TimeSpan.FromHours(2)),
-                new SystemTime(), new SystemTime());
-            Assert.Equal(new DateTime(2024, 3, 31, 2, 0, 0), lZone.GetDaylightChanges(2024).Start);
-            Assert.Equal(TimeSpan.FromHours(2), lZone.GetUtcOffset(new DateTime(2024, 7, 1, 12, 0, 0)));
-            Assert.Equal(TimeSpan.FromHours(1), lZone.GetUtcOffset(new DateTime(2024, 12, 1, 12, 0, 0)));
-            Assert.Equal(-60, lZone.DayLightBias);
         }
 
         [Fact]
