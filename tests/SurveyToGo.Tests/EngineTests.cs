@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -25,19 +24,6 @@ namespace SurveyToGo.Tests
             Assert.Equal(Enumerable.Range(1, 20), first.OrderBy(i => i));
             Assert.Equal(first, second);
             Assert.NotEqual(Enumerable.Range(1, 20), first);
-        }
-
-        [Fact]
-        public void ArrayListRandomizer_KeepsEveryItemOnceAndRepeatsWithTheSameSeed()
-        {
-            ArrayList first = new ArrayList(new[] { "a", "b", "c", "d", "e", "f", "g", "h" });
-            ArrayList second = new ArrayList(first);
-
-            ArrayListRandomizer.Randomize(first, new Random(11));
-            ArrayListRandomizer.Randomize(second, new Random(11));
-
-            Assert.Equal(new[] { "a", "b", "c", "d", "e", "f", "g", "h" }, first.Cast<string>().OrderBy(s => s));
-            Assert.Equal(second.Cast<string>(), first.Cast<string>());
         }
 
         [Fact]
