@@ -294,6 +294,24 @@ namespace SurveyToGo.Tests
             runner.TryGetVariable("x", out x);
             Assert.Equal("five", x.Op.ToString());
         }
+        /// <summary>A runner, run, whose script asks inChapter, holding the numeric questions inQuestions.</summary>
+        private static DimScriptRunner AskChapter(Survey inSurvey, Chapter inChapter, params string[] inQuestions)
+        {
+            foreach (string name in inQuestions)
+            {
+                Question q = inSurvey.Questions.AddNew(eQuestionType.eqtNumeric);
+                q.ShortID = name;
+                q.SetVariableName(name, false, false);
+                q.ChapterID = inChapter.ID;
+            }
+            DimScript main = new DimScript();
+            Ask(main, inChapter.Name);
+            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
+            doc.Chapters.Add(inChapter.Name);
+            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(inSurvey, new Subject()), 1);
+            runner.Run(null);
+            return runner;
+        }
         [Fact]
         public void AskingAChapterAsksItsQuestionsOnOnePage()
         {
@@ -301,20 +319,8 @@ namespace SurveyToGo.Tests
             Chapter block = survey.RootChapter.Chapters.AddNew();
             block.ID = 7;
             block.Name = "Block1";
-            foreach (string name in new[] { "Q1", "Q2" })
-            {
-                Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
-                q.ShortID = name;
-                q.SetVariableName(name, false, false);
-                q.ChapterID = block.ID;
-            }
-            DimScript main = new DimScript();
-            Ask(main, "Block1");
-            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
-            doc.Chapters.Add("Block1");
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);
 
-            runner.Run(null);
+            DimScriptRunner runner = AskChapter(survey, block, "Q1", "Q2");
 
             Assert.Equal(new[] { "Block1.Q1", "Block1.Q2" }, runner.CurrQuestions.ConvertAll(q => q.FullName).ToArray());
         }
@@ -327,17 +333,8 @@ namespace SurveyToGo.Tests
             loop.Name = "Loop1";
             loop.IterateToMax = true;
             loop.MaxIteration = 2;
-            Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
-            q.ShortID = "Q1";
-            q.SetVariableName("Q1", false, false);
-            q.ChapterID = loop.ID;
-            DimScript main = new DimScript();
-            Ask(main, "Loop1");
-            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
-            doc.Chapters.Add("Loop1");
-            DimScriptRunner runner = new DimScriptRunner(null, null, null, doc, new TestEngine(survey, new Subject()), 1);
 
-            runner.Run(null);
+            DimScriptRunner runner = AskChapter(survey, loop, "Q1");
 
             Assert.Equal(new[] { "Loop1.1.Q1", "Loop1.2.Q1" }, runner.CurrQuestions.ConvertAll(x => x.FullName).ToArray());
             Assert.Equal(new[] { "7:0;", "7:1;" }, runner.CurrExeQuestions.ConvertAll(x => x.PreSetIterationValue).ToArray());

@@ -114,12 +114,8 @@ namespace SurveyToGo.Tests
         [Fact]
         public void ALanguageChosenOutsideAnInterviewIsTheNextInterviewsLanguage()
         {
-            Survey survey = new Survey();
-            survey.SurveyLanguages.CreateDefaultLanguage();
-            SurveyLanguage french = survey.SurveyLanguages.AddNew();
-            french.LangID = survey.GetNexLangID();
-            french.Name = "French";
-            french.LangNetCode = "fr-FR";
+            Survey survey = BuildSurvey();
+            SurveyLanguage french = survey.SurveyLanguages.GetByNetCode("fr-FR");
             string error;
             PocketSurvey engine = InitEngine(new PocketSurvey(), survey, "function JSDBLInitAllScript() { }", out error);
 
