@@ -68,22 +68,15 @@ namespace SurveyToGo.Tests
             SetClientLoad(mClientLoad);
         }
 
-        static int Navigate(PocketSurvey inEngine, IdxChangeEventArgs inArgs)
+        /// <summary>The survey's results the server keeps.</summary>
+        string[] Results()
         {
-            int result = inEngine.BeforeUpdatePageIndex(inArgs);
-            return result != -6 ? inEngine.UpdatePageIndex(inArgs) : result;
+            return Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml");
         }
 
         static IQuestionRO[] OnPage(PocketSurvey inEngine)
         {
             return inEngine.CurrPage.GetAllQuestions().Where(q => !q.IsChapterIntro).Select(q => (IQuestionRO)q.LogicQuestion).ToArray();
-        }
-
-        static IdxChangeEventArgs Next()
-        {
-            IdxChangeEventArgs args = IdxChangeEventArgs.CreateEmptyArgs();
-            args.NavDir = eNavDir.Next;
-            return args;
         }
 
         [Fact]
@@ -100,10 +93,11 @@ namespace SurveyToGo.Tests
             Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
             Assert.Equal(new[] { mSurvey.Questions[0] }, OnPage(engine));
             engine.SetSubjectAnswerData(0, "1", null, null);
-            Navigate(engine, Next());
+            IdxChangeEventArgs args;
+            Navigate(engine, eNavDir.Next, out args);
             Assert.Equal(new[] { mSurvey.Questions[1] }, OnPage(engine));
             engine.SetSubjectAnswerData(1, "fresh bread", null, null);
-            Assert.Equal(-2, Navigate(engine, Next()));
+            Assert.Equal(-2, Navigate(engine, eNavDir.Next, out args));
 
             // finished as the question form finishes it
             engine.SubjectEnded(eEndReason.Submit);
@@ -120,7 +114,7 @@ namespace SurveyToGo.Tests
 
             Upload(mSurvey.ID, engine.Surveyor);
 
-            Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+            Assert.Single(Results());
             // the server counts the subject in its quota, and live quotas bring the count back
             Assert.True(engine.ReloadQuotas());
             Assert.Equal(1, Assert.Single(engine.Buckets).CountCurr);
@@ -160,7 +154,7 @@ namespace SurveyToGo.Tests
                 Assert.Equal(32.0853, saved.Latitude, 4);
                 Assert.Equal(34.7818, saved.Longitude, 4);
                 Upload(mSurvey.ID, engine.Surveyor);
-                string uploaded = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml")));
+                string uploaded = File.ReadAllText(Assert.Single(Results()));
                 Assert.Contains("<Latitude>32.0853</Latitude>", uploaded);
             }
             finally
@@ -237,7 +231,7 @@ namespace SurveyToGo.Tests
             {
                 Assert.Equal(id, Assert.Single(ResultsDAL.DAL.GetSubjectHeaders(mSurvey.ID, UILogic.Instance.Surveyor.ID)).ID);
                 Upload(mSurvey.ID, UILogic.Instance.Surveyor);
-                Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+                Assert.Single(Results());
             }
             finally
             {
@@ -253,7 +247,7 @@ namespace SurveyToGo.Tests
             {
                 int id = SaveInterview(true);
                 Assert.True(UILogic.Instance.SyncResults(true));
-                Assert.Single(Directory.GetFiles(Path.Combine(mServerDir, "results", mSurvey.ID.ToString()), "*.xml"));
+                Assert.Single(Results());
                 Assert.Null(ResultsDAL.DAL.GetSubject(mSurvey.ID, Guid.Empty, id, false));
             }
             finally
@@ -275,8 +269,7 @@ namespace SurveyToGo.Tests
                 string error;
                 MuMeHolder.MultiMedia.StartCollecting(-1, engine, "1");
 
-                // the answer's recording as the record button makes it: its file, the save as the
-                // record form opens, then the sound; and a file the surveyor attaches
+                // a recording as the record button makes it (file, save as its form opens, sound), an attached file
                 string recording;
                 Assert.True(engine.CreateAttachFile("wav", true, ServerClientEnums.eAttachmentType.Sound, "test", out recording, out error), error);
                 UILogic.SaveSurveyAndKeepOnRunning(engine, false, false, "Showing Record Form");

@@ -155,15 +155,6 @@ namespace SurveyToGo.Tests
             Assert.True(engine.SubjectHeaders[0].Completed);
         }
 
-        /// <summary>The form's move: the engine's hook first, then the engine's own move unless the hook made it (-6).</summary>
-        static int Navigate(PocketSurvey inEngine, eNavDir inDir, out IdxChangeEventArgs outArgs)
-        {
-            outArgs = IdxChangeEventArgs.CreateEmptyArgs();
-            outArgs.NavDir = inDir;
-            int result = inEngine.BeforeUpdatePageIndex(outArgs);
-            return result != -6 ? inEngine.UpdatePageIndex(outArgs) : result;
-        }
-
         static void AnswerOnPage(PocketSurvey inEngine, decimal inValue)
         {
             ExecuteQuestion question = inEngine.CurrPage.Questions[0];

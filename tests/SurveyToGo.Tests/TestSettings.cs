@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using Lorbenix.GenericLib;
 using SurveyToGo.Dimensions.Script;
+using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Server;
@@ -44,13 +45,20 @@ namespace SurveyToGo.Tests
                 data.WriteXml(Path.Combine(inFolder, "surveys", survey.ID + ".srv"), XmlWriteMode.WriteSchema);
             }
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            outPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            outPort = FreePort();
             SoapHost host = new SoapHost(outPort, inFolder);
             host.Start();
             return host;
+        }
+
+        /// <summary>A loopback port free now.</summary>
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         /// <summary>What the login sets up: the web service at the server's address, with ann's header.</summary>
@@ -94,6 +102,20 @@ namespace SurveyToGo.Tests
             string error;
             Assert.True(engine.Init(inSurvey, surveyor, null, null, null, 0, "test", out error), error);
             return engine;
+        }
+
+        /// <summary>The form's move: the engine's hook first, then the engine's own move unless the hook made it (-6).</summary>
+        public static int Navigate(PocketSurvey inEngine, IdxChangeEventArgs inArgs)
+        {
+            int result = inEngine.BeforeUpdatePageIndex(inArgs);
+            return result != -6 ? inEngine.UpdatePageIndex(inArgs) : result;
+        }
+
+        public static int Navigate(PocketSurvey inEngine, eNavDir inDir, out IdxChangeEventArgs outArgs)
+        {
+            outArgs = IdxChangeEventArgs.CreateEmptyArgs();
+            outArgs.NavDir = inDir;
+            return Navigate(inEngine, outArgs);
         }
 
         public static Question AddQuestion(Survey inSurvey, Chapter inChapter, eQuestionType inType, string inText, string[] inAnswers, string[] inTopics)

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using SurveyToGo.WebServices;
@@ -51,10 +50,7 @@ namespace SurveyToGo.Tests
 
         private static HttpListener StartListener(out string outUrlBase)
         {
-            TcpListener lFree = new TcpListener(IPAddress.Loopback, 0);
-            lFree.Start();
-            int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
-            lFree.Stop();
+            int lPort = TestSettings.FreePort();
             outUrlBase = "http://127.0.0.1:" + lPort + "/ws/";
             HttpListener lListener = new HttpListener();
             lListener.Prefixes.Add(outUrlBase);
