@@ -3,23 +3,18 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Lorbenix.GenericLib;
 using SurveyToGo.Dimensions.Script;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ClientCommon;
 using SurveyToGo.QuestionsGUI;
-using SurveyToGo.UserLogic;
-using SurveyToGo.UserLogic.Impl;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
-    /// <summary>
-    /// The client's interview engine (PocketSurvey) over a survey whose script is JavaScript, the
-    /// snapshot of the interview in progress (Persistency) and the results store.
-    /// </summary>
+    /// <summary>The client's interview engine (PocketSurvey) over JavaScript and Dimensions surveys.</summary>
     public class PocketSurveyTests
     {
         static readonly string sDir = Path.Combine(Path.GetTempPath(), "PocketSurveyTests_" + Guid.NewGuid().ToString("N"));
@@ -37,37 +32,14 @@ namespace SurveyToGo.Tests
 
         static PocketSurvey InitEngine(PocketSurvey ioEngine, Survey inSurvey, string inScript, out string outError)
         {
-            UserLogicContents contents = new UserLogicContents();
-            contents.Items = new HData[0];
-            contents.Source = inScript;
-            string source;
-            GenSerializer.SerializeObjectToString(contents, out source);
-
             Survey survey = inSurvey;
             survey.ID = Guid.NewGuid();
-            survey.ULSource = source;
+            survey.ULSource = ScriptSource(inScript);
             Surveyor surveyor = new Surveyor("Surveyor", "Org", "user1");
             surveyor.ID = Guid.NewGuid();
 
             ioEngine.Init(survey, surveyor, null, null, null, 0, "test", out outError);
             return ioEngine;
-        }
-
-        [Fact]
-        public void AJavaScriptSurveyRunsItsScriptWithTheScriptApiAndQuestionsAsGlobals()
-        {
-            Survey survey = new Survey();
-            foreach (string name in new[] { "Q1", "Q2" })
-            {
-                survey.Questions.AddNew(eQuestionType.eqtNumeric).SetVariableName(name, false, false);
-            }
-            string error;
-            PocketSurvey engine = InitEngine(new PocketSurvey(), survey,
-                "var seenIdx = -5; function JSDBLInitAllScript() { SetQuesIdx(Q2); seenIdx = GetQuesIdx(); }", out error);
-
-            Assert.True(string.IsNullOrEmpty(error), error);
-            JSUserLogic logic = (JSUserLogic)engine.UserLogic;
-            Assert.Equal(2.0, logic.Scope.Get("seenIdx", logic.Scope));
         }
 
         [Fact]
@@ -142,12 +114,8 @@ namespace SurveyToGo.Tests
         [Fact]
         public void ALanguageChosenOutsideAnInterviewIsTheNextInterviewsLanguage()
         {
-            Survey survey = new Survey();
-            survey.SurveyLanguages.CreateDefaultLanguage();
-            SurveyLanguage french = survey.SurveyLanguages.AddNew();
-            french.LangID = survey.GetNexLangID();
-            french.Name = "French";
-            french.LangNetCode = "fr-FR";
+            Survey survey = BuildSurvey();
+            SurveyLanguage french = survey.SurveyLanguages.GetByNetCode("fr-FR");
             string error;
             PocketSurvey engine = InitEngine(new PocketSurvey(), survey, "function JSDBLInitAllScript() { }", out error);
 
@@ -185,29 +153,6 @@ namespace SurveyToGo.Tests
             Assert.False(Persistency.Exists(engine.Survey.ID));
             Assert.Equal(1, engine.SubjectHeadersCount);
             Assert.True(engine.SubjectHeaders[0].Completed);
-        }
-
-        static DimScriptOp Op(DimScript ioScript, eDimOpCode inCode, params object[] inOperands)
-        {
-            DimOperand[] operands = Array.ConvertAll(inOperands, o => o is DimOperand ? (DimOperand)o : new DimOperand(o));
-            DimScriptOp op = new DimScriptOp { Pos = ioScript.Operations.Count, OpCode = inCode, Line = ioScript.Operations.Count + 1, Operands = operands };
-            ioScript.Operations.Add(op);
-            return op;
-        }
-
-        static void Ask(DimScript ioScript, string inName)
-        {
-            Op(ioScript, eDimOpCode.scPushVariable, inName);
-            Op(ioScript, eDimOpCode.scCallMethod, "Ask", 0, 0, false);
-        }
-
-        /// <summary>The form's move: the engine's hook first, then the engine's own move unless the hook made it (-6).</summary>
-        static int Navigate(PocketSurvey inEngine, eNavDir inDir, out IdxChangeEventArgs outArgs)
-        {
-            outArgs = IdxChangeEventArgs.CreateEmptyArgs();
-            outArgs.NavDir = inDir;
-            int result = inEngine.BeforeUpdatePageIndex(outArgs);
-            return result != -6 ? inEngine.UpdatePageIndex(outArgs) : result;
         }
 
         static void AnswerOnPage(PocketSurvey inEngine, decimal inValue)

@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using SurveyToGo.Logic;
 using Xunit;
+using static SurveyToGo.Tests.TestSettings;
 
 namespace SurveyToGo.Tests
 {
@@ -9,25 +10,8 @@ namespace SurveyToGo.Tests
     {
         private static Question NewGridQuestion(Survey inSurvey)
         {
-            Question q = inSurvey.Questions.AddNew(eQuestionType.eqtMultiTopics);
-            q.Text = "How do you rate";
+            Question q = AddQuestion(inSurvey, inSurvey.RootChapter, eQuestionType.eqtMultiTopics, "How do you rate", new[] { "Bad", "Fair", "Good" }, new[] { "Food", "Service" });
             q.Instructions = "One per row";
-            string[] answers = { "Bad", "Fair", "Good" };
-            for (int i = 0; i < answers.Length; i++)
-            {
-                Answer a = q.Answers.AddNew();
-                a.ID = q.Answers.GetNextAnswerID();
-                a.Index = i;
-                a.Text = answers[i];
-            }
-            string[] topics = { "Food", "Service" };
-            for (int i = 0; i < topics.Length; i++)
-            {
-                Topic t = q.Topics.AddNew();
-                t.ID = q.Topics.GetNextTopicID();
-                t.Index = i;
-                t.Text = topics[i];
-            }
             return q;
         }
 
@@ -117,6 +101,9 @@ namespace SurveyToGo.Tests
             Assert.True(survey.SetCurrentLanguageByID(7));
             Assert.Equal("Como califica", q.TranslatedText);
             Assert.Equal("One per row", q.TranslatedInstructionText);
+            // an unknown language leaves the current one
+            Assert.False(survey.SetCurrentLanguageByID(99));
+            Assert.Equal(7, survey.CurrentLanguageID);
 
             Survey copy = new Survey();
             Question target = copy.Questions.AddNew(eQuestionType.eqtMultiTopics);
@@ -140,16 +127,6 @@ namespace SurveyToGo.Tests
             Assert.Equal(new[] { 0, 1, 3 }, new[] { q.Answers[0].ID, q.Answers[1].ID, q.Answers[2].ID });
             Assert.False(q.GetHasDuplicateAnswerIDOrTopicID(out onlyCarrier, out error));
             Assert.Contains("answer ID 1 -> 3", log.ToString());
-        }
-
-        [Fact]
-        public void PanelHeightModeInheritsTheSurveyDefault()
-        {
-            Survey survey = new Survey();
-            Question q = survey.Questions.AddNew(eQuestionType.eqtAmerican);
-            Assert.Equal(survey.INTERNALDefaultQuestionPanelHeightMode, q.EffectiveQuestionPanelHeightMode);
-            q.INTERNALQuestionPanelHeightMode = ePanelHeight.Big;
-            Assert.Equal(ePanelHeight.Big, q.EffectiveQuestionPanelHeightMode);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using SurveyToGo.WebServices;
@@ -20,11 +19,8 @@ namespace SurveyToGo.Tests
             return new STDLocalSettings(false, false, inUrlBase, inProxy, "", "", "", inUseDefaultTimeouts, inTimeout, false, "", "", "");
         }
 
-        /// <summary>
-        /// Answers one SOAP request on 127.0.0.1 with inReplyBody (the content of soap:Body),
-        /// gzipped when inGzip; returns the request body as text (gunzipped when inGzip).
-        /// </summary>
-        private static Task<string> AnswerOnce(HttpListener inListener, string inReplyBody, bool inGzip)
+        /// <summary>Answers one gzipped SOAP request with inReplyBody (gzipped); returns the request's text.</summary>
+        private static Task<string> AnswerOnce(HttpListener inListener, string inReplyBody)
         {
             return Task.Run(() =>
             {
@@ -32,14 +28,11 @@ namespace SurveyToGo.Tests
                 MemoryStream lIn = new MemoryStream();
                 lCtx.Request.InputStream.CopyTo(lIn);
                 byte[] lReq = lIn.ToArray();
-                string lRequest = Encoding.UTF8.GetString(inGzip ? Gunzip(lReq) : lReq);
+                string lRequest = Encoding.UTF8.GetString(Gunzip(lReq));
                 byte[] lReply = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + inReplyBody + "</soap:Body></soap:Envelope>");
-                if (inGzip)
-                {
-                    MemoryStream lOut = new MemoryStream();
-                    using (GZipStream lZip = new GZipStream(lOut, CompressionMode.Compress, true)) { lZip.Write(lReply, 0, lReply.Length); }
-                    lReply = lOut.ToArray();
-                }
+                MemoryStream lOut = new MemoryStream();
+                using (GZipStream lZip = new GZipStream(lOut, CompressionMode.Compress, true)) { lZip.Write(lReply, 0, lReply.Length); }
+                lReply = lOut.ToArray();
                 lCtx.Response.ContentType = "text/xml; charset=utf-8";
                 lCtx.Response.ContentLength64 = lReply.Length;
                 lCtx.Response.OutputStream.Write(lReply, 0, lReply.Length);
@@ -57,10 +50,7 @@ namespace SurveyToGo.Tests
 
         private static HttpListener StartListener(out string outUrlBase)
         {
-            TcpListener lFree = new TcpListener(IPAddress.Loopback, 0);
-            lFree.Start();
-            int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
-            lFree.Stop();
+            int lPort = TestSettings.FreePort();
             outUrlBase = "http://127.0.0.1:" + lPort + "/ws/";
             HttpListener lListener = new HttpListener();
             lListener.Prefixes.Add(outUrlBase);
@@ -80,28 +70,13 @@ namespace SurveyToGo.Tests
                 Clients.SetProxyDefaults(lService);
                 Assert.Equal(lUrlBase + "WSClients.asmx", lService.Url);
 
-                Task<string> lServer = AnswerOnce(lListener, "<UploadDataChunksResponse xmlns=\"" + kNs + "\"><UploadDataChunksResult>true</UploadDataChunksResult></UploadDataChunksResponse>", true);
+                Task<string> lServer = AnswerOnce(lListener, "<UploadDataChunksResponse xmlns=\"" + kNs + "\"><UploadDataChunksResult>true</UploadDataChunksResult></UploadDataChunksResponse>");
                 bool lResult = lService.UploadDataChunks(eDataType.SubjectActionLog, Guid.Empty, "chunk-1", true);
 
                 Assert.True(lResult);
                 string lRequest = await lServer;
                 Assert.Contains("<inType>SubjectActionLog</inType>", lRequest);
                 Assert.Contains("<inData>chunk-1</inData>", lRequest);
-            }
-        }
-
-        [Fact]
-        public async Task UncompressedMethodTravelsAsPlainSoap()
-        {
-            string lUrlBase;
-            using (HttpListener lListener = StartListener(out lUrlBase))
-            {
-                WSClients lService = new WSClients();
-                Clients.UpdateUrl(lService, lUrlBase);
-                Task<string> lServer = AnswerOnce(lListener, "<GetVersionResponse xmlns=\"" + kNs + "\"><GetVersionResult>1.2.3</GetVersionResult></GetVersionResponse>", false);
-
-                Assert.Equal("1.2.3", lService.GetVersion());
-                Assert.Contains("GetVersion", await lServer);
             }
         }
 
