@@ -91,6 +91,11 @@ namespace SurveyToGo.Tests
                 Shortcuts.AddStartupShortcut(false, Environment.SpecialFolder.Desktop);
 
                 Assert.False(File.Exists(link));
+
+                // Mono has no start-up folder: no shortcut, none in the working folder
+                Shortcuts.AddStartupShortcut(true, Environment.SpecialFolder.Startup);
+
+                Assert.False(File.Exists("SurveyToGo.lnk"));
             }
             finally
             {

@@ -141,6 +141,10 @@ namespace SurveyToGo.Pocket
             try
             {
                 string folder = Environment.GetFolderPath(inFolder);
+                if (folder.Length == 0)
+                {
+                    return; // the platform has no such folder (Mono: no start-up folder)
+                }
                 string link = Path.Combine(folder, kShortcutName + ".lnk");
                 if (inAdd)
                 {
