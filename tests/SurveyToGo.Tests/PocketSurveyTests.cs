@@ -163,12 +163,27 @@ namespace SurveyToGo.Tests
             question.SetAnswerNull(false, answer);
         }
 
+        /// <summary>The engine, reset, of inSurvey run as a Dimensions survey by the script inMain, which asks inSurvey's questions.</summary>
+        static ScriptablePocketSurvey DimensionsEngine(Survey inSurvey, DimScript inMain)
+        {
+            inSurvey.RunAsDimensions = true;
+            DimScriptDocument doc = new DimScriptDocument { MainScript = inMain };
+            foreach (Question q in inSurvey.Questions)
+                doc.Questions.Add(q.ShortID);
+            int length;
+            byte[] ops = doc.SerializeB(false, out length);
+            inSurvey.MDDScriptOps = Convert.ToBase64String(ops, 0, length);
+            string error;
+            ScriptablePocketSurvey engine = (ScriptablePocketSurvey)InitEngine(new ScriptablePocketSurvey(null), inSurvey, "function JSDBLInitAllScript() { }", out error);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            return engine;
+        }
+
         [Fact]
         public void ADimensionsSurveyShowsTheScriptsPagesAndEndsWithTheScript()
         {
             // Q1.Ask() : If Q1 < 18 Then Q2.Ask() : Q3.Ask() : Q4.Response.Value = Q3 * 7
             Survey survey = new Survey();
-            survey.RunAsDimensions = true;
             foreach (string name in new[] { "Q1", "Q2", "Q3", "Q4" })
             {
                 Question q = survey.Questions.AddNew(name == "Q2" ? eQuestionType.eqtFreeText : eQuestionType.eqtNumeric);
@@ -193,14 +208,7 @@ namespace SurveyToGo.Tests
             Op(main, eDimOpCode.scPushNumeric, 7);
             Op(main, eDimOpCode.scOpMul);
             Op(main, eDimOpCode.scSetMember, "Value", 0);
-            DimScriptDocument doc = new DimScriptDocument { MainScript = main };
-            doc.Questions.AddRange(new[] { "Q1", "Q2", "Q3", "Q4" });
-            int length;
-            byte[] ops = doc.SerializeB(false, out length);
-            survey.MDDScriptOps = Convert.ToBase64String(ops, 0, length);
-            string error;
-            ScriptablePocketSurvey engine = (ScriptablePocketSurvey)InitEngine(new ScriptablePocketSurvey(null), survey, "function JSDBLInitAllScript() { }", out error);
-            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+            ScriptablePocketSurvey engine = DimensionsEngine(survey, main);
             IdxChangeEventArgs args;
 
             Assert.Equal(-6, Navigate(engine, eNavDir.Next, out args));
@@ -227,6 +235,27 @@ namespace SurveyToGo.Tests
             Subject saved = ResultsDAL.DAL.GetSubject(survey.ID, Guid.Empty, id, false);
             Assert.Equal(30, saved.SubjectAnswers.GetAnswerByQuestionIDAndIteration(1, string.Empty).DecAnswer);
             Assert.Equal(14, saved.SubjectAnswers.GetAnswerByQuestionIDAndIteration(4, string.Empty).DecAnswer);
+        }
+
+        [Fact]
+        public void ADimensionsScriptThatEndsWithAnAskShowsThatPageAndEndsOnTheNextAfterIt()
+        {
+            // Q1.Ask()
+            Survey survey = new Survey();
+            Question q = survey.Questions.AddNew(eQuestionType.eqtNumeric);
+            q.ShortID = "Q1";
+            q.SetVariableName("Q1", false, false);
+            q.RangeMax = 100;
+            q.NumericPrecision = 3;
+            DimScript main = new DimScript();
+            Ask(main, "Q1");
+            ScriptablePocketSurvey engine = DimensionsEngine(survey, main);
+            IdxChangeEventArgs args;
+
+            Assert.Equal(-6, Navigate(engine, eNavDir.Next, out args));
+            Assert.Equal("Q1", engine.CurrPage.Questions[0].VarName);
+            AnswerOnPage(engine, 5);
+            Assert.Equal(-2, Navigate(engine, eNavDir.Next, out args));
         }
 
         [Fact]

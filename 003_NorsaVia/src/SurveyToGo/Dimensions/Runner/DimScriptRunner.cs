@@ -709,8 +709,8 @@ namespace SurveyToGo.Dimensions.Runner
                     }
                 }
                 // End of survey is reported only when the script ran to its last operation without
-                // being broken off.
-                mRunArgs.outEOS = (this.mCurrPos >= inScript.Operations.Count) && !mBreak;
+                // being broken off or stopping on an Ask: a page asked last is still to be shown.
+                mRunArgs.outEOS = (this.mCurrPos >= inScript.Operations.Count) && !mBreak && !mBreakOnAsk;
             }
             catch (System.Exception e)
             {
