@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using NorsaVia.MIVONEXResources;
 
 namespace SurveyToGo.Logic
 {
@@ -806,6 +807,11 @@ namespace SurveyToGo.Logic
                         result.Add(new ShortSubjectAnswer(topic, topicText, null, null, inUseMissingValue ? mMissingValue : string.Empty, null));
                     }
                 }
+            } else if (mQuestionType == eQuestionType.eqtYesNo) {
+                string code = inSubjectAnswer.TextAnswer;
+                result.Add(new ShortSubjectAnswer(null, code == mYesCoding ? Messages.QuestionYesNoYes : code == mNoCoding ? Messages.QuestionYesNoNo : code ?? string.Empty, null));
+            } else if (mQuestionType == eQuestionType.eqtDateTime) {
+                result.Add(new ShortSubjectAnswer(null, inSubjectAnswer.GetDateTime(mDateTimeFormat), null));
             } else if (this.IsAnswersQuestion) {
                 Choices<int> ids = inSubjectAnswer.GetChoicesIDs();
                 int[] data = ids.UnSortedData;

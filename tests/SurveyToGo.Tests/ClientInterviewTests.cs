@@ -281,6 +281,37 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void ASavedResultsViewShowsAYesNoAnswerAsItsWordAndADateAnswerAsADate()
+        {
+            Question fresh = AddQuestion(mSurvey, mSurvey.RootChapter.Chapters[0], eQuestionType.eqtYesNo, "Fresh today?", new string[0], new string[0]);
+            fresh.YesCoding = "1";
+            fresh.NoCoding = "0";
+            AddQuestion(mSurvey, mSurvey.RootChapter.Chapters[0], eQuestionType.eqtDateTime, "Best before?", new string[0], new string[0]);
+            // the view's score table heads its columns with the scores' names
+            mSurvey.RootScore.Name = "Total";
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                PocketSurvey engine = StartEngine(mSurvey, UILogic.Instance.Surveyor);
+                engine.ResetWithoutSurveyInitScript(true, null, null, false);
+                Navigate(engine, IdxChangeEventArgs.CreateStartOfSurveyEventArg());
+                engine.SetSubjectAnswerData(2, "1", null, null);
+                engine.SetSubjectAnswerData(3, new DateTime(2026, 12, 18).ToFileTimeUtc().ToString(), null, null);
+                engine.RecordCurrentSubjectAnswers(true, true, true, false, false, "Submit", null, null);
+
+                // the result view's HTML, as the saved results' list opens it
+                string title;
+                string html = UILogic.GetResultHTML(mSurvey, null, Assert.Single(ResultsDAL.DAL.GetSubjectHeaders(mSurvey.ID, UILogic.Instance.Surveyor.ID)), null, out title);
+                Assert.Contains("<td>(3) Fresh today?</td><td>Yes</td>", html);
+                Assert.Contains("<td>(4) Best before?</td><td>" + new DateTime(2026, 12, 18).ToShortDateString() + "</td>", html);
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
+        [Fact]
         public void ARecordedAnswerAndAnAttachedFileAreStoredAndUploaded()
         {
             mSurvey.AcceptMultimedia = true;
