@@ -251,5 +251,28 @@ namespace SurveyToGo.Tests
                 MuMeHolder.MultiMedia.StopCollecting();
             }
         }
+
+        [Fact]
+        public void AnAttachedCopyIsTheSubjectsOwnFileAndTheUsersFileStays()
+        {
+            string error;
+            PocketSurvey engine = NewEngine("function JSDBLInitAllScript() { }", out error);
+            engine.CurrentSubject = new Subject(-1, engine.Survey.ID, engine.Surveyor.ID);
+            MuMeHolder.MultiMedia.StartCollecting(-1, engine, "1");
+            try
+            {
+                string file = Path.Combine(Directory.CreateDirectory(sDir).FullName, "receipt.png");
+                File.WriteAllText(file, "bread 2.50");
+                Assert.True(engine.AttachFileToSubject(file, true, "receipt", null, false, "test", out error), error);
+
+                string copy = Path.Combine(GenInfo.SubjectAttachmentPath, Path.GetFileName(engine.GetAttachmentByName("receipt.png")));
+                Assert.Equal("bread 2.50", File.ReadAllText(copy));
+                Assert.True(File.Exists(file));
+            }
+            finally
+            {
+                MuMeHolder.MultiMedia.StopCollecting();
+            }
+        }
     }
 }

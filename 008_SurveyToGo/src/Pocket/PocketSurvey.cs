@@ -410,6 +410,33 @@ namespace SurveyToGo.Pocket
                 inIterationID, inIterationValue, inExtraInfo, out outError);
         }
 
+        /// <summary>A copied or moved file goes to the subject attachment folder (a linked one stays where it is).</summary>
+        protected override string HandleAttachmentPath(ServerClientEnums.eAttachFileAction inAction, string inFilePath)
+        {
+            if (inAction == ServerClientEnums.eAttachFileAction.Link)
+            {
+                return inFilePath;
+            }
+            string retVal = UILogic.GetSubjectAttachFileName(Path.GetExtension(inFilePath));
+            if (inAction == ServerClientEnums.eAttachFileAction.Copy)
+            {
+                File.Copy(inFilePath, retVal);
+            }
+            else
+            {
+                File.Move(inFilePath, retVal);
+            }
+            return retVal;
+        }
+
+        /// <summary>The data given becomes a new file of the subject attachment folder.</summary>
+        protected override string HandleAttachmentPath(ServerClientEnums.eAttachFileAction inAction, string inFilePath, byte[] inData)
+        {
+            string retVal = UILogic.GetSubjectAttachFileName(Path.GetExtension(inFilePath));
+            File.WriteAllBytes(retVal, inData);
+            return retVal;
+        }
+
         protected override int GetGlobalAttachmentCount()
         {
             return MuMeHolder.MultiMedia.GetCollectionCount();

@@ -1089,7 +1089,7 @@ namespace SurveyToGo.ExecuteEngines
 
                     SurveyToGo.Logic.Question logicQuestion = null;
 
-                    string displayName = HandleAttachmentDetails(inLinkToQuestion, isSilentMode, inAddWatermark, inType, ref filePath, inName, ref inQuestionID, ref iterationValue, out logicQuestion);
+                    string displayName = HandleAttachmentDetails(inLinkToQuestion, isSilentMode, inAddWatermark, inType, ref filePath, string.IsNullOrEmpty(inName) ? Path.GetFileName(inFilePath) : inName, ref inQuestionID, ref iterationValue, out logicQuestion);
                     int extraFlags = GetDefaultAttachmentFlags(logicQuestion) | (int)inExtraFlags;
 
                     ret = HandleAttachmentAddToCollection(filePath, displayName, inDesc, inQuestionID, inType, ref extraFlags, iterationID, iterationValue, inExtraInfo, out outError);
