@@ -150,7 +150,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                             FileNamePretty = Path.GetFileName(FileName);
                             mPocketSurvey.RemoveAttachment(FileName, sdLocation);
 
-                            if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, FileNamePretty, true, mQuestion.ID, mQuestion.PreSetIterationValue, eAtt, sdLocation, false, false, false, out ErrMsg))
+                            if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, FileNamePretty, true, mQuestion.ID, mQuestion.PreSetIterationValue, eAtt, sdLocation, eResultAttachmentFlags.None, false, null, out mFileName, out ErrMsg))
                             {
                                 DBLMessageBox.Show(this, ErrMsg);
                                 FileName = string.Empty;
@@ -242,7 +242,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                                 {
                                     FileName = pictureFile;
                                     eAttachmentType fileType = ExecuteQuestion.GetAttachmentType(CollectType);
-                                    if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, string.Empty, true, mQuestion.ID, mQuestion.PreSetIterationValue, fileType, sdLocation, false, true, false, out err))
+                                    if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, string.Empty, true, mQuestion.ID, mQuestion.PreSetIterationValue, fileType, sdLocation, eResultAttachmentFlags.None, true, null, out mFileName, out err))
                                     {
                                         DBLMessageBox.Show(this, err);
                                         showPreviewArea = false;
@@ -336,7 +336,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                             {
                                 FileName = pictureFile;
                                 eAttachmentType fileType = ExecuteQuestion.GetAttachmentType(CollectType);
-                                if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, string.Empty, true, mQuestion.ID, mQuestion.PreSetIterationValue, fileType, sdLocation, false, true, false, out err))
+                                if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, string.Empty, true, mQuestion.ID, mQuestion.PreSetIterationValue, fileType, sdLocation, eResultAttachmentFlags.None, true, null, out mFileName, out err))
                                 {
                                     DBLMessageBox.Show(this, err);
                                     showAttachmentPanel = false;
