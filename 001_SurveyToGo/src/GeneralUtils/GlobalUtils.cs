@@ -190,11 +190,13 @@ namespace SurveyToGo.GeneralUtils
                 {
                     if (Cancel) { break; }
                     T key = default(T);
+                    bool haveKey = false;
                     lock (mToDownload)
                     {
                         if (mToDownload.Count > 0)
                         {
                             key = mToDownload.Dequeue();
+                            haveKey = true;
                             // The count goes up when an item is taken, not when it finishes, so
                             // DownloadedCount can run ahead of the completed work.
                             mDownloadedCount++;
@@ -205,9 +207,9 @@ namespace SurveyToGo.GeneralUtils
                             ShouldExit = false;
                         }
                     }
-                    // A null item is treated like an empty queue. For value types, default(T) is
-                    // never null, so this check always passes for them.
-                    if (key != null && ShouldExit)
+                    // A null item is treated like an empty queue. Only an item actually taken from
+                    // the queue is processed, so value types do not run on default(T).
+                    if (haveKey && key != null && ShouldExit)
                     {
                         try
                         {
