@@ -220,6 +220,13 @@ namespace SurveyToGo.ControlLib.Pocket
             setRangePinsByIndices(0, 0);
 
             float maxLabelHeight = 0;
+            if (this.mDiscretePins != null)
+            {
+                foreach (DrawablePin oldPin in this.mDiscretePins)
+                {
+                    Dispose(oldPin);
+                }
+            }
             this.mDiscretePins = new List<DrawablePin>();
             foreach (DiscreteTick discrete in inTicks)
             {
@@ -604,6 +611,7 @@ namespace SurveyToGo.ControlLib.Pocket
         public void setBarColor(Color barColor)
         {
             mBarColor = barColor;
+            mActiveBarColor = barColor;
             createBar();
         }
 
@@ -647,6 +655,7 @@ namespace SurveyToGo.ControlLib.Pocket
         public void setTickColor(Color tickColor)
         {
             mTickColor = tickColor;
+            mActiveTickColor = tickColor;
             createBar();
         }
 
@@ -657,6 +666,7 @@ namespace SurveyToGo.ControlLib.Pocket
         public void setSelectorColor(Color selectorColor)
         {
             mCircleColor = selectorColor;
+            mActiveCircleColor = selectorColor;
             createPins();
         }
 
@@ -678,6 +688,7 @@ namespace SurveyToGo.ControlLib.Pocket
         public void setConnectingLineColor(Color connectingLineColor)
         {
             mConnectingLineColor = connectingLineColor;
+            mActiveConnectingLineColor = connectingLineColor;
             createConnectingLine();
         }
 
@@ -762,7 +773,7 @@ namespace SurveyToGo.ControlLib.Pocket
         /// <param name="pinIndex">Tick number where the seek pin should be placed</param>
         public void setSeekPinByIndex(int pinIndex)
         {
-            if (pinIndex < 0 || pinIndex > mTickCount)
+            if (pinIndex < 0 || pinIndex >= mTickCount)
             {
                 throw new System.ArgumentException("Pin index " + pinIndex +
                         " is out of bounds. Check that it is greater than the minimum (" + 0 +
@@ -1186,8 +1197,6 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 float leftThumbDiff = mIsRangeBar ? Math.Abs(mLeftThumb.getX() - x) : 0;
                 float rightThumbDiff = Math.Abs(mRightThumb.getX() - x);
-                int previousLeftIndex = mIsRangeBar ? mBar.getNearestTickIndex(mLeftThumb.getX()) : 0;
-                int previousRightIndex = mBar.getNearestTickIndex(mRightThumb.getX());
 
                 // A release that did not drag a thumb moves the nearer thumb to the release point.
                 // On a tie, the right thumb moves.
@@ -1205,13 +1214,16 @@ namespace SurveyToGo.ControlLib.Pocket
                     releasePin(mRightThumb);
                 }
 
-                // The previous indices are measured before the thumb moves. When they differ from
-                // the stored ones, the stored indices are set back to them and the changing
-                // listener is notified.
-                if (previousLeftIndex != mLeftIndex || previousRightIndex != mRightIndex)
+                // The new indices are measured after the thumb moves. When they differ from
+                // the stored ones, the stored indices are updated and the changing
+                // listener is notified. A single thumb is not moved here: it may still be sliding
+                // to the tick the press chose, so its stored index stands.
+                int newLeftIndex = mIsRangeBar ? mBar.getNearestTickIndex(mLeftThumb.getX()) : 0;
+                int newRightIndex = mIsRangeBar ? mBar.getNearestTickIndex(mRightThumb.getX()) : mRightIndex;
+                if (newLeftIndex != mLeftIndex || newRightIndex != mRightIndex)
                 {
-                    mLeftIndex = previousLeftIndex;
-                    mRightIndex = previousRightIndex;
+                    mLeftIndex = newLeftIndex;
+                    mRightIndex = newRightIndex;
                     if (mChangingListener != null)
                     {
                         mChangingListener.onRangeChanging(this, mLeftIndex, mRightIndex,
