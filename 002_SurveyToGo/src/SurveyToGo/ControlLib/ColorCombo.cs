@@ -146,6 +146,7 @@ namespace SurveyToGo.ControlLib
                         g.FillRectangle(sb, 2, 2, 24, Height - 4);
                     else
                         g.FillRectangle(sb, 2, 2, Width - 17, Height - 4);
+                    sb.Dispose();
 
                     Brush br; //textBrush
                     if (Enabled)
