@@ -50,13 +50,12 @@ namespace SurveyToGo.ControlLib
             else if (inCol.DataType.BaseType == typeof(Enum))
             {
                 RetVal = new DataGridViewComboBoxColumn();
-                List<ObjectString<int>> Items = new List<ObjectString<int>>();
+                List<ObjectString<Enum>> Items = new List<ObjectString<Enum>>();
                 foreach (Enum item in Enum.GetValues(inCol.DataType))
                 {
-                    // Each entry pairs the member's int value with its name, so the cell stores
-                    // the int and shows the name; an enum with a non-int underlying type fails
-                    // this cast.
-                    Items.Add(new ObjectString<int>((int)(object)item, item.ToString()));
+                    // Each entry pairs the enum member itself with its name, so the cell stores
+                    // the enum value and shows the name.
+                    Items.Add(new ObjectString<Enum>(item, item.ToString()));
                 }
                 ((DataGridViewComboBoxColumn)RetVal).DataSource = Items.ToArray();
                 ((DataGridViewComboBoxColumn)RetVal).DisplayMember = "String";
