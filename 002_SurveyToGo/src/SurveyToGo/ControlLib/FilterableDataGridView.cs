@@ -345,7 +345,7 @@ namespace SurveyToGo.ControlLib
     {
       System.Data.DataColumn newCol = mWorkingData.Columns.Add(inColumnName, inType);
 
-      if (inInitValue.GetType() == inType)
+      if (inInitValue != null && inInitValue.GetType() == inType)
       {
         foreach (DataRow row in mWorkingData.Rows)
         {
@@ -628,8 +628,10 @@ namespace SurveyToGo.ControlLib
         } 
         }
       }
-      catch
-      { }
+      catch (Exception ex)
+      {
+        MessageBox.Show(this, ex.Message, MsgFormatter.GetLocalizedMessage(this, "Error"));
+      }
     }
 
     private void lnkExportFiltered_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -663,8 +665,10 @@ namespace SurveyToGo.ControlLib
           }        
         }
       }
-      catch
-      { }
+      catch (Exception ex)
+      {
+        MessageBox.Show(this, ex.Message, MsgFormatter.GetLocalizedMessage(this, "Error"));
+      }
     }
 
         protected override void Dispose(bool disposing)
