@@ -69,6 +69,9 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             base.Dispose(disposing);
 
+            if (mBox != null)
+                mBox.SelectedIndexChanged -= mBox_SelectedIndexChanged;
+
             mBox = null;
             mItems = null;
 
@@ -131,6 +134,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
             mItems = inItems;
             mGetItems = inHandler;
+            mCurrText = null;
 
             // With a handler and no array, mItemCount stays as it was until the handler fills it
             // in BuildList.
@@ -210,8 +214,9 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 List<AutoCompleListItem> existing = new List<AutoCompleListItem>(((CheckedListBox)mBox).CheckedItems.Count);
                 
-                foreach (AutoCompleListItem item in ((CheckedListBox)mBox).CheckedItems)
-                    existing.Add(item);
+                foreach (object item in ((CheckedListBox)mBox).CheckedItems)
+                    if (item is AutoCompleListItem)
+                        existing.Add((AutoCompleListItem)item);
 
                 BuildList(existing);
             }
