@@ -493,9 +493,11 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             if (dx != 0 || dy != 0)
             {
-                Matrix maxtrix = new Matrix();
-                maxtrix.Translate(dx, dy);
-                path.Transform(maxtrix);
+                using (Matrix maxtrix = new Matrix())
+                {
+                    maxtrix.Translate(dx, dy);
+                    path.Transform(maxtrix);
+                }
             }
         }
 
