@@ -13,7 +13,7 @@ namespace SurveyToGo.ControlLib.Pocket
         HtmlRenderer.HtmlLabel mAfterLabel;
         Control mControl;
         
-        public BeforeAfterWrapper() : this(null)
+        public BeforeAfterWrapper() : this(new TextBox())
         {
         }
         
