@@ -50,7 +50,7 @@ namespace SurveyToGo.ControlLib.Pocket
             set
             {
                 mBorderColor = value;
-                if (DesignMode)
+                if (DesignMode || IsHandleCreated)
                 {
                     Invalidate();
                 }
@@ -66,7 +66,7 @@ namespace SurveyToGo.ControlLib.Pocket
             set
             {
                 mBorderWidth = value;
-                if (DesignMode)
+                if (DesignMode || IsHandleCreated)
                 {
                     Invalidate();
                 }
@@ -82,7 +82,7 @@ namespace SurveyToGo.ControlLib.Pocket
             set
             {
                 mCurvature = value;
-                if (DesignMode)
+                if (DesignMode || IsHandleCreated)
                 {
                     Invalidate();
                 }
@@ -128,6 +128,7 @@ namespace SurveyToGo.ControlLib.Pocket
                 }
             }
             path.Dispose();
+            clipPath.Dispose();
         }
 
         protected GraphicsPath GetPath()
