@@ -90,9 +90,11 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             if (dx != 0f || dy != 0f)
             {
-                Matrix matrix = new Matrix();
-                matrix.Translate(dx, dy);
-                path.Transform(matrix);
+                using (Matrix matrix = new Matrix())
+                {
+                    matrix.Translate(dx, dy);
+                    path.Transform(matrix);
+                }
             }
         }
 
