@@ -56,8 +56,8 @@ namespace SurveyToGo.ControlLib.Pocket
             return Mgr.mRM.GetObject(inStrName);
         }
 
-        public static bool IsResourceRTL { get { return sIsResourceRTL; } }
-        public static bool IsResourceHebrew { get { return sIsResourceHebrew; } }
+        public static bool IsResourceRTL { get { ControlLibResMgr m = Mgr; return sIsResourceRTL; } }
+        public static bool IsResourceHebrew { get { ControlLibResMgr m = Mgr; return sIsResourceHebrew; } }
 
     }
 }
