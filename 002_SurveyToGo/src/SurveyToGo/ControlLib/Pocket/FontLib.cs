@@ -71,6 +71,7 @@ namespace SurveyToGo.ControlLib.Pocket
         float mFontFactor = 1.0F;
 
         bool mHasDefaultFont = false;
+        bool mOwnsDefaultFontRegular = false;
         System.Drawing.Font mDefaultFontRegular = null;
         System.Drawing.Font mDefaultFontBold = null;
         System.Drawing.Font mDefaultFontItalic = null;
@@ -425,11 +426,12 @@ namespace SurveyToGo.ControlLib.Pocket
         }
         
         /// <summary>
-        /// The regular default is not disposed here because it may be the caller's own font when
-        /// scaling is off.
+        /// The regular default is disposed only when this library built it, because it may be the
+        /// caller's own font when scaling is off.
         /// </summary>
         public void SetDefaultFont(System.Drawing.Font inFont, bool inUseFontFactor)
         {
+            System.Drawing.Font wOldRegular = mOwnsDefaultFontRegular ? mDefaultFontRegular : null;
             KillFont(ref mDefaultFontBold);
             KillFont(ref mDefaultFontItalic);
             KillFont(ref mDefaultFontUnderline);
@@ -451,6 +453,7 @@ namespace SurveyToGo.ControlLib.Pocket
                 // Without scaling the caller's font is used as is, so its lifetime stays with the
                 // caller.
                 mDefaultFontRegular = inUseFontFactor ? new System.Drawing.Font(wName, mFontFactor * wSize, wStyle) : inFont;
+                mOwnsDefaultFontRegular = inUseFontFactor || (wOldRegular != null && mDefaultFontRegular == wOldRegular);
                 mDefaultFontBold = new System.Drawing.Font(wName, inUseFontFactor ? mFontFactor * wSize : wSize, wStyle | System.Drawing.FontStyle.Bold);
                 mDefaultFontItalic = new System.Drawing.Font(wName, inUseFontFactor ? mFontFactor * wSize : wSize, wStyle | System.Drawing.FontStyle.Italic);
                 mDefaultFontUnderline = new System.Drawing.Font(wName, inUseFontFactor ? mFontFactor * wSize : wSize, wStyle | System.Drawing.FontStyle.Underline);
@@ -463,7 +466,11 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 mHasDefaultFont = false;
                 mDefaultFontRegular = null;
+                mOwnsDefaultFontRegular = false;
             }
+
+            if (wOldRegular != null && wOldRegular != mDefaultFontRegular)
+                wOldRegular.Dispose();
 
         }
 
