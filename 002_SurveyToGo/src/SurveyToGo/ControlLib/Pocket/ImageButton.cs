@@ -125,6 +125,7 @@ namespace SurveyToGo.ControlLib.Pocket
                     Brush wBrush = BrushLib.ColorBrush(ForeColor);
 
                     e.Graphics.DrawString(Text, Font, wBrush, wRect, wFormat);
+                    wFormat.Dispose();
                 }
                 catch { }
             }
