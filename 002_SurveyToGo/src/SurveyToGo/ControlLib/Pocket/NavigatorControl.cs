@@ -148,6 +148,7 @@ namespace SurveyToGo.ControlLib.Pocket
     /// </summary>
     public void LoadColorSceme(PCInstanceProp inPCProps)
     {
+      mColorProps = inPCProps;
       SetDefaultScheme();
       Color[] LRegularBtnColors = new Color[] {      
         inPCProps.Colors.NavBtnInner, 
@@ -231,7 +232,7 @@ namespace SurveyToGo.ControlLib.Pocket
     {
       // SetPixel cannot write to indexed pixel formats, so the image is redrawn into a 32bpp
       // bitmap before any pixel is changed.
-      Bitmap newBmp = new Bitmap(src.Width, src.Height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+      Bitmap newBmp = new Bitmap(src.Width, src.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
       using (Graphics gfx = Graphics.FromImage(newBmp))
       {
         gfx.DrawImage(src, 0, 0);
@@ -605,12 +606,14 @@ namespace SurveyToGo.ControlLib.Pocket
     }
 
     /// <summary>
-    /// The control is hidden while the child bounds change, then shown again, to avoid drawing
-    /// partial layouts.
+    /// The control is hidden while the child bounds change, then given back the visibility the
+    /// host last set, to avoid drawing partial layouts.
     /// </summary>
     protected void ReArrangeButtons()
     {
+      mArranging = true;
       Visible = false;
+      mArranging = false;
       int LBtnYPadding = 0;
       int LTextXPadding = 0;
       int LTextMinXPadding = 0;
@@ -718,7 +721,16 @@ namespace SurveyToGo.ControlLib.Pocket
           mProgressBar.Bounds = new Rectangle(mBackButton.Right + LTextXPadding + LTextMinXPadding, LBtnYPadding + 2, mForwardButton.Left - mBackButton.Right - 2 * LTextMinXPadding - 2 * LTextXPadding, ClientSize.Height - 4 * LBtnYPadding);
         }
       }
-      Visible = true;
+      mArranging = true;
+      Visible = mHostVisible;
+      mArranging = false;
+    }
+
+    protected override void SetVisibleCore(bool value)
+    {
+      if (!mArranging)
+        mHostVisible = value;
+      base.SetVisibleCore(value);
     }
 
     public bool HasBack
@@ -749,6 +761,11 @@ namespace SurveyToGo.ControlLib.Pocket
     {
       ReArrangeButtons();
       LoadAllButtons();
+      if (!mDefaultScheme)
+      {
+        mDefaultScheme = true;
+        LoadColorSceme(mColorProps);
+      }
       UpdateState();
     }
 
@@ -810,6 +827,7 @@ namespace SurveyToGo.ControlLib.Pocket
     private bool InnerDoNavigate(object sender, EventArgs e, bool inLogClick, bool inIsAutoAdvance)
     {
       IdxChangeEventArgs LEvent = IdxChangeEventArgs.CreateEmptyArgs();
+      bool LPrevAfterBack = mAfterBack;
 
       LEvent.NewIndex = mIndex;
       LEvent.Refresh = mRefresh;
@@ -882,6 +900,11 @@ namespace SurveyToGo.ControlLib.Pocket
           mCanRwd = LEvent.CanRwd;
           mHideForwardUL = LEvent.HideForwardAndFinish;
           mHideBackUL = LEvent.HideBack;
+          UpdateState();
+        }
+        else
+        {
+          mAfterBack = LPrevAfterBack;
           UpdateState();
         }
       }
@@ -968,6 +991,9 @@ namespace SurveyToGo.ControlLib.Pocket
     private static string mMsgSureNavToStart = "Are you sure you want to navigate back to the start of the survey?";
     private static string mMsgTitle = "SurveyToGo";
     private FontLib mLib;
+    private PCInstanceProp mColorProps;
+    private bool mHostVisible = true;
+    private bool mArranging = false;
     #endregion
 
     #region Events
