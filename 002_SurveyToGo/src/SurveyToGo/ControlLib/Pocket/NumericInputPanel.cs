@@ -139,7 +139,10 @@ namespace SurveyToGo.ControlLib.Pocket
                 // Truncates toward zero rather than rounding, e.g. "12.7" becomes "12" and "-3.9"
                 // becomes "-3".
                 if (!mAllowDecimal && (Text.IndexOf(ControlUtil.sDecimalPointSign) != -1))
-                    Text = ((long)decimal.Parse(Text)).ToString();
+                {
+                    decimal lValue;
+                    Text = decimal.TryParse(Text, out lValue) ? ((long)lValue).ToString() : Text.Replace(ControlUtil.sDecimalPointSign, "");
+                }
 
                 Invalidate();
             }
@@ -151,10 +154,13 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 mAllowNegative = value;
 
-                // Flips the sign of a negative value, e.g. "-4.5" becomes "4.5"; a bare "-" would
-                // make decimal.Parse throw.
+                // Flips the sign of a negative value, e.g. "-4.5" becomes "4.5"; a bare "-" cannot
+                // be parsed and is simply dropped.
                 if ((!mAllowNegative) && (Text.IndexOf("-") != -1))
-                    Text = ((decimal.Parse(Text) * decimal.MinusOne)).ToString();
+                {
+                    decimal lValue;
+                    Text = decimal.TryParse(Text, out lValue) ? (lValue * decimal.MinusOne).ToString() : Text.Replace("-", "");
+                }
 
                 Invalidate();
             }
@@ -190,7 +196,7 @@ namespace SurveyToGo.ControlLib.Pocket
                 case Keys.D7: lDigit = 7; break;
                 case Keys.D8: lDigit = 8; break;
                 case Keys.D9: lDigit = 9; break;
-                case Keys.D0: break;
+                case Keys.D0: PressButton(3, 1); break;
 
                 case Keys.Decimal: PressButton(3, 2); break;
                 case Keys.Subtract: PressButton(3, 0); break;
@@ -380,6 +386,9 @@ namespace SurveyToGo.ControlLib.Pocket
                 column = (x - mGridBounds.Left) * mColumnCount / mGridBounds.Width;
             else
                 column = 0;
+
+            if (column == mColumnCount)
+                column--;
             
             return (true);
         }
@@ -469,6 +478,7 @@ namespace SurveyToGo.ControlLib.Pocket
                     // A lone "-" or an empty value cannot be parsed, so the sign is toggled on the
                     // text itself.
                     if (lText == "-") Text = "";
+                    else if (lText == "-" + ControlUtil.sDecimalPointSign) Text = ControlUtil.sDecimalPointSign;
                     else if ((lText != "") && (lText != ControlUtil.sDecimalPointSign)) Text = ((-decimal.Parse(lText)).ToString());
                     else Text = ("-");
                     return;
