@@ -57,7 +57,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
         private void Paint( object sender, PaintEventArgs e )
         {
-            if ( mVisible )
+            if ( mVisible && mImage != null )
             {
                 // Only the top-left part of the image at the bounds' size is used, and it is drawn
                 // at a 1:1 pixel scale.
