@@ -312,7 +312,14 @@ namespace SurveyToGo.ControlLib.Pocket
                     // Set new control text formatted with n decimal places and
                     // thousands separator. A trailing decimal point that was just typed
                     // is kept, so the user knows it is ready to accept decimals.
-                    base.Text = Value.ToString(String.Format("N{0}", decimalPlaces), nf) + (base.Text.EndsWith(sDecimalPointSign) ? sDecimalPointSign : string.Empty);
+                    // A lone minus sign is left as typed. Partial entries are reformatted without
+                    // the Min..Max check, so values still being typed are kept.
+                    string clean = TextClean;
+                    if (clean != "-")
+                    {
+                        decimal shown = IsValid(clean, false, false) ? decimal.Parse(clean) : Value;
+                        base.Text = shown.ToString(String.Format("N{0}", decimalPlaces), nf) + (base.Text.EndsWith(sDecimalPointSign) ? sDecimalPointSign : string.Empty);
+                    }
 
                     // Now restore the caret position, counting the same number of
                     // non-separator characters as before the reformat.
