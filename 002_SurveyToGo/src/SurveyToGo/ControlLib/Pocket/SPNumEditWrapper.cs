@@ -100,8 +100,8 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 this.SuspendLayout();
                 base.MaximumSize = value;
-                mBeforeLabel.MaximumSize = new Size(value.Width / 2 - kTextBoxWidth - 3, value.Height);
-                mAfterLabel.MaximumSize = new Size(value.Width / 2 - kTextBoxWidth - 3, value.Height);
+                mBeforeLabel.MaximumSize = new Size((value.Width - kTextBoxWidth) / 2 - 3, value.Height);
+                mAfterLabel.MaximumSize = new Size((value.Width - kTextBoxWidth) / 2 - 3, value.Height);
                 this.ResumeLayout(true);
             }
         }
