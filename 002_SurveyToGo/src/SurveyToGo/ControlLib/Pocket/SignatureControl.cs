@@ -289,6 +289,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
             Bitmap tmpBmp = GetBGImage();
             mBmp = ControlUtil.ResizeBitmap(tmpBmp, Width, Height);
+            if (tmpBmp != mBaseBmp && tmpBmp != mBmp) { tmpBmp.Dispose(); }
             mGraphics = Graphics.FromImage(mBmp);
         }
 
@@ -313,7 +314,11 @@ namespace SurveyToGo.ControlLib.Pocket
                     bmpName = "sign_BG_EN.png";
                 }
 
-                retBmp = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.ControlLib.Pocket.Graphics." + bmpName));
+                using (Stream resStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.ControlLib.Pocket.Graphics." + bmpName))
+                using (Bitmap resBmp = new Bitmap(resStream))
+                {
+                    retBmp = new Bitmap(resBmp);
+                }
             }
             else
             {
