@@ -118,13 +118,21 @@ namespace SurveyToGo.ControlLib.Pocket
 
             mFailureException = null;
             mIsComplete = false;
+            mIsAborted = false;
 
             mMethodInfo = mWebService.GetType().GetMethod(methodName);
             mBeginMethodInfo = mWebService.GetType().GetMethod("Begin" + methodName);
             mEndMethodInfo = mWebService.GetType().GetMethod("End" + methodName);
             if (!IsAsynchronous)
             {
-                mReturnValue = mMethodInfo.Invoke(mWebService, webServiceArguments);
+                try
+                {
+                    mReturnValue = mMethodInfo.Invoke(mWebService, webServiceArguments);
+                }
+                catch (Exception e)
+                {
+                    mFailureException = e;
+                }
                 WebServiceCallCompleted();
             }
             else
