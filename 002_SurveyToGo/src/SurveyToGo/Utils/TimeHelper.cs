@@ -8,14 +8,15 @@ namespace SurveyToGo.Utils
         [DllImport("kernel32", EntryPoint="SetTimeZoneInformation", SetLastError = true, CharSet=CharSet.Unicode)]
         private static extern int SetTimeZoneInformation([In] ref TimeZoneInformation lpTimeZoneInformation);
 
-        [DllImport("kernel32", EntryPoint = "SetLocalTime", CharSet = CharSet.Unicode)]
+        [DllImport("kernel32", EntryPoint = "SetLocalTime", SetLastError = true, CharSet = CharSet.Unicode)]
         private static extern bool SetLocalTime([In] ref SystemTime lpTimeZoneInformation);
 
         public static void SetTimeZone(Win32TimeZone inTZ)
         {
             TimeZoneInformation tzi = TimeHelper.GetTZI(inTZ);
             int Result = SetTimeZoneInformation(ref tzi);
-            Marshal.GetLastWin32Error();
+            if (Result == 0)
+                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
         }
 
         public static TimeZoneInformation GetTZI(Win32TimeZone inTZ)
@@ -43,7 +44,8 @@ namespace SurveyToGo.Utils
             sTime.Second = (Int16)inTime.Second;
             sTime.Year = (Int16)inTime.Year;
 
-            SetLocalTime(ref sTime);
+            if (!SetLocalTime(ref sTime))
+                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
         }
     }
 

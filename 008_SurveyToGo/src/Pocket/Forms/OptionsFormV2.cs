@@ -921,7 +921,8 @@ namespace SurveyToGo.Pocket.Forms
 
         private void buttonUpdate_Click( object sender, EventArgs e )
         {
-            systemTimeEditCtrl1.Save( );
+            try { systemTimeEditCtrl1.Save( ); }
+            catch ( Exception ex ) { DBLMessageBox.Show(this, ex.Message, Resources.ResMgr.AppTitle); }
 
             DlgUtil.ResetIdleTime();
 
