@@ -16,6 +16,7 @@ namespace SurveyToGo.Utils
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string standardName;
         public SystemTime standardDate;
+        public int standardBias;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string daylightName;
         public SystemTime daylightDate;
