@@ -190,7 +190,7 @@ public class WrappingButton : Button, ILabel
 		set
 		{
 			mText = value;
-			this.TextImageRelation = this.TextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
+			((IControl)this).TextImageRelation = ((IControl)this).TextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
 		}
 	}
 
