@@ -105,7 +105,7 @@ public class WrappingCheckBox : CheckBox, ICheckBox
 		set
 		{
 			mText = value;
-			this.TextImageRelation = this.TextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
+			((IControl)this).TextImageRelation = mTextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
 		}
 	}
 
