@@ -126,7 +126,7 @@ public class WrappingRadioButton : RadioButton, IRadioButton
 		set
 		{
 			mText = value;
-			this.TextImageRelation = this.TextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
+			((IControl)this).TextImageRelation = mTextImageRelation; //forces the text to be recalced with the new pixel spacing after an image has been set.
 		}
 	}
 
