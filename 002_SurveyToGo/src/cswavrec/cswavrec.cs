@@ -227,6 +227,14 @@ namespace cswavrec {
             }
             catch (Exception ex) {
                 sb.AppendLine(ex.ToString());
+                if (!retVal && mCapturer != null) {
+                    try {
+                        mCapturer.Dispose();
+                    }
+                    catch {
+                    }
+                    mCapturer = null;
+                }
             }
 
             outError = sb.ToString();
@@ -247,6 +255,14 @@ namespace cswavrec {
             }
             catch (Exception ex) {
                 sb.AppendLine("Capture FAILED for:" + videoFilter.Name + " " + ex.ToString());
+                if (mCapturer != null) {
+                    try {
+                        mCapturer.Dispose();
+                    }
+                    catch {
+                    }
+                    mCapturer = null;
+                }
             }
 
             return retVal;
@@ -322,7 +338,7 @@ namespace cswavrec {
 
                 mRecorder = new Recorder();
 
-                mRecorder.RecordFor((System.IO.Stream)System.IO.File.OpenWrite(mPath), mMaxRec);
+                mRecorder.RecordFor((System.IO.Stream)System.IO.File.Create(mPath), mMaxRec);
                 mRecorder.DoneRecording += mWaveFinishHandler;
 
                 mTickStart = DateTime.Now.Ticks;
