@@ -279,7 +279,7 @@ namespace SurveyToGo.Dimensions.Runner
                     // arguments, which ends once GetDefaultMember returns a non-empty name.
                     if (isItem && SupportsIndexer)
                         return new RunnerOperand(mRunner, CallGetIndexer(args));
-                    else if (isDefault)
+                    else if (isDefault && !isItem)
                         return CallGetDefaultMember(inArgs);
                     else
                         return new RunnerOperand(Runner, info.Invoke(this, BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public
