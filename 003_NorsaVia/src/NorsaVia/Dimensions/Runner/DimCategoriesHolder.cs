@@ -328,6 +328,10 @@ namespace SurveyToGo.Dimensions.Runner
             else
             {  // ok, lets check if we have a category by that name!
                 string lName = mRunner.CatMap.get_ValueToName(inCoding);
+                if (!mCategoriesByName.ContainsKey(lName) && lName.LastIndexOf('.') != -1)
+                { // if this has a preceding period chop off the beginning.
+                    lName = lName.Substring(lName.LastIndexOf('.') + 1);
+                }
                 result = mCategoriesByName[lName];
             }
 
@@ -723,14 +727,14 @@ namespace SurveyToGo.Dimensions.Runner
                     {
                         // Ascending and descending push DoNotRandom items to the end or to the
                         // front by the comparer rather than pinning them. Two fixed items compare
-                        // inconsistently, so their relative order is not guaranteed.
-                        return a.Item1.IAnswer.DoNotRandom ? 1 : b.Item1.IAnswer.DoNotRandom ? -1 : string.Compare(a.Item1.TextForSort, b.Item1.TextForSort);
+                        // equal, so their relative order is not guaranteed.
+                        return a.Item1.IAnswer.DoNotRandom ? (b.Item1.IAnswer.DoNotRandom ? 0 : 1) : b.Item1.IAnswer.DoNotRandom ? -1 : string.Compare(a.Item1.TextForSort, b.Item1.TextForSort);
                     });
                     break;
                 case OrderConstants.oDescending:
                     refIndices.Sort((a, b) =>
                         {
-                            return a.Item1.IAnswer.DoNotRandom ? -1 : b.Item1.IAnswer.DoNotRandom ? 1 : string.Compare(b.Item1.TextForSort, a.Item1.TextForSort);
+                            return a.Item1.IAnswer.DoNotRandom ? (b.Item1.IAnswer.DoNotRandom ? 0 : -1) : b.Item1.IAnswer.DoNotRandom ? 1 : string.Compare(b.Item1.TextForSort, a.Item1.TextForSort);
                         });
                     break;
                 case OrderConstants.oCustom:
