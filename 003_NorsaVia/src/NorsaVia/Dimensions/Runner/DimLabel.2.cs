@@ -316,11 +316,11 @@ namespace SurveyToGo.Dimensions.Runner
                 mInserts.Restore((DimSaveableData)inRestoreInformation["Inserts"]);
             }
 
-            // A style that was never created is not made on restore; leaving it null means the
-            // next read builds a fresh default.
-            if (inRestoreInformation.ContainsKey("Style") && mStyle != null)
+            // A saved style is restored, creating the style first if needed; without one the
+            // style is left null so the next read builds a fresh default.
+            if (inRestoreInformation.ContainsKey("Style"))
             {
-                mStyle.Restore((DimSaveableData)inRestoreInformation["Style"]);
+                ((DimStyle)Style).Restore((DimSaveableData)inRestoreInformation["Style"]);
             }
             else
             {
