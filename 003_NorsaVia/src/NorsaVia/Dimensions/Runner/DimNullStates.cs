@@ -86,10 +86,9 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     foreach (SetObject lObj in mSetItemsStore)
                     {
-                        // The stored flag is IsNull, so it is applied inverted. This is the same
-                        // inversion as in the dictionary loop below, so the two paths stay
-                        // consistent.
-                        inRunner.Engine.GetQuestionByIdx(lObj.Index, true).CurrSubjectAnswer.IsNullAnswer = !lObj.State;
+                        // The stored flag is IsNull, so it is applied as stored to re-apply the
+                        // earlier step's values; the dictionary loop below inverts to undo.
+                        inRunner.Engine.GetQuestionByIdx(lObj.Index, true).CurrSubjectAnswer.IsNullAnswer = lObj.State;
                     }
                     // A state restores only once; its stored data is cleared afterwards.
                     mSetItemsStore = null;
