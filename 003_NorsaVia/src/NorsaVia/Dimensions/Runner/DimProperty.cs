@@ -56,9 +56,8 @@ namespace SurveyToGo.Dimensions.Runner
         {
             get
             {
-                // The copy casts the value to RunnerOperand, so a property holding any other type
-                // throws here.
-                return new DimProperty(Runner, Name, (RunnerOperand)Value);
+                // The copy passes the value through as it is, so a property may hold any type.
+                return new DimProperty(Runner, Name, Value);
             }
         }
 
