@@ -74,9 +74,9 @@ namespace SurveyToGo.Dimensions.Runner
             // Targets are looked up among sibling questions when nested, else among the top-level
             // questions.
             Dictionary<string, IQuestion> lQuestions = mParentQuestion != null ? mParentQuestion.Questions : ((DimQuestions)Runner.IOM.Questions).mQuestions;
-            // Topic i goes to target i, so targets must list at least as many names as topics can
-            // be placed, and mTargets must have been set in the constructor.
-            for (int i = 0; i < lAnswer.Topics.Count; i++)
+            // Topic i goes to target i; topics beyond the listed targets, or all topics when no
+            // targets were set in the constructor, are not stored.
+            for (int i = 0; mTargets != null && i < lAnswer.Topics.Count && i < mTargets.Length; i++)
             {
                 string response = string.Format(kFormat, lAnswer.Topics[i].X, lAnswer.Topics[i].Y, lAnswer.Topics[i].RTit);
 
@@ -92,7 +92,7 @@ namespace SurveyToGo.Dimensions.Runner
 
             // Targets beyond the placed topics are cleared so removed clicks leave no stale
             // position.
-            for (int i = lAnswer.Topics.Count; i < mTargets.Length; i++)
+            for (int i = lAnswer.Topics.Count; mTargets != null && i < mTargets.Length; i++)
             {
                 if (lQuestions.ContainsKey(mTargets[i]))
                 {
