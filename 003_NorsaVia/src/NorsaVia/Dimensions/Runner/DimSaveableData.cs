@@ -86,8 +86,14 @@ namespace SurveyToGo.Dimensions.Runner
             if (isNull && isNullDefault)
                 return;
             // Stores the value only when it differs from the default; a null value with a non-null
-            // default is passed on and then dropped by the indexer.
-            if (isNullDefault || !inDefault.Equals(inValue))
+            // default is written straight to the dictionary, since the indexer drops nulls.
+            if (isNull)
+            {
+                if (mData == null)
+                    mData = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
+                mData[inName] = null;
+            }
+            else if (isNullDefault || !inDefault.Equals(inValue))
                 this[inName] = inValue;
         }
 
