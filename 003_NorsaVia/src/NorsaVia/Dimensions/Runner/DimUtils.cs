@@ -487,7 +487,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 return -1;
             }
-            else if (worseCount >= 0)
+            else if (worseCount == 0)
             {
                 return index1;
             }
@@ -883,9 +883,9 @@ namespace SurveyToGo.Dimensions.Runner
                 int pos = s.IndexOf('{');
                 if (pos != -1)
                 {
-                    // For the "{" form, pos-1 also drops the character just before the brace, so
-                    // "q.{x}" splits into "q" and "x".
-                    aux = s.Substring(0, pos - 1);
+                    // For the "{" form, the name is the text before the brace, so
+                    // "q{x}" splits into "q" and "x".
+                    aux = s.Substring(0, pos);
                     sOtherValue = s.Substring(pos + 1, s.LastIndexOf('}') - pos - 1);
                 }
                 else if ((pos = s.IndexOf('[')) != -1)
