@@ -58,13 +58,13 @@ namespace SurveyToGo.Dimensions.Runner
                 else if (hasParams)
                 {
                     //all but the last one
-                    for (int x = 0; x < result.Length - 1; x++)
+                    for (int x = 0; x < result.Length - 1 && x < inArray.Length; x++)
                     {
                         result[x] = GetItem(inArray[x]);
                     }
                     // The trailing arguments are packed into the params element type. For example,
                     // 5 arguments and 3 parameters give an array of 5 - 3 + 1 = 3 items.
-                    Array pArray = System.Array.CreateInstance(inParameters[inParameters.Length - 1].ParameterType.GetElementType(), inArray.Length - result.Length + 1);
+                    Array pArray = System.Array.CreateInstance(inParameters[inParameters.Length - 1].ParameterType.GetElementType(), Math.Max(0, inArray.Length - result.Length + 1));
                     int y = 0;
                     for (int x = result.Length - 1; x < inArray.Length; x++)
                     {
