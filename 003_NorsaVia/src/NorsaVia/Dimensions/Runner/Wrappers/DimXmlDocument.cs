@@ -52,6 +52,8 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
         public DimXmlNodeAttributes Attributes
         {
             get {
+                    // A document node has no attribute collection, which is passed on as null.
+                    if (mDoc.Attributes == null) return null;
                     return new DimXmlNodeAttributes(Runner,mDoc.Attributes);
                 }
         }

@@ -54,7 +54,8 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
         {
             get {
                     // Element nodes give a collection, while document and text nodes give null,
-                    // and the wrapper then fails when used.
+                    // which is passed on as null.
+                    if (mNode.Attributes == null) return null;
                     return new DimXmlNodeAttributes(Runner, mNode.Attributes);
                 }
         }
@@ -71,8 +72,8 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
         public DimXmlNode Parent
         {
             get {
-                    // The document root has a null parent, which is still wrapped and fails when
-                    // used.
+                    // The document root has a null parent, which is passed on as null.
+                    if (mNode.ParentNode == null) return null;
                     return new DimXmlNode(Runner, mNode.ParentNode);
                 }
         }
