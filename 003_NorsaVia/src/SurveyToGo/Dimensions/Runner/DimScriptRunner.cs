@@ -382,9 +382,10 @@ namespace SurveyToGo.Dimensions.Runner
                 List<string> objsToremove = new List<string>();
                 foreach (var v in mObjects.Keys)
                 {
-                    mObjects[v].Restore((DimSaveableData)inData[v]);
                     if (!inData.ContainsKey(v))
                         objsToremove.Add(v);
+                    else
+                        mObjects[v].Restore((DimSaveableData)inData[v]);
                 }
                 foreach (string v in objsToremove)
                 {
@@ -530,6 +531,7 @@ namespace SurveyToGo.Dimensions.Runner
         public void Reset()
         {
             mErrorCount = 0;
+            mErrorRetries = 0;
             mRepeatError = new Dictionary<string, int>();
             mNextCommnd = null;
             mCurrQuestions.Clear();
