@@ -143,7 +143,7 @@ namespace SurveyToGo.ExecuteEngines
 
             try
             {
-                if(string.IsNullOrEmpty(Path.GetExtension(retVal)))
+                if(!string.IsNullOrEmpty(retVal) && string.IsNullOrEmpty(Path.GetExtension(retVal)))
                 {
                     retVal += ext;
                 }
@@ -567,7 +567,7 @@ namespace SurveyToGo.ExecuteEngines
 				this.AddLocationLog(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, inSource + ": location is from a mock locations app", inLocation);
 
 				string logMessage = string.Format("Did not set fake GPS location from application [{0}]: Latitude[{2:F7}], Longitude[{1:F7}], ",
-					fakeAppRef, inLocation.Longitude, inLocation.Latitude);
+					fakeAppRef.argvalue, inLocation.Longitude, inLocation.Latitude);
 
 				this.DoEmulatorMessage(logMessage);
 				// A rejected fix still marks the subject as having fake GPS, although its
