@@ -129,6 +129,7 @@ namespace SurveyToGo.ExecuteEngines
                             }
                             catch
                             {
+                                outError = (none == eOtherSpecifyType.Numeric) ? eOtherSpecifyError.NotNumeric : eOtherSpecifyError.NotInteger;
                             }
                         }
                     }
@@ -140,8 +141,12 @@ namespace SurveyToGo.ExecuteEngines
                         num = ((inOtherSpecValue != null) ? inOtherSpecValue.Length : 0);
                     }
                     // With both bounds enabled, a single OutOfRange error covers both sides. With
-                    // one bound, a side-specific error is returned.
-                    if (executionProvider.OtherSpecRangeMinEnable && executionProvider.OtherSpecRangeMaxEnable)
+                    // one bound, a side-specific error is returned. A value that did not parse
+                    // keeps its parse error.
+                    if (outError != eOtherSpecifyError.None)
+                    {
+                    }
+                    else if (executionProvider.OtherSpecRangeMinEnable && executionProvider.OtherSpecRangeMaxEnable)
                     {
                         if ((executionProvider.OtherSpecRangeMin > num) || (num > executionProvider.OtherSpecRangeMax))
                         {
@@ -724,6 +729,12 @@ namespace SurveyToGo.ExecuteEngines
                     else
                     {
                         StringBuilder sb = new StringBuilder();
+                        int firstIdx = 0;
+                        while (inCoords[firstIdx] == null)
+                        {
+                            firstIdx++;
+                        }
+                        ISimpleCoordinates firstCoords = inCoords[firstIdx];
                         sa.HasCode = false;
                         if (ques.LogicQuestion.AllowMultipleGpsLocations)
                         {
@@ -740,19 +751,19 @@ namespace SurveyToGo.ExecuteEngines
                         }
                         else
                         {
-                            // A single-location question stores the first element, even if that
+                            // A single-location question stores the first non-null element, even if that
                             // element is invalid while a later one is valid. Its latitude and
                             // longitude are then left unset.
-                            decimal[] vals = CreateValsFromCoordinates(inCoords[0], ques);
+                            decimal[] vals = CreateValsFromCoordinates(firstCoords, ques);
 
                             sa.ChoicesDec = vals;
 
-                            sb.AppendFormat("Location: Lat[{0}], Long[{1}], Addr[{2}]", inCoords[0].Latitude, inCoords[0].Longitude, inCoords[0].Address);
+                            sb.AppendFormat("Location: Lat[{0}], Long[{1}], Addr[{2}]", firstCoords.Latitude, firstCoords.Longitude, firstCoords.Address);
                         }
                         DoEmulatorMessage(ques, iterID, "GPSSetAnswer Data = " + sb.ToString());
-                        // The answer's additional text always comes from the first element's
+                        // The answer's additional text always comes from the first non-null element's
                         // address, also in the multi-location case.
-                        sa.SetAdditionalText(inCoords[0].Address, false);
+                        sa.SetAdditionalText(firstCoords.Address, false);
 
                         // Marking the answer non-null makes the stored coordinates count as
                         // answered.
