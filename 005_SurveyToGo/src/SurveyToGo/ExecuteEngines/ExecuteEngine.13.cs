@@ -557,6 +557,8 @@ namespace SurveyToGo.ExecuteEngines
             value = ques == null ? null : ques.GetSubjectAnswer(inIterID, true);
             SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer result
                 = value == null ? null : SurveyToGo.Logic.QuestionAnswer.PositionTopicsOnImageAnswer.LoadFromSubjectAnswer(value);
+            if (value == null)
+                return;
             int currentTopicID = this.GetTopicID(inQuesIdx, inTopicIdx);
             // An existing answer with no position data starts from an empty set.
             if (value != null && result == null)
@@ -890,9 +892,9 @@ namespace SurveyToGo.ExecuteEngines
         {
             if (FormattingResponseCulture > 0)
             {
-                CultureInfo customCulture = CultureInfo.GetCultureInfo(FormattingResponseCulture);
                 try
                 {
+                    CultureInfo customCulture = CultureInfo.GetCultureInfo(FormattingResponseCulture);
                     // Try the response culture first, then fall back to the current culture. The
                     // fallback parse can still throw.
                     return DateTime.Parse(inValue, customCulture);
