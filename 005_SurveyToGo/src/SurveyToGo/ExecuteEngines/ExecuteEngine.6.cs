@@ -54,7 +54,7 @@ namespace SurveyToGo.ExecuteEngines {
         /// only whether any question can ever be shown.
         /// </summary>
         public bool CheckPageEntranceRule() {
-            bool flag = true;
+            bool flag = false;
             if (this.mUseRules && (this.mUserLogic != null) && !this.mSurvey.RunAsDimensions) {
                 flag = false;
                 // The chapter is saved because CanEnterChapter is evaluated relative to the
@@ -758,7 +758,7 @@ namespace SurveyToGo.ExecuteEngines {
                     case eQuestionType.eqtPositionTopicsOnImage:
                     case eQuestionType.eqtMultiPositionTopicsOnImage:
                         this.DoEmulatorMessage(questionByIdx, inIteration, "SetSubjectAnswerData not supported for PositionTopicsOnImage question.");
-                        break;
+                        return;
                     default:
                         answer.TextAnswer = inData;
                         break;
