@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -644,10 +645,10 @@ namespace SurveyToGo.ExecuteEngines
 				decimal mCode = 0m;
 				bool mParsed = false;
 				try {
-					// decimal.Parse uses the current culture, so the decimal separator of the code
-					// depends on the locale. Input that cannot be parsed gives -1 with outIsOK
+					// decimal.Parse uses the invariant culture, matching the form GetAnswerCode
+					// writes. Input that cannot be parsed gives -1 with outIsOK
 					// false, instead of throwing.
-					mCode	   = decimal.Parse(inAnswerCode);          
+					mCode	   = decimal.Parse(inAnswerCode, CultureInfo.InvariantCulture);          
 					mParsed	   = true;
 				} catch {}
 				Answer mAnswer;
@@ -668,7 +669,7 @@ namespace SurveyToGo.ExecuteEngines
 				decimal mCode = 0m;
 				bool mParsed = false;
 				try {
-					mCode	   = decimal.Parse(inAnswerCode);          
+					mCode	   = decimal.Parse(inAnswerCode, CultureInfo.InvariantCulture);          
 					mParsed	   = true;
 				} catch { }
 				Answer mAnswer;
