@@ -360,10 +360,11 @@ namespace SurveyToGo.ExecuteEngines
         public bool AttachWithPrompt(bool inCopy, string inPrompt, string inDesc, string inName, bool inLinkToQuestion, string inExtraInfo, out string outError)
         {
             bool bRet = false;
+            bool bFailed = false;
             outError = string.Empty;
 
-            // Each non-empty selected file is attached in turn. The result and error reflect only
-            // the last attempt, so earlier failures are hidden.
+            // Each non-empty selected file is attached in turn. The result is true only if every
+            // attempt succeeded, and the error is the first failure's message.
             string[] aFiles = GetUserFiles(true, inPrompt);
             if (aFiles != null)
             {
@@ -371,15 +372,21 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     if (!string.IsNullOrEmpty(aFile))
                     {
+                        string aError;
                         bRet = AttachFileToSubject(aFile,
                             inCopy ? ServerClientEnums.eAttachFileAction.Copy : ServerClientEnums.eAttachFileAction.Move,
                             inDesc, inName, inLinkToQuestion, -1, null, (ServerClientEnums.eAttachmentType?)null,
-                            inExtraInfo, false, true, false, out outError);
+                            inExtraInfo, false, true, false, out aError);
+                        if (!bRet && !bFailed)
+                        {
+                            bFailed = true;
+                            outError = aError;
+                        }
                     }
                 }
             }
 
-            return bRet;
+            return bRet && !bFailed;
         }
         #endregion Attach
         
@@ -1124,13 +1131,13 @@ namespace SurveyToGo.ExecuteEngines
                 }
 
                 this.DoEmulatorMessage("***** Subject " + outputText + "*****");
-                // InnerFinish runs only if the user-logic callback did not throw. Any exception
-                // skips it silently.
-                InnerFinish(inReason);
             }
-            catch
+            catch (Exception e)
             {
+                this.DoEmulatorMessage(e.Message);
             }
+            // InnerFinish runs whether or not the user-logic callback succeeded.
+            InnerFinish(inReason);
         }
 
         public virtual bool IsReadOnly(ExecuteQuestion inQuestion)
