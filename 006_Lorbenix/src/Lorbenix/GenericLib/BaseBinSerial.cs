@@ -261,6 +261,8 @@ namespace Lorbenix.GenericLib
 			}
 			catch
 			{
+				mSerialInfo = null;
+				throw;
 			}
 			mSerialInfo = null;
 		}
