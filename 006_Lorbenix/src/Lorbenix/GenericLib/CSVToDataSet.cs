@@ -20,7 +20,9 @@ namespace Lorbenix.GenericLib
 			if (!File.Exists(sLogFile))
 				return null;
 
-			stream = new StreamReader(sLogFile, Encoding.UTF8);
+			StreamReader stream = new StreamReader(sLogFile, Encoding.UTF8);
+			try
+			{
 
 			DataSet ds = new DataSet("File");
 			DataTable dt = ds.Tables.Add("Data");
@@ -28,10 +30,16 @@ namespace Lorbenix.GenericLib
 			// Pattern to split CSV lines. This splits on each comma, but not if it is inside quotes.
 			Regex rx = new Regex(",(?=([^\"]*\"[^\"]*\")*(?![^\"]*\"))");
 
-			val = NextLine(stream);
+			string val = NextLine(stream);
 			bool first = true;
-			while (val != "" && val != null)
+			while (val != null)
 			{
+				if (val == "")
+				{
+					val = NextLine(stream);
+					continue;
+				}
+
 				int start = 0;
 				int col = 0;
 
@@ -80,9 +88,12 @@ namespace Lorbenix.GenericLib
 				}
 			}
 
-			stream.Close();
-		
 			return ds;
+			}
+			finally
+			{
+				stream.Close();
+			}
 		}
 
 		private static	string NextLine(StreamReader stream)
