@@ -149,6 +149,7 @@ namespace Lorbenix.GenericLib
 			}
 			catch
 			{
+				throw;
 			}
 			return outDays;
 		}
