@@ -81,7 +81,7 @@ namespace Lorbenix.GenericLib
 			}
 			catch (Exception)
 			{
-				if (File.Exists(inDestinationFileName))
+				if (File.Exists(inDestinationFileName) && File.Exists(backupFileName))
 				{
 					File.Delete(inDestinationFileName);
 				}
@@ -101,7 +101,7 @@ namespace Lorbenix.GenericLib
 					
 					try
 					{
-						File.Copy(inSourceFileName,inDestinationFileName);
+						File.Copy(inSourceFileName,inDestinationFileName, true);
 						outOK = true;
 					}
 					catch
