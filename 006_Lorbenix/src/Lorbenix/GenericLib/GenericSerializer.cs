@@ -174,7 +174,10 @@ namespace Lorbenix.GenericLib
 				// Reads back the same stream before the writer is closed; XmlSerializer flushes
 				// the writer at the end of Serialize, so the bytes are there.
 				sb = (MemoryStream)writer.BaseStream;
-				outXML = inEncoding.GetString(sb.ToArray());
+				using (StreamReader preambleReader = new StreamReader(new MemoryStream(sb.ToArray()), inEncoding))
+				{
+					outXML = preambleReader.ReadToEnd();
+				}
 				sb.Flush();
 				retValue = true;
 			}
