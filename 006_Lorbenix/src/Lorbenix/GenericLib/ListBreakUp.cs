@@ -33,6 +33,7 @@ namespace Lorbenix.GenericLib
 			}
 			catch
 			{
+				throw;
 			}
 			return retValue;
 		}
