@@ -52,9 +52,17 @@ namespace Lorbenix.GenericLib
 					sb.AppendFormat("String: {0} ValueCount:{1}\r\n", item.Key, item.Value.Second.Count);
 					if (String.Compare(item.Key.ToString(), "1d041020-8035-454c-8fdb-665e14a757f9", true) == 0)
 					{
-						foreach (KeyValuePair<K, V> kvp in item.Value.Second)
+						item.Value.First.AcquireReaderLock(-1);
+						try
 						{
-							sb.AppendFormat("K: {0} V:{1}\r\n", kvp.Key, kvp.Value);
+							foreach (KeyValuePair<K, V> kvp in item.Value.Second)
+							{
+								sb.AppendFormat("K: {0} V:{1}\r\n", kvp.Key, kvp.Value);
+							}
+						}
+						finally
+						{
+							item.Value.First.ReleaseReaderLock();
 						}
 					}
 				}
