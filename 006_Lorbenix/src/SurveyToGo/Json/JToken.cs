@@ -211,9 +211,8 @@ namespace SurveyToGo.Json
 
         public override string ToString()
         {
-            // Name is written without escaping, so a name holding a quote or backslash produces
-            // broken JSON.
-            return String.Format( "\"{0}\":{1}", Name, Value.ToString() );
+            // Name is escaped like a string value, so the parser reads it back unchanged.
+            return String.Format( "\"{0}\":{1}", JObject.SanitizeStringValue( Name ), Value.ToString() );
         }
     }
 

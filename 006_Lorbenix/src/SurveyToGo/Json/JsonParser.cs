@@ -62,9 +62,9 @@ namespace SurveyToGo.Json
             while ( !EOF && mText[ mIndex ] == kQuotesChar )
             {
                 mIndex += 1;
-                // Names are read without escape handling, so an escaped quote inside a name ends
-                // the name early.
-                string Name = ParseTill( kQuotesChar, false );
+                // Names are read like string values, so an escaped quote stays inside the name and
+                // escapes are decoded.
+                string Name = DesanitizeString( ParseTill( kQuotesChar, true ) );
                 ParseChars( kQuotesStr );
                 ParseWhitespace();
                 ParseChars( ":" );
@@ -145,7 +145,7 @@ namespace SurveyToGo.Json
             else if ( Token.StartsWith(kQuotesStr)) {
                 Result = new JString( DesanitizeString(Token.Substring(1, Token.Length-2))); 
             } else
-                Result = new JNumber( Double.Parse( Token.ToString() ) );
+                Result = new JNumber( Double.Parse( Token.ToString(), System.Globalization.CultureInfo.InvariantCulture ) );
                 
             return Result;
         }
