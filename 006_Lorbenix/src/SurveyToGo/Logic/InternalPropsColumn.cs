@@ -168,11 +168,11 @@ namespace SurveyToGo.Logic
         /// </summary>
         static public void UpdateFlags( ref Int64 ioFlags, long inFlag, bool inAdd )                                                                                { ioFlags &= ~inFlag; if( inAdd == true ) { ioFlags |= inFlag; } }
         /// <summary>
-        /// The flag word is read with 0 as its fallback, so an absent key reports every flag as
-        /// unset. Any overlapping bit counts, so a multi-bit inFlag is true if at least one of its
+        /// The flag word is read with inDefaultValue as its fallback, so an absent key reports the
+        /// flags of the default. Any overlapping bit counts, so a multi-bit inFlag is true if at least one of its
         /// bits is set.
         /// </summary>
-        public bool IsFlagSet<TEnum>( TEnum inField, long inFlag, long inDefaultValue ) where TEnum : struct                                                   { return ( GetLong( inField, 0 ) & inFlag ) != 0; }
+        public bool IsFlagSet<TEnum>( TEnum inField, long inFlag, long inDefaultValue ) where TEnum : struct                                                   { return ( GetLong( inField, inDefaultValue ) & inFlag ) != 0; }
         
         // Getters with default vals
         public float GetFloat<TEnum>( TEnum inField, float inDefaultValue ) where TEnum : struct                                            { return GetFloat((mWithFieldName? inField.GetType().Name + "_" : "") + inField.ToString()) ?? inDefaultValue; }
