@@ -17,8 +17,8 @@ namespace System
         /// Keyed by the boxed enum value, which compares by both type and value, so equal numbers
         /// from different enums never collide.
         /// </summary>
-        private static Dictionary<object, string> sTexts = new Dictionary<object, string>();
-        private static Dictionary<Type, string> sNullTexts = new Dictionary<Type, string>();
+        private static volatile Dictionary<object, string> sTexts = new Dictionary<object, string>();
+        private static volatile Dictionary<Type, string> sNullTexts = new Dictionary<Type, string>();
 
         /// <summary>
         /// A null value gets the type's NullValueDescription text, or empty when there is none; a
@@ -179,12 +179,14 @@ namespace System
         /// </summary>
         private static void LoadEnumTexts(Type inEnumType)
         {
-            if (!sLoaded.Contains(inEnumType))
+            if (!sNullTexts.ContainsKey(inEnumType))
             {
                 lock (sLoaded)
                 {
                     if (!sLoaded.Contains(inEnumType))
                     {
+                        Dictionary<object, string> texts = new Dictionary<object, string>(sTexts);
+                        Dictionary<Type, string> nullTexts = new Dictionary<Type, string>(sNullTexts);
                         object[] attributes = inEnumType.GetCustomAttributes(typeof(NullValueDescriptionAttribute), false);
                         string description = null;
 
@@ -195,7 +197,7 @@ namespace System
 
                         // An empty entry is always stored, so the null lookup finds the type even
                         // without the attribute.
-                        sNullTexts[inEnumType] = (string.IsNullOrEmpty(description) ? string.Empty : description);
+                        nullTexts[inEnumType] = (string.IsNullOrEmpty(description) ? string.Empty : description);
 
                         foreach (Enum enumValue in Enum.GetValues(inEnumType))
                         {
@@ -210,10 +212,12 @@ namespace System
 
                             // An empty Description falls back to the member name, so every defined
                             // value has a non-empty text.
-                            sTexts[enumValue] = (string.IsNullOrEmpty(text) ? enumValue.ToString() : text);
+                            texts[enumValue] = (string.IsNullOrEmpty(text) ? enumValue.ToString() : text);
                         }
-                        // Marked as loaded only after all texts are stored, so a reader that
-                        // passes the outer check sees a complete set.
+                        // The filled copies are published whole, texts before null texts, so a
+                        // reader that passes the outer check sees a complete set.
+                        sTexts = texts;
+                        sNullTexts = nullTexts;
                         sLoaded.Add(inEnumType);
                     }
                 }
