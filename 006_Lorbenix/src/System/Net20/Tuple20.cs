@@ -42,8 +42,12 @@ namespace System.Net20
                 return false;
             }
 
-            // An exact type check is not made, so a derived tuple with equal first items can equal
-            // a base tuple, but not the reverse.
+            // An exact type check is made, so a derived tuple never equals a base tuple.
+            if (other.GetType() != GetType())
+            {
+                return false;
+            }
+
             var objTuple = other as Tuple20<T,O>;
             
             // If it's not a tuple, return false
@@ -96,6 +100,11 @@ namespace System.Net20
             if (other == null)
             {
                 return false; 
+            }
+
+            if (other.GetType() != GetType())
+            {
+                return false;
             }
 
             var objTuple = other as Tuple20<T, O, P>;
