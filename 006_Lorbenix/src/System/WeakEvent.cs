@@ -15,9 +15,9 @@ namespace System
 
         public WeakSubscriber(Delegate inDelegate)
         {
-            // The unbound delegate takes the target as its first argument, which Raise fills in
-            // from the weak reference at call time.
-            UnboundDelegate = Delegate.CreateDelegate(GetUnboundDelegateType(inDelegate.Method), null, inDelegate.Method);
+            // For instance methods the unbound delegate takes the target as its first argument,
+            // which Raise fills in from the weak reference at call time.
+            UnboundDelegate = inDelegate.Method.IsStatic ? inDelegate : Delegate.CreateDelegate(GetUnboundDelegateType(inDelegate.Method), null, inDelegate.Method);
             Target = (inDelegate.Target == null) ? null : new WeakReference(inDelegate.Target);
         }
         /// <summary>
@@ -28,6 +28,8 @@ namespace System
         {
             Type delegateType;
 
+            lock (sDelegateTypes)
+            {
             if (!sDelegateTypes.TryGetValue(inMethod, out delegateType))
             {
                 ParameterInfo[] parameters = inMethod.GetParameters();
@@ -49,9 +51,9 @@ namespace System
                 // Only the one-argument generic definitions are used, so methods with parameters
                 // need a matching arity, which MakeGenericType checks.
                 delegateType = (inMethod.ReturnType == typeof(void)) ? typeof(Action<>).MakeGenericType(typeParameters) : typeof(Func20<,>).MakeGenericType(typeParameters);
-                // The cache dictionary is not locked, so concurrent first use of the same method
-                // can race.
+                // The cache dictionary is locked while it is read and written.
                 sDelegateTypes[inMethod] = delegateType;
+            }
             }
 
             return delegateType;
@@ -129,6 +131,12 @@ namespace System
 
                 if (subscriber.Target == null)
                 {
+                    if (subscriber.UnboundDelegate.Method.IsStatic)
+                    {
+                        object[] staticParameters = new object[parameters.Length - 1];
+                        Array.Copy(parameters, 1, staticParameters, 0, staticParameters.Length);
+                        parameters = staticParameters;
+                    }
                     subscriber.UnboundDelegate.DynamicInvoke(parameters);
                 }
                 else
