@@ -579,12 +579,18 @@ namespace SurveyToGo.Logic
 		}
 
         /// <summary>
-        /// Maps an answer ID to its answer and list position. It is built lazily and never cleared,
-        /// so positions go stale after Insert, Remove or a reload. Only hits are stored, so misses
-        /// are searched again every time.
+        /// Maps an answer ID to its answer and list position. It is built lazily and never cleared;
+        /// each hit is checked against the list and searched again when it no longer matches. Only
+        /// hits are stored, so misses are searched again every time.
         /// </summary>
         private Dictionary<int, Net20.Tuple20<Answer, int>> mAnswerIndexToIDCache = null;
         private System.Threading.ReaderWriterLock mAnswerIndexToIDCacheLock = new System.Threading.ReaderWriterLock();
+
+        private bool IsCachedAnswerCurrent(int inID)
+        {
+            Net20.Tuple20<Answer, int> entry = this.mAnswerIndexToIDCache[inID];
+            return entry.Item2 >= 0 && entry.Item2 < this.List.Count && object.ReferenceEquals(this.List[entry.Item2], entry.Item1) && entry.Item1.IsActive && entry.Item1.ID == inID;
+        }
 
         /// <summary>
         /// Searches for the answer with specified ID.
@@ -616,7 +622,7 @@ namespace SurveyToGo.Logic
             try
             {
                 this.mAnswerIndexToIDCacheLock.AcquireReaderLock(-1);
-                if (!this.mAnswerIndexToIDCache.ContainsKey(inID))
+                if (!this.mAnswerIndexToIDCache.ContainsKey(inID) || !this.IsCachedAnswerCurrent(inID))
                 {
                     foreach (Answer a in this.List)
                     {
@@ -624,11 +630,10 @@ namespace SurveyToGo.Logic
                         {
                             retVal = ansIdx;
                             // Upgrading may briefly release the reader lock, so another thread can
-                            // add this ID in between; the ContainsKey check repeats the test to
-                            // avoid a duplicate-key exception.
+                            // add this ID in between; assigning through the indexer replaces any
+                            // entry rather than throwing a duplicate-key exception.
                             System.Threading.LockCookie l = this.mAnswerIndexToIDCacheLock.UpgradeToWriterLock(-1);
-                            if (!this.mAnswerIndexToIDCache.ContainsKey(inID))
-                                this.mAnswerIndexToIDCache.Add(inID, new Net20.Tuple20<Answer, int>(a, ansIdx));
+                            this.mAnswerIndexToIDCache[inID] = new Net20.Tuple20<Answer, int>(a, ansIdx);
                             // The lock is downgraded back to reader so the single ReleaseLock in
                             // the finally block frees it correctly.
                             this.mAnswerIndexToIDCacheLock.DowngradeFromWriterLock(ref l);
