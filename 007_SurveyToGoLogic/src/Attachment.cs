@@ -149,7 +149,7 @@ namespace SurveyToGo.Logic
             }
             set
             {
-                mDeleted = false;
+                mDeleted = value;
             }
         }
 
