@@ -40,8 +40,9 @@ namespace BinTable
 
             // Every row is taken to have the same size. For example, 1200 bytes of data over 100
             // items gives 12 bytes per row, which is three 4-byte offsets. If mNumOfDataItems is
-            // zero this division throws.
-            mRowSize = mBinTableHeader.mLengthOfData / mBinTableHeader.mNumOfDataItems;
+            // zero there are no rows and the row size is left at zero.
+            mRowSize = mBinTableHeader.mNumOfDataItems == 0 ? 0
+                : mBinTableHeader.mLengthOfData / mBinTableHeader.mNumOfDataItems;
         }
         #region IDataReader Members
 
@@ -103,7 +104,8 @@ namespace BinTable
         public int GetInt32(int i)
         {
             int result = 0;
-            if (SetupData(i, eHeaderItemFieldType.Int32))
+            if (SetupData(i, eHeaderItemFieldType.Int32)
+                || SetupData(i, eHeaderItemFieldType.Int))
             {
                 result = mBinaryVarDataReader.ReadInt32();
             }
@@ -216,7 +218,10 @@ namespace BinTable
         public decimal GetDecimal(int i)
         {
             decimal result = decimal.Zero;
-            if (SetupData(i, eHeaderItemFieldType.Decimal))
+            if (SetupData(i, eHeaderItemFieldType.Decimal)
+                || SetupData(i, eHeaderItemFieldType.Money)
+                || SetupData(i, eHeaderItemFieldType.Numeric)
+                || SetupData(i, eHeaderItemFieldType.Smallmoney))
             {
                 result = mBinaryVarDataReader.ReadDecimal();
             }
@@ -315,7 +320,8 @@ namespace BinTable
         {
             DateTime result = new DateTime();
             long binaryRealDateTime = 0;
-            if (SetupData(i, eHeaderItemFieldType.Datetime))
+            if (SetupData(i, eHeaderItemFieldType.Datetime)
+                || SetupData(i, eHeaderItemFieldType.Smalldatetime))
             {
                 binaryRealDateTime = mBinaryVarDataReader.ReadInt64();
                 result = new DateTime(binaryRealDateTime);
