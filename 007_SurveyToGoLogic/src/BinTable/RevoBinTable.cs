@@ -160,6 +160,7 @@ namespace BinTable
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 
 			return binTableHeader;
@@ -222,6 +223,10 @@ namespace BinTable
 		//---------------------------
 		public byte[] GetData()
 		{
+			if (mHeaderStream == null)
+			{
+				return mData;
+			}
 			MemoryStream memoryStream = new MemoryStream();
 
 			mHeaderStream.WriteTo(memoryStream);
@@ -275,7 +280,7 @@ namespace BinTable
 					{
 						// Column records are written during the first row only. The stream
 						// position is saved and restored so that the cell offsets still follow on.
-						// An empty result writes no column records.
+						// An empty result writes them after the loop.
 						if (firstTime)
 						{
 							startPosiotionOfRow = (int)mHeaderStream.Position;
@@ -293,6 +298,14 @@ namespace BinTable
 
 				}
 
+				if (firstTime)
+				{
+					for (int i = 0; i < numberOfColumns; i++)
+					{
+						SetHeaderItemData(inReader, i);
+					}
+				}
+
 
 				// Each cell takes a 4-byte offset, for example 10 rows × 3 columns × 4 = 120
 				// bytes.
@@ -305,10 +318,12 @@ namespace BinTable
 				WriteHeaderValues(eHeaderSectionAddress.OffsetStartVarData, startPostionOfVarData);
 				mHeaderStream.Flush();
 				mVarDataStream.Flush();
+				mData = GetData();
 			}
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 
 		}
@@ -373,6 +388,7 @@ namespace BinTable
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 
 		}
@@ -403,8 +419,7 @@ namespace BinTable
 					{
 						case eHeaderItemFieldType.Bit:
 						// The value is unboxed to the exact CLR type, so the column's runtime type
-						// must match its declared type name, or the cast throws and the cell is
-						// left incomplete.
+						// must match its declared type name, or the cast throws and the build fails.
 						case eHeaderItemFieldType.Boolean: mBinaryVarDataWriter.Write((Boolean)inValue);	break;
 						case eHeaderItemFieldType.Real: mBinaryVarDataWriter.Write((float)inValue); break;
 						case eHeaderItemFieldType.Tinyint: mBinaryVarDataWriter.Write((byte)inValue); break;
@@ -453,6 +468,7 @@ namespace BinTable
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 		}
 		//---------------------------
