@@ -192,13 +192,13 @@ namespace SurveyToGo.Logic
         }
 
         /// <summary>
-        /// The hash includes the counts, target, exceed action and a case-sensitive user ID, so two
-        /// buckets that are Equal can hash differently; they cannot be relied on as dictionary
-        /// keys.
+        /// The hash uses the same identity as Equals: bucket, instance, survey and a
+        /// case-insensitive user ID; the counts are not included.
         /// </summary>
         public override int GetHashCode()
         {
-            return ToString().GetHashCode();
+            int userHash = mUserID == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(mUserID);
+            return mBucketID.GetHashCode() ^ mInstanceID.GetHashCode() ^ mSurveyID.GetHashCode() ^ userHash;
         }
 
         /// <summary>
