@@ -65,10 +65,10 @@ namespace SurveyToGo.Logic
 						}
 						else
 						{
-							// Only one side has an answer ID here. An entry with an answer sorts
-							// before one without, but a pair where neither has one returns 1 both
-							// ways.
-							retVal = (AnswerID != -1) ? -1 : 1;
+							// At most one side has an answer ID here. An entry with an answer sorts
+							// before one without; when neither has one, an entry with a meta bucket
+							// sorts first, and two entries without either count as equal.
+							retVal = (AnswerID != -1) ? -1 : (other.AnswerID != -1) ? 1 : (MetaBucket != null) ? -1 : (other.MetaBucket != null) ? 1 : 0;
 						}
 					}
 				}
