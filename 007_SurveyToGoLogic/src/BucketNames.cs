@@ -127,11 +127,12 @@ namespace SurveyToGo.Logic
                         if (mDic == null)
                         {
                             int numOfBucketNames = mSurvey.BucketNames.Count;
-                            mDic = new Dictionary<int, BucketName>(numOfBucketNames);
+                            Dictionary<int, BucketName> dic = new Dictionary<int, BucketName>(numOfBucketNames);
                             for (int i = 0; i < numOfBucketNames; i++)
                             {
-                                mDic[this[i].BucketID] = this[i];
+                                dic[this[i].BucketID] = this[i];
                             }
+                            mDic = dic;
                         }
                     }
                 }
@@ -154,11 +155,12 @@ namespace SurveyToGo.Logic
                         if (mDicRO == null)
                         {
                             int numOfBucketNames = mSurvey.BucketNames.Count;
-                            mDicRO = new Dictionary<int, IBucketNameRO>(numOfBucketNames);
+                            Dictionary<int, IBucketNameRO> dicRO = new Dictionary<int, IBucketNameRO>(numOfBucketNames);
                             for (int i = 0; i < numOfBucketNames; i++)
                             {
-                                mDicRO[this[i].BucketID] = this[i];
+                                dicRO[this[i].BucketID] = this[i];
                             }
+                            mDicRO = dicRO;
                         }
                     }
                 }
