@@ -2254,14 +2254,13 @@ namespace SurveyToGo.Logic {
         }
 
         /// <summary>
-        /// mChapters is read directly, so this needs sub-chapters to be loaded first; with a null
-        /// collection the foreach throws.
+        /// Sub-chapters are read through Chapters, so they are delay-loaded when needed.
         /// </summary>
         private bool GetInnerHasIterativeChildren(bool inIgnoreMe) {
             bool retVal = !inIgnoreMe && this.HasIteration;
 
             if (!retVal) {
-                foreach (Chapter c in this.mChapters) {
+                foreach (Chapter c in this.Chapters) {
                     if (retVal = c.GetInnerHasIterativeChildren(false)) {
                         break;
                     }
@@ -2789,17 +2788,17 @@ namespace SurveyToGo.Logic {
                             retValList.Add(i);
                         }
                     }
-                    // If the chapter has no iteration, neither array is assigned, and the Clone
-                    // below is then called on a null array.
+                    // If the chapter has no iteration, neither array is assigned, and empty
+                    // arrays are returned below.
                     this.mIterationIndices = retValList.ToArray();
                     this.mIterationHidden = outHiddenList.ToArray();
                 }
             }
 
-            outHidden = this.mIterationHidden;
+            outHidden = this.mIterationHidden ?? new int[0];
             // A copy is returned so callers cannot alter the cached list; the hidden array is
             // handed out without a copy.
-            return (int[])this.mIterationIndices.Clone();
+            return (null == this.mIterationIndices) ? new int[0] : (int[])this.mIterationIndices.Clone();
         }
 
         /// <summary>
