@@ -252,16 +252,16 @@ namespace SurveyToGo.Logic
          //If passed a pure number, it is a single level non-compiled iterationvalue.
          //So it should have ChapterID:Value format
          if ( !String.IsNullOrEmpty(inValue) &&
-            inValue.IndexOf(ITERATION_DELIM[0]) == -1 && inChapter != null) {
+            inValue.IndexOf(ITERATION_DELIM[0]) == -1) {
             Chapter lIterationChapter = inChapter;
             //Find the iteration chapter
-            while ( !lIterationChapter.HasIteration ) {
+            while ( lIterationChapter != null && !lIterationChapter.HasIteration ) {
                if ( lIterationChapter.Parent == null ) {
                   break;
                }
                lIterationChapter = lIterationChapter.Parent;
             }
-            if ( lIterationChapter.HasIteration ) {
+            if ( lIterationChapter != null && lIterationChapter.HasIteration ) {
                mIterationValue = String.Format("{0}{1}{2}{3}", lIterationChapter.ID,
                   ITERATION_DELIM[0], inValue, CHAPTERS_DELIM[0]);
             }
@@ -327,11 +327,11 @@ namespace SurveyToGo.Logic
          String lRetVal = String.Empty;
          if ( !String.IsNullOrEmpty(inIterationValue) ) {
             // The search starts before the trailing ';' so it finds the separator of the previous
-            // segment. A single-segment value returns empty. The kept part has no trailing ';'.
-            // Example: "12:0;15:2;" gives "12:0".
+            // segment. A single-segment value returns empty. The kept part keeps its trailing ';'.
+            // Example: "12:0;15:2;" gives "12:0;".
             var lLast = inIterationValue.LastIndexOf(CHAPTERS_DELIM[0], inIterationValue.Length - 2);
             if ( lLast > 0 ) {
-               lRetVal = inIterationValue.Substring(0, lLast);
+               lRetVal = inIterationValue.Substring(0, lLast + 1);
             }
          }
          return lRetVal;
