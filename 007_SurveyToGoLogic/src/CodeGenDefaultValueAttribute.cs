@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace SurveyToGo.Logic
 {
@@ -23,8 +24,8 @@ namespace SurveyToGo.Logic
       /// </summary>
       public String DecVal
       {
-         get { return ((Decimal) mValue).ToString(); }
-         set { mValue = Decimal.Parse(value); }
+         get { return ((Decimal) mValue).ToString(CultureInfo.InvariantCulture); }
+         set { mValue = Decimal.Parse(value, CultureInfo.InvariantCulture); }
       }
 
       public Object Value
