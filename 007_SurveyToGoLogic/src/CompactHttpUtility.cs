@@ -64,6 +64,10 @@ namespace SurveyToGo.Logic
 							{
 								i++;
 							}
+							catch (OverflowException)
+							{
+								i++;
+							}
 						}
 						else
 						{
