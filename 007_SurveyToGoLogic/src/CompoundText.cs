@@ -40,13 +40,15 @@ namespace SurveyToGo.Logic
 
 		public AnswerPart(string inText)
 		{
-			var splittedItems = Splitter.Matches(inText.Replace(@"@@_@@", string.Empty));
+			var strippedText = inText.Replace(@"@@_@@", string.Empty);
+			var splittedItems = Splitter.Matches(strippedText);
 			if (splittedItems.Count == 0) // no compoundText
 			{
 				Text = inText;
 			}
 			else
 			{
+				inText = strippedText;
 				Text = inText.Substring(0, splittedItems[0].Index);
 				for (int i = 0; i < splittedItems.Count; i++)
 				{
