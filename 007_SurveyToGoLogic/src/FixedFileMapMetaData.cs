@@ -517,6 +517,7 @@ namespace SurveyToGo.Logic
                     BinTable.BinTable b = BinTable.BinTable.Create(MapMetaData.CreateDataReader(), "Data");
 
                     Data = GZipHelper.CompressToBase64(b.GetData());
+                    UseBinData = true;
                 }
 
                 StringBuilder strb = new StringBuilder();
