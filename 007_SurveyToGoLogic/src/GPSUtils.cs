@@ -199,7 +199,7 @@ namespace SurveyToGo.Logic
                 decimal degreesdbl = (Math.Abs(inDegrees) - Math.Abs((decimal)degrees)) * 60;
                 int minutes = (int)degreesdbl;
                 decimal secondsdbl = (degreesdbl - minutes) * 60;
-                result = string.Format(CultureInfo.InvariantCulture, "{0}° {1}\' {2}\"", degrees, minutes, secondsdbl.ToString("N2"));
+                result = string.Format(CultureInfo.InvariantCulture, "{0}° {1}\' {2}\"", (inDegrees < 0 && degrees == 0 ? "-" : "") + degrees, minutes, secondsdbl.ToString("N2"));
             }
             catch (Exception)
             {}
@@ -224,7 +224,7 @@ namespace SurveyToGo.Logic
                     double degreesdbl = (Math.Abs(inDegrees) - Math.Abs(degrees)) * 60;
                     int minutes = (int)degreesdbl;
                     double secondsdbl = (degreesdbl - minutes) * 60;
-                    result = string.Format(CultureInfo.InvariantCulture, "{0}° {1}\' {2}\"", degrees, minutes, secondsdbl.ToString("N2"));
+                    result = string.Format(CultureInfo.InvariantCulture, "{0}° {1}\' {2}\"", (inDegrees < 0 && degrees == 0 ? "-" : "") + degrees, minutes, secondsdbl.ToString("N2"));
                 }
             }
             catch (Exception)

@@ -61,7 +61,7 @@ namespace SurveyToGo.ExecuteEngines
 
     public override string ToString()
     {
-      return String.Format(CultureInfo.InvariantCulture,"{0}° {1}' {2}\"", this.degrees, this.minutes, this.seconds.ToString("N2", CultureInfo.InvariantCulture));
+      return String.Format(CultureInfo.InvariantCulture,"{0}° {1}' {2}\"", (this.mIsNegative && this.degrees == 0 ? "-" : "") + this.degrees, this.minutes, this.seconds.ToString("N2", CultureInfo.InvariantCulture));
     }
   }
 }
