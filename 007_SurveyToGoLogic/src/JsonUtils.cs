@@ -19,6 +19,8 @@ namespace SurveyToGo.Logic
 				foreach (var item in lRows[0].Replace("{", "").Replace("}", "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					var indexOf = item.IndexOf(":");
+					if (indexOf < 1)
+						continue;
 					var key = item.Substring(0, indexOf - 1);
 					var value = item.Substring(indexOf + 1);
 					if (!lAllColumns.Contains(key))
