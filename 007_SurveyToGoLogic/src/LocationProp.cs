@@ -138,6 +138,8 @@ namespace SurveyToGo.Logic
                 case 7:
                     if (inData is short)
                         mKnownType = (short)inData;
+                    else if (inData is int)
+                        mKnownType = (short)(int)inData;
                     break;
                 case 8:
                     if (inData is bool)
