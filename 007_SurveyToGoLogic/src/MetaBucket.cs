@@ -276,10 +276,10 @@ namespace SurveyToGo.Logic
 		{
 			get
 			{
-				// Climbs parents until one whose parent is a Pivot bucket. Returns null for a root
-				// and for a direct child of a Pivot bucket, and the returned bucket is that
+				// Climbs parents until one whose parent is a Pivot bucket, starting with this one.
+				// Returns null when no ancestor is a Pivot bucket, and the returned bucket is that
 				// ancestor, never the Pivot bucket itself.
-				return (mParent != null && mParent.Type != eMetaBucketType.Pivot) ? mParent.Pivot : null;
+				return (mParent == null) ? null : ((mParent.Type == eMetaBucketType.Pivot) ? this : mParent.Pivot);
 			}
 		}
         #endregion
@@ -582,8 +582,8 @@ namespace SurveyToGo.Logic
 
         /// <summary>
         /// Counts the leaves of filter subtrees whose top node starts with "Q" and the question ID
-        /// of a child of the given type. The prefix test also matches longer IDs, so Q1 matches
-        /// "Q12...".
+        /// of a child of the given type, followed by ':'. The prefix test does not match longer
+        /// IDs, so Q1 does not match "Q12...".
         /// </summary>
         private int GetFilteredBucketsColumnCount(eMetaBucketType inType)
         {
@@ -596,7 +596,7 @@ namespace SurveyToGo.Logic
                     {
                         foreach (HashTreeNode<string> lNode in mFilteredBuckets)
                         {
-                            if (lNode.Value.StartsWith("Q" + lBucket.QuestionID.ToString()))
+                            if (lNode.Value.StartsWith("Q" + lBucket.QuestionID.ToString() + ":"))
                             {
                                 res += CountFiltered(lNode);
                             }
@@ -1111,8 +1111,8 @@ namespace SurveyToGo.Logic
 		/// <summary>
 		/// Resolves each child's question and topic through the helper and recurses, stopping at
 		/// the first child that gives false. The result for a bucket with a question is taken from
-		/// a comparison of this bucket's own stored unchecked string with its rebuilt form. A Pivot
-		/// child without a question compares this bucket's stored and rebuilt filter strings.
+		/// a comparison of the child's stored unchecked string with its rebuilt form. A Pivot
+		/// child without a question compares its own stored and rebuilt filter strings.
 		/// </summary>
 		public bool ValidateStructure(MetaBucketsHelper inHelper)
 		{
@@ -1136,13 +1136,13 @@ namespace SurveyToGo.Logic
 							// from its stored ID string.
 							lBucket.Question = lQ; // Explicit set.
 							lBucket.Topic = lT;
-							res = mUnCheckedAnswersByID != GetIDsAsString();
+							res = lBucket.mUnCheckedAnswersByID == lBucket.GetIDsAsString();
 						}
 					}
-					else if (mType == eMetaBucketType.Pivot)
+					else if (lBucket.mType == eMetaBucketType.Pivot)
                     {
                         lBucket.RefreshFilteredRows(inHelper);
-						res = mFilteredBucketsString != GetFilteredBucketsAsString();
+						res = lBucket.mFilteredBucketsString == lBucket.GetFilteredBucketsAsString();
 					}
 					if (!res)
 					{
@@ -1211,7 +1211,16 @@ namespace SurveyToGo.Logic
                             {
                                 // The row path is prefixed with this bucket's ID so
                                 // GetBucketDependencies can read the owning bucket ID from it.
-                                List<BucketDependency> lDeps = GetBucketDependencies(mSurvey, mID + ";" + inRow, inHelper, out lIndices);
+                                List<BucketDependency> lDeps;
+                                try
+                                {
+                                    lDeps = GetBucketDependencies(mSurvey, mID + ";" + inRow, inHelper, out lIndices);
+                                }
+                                catch (KeyNotFoundException)
+                                {
+                                    // A row naming a question that no longer exists is stale.
+                                    return true;
+                                }
                                 if (lDeps.Count == 1 && lDeps[0].Question != null && (lDeps[0].Answer != null || lDeps[0].MetaBucket != null))
                                 {
                                     return false;
@@ -1334,10 +1343,14 @@ namespace SurveyToGo.Logic
             while (it.Next())
             {
                 // Questions not yet in the helper cache are looked up in the survey and cached. A
-                // failed lookup is cached as well, and the switch below would then dereference it.
+                // failed lookup is not cached and throws, so the caller can drop the whole hash.
                 if (!inHelper.QIDS.TryGetValue(it.qID, out lQ))
                 {
                     lQ = inSurvey.Questions.GetQuestionByID(it.qID);
+                    if (lQ == null)
+                    {
+                        throw new KeyNotFoundException(string.Format("Question ID[{0}] not found", it.qID));
+                    }
                     inHelper.QIDS[it.qID] = lQ;
                 }
                 switch (lQ.QuestionType)
