@@ -148,12 +148,12 @@ namespace SurveyToGo.Logic
 				sb.AppendFormat(" ContainsOneOf({0},{1}) &&", inBucket.Question.mIndex + 1, inGroup.GetAnswersAsUserIndexString(inBucket.Question));
 			}
 			// For a non-main group, the answers of every other group are excluded. The IsActive
-			// check is on inGroup, not on g.
+			// check is on g, the other group.
 			if (!inGroup.IsMain)
 			{
 				foreach (MetaBucketGroup g in inBucket.MetaBucketGroups)
 				{
-					if (!object.ReferenceEquals(g, inGroup) && inGroup.IsActive)
+					if (!object.ReferenceEquals(g, inGroup) && g.IsActive)
 					{
                         if (inBucket.Topic != null)
                         {
