@@ -67,7 +67,7 @@ namespace SurveyToGo.Logic
                                 // ID -1 resolves through the topic list, any other ID through the
                                 // answer list; an ID that matches nothing keeps the current
                                 // numeric setting.
-                                var aAnswer = (aAnswerID == -1) ? (IAnswer)inQuestion.Topics.GetTopicByID(aAnswerID) : (IAnswer)inQuestion.Answers.FindByID(aAnswerID);
+                                var aAnswer = (aAnswerID == -1) ? (IAnswer)inQuestion.Topics.GetTopicByID(Convert.ToInt32(aTopic)) : (IAnswer)inQuestion.Answers.FindByID(aAnswerID);
                                 if (aAnswer != null && aAnswer.IsOtherSpecify)
                                     aIsNumeric = inQuestion.IsOtherSpecifyNumeric(aAnswer);
 
@@ -187,7 +187,7 @@ namespace SurveyToGo.Logic
                             // trip.
                             if (!string.IsNullOrEmpty(kvp2.Value))
                             {
-                                var aAnswer = (kvp2.Key == -1) ? (IAnswer)mQuestion.Topics.GetTopicByID(kvp2.Key) : (IAnswer)mQuestion.Answers.FindByID(kvp2.Key);
+                                var aAnswer = (kvp2.Key == -1) ? (IAnswer)mQuestion.Topics.GetTopicByID(kvp.Key) : (IAnswer)mQuestion.Answers.FindByID(kvp2.Key);
                                 if (aAnswer != null && aAnswer.IsOtherSpecify)
                                     aIsNumeric = mQuestion.IsOtherSpecifyNumeric(aAnswer);
 
