@@ -75,9 +75,9 @@ namespace SurveyToGo.Logic
 				}
 				else
 				{
-					// No stored value falls back to the highest index after sorting, e.g. regions
-					// 1,4,2 give 4. If "Regions" is empty this reads list[-1] and throws.
-					ret.NextRegionIndex = list[list.Count - 1].Index;
+					// No stored value falls back to one past the highest index after sorting, e.g. regions
+					// 1,4,2 give 5. If "Regions" is empty the next index starts at 1.
+					ret.NextRegionIndex = list.Count > 0 ? list[list.Count - 1].Index + 1 : 1;
 				}
 			}
 			else
