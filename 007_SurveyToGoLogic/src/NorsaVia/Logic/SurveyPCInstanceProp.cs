@@ -173,9 +173,8 @@ namespace SurveyToGo.Logic
 		{
 			// Default
 			bool bool_ret = false;
-			// For a default prop with a survey given, the answer comes from the survey and mFlags
-			// is ignored; a flag not listed in the switch then returns false even if its bit is
-			// set.
+			// For a default prop with a survey given, the flags listed in the switch come from the
+			// survey; any other flag reads its own bit in mFlags.
 			if (IsDefault && inSurvey != null)
 			{
 				// This will override the mFlag values
@@ -198,6 +197,9 @@ namespace SurveyToGo.Logic
 						break;
 					case ePCInstancePropFlags.HideStatusPanel:
 						bool_ret = inSurvey.HideSurveyTopBanner;
+						break;
+					default:
+						bool_ret = Utils.IsFlagSet(mFlags, (int)inFlag);
 						break;
 				}
 			}
