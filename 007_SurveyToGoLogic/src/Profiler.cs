@@ -21,15 +21,19 @@ namespace SurveyToGo.Logic
         private DateTime mLastEntry = DateTime.MinValue;
 
         private static Profiler sProfile;
+        private static readonly object sProfileLock = new object();
         private static Profiler Profile
         {
             get
             {
+                lock (sProfileLock)
+                {
                 if (sProfile == null)
                 {
-                    // Relative device path. The instance is created lazily on first use, and that
-                    // creation is not guarded by the mutex.
+                    // Relative device path. The instance is created lazily on first use, under
+                    // sProfileLock, so only one instance and mutex exist.
                     sProfile = new Profiler(@"Program Files\SurveyToGo\profile.txt");
+                }
                 }
 
                 return sProfile;
@@ -56,6 +60,7 @@ namespace SurveyToGo.Logic
         /// </summary>
         private void Add(bool fShowTime, string inEntry)
         {
+            StreamWriter logger = null;
             try
             {
                 m_mutex.WaitOne();
@@ -66,7 +71,7 @@ namespace SurveyToGo.Logic
                 }
 
                 // FileShare.None keeps other writers out while the line is written.
-                StreamWriter logger = new StreamWriter(new FileStream(m_log, FileMode.Append,
+                logger = new StreamWriter(new FileStream(m_log, FileMode.Append,
                     FileAccess.Write, FileShare.None));
 
                 DateTime n = DateTime.Now;
@@ -89,13 +94,18 @@ namespace SurveyToGo.Logic
                 // make sure it's all flushed and close up the stream
                 logger.Flush();
                 logger.Close();
-                // If any earlier step throws, this release is skipped and the catch swallows the
-                // exception.
-                m_mutex.ReleaseMutex();
             }
             catch (Exception ex)
             {
                 ex.ToString();
+            }
+            finally
+            {
+                // The catch swallows the exception; the writer is closed and the mutex released
+                // on every path.
+                if (logger != null)
+                    logger.Close();
+                m_mutex.ReleaseMutex();
             }
         }
 
