@@ -1332,7 +1332,7 @@ namespace SurveyToGo.Logic
 
 								string sColTitle2 = sColTitle + sColFormat + "_T";
 
-								DoQuestionAddColumnName(sColTitle2, inQues.QuestionType, inQues, null, null, eExportColumnType.AnswerDetail, (i + 1).ToString() + "_T", typeof(double), inIterationIndex, inIterationValue);
+								DoQuestionAddColumnName(sColTitle2, inQues.QuestionType, inQues, null, null, eExportColumnType.AnswerDetail, (i + 1).ToString() + "_T", typeof(string), inIterationIndex, inIterationValue);
 								ColumnAdded();
 							}
 						}
