@@ -98,7 +98,7 @@ namespace SurveyToGo.Logic
 
         /// <summary>
         /// Appends this subject's scores to inSubject.SubjectScores using the state prepared by
-        /// Init. The returned value comes from CalculateScore, which only ever returns false.
+        /// Init. The returned value comes from CalculateScore, which returns true once the scores are computed.
         /// </summary>
         public bool CalcSubjectScores(Subject inSubject)
         {
@@ -480,6 +480,7 @@ namespace SurveyToGo.Logic
             }
             catch
             {
+                retVal = true;
             }
 
             return !retVal;
@@ -657,6 +658,8 @@ namespace SurveyToGo.Logic
                             inSubject.SubjectScores.Add(subscore);
                          }
                     }
+
+                    retVal = true;
                 }
             }
             catch
@@ -803,7 +806,6 @@ namespace SurveyToGo.Logic
                                     // on each set topic. The result is therefore the last set
                                     // topic's choice number: for choice 3 with weight 2, 3·2/2 =
                                     // 3.
-                                    totalWeight = inQuestion.Topics[i].Weight;
                                     answerID       = chs.GetProperChoice(inQuestion.Topics[i], -1);
 
                                     if (answerID > -1)
