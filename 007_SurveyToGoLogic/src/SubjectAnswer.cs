@@ -183,7 +183,7 @@ namespace SurveyToGo.Logic
                         // Parsed as a double first, so that values written in exponent or
                         // fractional form still parse; the decimal conversion afterwards detects
                         // whether the value is integral.
-                        double dbva = double.Parse(old_ans);
+                        double dbva = double.Parse(old_ans, CultureInfo.InvariantCulture);
                         if (!double.IsNaN(dbva))
                         {
                             decimal old_val = Convert.ToDecimal(dbva);
@@ -332,6 +332,11 @@ namespace SurveyToGo.Logic
                 GenerateDataFromStringChoices();
             }
 
+            if (_mData == string.Empty && mValueDisplay != null)
+            {
+                GenerateDataFromValueDisplay();
+            }
+
             // This runs after the rebuild steps above so that the copy receives the latest choices
             // as text.
             myCopy._mData = string.Copy(_mData);
@@ -401,6 +406,7 @@ namespace SurveyToGo.Logic
             mIterationIdx = iterationId;
             mFlags = inFlags;
             mTopicsOrder = inTopicsOrder;
+            mTopicsOrderDic = null;
             mIterationValue = inIterationValue;
         }
 
@@ -451,8 +457,9 @@ namespace SurveyToGo.Logic
             }
             // mPrevQuesIdx packs two 16-bit fields: the low 16 bits hold Duration and the high 16
             // bits hold Visits. For example, Visits 3 and Duration 250 give 3*65536 + 250 =
-            // 196858. The setter keeps the upper half and adds the new low half.
-            set { mPrevQuesIdx = (mPrevQuesIdx & (0xFFFF << 16)) + value; }
+            // 196858. The setter keeps the upper half, when packed data is present, and adds the
+            // new low half.
+            set { mPrevQuesIdx = (HasDuration ? (mPrevQuesIdx & (0xFFFF << 16)) : 0) + value; }
         }
 
         public ushort Visits
@@ -1848,7 +1855,7 @@ namespace SurveyToGo.Logic
                     {
                         if (str != string.Empty)
                         {
-                            double num = double.Parse(str);
+                            double num = double.Parse(str, CultureInfo.InvariantCulture);
                             choices.Add(num);
                         }
                     }
