@@ -624,10 +624,12 @@ namespace SurveyToGo.Logic
 			switch (inIdx)
 			{
 				case 10:
-					// Deleted is read from an int, where 1 means true, but GetColumnData writes it
-					// back as a bool.
+					// Deleted is read from an int, where 1 means true, or from a bool, which is
+					// what GetColumnData writes back.
 					if ((inData is Int32))
 						Deleted = ((int)inData == 1);
+					else if (inData is Boolean)
+						Deleted = (bool)inData;
 					break;
 				case 11:
 					if (inData is Boolean)
