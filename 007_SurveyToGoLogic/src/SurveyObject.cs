@@ -243,10 +243,9 @@ namespace SurveyToGo.Logic
                     catch (Exception)
                     {
                         // lFieldIndex has already been incremented here, so in positional strict
-                        // mode the last column's failure is swallowed, while in name mode the
-                        // index stays 0 and every failure is rethrown as long as the type has
-                        // columns.
-                        if (inStrictMode == true && lFieldIndex < GetNumOfCols())
+                        // mode the comparison allows for it, while in name mode the index stays 0
+                        // and every failure is rethrown.
+                        if (inStrictMode == true && lFieldIndex <= GetNumOfCols())
                         {
                             throw;
                         }
@@ -557,11 +556,11 @@ namespace SurveyToGo.Logic
               {
                   try
                   {
-                      return System.Xml.XmlConvert.ToInt32(inValueAsString);
+                      return System.Xml.XmlConvert.ToUInt32(inValueAsString);
                   }
                   catch
                   {
-                      return (int)System.Xml.XmlConvert.ToDecimal(inValueAsString);
+                      return (uint)System.Xml.XmlConvert.ToDecimal(inValueAsString);
                   }
               }
             },
