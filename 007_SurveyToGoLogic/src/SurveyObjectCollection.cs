@@ -93,7 +93,7 @@ namespace SurveyToGo.Logic
 
 		/// <summary>
 		/// DataColumn cannot hold a Nullable&lt;T&gt;, so the inner type is used; enums map to
-		/// UnderlyingSystemType.
+		/// their underlying integral type.
 		/// </summary>
 		private Type GetColumnType(int inColumnIndex)
 		{
@@ -106,7 +106,7 @@ namespace SurveyToGo.Logic
 			}
 			if(retVal.IsEnum)
 			{
-				retVal = retVal.UnderlyingSystemType;
+				retVal = Enum.GetUnderlyingType(retVal);
 			}
 
 			return retVal;
