@@ -170,7 +170,7 @@ namespace SurveyToGo.Logic
 					// mStartTimeUTCMins
 					inSubject.VisitStartOrTimeStamp,
 					// Survey Name
-					inSurvey.mName,
+					inSurvey != null ? inSurvey.mName : string.Empty,
 					// mEndTimeUTCMins
 					inSubject.VisitEndOrSubmit,
 					// mUTCOffsetMins/60
@@ -206,6 +206,7 @@ namespace SurveyToGo.Logic
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 			return retVal;
 		}
@@ -271,6 +272,7 @@ namespace SurveyToGo.Logic
 			catch (Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 
 			return retVal;
@@ -322,8 +324,9 @@ namespace SurveyToGo.Logic
 		}
 
 		/// <summary>
-		/// QuestionFormat and QuestionFormatWithInstructions receive question text, instructions or
-		/// empty, and answers. TopicFormat receives topic text and result. ChapterFormat receives a
+		/// In survey output, QuestionFormat and QuestionFormatWithInstructions receive question text,
+		/// instructions or empty, and answers; in result output, QuestionFormat receives question
+		/// text and answer. TopicFormat receives topic text and result. ChapterFormat receives a
 		/// gray hex color and the chapter name.
 		/// </summary>
 		public class QuestionTableFormat
@@ -694,7 +697,7 @@ namespace SurveyToGo.Logic
 					
 					if (colIndex==0)
 					{
-						inSBScores.AppendFormat(inData.Rows[rowIndex].ItemArray[colIndex].ToString());
+						inSBScores.Append(inData.Rows[rowIndex].ItemArray[colIndex].ToString());
 					}
 					else if (inData.Rows[rowIndex].ItemArray[colIndex].ToString()!=string.Empty)
 					{
