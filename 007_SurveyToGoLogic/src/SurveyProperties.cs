@@ -70,7 +70,7 @@ namespace SurveyToGo.Logic
 			//
 			foreach (SerKeyValuePair<int, int> aKeyPair in inProps.mCheckedProperties)
 			{
-				if (aKeyPair.Key != (int)eCheckedPropertyState.Default)
+				if (aKeyPair.Value != (int)eCheckedPropertyState.Default)
 				{
 					inProps.HasValues = true;
 				}
@@ -298,9 +298,8 @@ namespace SurveyToGo.Logic
 		public bool HasValues
 		{
 			get { return mHasNonDefaultValues; }
-			// Any assignment, including false, sets the flag to true, so this setter cannot reset
-			// it.
-			set { mHasNonDefaultValues = true; }
+			// Stores the assigned value as given.
+			set { mHasNonDefaultValues = value; }
 		}
 
 		/// <summary>
@@ -1111,6 +1110,9 @@ namespace SurveyToGo.Logic
 
 				case eCheckedProperties.ExtendScreenShowAnswersSummary:
 					return inSurvey.ExtendScreenShowAnswersSummary;
+
+				case eCheckedProperties.ExtendScreenShowInstructions:
+					return inSurvey.ExtendScreenShowInstructions;
 
 				case eCheckedProperties.DoNotShowQuotaTabOnDevice:
 					return inSurvey.DoNotShowQuotaTabOnDevice;
