@@ -55,8 +55,8 @@ namespace SurveyToGo.DimensionsImport
 
         /// <summary>
         /// This is built once from LimitPropertiesImportText and cached, so later changes to the
-        /// text are ignored. A null text throws. The check uses the trimmed entry but stores the
-        /// untrimmed one, so entries written as "a, b" keep their leading space.
+        /// text are ignored. A null text throws. Entries are trimmed before they are checked and
+        /// stored, so entries written as "a, b" carry no leading space.
         /// </summary>
         [XmlIgnore]
         public HashSet20<string> LimitPropertiesImport
@@ -71,7 +71,7 @@ namespace SurveyToGo.DimensionsImport
                     {
                         if (!String.IsNullOrEmpty(prop.Trim()))
                         {
-                            mLimitPropertiesImport.Add(prop);
+                            mLimitPropertiesImport.Add(prop.Trim());
                         }
                     }
                 }
