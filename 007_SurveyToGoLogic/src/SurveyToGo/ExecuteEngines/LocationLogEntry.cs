@@ -257,8 +257,8 @@ namespace SurveyToGo.ExecuteEngines {
 
         /// <summary>
         /// Returns at most kListSize + 2 lines, 5 in total, sorted by Order. The start entry and
-        /// the newest set entry come first; the remaining slots go to the oldest-ordered of the
-        /// other queued entries.
+        /// the newest set entry come first; the remaining slots go to the not-set entries, then to
+        /// the newest of the older set entries.
         /// </summary>
         public System.Collections.Generic.List<LocationLogEntry> GetLogLines() {
             System.Collections.Generic.List<LocationLogEntry> lResult = new System.Collections.Generic.List<LocationLogEntry>();
@@ -273,8 +273,9 @@ namespace SurveyToGo.ExecuteEngines {
                 lLLLines.RemoveAt(lLLLines.Count - 1);
             }
 
-            lLLLines.AddRange(this.mLocationNotSetLines.ToArray());
             lLLLines.Sort();
+            lLLLines.Reverse();
+            lLLLines.InsertRange(0, this.mLocationNotSetLines.ToArray());
             foreach (LocationLogEntry lEntry in lLLLines) {
                 // Example: a start entry and a set entry fill 2 of the 5 slots, leaving 3 for the
                 // others.
