@@ -39,12 +39,12 @@ namespace SurveyToGo
 
 
                 DurCount countur;
-                // Totals are keyed by the trimmed header, while the parent is recorded from the
-                // untrimmed header still on the stack. The parent is taken only at the first Stop
+                // Totals are keyed by the trimmed header, and the parent is recorded trimmed from the
+                // header still on the stack. The parent is taken only at the first Stop
                 // for that header, and later calls add to the count and duration.
                 if (!_Totals.TryGetValue(header, out countur))
                 {
-                    countur = new DurCount(1, sw.Elapsed.TotalMilliseconds, _Headers.Count > 0 ? _Headers.Peek() : "");
+                    countur = new DurCount(1, sw.Elapsed.TotalMilliseconds, _Headers.Count > 0 ? _Headers.Peek().Trim() : "");
                     _Totals[header] = countur;
                     sMaxLevel = Math.Max(_Headers.Count, sMaxLevel);
                 }
