@@ -1064,7 +1064,7 @@ namespace SurveyToGo.Logic
             {
                 string vNewName = inFileName;
                 int vIdx = inFileName.Length;
-                while (--vIdx >= 0 && ((inFileName.Length - vIdx) < 5))
+                while (--vIdx >= 0 && ((inFileName.Length - vIdx) <= 5))
                 {
                     char ch = inFileName[vIdx];
                     if (ch == '.')
@@ -1107,7 +1107,8 @@ namespace SurveyToGo.Logic
                         vFieldNameBuilder.Remove(i, 1);
                     }
                 }
-                vRetVal = vFieldNameBuilder.ToString();
+                if (vFieldNameBuilder.Length > 0)
+                    vRetVal = vFieldNameBuilder.ToString();
             }
             catch { }
             return vRetVal;
