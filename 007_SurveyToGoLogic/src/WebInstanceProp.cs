@@ -258,6 +258,7 @@ namespace SurveyToGo.Logic
                             case eColumns.QuotaCaptureModeMinutes:
                             case eColumns.LogoAlign:
                             case eColumns.TitleAlign:
+                            case eColumns.ProgressAlign:
                             case eColumns.ProgressFormat:
                                 aResult = typeof(int);
                                 break;
@@ -448,7 +449,7 @@ namespace SurveyToGo.Logic
             mQuestionFont = "Verdana;10;False;False;False;False;3";
             mAnswerFont = "Verdana;10;False;False;False;False;3";
             ThemeID = -1;
-            mBrandID = -1;
+            mBrandID = 1;
             mTopicFont = "Verdana;10;False;False;False;False;3";
             UseCustomCss = false;
             UseCustomJS = false;
@@ -937,7 +938,7 @@ namespace SurveyToGo.Logic
         private string GetCustomButtonString(eCustomButton inButton)
         {
             string aResult = string.Empty;
-            WebInstanceProp.CustomButton btn = mCustomButtons[(int)inButton];
+            WebInstanceProp.CustomButton btn = GetBtn(inButton);
             if (btn != null && !btn.IsEmpty)
             {
                 aResult = btn.WriteToString();
@@ -2301,7 +2302,7 @@ namespace SurveyToGo.Logic
                 }
                 if (aResult == null || aResult.Trim() == String.Empty)
                 {
-                    aResult = GetPage(inPage, inIsHebrew, true, false, inExtraParams);
+                    aResult = GetPage(inPage, inIsHebrew, true, false, inExtraParams, inError);
                 }
             }
             return aResult;
