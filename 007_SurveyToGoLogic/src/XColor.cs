@@ -30,7 +30,7 @@ namespace SurveyToGo.Logic
         public string ColorString
         {
             get { return this.mColorString; }
-            set { this.mColorString = value; }
+            set { this.mColorString = value; this.mColor = null; }
         }
 
         public XColor(Color inColor)
