@@ -29,7 +29,7 @@ namespace SurveyToGo.Logic
             }
             if (inType.IsEnum)
             {
-                inType = inType.UnderlyingSystemType;
+                inType = Enum.GetUnderlyingType(inType);
             }
             
             if (inType.Name == "Int32")
