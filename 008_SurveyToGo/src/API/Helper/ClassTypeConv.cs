@@ -45,6 +45,10 @@ namespace SurveyToGo.API.Helper
 
         public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
+            if (value == null)
+            {
+                return PropertyDescriptorCollection.Empty;
+            }
             return TypeDescriptor.GetProperties(value.GetType(), attributes);
         }
 
