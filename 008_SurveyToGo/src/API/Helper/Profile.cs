@@ -291,7 +291,7 @@ namespace SurveyToGo.API.Helper
                         string aValue = GetValue(inProfileItemID);
                         if (!string.IsNullOrEmpty(aValue))
                         {
-                            retVal = Double.Parse(aValue);
+                            retVal = XmlConvert.ToDouble(aValue);
                         }
                         else
                         {
@@ -683,7 +683,7 @@ namespace SurveyToGo.API.Helper
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         
@@ -857,6 +857,14 @@ namespace SurveyToGo.API.Helper
         {
             if (!string.IsNullOrEmpty(inItem.DefaultValue))
             {
+                if (inItem.ItemType == eProfileItemType.Enum || inItem.ItemType == eProfileItemType.FlagEnum)
+                {
+                    return Enum.Parse(GetItemType(inItem), inItem.DefaultValue, true);
+                }
+                if (inItem.ItemType == eProfileItemType.Color)
+                {
+                    return SColor.ToColor(inItem.DefaultValue);
+                }
                 return Convert.ChangeType(inItem.DefaultValue, GetItemType(inItem));
             }
             return null;
