@@ -18,11 +18,12 @@ namespace SurveyToGo.API.Helper
         public static ProfileData LoadFromProfile(string inResource, out string outError)
         {
             Assembly a = Assembly.GetExecutingAssembly();
-            Stream fileStream = a.GetManifestResourceStream(inResource);
-            StreamReader sr = new StreamReader(fileStream);
-
-            string lFileContents = sr.ReadToEnd();            
-            return LoadFromString(lFileContents, out outError);
+            using (Stream fileStream = a.GetManifestResourceStream(inResource))
+            using (StreamReader sr = new StreamReader(fileStream))
+            {
+                string lFileContents = sr.ReadToEnd();
+                return LoadFromString(lFileContents, out outError);
+            }
         }
         
         public ProfileItemData[] ProfileItems
