@@ -199,7 +199,21 @@ namespace Lorbenix.GenericLib
 
                 ms = (MemoryStream)xtr.BaseStream;
 
-                outXML = inEncoding.GetString(ms.ToArray());
+                byte[] xmlBytes = ms.ToArray();
+                int preambleLength = inEncoding.GetPreamble().Length;
+                if (preambleLength > xmlBytes.Length)
+                {
+                    preambleLength = 0;
+                }
+                for (int i = 0; i < preambleLength; i++)
+                {
+                    if (xmlBytes[i] != inEncoding.GetPreamble()[i])
+                    {
+                        preambleLength = 0;
+                        break;
+                    }
+                }
+                outXML = inEncoding.GetString(xmlBytes, preambleLength, xmlBytes.Length - preambleLength);
                 ms.Flush();
                 
                 bRes = true;
