@@ -362,10 +362,8 @@ namespace Lorbenix.GenericLib
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            // Type.ToString gives a name without the assembly, so ReadXml's Type.GetType finds it
-            // only in the calling assembly or mscorlib. Throws NullReferenceException if
-            // _parameters is null.
-            writer.WriteAttributeString("type", _parameters.GetType().ToString());
+            // Throws NullReferenceException if _parameters is null.
+            writer.WriteAttributeString("type", _parameters.GetType().AssemblyQualifiedName);
             new XmlSerializer(_parameters.GetType()).Serialize(writer, _parameters);
         }
 

@@ -59,7 +59,7 @@ namespace Lorbenix.GenericLib
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            writer.WriteAttributeString("type", Parameters.GetType().ToString());
+            writer.WriteAttributeString("type", Parameters.GetType().AssemblyQualifiedName);
             XmlSerializer xmlSer = new XmlSerializer(Parameters.GetType());
             xmlSer.Serialize(writer, _parameters);
         }
