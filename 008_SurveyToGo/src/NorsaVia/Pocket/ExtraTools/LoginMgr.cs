@@ -44,7 +44,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     if (mUserRow == -1 || !string.Equals(UserID, UsersTable.Rows[mUserRow][eExtraColNames.Users_UserID.ToString()].ToString()))
                     {
-                        mUserRow = 0;
+                        mUserRow = -1;
                         int row = -1;
                         foreach (DataRow drow in UsersTable.Rows)
                         {
@@ -59,12 +59,18 @@ namespace SurveyToGo.Pocket.ExtraTools
                 }
                 catch
                 {
-                    mUserRow = 0;
+                    mUserRow = -1;
                 }
                 return mUserRow;
             }
         }
         protected int mUserRow = -1;
+
+        // Org-wide values (flags, rights, org password...) are read before a login too: the first row's serve then.
+        protected int OrgRow
+        {
+            get { return UserRow == -1 ? 0 : UserRow; }
+        }
 
         protected eOrgFlags? mOrgFlags;
         protected eOrgFlags2? mOrgFlags2;
@@ -163,7 +169,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgMaxFileSize.ToString());
+                        v = GetBase64Int(UsersTable, OrgRow, eExtraColNames.Users_OrgMaxFileSize.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -191,7 +197,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_ServerFeatureVersion.ToString());
+                        v = GetBase64Int(UsersTable, OrgRow, eExtraColNames.Users_ServerFeatureVersion.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -219,7 +225,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     try
                     {
-                        mOrgPassword = GetByteArray(UsersTable, UserRow, eExtraColNames.Users_OrgPropsPassword.ToString());
+                        mOrgPassword = GetByteArray(UsersTable, OrgRow, eExtraColNames.Users_OrgPropsPassword.ToString());
 
                         if (GenInfo.EffectiveUseAlternativeEncryption ? ComparePasswordsAlt("", mOrgPassword) : ComparePasswords("", mOrgPassword))
                         {
@@ -248,7 +254,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgPropsLoginAttemptsCount.ToString());
+                        v = GetBase64Int(UsersTable, OrgRow, eExtraColNames.Users_OrgPropsLoginAttemptsCount.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -276,7 +282,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgPropsRights.ToString());
+                        v = GetBase64Int(UsersTable, OrgRow, eExtraColNames.Users_OrgPropsRights.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -304,7 +310,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     int? v = null;
                     try
                     {
-                        v = GetBase64Int(UsersTable, UserRow, eExtraColNames.Users_OrgPropsFlags.ToString());
+                        v = GetBase64Int(UsersTable, OrgRow, eExtraColNames.Users_OrgPropsFlags.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -332,7 +338,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     long? v = null;
                     try
                     {
-                        v = GetBase64Long(UsersTable, UserRow, eExtraColNames.Users_OrgPropsFlags2.ToString());
+                        v = GetBase64Long(UsersTable, OrgRow, eExtraColNames.Users_OrgPropsFlags2.ToString());
                     }
                     catch (Exception _e1)
                     {
@@ -354,7 +360,7 @@ namespace SurveyToGo.Pocket.ExtraTools
         private static string GetString(DataTable inTable, int inRow, string inColumn)
         {
             string ret = null;
-            if (inTable != null && inTable.Rows.Count > inRow && inTable.Columns.Contains(inColumn))
+            if (inTable != null && inRow >= 0 && inTable.Rows.Count > inRow && inTable.Columns.Contains(inColumn))
             {
                 ret = inTable.Rows[inRow][inColumn].ToString();
             }
@@ -364,7 +370,7 @@ namespace SurveyToGo.Pocket.ExtraTools
         private static byte[] GetByteArray(DataTable inTable, int inRow, string inColumn)
         {
             byte[] ret = null;
-            if (inTable != null && inTable.Rows.Count > inRow && inTable.Columns.Contains(inColumn))
+            if (inTable != null && inRow >= 0 && inTable.Rows.Count > inRow && inTable.Columns.Contains(inColumn))
             {
                 ret = (byte[])inTable.Rows[inRow][inColumn];
             }
@@ -543,7 +549,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                         }
                     }
                 }
-                if (GenInfo.LockUserOnTooManyLoginAttempts && ret != eLoginResults.UnKnown && sameUser)
+                if (GenInfo.LockUserOnTooManyLoginAttempts && ret != eLoginResults.UnKnown && ret != eLoginResults.LoggedIn && ret != eLoginResults.LoggedInFromCache && sameUser)
                 {
                     GenInfo.CacheLoginAttempts++;
                 }
