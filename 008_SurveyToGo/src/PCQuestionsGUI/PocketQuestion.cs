@@ -185,7 +185,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (mAnswerFont == null)
                 {
-                    mAnswerFont = UIHelper.GetAnswerFont(this, (OriginalAnswerFont != null && OriginalAnswerFont.Style == FontStyle.Bold), (OriginalAnswerFont != null && OriginalAnswerFont.Style == FontStyle.Italic), (OriginalAnswerFont != null && OriginalAnswerFont.Style == FontStyle.Underline));
+                    mAnswerFont = UIHelper.GetAnswerFont(this, (OriginalAnswerFont != null && OriginalAnswerFont.Bold), (OriginalAnswerFont != null && OriginalAnswerFont.Italic), (OriginalAnswerFont != null && OriginalAnswerFont.Underline));
                 }
                 return mAnswerFont;
             }
@@ -197,7 +197,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 if (mTopicFont == null)
                 {
-                    mTopicFont = UIHelper.GetTopicFont(this,(OriginalTopicFont != null && OriginalTopicFont.Style == FontStyle.Bold),(OriginalTopicFont != null && OriginalTopicFont.Style == FontStyle.Italic), (OriginalTopicFont != null && OriginalTopicFont.Style == FontStyle.Underline));
+                    mTopicFont = UIHelper.GetTopicFont(this,(OriginalTopicFont != null && OriginalTopicFont.Bold),(OriginalTopicFont != null && OriginalTopicFont.Italic), (OriginalTopicFont != null && OriginalTopicFont.Underline));
                 }
                 return mTopicFont;
             }
@@ -591,6 +591,8 @@ namespace SurveyToGo.PCQuestionsGUI
             Answered = null;
             mQControl = null;
             mCheckEndOfList = null;
+            if (mAnswerPanel != null && mAnswerPanel.Parent != null)
+                mAnswerPanel.Parent.Resize -= new EventHandler(mAnswerPanelParentResize);
             mAnswerPanel = null;
             mCheckNoAnswer = null;
             mAnswerFont = null;
@@ -882,8 +884,8 @@ namespace SurveyToGo.PCQuestionsGUI
             mQuesTextPanel.Visible = mShowQTextPanel;
 
             controlSec.Top = showQuesText ? controlFirst.Bottom + Scaler.GetFactorX(5) : (mShowAttachButton) ? mBtnViewAttachments.Bottom + Scaler.GetFactorX(5) : 0;
-            int secHeight = string.IsNullOrEmpty(mInstructionLabel.Text) ? 0 : controlSec.Height;
-            int firstHeight = string.IsNullOrEmpty(mQuestionLabel.Text) ? 0 : controlFirst.Height;
+            int secHeight = string.IsNullOrEmpty(controlSec.Text) ? 0 : controlSec.Height;
+            int firstHeight = string.IsNullOrEmpty(controlFirst.Text) ? 0 : controlFirst.Height;
             int attachHeight = (mShowAttachButton) ? mBtnViewAttachments.Height : 0;
             if (mShowQTextPanel)
             {
