@@ -60,7 +60,10 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (string.IsNullOrEmpty(imagePath) == false)
             {
-                mTargetBitmap = new Bitmap(Image.FromFile(imagePath));
+                using (Image sourceImage = Image.FromFile(imagePath))
+                {
+                    mTargetBitmap = new Bitmap(sourceImage);
+                }
             }
             else
             {
@@ -76,11 +79,18 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (string.IsNullOrEmpty(imagePath) == false)
             {
-                mPinBitmap = new Bitmap(Image.FromFile(imagePath));
+                using (Image sourceImage = Image.FromFile(imagePath))
+                {
+                    mPinBitmap = new Bitmap(sourceImage);
+                }
             }
             else
             {
-                mPinBitmap = new Bitmap(Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.Pocket.Graphics.point_scan_24.png")));
+                using (var resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.Pocket.Graphics.point_scan_24.png"))
+                using (Image sourceImage = Image.FromStream(resourceStream))
+                {
+                    mPinBitmap = new Bitmap(sourceImage);
+                }
             }
             
             //Load the Topics (convert to Drawable answers)
@@ -293,7 +303,7 @@ namespace SurveyToGo.PCQuestionsGUI
             else if (mLogicQuestion.QuestionType == eQuestionType.eqtMultiPositionTopicsOnImage)
             {
                 jumpAhead = true;
-                foreach (Topic t in Topics)
+                foreach (Topic t in mTermTopics.Values)
                 {
                     if (mAnswer.Topics.Exists(x => x.TopicID == t.ID) == false)
                     {

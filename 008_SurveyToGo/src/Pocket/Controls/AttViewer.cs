@@ -265,7 +265,8 @@ namespace SurveyToGo.Pocket.Controls
         {
             PictureBox lBox = new PictureBox();
             using (FileStream lStream = File.OpenRead(inPath))
-                lBox.Image = new Bitmap(Image.FromStream(lStream));
+            using (Image lImage = Image.FromStream(lStream))
+                lBox.Image = new Bitmap(lImage);
             return lBox;
         }
 
