@@ -434,6 +434,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				ForceParamsRows.HandleViews();
 				mTableLayoutPanel.ResumeLayout(true);
 				retQuestionBottomY = mTableLayoutPanel.Bottom;
+				currY = retQuestionBottomY;
 			}
 			else
 			{
