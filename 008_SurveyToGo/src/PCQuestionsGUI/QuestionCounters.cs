@@ -860,9 +860,14 @@ namespace SurveyToGo.PCQuestionsGUI
 
                     if (mHasImages && mImagePanels[t].Controls.Count != aChoice)
                     {
-                        for (int i = 0; i < aChoice; i++)
+                        int aDiff = aChoice - mImagePanels[t].Controls.Count;
+                        for (int i = 0; i < aDiff; i++)
                         {
                             Move(mTopImagePanel, mImagePanels[t]);
+                        }
+                        for (int i = 0; i < -aDiff; i++)
+                        {
+                            Move(mImagePanels[t], mTopImagePanel);
                         }
                     }
 
@@ -966,9 +971,12 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 if (mValues != null && mValues.Length > 0)
                 {
-                    foreach (int aVal in mValues)
+                    for (int t = 0; t < mValues.Length; t++)
                     {
-                        aTempTotal += aVal;
+                        if (mValues[t] > 0 && !InvisibleTopicIndices.Contains(Topics[t].Index))
+                        {
+                            aTempTotal += mValues[t];
+                        }
                     }
                 }
 
