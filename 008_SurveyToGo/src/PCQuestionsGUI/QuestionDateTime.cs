@@ -49,7 +49,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mCheckActivatePicker.CheckedChanged += new EventHandler(mCheckActivatePicker_CheckedChanged);
 
             mCalender.Bounds = new System.Drawing.Rectangle(mCheckActivatePicker.Right + PCAnswerFonts.ScaleByFont(4), PCAnswerFonts.ScaleByFont(3), PCAnswerFonts.ScaleByFont(180), PCAnswerFonts.ScaleByFont(20));
-            mCalender.MinDate = DateTime.MinValue;
+            mCalender.MinDate = DateTimePicker.MinimumDateTime;
             
             mCalender.Font = AnswerFont;
             mCalender.ShowCheckBox = false;
