@@ -367,7 +367,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (inAnswerCount > 0)
                     {
                         this.CurrSubjectAnswer.ScaleID = LogicQuestion.ScaleID;
-                        if (this.LogicQuestion.AutoComplete)
+                        if ((mListRenderMode == eAmericanRenderMode.AutoComplete) || (mListRenderMode == eAmericanRenderMode.AutoCompletePartial))
                         {
                             foreach (AutoCompleListItem item in ((CheckedListBox)mList).CheckedItems)
                             {
