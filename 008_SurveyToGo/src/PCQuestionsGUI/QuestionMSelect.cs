@@ -303,6 +303,11 @@ namespace SurveyToGo.PCQuestionsGUI
             ForceParamsRows.HandleViews();
 
             mTableLayoutPanel.ResumeLayout(true);
+            if (LogicQuestion.ShowAddComment == true)
+            {
+                mClickLabel.Top = mTableLayoutPanel.Bottom;
+                return mClickLabel.Bottom;
+            }
             return mTableLayoutPanel.Bottom;
         }
 
@@ -328,6 +333,12 @@ namespace SurveyToGo.PCQuestionsGUI
             mList.Height = remainingHeight - mTextBoxAutoComplete.Height - 1;
 
             currY = mList.Bottom;
+
+            if (LogicQuestion.ShowAddComment == true)
+            {
+                mClickLabel.Top = currY;
+                currY = mClickLabel.Bottom;
+            }
 
             return currY;
         }
@@ -922,6 +933,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 var ischecked = e.NewValue == CheckState.Checked;
                 var item = (AutoCompleListItem)mList.Items[e.Index];
+                mUpdatingAnswers = true;
                 if (ischecked && mExclusiveChoices.Count > 0)
                 {
                     if (mExclusiveChoices.Contains(item))
@@ -1495,7 +1507,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 var result = false;   
                 int[] tempData = GetSafeChoicesIDs().UnSortedData;
-                if (tempData.Length == 1)
+                if (tempData != null && tempData.Length == 1)
                 {
                     Answer tempAns = Answers.FindByID(tempData[0]);
                     if (tempAns != null && tempAns.IsExclusive)
