@@ -63,7 +63,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (RTL)
                 {
                     mLblHigh.RightToLeft = RightToLeft.Yes;
-                    mLblMiddle.RightToLeft = RightToLeft.No;
+                    mLblMiddle.RightToLeft = RightToLeft.Yes;
                     mLblLow.RightToLeft = RightToLeft.Yes;
                 }
             }
