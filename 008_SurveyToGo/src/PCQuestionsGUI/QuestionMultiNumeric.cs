@@ -310,8 +310,9 @@ namespace SurveyToGo.PCQuestionsGUI
                             currControl.Top = 0;
                             if (RTL)
                             {
-                                mTopicLabels[i].Left = MaxWidth - mTopicLabels[i].Width;
-                                currControl.Left = mTopicLabels[i].Left - currControl.Width - 5;
+                                if (mTopicLabels[i] != null)
+                                    mTopicLabels[i].Left = MaxWidth - mTopicLabels[i].Width;
+                                currControl.Left = (mTopicLabels[i] != null ? mTopicLabels[i].Left : MaxWidth - currOffset) - currControl.Width - 5;
                             }
                             else
                             {
