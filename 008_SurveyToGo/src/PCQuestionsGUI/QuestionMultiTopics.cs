@@ -897,6 +897,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 					if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 					{
+						lCommentTop = mTopicPanels[currPanel].Height;
 						mCommentLabels[currPanel].Width = MaxWidth - 3;
 
 						if (mLogicQuestion.RenderCombo)
@@ -1068,7 +1069,11 @@ namespace SurveyToGo.PCQuestionsGUI
 		private void DoAnswerChangedForComments()
 		{
 			if (mLogicQuestion.RenderCombo) answerChanged(null, EventArgs.Empty);
-			else answerChanged_Radio(null, EventArgs.Empty);
+			else
+			{
+				if (mRendered) CurrSubjectAnswer.AdditionalComments = mAddtionalComments;
+				answerChanged_Radio(null, EventArgs.Empty);
+			}
 		}
 
 		private void answerChanged_Radio(object sender, EventArgs e)
@@ -1160,8 +1165,8 @@ namespace SurveyToGo.PCQuestionsGUI
 						}
 						if (!mLogicQuestion.RenderAsTable)
 						{
-							mOtherSpec.ShowAndSetOtherSpec(lPrevData, lTag.Topic, lTag.Answer, sender == lCurrentClick, true);
-							mOtherSpec.ShowAndSetOtherSpec(lEmptyOtherSpec, lTag.Topic, null, false, true);
+							if (lCurrentClick != null && lCurrentClick.Checked) mOtherSpec.ShowAndSetOtherSpec(lPrevData, lTag.Topic, lTag.Answer, sender == lCurrentClick, true);
+							mOtherSpec.ShowAndSetOtherSpec(lEmptyOtherSpec, Topics[i], null, false, true);
 						}
 					}
 
@@ -1678,7 +1683,7 @@ namespace SurveyToGo.PCQuestionsGUI
 								if (lPair.Key.StartsWith(Logic.DimensionsLogic.eDimProps_AnswerRuntime.DataHeaderRowExport.ToString(), StringComparison.InvariantCultureIgnoreCase))
 								{
 									// figure out which column of the header we're going to apply the property to
-									string[] lParts = lPair.Key.Remove(0, 19).ToLower().Split('_');
+									string[] lParts = lPair.Key.Remove(0, 19).TrimStart('_').ToLower().Split('_');
 									if (lParts.Length > 1)
 									{
 										int lColNo = int.Parse(lParts[1]) - 1;
