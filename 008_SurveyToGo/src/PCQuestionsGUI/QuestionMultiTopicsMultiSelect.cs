@@ -399,6 +399,7 @@ namespace SurveyToGo.PCQuestionsGUI
             mAddtionalText = null;
             mAddtionalComments = null;
             mTableLayoutPanel = null;
+            mTableLayoutPanelWrapper = null;
             mColumns = null;
             mRows = null;
             mExclusiveChoices = null;
@@ -940,7 +941,7 @@ namespace SurveyToGo.PCQuestionsGUI
 					    mTableLayoutPanel.ResumeLayout(false);
 				    }
 			    }
-				if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
+				if (base.LogicQuestion.ShowAddComment && !EffectiveFlip && mTableLayoutPanel.ColumnCount == inVisibleAnswerCount + 1)
 				{
 					mTableLayoutPanel.ColumnCount += 1;
 					mTableLayoutPanel.ColumnStyles.Add(new ColumnStyle());
@@ -1022,7 +1023,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				}
 
                 Control panelToAdd = mTableLayoutPanel;
-                if (mLogicQuestion.AllowHorizontalScrolling)
+                if (mLogicQuestion.AllowHorizontalScrolling && mTableLayoutPanel != null)
                 {
         			// horizontal scroll:
                     // Get Max Chars for Words
@@ -1718,7 +1719,7 @@ namespace SurveyToGo.PCQuestionsGUI
 						}
 						else
 						{
-							mOtherSpec.ShowAndSetOtherSpec(newData, tag.Topic, null, false, true);
+							mOtherSpec.ShowAndSetOtherSpec(data, topic, null, false, true);
 						}
 					}
 					if (mLogicQuestion.RenderAsTable)
