@@ -168,7 +168,12 @@ namespace SurveyToGo.PCQuestionsGUI
          
         private void MultiMedia_Changed(string inPath, string inOldPath)
         {
-            RefreshMe(true);
+            int savdIdx = mCurrIdx;
+
+            BuildQuestAttach();
+            mCurrIdx = savdIdx;
+            RefreshNavButtons();
+            ShowMultimediaItemFromList();
         }
 
 
