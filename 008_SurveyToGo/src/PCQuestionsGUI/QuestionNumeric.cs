@@ -21,7 +21,7 @@ namespace SurveyToGo.PCQuestionsGUI
     private NumericInputPanel mPanel = null;
     private Label mLblMemory = null;
 
-    private int mOrigVal = 0;
+    private decimal mOrigVal = 0;
     private bool mFirstIsActive = false;
     private bool mHasRadiosAndText = false;
     private List<IControl> mRadios = null;
@@ -185,15 +185,15 @@ namespace SurveyToGo.PCQuestionsGUI
       int resultBottom = -1;
       if( base.LogicQuestion.NumericEditorType == eNumericEditorType.Calculator )
       {
-        mNumBox.NumericPanel.Width = MaxWidth - Scaler.GetFactorX( 5 );
+        mPanel.Width = MaxWidth - Scaler.GetFactorX( 5 );
         if( RTL )
         {
-          mNumBox.NumericPanel.Left = AnswerPanel.Width - mNumBox.NumericPanel.Width - 5 - 25;
-          mNumBoxWrapper.Left = mNumBox.NumericPanel.Left;
+          mPanel.Left = AnswerPanel.Width - mPanel.Width - 5 - 25;
+          mNumBoxWrapper.Left = mPanel.Left;
           mNumBox2.Left = mNumBoxWrapper.Right + 3;
           mLblMemory.Left = mNumBox2.Right + 3;
         }
-        resultBottom = mNumBox.NumericPanel.Bottom;
+        resultBottom = mPanel.Bottom;
       }
       else
       {
@@ -225,7 +225,7 @@ namespace SurveyToGo.PCQuestionsGUI
       {
         mOrigVal = 0;
         if( CurrSubjectAnswer.TextAnswer != string.Empty )
-          mOrigVal = (int)GetSafeDecAnswer( 0 );
+          mOrigVal = GetSafeDecAnswer( 0 );
         mNumBox.Text = "0";
         mNumBox.ClearOnNextInput = true;
 
@@ -273,10 +273,10 @@ namespace SurveyToGo.PCQuestionsGUI
           }
           catch { }
 
-          int sum = mOrigVal;
+          decimal sum = mOrigVal;
           try
           {
-            sum += (int)( value1 * value2 );
+            sum += value1 * value2;
           }
           catch { }
 
