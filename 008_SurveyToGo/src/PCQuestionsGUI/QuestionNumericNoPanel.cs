@@ -266,7 +266,12 @@ namespace SurveyToGo.PCQuestionsGUI
 
             else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
             {
-                mSlider.InitNumeric(this, -99999);
+                decimal sliderDec;
+                float? sliderValue = !CurrSubjectAnswer.IsEmpty() && !CurrSubjectAnswer.HasCode
+                    && GetSafeDecAnswer(-99999, out sliderDec)
+                    ? (float)sliderDec
+                    : (float?)null;
+                mSlider.InitNumeric(this, sliderValue);
             }
 
             else
