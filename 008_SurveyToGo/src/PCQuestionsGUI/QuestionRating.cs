@@ -308,6 +308,7 @@ namespace SurveyToGo.PCQuestionsGUI
              this.SetAnswerInList(sender as ILabel);
 
              this.CollectRating();
+             this.OnAnswerUpdated();
          }
       }
       
