@@ -34,6 +34,12 @@ namespace SurveyToGo.PCQuestionsGUI
 			mLableMiddle = null;
 			mLableHigh = null;
 			mCheckActivatePicker = null;
+			if (mImageAbove != null && mImageAbove.Image != null)
+			{
+				Image oldImage = mImageAbove.Image;
+				mImageAbove.Image = null;
+				oldImage.Dispose();
+			}
 			mImageAbove = null;
 		}
 
@@ -144,7 +150,11 @@ namespace SurveyToGo.PCQuestionsGUI
 			string settingsImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleAboveImage.ToString(), false);
 			if (string.IsNullOrEmpty(settingsImage) == false)
 			{
-				Image img = Image.FromFile(settingsImage);
+				Image img;
+				using (Image fileImg = Image.FromFile(settingsImage))
+				{
+					img = new Bitmap(fileImg);
+				}
 				mImageAbove.Image = img;
 				mImageAbove.Size = new Size(mTrackBar.Width, img.Height);
 				mImageAbove.SizeMode = PictureBoxSizeMode.CenterImage;
@@ -252,12 +262,14 @@ namespace SurveyToGo.PCQuestionsGUI
 			mTrackBar.Maximum = (int)RangeMax;
 			mTrackBar.LargeChange = 1;
 			int startPoint = Math.Min((int)RangeMin, (int)RangeMax);
+			bool hasAnswer = false;
 
 			try
 			{
 				if (false == CurrSubjectAnswer.IsEmpty())
 				{
 					startPoint = CurrSubjectAnswer.NumAnswer;
+					hasAnswer = true;
 					mCheckActivatePicker.Checked = true;
 					mCheckActivatePicker.Enabled = false;
 				}
@@ -268,7 +280,8 @@ namespace SurveyToGo.PCQuestionsGUI
 			}
 
 			mTrackBar.Value = startPoint;
-			answerChanged(this, -1);
+			if (hasAnswer)
+				answerChanged(this, -1);
 			mTrackBar.ValueChanged += new ValueChangedHandler(answerChanged);
 			
 			UpdateCurrRateLabel();
