@@ -98,6 +98,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
             if (LogicQuestion.ShowAddComment)
             {
+                mClickLabel.Top = iCurrBottom;
                 iCurrBottom = mClickLabel.Bottom + 5;
             }
             return iCurrBottom;
