@@ -154,7 +154,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             //Continue to pin, if this card has one assigned.
-            if (pinnedness > 0.02f && inRegionFillPaint == null)
+            if (pinnedness > 0.02f && inRegionFillPaint == null && Term.Position != null)
             {
                 float pinWidth = pinnedness * inPinImage.Width * inPinScale;
                 float pinHeight = pinnedness * inPinImage.Height * inPinScale;
