@@ -151,6 +151,7 @@ namespace SurveyToGo.Pocket
                 frm.mURL = string.Format("{0}/", frm.mURL);
 
             frm.ShowDialog();
+            frm.Dispose();
             return true;
         }
 
