@@ -496,7 +496,7 @@ namespace SurveyToGo.Pocket {
                              lText = new Rectangle(lTextGlyphOffset, lImage.Bottom, lOthers.Width, lTextH);
                              if (lText.Width < lTextW) {
                                  mLabel.MaximumSize = new Size(lText.Width, 0);
-                                 lText.Height = Math.Max(mLabel.Height, lImageH);
+                                 lText.Height = Math.Max(mLabel.Height, lTextH);
                              }
                          }
                          break;
@@ -542,7 +542,7 @@ namespace SurveyToGo.Pocket {
                                      lText = new Rectangle(lTextGlyphOffset, lOthers.Top, lImage.Left, lHeight);
                                  } else {
                                      lImage = new Rectangle(lOthers.Right - lImageW, lOthers.Top, lImageW, lHeight);
-                                     lText = new Rectangle(lTextGlyphOffset, lOthers.Top, lImage.Left, lHeight);
+                                     lText = new Rectangle(lTextGlyphOffset, lOthers.Top, lImage.Left - lTextGlyphOffset, lHeight);
                                  }
                              } else {
                                  lText = Rectangle.Empty;
