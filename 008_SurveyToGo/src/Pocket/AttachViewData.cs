@@ -163,7 +163,9 @@ namespace SurveyToGo.Pocket
                         foreach (STGAttachmentItem item in items)
                         {
 
-                            list.Add(Create(inSurvey, inQuestion, item));
+                            AttachViewData avdItem = Create(inSurvey, inQuestion, item);
+                            if (avdItem != null)
+                                list.Add(avdItem);
                         }
                     }
 

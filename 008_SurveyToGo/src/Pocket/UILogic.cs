@@ -794,7 +794,8 @@ namespace SurveyToGo.Pocket
                         {
                             if (string.Compare(item.Name, inName, true) == 0)
                             {
-                                retVal = AttachViewData.Create(inQuestion.Engine, inQuestion, item).GetFileName();
+                                AttachViewData avd = AttachViewData.Create(inQuestion.Engine, inQuestion, item);
+                                retVal = avd != null ? avd.GetFileName() : null;
                                 break;
                             }
                         }
