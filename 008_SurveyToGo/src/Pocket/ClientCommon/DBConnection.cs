@@ -41,22 +41,31 @@ namespace SurveyToGo.Pocket.ClientCommon
 
             openCounter++;
 
-            if (mConnection == null)
+            try
             {
-                lock (aLock)
+                if (mConnection == null)
                 {
-                    if (mConnection == null)
+                    lock (aLock)
                     {
-                        mConnection = new SqlCeConnection(sConnectionString);
-                        lastCloseDate = DateTime.UtcNow;
+                        if (mConnection == null)
+                        {
+                            mConnection = new SqlCeConnection(sConnectionString);
+                            lastCloseDate = DateTime.UtcNow;
+                        }
                     }
                 }
+
+                if (mConnection.State == ConnectionState.Closed)
+                {
+                    mConnection.Open();
+                }
             }
-            
-            if (mConnection.State == ConnectionState.Closed)
+            catch
             {
-                mConnection.Open();
-            }           
+                openCounter--;
+                openCloseMutex.ReleaseMutex();
+                throw;
+            }
             
             return mConnection;
         }
@@ -127,7 +136,7 @@ namespace SurveyToGo.Pocket.ClientCommon
                 else
                     if (value is byte[])
                     {
-                        dbType = SqlDbType.NText;
+                        dbType = SqlDbType.Image;
                     }
                     else
                         if (value is int)
