@@ -147,7 +147,7 @@ namespace SurveyToGo.Pocket
                         {
                             String returnVal = sr.ReadToEnd();
                             outServerTime = DateTime.Parse(returnVal);
-                            DateTime.SpecifyKind(outServerTime, DateTimeKind.Utc);
+                            outServerTime = DateTime.SpecifyKind(outServerTime, DateTimeKind.Utc);
                             ret = true;
                         }
                     }
