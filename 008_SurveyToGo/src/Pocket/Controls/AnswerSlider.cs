@@ -111,6 +111,7 @@ namespace SurveyToGo.Pocket.Controls
                 mBar.SetDiscreteTicks(ticks);
 
                 // select answer
+                mTextMode = true;
                 SelectAnswerByID(selectedAnswerID);
             }
             mTextMode = true;
