@@ -320,9 +320,9 @@ namespace SurveyToGo.Pocket.Controls
                     {
                         var text = (mQuestion.LogicQuestion.RenderAsTextHighlighting ? mQuestion.TextHighlightingFinalPreText : mQuestion.FinalDisplayText);
                         {
-                            int start = -1;
+                            int start = -"dblstgatcph://".Length;
                             mImagePlaceholderCount = 0;
-                            while ((start = text.IndexOf("dblstgatcph://", start + "dblstgatcph://".Length, StringComparison.InvariantCultureIgnoreCase)) > 0)
+                            while ((start = text.IndexOf("dblstgatcph://", start + "dblstgatcph://".Length, StringComparison.InvariantCultureIgnoreCase)) >= 0)
                             {
                                 mImagePlaceholderCount++;
                             }
@@ -534,6 +534,12 @@ namespace SurveyToGo.Pocket.Controls
                 mQuestion.Answered -= new Pocket.NavigatorControl.IdxChangeEventHandler(mQuestion_Answered);
                 mQuestion.HeightChanged -= new EventHandler(mQuestion_HeightChanged);
                 mQuestion.ShowKeyboard -= new PCQuestionsGUI.PocketQuestion.ShowKeyboardDelegate(mQuestion_ShowKeyboard);
+                if (mHeaderImage != null && mHeaderImage.Image != null)
+                {
+                    var headerImage = mHeaderImage.Image;
+                    mHeaderImage.Image = null;
+                    headerImage.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
@@ -700,8 +706,9 @@ namespace SurveyToGo.Pocket.Controls
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.AddExceptionTrace("QuestionControl::ShowAttachments", ex);
             }
         }
 
