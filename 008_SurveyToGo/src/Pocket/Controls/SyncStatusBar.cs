@@ -55,6 +55,17 @@ namespace SurveyToGo.Pocket.Controls
             Init();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mWinTimerAnymation.Enabled = false;
+                mWinTimerAnymation.Tick -= new EventHandler(mWinTimerAnymation_Tick);
+                mWinTimerAnymation.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         ///<summary>Initialize variables.</summary>
         protected void Init()
         {
