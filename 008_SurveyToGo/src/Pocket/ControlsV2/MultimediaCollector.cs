@@ -88,6 +88,9 @@ namespace SurveyToGo.Pocket.ControlsV2
                         lblComment.Text = kTakeSound;
                         BindSoundPlayer();
                         break;
+                    case eCollectType.Video:
+                        lblComment.Text = kTakeVid;
+                        break;
                 }
             }
         }
@@ -246,7 +249,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                                     {
                                         DBLMessageBox.Show(this, err);
                                         showPreviewArea = false;
-                                        mPocketSurvey.RemoveAttachment(fullName, "Video attachment failed, removing temp");
+                                        mPocketSurvey.RemoveAttachment(pictureFile, "Video attachment failed, removing temp");
                                         FileName = string.Empty;
                                     }
                                 }
@@ -340,7 +343,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                                 {
                                     DBLMessageBox.Show(this, err);
                                     showAttachmentPanel = false;
-                                    mPocketSurvey.RemoveAttachment(fullName, "Picture attachment failed, removing temp");
+                                    mPocketSurvey.RemoveAttachment(pictureFile, "Picture attachment failed, removing temp");
                                     FileName = string.Empty;
                                 }
                             }
@@ -442,7 +445,10 @@ namespace SurveyToGo.Pocket.ControlsV2
                     if (contentsOfPicture != null && contentsOfPicture.Length != 0)
                     {
                         MemoryStream pictureStream = new MemoryStream(contentsOfPicture);
-                        mPicBox.Image = Image.FromStream(pictureStream);
+                        using (Image loadedImage = Image.FromStream(pictureStream))
+                        {
+                            mPicBox.Image = new Bitmap(loadedImage);
+                        }
                         pMainPanel.Controls.Add(mPicBox);
                         pictureStream.Dispose();
                     }
