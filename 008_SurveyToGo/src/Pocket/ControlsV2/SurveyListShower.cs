@@ -150,6 +150,7 @@ namespace SurveyToGo.Pocket.ControlsV2
                 {
                     String sMsg = ResMgr.GetString(UILogic.eResStringsSelectSurvey.msg_err_SelectSurveyForm_InvalidSurvey);
                     DBLMessageBox.Show(this, sMsg, ResMgr.AppTitle);
+                    UILogic.Instance.PreventSynchronizing(false);
                     return;
                 }
                 Cursor.Current = Cursors.WaitCursor;
