@@ -853,7 +853,10 @@ namespace SurveyToGo.Pocket.ControlsV2
                     }
                 }
             }
-            catch { }
+            catch (Exception exc)
+            {
+                Logger.AddExceptionTraceHard("btnFind_Click", exc);
+            }
         }
 
         private void chkHideFutureTasks_CheckedChanged(object sender, EventArgs e)
@@ -862,9 +865,9 @@ namespace SurveyToGo.Pocket.ControlsV2
             {
                 try
                 {
-                    if (this.filterableDataGridView1.View.Rows.Count > 0)
+                    if (this.lst != null)
                     {
-                        //if grid isn't empty just filter view
+                        //if tasks were loaded just filter view
                         int selected = GetSelectedTaskID();
                         DataTable dt = GetTasksTable(this.lst);
                         this.filterableDataGridView1.SetData(dt);
@@ -872,7 +875,10 @@ namespace SurveyToGo.Pocket.ControlsV2
                         SelectRowByTaskID(selected);
                     }
                 }
-                catch { }
+                catch (Exception exc)
+                {
+                    Logger.AddExceptionTraceHard("chkHideFutureTasks_CheckedChanged", exc);
+                }
             }
         }
 
