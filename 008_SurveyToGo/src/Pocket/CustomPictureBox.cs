@@ -64,6 +64,16 @@ namespace SurveyToGo.Pocket
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && mBorderPen != null)
+			{
+				mBorderPen.Dispose();
+				mBorderPen = null;
+			}
+			base.Dispose(disposing);
+		}
+
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
