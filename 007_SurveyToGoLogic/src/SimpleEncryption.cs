@@ -27,7 +27,7 @@ namespace SurveyToGo.Logic
 			bool lRetVal = true;
 			try
 			{
-				using (FileStream lSource = new FileStream(inSource, FileMode.Open))
+				using (FileStream lSource = new FileStream(inSource, FileMode.Open, FileAccess.Read))
 				{
 					using (EncryptedFileStreamBase lTarget = inSeekable ? (EncryptedFileStreamBase)new SeekableEncryptedFileStream(inTarget, false, inPassword, inIterations, inBlockLength) : new EncryptedFileStream(inTarget, false, inPassword, inIterations, inBlockLength))
 					{

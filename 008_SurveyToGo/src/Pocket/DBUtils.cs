@@ -141,7 +141,7 @@ namespace SurveyToGo.Pocket
         {
             uint ID = 0;
 
-            using (FileStream fs = new FileStream(inPath, FileMode.Open))
+            using (FileStream fs = new FileStream(inPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (BinaryReader reader = new BinaryReader(fs))
                 {

@@ -257,7 +257,7 @@ namespace SurveyToGo.Pocket{
       } else {
         Stream fs;
         if (!IsLorbenixEncrypted)
-          fs = new FileStream(mFullPath,FileMode.Open);
+          fs = new FileStream(mFullPath,FileMode.Open,FileAccess.Read);
         else {
           fs = new SeekableEncryptedFileStream(mFullPath,true,DeviceIndex,1000,128);
         }
