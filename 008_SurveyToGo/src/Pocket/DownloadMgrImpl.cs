@@ -198,14 +198,14 @@ namespace SurveyToGo.Pocket
 
         private static bool DownloadFromUrl(DLDetails ioDLDetails)
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(ioDLDetails.Url);
-
-            SurveyToGo.WebServices.Clients.SetWebRequestDefaults(req);
-
             bool result = false;
 
             try
             {
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(ioDLDetails.Url);
+
+                SurveyToGo.WebServices.Clients.SetWebRequestDefaults(req);
+
                 HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
 
                 using (Stream stream = resp.GetResponseStream())
@@ -221,7 +221,7 @@ namespace SurveyToGo.Pocket
                         try { byteCount = stream.Read(buffer, 0, kBufferSize); }
                         catch
                         {
-                            byteCount = 0;
+                            throw;
                         }
                     }
                     ioDLDetails.File.Close();
