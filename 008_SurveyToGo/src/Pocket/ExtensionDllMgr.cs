@@ -156,7 +156,10 @@ namespace SurveyToGo.Pocket
                     }
                 }
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                Logger.AddExceptionTraceHard("Could not load extension", ex);
+            }
 
             return instance;
         }
