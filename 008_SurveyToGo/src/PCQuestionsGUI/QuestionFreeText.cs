@@ -746,8 +746,14 @@ namespace SurveyToGo.PCQuestionsGUI
                                 {
                                     lSignAsBmp = mSign.CreateFullImage();
                                     MuMeHolder.MultiMedia.PauseCollecting();
-                                    lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                    MuMeHolder.MultiMedia.ResumeCollecting();
+                                    try
+                                    {
+                                        lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                    }
+                                    finally
+                                    {
+                                        MuMeHolder.MultiMedia.ResumeCollecting();
+                                    }
                                     PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Move, null, base.LogicQuestion.VariableName + ".jpg", false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Signiture, lNotes, false, true, false, out lFilename);
                                 }
                                 else
@@ -769,12 +775,17 @@ namespace SurveyToGo.PCQuestionsGUI
                                         // jpeg failed, try bitmap
                                     }
 
-                                    if (!lTrySaveJpeg)
+                                    try
                                     {
-                                        lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Bmp);
+                                        if (!lTrySaveJpeg)
+                                        {
+                                            lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Bmp);
+                                        }
                                     }
-
-                                    MuMeHolder.MultiMedia.ResumeCollecting();
+                                    finally
+                                    {
+                                        MuMeHolder.MultiMedia.ResumeCollecting();
+                                    }
                                     lSignAsBmp.Dispose();
                                     PocketSurvey.AttachFileToSubject(lTmpFN, eAttachFileAction.Move, null, base.LogicQuestion.VariableName + lExt, false, base.LogicQuestion.ID, CurrSubjectAnswer.IterationValue, eAttachmentType.Signiture, lNotes, false, true, false, out lFilename);
                                 }

@@ -419,15 +419,20 @@ namespace SurveyToGo.Pocket.ExtraTools
                      {
                      }
                      
-                     File.Copy( filePath, tmpPath, true );
-
-                     // Resume multimedia collecting
                      try
                      {
-                        MultiMedia.ResumeCollecting();
+                        File.Copy( filePath, tmpPath, true );
                      }
-                     catch
+                     finally
                      {
+                        // Resume multimedia collecting
+                        try
+                        {
+                           MultiMedia.ResumeCollecting();
+                        }
+                        catch
+                        {
+                        }
                      }
 
                   }
@@ -464,8 +469,10 @@ namespace SurveyToGo.Pocket.ExtraTools
                string tempConnStr = string.Format("data source={0}; password={1}", inTempFilePath, kDBPassword);
                string normalConnStr = string.Format("data source={0}; password={1}", newFileName, kDBPassword);
 
-               SqlCeEngine engine = new SqlCeEngine(tempConnStr);
-               engine.Compact(normalConnStr);
+               using (SqlCeEngine engine = new SqlCeEngine(tempConnStr))
+               {
+                  engine.Compact(normalConnStr);
+               }
                somethingReallyHappened = true;
                File.Delete(inTempFilePath);
             }
