@@ -745,9 +745,15 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 DataSet myPackageDS = new DataSet();
                 XmlTextReader tr = new XmlTextReader(Path.Combine(GenInfo.FilesFullPath, kPackageFileName));
-                tr.XmlResolver = null;
-                myPackageDS.ReadXml(tr, XmlReadMode.Auto);
-                tr.Close();
+                try
+                {
+                    tr.XmlResolver = null;
+                    myPackageDS.ReadXml(tr, XmlReadMode.Auto);
+                }
+                finally
+                {
+                    tr.Close();
+                }
 
                 if (myPackageDS != null)
                 {
