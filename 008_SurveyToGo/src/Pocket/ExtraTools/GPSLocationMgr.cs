@@ -268,7 +268,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (gPSStaleTimeOut > 0)
                 {
-                    if (loc.Time.Ticks > DateTime.Now.Ticks)
+                    if (loc.Time.ToLocalTime().Ticks > DateTime.Now.Ticks)
                     {
                         retVal = true;
                     }
