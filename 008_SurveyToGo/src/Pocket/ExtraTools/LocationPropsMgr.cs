@@ -88,6 +88,8 @@ namespace SurveyToGo.Pocket.ExtraTools
             }
             catch(Exception ex) 
             { 
+                if (lXTR != null)
+                    lXTR.Close();
                 mLocationProps = null; 
                 Logger.AddEntry(eLogEntry.PPCTRACE, new object[]{ex.ToString()}); 
                 throw; 
@@ -210,8 +212,10 @@ namespace SurveyToGo.Pocket.ExtraTools
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                Logger.AddExceptionTrace(ex);
+            }
         }
 
         /// <summary>
@@ -252,7 +256,8 @@ namespace SurveyToGo.Pocket.ExtraTools
                     lDT, lColumns);
             }
             lDT.EndLoadData();
-            lDT.PrimaryKey = new DataColumn[] { lDT.Columns["__ID"], 
+            if (lDT.Columns.Contains("__ID") && lDT.Columns.Contains("__STG_ID"))
+                lDT.PrimaryKey = new DataColumn[] { lDT.Columns["__ID"], 
                 lDT.Columns["__STG_ID"] };
 
             return lDT;
