@@ -51,12 +51,18 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     T[] lData = new T[inData.Count];
                     int lPos = 0;
+                    List<BaseMiscData> lFailed = new List<BaseMiscData>();
                     foreach (BaseMiscData BaseMiscDataLooper in inData)
                     {
                         T lObj = GetAsObject(BaseMiscDataLooper.DataXML);
                         if( lObj != null )
                             lData[lPos++] = lObj;
+                        else
+                            lFailed.Add(BaseMiscDataLooper);
                     }
+                    foreach (BaseMiscData lFailedLooper in lFailed)
+                        inData.Remove(lFailedLooper);
+                    Array.Resize(ref lData, lPos);
                     lResult = mCallBack(lData);
                 }
                 catch (Exception ex)
@@ -235,10 +241,16 @@ namespace SurveyToGo.Pocket.ExtraTools
                 lData = lSplittedData[lType];
                 if (mTypes.ContainsKey(lType))
                 {
+                    List<BaseMiscData> lAllOfType = new List<BaseMiscData>(lData);
                     if (mTypes[lType].DoCallback(lData))
                         AddIDsToList(lData, ioGoodIDS);
                     else
                         AddIDsToList(lData, ioBadIDs);
+                    foreach (BaseMiscData lItem in lAllOfType)
+                    {
+                        if (!lData.Contains(lItem) && !ioBadIDs.Contains(lItem.ID))
+                            ioBadIDs.Add(lItem.ID);
+                    }
                 }
                 else
                 {
