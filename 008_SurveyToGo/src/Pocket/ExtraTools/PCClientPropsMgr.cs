@@ -88,6 +88,8 @@ namespace SurveyToGo.Pocket.ExtraTools
             { 
                 mProps = null; 
                 Logger.AddEntry(eLogEntry.PPCTRACE, new object[]{ex.ToString()}); 
+                if (lXTR != null)
+                    lXTR.Close();
                 throw; 
             }
             if (lXTR != null)
