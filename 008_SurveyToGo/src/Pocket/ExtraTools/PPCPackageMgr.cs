@@ -330,16 +330,25 @@ namespace SurveyToGo.Pocket.ExtraTools
             var lTuple = inVals as System.Net20.Tuple20<int, BlockDownloadParams>;
             var lParams = lTuple.Item2;
             
-            int lIdx = System.Threading.Interlocked.Increment(ref lParams.CurrIdx);
-            bool lNoUnit = false;
-            while (lIdx < lParams.BlockCount && !lNoUnit)
+            try
             {
-                GetBlock(lParams, lTuple.Item1, lIdx, out lNoUnit);
-                lIdx = System.Threading.Interlocked.Increment(ref lParams.CurrIdx);
+                int lIdx = System.Threading.Interlocked.Increment(ref lParams.CurrIdx);
+                bool lNoUnit = false;
+                while (lIdx < lParams.BlockCount && !lNoUnit)
+                {
+                    GetBlock(lParams, lTuple.Item1, lIdx, out lNoUnit);
+                    lIdx = System.Threading.Interlocked.Increment(ref lParams.CurrIdx);
+                }
             }
-
-            if (System.Threading.Interlocked.Decrement(ref lParams.RunningThreadCount) <= 0)
-                lParams.ResetEvent.Set();
+            catch (Exception lEx)
+            {
+                Logger.AddExceptionTrace(string.Format("Thread[{0}] GetBlockRunnable", lTuple.Item1), lEx);
+            }
+            finally
+            {
+                if (System.Threading.Interlocked.Decrement(ref lParams.RunningThreadCount) <= 0)
+                    lParams.ResetEvent.Set();
+            }
         }
 
 
@@ -408,6 +417,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             var lServerIDs = new List<int>();
             var lSurveyorID = UILogic.Instance.Surveyor != null ? UILogic.Instance.Surveyor.ID : Guid.Empty;
             Subjects lSubjects = null;
+            bool lLoadFailed = false;
 
             foreach (ItemRemovingInfo it in inRemovingInfos)
                 if (it.Type == eItemType.SubjectItem)
@@ -430,7 +440,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                                     return true;
                                 });
                             }
-                            catch (Exception ex) { Logger.AddTrace("ExtractServerSubjectFromPackage error loading subjects, Error[{0}]", ex); }
+                            catch (Exception ex) { Logger.AddTrace("ExtractServerSubjectFromPackage error loading subjects, Error[{0}]", ex); lLoadFailed = true; }
                         }
                         File.Delete(xmlInfo.FileName);
                     }
@@ -452,7 +462,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             if (lServerIDs.Count > 0)
                 FixParentIDs(lServerIDs.ToArray());
 
-            return true;
+            return !lLoadFailed;
         }
 
         private static void HandleSubject(object inSubject, List<int> ioSubjectsToDelete, List<int> ioServerIDs, Guid inSurveyorID)
