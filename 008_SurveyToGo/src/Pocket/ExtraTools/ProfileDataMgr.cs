@@ -124,6 +124,8 @@ namespace SurveyToGo.Pocket.ExtraTools
             { 
                 mProfileDatas = null; 
                 Logger.AddEntry(eLogEntry.PPCTRACE, new object[]{ex.ToString()}); 
+                if (lXTR != null)
+                    lXTR.Close();
                 throw; 
             }
             if (lXTR != null)
