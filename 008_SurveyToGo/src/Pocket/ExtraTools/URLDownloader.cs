@@ -83,6 +83,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                 }
 
                 mResetEvent.WaitOne();
+                mResetEvent.Close();
 
                 refDownloadedSize = mDownloadedSize;
                 return (!mErrorOccured);
@@ -169,8 +170,9 @@ namespace SurveyToGo.Pocket.ExtraTools
 
                         targetFilePath = GetURLDownloadFilePath(inItem, false);
 
-                        bool targetExists = fiURLDone.Exists;
-                        long originalFileSize = targetExists ? fiURLDone.Length : 0;
+                        FileInfo fiURLPartial = new FileInfo(targetFilePath);
+                        bool targetExists = fiURLPartial.Exists;
+                        long originalFileSize = targetExists ? fiURLPartial.Length : 0;
 
                         if (DownloadUtils.DownloadFile(inThreadIndex, inItemIndex, urlPath, targetFilePath, false, true, true, (IDLProgress)mProgress, out downloadError))
                         {
