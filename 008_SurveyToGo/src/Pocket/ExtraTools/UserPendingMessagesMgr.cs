@@ -22,7 +22,13 @@ namespace SurveyToGo.Pocket.ExtraTools
 		}
 
 		public void HandlePendingMessagesASync(eAction inAction) {
-			new Thread(new ParameterizedThreadStart(innerHandlePendingMessages)).Start(inAction);
+			new Thread(new ParameterizedThreadStart(delegate(object inState) {
+				try {
+					innerHandlePendingMessages(inState);
+				} catch (Exception ex) {
+					Logger.AddExceptionTrace("UserPendingMessagesMgr::HandlePendingMessagesASync", ex);
+				}
+			})).Start(inAction);
 		}
 
 		public void HandlePendingMessages(eAction inAction) {
