@@ -84,6 +84,15 @@ namespace SurveyToGo.Pocket.ExtraTools
                 {
                     mProps = null;
                     Logger.AddEntry(eLogEntry.PPCTRACE, ex.ToString());
+                    try
+                    {
+                        if (sr != null)
+                        {
+                            sr.Close();
+                            sr = null;
+                        }
+                    }
+                    catch { }
                     throw;
                 }
                 if (sr != null)
