@@ -104,6 +104,23 @@ namespace SurveyToGo.Tests
             Assert.Null(ExecuteData.Deserialize(data.Serialize(), null).GetScaleRandom(4, out groupRandom));
             Assert.False(groupRandom);
         }
+
+        [Fact]
+        public void ExecuteData_SavesTheStartTheNewestSetAndTheNewestNotSetLocationLines()
+        {
+            ExecuteData data = new ExecuteData(null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectStartedWithoutLocation, "start", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasSet, "set 1", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasSet, "set 2", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, "not set 1", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, "not set 2", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasNotSet, "not set 3", null);
+            data.AddLocationLogLine(LocationLogEntry.eLocationLogAction.SubjectLocationWasSet, "set 3", null);
+
+            ExecuteData loaded = ExecuteData.Deserialize(data.Serialize(), null);
+
+            Assert.Equal(new[] { "start", "not set 1", "not set 2", "not set 3", "set 3" }, loaded.LocationLogLines.Select(l => l.Comment));
+        }
         #endregion
 
         #region QCUtils
