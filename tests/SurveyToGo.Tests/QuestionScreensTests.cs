@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
@@ -79,7 +80,7 @@ namespace SurveyToGo.Tests
         }
 
         /// <summary>A new interview of a one-question survey, shown in the question form as the client starts it.</summary>
-        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion)
+        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion, Action<Question> inSetUp = null)
         {
             Survey lSurvey = new Survey();
             lSurvey.ID = Guid.NewGuid();
@@ -87,6 +88,7 @@ namespace SurveyToGo.Tests
             lChapter.ID = lSurvey.GetNextChapterID();
             Question lQuestion = AddQuestion(lSurvey, lChapter, inType, "Question", new string[0], inTopics);
             lQuestion.ID = 1;
+            inSetUp?.Invoke(lQuestion);
             PocketSurvey lEngine = StartEngine(lSurvey);
 
             QuestionFormV2 lForm = new QuestionFormV2();
@@ -136,6 +138,27 @@ namespace SurveyToGo.Tests
                 lButtons.First(b => b.Text == "-").PerformClick();
 
                 Assert.Equal(new[] { 2, 0 }, lQuestion.CurrSubjectAnswer.GetChoicesNums().UnSortedData);
+            }
+        }
+
+        [Fact]
+        public void CalculatorKeepsAProductBeyondIntAndStoresItInMemory()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtNumeric, new string[0], out lQuestion, q => q.ShowAsCalc = true))
+            {
+                NumericTextBox[] lBoxes = Find<NumericTextBox>(lForm);
+                lBoxes[0].Text = "100000";
+                lBoxes[1].Text = "100000";
+                Assert.Equal(10000000000m, lQuestion.CurrSubjectAnswer.DecAnswer);
+
+                // the panel's first F key stores the result in the memory
+                NumericInputPanel lPanel = Find<NumericInputPanel>(lForm).Single();
+                object lFRow = typeof(NumericInputPanel).GetMethod("FRow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lPanel, null);
+                typeof(NumericInputPanel).GetMethod("PressButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lPanel, new object[] { lFRow, 0 });
+
+                Assert.Equal(10000000000m, lQuestion.CurrSubjectAnswer.DecAnswer);
+                Assert.Contains(Find<Label>(lForm), l => l.Text == "M = 10000000000");
             }
         }
 
