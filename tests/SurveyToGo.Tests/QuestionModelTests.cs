@@ -62,6 +62,22 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void CachedAnswerLookupByIDFollowsTheAnswersThroughASort()
+        {
+            Survey survey = new Survey();
+            Question q = NewGridQuestion(survey);
+            Answer good = q.Answers[2];
+            Answer found;
+            q.StartSortAnswers();
+            Assert.Equal(2, q.Answers.FindByIDWithCache(good.ID, -1, out found));
+
+            q.Answers[2] = q.Answers[0];
+            q.Answers[0] = good;
+            Assert.Equal(0, q.Answers.FindByIDWithCache(good.ID, -1, out found));
+            Assert.Same(good, found);
+        }
+
+        [Fact]
         public void TopicOrderStringFollowsSortedTopics()
         {
             Survey survey = new Survey();
