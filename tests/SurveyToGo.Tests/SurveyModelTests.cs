@@ -123,5 +123,26 @@ namespace SurveyToGo.Tests
             Assert.Equal("an7", Survey.CreateDefaultShortID(true, "an", q.ID, 5, 7m));
             Assert.Equal("an5", Survey.CreateDefaultShortID(false, "an", q.ID, 5, 7m));
         }
+
+        [Fact]
+        public void QuotaFilterDropsRowsOfDeletedQuestions()
+        {
+            Survey survey = new Survey();
+            Question q = AddQuestion(survey, survey.RootChapter, eQuestionType.eqtAmerican, "Q", new[] { "One", "Two" }, new string[0]);
+            q.ID = 1;
+            MetaBucket pivot = survey.RootMetaBucket.MetaBuckets.AddNew();
+            pivot.ID = 1;
+            pivot.Type = MetaBucket.eMetaBucketType.Pivot;
+            string kept = "Q1:A" + q.Answers[0].ID;
+            // a row of question 7, since deleted from the survey
+            Lorbenix.GenericLib.HashTreeNode<string> rows = new Lorbenix.GenericLib.HashTreeNode<string>(string.Empty);
+            rows.AddPath(new[] { kept });
+            rows.AddPath(new[] { "Q7:A1" });
+
+            pivot.SetFilteredBucketsString(new MetaBucketsHelper(survey), rows.Serialize());
+
+            Assert.True(pivot.HasFilteredBucket(new[] { kept }));
+            Assert.False(pivot.HasFilteredBucket(new[] { "Q7:A1" }));
+        }
     }
 }
