@@ -294,6 +294,14 @@ namespace SurveyToGo.Tests
             runner.TryGetVariable("x", out x);
             Assert.Equal("five", x.Op.ToString());
         }
+        [Fact]
+        public void SavedNullOverANonNullDefaultIsLoadedBackAsNull()
+        {
+            DimSaveableData saved = new DimSaveableData();
+            saved.SaveWithDefault<string>("Color", null, "red");
+
+            Assert.Null(saved.LoadWithDefault<string>("Color", "red"));
+        }
         /// <summary>A runner, run, whose script asks inChapter, holding the numeric questions inQuestions.</summary>
         private static DimScriptRunner AskChapter(Survey inSurvey, Chapter inChapter, params string[] inQuestions)
         {

@@ -121,6 +121,21 @@ namespace SurveyToGo.Tests
 
             Assert.Equal(new[] { "start", "not set 1", "not set 2", "not set 3", "set 3" }, loaded.LocationLogLines.Select(l => l.Comment));
         }
+
+        [Fact]
+        public void GPSSetAnswer_SkipsALeadingEmptyLocationAndStoresTheNextOne()
+        {
+            Survey survey = new Survey();
+            survey.Questions.AddNew(eQuestionType.eqtGPSQuestion).SetVariableName("Where", false, false);
+            ExecuteEngine engine = TestSettings.StartEngine(survey);
+            engine.ResetWithoutSurveyInitScript(true, null, null, false);
+
+            engine.GPSSetAnswer(0, null, null, new SimpleCoordinatesImpl(new DegreesMinutesSeconds(34.78), new DegreesMinutesSeconds(32.08), "Main St", false));
+
+            SubjectAnswer answer = engine.GetQuestionByIdx(0).CurrSubjectAnswer;
+            Assert.False(answer.IsNullAnswer);
+            Assert.Equal("Main St", answer.AdditionalTextRaw);
+        }
         #endregion
 
         #region QCUtils
