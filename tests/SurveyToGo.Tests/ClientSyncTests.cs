@@ -1,12 +1,17 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using SurveyToGo.Logic;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ExtraTools;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.Server;
 using SurveyToGo.ServerClientEnums;
+using SurveyToGo.WebServices;
 using Xunit;
 using static SurveyToGo.Tests.TestSettings;
 
@@ -89,6 +94,38 @@ namespace SurveyToGo.Tests
             {
                 GenInfo.ServerAddress = oldServer;
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void OnlyFailedOfflineLoginsCountTowardsTheLockOut()
+        {
+            // the cached users of an organisation that locks a user after one failed login
+            DataTable users = new DataSet().Tables.Add("Users");
+            foreach (eExtraColNames column in new[] { eExtraColNames.Users_UserID, eExtraColNames.Users_UserName, eExtraColNames.Users_OrgName, eExtraColNames.Users_OrgID, eExtraColNames.Users_OrgPropsFlags, eExtraColNames.Users_OrgPropsLoginAttemptsCount })
+                users.Columns.Add(column.ToString());
+            users.Columns.Add(eExtraColNames.Users_HashedPassword.ToString(), typeof(byte[]));
+            users.Rows.Add("u-cara", "cara", "Acme", "o-acme", Convert.ToBase64String(BitConverter.GetBytes((int)eOrgFlags.LockUserOnTooManyLoginAttempts)), Convert.ToBase64String(BitConverter.GetBytes(1)), SHA1.Create().ComputeHash(Encoding.Unicode.GetBytes("secret")));
+
+            Startup.Init();
+            FieldInfo usersField = typeof(LoginMgr).GetField("mUsersDataSet", BindingFlags.NonPublic | BindingFlags.Instance);
+            object oldUsers = usersField.GetValue(LoginMgr.Manager);
+            usersField.SetValue(LoginMgr.Manager, users.DataSet);
+            try
+            {
+                GenInfo.CacheLoginAttempts = 0;
+                Clients.UserID = null; // a fresh start: nobody logged in yet
+                Assert.Equal(eLoginResults.LoggedIn, LoginMgr.Manager.Login("cara", "secret", "Acme", false));
+                Assert.Equal(eLoginResults.LoggedIn, LoginMgr.Manager.Login("cara", "secret", "Acme", false));
+
+                Clients.UserID = null;
+                Assert.Equal(eLoginResults.NoOffLineUser, LoginMgr.Manager.Login("cara", "wrong", "Acme", false));
+                Assert.Equal(eLoginResults.TooManyCacheLogins, LoginMgr.Manager.Login("cara", "secret", "Acme", false));
+            }
+            finally
+            {
+                usersField.SetValue(LoginMgr.Manager, oldUsers);
+                GenInfo.CacheLoginAttempts = 0;
             }
         }
     }

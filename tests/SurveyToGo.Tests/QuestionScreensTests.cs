@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SurveyToGo.ControlLib.Pocket;
 using SurveyToGo.ExecuteEngines;
 using SurveyToGo.Logic;
+using SurveyToGo.PCQuestionsGUI;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.Forms;
 using SurveyToGo.QuestionsGUI;
@@ -80,13 +81,18 @@ namespace SurveyToGo.Tests
         }
 
         /// <summary>A new interview of a one-question survey, shown in the question form as the client starts it.</summary>
-        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion, Action<Question> inSetUp = null)
+        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion)
+        {
+            return StartInterview(inType, new string[0], inTopics, null, out outQuestion);
+        }
+
+        private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inAnswers, string[] inTopics, Action<Question> inSetUp, out ExecuteQuestion outQuestion)
         {
             Survey lSurvey = new Survey();
             lSurvey.ID = Guid.NewGuid();
             Chapter lChapter = lSurvey.RootChapter.Chapters.AddNew();
             lChapter.ID = lSurvey.GetNextChapterID();
-            Question lQuestion = AddQuestion(lSurvey, lChapter, inType, "Question", new string[0], inTopics);
+            Question lQuestion = AddQuestion(lSurvey, lChapter, inType, "Question", inAnswers, inTopics);
             lQuestion.ID = 1;
             inSetUp?.Invoke(lQuestion);
             PocketSurvey lEngine = StartEngine(lSurvey);
@@ -145,7 +151,7 @@ namespace SurveyToGo.Tests
         public void CalculatorKeepsAProductBeyondIntAndStoresItInMemory()
         {
             ExecuteQuestion lQuestion;
-            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtNumeric, new string[0], out lQuestion, q => q.ShowAsCalc = true))
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtNumeric, new string[0], new string[0], q => q.ShowAsCalc = true, out lQuestion))
             {
                 NumericTextBox[] lBoxes = Find<NumericTextBox>(lForm);
                 lBoxes[0].Text = "100000";
@@ -159,6 +165,34 @@ namespace SurveyToGo.Tests
 
                 Assert.Equal(10000000000m, lQuestion.CurrSubjectAnswer.DecAnswer);
                 Assert.Contains(Find<Label>(lForm), l => l.Text == "M = 10000000000");
+            }
+        }
+
+        [Fact]
+        public void AGridRowCommentIsKeptInTheAnswerBeforeAnyChoice()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtMultiTopics, new[] { "Yes", "No" }, new[] { "Red", "Blue" }, q => q.ShowAddComment = true, out lQuestion))
+            {
+                // the comment link of the second row was clicked, and its small edit closed with OK
+                typeof(QuestionMultiTopics).GetField("pcEmuSmallCommentIdx", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lQuestion, 1);
+                ((QuestionMultiTopics)lQuestion).SetAnswerComment(null, null, null, "Too dark", false, null);
+
+                Assert.Equal("Too dark", lQuestion.CurrSubjectAnswer.GetAdditionalComments().UnSortedData[1]);
+            }
+        }
+
+        [Fact]
+        public void CounterTotalLeavesOutTheCountersNotYetAnswered()
+        {
+            ExecuteQuestion lQuestion;
+            using (QuestionFormV2 lForm = StartInterview(eQuestionType.eqtCounters, new string[0], new[] { "Red", "Blue" }, q => { q.ShowTotalNumeric = true; q.InitialCounterValue = -1; }, out lQuestion))
+            {
+                Find<Button>(lForm).First(b => b.Text == "+").PerformClick();
+
+                // Red counted once, Blue not yet answered
+                Label lTotal = (Label)typeof(QuestionCounters).GetField("mGlobalMax", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lQuestion);
+                Assert.EndsWith(" 1", lTotal.Text);
             }
         }
 
