@@ -39,6 +39,25 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void NumericPanelTogglesTheSignOfAPartEntry()
+        {
+            string lPoint = ControlUtil.sDecimalPointSign;
+            using (NumericInputPanel lPanel = new NumericInputPanel(false))
+            {
+                lPanel.ClearOnNextInput = false;
+                lPanel.Text = "-" + lPoint;
+                // The keypad's +/- key.
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(lPanel, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Subtract) });
+                Assert.Equal(lPoint, lPanel.Text);
+
+                lPanel.Text = "-";
+                lPanel.AllowNegative = false;
+                Assert.Equal("", lPanel.Text);
+            }
+        }
+
+        [Fact]
         public void NumberKindsOfTheScreensAcceptTheirNumbers()
         {
             string lSep = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
@@ -57,6 +76,48 @@ namespace SurveyToGo.Tests
                 lBox.InputType = eSPNumEditType.NegativeInteger;
                 lBox.Text = "-7";
                 Assert.Equal(-7m, lBox.Value);
+            }
+        }
+
+        private class TappedBar : RangeBar
+        {
+            public TappedBar() : base(SystemFonts.DefaultFont) { }
+            public void Tap(int x, int y)
+            {
+                OnMouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+                OnMouseUp(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+            }
+        }
+
+        [Fact]
+        public void SliderKeepsTheTickATapChose()
+        {
+            using (TappedBar lBar = new TappedBar())
+            {
+                lBar.setRangeBarEnabled(false);
+                lBar.Size = new Size(300, 60);
+                lBar.setSeekPinByIndex(0);
+
+                lBar.Tap(lBar.Width - 1, 40);
+
+                Assert.Equal(lBar.getTickCount() - 1, lBar.getRightIndex());
+            }
+        }
+
+        [Fact]
+        public void ChoiceBoxesSizeToANewCaption()
+        {
+            using (WrappingCheckBox lCheck = new WrappingCheckBox())
+            using (WrappingRadioButton lRadio = new WrappingRadioButton())
+            {
+                foreach (System.Windows.Forms.ButtonBase lBox in new System.Windows.Forms.ButtonBase[] { lCheck, lRadio })
+                {
+                    lBox.MaximumSize = new Size(2000, 0);
+                    lBox.Text = "Yes";
+                    int lShort = lBox.GetPreferredSize(Size.Empty).Width;
+                    lBox.Text = "Yes, and I would like to hear more about it";
+                    Assert.True(lBox.GetPreferredSize(Size.Empty).Width > lShort);
+                }
             }
         }
 
