@@ -375,5 +375,43 @@ namespace SurveyToGo.Tests
                 UILogic.Instance.Kill();
             }
         }
+
+        [Fact]
+        public void AProgressReportReachesTheServerBesideAStoredReportCutShortWhichIsKept()
+        {
+            Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");
+            UILogic.Instance.Init(surveyor);
+            try
+            {
+                PocketSurvey engine = StartEngine(mSurvey, surveyor);
+                engine.ResetWithoutSurveyInitScript(true, null, null, false);
+
+                // a queued report whose text was cut short, then the report of a cancelled interview
+                MiscDataMgr.BaseMiscData cut = new MiscDataMgr.BaseMiscData();
+                cut.Type = (int)MiscDataMgr.eMiscDataType.SubjectProgressReport;
+                cut.DateInserted = DateTime.Now;
+                cut.UserID = "ann";
+                cut.DataXML = "<?xml version=\"1.0\" encoding=\"utf-16\"?>\r\n<CAPISubjectProgressReportWire xmlns:xsi=";
+                Assert.True(ResultsDAL.DAL.WriteMiscData(cut, surveyor.ID));
+                Assert.True(UploadMgr.AddSubjectProgressReport(engine.CurrentSubject, true));
+                MiscDataMgr.Manager.UploadData();
+
+                string reports = Path.Combine(mServerDir, "logs", "SubjectProgressReports");
+                string expected = "STG_WebServices\">" + engine.CurrentSubject.UniqueNum + "</UniqueNum>";
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (!(Directory.Exists(reports) && Directory.GetFiles(reports).Any(f => File.ReadAllText(f).Contains(expected))
+                    && ResultsDAL.DAL.GetMiscDataCount(null, surveyor.ID) == 1) && DateTime.Now < end)
+                    System.Threading.Thread.Sleep(50);
+                Assert.True(Directory.Exists(reports));
+                Assert.Contains(expected, string.Concat(Directory.GetFiles(reports).Select(File.ReadAllText)));
+                // the one cut short is not taken as sent: it stays queued
+                Assert.Equal(1, ResultsDAL.DAL.GetMiscDataCount(null, surveyor.ID));
+                ResultsDAL.DAL.DeleteMiscData(ResultsDAL.DAL.GetMiscDataRange(null, surveyor.ID).ToArray(), surveyor.ID);
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
     }
 }
