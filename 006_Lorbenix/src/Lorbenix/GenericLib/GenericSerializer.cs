@@ -174,7 +174,10 @@ namespace Lorbenix.GenericLib
 				// Reads back the same stream before the writer is closed; XmlSerializer flushes
 				// the writer at the end of Serialize, so the bytes are there.
 				sb = (MemoryStream)writer.BaseStream;
-				outXML = inEncoding.GetString(sb.ToArray());
+				using (StreamReader preambleReader = new StreamReader(new MemoryStream(sb.ToArray()), inEncoding))
+				{
+					outXML = preambleReader.ReadToEnd();
+				}
 				sb.Flush();
 				retValue = true;
 			}
@@ -359,10 +362,8 @@ namespace Lorbenix.GenericLib
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            // Type.ToString gives a name without the assembly, so ReadXml's Type.GetType finds it
-            // only in the calling assembly or mscorlib. Throws NullReferenceException if
-            // _parameters is null.
-            writer.WriteAttributeString("type", _parameters.GetType().ToString());
+            // Throws NullReferenceException if _parameters is null.
+            writer.WriteAttributeString("type", _parameters.GetType().AssemblyQualifiedName);
             new XmlSerializer(_parameters.GetType()).Serialize(writer, _parameters);
         }
 
