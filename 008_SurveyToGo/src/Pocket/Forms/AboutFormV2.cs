@@ -70,7 +70,8 @@ namespace SurveyToGo.Pocket.Forms
             catch (Exception ex)
             {
                 ex.ToString();
-                strAppVersion = kVersion;
+                if (string.IsNullOrEmpty(strAppVersion))
+                    strAppVersion = kVersion;
             }
             label1.Text = Resources.ResMgr.GetAboutText(strAppVersion, sId, (GenInfo.IsStartWhite || GenInfo.NoSTGBrand), (GenInfo.SID == -1) ? "N/A" : GenInfo.SID.ToString());            
             this.InitCert();
