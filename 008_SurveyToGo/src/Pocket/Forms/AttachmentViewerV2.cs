@@ -38,6 +38,7 @@ namespace SurveyToGo.Pocket.Forms
       sForm.mPocketSurvey = inPocketSurvey;
 		  sForm.mAdvanceQuestion = false;
 			sForm.attViewer1.Init(inPocketSurvey, inQuestions, false, inFlags, sForm.btnClose_Click, sForm.OnNextAttachment);					
+		  sForm.btnPrev.Visible = sForm.btnNext.Visible = true;
 		  sForm.btnPrev.Enabled = sForm.attViewer1.PrevButtonEnabled();
 		  sForm.btnNext.Enabled = sForm.attViewer1.NextButtonEnabled();
 		  sForm.btnSkipVideo.Text = UILogic.GetSurveyText(inPocketSurvey, eUIPartsSubType.QuestionSkipVideo);
