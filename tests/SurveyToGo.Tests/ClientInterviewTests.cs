@@ -349,6 +349,23 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void TheMainFormBuildsItsListsForASurveyWithoutAssignings()
+        {
+            UILogic.Instance.Init(new Surveyor("Ann", "Acme", "ann"));
+            try
+            {
+                // no sync brought this survey's assignings: the assigned list stays empty
+                SelectSurveyFormV2.Form(false);
+                MainFormV2 form = MainFormV2.Form(StartEngine(mSurvey, UILogic.Instance.Surveyor), false);
+                typeof(MainFormV2).GetMethod("BuildAssigningsTab", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            }
+            finally
+            {
+                UILogic.Instance.Kill();
+            }
+        }
+
+        [Fact]
         public void ACancelledInterviewsProgressReportReachesTheServer()
         {
             Surveyor surveyor = new Surveyor("Ann", "Acme", "ann");

@@ -116,6 +116,10 @@ namespace SurveyToGo.Pocket.Forms
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -1434,7 +1438,7 @@ namespace SurveyToGo.Pocket.Forms
                 }
             }
             gridAssingings.DataSource = items.ToArray();
-            if (SelectedAssigningItem == null)
+            if (SelectedAssigningItem == null && this.gridAssingings.Rows.Count > 0)
             {
                 this.gridAssingings.ClearSelection();
                 this.gridAssingings.Rows[0].Selected = true;
