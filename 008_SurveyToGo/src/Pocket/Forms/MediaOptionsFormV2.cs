@@ -319,6 +319,25 @@ namespace SurveyToGo.Pocket.Forms
             {
                 bool okToClose = true;
 
+                if (chkSelectCamera.Checked && (cmbCamera.SelectedItem == null) && (cmbCamera.Items.Count > 0))
+                {
+                    MessageBox.Show(Resources.ResMgr.GetString(eResStringsOptions.msg_OptionsForm_NoSelectedCamera), Resources.ResMgr.AppTitle);
+
+                    okToClose = false;
+                }
+
+                if (chkUseNewRec.Checked && chkMic.Checked && (cmbMic.SelectedItem == null))
+                {
+                    MessageBox.Show(Resources.ResMgr.GetString(eResStringsOptions.msg_OptionsForm_NoSelectedMic), Resources.ResMgr.AppTitle);
+
+                    okToClose = false;
+                }
+
+                if (!okToClose)
+                {
+                    return;
+                }
+
                 if (chkSelectCamera.Checked)
                 {
                     if (cmbCamera.SelectedItem != null)
