@@ -982,7 +982,7 @@ namespace SurveyToGo.Pocket.Forms
 
         private void DoUpgradeFailed(object sender, EventArgs args)
         {
-            this.mUpgradeProgress.Text = string.Format(ResMgr.GetString("SelectSurveyForm_UpgradeComplete"),
+            this.mUpgradeProgress.Text = string.Format("Upgrade Error: {0}",
                 ((!string.IsNullOrEmpty(mUpgradeError)) ? mUpgradeError : "UNKNOWN"));
             try { this.mUpgradeProgress.ForeColor = System.Drawing.Color.Red; }
             catch { }
