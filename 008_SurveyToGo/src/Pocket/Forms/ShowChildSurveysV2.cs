@@ -69,6 +69,7 @@ namespace SurveyToGo.Pocket.Forms
                 }
 
             }
+            lForm.Dispose();
 
             // Return
             return lRet;
