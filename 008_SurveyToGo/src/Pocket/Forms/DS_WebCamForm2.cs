@@ -88,7 +88,10 @@ namespace SurveyToGo.Pocket.Forms
                 }
                 catch { }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
 
             return retVal;
         }

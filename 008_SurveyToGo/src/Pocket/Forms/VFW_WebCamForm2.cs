@@ -53,8 +53,10 @@ namespace SurveyToGo.Pocket.Forms
                 }
                 catch { }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
 
             return Rslt;
         }
