@@ -240,7 +240,10 @@ namespace SurveyToGo.Pocket.Forms
                     File.WriteAllText(dlg.FileName, webBrowser1.DocumentText, Encoding.UTF8);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         #endregion events manual
