@@ -40,11 +40,13 @@ namespace SurveyToGo.Pocket.FormsV2
 			bool isOK = false;
 			outReason = string.Empty;
 
-			CancelReasonForm dlg = new CancelReasonForm();
-			if (dlg.ShowDialog() == DialogResult.OK)
+			using (CancelReasonForm dlg = new CancelReasonForm())
 			{
-				outReason = dlg.ReasonText;
-				isOK = true;
+				if (dlg.ShowDialog() == DialogResult.OK)
+				{
+					outReason = dlg.ReasonText;
+					isOK = true;
+				}
 			}
 
 			return isOK;
