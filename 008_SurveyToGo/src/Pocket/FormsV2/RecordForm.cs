@@ -15,13 +15,15 @@ namespace SurveyToGo.Pocket.FormsV2
             {
                 UILogic.SaveSurveyAndKeepOnRunning(inPocketSurvey, false, false, "Showing Record Form");
 
-                RecordForm tRecordForm = new RecordForm(inPath);
-                tRecordForm.soundRecControl1.SetPath(inPath);
-                tRecordForm.mStartRecording = inStartRecording;
-                if (tRecordForm.ShowDialog() == DialogResult.OK)
+                using (RecordForm tRecordForm = new RecordForm(inPath))
                 {
-                    outDuration = tRecordForm.soundRecControl1.RecordedDuration;
-                    returnValue = true;
+                    tRecordForm.soundRecControl1.SetPath(inPath);
+                    tRecordForm.mStartRecording = inStartRecording;
+                    if (tRecordForm.ShowDialog() == DialogResult.OK)
+                    {
+                        outDuration = tRecordForm.soundRecControl1.RecordedDuration;
+                        returnValue = true;
+                    }
                 }
             }
             catch
