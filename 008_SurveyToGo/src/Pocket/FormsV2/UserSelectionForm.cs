@@ -140,7 +140,13 @@ namespace SurveyToGo.Pocket.FormsV2
 
 		private void UserSelectionRadioBtn_Click(object sender, System.EventArgs e)
 		{
+			Control[] oldBtns = new Control[this.radioPanel.Controls.Count];
+			this.radioPanel.Controls.CopyTo(oldBtns, 0);
 			this.radioPanel.Controls.Clear();
+			foreach (Control ctl in oldBtns)
+			{
+				ctl.Dispose();
+			}
 
 			this.mBtnX = kRadioStarterX;		
 			this.mBtnY = kRadioStarterY;
