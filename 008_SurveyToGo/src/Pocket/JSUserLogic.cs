@@ -233,7 +233,7 @@ namespace SurveyToGo.Pocket
 			int retID = -1;
 			if (mAdHocs == null)
 			{
-				mAdHocs = new Dictionary<string, int>(StringComparer.InvariantCultureIgnoreCase);
+				mAdHocs = new Dictionary<string, int>(StringComparer.Ordinal);
 			}
 			if (!mAdHocs.TryGetValue(inScript, out retID))
 			{
@@ -243,10 +243,10 @@ namespace SurveyToGo.Pocket
 						lJSContext.OptimizationLevel = -1;
 					lJSContext.InitStandardObjects(mScope);
 					retID = mAdHocFuncCount;
-					mAdHocs.Add(inScript, retID);
 					string funcName = string.Format("adHoc_{0}", mAdHocFuncCount++);
 					string funcDef = string.Format("function {0}() {{{1}}}", funcName, inScript);
 					lJSContext.EvaluateString(mScope, funcDef, funcName, 1, null);
+					mAdHocs.Add(inScript, retID);
 				}
 			}
 			return retID;
