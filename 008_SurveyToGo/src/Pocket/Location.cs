@@ -40,6 +40,7 @@ namespace SurveyToGo.Pocket
                 }
                 catch
                 {
+                    mAltitude = Double.NaN;
                     sAltIsDead = true;
                 }
             }
@@ -159,7 +160,7 @@ namespace SurveyToGo.Pocket
             double theta = inFromLongitude - inToLongitude;
             double radtheta = Math.PI * theta / 180;
 
-            ret = Math.Acos(Math.Sin(radlat1) * Math.Sin(radlat2) + Math.Cos(radlat1) * Math.Cos(radlat2) * Math.Cos(radtheta));
+            ret = Math.Acos(Math.Max(-1.0, Math.Min(1.0, Math.Sin(radlat1) * Math.Sin(radlat2) + Math.Cos(radlat1) * Math.Cos(radlat2) * Math.Cos(radtheta))));
             ret = ret * 180 / Math.PI;
             ret = ret * 60 * 1.1515;
             ret *= 1.609344;
