@@ -69,11 +69,13 @@ namespace SurveyToGo.Pocket {
             for (int i = 0; i < SIDarr.Length; i++)
               intArr[i] = int.Parse(SIDarr[i]);
             Params.ExtraParams = new UploadMgr.SubjectActionLogExtraParams(inLastSyncedLineID, new Guid(id), PocketSurvey.InnerCreateInfoString(), intArr);
-            retVal = UploadMgr.DoSendData(Params, out Params.Error);
+            retVal = UploadMgr.DoSendData(Params, out outError);
           }
         }
       } catch (Exception e) {
         Logger.AddEntry(eLogEntry.PPC0039E, e.ToString());
+        retVal = false;
+        outError = e.Message;
       }
       return retVal;
     }
