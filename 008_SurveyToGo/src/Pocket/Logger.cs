@@ -14,6 +14,9 @@ namespace SurveyToGo.Pocket {
 		// per ppc for the rest of the app
 		private static Logger sLog = null;
 
+		// guards the save/restore of the disabled flag in forced logging
+		private static readonly object sHardLock = new object();
+
 		// Set Logger's path once during PDA's App Configuration
 		public static void SetLoggerPath(string inPath,bool inVerbose) {
 			kLogFile = inPath;
@@ -50,7 +53,7 @@ namespace SurveyToGo.Pocket {
     // per PPC instance
 		private Logger(string inLogFile) {
 			mLog = inLogFile;
-			mMutex = new Mutex();
+			mMutex = new Mutex(false, "SurveyToGo.Pocket.Logger");
 
 			try {
         mResMgr = new ResourceManager("SurveyToGo.Pocket.Logger", Assembly.GetExecutingAssembly());
@@ -149,11 +152,13 @@ namespace SurveyToGo.Pocket {
 		// forced
 		[Conditional("LOG")]
 		public static void AddEntryHard(eLogEntry inEntry,params object[] inParams) {
-			bool enabled = Log.mDisabled;
+			lock(sHardLock) {
+				bool enabled = Log.mDisabled;
 
-			Log.mDisabled = false;
-			Log.Add(true,inEntry,null,inParams);
-			Log.mDisabled = enabled;
+				Log.mDisabled = false;
+				Log.Add(true,inEntry,null,inParams);
+				Log.mDisabled = enabled;
+			}
 		}
 
 		// ****** trace logger methods
@@ -195,11 +200,13 @@ namespace SurveyToGo.Pocket {
 		// forced
 		// will always show up - unless initial state causes logging to be off
 		public static void AddTraceHard(string inFormat,params object[] inParams) {
-			bool enabled = Log.mDisabled;
+			lock(sHardLock) {
+				bool enabled = Log.mDisabled;
 
-			Log.mDisabled = false;
-			Log.Add(true,eLogEntry.PPCTRACE,inFormat,inParams);
-			Log.mDisabled = enabled;
+				Log.mDisabled = false;
+				Log.Add(true,eLogEntry.PPCTRACE,inFormat,inParams);
+				Log.mDisabled = enabled;
+			}
 		}
 
 		public static void AddExceptionTraceHard(Exception e) {
