@@ -282,6 +282,13 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void ARecordingsLengthShowsItsWholeHours()
+        {
+            Assert.Equal("00:40:00", MuMeHolder.GetDuration(TimeSpan.FromMinutes(40).Ticks));
+            Assert.Equal("01:45:30", MuMeHolder.GetDuration(new TimeSpan(1, 45, 30).Ticks));
+        }
+
+        [Fact]
         public void AnAttachedCopyIsTheSubjectsOwnFileAndTheUsersFileStays()
         {
             string error;

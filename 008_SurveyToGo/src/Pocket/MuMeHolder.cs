@@ -236,6 +236,7 @@ namespace SurveyToGo.Pocket
                     }
                     catch
                     {
+                        throw;
                     }
                     finally
                     {
@@ -304,9 +305,15 @@ namespace SurveyToGo.Pocket
 
             try
             {
+                if (mWatcher != null)
+                {
+                    mWatcher.Dispose();
+                }
                 mWatcher = new FileSystemWatcher();
+                mWatcher.Path = mAppPath;
                 mWatcher.Created += new FileSystemEventHandler(mWatcher_Created);
                 mWatcher.Renamed += new RenamedEventHandler(mWatcher_Renamed);
+                mWatcher.EnableRaisingEvents = true;
             }
             catch (Exception ex)
             {
@@ -836,6 +843,7 @@ namespace SurveyToGo.Pocket
                     FileInfo info = new FileInfo(inPath);
                     info.Attributes = info.Attributes & ~FileAttributes.ReadOnly;
                     info.Delete();
+                    lRetVal = true;
                 }
             }
             catch
@@ -849,7 +857,7 @@ namespace SurveyToGo.Pocket
         {
             TimeSpan t = new TimeSpan(inTicks);
 
-            return String.Format("{0:00}:{1:00}:{2:00}", t.TotalHours, t.Minutes, t.Seconds);
+            return String.Format("{0:00}:{1:00}:{2:00}", (int)t.TotalHours, t.Minutes, t.Seconds);
         }
 
         public static bool FileSizeIsOK(long inFileSize)
