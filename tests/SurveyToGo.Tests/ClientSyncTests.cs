@@ -128,5 +128,29 @@ namespace SurveyToGo.Tests
                 GenInfo.CacheLoginAttempts = 0;
             }
         }
+
+        class BlockProgress : OnServerSyncProgressBase
+        {
+            public int Count, Total;
+            public override void ReportPrimary(int inCount, int inTotal) { Count = inCount; Total = inTotal; }
+            public override void ReportSecondary(int inPrimaryCount, int inIndex, int inSecondaryCount, string inText) { }
+        }
+
+        [Fact]
+        public void TheSyncsProgressReachesItsBlocksShareWithTheLastBlock()
+        {
+            BlockProgress progress = new BlockProgress();
+            // with attachments as URLs the blocks take half the bar, the files the other half
+            progress.SetBlockCount(10, true);
+            for (int i = 0; i < 10; i++)
+                progress.SetBlockDone();
+            Assert.Equal(50, progress.Count);
+
+            progress.SetBlockCount(4, false);
+            for (int i = 0; i < 4; i++)
+                progress.SetBlockDone();
+            Assert.Equal(4, progress.Count);
+            Assert.Equal(4, progress.Total);
+        }
     }
 }

@@ -46,6 +46,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
+                mBlockFactor = 1;
                 mBlockCount = inBlockCount;
                 ReportPrimary(0, inBlockCount);
             }
@@ -53,7 +54,7 @@ namespace SurveyToGo.Pocket
 
         public void SetBlockDone()
         {
-            ReportPrimary((int)(mCurrBlock++ * mBlockFactor), mBlockCount);
+            ReportPrimary((int)(++mCurrBlock * mBlockFactor), mBlockCount);
         }
 
         public void SetFileDownloadCount(int inTotalCount)
