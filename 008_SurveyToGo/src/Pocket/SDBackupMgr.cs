@@ -61,7 +61,10 @@ namespace SurveyToGo.Pocket {
                 try
                 {
                     // Create the directory hirerarchy
-                    RecursiveDeleteDir(tempDirName);
+                    if (!RecursiveDeleteDir(tempDirName))
+                    {
+                        throw new IOException("Unable to delete directory: " + tempDirName);
+                    }
                     Directory.CreateDirectory(tempDirName);
                     Directory.CreateDirectory(dbDirName);
                     Directory.CreateDirectory(filesDirName);
@@ -80,7 +83,12 @@ namespace SurveyToGo.Pocket {
                     throw;
                 }
 
-                RecursiveDeleteDir(Path.Combine(rootDirName, kNumOfBackups.ToString()));
+                string oldestDirName = Path.Combine(rootDirName, kNumOfBackups.ToString());
+                if (!RecursiveDeleteDir(oldestDirName))
+                {
+                    RecursiveDeleteDir(tempDirName);
+                    throw new IOException("Unable to delete directory: " + oldestDirName);
+                }
 
                 for (int i = kNumOfBackups - 1; i > 0; i--)
                 {
