@@ -168,7 +168,11 @@ namespace SurveyToGo.Pocket
 		private void CallDataRecieved(object inState)
 		{
 			SerialEventArgs e = inState as SerialEventArgs;
-			SerialEvent(this, e);
+			var handler = SerialEvent;
+			if (handler != null)
+			{
+				handler(this, e);
+			}
 		}
 		#endregion
 	}
