@@ -22,10 +22,12 @@ namespace SurveyToGo.Pocket {
 
         public bool ClearFile() {
             bool bRes = false;
+            bool bTaken = false;
 
             try {
                 if (mPort != null && mFile != null && mFileMutex != null) {
                     TakeFileMutext("ClearFile");
+                    bTaken = true;
                     mFile.Seek(0, SeekOrigin.Begin);
                     mFile.SetLength(0);
                     mFile.Flush();
@@ -33,7 +35,7 @@ namespace SurveyToGo.Pocket {
                 }
             } catch (Exception) {
             } finally {
-                if (mFileMutex != null) {
+                if (bTaken) {
                     ReleaseFileMutex("ClearFile");
                 }
             }
@@ -49,7 +51,7 @@ namespace SurveyToGo.Pocket {
                     mListener.Close(mPort == null ? string.Empty : mPort.PortName);
                 }
 
-                if (mPort != null) {
+                if (mThread != null) {
                     mThread.Stop();
                     mThread = null;
                 }
@@ -91,15 +93,17 @@ namespace SurveyToGo.Pocket {
         public int FilePosition {
             get {
                 int position = -1;
+                bool bTaken = false;
 
                 try {
                     if (mPort != null && mFile != null && mFileMutex != null) {
                         TakeFileMutext("FilePosition");
+                        bTaken = true;
                         position = (int)mFile.Position;
                     }
                 } catch (Exception) {
                 } finally {
-                    if (mFileMutex != null) {
+                    if (bTaken) {
                         ReleaseFileMutex("FilePosition");
                     }
                 }
@@ -189,6 +193,7 @@ namespace SurveyToGo.Pocket {
                     bRes = true;
                 }
             } catch (Exception) {
+                Close();
             }
 
             return bRes;
@@ -413,6 +418,7 @@ namespace SurveyToGo.Pocket {
             public bool PauseFile;
 
             private bool mStop;
+            private readonly object mBufferLock = new object();
 
             public bool SetReadBuffer(byte? inSyncByte, byte[] ioData, int inMaxSize) {
                 bool bRes = false;
@@ -438,13 +444,15 @@ namespace SurveyToGo.Pocket {
             }
 
             public int ClearBuffer() {
-                mReadToBuffer = false;
-                int readData = mBufferReadData;
-                mBufferReadData = 0;
-                mData = null;
-                mMaxDataSize = 0;
+                lock (mBufferLock) {
+                    mReadToBuffer = false;
+                    int readData = mBufferReadData;
+                    mBufferReadData = 0;
+                    mData = null;
+                    mMaxDataSize = 0;
 
-                return readData;
+                    return readData;
+                }
             }
 
             public void Create(SerialPort inPort, ICOMListener inListener, FileStream inStream, Mutex inFileMutex, ManualResetEvent inReadEvent) {
@@ -487,11 +495,17 @@ namespace SurveyToGo.Pocket {
 
                 while (mStop == false) {
                     if (Pause == false) {
-                        count = mPort.BytesToRead;
-                        if (count > 0) {
-                            count = Math.Min(kMsgSize, count);
+                        try {
+                            count = mPort.BytesToRead;
+                            if (count > 0) {
+                                count = Math.Min(kMsgSize, count);
 
-                            mPort.Read(buffer, 0, count);
+                                mPort.Read(buffer, 0, count);
+                            }
+                        } catch (Exception) {
+                            count = 0;
+                        }
+                        if (count > 0) {
                             if (!PauseFile && mFile != null) {
                                 TakeFileMutext("ReaderThread::Read");
                                 try {
@@ -516,29 +530,34 @@ namespace SurveyToGo.Pocket {
                                 }
                             }
 
-                            if (mReadToBuffer) {
-                                // fill data only if its not full
-                                if (mBufferReadData < mMaxDataSize) {
-                                    int bytesRead = 0;
+                            lock (mBufferLock) {
+                                if (mReadToBuffer) {
+                                    // fill data only if its not full
+                                    if (mBufferReadData < mMaxDataSize) {
+                                        int bytesRead = 0;
 
-                                    // try to look for sync character
-                                    if (!mSyncComplete) {
-                                        for (int i = 0; !mSyncComplete && i < count; i++) {
-                                            if (buffer[i] == mSync) {
-                                                bytesRead = i;
-                                                mSyncComplete = true;
+                                        // try to look for sync character
+                                        if (!mSyncComplete) {
+                                            for (int i = 0; !mSyncComplete && i < count; i++) {
+                                                if (buffer[i] == mSync) {
+                                                    bytesRead = i;
+                                                    mSyncComplete = true;
+                                                }
                                             }
                                         }
-                                    }
 
-                                    // fill data
-                                    if (mSyncComplete) {
-                                        int lenToCopy = Math.Min(count - bytesRead, mMaxDataSize - mBufferReadData);
-                                        Array.Copy(buffer, bytesRead, mData, mBufferReadData, lenToCopy);
-                                        mBufferReadData += lenToCopy;
+                                        // fill data
+                                        if (mSyncComplete) {
+                                            int lenToCopy = Math.Min(count - bytesRead, mMaxDataSize - mBufferReadData);
+                                            Array.Copy(buffer, bytesRead, mData, mBufferReadData, lenToCopy);
+                                            mBufferReadData += lenToCopy;
+                                            if (mBufferReadData >= mMaxDataSize) {
+                                                mReadEvent.Set();
+                                            }
+                                        }
+                                    } else {
+                                        mReadEvent.Set();
                                     }
-                                } else {
-                                    mReadEvent.Set();
                                 }
                             }
                         }
