@@ -161,7 +161,12 @@ namespace SurveyToGo.Pocket
             {
                 if (!String.IsNullOrEmpty(inImagePath))
                 {
-                    Image img = Image.FromFile(inImagePath);
+                    Image img = null;
+                    try
+                    {
+                        img = Image.FromFile(inImagePath);
+                    }
+                    catch { }
                     if (img == null)
                         img = new Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(@"SurveyToGo.Pocket.Graphics.Error_Image_BG.png"));
 
@@ -199,8 +204,8 @@ namespace SurveyToGo.Pocket
                                 string aImageFile = aAttachData.GetFileName();
                                 if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))
                                 {
-                                    img = Image.FromFile(aImageFile);
-                                    outImagePath = aImageFile;
+                                    try { img = Image.FromFile(aImageFile); outImagePath = aImageFile; }
+                                    catch { }
                                 }
                             }
                         }
@@ -219,8 +224,8 @@ namespace SurveyToGo.Pocket
                         string aImageFile = aAttachData.GetFileName();
                         if (!String.IsNullOrEmpty(aImageFile) && File.Exists(aImageFile))
                         {
-                            img = Image.FromFile(aImageFile);
-                            outImagePath = aImageFile;
+                            try { img = Image.FromFile(aImageFile); outImagePath = aImageFile; }
+                            catch { }
                         }
                     }
                     if (img == null)
@@ -665,9 +670,9 @@ namespace SurveyToGo.Pocket
             using (Graphics aGraph = inControl.CreateGraphics())
             {
                 if (inCheckBox)
-                    aSize = RadioButtonRenderer.GetGlyphSize(aGraph, System.Windows.Forms.VisualStyles.RadioButtonState.UncheckedNormal);
-                else
                     aSize = CheckBoxRenderer.GetGlyphSize(aGraph, System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+                else
+                    aSize = RadioButtonRenderer.GetGlyphSize(aGraph, System.Windows.Forms.VisualStyles.RadioButtonState.UncheckedNormal);
             }
             return aSize;
         }
