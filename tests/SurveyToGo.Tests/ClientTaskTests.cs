@@ -153,5 +153,19 @@ namespace SurveyToGo.Tests
             }
             Directory.Delete(serverDir, true);
         }
+
+        [Fact]
+        public void TaskWithEmptyCoordinatesShowsItsAddressOnTheMap()
+        {
+            DataTable tasks = new DataTable();
+            tasks.Columns.Add("Latitude");
+            tasks.Columns.Add("Longitude");
+            tasks.Columns.Add("City");
+            DataRow row = tasks.Rows.Add("", "", "Springfield");
+            var known = new System.Collections.Generic.Dictionary<ePropKnownType, int>
+                { { ePropKnownType.Latitude, 0 }, { ePropKnownType.Longitude, 1 }, { ePropKnownType.City, 2 } };
+
+            Assert.Equal("http://maps.google.com/maps?q=Springfield", UILogic.Instance.GetTaskLocationQuery(known, null, row));
+        }
     }
 }

@@ -175,6 +175,11 @@ namespace SurveyToGo.Pocket
                 LoadBuckets();
             }
 
+            public void Release()
+            {
+                BucketMgr.Manager.BucketsReloaded -= new EventHandler(Manager_BucketsReloaded);
+            }
+
             private Guid mSurveyID;
             private Bucket[] mBuckets;
             private QuotaInfoImpl[] mQuotaInfo;
@@ -384,7 +389,7 @@ namespace SurveyToGo.Pocket
             public int GetQuotaTotal(string inQuotaName)
             {
                 int retVal = -1;
-                foreach (SurveyQuotaInfo info in mSurveyQuotaInfo)
+                foreach (SurveyQuotaInfo info in mSurveyQuotaInfo ?? new SurveyQuotaInfo[0])
                 {
                     if (string.Compare(inQuotaName, info.QuotaName, true) == 0)
                     {
@@ -398,7 +403,7 @@ namespace SurveyToGo.Pocket
             public int GetQuotaCurrent(string inQuotaName)
             {
                 int retVal = -1;
-                foreach (SurveyQuotaInfo info in mSurveyQuotaInfo)
+                foreach (SurveyQuotaInfo info in mSurveyQuotaInfo ?? new SurveyQuotaInfo[0])
                 {
                     if (string.Compare(inQuotaName, info.QuotaName, true) == 0)
                     {
@@ -674,6 +679,7 @@ namespace SurveyToGo.Pocket
             mCanSynchronize = true;
             mSurveyor = inSurveyor;
             mResultCount = null;
+            ReleaseQuotaMgrs();
             mExternalQuotaMgr = null;
             mSurveysNames = new Dictionary<Guid, string>();
             mSurveyor.ID = Guid.NewGuid();
@@ -692,9 +698,25 @@ namespace SurveyToGo.Pocket
             ToggleMiscTimer();
         }
 
+        private void ReleaseQuotaMgrs()
+        {
+            if (mExternalQuotaMgr != null)
+            {
+                foreach (IExternalQuotaMgr mgr in mExternalQuotaMgr.Values)
+                {
+                    LocalQuotaMgrImpl local = mgr as LocalQuotaMgrImpl;
+                    if (local != null)
+                    {
+                        local.Release();
+                    }
+                }
+            }
+        }
+
         public void Kill()
         {
             mResultCount = null;
+            ReleaseQuotaMgrs();
             mExternalQuotaMgr = null;
 
             UnloadSurvey();
@@ -760,8 +782,8 @@ namespace SurveyToGo.Pocket
                 if (!string.IsNullOrEmpty(inString))
                 {
                     outDecimal = decimal.Parse(inString);
+                    retVal = true;
                 }
-                retVal = true;
             }
             catch
             {
@@ -1897,7 +1919,10 @@ namespace SurveyToGo.Pocket
         {
             string output = string.Empty;
 
-            output = new StreamReader(inAssembly.GetManifestResourceStream(inResourceName)).ReadToEnd();
+            using (StreamReader reader = new StreamReader(inAssembly.GetManifestResourceStream(inResourceName)))
+            {
+                output = reader.ReadToEnd();
+            }
             return output;
         }
 
@@ -2590,7 +2615,7 @@ namespace SurveyToGo.Pocket
             {
                 MuMeHolder.MultiMedia.RemoveSubjectIDs(subjectIDs);
                 BucketMgr.Manager.DeleteSubjectsBuckets(subjectIDs, false);
-                AssigningMgr.Manager.DecreaseExecutings(mPocketSurvey.SubjectHeaders);
+                AssigningMgr.Manager.DecreaseExecutings(headers);
                 TaskMgr.Manager.SubjectsDeleted(subjectIDs);
                 ZeroResultCount(mPocketSurvey.Survey.ID);
                 mPocketSurvey.ReloadSubjects(null);
@@ -2686,7 +2711,7 @@ namespace SurveyToGo.Pocket
                     TaskMgr.Manager.SubjectCompletedTask(ioTask, ioSubject.ID, inCompleted, true);
                 }
                 ResultsDAL.DAL.SetCompleted(ioSubject, null,
-                    mPocketSurvey != null && mPocketSurvey.Survey != null ? mPocketSurvey.Survey.KeepAllVisitedAnswers : extSurvey.QuickInfo.DisallowEarlyCompletion,
+                    mPocketSurvey != null && mPocketSurvey.Survey != null ? mPocketSurvey.Survey.KeepAllVisitedAnswers : extSurvey.QuickInfo.KeepAllVisitedAnswers,
                     true, inCompleted);
 
                 ToggleSyncTimer(); // whenever we mark results as completed we nudge the results specifically
@@ -3035,7 +3060,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
-                outParams = mPocketSurvey.OutputParams;
+                outParams = pocketSurvey.OutputParams;
                 inParentSurvey.ChildEnded(pocketSurvey.Survey.ID, outSubject.ID, outSubject.Completed, pocketSurvey.OutputParams);
                 Logger.AddTrace("survey saved - {0}({1}) subjectid - {2}", pocketSurvey.Survey.mName,
                                     pocketSurvey.Survey.ID, outSubject.ID);
