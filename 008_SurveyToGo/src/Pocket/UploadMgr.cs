@@ -791,9 +791,9 @@ namespace SurveyToGo.Pocket
 								readCount = fs.Read(buffer, 0, (int)(fs.Length - fs.Position));
 							}
 
-							if (readCount > 0)
+							if (retVal && readCount > 0)
 								retVal = param.Service.UploadDataChunks(param.Type, chunkID, Convert.ToBase64String(buffer), fs.Position == fs.Length);
-						} while (readCount > 0);
+						} while (retVal && readCount > 0);
 
 					}
 					fs.Close();
