@@ -80,6 +80,31 @@ namespace SurveyToGo.Tests
             }
         }
 
+        [Fact]
+        public void LogoShowsWhenItsBackgroundIsNotOnTheDevice()
+        {
+            string lLogoFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (Bitmap lImage = new Bitmap(40, 20))
+                lImage.Save(lLogoFile, System.Drawing.Imaging.ImageFormat.Png);
+            SrvAttachHeader lHeader = Pocket.ExtraTools.AttachmentMgr.Manager.AttachmentHdrs.AddNew();
+            lHeader.AttachID = Guid.NewGuid();
+            lHeader.TempFileName = lLogoFile;
+            Survey lSurvey = BuildSurvey();
+            Attachment lLogo = lSurvey.Attachments.AddNew();
+            lLogo.Type = eSurveyAttachmentType.PCLogo;
+            lLogo.AttachID = lHeader.AttachID;
+            Attachment lBackground = lSurvey.Attachments.AddNew();
+            lBackground.Type = eSurveyAttachmentType.LogoBG;
+            lBackground.AttachID = Guid.NewGuid();
+
+            using (QuestionFormV2 lForm = new QuestionFormV2())
+            {
+                lForm.InitQForm(StartEngine(lSurvey));
+
+                Assert.NotNull(lForm.Controls.Find("panelLogo", true)[0].Controls[0].BackgroundImage);
+            }
+        }
+
         /// <summary>A new interview of a one-question survey, shown in the question form as the client starts it.</summary>
         private static QuestionFormV2 StartInterview(eQuestionType inType, string[] inTopics, out ExecuteQuestion outQuestion)
         {

@@ -142,7 +142,8 @@ namespace SurveyToGo.QuestionsGUI
 						{
 							LogoID = mPocketSurvey.Survey.Attachments[Indx].AttachID;
 							path = AttachmentMgr.Manager.GetAttachment(LogoID, mPocketSurvey.Survey);
-							img = System.Drawing.Image.FromFile(path);
+							if (!string.IsNullOrEmpty(path) && File.Exists(path))
+								img = System.Drawing.Image.FromFile(path);
 						}
 
 						mPoweredPictBox.Init(img, BGIm, (mPocketSurvey.RTL ? HorizontalAlignment.Right : HorizontalAlignment.Left));
@@ -301,6 +302,7 @@ namespace SurveyToGo.QuestionsGUI
                 }
 
                 PCGeneralFonts.SetDefaultFont((Font)null, false);
+                PCInstructionFonts.SetDefaultFont((Font)null, false);
                 ControlLib.Pocket.FontLib.SetDefaultQuestionFont((Font)null, false);
                 ControlLib.Pocket.FontLib.SetDefaultAnswerFont((Font)null, false);
                 ControlLib.Pocket.FontLib.SetDefaultTopicFont((Font)null, false);
@@ -456,26 +458,36 @@ namespace SurveyToGo.QuestionsGUI
                 }
                 if (mPrimarySettings.QuestionFont != null)
                 {
+                    if (mSecondarySettings != null && mSecondarySettings.QuestionFont == mPrimarySettings.QuestionFont)
+                        mSecondarySettings.QuestionFont = null;
                     mPrimarySettings.QuestionFont.Dispose();
                     mPrimarySettings.QuestionFont = null;
                 }
                 if (mPrimarySettings.InstructionFont != null)
                 {
+                    if (mSecondarySettings != null && mSecondarySettings.InstructionFont == mPrimarySettings.InstructionFont)
+                        mSecondarySettings.InstructionFont = null;
                     mPrimarySettings.InstructionFont.Dispose();
                     mPrimarySettings.InstructionFont = null;
                 }
                 if (mPrimarySettings.AnswerFont != null)
                 {
+                    if (mSecondarySettings != null && mSecondarySettings.AnswerFont == mPrimarySettings.AnswerFont)
+                        mSecondarySettings.AnswerFont = null;
                     mPrimarySettings.AnswerFont.Dispose();
                     mPrimarySettings.AnswerFont = null;
                 }
                 if (mPrimarySettings.TopicFont != null)
                 {
+                    if (mSecondarySettings != null && mSecondarySettings.TopicFont == mPrimarySettings.TopicFont)
+                        mSecondarySettings.TopicFont = null;
                     mPrimarySettings.TopicFont.Dispose();
                     mPrimarySettings.TopicFont = null;
                 }
                 if (mPrimarySettings.ErrorFont != null)
                 {
+                    if (mSecondarySettings != null && mSecondarySettings.ErrorFont == mPrimarySettings.ErrorFont)
+                        mSecondarySettings.ErrorFont = null;
                     mPrimarySettings.ErrorFont.Dispose();
                     mPrimarySettings.ErrorFont = null;
                 }
