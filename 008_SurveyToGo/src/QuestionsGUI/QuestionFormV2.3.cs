@@ -615,11 +615,14 @@ namespace SurveyToGo.QuestionsGUI
             {
                 ((Timer)sender).Enabled = false;
                 panelQuestions.PerformLayout();
-                ((Timer)sender).Dispose();
             }
             catch (Exception ex)
             {
                 ex.ToString();
+            }
+            finally
+            {
+                ((Timer)sender).Dispose();
             }
         }
     }
