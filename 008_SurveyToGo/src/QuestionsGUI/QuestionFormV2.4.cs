@@ -697,6 +697,7 @@ namespace SurveyToGo.QuestionsGUI
                 {
                     bool sectionHasAttachments;
                     bool sectionIsSuperGrid;
+                    bool sectionHasCustomQuotaBackColor;
                     string sectionGroupString;
                     QuestionControl outFirstQuestionControl;
                     RenderControls(
@@ -707,7 +708,8 @@ namespace SurveyToGo.QuestionsGUI
                         out outFirstQuestionControl, 
                         out sectionHasAttachments, 
                         out sectionIsSuperGrid,
-						out outHasCustomQuotaBackColor);
+						out sectionHasCustomQuotaBackColor);
+                    outHasCustomQuotaBackColor |= sectionHasCustomQuotaBackColor;
                     outIsSuperGrid |= sectionIsSuperGrid;
                     outHasAttachments |= sectionHasAttachments;
                     if (firstQuestionControl == null)
