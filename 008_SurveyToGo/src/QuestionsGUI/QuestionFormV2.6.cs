@@ -414,11 +414,13 @@ namespace SurveyToGo.QuestionsGUI
       private bool AskForExitPassword()
       {
          bool res = false;
-         Forms.InputPasswordMsgBoxV2 pwdForm = new Forms.InputPasswordMsgBoxV2();
-         DialogResult pwdResult = pwdForm.ShowDialog(this);
-         if ((pwdResult == DialogResult.OK) && string.Compare(pwdForm.InputText, GetExitPassword(), true) == 0)
+         using (Forms.InputPasswordMsgBoxV2 pwdForm = new Forms.InputPasswordMsgBoxV2())
          {
-            res = true;
+            DialogResult pwdResult = pwdForm.ShowDialog(this);
+            if ((pwdResult == DialogResult.OK) && string.Compare(pwdForm.InputText, GetExitPassword(), true) == 0)
+            {
+               res = true;
+            }
          }
          return (res);
       }
