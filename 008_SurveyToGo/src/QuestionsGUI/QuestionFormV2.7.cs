@@ -230,6 +230,7 @@ namespace SurveyToGo.QuestionsGUI
                 mLock.WaitOne();
                 Running = false;
                 mLock.ReleaseMutex();
+                mLock.Close();
 
                 mQForm.EndDownload(DoEnd, Key);
             }
@@ -243,7 +244,10 @@ namespace SurveyToGo.QuestionsGUI
                 mDLTasks.Add(inKey, aTask);
                 aTask.Run();
             }
-            catch { }
+            catch
+            {
+                aTask.mLock.Close();
+            }
         }
 
         void DoStartProgressWindowForDLTask(object sender, EventArgs args)
