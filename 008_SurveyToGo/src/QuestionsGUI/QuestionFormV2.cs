@@ -634,16 +634,16 @@ namespace SurveyToGo.QuestionsGUI
 
             if (inExternalParams != null)
             {
-                mPocketSurvey.DoEmulatorMessage(string.Format("Subject started with External Params, Count[{0}]:", inExternalParams.Count));
+                inSurvey.DoEmulatorMessage(string.Format("Subject started with External Params, Count[{0}]:", inExternalParams.Count));
                 int lIndex = 0;
                 foreach (string lName in inExternalParams.Names)
                 {
-                    mPocketSurvey.DoEmulatorMessage(string.Format("[{0}] - Key[{1}], Value[{2}]", lIndex++, lName, inExternalParams[lName]));
+                    inSurvey.DoEmulatorMessage(string.Format("[{0}] - Key[{1}], Value[{2}]", lIndex++, lName, inExternalParams[lName]));
                 }
             }
             else
             {
-                mPocketSurvey.DoEmulatorMessage("Subject started normally");
+                inSurvey.DoEmulatorMessage("Subject started normally");
             }
 
             #endregion
