@@ -90,6 +90,7 @@ namespace SurveyToGo.QuestionsGUI
             if (mOtherSpecTextBox != null)
             {
                 pBaseForm.Controls.Remove(mOtherSpecTextBox.Ctrl);
+                mOtherSpecTextBox.Ctrl.Dispose();
                 mOtherSpecTextBox = null;
             }
             if (ShoudValidateOtherSpec)
