@@ -46,6 +46,7 @@ namespace System.Net
         private System.IO.Stream mResponseStream;
         private byte[] mBuffer;
         private int mLastReadCount;
+        private readonly object mDoneLock = new object();
 
 	    private SurveyToGo.UserLogic.Interfaces.IUserLogicSurveyInterface Engine { get; set; }
         public string Url { get { return this.mUrl; } private set { this.mUrl = value; } }
@@ -208,10 +209,21 @@ namespace System.Net
 
         private void OnWroteReqStream(IAsyncResult inAsync)
         {
-            this.mReqStream.Close();
-            this.mReqStream = null;
-            IAsyncResult asyncResult = this.WebRequest.BeginGetResponse(this.OnBeganResponse, null);
-            this.RegisterTimeoutCallback(asyncResult);
+            try
+            {
+                if (inAsync != null)
+                {
+                    this.mReqStream.EndWrite(inAsync);
+                }
+                this.mReqStream.Close();
+                this.mReqStream = null;
+                IAsyncResult asyncResult = this.WebRequest.BeginGetResponse(this.OnBeganResponse, null);
+                this.RegisterTimeoutCallback(asyncResult);
+            }
+            catch (Exception ex)
+            {
+                this.OnDone(ex);
+            }
         }
 
         private void OnBeganResponse(IAsyncResult inAsync)
@@ -306,7 +318,7 @@ namespace System.Net
             }
             catch (Exception ex)
             {
-                err = ex;
+                this.OnDone(ex);
             }
         }
 
@@ -316,12 +328,27 @@ namespace System.Net
 
         private void OnDone(Exception inError)
         {
+            lock (this.mDoneLock)
+            {
+                if (!this.mInProgress)
+                {
+                    return;
+                }
+                this.mInProgress = false;
+            }
+
             this.WebRequest = null;
+            if (this.mReqStream != null)
+            {
+                try { this.mReqStream.Close(); } catch { }
+            }
             this.mReqStream = null;
+            if (this.mResponseStream != null)
+            {
+                try { this.mResponseStream.Close(); } catch { }
+            }
             this.mResponseStream = null;
             this.mBuffer = null;
-
-            this.mInProgress = false;
 
             if (this.Done != null)
             {
