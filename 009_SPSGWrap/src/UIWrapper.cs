@@ -49,15 +49,19 @@ namespace SPSGWrap
 
 			// Get the lock on the workbook - just in case
 			mView.GetLock();
-
-			// This has been put here on order to be able to save .xls as .xlsx
-			if (String.Compare(Path.GetExtension(inFilePath), ".xlsx", true) == 0)
-				wb.SaveAs(inFilePath, FileFormat.OpenXMLWorkbook);
-			else
-				wb.SaveAs(inFilePath, FileFormat.Excel8);
-
-			// Release the lock
-			mView.ReleaseLock();
+			try
+			{
+				// This has been put here on order to be able to save .xls as .xlsx
+				if (String.Compare(Path.GetExtension(inFilePath), ".xlsx", true) == 0)
+					wb.SaveAs(inFilePath, FileFormat.OpenXMLWorkbook);
+				else
+					wb.SaveAs(inFilePath, FileFormat.Excel8);
+			}
+			finally
+			{
+				// Release the lock
+				mView.ReleaseLock();
+			}
 		}
 
 		/// <summary>
@@ -195,11 +199,11 @@ namespace SPSGWrap
 		}
 
 		/// <summary>
-		/// Gets the used column count that SpreadsheetGear can handle
+		/// Gets the last used column index that SpreadsheetGear can handle
 		/// </summary>
 		private int GetMaxUsableColumnCount(int count)
 		{
-			int retVal = count;
+			int retVal = count - 1;
 
 			if (retVal >= MaxColumn)
 			{
