@@ -115,7 +115,7 @@ namespace SPSGWrap {
 				bool success = true;
 				// The loop runs over the target table's columns, not the source's. Extra source
 				// columns are ignored by ImportRow.
-				for (int gearIdx = 0; success && gearIdx < ioDataTable.Columns.Count; gearIdx++) {
+				for (int gearIdx = 0; gearIdx < ioDataTable.Columns.Count; gearIdx++) {
 					string wantedName = ioDataTable.Columns[gearIdx].ColumnName;
 					string wantedCaption = ioDataTable.Columns[gearIdx].Caption;
 
@@ -150,9 +150,9 @@ namespace SPSGWrap {
 						} catch {
 						}
 						if (!done) {
-							outError = string.Format("Column Missing: Column [{0}] does not exist!\r\n", wantedName);
+							outError += string.Format("Column Missing: Column [{0}] does not exist!\r\n", wantedName);
 						}
-						success = true;
+						success &= done;
 					}
 				}
 
@@ -176,6 +176,7 @@ namespace SPSGWrap {
 					// The table locale is switched to en-US only for the import and restored
 					// afterwards. The check on the current culture must stay the same in both
 					// places, or the locale is left switched.
+					CultureInfo originalLocale = ioDataTable.Locale;
 					if (CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ",") {
 						// So that Excel's decimal to .Net's decimal conversion works as intended
 						ioDataTable.Locale = CultureInfo.GetCultureInfo("en-US");
@@ -185,6 +186,7 @@ namespace SPSGWrap {
 					// old values from the single cell previous to the first column are being carried over
 					// into the missing columns (for a row). To counter this, we first check if we're getting
 					// empty values for what should be number values, and if we are, force set them to DBNull.
+					try {
 					foreach (DataRow row in inTable.Rows) {
 						// Empty text in numeric columns becomes DBNull before ImportRow, which
 						// keeps stray carried-over values out of int and decimal columns. Without
@@ -210,8 +212,10 @@ namespace SPSGWrap {
 						// value is the zero-based index of the row that failed.
 						outBadRowCount++;
 					}
-					if (CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ",") {
-						ioDataTable.Locale = Thread.CurrentThread.CurrentUICulture;
+					} finally {
+						if (CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ",") {
+							ioDataTable.Locale = originalLocale;
+						}
 					}
 
 					rc = true;

@@ -49,5 +49,19 @@ namespace SurveyToGo.Tests {
 			Assert.Null(error);
 			Assert.Equal(12.5m, typed.Rows[0][0]);
 		}
+
+		[Fact]
+		public void MakeTypedDataSetReportsEveryMissingColumn() {
+			DataSet ds = new DataSet();
+			ds.Tables.Add("Sheet1").Columns.Add("Name", typeof(string));
+			DataTable typed = new DataTable();
+			typed.Columns.Add("Age", typeof(int));
+			typed.Columns.Add("City", typeof(string));
+			string error;
+			int badRow;
+			Assert.False(WorkbookWrap.MakeTypedDataSet(ds, typed, true, out error, out badRow));
+			Assert.Contains("[Age]", error);
+			Assert.Contains("[City]", error);
+		}
 	}
 }
