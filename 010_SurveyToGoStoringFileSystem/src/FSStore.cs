@@ -106,7 +106,7 @@ namespace SurveyToGo.Storing.FileSystem
 			FSStoreFolder newFolder = null;
 			// An existing name yields null, as does a failed Create; callers treat null as "not
 			// created".
-			if (!mFolders.ContainsKey(inName))
+			if (!mFolders.ContainsKey(inName) && !Directory.Exists(Path.Combine(mFullPath, inName)))
 			{
 				newFolder = new FSStoreFolder(inName, mFullPath, false);
 				mFolders.Add(inName, newFolder);

@@ -79,5 +79,15 @@ namespace SurveyToGo.Tests {
 			Assert.Null(reopened.GetSurveyByID(saved.ID));
 			Assert.True(reopened.GetSurveyByID(saved.ID, true, false).Deleted);
 		}
+
+		[Fact]
+		public void NewFolderWithAnExistingNameKeepsItsIndex() {
+			FSStoreFolder folder = NewFolder();
+			folder.Create();
+			Survey saved = StoreSurvey(folder);
+
+			Assert.Null(new FSStore(mRoot).CreateNewFolder("Files"));
+			Assert.Equal(saved.ID, Assert.Single(NewFolder().Surveys).ID);
+		}
 	}
 }
