@@ -197,8 +197,8 @@ namespace SurveyToGo.Storing.FileSystem
             }
             set
             {
-                if (mIndexLoaded == false)
-                    LoadIndexFile();
+                if (mIndexLoaded == false && !LoadIndexFile())
+                    throw new Exception("Folder index could not be loaded.");
 
                 mDescription = value;
                 SaveIndexFile();
@@ -366,7 +366,7 @@ namespace SurveyToGo.Storing.FileSystem
 			siRow.ID = inNewSurvey.ID;
 			siRow.mName = inNewSurvey.Name;
 			siRow.mDescription = inNewSurvey.Description;
-			siRow.mResultsCount = inResetResultCount? 0 : 0;
+			siRow.mResultsCount = inResetResultCount? 0 : inNewSurvey.SubjectsCount;
 
 			SaveIndexFile();
 
@@ -517,7 +517,7 @@ namespace SurveyToGo.Storing.FileSystem
 				{
 					try
 					{
-						this.mLastTempFileIdx = int.Parse(Path.GetFileNameWithoutExtension(file));
+						this.mLastTempFileIdx = Math.Max(this.mLastTempFileIdx, int.Parse(Path.GetFileNameWithoutExtension(file)));
 					}
 					catch(Exception ex)
 					{
