@@ -75,20 +75,29 @@ namespace SurveyToGo.Storing.FileSystem
 			{
 				int result = 0;
 
-				// Reads the file only once; after data is loaded this returns 0 rather than the
-				// subject count.
+				// Reads the file only once; after data is loaded the subjects are counted from the
+				// loaded data.
 				if (File.Exists(mFullPath) && !mLoaded)
 				{
 					XmlTextReader textReader = new XmlTextReader(mFullPath);
-					textReader.XmlResolver = null;
-					mData.ReadXml(textReader, XmlReadMode.Auto);
-					textReader.Close();
+					try
+					{
+						textReader.XmlResolver = null;
+						mData.ReadXml(textReader, XmlReadMode.Auto);
+					}
+					finally
+					{
+						textReader.Close();
+					}
 
+					mLoaded = true;
+				}
+
+				if (mLoaded)
+				{
 					Subjects subjects = new Subjects();
 					subjects.LoadFromDataSet(mData);
 					result = subjects.Count;
-
-					mLoaded = true;
 				}
 				
 				return result;
@@ -124,9 +133,15 @@ namespace SurveyToGo.Storing.FileSystem
 			if (mCreated)
 			{
 				XmlTextReader textReader = new XmlTextReader(mFullPath);
-				textReader.XmlResolver = null;
-				mData.ReadXml(textReader,  XmlReadMode.Auto);
-				textReader.Close();
+				try
+				{
+					textReader.XmlResolver = null;
+					mData.ReadXml(textReader,  XmlReadMode.Auto);
+				}
+				finally
+				{
+					textReader.Close();
+				}
 				mLoaded = true;
 			}
 			else
@@ -352,10 +367,16 @@ namespace SurveyToGo.Storing.FileSystem
 			//save to new file
 			string oldPath = mFullPath;
 			// The path is swapped only for the duration of the save so the object keeps pointing
-			// at its own file; if the save throws, mFullPath stays on the new path.
+			// at its own file; it is restored even if the save throws.
 			mFullPath = inFullPath;
-			SaveContent();
-			mFullPath = oldPath;
+			try
+			{
+				SaveContent();
+			}
+			finally
+			{
+				mFullPath = oldPath;
+			}
 		}
 
 		public ResultsSubjStore[] GetResultsSubjStores()
