@@ -558,7 +558,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		{
 			get
 			{
-				string noExtension = System.IO.Path.ChangeExtension(mFileName, null);
+				string noExtension = System.IO.Path.ChangeExtension(GetFileName(this.ID), null);
 				return mCachedResults = new FSStoreResult(this, mPath, noExtension);
 			}
 		}
@@ -619,7 +619,10 @@ namespace SurveyToGo.Storing.FileSystem {
 			if (!mLoaded)
 				LoadContent();
 			mQuickInfo.Deleted = true;
-			SaveContent();
+			if (Compiled)
+				mParent.UpdateIndex(null);
+			else
+				SaveContent();
 			String fileName = this.FileName + kDelExtention;
 			String fullPath = Path.Combine(mPath, fileName);
 			File.Delete(fullPath);
@@ -636,7 +639,10 @@ namespace SurveyToGo.Storing.FileSystem {
 			if (!mLoaded)
 				LoadContent();
 			mQuickInfo.Deleted = false;
-			SaveContent();
+			if (Compiled)
+				mParent.UpdateIndex(null);
+			else
+				SaveContent();
 			String fileName = mFileName.Remove(mFileName.Length - kDelExtention.Length, kDelExtention.Length);
 			String fullPath = Path.Combine(mPath, fileName);
 			File.Move(mFullPath, fullPath);
@@ -673,12 +679,15 @@ namespace SurveyToGo.Storing.FileSystem {
 			{
 				((FSStoreResult)Result).Move(destPath);
 			}
+			string userLogicPath = Path.Combine(mPath, this.UserLogicFileName);
+			if (File.Exists(userLogicPath))
+				File.Move(userLogicPath, Path.Combine(destPath, this.UserLogicFileName));
 			ISurveyStoreSurvey newSurvey = inDestFolder.CreateNewSurvey(mQuickInfo);
 			Delete(true);
 			mParent = (FSStoreFolder)inDestFolder;
 			mPath = mParent.FullPath;
 			mFullPath = destFile;
-			return this;
+			return (ISurveyStoreItem)newSurvey;
 		}
 
 		/// <summary>
@@ -756,9 +765,15 @@ namespace SurveyToGo.Storing.FileSystem {
 				{
 					mData = new DataSet("Survey");
 					XmlTextReader reader = new XmlTextReader(FullPath);
-					reader.XmlResolver = null;
-					mData.ReadXml(reader, XmlReadMode.Auto);
-					reader.Close();
+					try
+					{
+						reader.XmlResolver = null;
+						mData.ReadXml(reader, XmlReadMode.Auto);
+					}
+					finally
+					{
+						reader.Close();
+					}
 				}
 				mLoaded = true;
 			}

@@ -89,5 +89,19 @@ namespace SurveyToGo.Tests {
 			Assert.Null(new FSStore(mRoot).CreateNewFolder("Files"));
 			Assert.Equal(saved.ID, Assert.Single(NewFolder().Surveys).ID);
 		}
+
+		[Fact]
+		public void MovedSurveyTakesItsUserLogicAlong() {
+			FSStoreFolder folder = NewFolder();
+			folder.Create();
+			Survey saved = StoreSurvey(folder);
+			string logic = FSStoreSurvey.GetUserLogicFileName(saved.ID);
+			File.WriteAllText(Path.Combine(folder.FullPath, logic), "logic");
+			FSStoreFolder dest = new FSStoreFolder("Moved", mRoot, true);
+			dest.Create();
+
+			((FSStoreSurvey)folder.GetSurveyByID(saved.ID)).Move(dest);
+			Assert.True(File.Exists(Path.Combine(dest.FullPath, logic)));
+		}
 	}
 }
