@@ -271,11 +271,11 @@ namespace SurveyToGo.Resources
 
         public static bool IsResourceRTL
         {
-            get { return sIsResourceRTL; }
+            get { return Mgr != null && sIsResourceRTL; }
         }
         public static bool IsResourceHebrew
         {
-            get { return sIsResourceHebrew; }
+            get { return Mgr != null && sIsResourceHebrew; }
         }
 
         #endregion // public methods
