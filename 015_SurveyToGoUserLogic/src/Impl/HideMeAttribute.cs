@@ -2,7 +2,7 @@ using System;
 
 namespace SurveyToGo.UserLogic.Impl
 {
-    [HideMe]
+    [HideMeAttribute]
     [global::System.AttributeUsage(global::System.AttributeTargets.Class |
         global::System.AttributeTargets.Enum |
         global::System.AttributeTargets.Method |
