@@ -991,12 +991,16 @@ namespace SurveyToGo.UserLogic.Impl
             if (inTopicIdx != null)
                 inTopicIdx = inTopicIdx.Value - 1;
 
-            // For questions other than list-source, the answer identifier is a single 1-based
-            // index that is made 0-based and written in XML form ("3" becomes "0"-based "2"). This
-            // parse expects one integer, so a comma-separated list throws here. List-source
-            // identifiers are passed on as they are.
+            // For questions other than list-source, the answer identifier holds one or more
+            // comma-separated 1-based indexes, each made 0-based and written in XML form ("3"
+            // becomes "0"-based "2"). List-source identifiers are passed on as they are.
             if (mSurvey.GetQuestionType(qIdx) != eULQuestionType.eqtListSource && !String.IsNullOrEmpty(inAnswerIdentifier))
-                inAnswerIdentifier = XmlConvert.ToString(Int32.Parse(inAnswerIdentifier)-1);
+            {
+                string[] parts = inAnswerIdentifier.Split(',');
+                for (int i = 0; i < parts.Length; i++)
+                    parts[i] = XmlConvert.ToString(Int32.Parse(parts[i]) - 1);
+                inAnswerIdentifier = String.Join(",", parts);
+            }
 
             return mSurvey.GetSubjectAnswerOtherSpec(qIdx, inTopicIdx, inAnswerIdentifier, iterId);
 
