@@ -1,4 +1,6 @@
 using System;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using SurveyToGo.UserLogic.Impl;
 using SurveyToGo.UserLogic.Interfaces;
 using Xunit;
@@ -92,6 +94,38 @@ namespace SurveyToGo.Tests
             string error;
             Assert.Equal(eJumpQuestionResult.ejqrChapter, script.JumpQuestion(2, out idx, out error));
             Assert.Equal(4, idx);
+        }
+        #endregion
+
+        #region Answers in iterations
+        /// <summary>A survey whose question 1 is a multi-select in a loop: choice 1 now, choice 2 in iteration "1:1;".</summary>
+        private class LoopSurvey : RealProxy
+        {
+            public LoopSurvey() : base(typeof(IUserLogicSurveyInterface)) { }
+
+            public override IMessage Invoke(IMessage inMsg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)inMsg;
+                object ret = null;
+                switch (call.MethodName)
+                {
+                    case "GetAllPossibleIterations": ret = new[] { "1:0;", "1:1;" }; break;
+                    case "GetSubjectAnswerData": ret = "data"; break;
+                    case "GetQuestionType": ret = eULQuestionType.eqtMultiSelect; break;
+                    case "GetResponseType": ret = eQResponseType.MultiIDs; break;
+                    case "SubjectAnswerChoicesIDs": ret = new[] { (string)call.Args[1] == "1:1;" ? 1 : 0 }; break;
+                }
+                return new ReturnMessage(ret, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void Script_EqualsAnyIterComparesTheChoicesOfEachIteration()
+        {
+            UserLogicImpl script = new QuotaAndJumpScript();
+            script.Init((IUserLogicSurveyInterface)new LoopSurvey().GetTransparentProxy());
+
+            Assert.True(script.EqualsAnyIter(1, new[] { 2 }));
         }
         #endregion
     }

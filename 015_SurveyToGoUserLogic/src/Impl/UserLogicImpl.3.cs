@@ -168,10 +168,10 @@ namespace SurveyToGo.UserLogic.Impl
 
                 case eQResponseType.MultiIDs:
                     {
-                        // Passing null as the iteration reads the choices without lIterID. This
-                        // branch, MultiNums, MultiDecimals and MultiTexts all do the same, so they
-                        // do not use the iteration resolved above.
-                        int[] lAnsIdxs = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, null, false);
+                        // The choices are read for lIterID. This branch, MultiNums, MultiDecimals
+                        // and MultiTexts all do the same, so they use the iteration resolved
+                        // above.
+                        int[] lAnsIdxs = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, lIterID, false);
 
                         switch (lQtype)
                         {
@@ -304,7 +304,7 @@ namespace SurveyToGo.UserLogic.Impl
                 // here.
                 case eQResponseType.MultiNums:
                     {
-                        int[] lAnsIdxs = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
+                        int[] lAnsIdxs = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, lIterID, false);
                         switch (lQtype)
                         {
                             case eULQuestionType.eqtMultiNumeric:
@@ -365,7 +365,7 @@ namespace SurveyToGo.UserLogic.Impl
 
                 case eQResponseType.MultiDecimals:
                     {
-                        decimal[] lAnsIdxs = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, null, false);
+                        decimal[] lAnsIdxs = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, lIterID, false);
                         switch (lQtype)
                         {
                             case eULQuestionType.eqtMultiNumeric:
@@ -442,7 +442,7 @@ namespace SurveyToGo.UserLogic.Impl
 
                 case eQResponseType.MultiTexts:
                     {
-                        string[] lAnsIdxs = mSurvey.SubjectAnswerChoicesString(inQuesIdx, null, false);
+                        string[] lAnsIdxs = mSurvey.SubjectAnswerChoicesString(inQuesIdx, lIterID, false);
                         switch (lQtype)
                         {
                             case eULQuestionType.eqtMultiText:
