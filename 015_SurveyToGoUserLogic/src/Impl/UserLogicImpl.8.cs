@@ -145,7 +145,7 @@ namespace SurveyToGo.UserLogic.Impl
         /// <summary>
         /// Shared worker for the TimeDiff* methods. The result is dt1 minus dt2, so it is negative
         /// when the first date is earlier. Both values must convert to a date-time DVar. If either
-        /// conversion or the cast fails, the exception is swallowed and -1 is returned.
+        /// conversion or the cast fails, the error is reported as a script error and -1 is returned.
         /// </summary>
         private double TimeDiff(DVar inDate1, DVar inDate2, eDiffType inDiff)
         {
@@ -180,8 +180,10 @@ namespace SurveyToGo.UserLogic.Impl
                     case eDiffType.Years: diff = dt1.Year - dt2.Year; break;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                if (mSurvey != null)
+                    mSurvey.ReportScriptError(string.Format("Error in TimeDiff[{0}], Error[{1}]", inDiff, e.Message), e.ToString());
             }
 
             return diff;
