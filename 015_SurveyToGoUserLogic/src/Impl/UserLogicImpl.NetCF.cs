@@ -895,8 +895,12 @@ namespace SurveyToGo.UserLogic.Impl
       {
         if (Array.IndexOf(inArray, n) == -1)
         {
-          // Overflows when inArray holds a value above inLength, because then more than
-          // inLength-Length values count as missing.
+          // When inArray holds a duplicate or a value above inLength, more than inLength-Length
+          // values count as missing, so no expansion exists and null is returned.
+          if (ep >= inLength)
+          {
+            return null;
+          }
           exparray[ep++] = n;
         }
       }
