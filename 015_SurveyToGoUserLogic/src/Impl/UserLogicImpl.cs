@@ -369,9 +369,9 @@ namespace SurveyToGo.UserLogic.Impl
                 }
                 catch (Exception e)
                 {
-                    // Exceptions from the jump rule are dropped without reaching the caller. The
+                    // Exceptions from the jump rule are reported through outError. The
                     // result keeps whatever value it had when the exception was thrown.
-                    e.ToString();
+                    outError = e.ToString();
                 }
             }
 
