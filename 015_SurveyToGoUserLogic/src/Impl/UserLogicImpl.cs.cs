@@ -515,10 +515,16 @@ namespace SurveyToGo.UserLogic.Impl
             // mIterationID takes the native iteration ID exactly as passed, with no conversion.
             mIterationID = inIterationID; //native iteration ID
             mChapterID = inChapterID;
-            OnAnswerChanged(CurrQues, IterationIndex, ioOnAnswerChangedParams);
-            mQuestionIdx = oldQIndex;
-            mIterationID = oldIterationID;
-            mChapterID = oldChapterID;
+            try
+            {
+                OnAnswerChanged(CurrQues, IterationIndex, ioOnAnswerChangedParams);
+            }
+            finally
+            {
+                mQuestionIdx = oldQIndex;
+                mIterationID = oldIterationID;
+                mChapterID = oldChapterID;
+            }
         }
 
         #region Expressions
@@ -762,7 +768,7 @@ namespace SurveyToGo.UserLogic.Impl
                     // A single-answer response stores only the first converted value.
                     if (lResponseType == eQResponseType.MultiIDs)
                     {
-                        if (lValues != null)
+                        if (lValues != null && lValues.Length > 0)
                         {
                             mSurvey.SetSubjectAnswerChoicesIDs(inQuesIdx, inTopicIndex, lValues[0], inAdditionalData, lDataIterId);
                         }
