@@ -32,6 +32,12 @@ namespace SurveyToGo.Tests
             Assert.Equal(42.25m, loaded.ToDec());
         }
 
+        [Fact]
+        public void DVar_FromAFloatIsADecimal()
+        {
+            Assert.Equal(1.5m, DVar.Create((object)1.5f).ToDec());
+        }
+
         #region Script base class
         /// <summary>A compiled script as the designer writes it: handlers registered in AddHandlers.</summary>
         private class QuotaAndJumpScript : UserLogicImpl

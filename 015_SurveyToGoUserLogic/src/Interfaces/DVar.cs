@@ -393,7 +393,7 @@ namespace SurveyToGo.UserLogic.Interfaces
                     retVal      = eVT.Int;
                     break;
                     
-                case "System.Float":
+                case "System.Single":
                 // Int64 and UInt64 are stored as decimal, which holds their whole range without
                 // loss.
                 case "System.Int64":
