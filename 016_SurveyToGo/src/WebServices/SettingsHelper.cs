@@ -258,16 +258,20 @@ namespace SurveyToGo.WebServices
 					System.Management.ManagementObject zMgtObj;
 
 					zCollection = zObjSearch.Get();
+					using (zCollection)
 					if (zCollection != null && zCollection.Count > 0)
 					{
-						System.Management.ManagementObjectCollection.ManagementObjectEnumerator enumerator = zCollection.GetEnumerator();
+						using (System.Management.ManagementObjectCollection.ManagementObjectEnumerator enumerator = zCollection.GetEnumerator())
+						{
 						enumerator.MoveNext();
 						zMgtObj = enumerator.Current as System.Management.ManagementObject;
 
 						// Only the first Win32_OperatingSystem instance is read.
-						oName = zMgtObj["Caption"].ToString() + " - " + zMgtObj["OSArchitecture"].ToString();
+						string zArch = null;
+						try { zArch = Convert.ToString(zMgtObj["OSArchitecture"]); } catch (System.Management.ManagementException) { }
+						oName = zMgtObj["Caption"].ToString() + (String.IsNullOrEmpty(zArch) ? String.Empty : " - " + zArch);
 						oVersion = zMgtObj["Version"].ToString();
-
+						}
 					}
 
 					// These replacements run even when the query found nothing, so they act on the
