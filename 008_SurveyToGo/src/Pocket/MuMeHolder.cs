@@ -234,10 +234,6 @@ namespace SurveyToGo.Pocket
                             ResultsDAL.DAL.AddAttachments(dt, null);
                         }
                     }
-                    catch
-                    {
-                        throw;
-                    }
                     finally
                     {
                         if (reader != null)
