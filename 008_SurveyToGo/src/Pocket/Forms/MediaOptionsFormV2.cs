@@ -345,12 +345,6 @@ namespace SurveyToGo.Pocket.Forms
                         GenInfo.SelectedCamera = ((DirectX.Capture.Filter) cmbCamera.SelectedItem).MonikerString;
                         GenInfo.UseNonDefaultCamera = true;
                     }
-                    else if (cmbCamera.Items.Count > 0)
-                    {
-                        MessageBox.Show(Resources.ResMgr.GetString(eResStringsOptions.msg_OptionsForm_NoSelectedCamera), Resources.ResMgr.AppTitle);
-
-                        okToClose = false;
-                    }
                 }
                 else
                 {
@@ -366,12 +360,6 @@ namespace SurveyToGo.Pocket.Forms
                         {
                             GenInfo.SelectedMic = ((DirectX.Capture.Filter)cmbMic.SelectedItem).MonikerString;
                             GenInfo.UseNonDefaultMic = true;
-                        }
-                        else
-                        {
-                            MessageBox.Show(Resources.ResMgr.GetString(eResStringsOptions.msg_OptionsForm_NoSelectedMic), Resources.ResMgr.AppTitle);
-
-                            okToClose = false;
                         }
                     }
                     else
@@ -395,10 +383,7 @@ namespace SurveyToGo.Pocket.Forms
 
                 GenInfo.FlipCameraOrder = chkFlipOrder.Checked;
 
-                if (okToClose)
-                {
-                    this.DialogResult = DialogResult.OK;
-                }
+                this.DialogResult = DialogResult.OK;
             }
 
             private void OptNetAdv_Closing(object sender, System.ComponentModel.CancelEventArgs e)
