@@ -79,17 +79,7 @@ namespace SurveyToGo.Storing.FileSystem
 				// loaded data.
 				if (File.Exists(mFullPath) && !mLoaded)
 				{
-					XmlTextReader textReader = new XmlTextReader(mFullPath);
-					try
-					{
-						textReader.XmlResolver = null;
-						mData.ReadXml(textReader, XmlReadMode.Auto);
-					}
-					finally
-					{
-						textReader.Close();
-					}
-
+					ReadFile();
 					mLoaded = true;
 				}
 
@@ -132,21 +122,26 @@ namespace SurveyToGo.Storing.FileSystem
 			// A missing file is created empty instead of read, so the data starts as an empty set.
 			if (mCreated)
 			{
-				XmlTextReader textReader = new XmlTextReader(mFullPath);
-				try
-				{
-					textReader.XmlResolver = null;
-					mData.ReadXml(textReader,  XmlReadMode.Auto);
-				}
-				finally
-				{
-					textReader.Close();
-				}
+				ReadFile();
 				mLoaded = true;
 			}
 			else
 			{
 				Create();
+			}
+		}
+
+		private void ReadFile()
+		{
+			XmlTextReader textReader = new XmlTextReader(mFullPath);
+			try
+			{
+				textReader.XmlResolver = null;
+				mData.ReadXml(textReader, XmlReadMode.Auto);
+			}
+			finally
+			{
+				textReader.Close();
 			}
 		}
 
