@@ -1,204 +1,356 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using DimRunner.Interfaces;
+using System.Text.RegularExpressions;
+using SurveyToGo.UserLogic.Interfaces;
+using SurveyToGo.Logic;
 
 namespace SurveyToGo.Dimensions.Runner
 {
-    /// <summary>
-    /// A text insert whose text starts equal to its name until a script sets it.
-    /// </summary>
-    public class DimLabelInsert : DimBaseObject, ILabelInsert
-    {
-        private string mName;
-        private string mText;
-        private DimLabelInserts mInserts;
+	/// <summary>
+	/// Implemenation of DImDimensions Label class.
+	/// </summary>
+	public class DimLabel : DimBasePropertiesObject, DimRunner.Interfaces.ILabel
+	{
+		#region Properties
 
-        public DimLabelInsert(DimLabelInserts inInserts, string inName)
-            : base(inInserts)
+        /// <summary>
+        /// Matches the name inside braces, e.g. "Name" in "{Name}" or "Name:d" in "{Name:d}"; text
+        /// starting with @ or # right after the opening brace is never matched, so such braces are
+        /// left alone.
+        /// </summary>
+        private static Regex sRegexWithFormatting = new Regex(@"(?<=\{)[^@#][\w:]*(?=\})");
+		#endregion
+
+		#region Member Fields
+
+        private DimCategory mCategory = null;
+        private DimQuestion mQuestion = null;
+		private DimLabelInserts mInserts = null;
+		private string mText = null;
+		private DimStyle mStyle = null;
+		private string mName = string.Empty;
+		#endregion
+		#region Constructors
+		/// <summary>
+		/// ctor
+		/// </summary>
+        public DimLabel(DimQuestion inQuestion, DimCategory inCategory)
+            : base(inQuestion)
+		{
+            mCategory = inCategory;
+            Init(inQuestion); 
+		}
+
+        /// <summary>
+        /// ctor
+        /// </summary>
+        public DimLabel(string inText, DimQuestion inQuestion)
+            : base(inQuestion)
         {
-            mName = inName;
-            mText = inName;
-            mInserts = inInserts;
+            mText = inText;
+            Init(inQuestion);
         }
 
-        protected override string GetDefaultMember(RunnerOperand[] inArgs)
+        public DimLabel(DimQuestion inQuestion)
+            : base(inQuestion)
+        {
+            mText = null;
+            Init(inQuestion);
+        }
+
+        public DimLabel(DimScriptRunner inRunner)
+            : base(inRunner)
+        {
+            mText = string.Empty;
+            Init(null);
+        }
+
+        private void Init(DimQuestion inQuestion)
+        {
+            mQuestion = inQuestion;
+
+            // Inserts are collected once, from the text as it stands now; names that only appear
+            // later in the text get no insert entry.
+            MatchCollection mc = sRegexWithFormatting.Matches(OriginalText);
+            if (mc.Count > 0)
+            {
+                mInserts = new DimLabelInserts(this);
+                string format;
+                foreach (Match m in mc)
+                {
+                    // Only the bare name is stored, so "{Age:d}" and "{Age}" share one insert.
+                    mInserts.Add(DimUtils.GetNonFormattedName(m.Value, out format));
+                }
+            }
+        }
+		#endregion
+
+		#region Methods
+		/// <summary>
+		/// Re-evaluates the label's OriginalText and tells system to repopulate the label.
+		/// </summary>
+		public void RefreshText()
+		{
+            // Answer and topic labels push their text to the answer or topic and stop; a category
+            // whose answer is neither gets no update at all.
+            if (mCategory != null && mCategory.IAnswer != null)
+            {
+                if (mCategory.IAnswer is Answer)
+                {
+                    ((Answer)mCategory.IAnswer).ProgramatticText = Text;
+                    return;
+                }
+
+                if (mCategory.IAnswer is Topic)
+                {
+                    ((Topic)mCategory.IAnswer).ProgramatticText = Text;
+                    return;
+                }
+            }
+            else
+            {
+                if ((mQuestion != null) && (mQuestion.ExecuteQuestion != null))
+                {
+                    // When the text comes out empty but the label expects inserts, a single space
+                    // is shown instead of nothing.
+                    if ((Text == string.Empty) && (mInserts != null) && (mInserts.Count > 0))
+                    {
+                        mQuestion.ExecuteQuestion.SetDisplayText(" ");
+                    }
+                    else
+                    {
+                        mQuestion.ExecuteQuestion.SetDisplayText(Text);
+                    }
+                }
+            }
+		}
+		#endregion
+
+		#region Overridden Methods
+        protected override String GetDefaultMember(RunnerOperand[] inArgs)
         {
             return "Text";
         }
+		#endregion
 
-        #region ILabelInsert Members
+		#region ILabel
+		/// <summary>
+		/// All Labels have a name..
+		/// </summary>
+		public string Name { get { return mName; } }
 
-        public string Name
-        {
-            get { return mName; }
-        }
 
-        public string Text
+        private string OriginalText
         {
             get
             {
-                return mText;
-            }
-            set
-            {
-                mText = value;
+                string retVal = string.Empty;
+
+                // Explicit text wins over everything else; a null or empty explicit text falls
+                // through to the question or category text.
+                if (!string.IsNullOrEmpty(mText))
+                {
+                    retVal = mText;
+                }
+                else if (mCategory != null && mCategory.IAnswer != null)
+                {
+                    // if we have a category, this means we're answer text
+                    if (mQuestion != null && mQuestion.ExecuteQuestion != null)
+                    {
+                        // if we have the question then we can get iteration aware text
+                        if (mCategory.IAnswer is Answer)
+                        {
+                            retVal = this.mQuestion.ExecuteQuestion.GetOriginalAnswerText(mCategory.IAnswer.Index, null, null);
+                        }
+                        else
+                        {
+                            retVal = this.mQuestion.ExecuteQuestion.GetOriginalTopicText(mCategory.IAnswer.Index, null, null);
+                        }
+                    }
+                    else
+                    {
+                        // Without a question to give iteration-aware text, the translated text is
+                        // used, preferring its HTML form unless the survey turns HTML off or no
+                        // HTML text exists.
+                        retVal = (this.Runner.Engine.Survey.DoNotUseHtml || string.IsNullOrEmpty(mCategory.IAnswer.TranslatedHtmlText)) ? mCategory.IAnswer.TranslatedText : mCategory.IAnswer.TranslatedHtmlText;
+                    }
+                }
+                else if (mQuestion != null && mQuestion.ExecuteQuestion != null)
+                {
+                    //we're question text
+
+                    if (mQuestion.AskedAsChild && mQuestion.ExecuteQuestion.LogicChapter.HasIteration && (!mQuestion.IsSuperGridSubQuestion))
+                    {
+                        retVal = mQuestion.IterationText;
+                    }
+                    else
+                    {
+                        retVal = mQuestion.ExecuteQuestion.OriginalText;
+                    }
+                }
+
+                // Empty when there is no text, category or running question.
+                return retVal;
             }
         }
-        #endregion
 
+		/// <summary>
+		/// Descibes the inserts that can be included in the Label.Text.
+		/// </summary>
+		public DimRunner.Interfaces.ILabelInserts Inserts { get { return mInserts == null ? new DimLabelInserts(this) : mInserts; } }
+		
+		/// <summary>
+		/// The style that will determine how the label will be shown.
+		/// </summary>
+		public DimRunner.Interfaces.IStyle Style
+		{
+			get
+			{
+				if (mStyle == null)
+				{
+                    // The style attaches to the category first, then the question, then the label
+                    // itself.
+                    DimBaseObject obj = mCategory ?? (DimBaseObject)mQuestion ?? this;
+					mStyle = new DimStyle(obj, Dimensions.Runner.DimEnums.ControlTypes.ctStatic);
+				}
+				return mStyle;
+			}
+		}
+		
+		/// <summary>
+		/// Gives the Text displayed for the label.
+		/// </summary>
+		public string Text
+		{
+			get
+			{
+				// A hidden style yields a single space, not an empty string.
+				string retVal = " ";
 
-        #region Save/Restore
+				if (mStyle == null || !mStyle.Hidden)
+				{
+					retVal = OriginalText;
+
+                    bool isOriginalEmpty = string.IsNullOrEmpty(retVal);
+
+					// now do the inserts
+					if (mInserts != null && mInserts.Count > 0)
+					{
+                        // The text is matched again on every read, so each occurrence is replaced
+                        // in turn; every matched name is expected to be in the insert collection
+                        // built by Init.
+                        foreach (Match mc in sRegexWithFormatting.Matches(OriginalText))
+                        {
+                            string format;
+                            string name = DimUtils.GetNonFormattedName(mc.Value, out format);
+
+                            DimRunner.Interfaces.ILabelInsert insert = mInserts[name];
+                            string subFormat = "{{{0}}}";
+
+                            // An insert whose text still equals its name counts as unset, and its
+                            // placeholder stays in the text.
+                            if (insert.Name != insert.Text)
+                            {
+                                String contents = null;
+
+                                contents = insert.Text.ToString();
+
+                                // The placeholder is rebuilt with its braces and format suffix,
+                                // e.g. "{Age:d}", so only that exact spelling is replaced.
+                                retVal = retVal.Replace(string.Format(subFormat, mc.Value), this.Runner.GlobalFunctions.Format(new ScriptableDvar(this.Runner, contents), format, 0, -1));
+                            }
+                        }
+					}
+
+					// Now comes the code that handles injections
+					if (mQuestion != null)
+					{
+                        retVal = DimUtils.Format(mQuestion, retVal);
+
+                        // we need to double check if we get empty string here (from format DeleteLine) 
+                        if (string.IsNullOrEmpty(retVal) && !isOriginalEmpty)
+                        {
+                            retVal = " "; // we need to send back an empty space for Logic.Question.DisplayText
+                        }
+                    }
+				}
+				return retVal;
+			}
+			// Setting the text does not rebuild the inserts.
+			set { mText = value; }
+		}
+		public override Object CastTo(DVar.eVT dType)
+		{
+			Object retVal = null;
+            if (dType == DVar.eVT.Str)
+			{
+				retVal = Text;
+			}
+			else
+			{
+				// Only a string cast is supported.
+				throw new System.NotSupportedException("Cannot cast Label to " + dType.ToString());
+			}
+			return retVal;
+		}
 
         public override DimSaveableData Save()
         {
-            var saveInfo = base.Save();
+            DimSaveableData retVal = base.Save();
 
-            // Text still equal to the name is saved as null, so only changed text takes space;
-            // Restore maps null back to the name.
-            saveInfo.Object = (mText == mName) ? null : mText; 
+            if (mInserts != null)
+                retVal["Inserts"] = mInserts.Save();
 
-            return saveInfo;
+            if (mStyle != null)
+                retVal["Style"] = mStyle.Save();
+
+            return retVal;
         }
 
         public override void Restore(DimSaveableData inRestoreInformation)
         {
-            // A null saved value restores the default text, the insert's name.
-            mText = (string)inRestoreInformation.Object ?? mName;
-        }
+            base.Restore(inRestoreInformation);
 
-        #endregion
-    }
-
-    /// <summary>
-    /// Inserts keyed by name, ignoring case and culture, in the order they were added, so they can
-    /// also be reached by position.
-    /// </summary>
-    public class DimLabelInserts : DimBaseObject, ILabelInserts, System.Collections.IEnumerable
-    {
-        private DimLabel mLabel;
-        private System.Collections.Specialized.OrderedDictionary mInserts;
-
-        public DimLabelInserts(DimLabel inLabel) : base(inLabel) 
-        {
-            mLabel = inLabel;
-            mInserts = new System.Collections.Specialized.OrderedDictionary(StringComparer.InvariantCultureIgnoreCase);
-        }
-
-        protected override string GetDefaultMember(RunnerOperand[] inArgs)
-        {
-            return "Item";
-        }
-
-        #region ILabelInserts Members
-
-        public void Add(string inName)
-        {
-            // Adding a name that already exists replaces that insert and resets its text to the
-            // name.
-            mInserts[inName] = new DimLabelInsert(this, inName);
-        }
-
-#region ILabelInserts Members
-
-
-        /// <summary>
-        /// Looks up first by name, then by position when the index parses as an integer. Unknown
-        /// names, or an empty collection, are reported as missing and return a new detached insert
-        /// that is not added. An integer out of range is not checked here.
-        /// </summary>
-        public ILabelInsert this[object Index]
-        {
-            get 
+            // Saved inserts are applied only when this label already has insert entries.
+            if (mInserts != null && inRestoreInformation.ContainsKey("Inserts"))
             {
-                if (mInserts.Count > 0)
+                mInserts.Restore((DimSaveableData)inRestoreInformation["Inserts"]);
+            }
+
+            // A saved style is restored, creating the style first if needed; without one the
+            // style is left null so the next read builds a fresh default.
+            if (inRestoreInformation.ContainsKey("Style"))
+            {
+                ((DimStyle)Style).Restore((DimSaveableData)inRestoreInformation["Style"]);
+            }
+            else
+            {
+                mStyle = null;
+            }
+        }
+
+
+        public bool Hidden
+        {
+            get
+            {
+                // A style is never created just to be asked whether it is hidden.
+                if (mStyle == null)
                 {
-                    if (mInserts.Contains(Index.ToString()))
-                        return (ILabelInsert)mInserts[Index.ToString()];
-                    else
-                    {
-                        int ind;
-                        if (int.TryParse(Index.ToString(), out ind))
-                            return (ILabelInsert)mInserts[ind];
-                        else
-                        {
-                            mLabel.Runner.DoEmulatorMissingInsert(Index.ToString());
-                            return new DimLabelInsert(this, Index.ToString());
-                        }
-                    }
+                    return false;
                 }
                 else
                 {
-                    mLabel.Runner.DoEmulatorMissingInsert(Index.ToString());
-                    return new DimLabelInsert(this, Index.ToString());
+                    return Style.Hidden;
                 }
+
             }
         }
 
-#endregion
-
-        public override bool SupportsIndexer
+        public DimStyle StyleOrNull
         {
-            get { return true; }
+            get { return mStyle; }
         }
+		#endregion
 
-        protected override object CallGetIndexer(RunnerOperand[] args)
-        {
-            return this[args[0]];
-        }
-
-        #endregion
-
-        #region ILabelInserts Members
-
-        public int Count
-        {
-            get
-            {
-                return mInserts.Count;
-            }
-        }
-
-        #endregion
-
-        #region IEnumerable Members
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
-        {
-            return mInserts.Values.GetEnumerator();
-        }
-
-        #endregion
-
-        #region Save/Restore
-
-        public override DimSaveableData Save()
-        {
-            var saveInfo = base.Save();
-
-            foreach (var val in mInserts)
-                saveInfo[((System.Collections.DictionaryEntry)val).Key.ToString()] =  ((DimLabelInsert) ((System.Collections.DictionaryEntry)val).Value).Save();
-
-            return saveInfo;
-        }
-
-        public override void Restore(DimSaveableData inRestoreInformation)
-        {
-            // Every saved key is expected to name an existing insert; a key never added leaves a
-            // null entry, and the cast and Restore call then fail. The ContainsKey check always
-            // passes because the key comes from the same Keys set.
-            foreach (string key in inRestoreInformation.Keys)
-            {
-                if (inRestoreInformation.ContainsKey(key))
-                    ((DimLabelInsert)mInserts[key]).Restore((DimSaveableData) inRestoreInformation[key]);
-            }
-        }
-
-        #endregion
-
-
-    }
-
-    
-
+	}
 }
