@@ -364,7 +364,7 @@ namespace SurveyToGo.ExecuteEngines
             public IAnswer Answer;
             public List<GroupOfIAnswer> SubItems;
         }
-        #region Chapter Visibility #973
+        #region Chapter Visibility
         /// <summary>
         /// Wraps an ExecuteChapter for scripting. Indices and ticks exposed to scripts are 1-based,
         /// and -1 means "none".
@@ -610,7 +610,7 @@ namespace SurveyToGo.ExecuteEngines
             #endregion
         }
         #endregion
-        #region OnPreparePageParams.PageQuestion #974
+        #region OnPreparePageParams.PageQuestion
         private class MyPageQues : OnPreparePageParams.PageQuestion
         {
             internal ExecuteQuestion mQuestion;
@@ -650,7 +650,7 @@ namespace SurveyToGo.ExecuteEngines
             }
         }
         #endregion
-        #region IExecuteEngineDisplay #1099
+        #region IExecuteEngineDisplay
         public interface IExecuteEngineDisplay
         {
             void Display(eDisplayEvent inEvent, object[] inParams);

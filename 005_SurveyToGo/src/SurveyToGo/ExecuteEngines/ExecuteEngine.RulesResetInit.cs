@@ -556,7 +556,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 mEngineData.NavigationData = new NavigationData();
                 
-                #region DPEXE-1758
+                #region Geo region answer
 
                 // A geo region of -1 means none was requested. An unknown region ID is stored as
                 // answer 0 and logged, and only a valid region has its answer marked as not null.

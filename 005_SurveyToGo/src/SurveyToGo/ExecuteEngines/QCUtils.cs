@@ -1540,7 +1540,7 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     else
                     {
-                        //Otherwise, per PT 119676437, we need to adhere to the existing flag precedence rules (eg, manual flag overrides duration flag)
+                        //Otherwise, we need to adhere to the existing flag precedence rules (eg, manual flag overrides duration flag)
                         switch (inFlag)
                         {
                             // Precedence when a legacy flag is already set: REVIEW beats

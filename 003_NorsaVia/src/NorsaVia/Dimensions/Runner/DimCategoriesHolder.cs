@@ -399,7 +399,7 @@ namespace SurveyToGo.Dimensions.Runner
                     if (lCat == null) continue;
                     if (lCat.Parent == mParentCat)
                     {
-                        if (lCat.Visible || lCat.IAnswer.HideWhenAllowNull)  // added the Hide... to fix issue #11391
+                        if (lCat.Visible || lCat.IAnswer.HideWhenAllowNull)
                         {
                             lFiltered.Add(lCat);
                         }

@@ -501,7 +501,7 @@ namespace SurveyToGo.Dimensions.Runner
         {
             //DVar for category is ans.Index + 1
             int index = -1;
-            //16267 If the question is numeric but refers to a scale of nominal, ordinal or interval, then it must look there for locating the code
+            //If the question is numeric but refers to a scale of nominal, ordinal or interval, then it must look there for locating the code
             if (mQuestion.ExecuteQuestion.LogicQuestion.ScaleID != -1)
             {
                 //8/28/2014 Set(Category(3) does not work
