@@ -34,18 +34,18 @@ namespace SurveyToGo.ExecuteEngines {
         /// last page index, or -1 if there are no pages or the index is -1.
         /// </summary>
         public int GetPageIdx(int inQuesIdx) {
-            int num = -1;
+            int pageIdx = -1;
             if (inQuesIdx != -1) {
                 foreach (ExecutePage page in this.mPages) {
-                    num++;
+                    pageIdx++;
                     foreach (ExecuteQuestion questionDef in page.Questions) {
                         if (questionDef.mIdx == inQuesIdx) {
-                            return num;
+                            return pageIdx;
                         }
                     }
                 }
             }
-            return num;
+            return pageIdx;
         }
 
         /// <summary>
@@ -54,71 +54,71 @@ namespace SurveyToGo.ExecuteEngines {
         /// only whether any question can ever be shown.
         /// </summary>
         public bool CheckPageEntranceRule() {
-            bool flag = false;
+            bool anyVisible = false;
             if (this.mUseRules && (this.mUserLogic != null) && !this.mSurvey.RunAsDimensions) {
-                flag = false;
+                anyVisible = false;
                 // The chapter is saved because CanEnterChapter is evaluated relative to the
                 // previous question's chapter, and mLastCheckedChapter is advanced per question
                 // below. It is restored afterwards so page checks leave no trace.
-                ExecuteChapter mLastCheckedChapter = this.mLastCheckedChapter;
-                foreach (ExecuteQuestion question2 in this.CurrPage.GetAllQuestions()) {
-                    string str = string.Empty;
-                    question2.RulesVisible = question2.Chapter.CanEnterChapter(this.mLastCheckedChapter);
-                    if (question2.RulesVisible) {
-                        if (this.SupportsSuperGrid && question2.LogicQuestion.Chapter.SuperGrid) {
+                ExecuteChapter lastCheckedChapter = this.mLastCheckedChapter;
+                foreach (ExecuteQuestion question in this.CurrPage.GetAllQuestions()) {
+                    string ruleError = string.Empty;
+                    question.RulesVisible = question.Chapter.CanEnterChapter(this.mLastCheckedChapter);
+                    if (question.RulesVisible) {
+                        if (this.SupportsSuperGrid && question.LogicQuestion.Chapter.SuperGrid) {
                             // Super-grid rules must run in the question's preset iteration, so the
                             // current iteration is switched and then restored. An exception in
                             // EnterQuestion would skip the restore.
                             int currentIterationChapterIterationID = this.CurrentIterationChapterIterationID;
-                            this.SetCurrentIteration(ChapterIterationValueBase.GetLastIterationIDFromIterationValue(question2.PreSetIterationValue));
-                            question2.RulesVisible = question2.EnteredIterations.Contains(question2.PreSetIterationValue) && (this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.eeqrSkip);
+                            this.SetCurrentIteration(ChapterIterationValueBase.GetLastIterationIDFromIterationValue(question.PreSetIterationValue));
+                            question.RulesVisible = question.EnteredIterations.Contains(question.PreSetIterationValue) && (this.mUserLogic.EnterQuestion(question.mIdx, out ruleError) != eEnterQuestionResult.eeqrSkip);
                             this.SetCurrentIteration(currentIterationChapterIterationID);
                         } else {
-                            question2.RulesVisible = this.mUserLogic.EnterQuestion(question2.mIdx, out str) != eEnterQuestionResult.eeqrSkip;
+                            question.RulesVisible = this.mUserLogic.EnterQuestion(question.mIdx, out ruleError) != eEnterQuestionResult.eeqrSkip;
                         }
                         // The ignore flag forces visibility but still logs that the rule said no.
-                        if (!question2.RulesVisible && this.IgnoreEntranceRules) {
-                            this.DoEmulatorMessage(question2, "Entrance Rule returned false, ignoring due to Ignore flag");
-                            question2.RulesVisible = true;
+                        if (!question.RulesVisible && this.IgnoreEntranceRules) {
+                            this.DoEmulatorMessage(question, "Entrance Rule returned false, ignoring due to Ignore flag");
+                            question.RulesVisible = true;
                         }
                     }
-                    if (!string.IsNullOrEmpty(str)) {
-                        this.DoEmulatorMessage(question2, "Error in Question Entrance Rule: " + str);
+                    if (!string.IsNullOrEmpty(ruleError)) {
+                        this.DoEmulatorMessage(question, "Error in Question Entrance Rule: " + ruleError);
                     }
-                    this.mLastCheckedChapter = question2.Chapter;
-                    if (question2.EffectiveVisible) {
-                        flag = true;
+                    this.mLastCheckedChapter = question.Chapter;
+                    if (question.EffectiveVisible) {
+                        anyVisible = true;
                     } else {
-                        this.DoQuestionWasSkipped(question2);
+                        this.DoQuestionWasSkipped(question);
                     }
                 }
                 this.mLastCheckedChapter = mLastCheckedChapter;
             } else {
-                foreach (ExecuteQuestion question3 in this.CurrPage.Questions) {
-                    if (!question3.QuestionWillNeverBeShown) {
-                        flag = true;
+                foreach (ExecuteQuestion question in this.CurrPage.Questions) {
+                    if (!question.QuestionWillNeverBeShown) {
+                        anyVisible = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return anyVisible;
         }
 
         private void DoQuestionWasSkipped(ExecuteQuestion inQuestion) {
             if (inQuestion != null) {
-                string str = "UNKNOWN";
+                string reason = "UNKNOWN";
                 if (inQuestion.QuestionNoPartOfSurvey) {
-                    str = "Do not show to surveyor";
+                    reason = "Do not show to surveyor";
                 } else if (inQuestion.QuestionWillNeverBeShown) {
                     if (inQuestion.IsChapterIntro) {
-                        str = "ChapterIntro - Do not render";
+                        reason = "ChapterIntro - Do not render";
                     } else {
-                        str = "Do not render";
+                        reason = "Do not render";
                     }
                 } else if (!inQuestion.RulesVisible) {
-                    str = "RULE: Entrance Rule";
+                    reason = "RULE: Entrance Rule";
                 }
-                this.DoEmulatorMessage(string.Format("Page[{0}]: NOT showing {1}: {2}", this.mCurrPageArrayIndex + 1, inQuestion.GetEMUName(), str));
+                this.DoEmulatorMessage(string.Format("Page[{0}]: NOT showing {1}: {2}", this.mCurrPageArrayIndex + 1, inQuestion.GetEMUName(), reason));
             }
         }
 
@@ -173,25 +173,25 @@ namespace SurveyToGo.ExecuteEngines {
                 if (inOffset != 0) {
                     inArray = (int[])inArray.Clone();
                 }
-                bool flag = true;
-                int num = inArray.Length;
-                int[] numArray = new int[num];
+                bool valid = true;
+                int size = inArray.Length;
+                int[] seen = new int[size];
                 // The loop stops at the first bad entry. With a nonzero offset the partly shifted
                 // array is only a clone and is thrown away.
-                for (int i = 0; flag && (i < inArray.Length); i++) {
+                for (int i = 0; valid && (i < inArray.Length); i++) {
                     int index = inArray[i] + inOffset;
-                    bool flag2 = (index >= 0) && (index < num);
-                    flag = flag2;
-                    if (flag2) {
-                        // numArray marks indices already seen, so a duplicate fails the check.
+                    bool inRange = (index >= 0) && (index < size);
+                    valid = inRange;
+                    if (inRange) {
+                        // seen marks the indices met so far, so a duplicate fails the check.
                         // Example: {1,0,1} gives null.
-                        if ((flag = numArray[index] == 0) != false) {
-                            numArray[index] = 1;
+                        if ((valid = seen[index] == 0) != false) {
+                            seen[index] = 1;
                             inArray[i] = index;
                         }
                     }
                 }
-                if (flag) {
+                if (valid) {
                     array = inArray;
                 }
             }
@@ -203,52 +203,52 @@ namespace SurveyToGo.ExecuteEngines {
         /// fall back to plain shuffling. It also returns null if anything throws.
         /// </summary>
         internal int[] CreateRandomPositionArray(Random inRand, IAnswer[] inAnswers, bool inRotate) {
-            int[] numArray = null;
+            int[] positions = null;
             try {
-                List<GroupOfIAnswer> list = new List<GroupOfIAnswer>();
-                GroupOfIAnswer answer2 = null;
-                bool flag = false;
-                foreach (IAnswer answer3 in inAnswers) {
+                List<GroupOfIAnswer> groups = new List<GroupOfIAnswer>();
+                GroupOfIAnswer header = null;
+                bool hasGroups = false;
+                foreach (IAnswer answer in inAnswers) {
                     GroupOfIAnswer item = new GroupOfIAnswer();
-                    item.DoNotRandom = answer3.DoNotRandom;
-                    item.RandomGroup = answer3.RandomGroup;
-                    item.Answer = answer3;
-                    if (answer3.IsHeader) {
-                        flag = true;
-                        item.DoNotRandomSubItems = answer3.DoNotRandomSubItems;
+                    item.DoNotRandom = answer.DoNotRandom;
+                    item.RandomGroup = answer.RandomGroup;
+                    item.Answer = answer;
+                    if (answer.IsHeader) {
+                        hasGroups = true;
+                        item.DoNotRandomSubItems = answer.DoNotRandomSubItems;
                         item.SubItems = new List<GroupOfIAnswer>();
-                        list.Add(item);
-                        answer2 = item;
-                    } else if (answer2 == null) {
-                        list.Add(item);
+                        groups.Add(item);
+                        header = item;
+                    } else if (header == null) {
+                        groups.Add(item);
                     } else {
-                        answer2.SubItems.Add(item);
+                        header.SubItems.Add(item);
                     }
                     if (item.RandomGroup != -1) {
-                        flag = true;
+                        hasGroups = true;
                     }
                 }
-                if (flag) {
-                    this.RandomizeListOfGroup(list, inRotate);
-                    List<int> list2 = new List<int>();
-                    foreach (GroupOfIAnswer answer4 in list) {
+                if (hasGroups) {
+                    this.RandomizeListOfGroup(groups, inRotate);
+                    List<int> indices = new List<int>();
+                    foreach (GroupOfIAnswer group in groups) {
                         // A header is emitted before its sub-items, so a group always stays
                         // together after its header.
-                        list2.Add(answer4.Answer.Index);
-                        if ((answer4.SubItems != null) && (answer4.SubItems.Count > 0)) {
-                            if (!answer4.DoNotRandomSubItems) {
-                                this.RandomizeListOfGroup(answer4.SubItems, inRotate);
+                        indices.Add(group.Answer.Index);
+                        if ((group.SubItems != null) && (group.SubItems.Count > 0)) {
+                            if (!group.DoNotRandomSubItems) {
+                                this.RandomizeListOfGroup(group.SubItems, inRotate);
                             }
-                            foreach (GroupOfIAnswer answer5 in answer4.SubItems) {
-                                list2.Add(answer5.Answer.Index);
+                            foreach (GroupOfIAnswer subItem in group.SubItems) {
+                                indices.Add(subItem.Answer.Index);
                             }
                         }
                     }
-                    numArray = list2.ToArray();
+                    positions = indices.ToArray();
                 }
             } catch {
             }
-            return numArray;
+            return positions;
         }
 
         /// <summary>
@@ -257,57 +257,57 @@ namespace SurveyToGo.ExecuteEngines {
         /// the shared pool of free items. This preserves each group's set of slots.
         /// </summary>
         private void RandomizeListOfGroup(List<GroupOfIAnswer> ioList, bool inRotate) {
-            List<int> list = new List<int>();
-            ArrayList list2 = new ArrayList();
+            List<int> movableSlots = new List<int>();
+            ArrayList items = new ArrayList();
             Dictionary<int, List<GroupOfIAnswer>> dictionary = new Dictionary<int, List<GroupOfIAnswer>>();
-            int num = 0;
+            int slot = 0;
             foreach (GroupOfIAnswer answer in ioList) {
-                bool flag = false;
+                bool movable = false;
                 int key = -1;
                 if (answer.RandomGroup != -1) {
-                    flag = true;
+                    movable = true;
                     key = answer.RandomGroup;
                 } else if (!answer.DoNotRandom) {
                     key = -1;
-                    flag = true;
+                    movable = true;
                 }
-                if (flag) {
-                    List<GroupOfIAnswer> list3;
-                    if (!dictionary.TryGetValue(key, out list3) || (list3 == null)) {
-                        list3 = new List<GroupOfIAnswer>();
-                        dictionary[key] = list3;
+                if (movable) {
+                    List<GroupOfIAnswer> members;
+                    if (!dictionary.TryGetValue(key, out members) || (members == null)) {
+                        members = new List<GroupOfIAnswer>();
+                        dictionary[key] = members;
                     }
-                    list3.Add(answer);
-                    // list2 holds the fixed item itself, or a placeholder key that is swapped for
+                    members.Add(answer);
+                    // items holds the fixed item itself, or a placeholder key that is swapped for
                     // a shuffled member later.
-                    list.Add(num);
-                    list2.Add(key);
+                    movableSlots.Add(slot);
+                    items.Add(key);
                 } else {
-                    list2.Add(answer);
+                    items.Add(answer);
                 }
-                num++;
+                slot++;
             }
-            if (list.Count > 0) {
-                foreach (List<GroupOfIAnswer> list4 in dictionary.Values) {
+            if (movableSlots.Count > 0) {
+                foreach (List<GroupOfIAnswer> members in dictionary.Values) {
                     if (inRotate) {
-                        ListRandomizer<GroupOfIAnswer>.CyclicRandomize(list4, this.Rand.Next(list4.Count));
+                        ListRandomizer<GroupOfIAnswer>.CyclicRandomize(members, this.Rand.Next(members.Count));
                     } else {
-                        ListRandomizer<GroupOfIAnswer>.Randomize(list4, this.Rand);
+                        ListRandomizer<GroupOfIAnswer>.Randomize(members, this.Rand);
                     }
                 }
-                foreach (int index in list) {
+                foreach (int index in movableSlots) {
                     // Each slot takes the next member of its key's shuffled list. The counts match
                     // because every slot added exactly one member.
-                    int key = (int)list2[index];
-                    List<GroupOfIAnswer> list5 = dictionary[key];
-                    list2[index] = list5[0];
-                    list5.RemoveAt(0);
+                    int key = (int)items[index];
+                    List<GroupOfIAnswer> members = dictionary[key];
+                    items[index] = members[0];
+                    members.RemoveAt(0);
                 }
             }
             ioList.Clear();
             // After substitution every entry is a GroupOfIAnswer, which the typed ToArray
             // requires.
-            ioList.AddRange((GroupOfIAnswer[])list2.ToArray(typeof(GroupOfIAnswer)));
+            ioList.AddRange((GroupOfIAnswer[])items.ToArray(typeof(GroupOfIAnswer)));
         }
 
         /// <summary>
@@ -321,9 +321,9 @@ namespace SurveyToGo.ExecuteEngines {
                 array[i] = i + inStartValue;
             }
             if (inRotate) {
-                int num2;
-                ListRandomizer<int>.CyclicRandomize(array, (inRand == null) ? this.Rand : inRand, out num2);
-                outCyclicKey = num2;
+                int cyclicKey;
+                ListRandomizer<int>.CyclicRandomize(array, (inRand == null) ? this.Rand : inRand, out cyclicKey);
+                outCyclicKey = cyclicKey;
             } else {
                 BaseArrayRandomizer<int>.Randomize(array, (inRand == null) ? this.Rand : inRand);
             }
@@ -341,8 +341,8 @@ namespace SurveyToGo.ExecuteEngines {
                 outFixedPosition = this.FixPositionArray(inPositionArray, inNonMovable, inArray.Length, inRotate);
                 if (outFixedPosition != null) {
                     localArray = new T[inArray.Length];
-                    for (int num = 0; num < inArray.Length; num++) {
-                        localArray[num] = inArray[outFixedPosition[num]];
+                    for (int i = 0; i < inArray.Length; i++) {
+                        localArray[i] = inArray[outFixedPosition[i]];
                     }
                 }
             }
@@ -357,8 +357,8 @@ namespace SurveyToGo.ExecuteEngines {
             T[] localArray = inArray;
             if (inPositionArray != null) {
                 localArray = new T[inArray.Length];
-                for (int num = 0; num < inArray.Length; num++) {
-                    localArray[num] = inArray[inPositionArray[num]];
+                for (int i = 0; i < inArray.Length; i++) {
+                    localArray[i] = inArray[inPositionArray[i]];
                 }
             }
             return localArray;
@@ -370,31 +370,31 @@ namespace SurveyToGo.ExecuteEngines {
         /// its prefix and appends the unused indices in ascending order.
         /// </summary>
         public static int[] FillOutMissingPostions(int[] inPositionArray, int inNewSize, int inOffset) {
-            int[] numArray = null;
+            int[] result = null;
             if ((inPositionArray == null) || (inPositionArray.Length > inNewSize)) {
-                numArray = new int[inNewSize];
+                result = new int[inNewSize];
                 for (int i = 0; i < inNewSize; i++) {
-                    numArray[i] = i + inOffset;
+                    result[i] = i + inOffset;
                 }
             } else if (inPositionArray.Length < inNewSize) {
-                numArray = new int[inNewSize];
-                bool[] flagArray = new bool[inNewSize];
+                result = new int[inNewSize];
+                bool[] used = new bool[inNewSize];
                 for (int j = 0; j < inPositionArray.Length; j++) {
-                    numArray[j] = inPositionArray[j];
+                    result[j] = inPositionArray[j];
                     // Assumes every entry lies in inOffset..inOffset+inNewSize-1. An entry outside
                     // that range throws.
-                    flagArray[inPositionArray[j] - inOffset] = true;
+                    used[inPositionArray[j] - inOffset] = true;
                 }
                 for (int k = inPositionArray.Length; k < inNewSize; k++) {
                     // This search is quadratic in size, which is acceptable for short answer
                     // lists. Example: {2,0} grown to 4 with offset 0 gives {2,0,1,3}.
-                    numArray[k] = Array.IndexOf<bool>(flagArray, false) + inOffset;
-                    flagArray[numArray[k] - inOffset] = true;
+                    result[k] = Array.IndexOf<bool>(used, false) + inOffset;
+                    used[result[k] - inOffset] = true;
                 }
             } else {
-                numArray = inPositionArray;
+                result = inPositionArray;
             }
-            return numArray;
+            return result;
         }
 
         /// <summary>
@@ -404,79 +404,79 @@ namespace SurveyToGo.ExecuteEngines {
         /// </summary>
         internal int[] FixPositionArray(int[] inPositionArray, int[] inNonMovable, int inFixedSize, bool inRotate) {
             int[] array = null;
-            int? inOffset = null;
-            // With no position array a fresh random or rotated one is made, and inOffset receives
+            int? cyclicKey = null;
+            // With no position array a fresh random or rotated one is made, and cyclicKey receives
             // the rotation key when rotating.
             if ((inNonMovable == null) || (inNonMovable.Length == inFixedSize)) {
-                array = (inPositionArray == null) ? this.CreateRandomPositionArray(null, inFixedSize, 0, inRotate, out inOffset) : inPositionArray;
+                array = (inPositionArray == null) ? this.CreateRandomPositionArray(null, inFixedSize, 0, inRotate, out cyclicKey) : inPositionArray;
                 // A stored order longer than the answer list is cut down by dropping indices that
                 // no longer exist, keeping the relative order of the rest. Example: {3,0,2,1} with
                 // size 3 becomes {0,2,1}.
                 if (array.Length > inFixedSize) {
-                    int[] numArray2 = new int[inFixedSize];
+                    int[] trimmed = new int[inFixedSize];
                     int index = 0;
-                    foreach (int num6 in array) {
-                        if (num6 < inFixedSize) {
-                            numArray2[index++] = num6;
+                    foreach (int position in array) {
+                        if (position < inFixedSize) {
+                            trimmed[index++] = position;
                         }
                     }
-                    array = numArray2;
+                    array = trimmed;
                 } else if (array.Length < inFixedSize) {
-                    int inNumOfPositions = inFixedSize - array.Length;
-                    int[] sourceArray = this.CreateRandomPositionArray(null, inNumOfPositions, array.Length, inRotate, out inOffset);
-                    int[] numArray4 = new int[inFixedSize];
-                    Array.Copy(array, numArray4, array.Length);
-                    Array.Copy(sourceArray, 0, numArray4, array.Length, sourceArray.Length);
-                    array = numArray4;
+                    int missingCount = inFixedSize - array.Length;
+                    int[] sourceArray = this.CreateRandomPositionArray(null, missingCount, array.Length, inRotate, out cyclicKey);
+                    int[] extended = new int[inFixedSize];
+                    Array.Copy(array, extended, array.Length);
+                    Array.Copy(sourceArray, 0, extended, array.Length, sourceArray.Length);
+                    array = extended;
                 }
                 if (inNonMovable != null) {
                     // Clone so the caller's stored position array is not changed by the pinning
                     // below.
                     array = (int[])array.Clone();
-                    List<int> list = new List<int>();
-                    List<int> list2 = new List<int>();
+                    List<int> displaced = new List<int>();
+                    List<int> emptiedSlots = new List<int>();
                     // Each pinned slot takes its fixed index, and the value it pushed out is saved
                     // for reuse if that value is not pinned elsewhere. An unpinned slot holding a
                     // pinned value is emptied (-1) so no index ends up twice.
                     for (int i = 0; i < inFixedSize; i++) {
                         if (inNonMovable[i] != -1) {
-                            int num2 = array[i];
+                            int pushedOut = array[i];
                             array[i] = inNonMovable[i];
-                            if (Array.IndexOf<int>(inNonMovable, num2) == -1) {
-                                list.Add(num2);
+                            if (Array.IndexOf<int>(inNonMovable, pushedOut) == -1) {
+                                displaced.Add(pushedOut);
                             }
                         } else if (Array.IndexOf<int>(inNonMovable, array[i]) != -1) {
-                            list2.Add(i);
+                            emptiedSlots.Add(i);
                             array[i] = -1;
                         }
                     }
-                    if (list2.Count > 0) {
+                    if (emptiedSlots.Count > 0) {
                         // When rotating, the movable slots are refilled as a continuous cycle
                         // starting at the rotation key, skipping pinned indices, so the rotation
                         // stays contiguous. Example: key 2, length 4, index 0 pinned: the free
                         // slots get 2, 3, 1.
-                        if (inRotate && inOffset.HasValue) {
-                            int num4 = 0;
-                            int[] numArray5 = new int[array.Length];
+                        if (inRotate && cyclicKey.HasValue) {
+                            int step = 0;
+                            int[] rotated = new int[array.Length];
                             for (int j = 0; j < array.Length; j++) {
                                 if ((array[j] != -1) && (Array.IndexOf<int>(inNonMovable, array[j]) != -1)) {
-                                    numArray5[j] = array[j];
+                                    rotated[j] = array[j];
                                 } else {
-                                    // num4 only increases, so the modulo walks each index at most
+                                    // step only increases, so the modulo walks each index at most
                                     // once per lap.
-                                    int num5 = (inOffset.Value + num4++) % array.Length;
-                                    while (Array.IndexOf<int>(inNonMovable, num5) != -1) {
-                                        num5 = (inOffset.Value + num4++) % array.Length;
+                                    int next = (cyclicKey.Value + step++) % array.Length;
+                                    while (Array.IndexOf<int>(inNonMovable, next) != -1) {
+                                        next = (cyclicKey.Value + step++) % array.Length;
                                     }
-                                    numArray5[j] = num5;
+                                    rotated[j] = next;
                                 }
                             }
-                            array = numArray5;
+                            array = rotated;
                         } else {
                             // Without rotation the displaced values fill the emptied slots in
                             // order. This relies on both lists having the same count.
-                            for (int k = 0; k < list.Count; k++) {
-                                array[list2[k]] = list[k];
+                            for (int k = 0; k < displaced.Count; k++) {
+                                array[emptiedSlots[k]] = displaced[k];
                             }
                         }
                     }
@@ -486,35 +486,35 @@ namespace SurveyToGo.ExecuteEngines {
         }
 
         public static string GetArrAsString<T>(T[][] inArr, bool inSpace) {
-            StringBuilder inBuilder = new StringBuilder();
-            bool flag = true;
-            string str = inSpace ? "; " : ";";
+            StringBuilder builder = new StringBuilder();
+            bool first = true;
+            string separator = inSpace ? "; " : ";";
             foreach (T[] localArray in inArr) {
-                if (!flag) {
-                    inBuilder.Append(str);
+                if (!first) {
+                    builder.Append(separator);
                 } else {
-                    flag = false;
+                    first = false;
                 }
-                AppendArrAsString(inBuilder, localArray, inSpace);
+                AppendArrAsString(builder, localArray, inSpace);
             }
-            return inBuilder.ToString();
+            return builder.ToString();
         }
 
         public static string GetArrAsString<T>(T[] inArr, bool inSpace) {
-            StringBuilder inBuilder = new StringBuilder();
-            AppendArrAsString(inBuilder, inArr, inSpace);
-            return inBuilder.ToString();
+            StringBuilder builder = new StringBuilder();
+            AppendArrAsString(builder, inArr, inSpace);
+            return builder.ToString();
         }
 
         public static void AppendArrAsString<T>(StringBuilder inBuilder, T[] inArr, bool inSpace) {
-            bool flag = true;
-            string str = inSpace ? ", " : ",";
+            bool first = true;
+            string separator = inSpace ? ", " : ",";
             if (inArr != null) {
                 foreach (T local in inArr) {
-                    if (!flag) {
-                        inBuilder.Append(str);
+                    if (!first) {
+                        inBuilder.Append(separator);
                     } else {
-                        flag = false;
+                        first = false;
                     }
                     inBuilder.Append(local);
                 }
@@ -528,7 +528,7 @@ namespace SurveyToGo.ExecuteEngines {
         /// the default value.
         /// </summary>
         public string GetSubjectAnswerOtherSpec(int inQuestionIdx, int? inTopicIndex, string inAnswerIdentifier, string inIter) {
-            string str = null;
+            string otherSpecText = null;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuestionIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIter, false);
@@ -541,7 +541,7 @@ namespace SurveyToGo.ExecuteEngines {
                                 MultiTopicOtherSpecifyData answersTopicChoices = answer.GetOtherSpecAnswersTopicChoices(questionByIdx.LogicQuestion);
                                 if (string.IsNullOrEmpty(inAnswerIdentifier)) {
                                     if (topic.IsOtherSpecify) {
-                                        str = answersTopicChoices.GetTopicValue(topic.ID);
+                                        otherSpecText = answersTopicChoices.GetTopicValue(topic.ID);
                                     }
                                     break;
                                 }
@@ -549,45 +549,45 @@ namespace SurveyToGo.ExecuteEngines {
                                 if (!int.TryParse(inAnswerIdentifier, out result)) {
                                     break;
                                 }
-                                Answer answer3 = null;
-                                questionByIdx.Answers.FindByIndex(result, out answer3);
-                                if ((answer3 != null) && answer3.IsOtherSpecify) {
-                                    str = answersTopicChoices.GetValue(topic.ID, answer3.ID);
+                                Answer otherSpecAnswer = null;
+                                questionByIdx.Answers.FindByIndex(result, out otherSpecAnswer);
+                                if ((otherSpecAnswer != null) && otherSpecAnswer.IsOtherSpecify) {
+                                    otherSpecText = answersTopicChoices.GetValue(topic.ID, otherSpecAnswer.ID);
                                 }
                             }
                             break;
                         }
                         case eQuestionType.eqtListSource:
                             if (string.IsNullOrEmpty(inAnswerIdentifier)) {
-                                str = answer.GetOtherSpecAnswersValueDisplay(questionByIdx.LogicQuestion).DefaultValue;
+                                otherSpecText = answer.GetOtherSpecAnswersValueDisplay(questionByIdx.LogicQuestion).DefaultValue;
                             } else {
                                 MultiOtherSpecifyDataValueDisplay display = answer.GetOtherSpecAnswersValueDisplay(questionByIdx.LogicQuestion);
-                                Answer answer4 = null;
-                                decimal num3 = 0M;
-                                if (decimal.TryParse(inAnswerIdentifier, out num3)) {
-                                    questionByIdx.Answers.FindByCoding(num3, out answer4);
+                                Answer otherSpecAnswer = null;
+                                decimal coding = 0M;
+                                if (decimal.TryParse(inAnswerIdentifier, out coding)) {
+                                    questionByIdx.Answers.FindByCoding(coding, out otherSpecAnswer);
                                 }
-                                if (answer4 != null) {
-                                    display.TryGetValue(XmlConvert.ToString(answer4.ID), out str);
+                                if (otherSpecAnswer != null) {
+                                    display.TryGetValue(XmlConvert.ToString(otherSpecAnswer.ID), out otherSpecText);
                                 }
                                 // Falls back to treating the identifier as a raw key when it is
                                 // not a known coding.
-                                if (str == null) {
-                                    display.TryGetValue(inAnswerIdentifier.ToString(), out str);
+                                if (otherSpecText == null) {
+                                    display.TryGetValue(inAnswerIdentifier.ToString(), out otherSpecText);
                                 }
                             }
                             break;
                         default:
                             if (string.IsNullOrEmpty(inAnswerIdentifier)) {
-                                str = answer.GetOtherSpecAnswersChoices(questionByIdx.LogicQuestion).DefaultValue;
+                                otherSpecText = answer.GetOtherSpecAnswersChoices(questionByIdx.LogicQuestion).DefaultValue;
                             } else {
-                                MultiOtherSpecifyDataChoices choices2 = answer.GetOtherSpecAnswersChoices(questionByIdx.LogicQuestion);
-                                int num5 = 0;
-                                if (int.TryParse(inAnswerIdentifier, out num5)) {
-                                    Answer answer2 = null;
-                                    questionByIdx.Answers.FindByIndex(num5, out answer2);
-                                    if ((answer2 != null) && answer2.IsOtherSpecify) {
-                                        choices2.TryGetValue(answer2.ID, out str);
+                                MultiOtherSpecifyDataChoices choices = answer.GetOtherSpecAnswersChoices(questionByIdx.LogicQuestion);
+                                int answerIndex = 0;
+                                if (int.TryParse(inAnswerIdentifier, out answerIndex)) {
+                                    Answer otherSpecAnswer = null;
+                                    questionByIdx.Answers.FindByIndex(answerIndex, out otherSpecAnswer);
+                                    if ((otherSpecAnswer != null) && otherSpecAnswer.IsOtherSpecify) {
+                                        choices.TryGetValue(otherSpecAnswer.ID, out otherSpecText);
                                     }
                                 }
                             }
@@ -595,7 +595,7 @@ namespace SurveyToGo.ExecuteEngines {
                     }
                 }
             }
-            return (str ?? string.Empty);
+            return (otherSpecText ?? string.Empty);
         }
 
         /// <summary>
@@ -610,12 +610,12 @@ namespace SurveyToGo.ExecuteEngines {
                 if ((answer != null) && (questionByIdx.QuestionType != eQuestionType.eqtListSource)) {
                     MultiOtherSpecifyDataChoices choices = new MultiOtherSpecifyDataChoices(questionByIdx.LogicQuestion);
                     foreach (KeyValuePair<string, string> pair in inSpecsByIdentifiers) {
-                        int num;
-                        if (int.TryParse(pair.Key, out num)) {
-                            Answer answer2 = null;
-                            questionByIdx.Answers.FindByIndex(num, out answer2);
-                            if ((answer2 != null) && answer2.IsOtherSpecify) {
-                                choices[answer2.ID] = pair.Value;
+                        int answerIndex;
+                        if (int.TryParse(pair.Key, out answerIndex)) {
+                            Answer otherSpecAnswer = null;
+                            questionByIdx.Answers.FindByIndex(answerIndex, out otherSpecAnswer);
+                            if ((otherSpecAnswer != null) && otherSpecAnswer.IsOtherSpecify) {
+                                choices[otherSpecAnswer.ID] = pair.Value;
                             }
                         }
                     }
@@ -630,7 +630,7 @@ namespace SurveyToGo.ExecuteEngines {
         /// throws inside the try and yields false.
         /// </summary>
         public bool ReplaceSubjectAnswerOtherSpecifyText(int inQuestionIdx, int? inTopicIndex, string inIter, string inAnswerIdentifier, string inText, bool inAllowSet) {
-            bool flag = false;
+            bool written = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuestionIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIter, true);
@@ -644,27 +644,27 @@ namespace SurveyToGo.ExecuteEngines {
                                     if (topic.IsOtherSpecify && (inAllowSet || answersTopicChoices.HasTopicValue(topic.ID))) {
                                         answersTopicChoices.SetTopicValue(topic.ID, inText);
                                         answer.SetOtherSpecAnswersTopicChoices(answersTopicChoices);
-                                        flag = true;
+                                        written = true;
                                     }
                                 } else {
-                                    Answer answer3 = null;
-                                    questionByIdx.Answers.FindByIndex(int.Parse(inAnswerIdentifier), out answer3);
-                                    if ((answer3 != null) && (answer3.IsOtherSpecify && (inAllowSet || answersTopicChoices.HasValue(topic.ID, answer3.ID)))) {
-                                        answersTopicChoices.SetValue(topic.ID, answer3.ID, inText);
+                                    Answer otherSpecAnswer = null;
+                                    questionByIdx.Answers.FindByIndex(int.Parse(inAnswerIdentifier), out otherSpecAnswer);
+                                    if ((otherSpecAnswer != null) && (otherSpecAnswer.IsOtherSpecify && (inAllowSet || answersTopicChoices.HasValue(topic.ID, otherSpecAnswer.ID)))) {
+                                        answersTopicChoices.SetValue(topic.ID, otherSpecAnswer.ID, inText);
                                         answer.SetOtherSpecAnswersTopicChoices(answersTopicChoices);
-                                        flag = true;
+                                        written = true;
                                     }
                                 }
                             }
                         } else {
-                            Answer answer4 = null;
-                            questionByIdx.Answers.FindByIndex(int.Parse(inAnswerIdentifier), out answer4);
-                            if ((answer4 != null) && answer4.IsOtherSpecify) {
+                            Answer otherSpecAnswer = null;
+                            questionByIdx.Answers.FindByIndex(int.Parse(inAnswerIdentifier), out otherSpecAnswer);
+                            if ((otherSpecAnswer != null) && otherSpecAnswer.IsOtherSpecify) {
                                 MultiOtherSpecifyDataChoices choices = answer.GetOtherSpecAnswersChoices(questionByIdx.LogicQuestion);
-                                if (inAllowSet || choices.ContainsKey(answer4.ID)) {
-                                    choices[answer4.ID] = inText;
+                                if (inAllowSet || choices.ContainsKey(otherSpecAnswer.ID)) {
+                                    choices[otherSpecAnswer.ID] = inText;
                                     answer.SetOtherSpecAnswersChoices(choices);
-                                    flag = true;
+                                    written = true;
                                 }
                             }
                         }
@@ -672,7 +672,7 @@ namespace SurveyToGo.ExecuteEngines {
                     }
                 }
             }
-            return flag;
+            return written;
         }
 
         public void SetSubjectAnswerCatchProp(int inQuesIdx, string inIteration, bool inIsCatchProp) {
@@ -693,32 +693,32 @@ namespace SurveyToGo.ExecuteEngines {
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, true);
-                bool flag = false;
-                bool flag2 = questionByIdx.LogicQuestion.IsOtherSpecifyNumeric(null);
+                bool acceptsAdditionalText = false;
+                bool isOtherSpecifyNumeric = questionByIdx.LogicQuestion.IsOtherSpecifyNumeric(null);
                 switch (questionByIdx.QuestionType) {
                     case eQuestionType.eqtAmerican: {
                         // Throws on non-numeric data. Indices are translated to answer IDs before
                         // storing.
-                        int inAnswerIndex = int.Parse(inData);
-                        answer.IDAnswer = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inAnswerIndex);
-                        flag = true;
+                        int answerIndex = int.Parse(inData);
+                        answer.IDAnswer = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(answerIndex);
+                        acceptsAdditionalText = true;
                         break;
                     }
                     case eQuestionType.eqtMultiSelect:
-                        flag = true;
+                        acceptsAdditionalText = true;
                         {
                             int outChoicesCount = 0;
-                            int[] numArray = SubjectAnswer.SplitChoices(inData, out outChoicesCount);
-                            numArray = questionByIdx.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(numArray);
-                            answer.ChoicesIDs = numArray;
+                            int[] choiceIDs = SubjectAnswer.SplitChoices(inData, out outChoicesCount);
+                            choiceIDs = questionByIdx.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(choiceIDs);
+                            answer.ChoicesIDs = choiceIDs;
                             break;
                         }
                     case eQuestionType.eqtMassiveMultiSelect:
                     case eQuestionType.eqtMultiTopics: {
-                        int num4 = 0;
-                        int[] numArray2 = SubjectAnswer.SplitChoices(inData, out num4);
-                        numArray2 = questionByIdx.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(numArray2);
-                        answer.ChoicesIDs = numArray2;
+                        int choicesCount = 0;
+                        int[] choiceIDs = SubjectAnswer.SplitChoices(inData, out choicesCount);
+                        choiceIDs = questionByIdx.LogicQuestion.TranslateAnswerIndicesToAnswerIDs(choiceIDs);
+                        answer.ChoicesIDs = choiceIDs;
                         break;
                     }
                     case eQuestionType.eqtMultiTopicsSelect: {
@@ -732,28 +732,28 @@ namespace SurveyToGo.ExecuteEngines {
                     case eQuestionType.eqtMatrix:
                     case eQuestionType.eqtCounters:
                     case eQuestionType.eqtStopper: {
-                        int num7 = 0;
-                        int[] numArray3 = SubjectAnswer.SplitChoices(inData, out num7);
-                        answer.ChoicesIDs = numArray3;
+                        int choicesCount = 0;
+                        int[] choiceIDs = SubjectAnswer.SplitChoices(inData, out choicesCount);
+                        answer.ChoicesIDs = choiceIDs;
                         break;
                     }
                     case eQuestionType.eqtMultiText: {
-                        int num8 = 0;
-                        string[] textChoices = SubjectAnswer.SplitStrChoices(inData, out num8);
+                        int choicesCount = 0;
+                        string[] textChoices = SubjectAnswer.SplitStrChoices(inData, out choicesCount);
                         answer.StringChoices = textChoices;
                         break;
                     }
                     case eQuestionType.eqtMultiNumeric:
                     case eQuestionType.eqtScale: {
-                        int num9 = 0;
-                        decimal[] numericChoices = SubjectAnswer.SplitDecChoices(inData, out num9);
+                        int choicesCount = 0;
+                        decimal[] numericChoices = SubjectAnswer.SplitDecChoices(inData, out choicesCount);
                         answer.ChoicesDec = numericChoices;
                         break;
                     }
                     case eQuestionType.eqtListSource:
                         answer.ValueDisplay = new ValueDisplays(inData);
                         // The additional text is stored only if the first answer is other-specify.
-                        flag = (questionByIdx.LogicQuestion.Answers.Count > 0) && questionByIdx.LogicQuestion.Answers[0].IsOtherSpecify;
+                        acceptsAdditionalText = (questionByIdx.LogicQuestion.Answers.Count > 0) && questionByIdx.LogicQuestion.Answers[0].IsOtherSpecify;
                         break;
                     case eQuestionType.eqtPositionTopicsOnImage:
                     case eQuestionType.eqtMultiPositionTopicsOnImage:
@@ -768,8 +768,8 @@ namespace SurveyToGo.ExecuteEngines {
                 }
                 this.DoEmulatorMessage(questionByIdx, inIteration, "SetAnswer DATA = " + answer.TextAnswer);
                 // Only multiple choice, drop-down and the case above accept inAdditionalText.
-                if (flag && (inAdditionalText != null)) {
-                    answer.SetAdditionalText(inAdditionalText, flag2);
+                if (acceptsAdditionalText && (inAdditionalText != null)) {
+                    answer.SetAdditionalText(inAdditionalText, isOtherSpecifyNumeric);
                 }
                 // Writing through this path clears HasCode and makes the answer non-null, so it
                 // counts as answered.
@@ -779,40 +779,40 @@ namespace SurveyToGo.ExecuteEngines {
         }
 
         public bool SubjectAnswerContainsValueDisplay(int inQuesIdx, string inValue, string inIteration) {
-            bool flag = false;
+            bool found = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
                 if (this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride) && (questionByIdx.QuestionType == eQuestionType.eqtListSource)) {
                     // Checks for a match in order: the display value, then the other-specify key,
                     // then a numeric coding mapped to an answer ID.
-                    flag = answer.ValueDisplay.ExistValueDisplay(inValue);
-                    if (!flag) {
-                        flag = answer.ValueDisplay.ExistValueDisplayOtherSpecifyKey(inValue);
+                    found = answer.ValueDisplay.ExistValueDisplay(inValue);
+                    if (!found) {
+                        found = answer.ValueDisplay.ExistValueDisplayOtherSpecifyKey(inValue);
                     }
-                    if (!flag) {
-                        bool flag2 = false;
+                    if (!found) {
+                        bool parsed = false;
                         decimal result = decimal.MinusOne;
                         try {
                             result = decimal.Parse(inValue);
-                            flag2 = true;
+                            parsed = true;
                         } catch {
                         }
-                        if (flag2) {
-                            Answer answer2 = null;
-                            questionByIdx.LogicQuestion.Answers.FindByCoding(result, out answer2);
-                            if (answer2 != null) {
-                                flag = answer.ValueDisplay.ExistValueDisplayOtherSpecify(answer2.ID);
+                        if (parsed) {
+                            Answer codedAnswer = null;
+                            questionByIdx.LogicQuestion.Answers.FindByCoding(result, out codedAnswer);
+                            if (codedAnswer != null) {
+                                found = answer.ValueDisplay.ExistValueDisplayOtherSpecify(codedAnswer.ID);
                             }
                         }
                     }
                 }
             }
-            return flag;
+            return found;
         }
 
         public bool SubjectAnswerContainsChoiceID(int inQuesIdx, int inChoice, string inIteration) {
-            bool flag = false;
+            bool contains = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
@@ -821,7 +821,7 @@ namespace SurveyToGo.ExecuteEngines {
                         case eQuestionType.eqtAmerican:
                             inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
                             if (!answer.IsEmpty()) {
-                                flag = answer.IDAnswer == inChoice;
+                                contains = answer.IDAnswer == inChoice;
                             }
                             break;
 
@@ -829,42 +829,42 @@ namespace SurveyToGo.ExecuteEngines {
                         case eQuestionType.eqtMassiveMultiSelect:
                         case eQuestionType.eqtMultiTopics:
                             inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
-                            flag = answer.ExistChoiceID(inChoice);
+                            contains = answer.ExistChoiceID(inChoice);
                             break;
                     }
                 }
             }
-            return flag;
+            return contains;
         }
 
         public bool SubjectAnswerContainsChoiceMultiIDs(int inQuesIdx, int inTopicIdx, int inChoice, string inIteration) {
-            bool flag = false;
+            bool contains = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
                 if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eqtMultiTopicsSelect)) {
                     inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
-                    flag = answer.ExistChoiceMultiIDForTopicIndex(inTopicIdx, inChoice);
+                    contains = answer.ExistChoiceMultiIDForTopicIndex(inTopicIdx, inChoice);
                 }
             }
-            return flag;
+            return contains;
         }
 
         public bool SubjectAnswerContainsChoiceMultiIDs(int inQuesIdx, int inChoice, string inIteration) {
-            bool flag = false;
+            bool contains = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
                 if ((this.ValidateSubjectAnswer(answer, questionByIdx.TakeNullIntoAccountOverride)) && (questionByIdx.QuestionType == eQuestionType.eqtMultiTopicsSelect)) {
                     inChoice = questionByIdx.LogicQuestion.TranslateAnswerIndexToAnswerID(inChoice);
-                    flag = answer.ExistChoiceMultiID(inChoice);
+                    contains = answer.ExistChoiceMultiID(inChoice);
                 }
             }
-            return flag;
+            return contains;
         }
 
         public bool SubjectAnswerContainsChoiceNumeric(int inQuesIdx, int inChoice, string inIteration) {
-            bool flag = false;
+            bool contains = false;
             ExecuteQuestion questionByIdx = this.GetQuestionByIdx(inQuesIdx, true);
             if (questionByIdx != null) {
                 SubjectAnswer answer = questionByIdx.GetSubjectAnswer(inIteration, false);
@@ -873,12 +873,12 @@ namespace SurveyToGo.ExecuteEngines {
                         case eQuestionType.eqtRating:
                         case eQuestionType.eqtMatrix:
                         case eQuestionType.eqtCounters:
-                            flag = answer.ExistChoiceNum(inChoice);
+                            contains = answer.ExistChoiceNum(inChoice);
                             break;
                     }
                 }
             }
-            return flag;
+            return contains;
         }
     }
 }
