@@ -82,12 +82,12 @@ namespace SurveyToGo.ExecuteEngines
         {
             IAnswerExecutionProvider executionProvider = inAnswer.ExecutionProvider;
             outError = eOtherSpecifyError.None;
-            eOtherSpecifyType none = eOtherSpecifyType.NormalTextBox;
+            eOtherSpecifyType otherSpecifyType = eOtherSpecifyType.NormalTextBox;
             // If the effective type cannot be worked out, the exception is swallowed and the value
-            // is validated as type None, so range checks then apply to its length.
+            // is validated as a normal text box, so range checks then apply to its length.
             try
             {
-                none = inQuestion.LogicQuestion.EffectiveOtherSpecifyType(inAnswer);
+                otherSpecifyType = inQuestion.LogicQuestion.EffectiveOtherSpecifyType(inAnswer);
             }
             catch
             {
@@ -95,14 +95,14 @@ namespace SurveyToGo.ExecuteEngines
             // The number style grows with the question settings. With separators shown, "1,234"
             // parses; with the Decimal type, "12.5" also parses. ExplicitInteger keeps
             // integer-only parsing.
-            NumberStyles integer = NumberStyles.Integer;
+            NumberStyles numberStyles = NumberStyles.Integer;
             if (inQuestion.LogicQuestion.EffectiveShowNumericSeparators)
             {
-                integer |= NumberStyles.AllowThousands;
+                numberStyles |= NumberStyles.AllowThousands;
             }
-            if (none == eOtherSpecifyType.Numeric)
+            if (otherSpecifyType == eOtherSpecifyType.Numeric)
             {
-                integer |= NumberStyles.AllowDecimalPoint;
+                numberStyles |= NumberStyles.AllowDecimalPoint;
             }
             // An empty value is validated only when nulls are not allowed. When nulls are allowed,
             // an empty value returns OK without any range or precision check.
@@ -112,24 +112,24 @@ namespace SurveyToGo.ExecuteEngines
                 // the numeric path. Otherwise only emptiness and parseability are checked.
                 if (executionProvider.OtherSpecRangeMinEnable || executionProvider.OtherSpecRangeMaxEnable || (executionProvider.OtherSpecNumericPrecision != -1) || (executionProvider.OtherSpecNumericScale != -1))
                 {
-                    decimal num;
-                    if ((none == eOtherSpecifyType.Numeric) || (none == eOtherSpecifyType.Integer))
+                    decimal value;
+                    if ((otherSpecifyType == eOtherSpecifyType.Numeric) || (otherSpecifyType == eOtherSpecifyType.Integer))
                     {
                         // An empty numeric value becomes decimal.MinValue so that any enabled
                         // minimum reports it as below range.
                         if (string.IsNullOrEmpty(inOtherSpecValue))
                         {
-                            num = decimal.MinValue;
+                            value = decimal.MinValue;
                         }
-                        else if (!decimal.TryParse(inOtherSpecValue, integer, CultureInfo.CurrentUICulture, out num))
+                        else if (!decimal.TryParse(inOtherSpecValue, numberStyles, CultureInfo.CurrentUICulture, out value))
                         {
                             try
                             {
-                                num = XmlConvert.ToDecimal(inOtherSpecValue);
+                                value = XmlConvert.ToDecimal(inOtherSpecValue);
                             }
                             catch
                             {
-                                outError = (none == eOtherSpecifyType.Numeric) ? eOtherSpecifyError.NotNumeric : eOtherSpecifyError.NotInteger;
+                                outError = (otherSpecifyType == eOtherSpecifyType.Numeric) ? eOtherSpecifyError.NotNumeric : eOtherSpecifyError.NotInteger;
                             }
                         }
                     }
@@ -138,7 +138,7 @@ namespace SurveyToGo.ExecuteEngines
                         // For text types the range applies to the character count. With min 2 and
                         // max 5, "abcdef" gives 6 and reports OutOfRange. A null value counts as
                         // 0.
-                        num = ((inOtherSpecValue != null) ? inOtherSpecValue.Length : 0);
+                        value = ((inOtherSpecValue != null) ? inOtherSpecValue.Length : 0);
                     }
                     // With both bounds enabled, a single OutOfRange error covers both sides. With
                     // one bound, a side-specific error is returned. A value that did not parse
@@ -148,19 +148,19 @@ namespace SurveyToGo.ExecuteEngines
                     }
                     else if (executionProvider.OtherSpecRangeMinEnable && executionProvider.OtherSpecRangeMaxEnable)
                     {
-                        if ((executionProvider.OtherSpecRangeMin > num) || (num > executionProvider.OtherSpecRangeMax))
+                        if ((executionProvider.OtherSpecRangeMin > value) || (value > executionProvider.OtherSpecRangeMax))
                         {
                             outError = eOtherSpecifyError.NotInRange;
                         }
                     }
                     else if (executionProvider.OtherSpecRangeMinEnable)
                     {
-                        if (executionProvider.OtherSpecRangeMin > num)
+                        if (executionProvider.OtherSpecRangeMin > value)
                         {
                             outError = eOtherSpecifyError.BelowRange;
                         }
                     }
-                    else if (executionProvider.OtherSpecRangeMaxEnable && (num > executionProvider.OtherSpecRangeMax))
+                    else if (executionProvider.OtherSpecRangeMaxEnable && (value > executionProvider.OtherSpecRangeMax))
                     {
                         outError = eOtherSpecifyError.AboveRange;
                     }
@@ -168,13 +168,13 @@ namespace SurveyToGo.ExecuteEngines
                     {
                         outError = eOtherSpecifyError.Empty;
                     }
-                    bool flag;
-                    bool flag2;
+                    bool isPrecisionValid;
+                    bool isScaleValid;
                     // Precision and scale are checked only after range passes. The flag from
                     // ValidateDecimal picks whether an Integer or a Decimal error is reported.
-                    if ((outError == eOtherSpecifyError.None) && !Utils.ValidateDecimal(num, executionProvider.OtherSpecNumericPrecision, executionProvider.OtherSpecNumericScale, out flag, out flag2))
+                    if ((outError == eOtherSpecifyError.None) && !Utils.ValidateDecimal(value, executionProvider.OtherSpecNumericPrecision, executionProvider.OtherSpecNumericScale, out isPrecisionValid, out isScaleValid))
                     {
-                        if (flag)
+                        if (isPrecisionValid)
                         {
                             outError = eOtherSpecifyError.Precision;
                         }
@@ -190,19 +190,19 @@ namespace SurveyToGo.ExecuteEngines
                 }
                 else if (!string.IsNullOrEmpty(inOtherSpecValue))
                 {
-                    if ((none == eOtherSpecifyType.Numeric) || (none == eOtherSpecifyType.Integer))
+                    if ((otherSpecifyType == eOtherSpecifyType.Numeric) || (otherSpecifyType == eOtherSpecifyType.Integer))
                     {
-                        if (none == eOtherSpecifyType.Numeric)
+                        if (otherSpecifyType == eOtherSpecifyType.Numeric)
                         {
-                            decimal num3;
+                            decimal parsedDecimal;
                             // As above, a culture parse failure falls back to XML format.
                             // NotDecimal is set only when both fail, and the parsed number itself
                             // is discarded.
-                            if (!decimal.TryParse(inOtherSpecValue, integer, CultureInfo.CurrentUICulture.NumberFormat, out num3))
+                            if (!decimal.TryParse(inOtherSpecValue, numberStyles, CultureInfo.CurrentUICulture.NumberFormat, out parsedDecimal))
                             {
                                 try
                                 {
-                                    num3 = XmlConvert.ToDecimal(inOtherSpecValue);
+                                    parsedDecimal = XmlConvert.ToDecimal(inOtherSpecValue);
                                 }
                                 catch
                                 {
@@ -212,15 +212,15 @@ namespace SurveyToGo.ExecuteEngines
                         }
                         else
                         {
-                            int num2;
+                            int parsedInteger;
                             // The integer style never includes AllowDecimalPoint, so "12.0" fails
                             // the culture parse. XmlConvert.ToInt32 also rejects it, which gives
                             // NotInteger.
-                            if ((none == eOtherSpecifyType.Integer) && !int.TryParse(inOtherSpecValue, integer, CultureInfo.CurrentUICulture.NumberFormat, out num2))
+                            if ((otherSpecifyType == eOtherSpecifyType.Integer) && !int.TryParse(inOtherSpecValue, numberStyles, CultureInfo.CurrentUICulture.NumberFormat, out parsedInteger))
                             {
                                 try
                                 {
-                                    num2 = XmlConvert.ToInt32(inOtherSpecValue);
+                                    parsedInteger = XmlConvert.ToInt32(inOtherSpecValue);
                                 }
                                 catch
                                 {
@@ -249,16 +249,16 @@ namespace SurveyToGo.ExecuteEngines
         /// </summary>
         public int GetDefaultAttachmentFlags(Question inQues)
         {
-            eResultAttachmentFlags eNone = eResultAttachmentFlags.None;
+            eResultAttachmentFlags flags = eResultAttachmentFlags.None;
             if ((this.mSurvey != null) && this.mSurvey.ResultAttachmentStartAsDoNotReport)
             {
-                eNone |= eResultAttachmentFlags.HideFromReports;
+                flags |= eResultAttachmentFlags.HideFromReports;
             }
             if ((inQues != null) && inQues.ContainsPersonallyIdentifiableInformation)
             {
-                eNone |= eResultAttachmentFlags.PII;
+                flags |= eResultAttachmentFlags.PII;
             }
-            return (int) eNone;
+            return (int) flags;
         }
 
         public int GetDefaultLanguageID()
@@ -297,17 +297,17 @@ namespace SurveyToGo.ExecuteEngines
         /// </summary>
         private static int[] OffsetCopyArray(int[] inArray, int inOffset)
         {
-            int[] numArray = inArray != null ? new int[inArray.Length] : null;
-            if (numArray != null)
+            int[] result = inArray != null ? new int[inArray.Length] : null;
+            if (result != null)
             {
                 int index = 0;
-                while (index < numArray.Length)
+                while (index < result.Length)
                 {
-                    numArray[index] = inArray[index] + inOffset;
+                    result[index] = inArray[index] + inOffset;
                     index++;
                 }
             }
-            return numArray;
+            return result;
         }
 
         public virtual void OpenUserSelection(string inTag)
@@ -505,7 +505,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 if (inIterationsToRun != null)
                 {
-                    int[] numArray;
+                    int[] oneBasedIterations;
                     if (inChapter.IterationScale != null)
                     {
                         // User logic works with 1-based values. Scale codes pass through as they
@@ -513,38 +513,38 @@ namespace SurveyToGo.ExecuteEngines
                         // indices. IDs [10,20] map to indices [0,1] and are passed as [1,2].
                         if (inChapter.IterationIDIsScaleCoding)
                         {
-                            numArray = inIterationsToRun;
+                            oneBasedIterations = inIterationsToRun;
                         }
                         else
                         {
-                            numArray = OffsetCopyArray(inChapter.IterationScale.Answers.TranslateAnswerIDsToAnswerIndices(inChapter.IterationScaleID, inIterationsToRun), 1);
+                            oneBasedIterations = OffsetCopyArray(inChapter.IterationScale.Answers.TranslateAnswerIDsToAnswerIndices(inChapter.IterationScaleID, inIterationsToRun), 1);
                         }
                     }
                     else
                     {
-                        numArray = OffsetCopyArray(inIterationsToRun, 1);
+                        oneBasedIterations = OffsetCopyArray(inIterationsToRun, 1);
                     }
                     // The chapter index is passed 1-based to match the iteration values.
-                    int[] inIteration = mUserLogic.OnCreateIterationOrder(inChapter.Idx + 1, numArray);
-                    if (inIteration != null)
+                    int[] userOrder = mUserLogic.OnCreateIterationOrder(inChapter.Idx + 1, oneBasedIterations);
+                    if (userOrder != null)
                     {
-                        this.DoEmulatorMessage(inChapter, string.Format("Original Iteration Order: [{0}] User Iteration order: [{1}]", GetIntArrAsString(numArray, true), GetIntArrAsString(inIteration, true)));
-                        List<int> list = new List<int>(numArray);
-                        bool flag = true;
+                        this.DoEmulatorMessage(inChapter, string.Format("Original Iteration Order: [{0}] User Iteration order: [{1}]", GetIntArrAsString(oneBasedIterations, true), GetIntArrAsString(userOrder, true)));
+                        List<int> remaining = new List<int>(oneBasedIterations);
+                        bool accepted = true;
                         // The user order must be an exact permutation of the input: each value
                         // consumed once, with none left over. Duplicates, unknown values or
                         // omissions reject the whole order.
-                        foreach (int num in inIteration)
+                        foreach (int value in userOrder)
                         {
-                            if (list.Contains(num))
+                            if (remaining.Contains(value))
                             {
-                                list.Remove(num);
+                                remaining.Remove(value);
                                 continue;
                             }
-                            flag = false;
+                            accepted = false;
                             break;
                         }
-                        if (flag && (list.Count == 0))
+                        if (accepted && (remaining.Count == 0))
                         {
                             // Reverses the mapping used on the way in: the 1-based values go back
                             // to 0-based and, for scales without scale coding, back to answer IDs.
@@ -552,21 +552,21 @@ namespace SurveyToGo.ExecuteEngines
                             {
                                 if (inChapter.IterationIDIsScaleCoding)
                                 {
-                                    array = inIteration;
+                                    array = userOrder;
                                 }
                                 else
                                 {
-                                    array = inChapter.IterationScale.Answers.TranslateAnswerIndicesToAnswerIDs(inChapter.IterationScaleID, OffsetCopyArray(inIteration, -1));
+                                    array = inChapter.IterationScale.Answers.TranslateAnswerIndicesToAnswerIDs(inChapter.IterationScaleID, OffsetCopyArray(userOrder, -1));
                                 }
                             }
                             else
                             {
-                                array = OffsetCopyArray(inIteration, -1);
+                                array = OffsetCopyArray(userOrder, -1);
                             }
                         }
                         else
                         {
-                            this.DoEmulatorMessage(inChapter, string.Format("User Iteration order is NOT ACCEPTED: [{0}]", GetIntArrAsString(inIteration, true)));
+                            this.DoEmulatorMessage(inChapter, string.Format("User Iteration order is NOT ACCEPTED: [{0}]", GetIntArrAsString(userOrder, true)));
                         }
                     }
                 }
@@ -581,21 +581,21 @@ namespace SurveyToGo.ExecuteEngines
         private static string GetIntArrAsString(int[] inInts, bool inSpace)
         {
             StringBuilder builder = new StringBuilder();
-            bool flag = true;
-            string str = inSpace ? ", " : ",";
+            bool first = true;
+            string separator = inSpace ? ", " : ",";
             if (inInts != null)
             {
-                foreach (int num in inInts)
+                foreach (int value in inInts)
                 {
-                    if (!flag)
+                    if (!first)
                     {
-                        builder.Append(str);
+                        builder.Append(separator);
                     }
                     else
                     {
-                        flag = false;
+                        first = false;
                     }
-                    builder.Append(num);
+                    builder.Append(value);
                 }
             }
             return builder.ToString();
@@ -614,32 +614,32 @@ namespace SurveyToGo.ExecuteEngines
         /// </summary>
         public int[] StringToIntArray(string inString)
         {
-            int[] numArray;
+            int[] result;
             try
             {
-                string str = (inString == null) ? string.Empty : inString.Trim();
-                if (str.Length > 0)
+                string text = (inString == null) ? string.Empty : inString.Trim();
+                if (text.Length > 0)
                 {
-                    int index = str.StartsWith(",") ? 1 : 0;
-                    int num2 = str.EndsWith(",") ? (str.Length - 1) : str.Length;
-                    str = ((index == 0) && (num2 == str.Length)) ? str : str.Substring(index, num2 - index);
-                    string[] strArray = str.Split(new char[] { ',' });
-                    numArray = new int[strArray.Length];
-                    for (int num3 = 0; num3 < strArray.Length; num3++)
+                    int index = text.StartsWith(",") ? 1 : 0;
+                    int end = text.EndsWith(",") ? (text.Length - 1) : text.Length;
+                    text = ((index == 0) && (end == text.Length)) ? text : text.Substring(index, end - index);
+                    string[] items = text.Split(new char[] { ',' });
+                    result = new int[items.Length];
+                    for (int i = 0; i < items.Length; i++)
                     {
-                        numArray[num3] = int.Parse(strArray[num3].Trim());
+                        result[i] = int.Parse(items[i].Trim());
                     }
                 }
                 else
                 {
-                    numArray = new int[0];
+                    result = new int[0];
                 }
             }
             catch (Exception)
             {
                 throw new Exception(string.Format("StringToIntArray: Input value is not proper. Value[{0}]", inString));
             }
-            return numArray;
+            return result;
         }
 
         /// <summary>
@@ -707,24 +707,24 @@ namespace SurveyToGo.ExecuteEngines
                 SubjectAnswer sa = ques.GetSubjectAnswer(iterID, true);
                 if (sa != null)
                 {
-                    bool flag = false;
+                    bool anyValid = false;
                     if (inCoords != null)
                     {
                         foreach (ISimpleCoordinates coordinates in inCoords)
                         {
                             if ((coordinates != null) && coordinates.IsValid)
                             {
-                                flag = true;
+                                anyValid = true;
                                 break;
                             }
                         }
                     }
-                    if ((inCoords == null) || (inCoords.Length <= 0) || !flag)
+                    if ((inCoords == null) || (inCoords.Length <= 0) || !anyValid)
                     {
                         sa.Reset();
                         // The "No Valid Location" text is added only when the input had entries
                         // but none was valid.
-                        DoEmulatorMessage(ques, iterID, "GPSSetAnswer Data = Cleared " + (flag ? "" : "No Valid Location"));
+                        DoEmulatorMessage(ques, iterID, "GPSSetAnswer Data = Cleared " + (anyValid ? "" : "No Valid Location"));
                     }
                     else
                     {
