@@ -365,13 +365,13 @@ namespace SurveyToGo.Dimensions.Runner
             }
 
             // find most specific method
-            int index1 = -1;
+            int bestIndex = -1;
             // Track which methodsOrCtors are no more specific than the one at curIdx.
             int[] worse = null;
             int worseCount = 0;
-            for (int i2 = 0; i2 < methodsOrCtors.Length; ++i2)
+            for (int i = 0; i < methodsOrCtors.Length; ++i)
             {
-                MethodBase methodBase = methodsOrCtors[i2];
+                MethodBase methodBase = methodsOrCtors[i];
                 ParameterInfo[] parameters = methodBase.GetParameters();
 
                 // Candidates whose parameter count differs from the argument count are skipped
@@ -381,75 +381,75 @@ namespace SurveyToGo.Dimensions.Runner
                     continue;
                 }
 
-                for (int index2 = 0; index2 < parameters.Length; ++index2)
+                for (int paramIndex = 0; paramIndex < parameters.Length; ++paramIndex)
                 {
                     Type type;
-                    if (IsParams(methodBase.GetParameters()) && index2 >= parameters.Length - 1)
+                    if (IsParams(methodBase.GetParameters()) && paramIndex >= parameters.Length - 1)
                     {
                         type = parameters[parameters.Length - 1].ParameterType.GetElementType();
                     }
                     else
                     {
-                        type = parameters[index2].ParameterType;
+                        type = parameters[paramIndex].ParameterType;
                     }
                 }
 
                 // The first candidate that passes becomes the provisional best; each later one is
                 // compared with the best and with every candidate held in worse.
-                if (index1 < 0)
+                if (bestIndex < 0)
                 {
-                    index1 = i2;
+                    bestIndex = i;
                 }
                 else
                 {
-                    int k = 0;
-                    int l = 0;
+                    int wonCount = 0;
+                    int lostCount = 0;
                     bool resolved = false;
 
-                    // Index -1 stands for the current best (index1); 0 to worseCount-1 stand for
+                    // Index -1 stands for the current best (bestIndex); 0 to worseCount-1 stand for
                     // the tied candidates kept in worse.
-                    for (int index3 = -1; index3 != worseCount; ++index3)
+                    for (int j = -1; j != worseCount; ++j)
                     {
-                        int index4;
-                        if (index3 == -1)
+                        int compareIndex;
+                        if (j == -1)
                         {
-                            index4 = index1;
+                            compareIndex = bestIndex;
                         }
                         else
                         {
-                            index4 = worse[index3];
+                            compareIndex = worse[j];
                         }
 
-                        MethodBase curMethod = methodsOrCtors[index4];
+                        MethodBase curMethod = methodsOrCtors[compareIndex];
                         // between the previous best and the current method,
                         // specifically compare the possToRemove ones, 
                         // as they're the only ones that matter now.
                         Object[] ary = args;
-                        int method1 = PreferSignature(ary, parameters, curMethod.GetParameters());
-                        if (method1 == PREFERENCE_AMBIGUOUS)
+                        int preference = PreferSignature(ary, parameters, curMethod.GetParameters());
+                        if (preference == PREFERENCE_AMBIGUOUS)
                         {
                             break; // can't determine which is better
                         }
-                        else if (method1 == PREFERENCE_FIRST_ARG)
+                        else if (preference == PREFERENCE_FIRST_ARG)
                         {
-                            k += 1;
+                            wonCount += 1;
                         }
-                        else if (method1 == PREFERENCE_SECOND_ARG)
+                        else if (preference == PREFERENCE_SECOND_ARG)
                         {
-                            l += 1;
+                            lostCount += 1;
                         }
                         else
                         {
                             // Prefer the static method.  This is implicitly defining hiding semantics.
                             if (curMethod.IsStatic && curMethod.DeclaringType.IsAssignableFrom(methodBase.DeclaringType))
                             {
-                                if (index3 == -1)
+                                if (j == -1)
                                 {
-                                    index1 = i2;
+                                    bestIndex = i;
                                 }
                                 else
                                 {
-                                    worse[index3] = i2;
+                                    worse[j] = i;
                                 }
                             }
                             resolved = true;
@@ -464,13 +464,13 @@ namespace SurveyToGo.Dimensions.Runner
 
                     // The newcomer takes the lead only if it beat the best and every tied one; the
                     // tied list is then emptied.
-                    if (k == (1 + worseCount))
+                    if (wonCount == (1 + worseCount))
                     {
-                        // current one (index1) is better than all previous found so far
-                        index1 = i2;       // update the best
+                        // current one (bestIndex) is better than all previous found so far
+                        bestIndex = i;       // update the best
                         worseCount = 0;   // clear the info as it no longer matters
                     }
-                    else if (l != (1 + worseCount))
+                    else if (lostCount != (1 + worseCount))
                     {
                         // the two found by the latest comparison seem to be equally good...
                         if (worse == null)
@@ -478,41 +478,41 @@ namespace SurveyToGo.Dimensions.Runner
                             // need to allocate the tracking array
                             worse = new int[methodsOrCtors.Length - 1];
                         }
-                        worse[worseCount] = i2;
+                        worse[worseCount] = i;
                         ++worseCount;
                     }
                 }
             }
-            if (index1 < 0)
+            if (bestIndex < 0)
             {
                 return -1;
             }
             else if (worseCount == 0)
             {
-                return index1;
+                return bestIndex;
             }
             else
             {
                 // we found an ambiguity...
                 // so we need to report them all and let the user know
                 StringBuilder arglist = new StringBuilder();
-                for (int index5 = -1; index5 != worseCount; ++index5)
+                for (int j = -1; j != worseCount; ++j)
                 {
                     int indx;
-                    if (index5 == -1)
+                    if (j == -1)
                     {
-                        indx = index1;
+                        indx = bestIndex;
                     }
                     else
                     {
-                        indx = worse[index5];
+                        indx = worse[j];
                     }
 
                     arglist.Append("\n    ");
                     arglist.Append(ToSignature((MethodInfo)methodsOrCtors[indx]));
                 }
 
-                MethodBase method = methodsOrCtors[index1];
+                MethodBase method = methodsOrCtors[bestIndex];
                 string methodName = method.Name;
                 string typeName = method.DeclaringType.FullName;
 
@@ -590,16 +590,16 @@ namespace SurveyToGo.Dimensions.Runner
                         {
                             int pos = auxHeader.LastIndexOf('.');
                             DimQuestion quesDefLabel;
-                            string s2;
+                            string otherValue;
                             if (pos != -1)
                             {
                                 // Everything before the last dot is the question path, and the
                                 // part after it is the category name.
-                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1, pos - 1), out s2);
+                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1, pos - 1), out otherValue);
                             }
                             else
                             {
-                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1), out s2);
+                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1), out otherValue);
                             }
 
                             if (quesDefLabel != null)
@@ -619,14 +619,14 @@ namespace SurveyToGo.Dimensions.Runner
                         {
                             int pos = auxHeader.LastIndexOf('.');
                             DimQuestion quesDefLabel;
-                            string s2;
+                            string otherValue;
                             if (pos != -1)
                             {
-                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1, pos - 1), out s2);
+                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1, pos - 1), out otherValue);
                             }
                             else
                             {
-                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1), out s2);
+                                quesDefLabel = GetQuesFromPath(inRunner, null, auxHeader.Substring(1), out otherValue);
                             }
 
                             if (quesDefLabel != null)
