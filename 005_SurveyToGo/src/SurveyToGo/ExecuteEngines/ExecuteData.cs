@@ -81,23 +81,23 @@ namespace SurveyToGo.ExecuteEngines
                     totalStartLeftDuration = new TimeSpan(0, 0, 0);
                     // The first entry is compared with itself, which never forms a pair, so it
                     // adds nothing.
-                    SurveyDurationLog sdl1 = mSurveyDurationLog[0];
-                    foreach (SurveyDurationLog sdl2 in mSurveyDurationLog)
+                    SurveyDurationLog previousLog = mSurveyDurationLog[0];
+                    foreach (SurveyDurationLog log in mSurveyDurationLog)
                     {
-                        if (((sdl2.Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey ||
-                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.LeaveSurvey ||
-                            sdl2.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey) &&
-                            (sdl1.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey ||
-                            sdl1.Action == SurveyDurationLog.eSurveyDurationAction.ShowSurvey)) ||
-                            (sdl2.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey && sdl1.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey))
+                        if (((log.Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey ||
+                            log.Action == SurveyDurationLog.eSurveyDurationAction.LeaveSurvey ||
+                            log.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey) &&
+                            (previousLog.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey ||
+                            previousLog.Action == SurveyDurationLog.eSurveyDurationAction.ShowSurvey)) ||
+                            (log.Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey && previousLog.Action == SurveyDurationLog.eSurveyDurationAction.StartChildSurvey))
                         {
-                            totalStartLeftDuration = (sdl2.Timestamp.Subtract(sdl1.Timestamp)) + totalStartLeftDuration;
+                            totalStartLeftDuration = (log.Timestamp.Subtract(previousLog.Timestamp)) + totalStartLeftDuration;
                         }
-                        sdl1 = sdl2;
+                        previousLog = log;
                         // Negative device durations are shown as zero.
-                        TimeSpan ts = SurveyDurationLog.FromSeconds((sdl2.CurrentDurationInSeconds > 0) ? sdl2.CurrentDurationInSeconds : 0);
+                        TimeSpan ts = SurveyDurationLog.FromSeconds((log.CurrentDurationInSeconds > 0) ? log.CurrentDurationInSeconds : 0);
                         sb.Append(String.Format("TS=[{0}]; IS=[{1}],  Calculated Duration[{2:d2}:{3:d2}:{4:d2}], Device Duration[{5:d2}:{6:d2}:{7:d2}]\r\n",
-                            sdl2.Timestamp, sdl2.Action, (int)totalStartLeftDuration.TotalHours, totalStartLeftDuration.Minutes, totalStartLeftDuration.Seconds, (int)ts.TotalHours, ts.Minutes, ts.Seconds));
+                            log.Timestamp, log.Action, (int)totalStartLeftDuration.TotalHours, totalStartLeftDuration.Minutes, totalStartLeftDuration.Seconds, (int)ts.TotalHours, ts.Minutes, ts.Seconds));
                     }
                 }
                 else
