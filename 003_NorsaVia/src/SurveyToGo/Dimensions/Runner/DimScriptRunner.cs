@@ -1280,33 +1280,32 @@ namespace SurveyToGo.Dimensions.Runner
         }
 
         /// <summary>
-        /// Pops the right operand first (op1), then the left (op2). Plain comparisons are evaluated
-        /// as op2 against op1, so left op right keeps its written meaning.
+        /// Pops the right operand first, then the left. Plain comparisons are evaluated as left
+        /// against right, so left op right keeps its written meaning.
         /// </summary>
         private bool PopAndCompare(eDimOpCode inOpCode)
         {
 
-            RunnerOperand op1 = mStack.Pop();
-            RunnerOperand op2 = mStack.Pop();
+            RunnerOperand right = mStack.Pop();
+            RunnerOperand left = mStack.Pop();
             bool retVal = false;
             bool normalOp = true;
-            if (op1.ToScriptable != null && op2.ToScriptable != null)
+            if (right.ToScriptable != null && left.ToScriptable != null)
             {
-                // The names are crossed on purpose: op1BaseScript is the left operand and
-                // op2BaseScript the right, which is the order the category set functions take.
-                IDimScriptable op1BaseScript = op2.ToScriptable.BaseScriptable;
-                IDimScriptable op2BaseScript = op1.ToScriptable.BaseScriptable;
+                // The category set functions take the left operand first.
+                IDimScriptable leftScript = left.ToScriptable.BaseScriptable;
+                IDimScriptable rightScript = right.ToScriptable.BaseScriptable;
 
 
                 // A value compared with a category list, or a category list on the left, uses set
                 // semantics. For example, = means contains exactly these categories, >= means
                 // contains all of them, and <= means contains any of them. Other combinations fall
                 // back to Compare.
-                if (op1BaseScript is ScriptableDvar && op2BaseScript is ScriptableCategories)
+                if (leftScript is ScriptableDvar && rightScript is ScriptableCategories)
                 {
                     normalOp = false;
                 }
-                else if (op1BaseScript is ScriptableCategories)
+                else if (leftScript is ScriptableCategories)
                 {
                     normalOp = false;
                 }
@@ -1316,22 +1315,22 @@ namespace SurveyToGo.Dimensions.Runner
                     switch (inOpCode)
                     {
                         case eDimOpCode.scCmpEqual:
-                            retVal = mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, true);
+                            retVal = mGlobalFunctions.ContainsAll(leftScript, rightScript, true);
                             break;
                         case eDimOpCode.scCmpNotEqual:
-                            retVal = !mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, true);
+                            retVal = !mGlobalFunctions.ContainsAll(leftScript, rightScript, true);
                             break;
                         case eDimOpCode.scCmpGtr:
-                            retVal = mGlobalFunctions.DBLContainsAllAndAnother(op1BaseScript, op2BaseScript);
+                            retVal = mGlobalFunctions.DBLContainsAllAndAnother(leftScript, rightScript);
                             break;
                         case eDimOpCode.scCmpGtrEqual:
-                            retVal = mGlobalFunctions.ContainsAll(op1BaseScript, op2BaseScript, false);
+                            retVal = mGlobalFunctions.ContainsAll(leftScript, rightScript, false);
                             break;
                         case eDimOpCode.scCmpLess:
-                            retVal = mGlobalFunctions.DBLContainsSomeButNoOthers(op1BaseScript, op2BaseScript);
+                            retVal = mGlobalFunctions.DBLContainsSomeButNoOthers(leftScript, rightScript);
                             break;
                         case eDimOpCode.scCmpLessEqual:
-                            retVal = mGlobalFunctions.ContainsAny(op1BaseScript, op2BaseScript, true);
+                            retVal = mGlobalFunctions.ContainsAny(leftScript, rightScript, true);
                             break;
 
                     }
@@ -1342,22 +1341,22 @@ namespace SurveyToGo.Dimensions.Runner
                 switch (inOpCode)
                 {
                     case eDimOpCode.scCmpEqual:
-                        retVal = (op2.Compare(op1) == 0);
+                        retVal = (left.Compare(right) == 0);
                         break;
                     case eDimOpCode.scCmpNotEqual:
-                        retVal = (op2.Compare(op1) != 0);
+                        retVal = (left.Compare(right) != 0);
                         break;
                     case eDimOpCode.scCmpGtr:
-                        retVal = (op2.Compare(op1) > 0);
+                        retVal = (left.Compare(right) > 0);
                         break;
                     case eDimOpCode.scCmpGtrEqual:
-                        retVal = (op2.Compare(op1) >= 0);
+                        retVal = (left.Compare(right) >= 0);
                         break;
                     case eDimOpCode.scCmpLess:
-                        retVal = (op2.Compare(op1) < 0);
+                        retVal = (left.Compare(right) < 0);
                         break;
                     case eDimOpCode.scCmpLessEqual:
-                        retVal = (op2.Compare(op1) <= 0);
+                        retVal = (left.Compare(right) <= 0);
                         break;
                 }
             }
