@@ -627,15 +627,15 @@ namespace SurveyToGo.Dimensions.Runner
                         // own sub-order list, so a parent moves as a block with its subcategories.
                         if (lCat.Parent == mParentCat && lCat.Visible)
                         {
-                            List<int> l1 = new List<int>(lCat.RandomOrder);
+                            List<int> lSubOrder = new List<int>(lCat.RandomOrder);
                             // this is here to make sure the randomization works on categorial subitems the same between level0 device and the lower level 
                             // devices.  Basically the randomization will insert the parent index as the first element in the categorial random order so 
                             // that if there are categories the randomization increments the random state.
                             if (lCat.Categories != null && lCat.Categories.Count > 0)
                             {
-                                l1.Insert(0, lCat.Index);
+                                lSubOrder.Insert(0, lCat.Index);
                             }
-                            lTuple.Add(new Tuple20<DimCategory, List<int>>(lCat, l1));
+                            lTuple.Add(new Tuple20<DimCategory, List<int>>(lCat, lSubOrder));
                             hasFixed |= lCat.IAnswer.DoNotRandom;
                         }
                     }

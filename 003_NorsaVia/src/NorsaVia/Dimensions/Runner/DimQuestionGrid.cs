@@ -327,8 +327,8 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 if (c.Count == 1)
                 {
-                    DimCategory c1 = ((DimCategories)c.Categories).FindFilteredItemByIndex(0) as DimCategory;
-                    return new RunnerOperand(Runner, CallGetIndexer(new RunnerOperand[] { new RunnerOperand(Runner, c1) }));
+                    DimCategory child = ((DimCategories)c.Categories).FindFilteredItemByIndex(0) as DimCategory;
+                    return new RunnerOperand(Runner, CallGetIndexer(new RunnerOperand[] { new RunnerOperand(Runner, child) }));
                 }
                 else
                 {

@@ -481,13 +481,13 @@ namespace SurveyToGo.Dimensions.Runner
                     {
                         //code from script
                         //User has present us with a code, which might not be an answer's coding
-                        Logic.IAnswer ans2 = FindAnswerByCoding(c);
-                        if (ans2 != null)
+                        Logic.IAnswer codedAnswer = FindAnswerByCoding(c);
+                        if (codedAnswer != null)
                         {
                             //To Set(a), where a is an Answer, the corresponding code must have been asked as a question (or the DDL or HH equivalent).
 
                             //DVar for category is ans.Index + 1
-                            outIndex = ans2.Index + 1;
+                            outIndex = codedAnswer.Index + 1;
                             fOK = true;
                         }
                     }
