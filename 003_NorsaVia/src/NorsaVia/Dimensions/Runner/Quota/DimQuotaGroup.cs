@@ -15,7 +15,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
         private QuotaPendModes mMode;
         private int mPendLimit;
         private DimQuotas mQuotas;
-        private DimQuota mTemp;
+        private DimQuota mEmptyQuota;
         /// <summary>
         /// Leaves name null and id, mode and limit at zero; used when an object needs a parent
         /// group that was never configured.
@@ -54,8 +54,8 @@ namespace SurveyToGo.Dimensions.Runner.Quota
             Runner.DoEmulatorNotImplemented("DimQuotaGroup", "LeastFull"); 
             // One empty DimQuota is created on first call and the same instance is returned every
             // time, so scripts never get null.
-            if(mTemp == null) mTemp = new DimQuota(this);
-            return mTemp;
+            if(mEmptyQuota == null) mEmptyQuota = new DimQuota(this);
+            return mEmptyQuota;
             
         }
         public string Name { get { return mName; } set { mName = value;} }
@@ -391,7 +391,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
     {
         private List<IQuota> mQuotas;
         private DimWasPendedList mWasPendedList;
-        private DimQuota mTemp;
+        private DimQuota mEmptyQuota;
         public DimQuotas(DimBaseObject inBaseObject)
             : base(inBaseObject)
         {
@@ -416,8 +416,8 @@ namespace SurveyToGo.Dimensions.Runner.Quota
         { 
             Runner.DoEmulatorNotImplemented("DimQuotas", "LeastFull");
             if(mQuotas.Count >0) return mQuotas[0];
-            if (mTemp == null) mTemp = new DimQuota(this);
-            return mTemp;
+            if (mEmptyQuota == null) mEmptyQuota = new DimQuota(this);
+            return mEmptyQuota;
         }
 
         public IWasPendedList WasPendedList
