@@ -376,7 +376,7 @@ namespace SurveyToGo.Dimensions.Script
         public DimFunction FindFunc(string inName)
         {
             this.InitFuncs();
-            return (DimFunction)this.mFuncs[inName];
+            return this.mFuncs[inName];
         }
 
         /// <summary>
@@ -391,7 +391,7 @@ namespace SurveyToGo.Dimensions.Script
                 this.mFuncs = new Dictionary<string, DimFunction>(StringComparer.InvariantCultureIgnoreCase);
                 for (int i = 0; i < this.Subs.Count; i++)
                 {
-                    DimFunction sub = ((DimFunction)this.Subs[i]);
+                    DimFunction sub = this.Subs[i];
                     mFuncs.Add(sub.FunctionName, sub);
                 }
             }

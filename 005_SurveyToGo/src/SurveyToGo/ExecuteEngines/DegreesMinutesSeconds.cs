@@ -54,7 +54,7 @@ namespace SurveyToGo.ExecuteEngines
     public double ToDecimalDegrees()
     {
       // Example: 12° 30' 36" gives 12 + 0.5 + 0.01 = 12.51, then the sign flag is applied.
-      double decimaldegrees = Math.Abs(this.degrees) + (double)this.minutes / 60 + (double)this.seconds / 3600;
+      double decimaldegrees = Math.Abs(this.degrees) + (double)this.minutes / 60 + this.seconds / 3600;
       int isNegativeReversedInteger = this.mIsNegative ? -1 : 1;
       return decimaldegrees * isNegativeReversedInteger;
     }

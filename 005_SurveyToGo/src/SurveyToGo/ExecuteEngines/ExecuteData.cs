@@ -977,7 +977,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             if (mInternalVars != null)
             {
-                return (int)mInternalVars[eInternalVars.Dur_Start_.ToString() + inKey].ToInt();
+                return mInternalVars[eInternalVars.Dur_Start_.ToString() + inKey].ToInt();
             }
             return -1;
         }
@@ -994,7 +994,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 return -1;
             }
-            return (int)mInternalVars[eInternalVars.Dur_Total_.ToString() + inKey].ToInt();
+            return mInternalVars[eInternalVars.Dur_Total_.ToString() + inKey].ToInt();
         }
         public void SetUserlogicDurationTotal(String inKey, int inValue)
         {

@@ -548,7 +548,7 @@ namespace SurveyToGo.ExecuteEngines
             InitCurrSubjectValues();
             DoEmulatorMessage(string.Format("Subject re-entered, Version[{0}], Session[{1}]", mCurrSubject.Version, mInfo.GetSurveySessionsCount() + 1));
             // Stores the order now in effect, so the next re-entry sees the same order.
-            mCurrSubject.QuestionIDsByOrder = GetQuestionOrder((System.Collections.ArrayList)this.mQuestions);
+            mCurrSubject.QuestionIDsByOrder = GetQuestionOrder(this.mQuestions);
         }
 
         private void AttachQuestionToSubjectAnswer(System.Collections.ArrayList inQuestions,  bool[] ioJumpToIndexes, int inQuesID, ExecuteQuestion inQuestion, ref int refCurrIdxInSubjectAnswers)
@@ -846,7 +846,7 @@ namespace SurveyToGo.ExecuteEngines
             mQCCounters = new QCUtils.QCCounters();
             // When the survey skips QC for subjects edited on the client, the flags become 0
             // (None), and ShouldFlagQuestions then returns false by default.
-            QCUtils.eSurveyQualityControlQuestionFlags flags = (QCUtils.eSurveyQualityControlQuestionFlags)((Survey.DoNotRunQCFlagsForCompletedSubjects && mCurrSubject.WasEditedOnClient) ? 0 : QCUtils.GeSurveyQuestionsFlags(Survey));// get qc defaults;
+            QCUtils.eSurveyQualityControlQuestionFlags flags = (Survey.DoNotRunQCFlagsForCompletedSubjects && mCurrSubject.WasEditedOnClient) ? 0 : QCUtils.GeSurveyQuestionsFlags(Survey);// get qc defaults;
             bool shouldFlagQuestions = this.ShouldFlagQuestions(inCompleted, flags);
             if (shouldFlagQuestions)
             {

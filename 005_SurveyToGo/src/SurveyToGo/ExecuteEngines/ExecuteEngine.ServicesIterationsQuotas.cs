@@ -813,7 +813,7 @@ namespace SurveyToGo.ExecuteEngines
                 if (iCoordinates.LastUpdate != DateTime.MinValue)
                 {
                     // Time is stored as UTC file time: 100-nanosecond ticks since 1601.
-                    utcTime = (decimal?)iCoordinates.LastUpdate.ToFileTimeUtc();
+                    utcTime = iCoordinates.LastUpdate.ToFileTimeUtc();
                 }
             }
             GPSUtils.SetValue(GPSUtils.eValues.Latitude, vals, latitude);

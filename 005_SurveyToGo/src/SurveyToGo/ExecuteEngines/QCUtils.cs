@@ -477,9 +477,9 @@ namespace SurveyToGo.ExecuteEngines
                 // RunningDuration is in seconds. The fractional minutes are used for the threshold
                 // test, and the whole minutes and remaining seconds are used for display. For
                 // example, 125 s gives 2.083 min, shown as "2:05".
-                float surveyMinutes = (float)inSurvey.RunningDuration / 60f;
+                float surveyMinutes = inSurvey.RunningDuration / 60f;
                 int surveyMinutesInt = (int)surveyMinutes;
-                int surveySecondsInt = (int)(inSurvey.RunningDuration % 60);
+                int surveySecondsInt = inSurvey.RunningDuration % 60;
 
                 // A threshold of 0 or less disables that side. The else means a single run
                 // produces at most one duration comment, and the short check wins.

@@ -195,7 +195,7 @@ namespace SurveyToGo.Dimensions.Runner
         /// <returns>true if the category is a member.</returns>
         public bool Contains(DimCategory inCategory)
         {
-            return mCategoriesByName.ContainsKey((string)inCategory.Name);
+            return mCategoriesByName.ContainsKey(inCategory.Name);
         }
         /// <summary>
         /// Determine if the specified category is included as a member of this list of categories.

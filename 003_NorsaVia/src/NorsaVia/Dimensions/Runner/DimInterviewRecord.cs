@@ -83,7 +83,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         IEnumerator<IInterviewSampleField> IEnumerable<IInterviewSampleField>.GetEnumerator()
         {
-            return (IEnumerator<IInterviewSampleField>)mFields.Values.GetEnumerator();
+            return mFields.Values.GetEnumerator();
         }
 
         #endregion
@@ -92,7 +92,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            return (System.Collections.IEnumerator)mFields.Values.GetEnumerator();
+            return mFields.Values.GetEnumerator();
         }
 
         #endregion

@@ -327,7 +327,7 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 if (c.Count == 1)
                 {
-                    DimCategory child = ((DimCategories)c.Categories).FindFilteredItemByIndex(0) as DimCategory;
+                    DimCategory child = ((DimCategories)c.Categories).FindFilteredItemByIndex(0);
                     return new RunnerOperand(Runner, CallGetIndexer(new RunnerOperand[] { new RunnerOperand(Runner, child) }));
                 }
                 else

@@ -96,7 +96,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         public IEnumerator<IQuestion> GetEnumerator()
         {
-            return (IEnumerator<IQuestion>)mQuestions.Values.GetEnumerator();
+            return mQuestions.Values.GetEnumerator();
         }
 
         #endregion
@@ -105,7 +105,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (System.Collections.IEnumerator)mQuestions.Values.GetEnumerator();
+            return mQuestions.Values.GetEnumerator();
         }
 
         #endregion

@@ -212,7 +212,7 @@ namespace SurveyToGo.Dimensions.Runner.Quota
                 {
                     mQuotaList = new DimQuotaList(this);
                 }
-                return (IQuotaList)mQuotaList;
+                return mQuotaList;
             }
         }
 

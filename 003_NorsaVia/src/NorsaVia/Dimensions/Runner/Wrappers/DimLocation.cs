@@ -136,11 +136,11 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
 
         public string LocationName { get { return mProps.LocationName; } }
 
-        public bool HasData { get { return ((IPropsCollection)mProps).HasData; } }
+        public bool HasData { get { return mProps.HasData; } }
 
-        public int PropCount { get { return ((IPropsCollection)mProps).PropCount; } }
+        public int PropCount { get { return mProps.PropCount; } }
 
-        public string[] PropNames { get { return ((IPropsCollection)mProps).PropNames; } }
+        public string[] PropNames { get { return mProps.PropNames; } }
     }
     /// <summary>
     /// Fieldwork task wrapper. Only HasTask tolerates a missing task; every other member throws
