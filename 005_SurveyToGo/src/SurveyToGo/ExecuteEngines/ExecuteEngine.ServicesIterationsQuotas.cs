@@ -797,23 +797,22 @@ namespace SurveyToGo.ExecuteEngines
             // leave the slot unset.
             if (inCoords is ICoordinates && !ques.LogicQuestion.SelectFromMap)
             {
-                ICoordinates iCoordinates = coordinates;
-                if (!float.IsNaN(iCoordinates.Speed))
+                if (!float.IsNaN(coordinates.Speed))
                 {
-                    speed = (decimal?)iCoordinates.Speed;
+                    speed = (decimal?)coordinates.Speed;
                 }
-                if (!float.IsNaN(iCoordinates.EllipsoidAltitude))
+                if (!float.IsNaN(coordinates.EllipsoidAltitude))
                 {
-                    ellipsoidAltitude = (decimal?)iCoordinates.EllipsoidAltitude;
+                    ellipsoidAltitude = (decimal?)coordinates.EllipsoidAltitude;
                 }
-                if (!float.IsNaN(iCoordinates.Heading))
+                if (!float.IsNaN(coordinates.Heading))
                 {
-                    heading = (decimal?)iCoordinates.Heading;
+                    heading = (decimal?)coordinates.Heading;
                 }
-                if (iCoordinates.LastUpdate != DateTime.MinValue)
+                if (coordinates.LastUpdate != DateTime.MinValue)
                 {
                     // Time is stored as UTC file time: 100-nanosecond ticks since 1601.
-                    utcTime = iCoordinates.LastUpdate.ToFileTimeUtc();
+                    utcTime = coordinates.LastUpdate.ToFileTimeUtc();
                 }
             }
             GPSUtils.SetValue(GPSUtils.eValues.Latitude, vals, latitude);

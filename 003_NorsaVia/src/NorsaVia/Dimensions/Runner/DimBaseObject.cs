@@ -162,10 +162,9 @@ namespace SurveyToGo.Dimensions.Runner
 			else
 			{
 				//Try to find member "called with out args"
-				RunnerOperand retVal = inValue;
 				RunnerOperand val = CallGetMember(member, inArgs);
 				if (val != null)
-					val.ToScriptable.ValueRunnerOperand = retVal;
+					val.ToScriptable.ValueRunnerOperand = inValue;
 				else
 					throw new Exception(string.Format("Unknown member: {0}::{1}", GetType().Name, member));
 			}

@@ -424,8 +424,7 @@ namespace SurveyToGo.Dimensions.Runner
                         // between the previous best and the current method,
                         // specifically compare the possToRemove ones, 
                         // as they're the only ones that matter now.
-                        Object[] ary = args;
-                        int preference = PreferSignature(ary, parameters, curMethod.GetParameters());
+                        int preference = PreferSignature(args, parameters, curMethod.GetParameters());
                         if (preference == PREFERENCE_AMBIGUOUS)
                         {
                             break; // can't determine which is better
