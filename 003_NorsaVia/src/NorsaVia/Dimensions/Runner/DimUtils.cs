@@ -230,7 +230,7 @@ namespace SurveyToGo.Dimensions.Runner
                     {
                         preference = PREFERENCE_SECOND_ARG;
                     }
-                    else if (c1 == 0)
+                    else if (c1 == CONVERSION_NONTRIVIAL)
                     {
                         // When p1 can take a p2 value, p2 is the narrower type, so the second
                         // signature is preferred; for example with object and string, string wins.
