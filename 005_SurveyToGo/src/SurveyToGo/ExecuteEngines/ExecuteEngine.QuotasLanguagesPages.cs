@@ -429,7 +429,7 @@ namespace SurveyToGo.ExecuteEngines
 			}
 		}
 
-		private void EmuBucketChanged(Bucket currBucket, bool p)
+		private void EmuBucketChanged(Bucket currBucket, bool inIsFilled)
 		{
 		}
 

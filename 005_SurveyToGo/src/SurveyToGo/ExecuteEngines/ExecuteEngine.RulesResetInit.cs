@@ -1051,7 +1051,7 @@ namespace SurveyToGo.ExecuteEngines
             get { return false; }
         }
 
-        protected virtual IUserLogic CreateUserLogicFromJavaScript(string p)
+        protected virtual IUserLogic CreateUserLogicFromJavaScript(string inSource)
         {
             return null;
         }

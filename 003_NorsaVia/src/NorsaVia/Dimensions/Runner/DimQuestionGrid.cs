@@ -447,17 +447,17 @@ namespace SurveyToGo.Dimensions.Runner
         }
 
 
-        protected override int FixIndex(int p)
+        protected override int FixIndex(int inIndex)
         {
             if (ExecuteQuestion.LogicQuestion.DimensionGridSourceIsNumeric)
             {
                 // Numeric-source grids use 1-based script indexes: 1 becomes 0, and 0 or negative
                 // clamps to 0.
-                return Math.Max(p - 1, 0);
+                return Math.Max(inIndex - 1, 0);
             }
             else
             {
-                return base.FixIndex(p);
+                return base.FixIndex(inIndex);
             }
         }
 
