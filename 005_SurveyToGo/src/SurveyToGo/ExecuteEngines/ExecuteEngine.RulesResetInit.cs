@@ -9,7 +9,6 @@ using SurveyToGo.Logic;
 using SurveyToGo.UserLogic;
 using SurveyToGo.UserLogic.Impl;
 using System.Data;
-using MissingPermissionException = System.ApplicationException;
 
 using Lorbenix.GenericLib;
 
