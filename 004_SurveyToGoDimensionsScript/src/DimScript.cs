@@ -154,9 +154,9 @@ namespace SurveyToGo.Dimensions.Script
         {
         }
 
-        public DimOperand(object o)
+        public DimOperand(object inValue)
         {
-            this.Value = o;
+            this.Value = inValue;
         }
         #endregion
     }
