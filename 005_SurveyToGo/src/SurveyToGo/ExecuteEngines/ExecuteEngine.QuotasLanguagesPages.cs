@@ -770,7 +770,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 Chapter currSplitChapter = execQuestion.LogicQuestion.Chapter.GetIterationChapter();
 
-                bool startNewPage2nd00 = false;
+                bool nextStartsNewPage = false;
 
                 // The new-page decision carried over from the previous question takes priority
                 // over the rules below.
@@ -778,7 +778,7 @@ namespace SurveyToGo.ExecuteEngines
                 bool superGridPage = SupportsSuperGrid && execQuestion.LogicQuestion.Chapter.SuperGrid;
                 if (execQuestion.IsSilent && mSurvey.ExpressionsInTheirOwnPage)
                 {
-                    startNewPage2nd00 = true;
+                    nextStartsNewPage = true;
                     startNewPage = true;
                 }
                 else if (execQuestion.StartsANewPage && mPagingMode != ePagingMode.ForceToOnePage)
@@ -800,7 +800,7 @@ namespace SurveyToGo.ExecuteEngines
                 else if (execQuestion.LogicQuestion.CustomQuestion || execQuestion.EffectiveSplitGridQuestions)
                 {
                     startNewPage = true;
-                    startNewPage2nd00 = true;
+                    nextStartsNewPage = true;
                 }
                 // Every change of iteration chapter forces a page break.
                 // lastIterationPageAndStartNew is set so the break happens even on a page with no
@@ -848,7 +848,7 @@ namespace SurveyToGo.ExecuteEngines
                 bool questionHasJumpRules = false;
                 if (mUseRules && execQuestion.HasJumpRules)
                 {
-                    startNewPage2nd00 = true;
+                    nextStartsNewPage = true;
                     questionHasJumpRules = true;
                 }
 
@@ -900,7 +900,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 // Silent expressions, custom or split-grid questions and questions with jump rules
                 // force the next question onto a new page.
-                lastIterationPageAndStartNew = startNewPage2nd00;
+                lastIterationPageAndStartNew = nextStartsNewPage;
             }
 
             // set last iteration chapter if exists
