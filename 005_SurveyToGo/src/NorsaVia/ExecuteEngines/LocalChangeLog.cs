@@ -53,7 +53,7 @@ namespace SurveyToGo.ExecuteEngines
 					continue;
 				XmlElement gElem = list[gnc] as XmlElement;
 				XmlNodeList gnlist = gElem.ChildNodes;
-				LocalChangeLog qd = new LocalChangeLog();
+				LocalChangeLog changeLog = new LocalChangeLog();
 				for (int i = 0; i < gnlist.Count; i++)
 				{
 					if (gnlist[i].NodeType != XmlNodeType.Element)
@@ -62,14 +62,14 @@ namespace SurveyToGo.ExecuteEngines
 						continue;
 					if (gnlist[i].Name == "OSV")
 					{
-						qd.OldSurveyVersion = Convert.ToInt32(gnlist[i].InnerText);
+						changeLog.OldSurveyVersion = Convert.ToInt32(gnlist[i].InnerText);
 					}
 					else if (gnlist[i].Name == "NSV")
 					{
-						qd.NewSurveyVersion = Convert.ToInt32(gnlist[i].InnerText);
+						changeLog.NewSurveyVersion = Convert.ToInt32(gnlist[i].InnerText);
 					}
 				}
-				outLog.Add(qd);
+				outLog.Add(changeLog);
 			}
 			return outLog.ToArray();
 		}

@@ -129,10 +129,10 @@ namespace SurveyToGo.ExecuteEngines
 					{
 						// Older data held an iteration index; -1 or unreadable text means no
 						// iteration and becomes an empty value.
-						int isize;
-						if (int.TryParse(gnlist[i].InnerText, out isize) && isize != -1)
+						int iterationIndex;
+						if (int.TryParse(gnlist[i].InnerText, out iterationIndex) && iterationIndex != -1)
 						{
-							ne.IterationValue = isize.ToString();
+							ne.IterationValue = iterationIndex.ToString();
 						}
 						else
 						{

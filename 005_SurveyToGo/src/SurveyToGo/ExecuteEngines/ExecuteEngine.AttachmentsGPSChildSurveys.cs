@@ -935,19 +935,19 @@ namespace SurveyToGo.ExecuteEngines
 			{
 			}
 
-			bool isFpromt = false;
+			bool shouldPrompt = false;
 			if (retVal == null)
 			{
 				if (uLList != null)
 				{
 					// An empty list from user logic counts as a failure for prompting, as does a
 					// missing one.
-					isFpromt = uLList.Length == 0;
+					shouldPrompt = uLList.Length == 0;
 					retVal = new SimpleDataList(uLList);
 				}
 				else
 				{
-					isFpromt = true;
+					shouldPrompt = true;
 
 					retVal = new SimpleDataList();
 					retVal.Items = new SimpleDataListItem[2];
@@ -960,7 +960,7 @@ namespace SurveyToGo.ExecuteEngines
 				}
 			}
 
-			if (!string.IsNullOrEmpty(mULLastError) & isFpromt)
+			if (!string.IsNullOrEmpty(mULLastError) & shouldPrompt)
 			{
 				this.Prompt(mULLastError);
 			}
