@@ -138,7 +138,7 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 // -99999 marks an empty numeric slot and maps to -1. Other values are truncated
                 // toward zero by the cast, so 2.7 gives 2.
-                if (answerChoices[inChoiceIdx] != -99999m)
+                if (answerChoices[inChoiceIdx] != kMissingDecimal)
                 {
                     result = (int)answerChoices[inChoiceIdx];
                 }

@@ -610,7 +610,7 @@ namespace SurveyToGo.UserLogic.Impl
                                             if (tempDecArrVal != null)
                                                 tempDecArr[i++] = tempDecArrVal.Value;
                                             else
-                                                tempDecArr[i++] = -99999;
+                                                tempDecArr[i++] = kMissingDecimal;
                                         }
                                     }
                                     success = true;

@@ -261,7 +261,7 @@ namespace SurveyToGo.UserLogic.Impl
                                 {
                                     // A value that is not a decimal is stored as -99999, and
                                     // SumMulti skips that value.
-                                    adValues[iEntry++] = -99999;
+                                    adValues[iEntry++] = kMissingDecimal;
                                 }
                             }
 
@@ -1068,7 +1068,7 @@ namespace SurveyToGo.UserLogic.Impl
 									// -1 and -99999 are skipped. Decimals are truncated to int
 									// before the ignore check and before they are added, so 2.7
 									// counts as 2.
-									if (aER_DECIM[i] != -1 && aER_DECIM[i] != -99999)
+									if (aER_DECIM[i] != -1 && aER_DECIM[i] != kMissingDecimal)
 									{
 										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, (int)aER_DECIM[i]) == -1)
 										{

@@ -664,7 +664,7 @@ namespace SurveyToGo.UserLogic.Impl
             if (vals != null)
             {
               for (int i = 0; i < vals.Length; ++i)
-                retVal += (vals[i] != -99999) ? 1 : 0;
+                retVal += (vals[i] != kMissingDecimal) ? 1 : 0;
             }
             break;
           case eULQuestionType.eqtMatrix:
@@ -963,7 +963,7 @@ namespace SurveyToGo.UserLogic.Impl
         case eULQuestionType.eqtMultiNumeric:
           decimal[] vals = this.mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, iterID, false);
           // Note that .NET Mobile does not support Decimal.MinValue so we just use a number I'm confident won't ever be used
-          val = (vals != null && vals.Length > inChoiceIdx && vals[inChoiceIdx] > -99999);
+          val = (vals != null && vals.Length > inChoiceIdx && vals[inChoiceIdx] > kMissingDecimal);
           break;
         case eULQuestionType.eqtMatrix:
           int rangeStart;
