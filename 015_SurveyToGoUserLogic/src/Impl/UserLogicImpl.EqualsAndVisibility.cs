@@ -1003,7 +1003,7 @@ namespace SurveyToGo.UserLogic.Impl
 
         #endregion
 
-        #region As per Step 7-9 added
+        #region ClearWasAnswered, ClearAnswer and SetAnswer
 
         //WAS ANSWERED V2
       
