@@ -173,21 +173,21 @@ namespace SurveyToGo.UserLogic.Impl
     	/// </summary>
     	private int IntAnswerChoiceUserIndexSingleChoice(int inQuesIdx)
 		{
-			int singleAnswerText = -1;
+			int singleAnswer = -1;
 
 		    inQuesIdx -= 1;
 
 			try
 			{
-				string s = mSurvey.GetSubjectAnswerData(inQuesIdx, null);
+				string answerData = mSurvey.GetSubjectAnswerData(inQuesIdx, null);
 
-				if (null != s)
+				if (null != answerData)
 				{
-					singleAnswerText = int.Parse(s);
+					singleAnswer = int.Parse(answerData);
 
-					if (-1 != singleAnswerText)
+					if (-1 != singleAnswer)
 					{
-						singleAnswerText++;		// change to user-index
+						singleAnswer++;		// change to user-index
 					}
 				}
 			}
@@ -195,7 +195,7 @@ namespace SurveyToGo.UserLogic.Impl
 			{
 			}
 
-			return singleAnswerText;
+			return singleAnswer;
 		}
 
 		/// <summary>
@@ -328,8 +328,8 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                eULQuestionType iques_type = mSurvey.GetQuestionType(inQuesIdx - 1);
-                switch (iques_type)
+                eULQuestionType questionType = mSurvey.GetQuestionType(inQuesIdx - 1);
+                switch (questionType)
                 {
                     case eULQuestionType.eqtAmerican:
                         // An American question holds one choice. InnerAnswer returns it as a user
@@ -482,8 +482,8 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                eULQuestionType iques_type = mSurvey.GetQuestionType(inQuesIdx - 1);
-                switch (iques_type)
+                eULQuestionType questionType = mSurvey.GetQuestionType(inQuesIdx - 1);
+                switch (questionType)
                 {
                     case eULQuestionType.eqtAmerican:
                         // AnswerText looks up the text by answer index alone, with no iteration

@@ -600,11 +600,11 @@ namespace SurveyToGo.UserLogic.Impl
         {
             // Both strings must parse as System.Version, or the constructor throws. Missing parts
             // count as lower, so "1.2" is less than "1.2.0".
-            Version D = new Version(this.DeviceVersion);
-            Version Other = new Version(inOtherVersion);
+            Version deviceVersion = new Version(this.DeviceVersion);
+            Version otherVersion = new Version(inOtherVersion);
             // True when the device version is equal to or newer than the other. For example, 5.10
             // against 5.9 gives true because each part is compared as a number.
-            return D.CompareTo(Other) >= 0;
+            return deviceVersion.CompareTo(otherVersion) >= 0;
         }
         /// <summary>
         /// Compares STG versions.

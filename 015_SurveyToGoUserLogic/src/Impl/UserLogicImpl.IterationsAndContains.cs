@@ -216,35 +216,35 @@ namespace SurveyToGo.UserLogic.Impl
                 {
                     if (mSurvey.WasAnswered(inQuesIdx, iterid, null))
                 {
-                        string asd = mSurvey.GetSubjectAnswerData(inQuesIdx, iterid);
-                    if (asd != null)
+                        string answerData = mSurvey.GetSubjectAnswerData(inQuesIdx, iterid);
+                    if (answerData != null)
                         {
                             switch (mSurvey.GetQuestionType(inQuesIdx))
                             {
                                 case eULQuestionType.eqtAmerican:
                                     // A single-choice answer is stored as a 0-based choice ID and
                                     // returned 1-based. For example, stored "0" returns 1.
-                                    res = DVar.Create(1 + int.Parse(asd));
+                                    res = DVar.Create(1 + int.Parse(answerData));
                                     break;
                                 case eULQuestionType.eqtNumeric:
                                 // Numeric answers are stored in XML invariant format, so they are
                                 // parsed culture-independently.
-                                res = DVar.Create(XmlConvert.ToDecimal(asd));
+                                res = DVar.Create(XmlConvert.ToDecimal(answerData));
                                     break;
                                 case eULQuestionType.eqtYesNo:
-                                    res = DVar.Create(asd);
+                                    res = DVar.Create(answerData);
                                     break;
                                 case eULQuestionType.eqtFreeText:
                                 case eULQuestionType.eqtNoQuestion:
                                 case eULQuestionType.eqtExpression:
-                                    res = DVar.Create(asd);
+                                    res = DVar.Create(answerData);
                                     break;
                                 case eULQuestionType.eqtScale:
-                                    res = DVar.Create(int.Parse(asd));
+                                    res = DVar.Create(int.Parse(answerData));
                                     break;
                                 case eULQuestionType.eqtDateTime:
                     // Date/time answers are stored as Windows file-time ticks in UTC.
-                    long ticks = long.Parse(asd);
+                    long ticks = long.Parse(answerData);
 
                                     res = DVar.Create(System.DateTime.FromFileTimeUtc(ticks));
                                     break;

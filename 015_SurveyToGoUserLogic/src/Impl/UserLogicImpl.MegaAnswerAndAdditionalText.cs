@@ -37,7 +37,7 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 // Saves the survey-wide null-treatment flag so the finally block can restore it;
                 // the flag is changed for this read only.
-                bool isAnswered = mSurvey.TreatIsNullAnswersAsNull;
+                bool origTakeIntoAccount = mSurvey.TreatIsNullAnswersAsNull;
                 inQuesIdx--;
 
                 // Any exception while parsing or reading (for example Int32.Parse on malformed
@@ -254,7 +254,7 @@ namespace SurveyToGo.UserLogic.Impl
                 {
                     // Restoring the flag in finally keeps the survey's setting intact even when a
                     // read throws.
-                    mSurvey.TreatIsNullAnswersAsNull = isAnswered;
+                    mSurvey.TreatIsNullAnswersAsNull = origTakeIntoAccount;
                 }
             }
 
@@ -350,8 +350,8 @@ namespace SurveyToGo.UserLogic.Impl
                     bool success = false;
                     string tempStr = null;
                     decimal tempDec = 0;
-                    int[] tempInt = null;
-                    int[] tempInt2 = null;
+                    int[] choiceIDs = null;
+                    int[] numericValues = null;
                     decimal[] tempDecArr = null;
                     string[] tempStrArr = null;
 
@@ -403,12 +403,12 @@ namespace SurveyToGo.UserLogic.Impl
                                     if (arrayParam)
                                     {
                                         int i = 0;
-                                        tempInt = new int[inValues.Length];
+                                        choiceIDs = new int[inValues.Length];
                                         foreach (DVar val in inValues)
                                         {
                                             // An unmatched value is stored as -1 in the choice
                                             // list; it is not rejected.
-                                            tempInt[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
+                                            choiceIDs[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
                                         }
                                         success = true;
                                     }
@@ -508,19 +508,19 @@ namespace SurveyToGo.UserLogic.Impl
                                         // passed as the last argument) and only that topic's slot
                                         // is changed, so the other topics keep their answers. A
                                         // value that is not an integer leaves the slot as it was.
-                                        tempInt2 = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, iterId, true);
-                                        int? tempInt2Val = DVar.SafeInt(inValues[0]);
-                                        if (tempInt2Val != null)
-                                            tempInt2[inTopicIndex.Value] = tempInt2Val.Value;
+                                        numericValues = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, iterId, true);
+                                        int? numericValue = DVar.SafeInt(inValues[0]);
+                                        if (numericValue != null)
+                                            numericValues[inTopicIndex.Value] = numericValue.Value;
                                     }
                                     else
                                     {
-                                        tempInt2 = new int[inValues.Length];
+                                        numericValues = new int[inValues.Length];
                                         foreach (DVar val in inValues)
                                         {
-                                            int? tempInt2Val = DVar.SafeInt(val);
-                                            if (tempInt2Val != null)
-                                                tempInt2[i++] = tempInt2Val.Value;
+                                            int? numericValue = DVar.SafeInt(val);
+                                            if (numericValue != null)
+                                                numericValues[i++] = numericValue.Value;
                                             else
                                             {
                                                 int min, max;
@@ -528,7 +528,7 @@ namespace SurveyToGo.UserLogic.Impl
                                                 // A value that is not an integer is stored as one
                                                 // above the range maximum; with a range of 1..5 this
                                                 // gives 6.
-                                                tempInt2[i++] = max + 1;
+                                                numericValues[i++] = max + 1;
                                             }
                                         }
                                     }
@@ -543,22 +543,22 @@ namespace SurveyToGo.UserLogic.Impl
                                 {
                                     if (inTopicIndex != null)
                                     {
-                                        tempInt2 = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, iterId, true);
-                                        int? tempInt2Val = DVar.SafeInt(inValues[0]);
-                                        if (tempInt2Val != null)
-                                            tempInt2[inTopicIndex.Value] = tempInt2Val.Value;
+                                        numericValues = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, iterId, true);
+                                        int? numericValue = DVar.SafeInt(inValues[0]);
+                                        if (numericValue != null)
+                                            numericValues[inTopicIndex.Value] = numericValue.Value;
                                     }
                                     else
                                     {
                                         int i = 0;
-                                        tempInt2 = new int[inValues.Length];
+                                        numericValues = new int[inValues.Length];
                                         foreach (DVar val in inValues)
                                         {
-                                            int? tempInt2Val = DVar.SafeInt(val);
-                                            if (tempInt2Val != null)
-                                                tempInt2[i++] = tempInt2Val.Value;
+                                            int? numericValue = DVar.SafeInt(val);
+                                            if (numericValue != null)
+                                                numericValues[i++] = numericValue.Value;
                                             else
-                                                tempInt2[i++] = -1;
+                                                numericValues[i++] = -1;
                                         }
                                     }
                                     success = true;
@@ -572,16 +572,16 @@ namespace SurveyToGo.UserLogic.Impl
                                 {
                                     if (inTopicIndex != null)
                                     {
-                                        tempInt = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, iterId, true);
-                                        tempInt[inTopicIndex.Value] = GetAnswerIndexFromValue(inQuesIdx, inValues[0]);
+                                        choiceIDs = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, iterId, true);
+                                        choiceIDs[inTopicIndex.Value] = GetAnswerIndexFromValue(inQuesIdx, inValues[0]);
                                     }
                                     else
                                     {
                                         int i = 0;
-                                        tempInt = new int[inValues.Length];
+                                        choiceIDs = new int[inValues.Length];
                                         foreach (DVar val in inValues)
                                         {
-                                            tempInt[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
+                                            choiceIDs[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
                                         }
                                     }
                                     success = true;
@@ -647,10 +647,10 @@ namespace SurveyToGo.UserLogic.Impl
                                 if (arrayParam && inTopicIndex != null)
                                 {
                                     int i = 0;
-                                    tempInt = new int[inValues.Length];
+                                    choiceIDs = new int[inValues.Length];
                                     foreach (DVar val in inValues)
                                     {
-                                        tempInt[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
+                                        choiceIDs[i++] = GetAnswerIndexFromValue(inQuesIdx, val);
                                     }
                                     success = true;
                                 }
@@ -687,9 +687,9 @@ namespace SurveyToGo.UserLogic.Impl
                                 {
                                     case eQResponseType.MultiIDs:
                                     {
-                                        if (tempInt != null)
+                                        if (choiceIDs != null)
                                         {
-                                            mSurvey.SetSubjectAnswerChoicesIDs(inQuesIdx, tempInt, inAdditionalData, iterId);
+                                            mSurvey.SetSubjectAnswerChoicesIDs(inQuesIdx, choiceIDs, inAdditionalData, iterId);
                                             ret = true;
                                         }
                                         break;
@@ -697,9 +697,9 @@ namespace SurveyToGo.UserLogic.Impl
 
                                     case eQResponseType.MultiNums:
                                     {
-                                        if (tempInt2 != null)
+                                        if (numericValues != null)
                                         {
-                                            mSurvey.SetSubjectAnswerChoicesNumeric(inQuesIdx, tempInt2, iterId);
+                                            mSurvey.SetSubjectAnswerChoicesNumeric(inQuesIdx, numericValues, iterId);
                                             ret = true;
                                         }
                                         break;
@@ -736,11 +736,11 @@ namespace SurveyToGo.UserLogic.Impl
                                     }
                                     case eQResponseType.MultiMultiIDs:
                                     {
-                                        if (tempInt != null && inTopicIndex != null)
+                                        if (choiceIDs != null && inTopicIndex != null)
                                         {
                                             // The topic index picks which row of selections
-                                            // tempInt replaces.
-                                            mSurvey.SetSubjectAnswerChoicesMultiIDs(inQuesIdx, inTopicIndex.Value, tempInt, inAdditionalData,
+                                            // choiceIDs replaces.
+                                            mSurvey.SetSubjectAnswerChoicesMultiIDs(inQuesIdx, inTopicIndex.Value, choiceIDs, inAdditionalData,
                                                                                    iterId);
                                             ret = true;
                                         }
@@ -780,14 +780,14 @@ namespace SurveyToGo.UserLogic.Impl
 
             if (inDVar is DVarStr)
             {
-                int answerCounter = mSurvey.GetAnswerIdx(inQuesIdx, (string)inDVar.Value, out revalidate);
-                if (answerCounter == -1)
+                int answerIdx = mSurvey.GetAnswerIdx(inQuesIdx, (string)inDVar.Value, out revalidate);
+                if (answerIdx == -1)
                 {
                     DVar converted = inDVar.GetAsType(DVar.eVT.Int);
                     if ((object)converted != null && !converted.IsEmpty)
-                        answerCounter = (int)converted.Value - 1;
+                        answerIdx = (int)converted.Value - 1;
                 }
-                res = answerCounter;
+                res = answerIdx;
             }
 
             return res;

@@ -1039,7 +1039,7 @@ namespace SurveyToGo.UserLogic.Impl
 		[QRef(QRefAttribute.eType.Question | QRefAttribute.eType.QuestionExpression)]
 		public int SumMulti(int inQuesIdx, int inOffset, params int[] inIgnoreAnswers)
 		{
-			int key = 0;
+			int sum = 0;
 
 			inQuesIdx--;
 
@@ -1059,20 +1059,20 @@ namespace SurveyToGo.UserLogic.Impl
 							break;
 
 						case eULQuestionType.eqtMultiNumeric:
-							decimal[] aER_DECIM = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, null, false);
+							decimal[] aDecimalValues = mSurvey.SubjectAnswerChoicesDecimal(inQuesIdx, null, false);
 
-							if (aER_DECIM != null)
+							if (aDecimalValues != null)
 							{
-								for (int i = 0; i < aER_DECIM.Length; i++)
+								for (int i = 0; i < aDecimalValues.Length; i++)
 								{
 									// -1 and -99999 are skipped. Decimals are truncated to int
 									// before the ignore check and before they are added, so 2.7
 									// counts as 2.
-									if (aER_DECIM[i] != -1 && aER_DECIM[i] != kMissingDecimal)
+									if (aDecimalValues[i] != -1 && aDecimalValues[i] != kMissingDecimal)
 									{
-										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, (int)aER_DECIM[i]) == -1)
+										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, (int)aDecimalValues[i]) == -1)
 										{
-											key += (int)aER_DECIM[i] + inOffset;
+											sum += (int)aDecimalValues[i] + inOffset;
 										}
 									}
 								}
@@ -1080,17 +1080,17 @@ namespace SurveyToGo.UserLogic.Impl
 							break;
 
 						case eULQuestionType.eqtCounters:
-							int[] aER_NUM = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
+							int[] aCounterValues = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
 
-							if (aER_NUM != null)
+							if (aCounterValues != null)
 							{
-								for (int i = 0; i < aER_NUM.Length; i++)
+								for (int i = 0; i < aCounterValues.Length; i++)
 								{
-									if (aER_NUM[i] != -1)
+									if (aCounterValues[i] != -1)
 									{
-										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, aER_NUM[i]) == -1)
+										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, aCounterValues[i]) == -1)
 										{
-											key += aER_NUM[i] + inOffset;
+											sum += aCounterValues[i] + inOffset;
 										}
 									}
 								}
@@ -1100,37 +1100,37 @@ namespace SurveyToGo.UserLogic.Impl
 						case eULQuestionType.eqtMultiTopics:
 							// Stored IDs are 0-based and are shifted to 1-based before the ignore
 							// check and the sum. IDs {0, 2} with offset 0 give 1 + 3 = 4.
-							int[] aER_NUM2 = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, null, false);
+							int[] aTopicIDs = mSurvey.SubjectAnswerChoicesIDs(inQuesIdx, null, false);
 
-							for (int i = 0; i < aER_NUM2.Length; i++)
+							for (int i = 0; i < aTopicIDs.Length; i++)
 							{
-								if (aER_NUM2[i] != -1)
+								if (aTopicIDs[i] != -1)
 								{
-									if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, aER_NUM2[i] + 1) == -1)
+									if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, aTopicIDs[i] + 1) == -1)
 									{
-										key += aER_NUM2[i] + 1 + inOffset;
+										sum += aTopicIDs[i] + 1 + inOffset;
 									}
 								}
 							}
 							break;
 
 						case eULQuestionType.eqtMatrix:
-							int[] temp_aER_NUM2 = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
+							int[] aMatrixValues = mSurvey.SubjectAnswerChoicesNumeric(inQuesIdx, null, false);
 
-							if (temp_aER_NUM2 != null)
+							if (aMatrixValues != null)
 							{
 								int minAnswersCount; int maxAnswersCount;
 								mSurvey.GetRange(inQuesIdx, out minAnswersCount, out maxAnswersCount);
 
-								for (int i = 0; i < temp_aER_NUM2.Length; i++)
+								for (int i = 0; i < aMatrixValues.Length; i++)
 								{
 									// Only values within the question's min..max range count,
 									// which drops the max+1 placeholder written by SetAnswerInner.
-									if (temp_aER_NUM2[i] != -1 && temp_aER_NUM2[i] >= minAnswersCount && temp_aER_NUM2[i] <= maxAnswersCount)
+									if (aMatrixValues[i] != -1 && aMatrixValues[i] >= minAnswersCount && aMatrixValues[i] <= maxAnswersCount)
 									{
-										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, temp_aER_NUM2[i]) == -1)
+										if (inIgnoreAnswers == null || Array.IndexOf(inIgnoreAnswers, aMatrixValues[i]) == -1)
 										{
-											key += temp_aER_NUM2[i] + inOffset;
+											sum += aMatrixValues[i] + inOffset;
 										}
 									}
 								}
@@ -1144,7 +1144,7 @@ namespace SurveyToGo.UserLogic.Impl
 			{
 			}
 
-			return key;
+			return sum;
 		}
 
 		/// <summary>

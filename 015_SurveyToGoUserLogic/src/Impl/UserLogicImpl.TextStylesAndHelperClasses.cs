@@ -445,9 +445,9 @@ namespace SurveyToGo.UserLogic.Impl
                     TableRowImpl retval = null;
 
                     // Rows[idx] throws for an out-of-range index rather than returning null.
-                    DataRow inRow = mTable.Rows[idx];
-                    if (inRow != null)
-                        retval = new TableRowImpl(inRow, mSurvey);
+                    DataRow row = mTable.Rows[idx];
+                    if (row != null)
+                        retval = new TableRowImpl(row, mSurvey);
 
                     return retval;
 

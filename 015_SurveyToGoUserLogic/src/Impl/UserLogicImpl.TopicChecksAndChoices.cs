@@ -243,10 +243,10 @@ namespace SurveyToGo.UserLogic.Impl
 	  {
 		// Every answer code must parse as an integer. A non-numeric code throws FormatException
 		// out of this method, because nothing here catches it.
-		int theInt = int.Parse( this.AnswerCode(inQuesIdx,i) );
+		int code = int.Parse( this.AnswerCode(inQuesIdx,i) );
 		// The first answer in scan order whose code is at or below inValue wins. Example: codes
 		// 10,20,30 scanned top-down with value 25 select answer 1 (code 10), not answer 2.
-		if ( inValue >= theInt )
+		if ( inValue >= code )
 		{
 		  this.SetAnswer( inQuesIdx, i );
 		  retVal = true;
@@ -324,9 +324,9 @@ namespace SurveyToGo.UserLogic.Impl
       try
       {
         eULQuestionType qt = this.mSurvey.GetQuestionType(inQuesIdx);
-        string fullIter = this.mSurvey.GetSubjectAnswerData(inQuesIdx, null);
+        string answerData = this.mSurvey.GetSubjectAnswerData(inQuesIdx, null);
         // Do some checks to make sure the data exists
-        if ((fullIter != null) && (fullIter.Length > 0))
+        if ((answerData != null) && (answerData.Length > 0))
         {
           switch (qt)
           {
