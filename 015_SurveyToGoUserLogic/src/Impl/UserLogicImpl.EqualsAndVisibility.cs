@@ -273,7 +273,7 @@ namespace SurveyToGo.UserLogic.Impl
                                                 // 1-based offset is taken from the given decimal
                                                 // before comparing. For example, a given 3.0 matches
                                                 // a stored ID of 2.
-                                                if ((decimal)lAnsIdxs[lInd] != (((decimal[])inOValue)[lInd] - lIdxFix))
+                                                if (lAnsIdxs[lInd] != (((decimal[])inOValue)[lInd] - lIdxFix))
                                                 {
                                                     lRet = false;
                                                     break;

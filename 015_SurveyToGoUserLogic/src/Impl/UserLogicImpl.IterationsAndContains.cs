@@ -352,13 +352,13 @@ namespace SurveyToGo.UserLogic.Impl
                             break;
                         case DVar.eVT.None:
                         default:
-                            res.Add((T)(object)default(T));
+                            res.Add(default(T));
                             break;
                     }
                 }
                 else
                 {
-                    res.Add((T)(object)default(T));
+                    res.Add(default(T));
                 }
             }
             return res.ToArray();
