@@ -647,11 +647,10 @@ namespace SurveyToGo.UserLogic.Impl
                     {
                         if (!string.IsNullOrEmpty(AttachmentID))
                         {
-                            Guid tmp = Guid.Empty;
                             // AttachmentID holds Guid.Empty's text when AddFromAttachment finds no
                             // ID, so that value must count as "no attachment" here; only then is
                             // LocalPath checked.
-                            if (tmp.ToString() != AttachmentID)
+                            if (Guid.Empty.ToString() != AttachmentID)
                                 return true;
                         }
 
