@@ -226,7 +226,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             // mQuestionIdx holds the question the user code is evaluating. It is saved here and
             // restored on exit so nested or later calls see the caller's value again.
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
 
             try
@@ -259,7 +259,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             // The previous index is restored whether or not the handler threw, because the catch
             // above never rethrows.
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
             
             return rtrn;
         }
@@ -316,7 +316,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             // The current question index is saved and swapped so the handler sees inQuestionIdx.
             // It is restored after both stages, including when a stage throws.
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
 
             try
@@ -324,17 +324,17 @@ namespace SurveyToGo.UserLogic.Impl
                 // Key -1977 is checked before the question's own jump rule. When that handler
                 // returns anything other than ejqrNone, the result is used as is and the
                 // per-question rule does not run.
-                QuestionHandlerInfo info0 = (QuestionHandlerInfo)mQuestionTable[(int)eQuestionHandlerType.eqhtJumpingRule][-1977];
-                if (info0 != null)
+                QuestionHandlerInfo generalJumpInfo = (QuestionHandlerInfo)mQuestionTable[(int)eQuestionHandlerType.eqhtJumpingRule][-1977];
+                if (generalJumpInfo != null)
                 {
-                    QuestionJumpEvalHandler h = (QuestionJumpEvalHandler)info0.mDelegate;
+                    QuestionJumpEvalHandler h = (QuestionJumpEvalHandler)generalJumpInfo.mDelegate;
                     if (h != null)
                     {
                         int idx;
-                        eJumpQuestionResult tmp = h(out idx);
-                        if (tmp != eJumpQuestionResult.ejqrNone)
+                        eJumpQuestionResult generalJumpResult = h(out idx);
+                        if (generalJumpResult != eJumpQuestionResult.ejqrNone)
                         {
-                            rtrn = tmp;
+                            rtrn = generalJumpResult;
                             // The global handler's index is treated as 1-based and converted to
                             // 0-based. For example, idx 5 becomes outIdx 4, and idx 0 or below
                             // becomes -1. The per-question handler below writes outIdx directly
@@ -375,7 +375,7 @@ namespace SurveyToGo.UserLogic.Impl
                 }
             }
 
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
             
             return rtrn;
         }
@@ -407,7 +407,7 @@ namespace SurveyToGo.UserLogic.Impl
             // empty message and a hard warning.
             outWarning = eValidationWarning.evwHard;
 
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
 
             try
@@ -451,7 +451,7 @@ namespace SurveyToGo.UserLogic.Impl
                 e.ToString();
             }
 
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
 
             return bRes;
         }
@@ -465,7 +465,7 @@ namespace SurveyToGo.UserLogic.Impl
             outError = string.Empty;
 
 
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
 
             try
@@ -487,7 +487,7 @@ namespace SurveyToGo.UserLogic.Impl
             }
 
 
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
 
             // The caller never gets null. A missing handler, a null result or an exception all
             // produce an empty DVar, and outSuccessful tells a failure apart from the other cases.
@@ -500,7 +500,7 @@ namespace SurveyToGo.UserLogic.Impl
 
         public void StartQuestion(int inQuestionIdx, out string outError)
         {
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
             outError = string.Empty;
             try
@@ -519,12 +519,12 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 outError = e.ToString();
             }
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
         }
 
         public void EndQuestion(int inQuestionIdx, out string outError)
         {
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuestionIdx;
             outError = string.Empty;
             try
@@ -543,7 +543,7 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 outError = e.ToString();
             }
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
         }
 
         #endregion
@@ -706,7 +706,7 @@ namespace SurveyToGo.UserLogic.Impl
         public STGListItem[] GetListSource(int inListSourceID, int inQuesIdx)
         {
             STGListItem[] rtrn = null;
-            int num = mQuestionIdx;
+            int savedQuestionIdx = mQuestionIdx;
             mQuestionIdx = inQuesIdx;
             try
             {
@@ -726,7 +726,7 @@ namespace SurveyToGo.UserLogic.Impl
             {
                 e.ToString();
             }
-            mQuestionIdx = num;
+            mQuestionIdx = savedQuestionIdx;
             return rtrn;
         }
 
@@ -738,9 +738,9 @@ namespace SurveyToGo.UserLogic.Impl
         public STGAttachmentItem[] GetAttachmentSource(int inListSourceID, int inQuesIdx, AttachmentSourceParams ioParams, int inIterationID, int inChapterID)
         {
             STGAttachmentItem[] rtrn = null;
-            int num = mQuestionIdx;
-            int num2 = mIterationID;
-            int num3 = mChapterID;
+            int savedQuestionIdx = mQuestionIdx;
+            int savedIterationID = mIterationID;
+            int savedChapterID = mChapterID;
             mQuestionIdx = inQuesIdx;
             // Iteration and chapter context is overridden only when a value other than -1 is
             // passed. Otherwise the current context is kept for the handler.
@@ -765,9 +765,9 @@ namespace SurveyToGo.UserLogic.Impl
                 e.ToString();
             }
             // All three context fields are restored to the caller's values after the handler runs.
-            mQuestionIdx = num;
-            mIterationID = num2;
-            mChapterID = num3;
+            mQuestionIdx = savedQuestionIdx;
+            mIterationID = savedIterationID;
+            mChapterID = savedChapterID;
             return rtrn;
         }
 
