@@ -324,7 +324,7 @@ namespace SurveyToGo.UserLogic.Impl
                 // Key -1977 is checked before the question's own jump rule. When that handler
                 // returns anything other than ejqrNone, the result is used as is and the
                 // per-question rule does not run.
-                QuestionHandlerInfo generalJumpInfo = (QuestionHandlerInfo)mQuestionTable[(int)eQuestionHandlerType.eqhtJumpingRule][-1977];
+                QuestionHandlerInfo generalJumpInfo = (QuestionHandlerInfo)mQuestionTable[(int)eQuestionHandlerType.eqhtJumpingRule][ULConsts.kGeneralJumpIdx];
                 if (generalJumpInfo != null)
                 {
                     QuestionJumpEvalHandler h = (QuestionJumpEvalHandler)generalJumpInfo.mDelegate;
