@@ -583,12 +583,12 @@ namespace SurveyToGo.Logic
         /// each hit is checked against the list and searched again when it no longer matches. Only
         /// hits are stored, so misses are searched again every time.
         /// </summary>
-        private Dictionary<int, Net20.Tuple20<Answer, int>> mAnswerIndexToIDCache = null;
-        private System.Threading.ReaderWriterLock mAnswerIndexToIDCacheLock = new System.Threading.ReaderWriterLock();
+        private Dictionary<int, Net20.Tuple20<Answer, int>> mAnswerIDToIndexCache = null;
+        private System.Threading.ReaderWriterLock mAnswerIDToIndexCacheLock = new System.Threading.ReaderWriterLock();
 
         private bool IsCachedAnswerCurrent(int inID)
         {
-            Net20.Tuple20<Answer, int> entry = this.mAnswerIndexToIDCache[inID];
+            Net20.Tuple20<Answer, int> entry = this.mAnswerIDToIndexCache[inID];
             return entry.Item2 >= 0 && entry.Item2 < this.List.Count && object.ReferenceEquals(this.List[entry.Item2], entry.Item1) && entry.Item1.IsActive && entry.Item1.ID == inID;
         }
 
@@ -606,23 +606,23 @@ namespace SurveyToGo.Logic
             int ansIdx = 0;
             // Double-checked creation: the second null test under the writer lock stops two
             // threads from each creating a dictionary.
-            if (mAnswerIndexToIDCache == null)
+            if (mAnswerIDToIndexCache == null)
             {
                 try
                 {
-                    this.mAnswerIndexToIDCacheLock.AcquireWriterLock(-1);
-                    if (mAnswerIndexToIDCache == null)
-                        this.mAnswerIndexToIDCache = new Dictionary<int, Net20.Tuple20<Answer, int>>();
+                    this.mAnswerIDToIndexCacheLock.AcquireWriterLock(-1);
+                    if (mAnswerIDToIndexCache == null)
+                        this.mAnswerIDToIndexCache = new Dictionary<int, Net20.Tuple20<Answer, int>>();
                 }
                 finally
                 {
-                    this.mAnswerIndexToIDCacheLock.ReleaseLock();
+                    this.mAnswerIDToIndexCacheLock.ReleaseLock();
                 }
             }
             try
             {
-                this.mAnswerIndexToIDCacheLock.AcquireReaderLock(-1);
-                if (!this.mAnswerIndexToIDCache.ContainsKey(inID) || !this.IsCachedAnswerCurrent(inID))
+                this.mAnswerIDToIndexCacheLock.AcquireReaderLock(-1);
+                if (!this.mAnswerIDToIndexCache.ContainsKey(inID) || !this.IsCachedAnswerCurrent(inID))
                 {
                     foreach (Answer a in this.List)
                     {
@@ -632,11 +632,11 @@ namespace SurveyToGo.Logic
                             // Upgrading may briefly release the reader lock, so another thread can
                             // add this ID in between; assigning through the indexer replaces any
                             // entry rather than throwing a duplicate-key exception.
-                            System.Threading.LockCookie l = this.mAnswerIndexToIDCacheLock.UpgradeToWriterLock(-1);
-                            this.mAnswerIndexToIDCache[inID] = new Net20.Tuple20<Answer, int>(a, ansIdx);
+                            System.Threading.LockCookie lockCookie = this.mAnswerIDToIndexCacheLock.UpgradeToWriterLock(-1);
+                            this.mAnswerIDToIndexCache[inID] = new Net20.Tuple20<Answer, int>(a, ansIdx);
                             // The lock is downgraded back to reader so the single ReleaseLock in
                             // the finally block frees it correctly.
-                            this.mAnswerIndexToIDCacheLock.DowngradeFromWriterLock(ref l);
+                            this.mAnswerIDToIndexCacheLock.DowngradeFromWriterLock(ref lockCookie);
                             outAnswer = a;
                             break;
                         }
@@ -645,13 +645,13 @@ namespace SurveyToGo.Logic
                 }
                 else
                 {
-                    retVal = this.mAnswerIndexToIDCache[inID].Item2;
-                    outAnswer = this.mAnswerIndexToIDCache[inID].Item1;
+                    retVal = this.mAnswerIDToIndexCache[inID].Item2;
+                    outAnswer = this.mAnswerIDToIndexCache[inID].Item1;
                 }
             }
             finally
             {
-                this.mAnswerIndexToIDCacheLock.ReleaseLock();
+                this.mAnswerIDToIndexCacheLock.ReleaseLock();
             }
             return retVal;
         }
