@@ -58,9 +58,9 @@ namespace SurveyToGo.QuestionsGUI
 			}
 			inSettings.PocketSurvey.SendRenderCurrPage();
 			bool visibleChapterInterrupt = false;
-			foreach (ExecuteQuestion ques2 in inSettings.QuestionsAll)
+			foreach (ExecuteQuestion execQuestion in inSettings.QuestionsAll)
 			{
-				PocketQuestion orig = ques2 as PocketQuestion;
+				PocketQuestion orig = execQuestion as PocketQuestion;
 				PocketQuestion que = ((!inSettings.IsPrimary) ? ((PocketQuestion)orig.GetExtendScreenExecuteQuestion(inSettings.LanguageID)) : orig);
 				outTakeScreenshot = (outTakeScreenshot || (que.IsChapterIntro && que.LogicChapter.SilentScreenshot));
 				bool shouldAdvance = false;
@@ -223,7 +223,7 @@ namespace SurveyToGo.QuestionsGUI
 
 		private static bool ShowQuestion(RenderSettings inSettings, PocketQuestion inQuestion, bool inIsSuperGrid, out bool outShouldAdvance)
 		{
-			bool flag = inQuestion.EffectiveVisible && (inSettings.IsPrimary || (inQuestion.LogicQuestion.EffectiveExtendScreenEnable && inQuestion.LogicQuestion.IsCategorical));
+			bool show = inQuestion.EffectiveVisible && (inSettings.IsPrimary || (inQuestion.LogicQuestion.EffectiveExtendScreenEnable && inQuestion.LogicQuestion.IsCategorical));
 			outShouldAdvance = true;
 			if (inIsSuperGrid)
 			{
@@ -233,10 +233,10 @@ namespace SurveyToGo.QuestionsGUI
 				}
 				else if (!inQuestion.EnteredIterations.Contains(inQuestion.PreSetIterationValue) || !QuestionFormV2.ShowQuestionInGrid(inSettings, inQuestion, true))
 				{
-					flag = (outShouldAdvance = false);
+					show = (outShouldAdvance = false);
 				}
 			}
-			return flag;
+			return show;
 		}
 
 		private static void AdvanceIndex(RenderSettings inSettings, bool inIsSuperGrid, PocketQuestion inQuestion, ref int tableColIdx, ref int tableRowIdx)
@@ -350,89 +350,89 @@ namespace SurveyToGo.QuestionsGUI
 			inSettings.TablePanel.GrowStyle = TableLayoutPanelGrowStyle.FixedSize;
 			int numOfColumns = inSettings.PocketSurvey.PCProps.NumOfColumns;
 			inSettings.TablePanel.ColumnCount = numOfColumns;
-			int num = 0;
+			int visibleCount = 0;
 			foreach (ExecuteQuestion orig in inSettings.QuestionsOrig)
 			{
 				PocketQuestion pocketQuestion = (PocketQuestion)orig;
 				if (pocketQuestion.EffectiveVisible)
 				{
-					num++;
+					visibleCount++;
 				}
 			}
-			int rowCount = (int)Math.Ceiling((float)num / (float)inSettings.PocketSurvey.PCProps.NumOfColumns);
+			int rowCount = (int)Math.Ceiling((float)visibleCount / (float)inSettings.PocketSurvey.PCProps.NumOfColumns);
 			inSettings.TablePanel.RowCount = rowCount;
 			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
 		}
 
 		private static void CreateTableFlowPanelSuperGrid(RenderSettings inSettings, ExecuteQuestion inChapterHeader, out RenderGridParams ioParams, out bool outHasNumericTotalsTop, out bool outHasNumericTotalsBottom)
 		{
-			int num = 0;
-			float num2 = 1f;
-			List<ExecuteQuestion> list = inSettings.QuestionsOrig;
-			PocketQuestion firstQuestion = (PocketQuestion)list[1];
+			int totalWidthPercentage = 0;
+			float widthFactor = 1f;
+			List<ExecuteQuestion> questions = inSettings.QuestionsOrig;
+			PocketQuestion firstQuestion = (PocketQuestion)questions[1];
 			LinkedHashSet<string> enteredIterationsForCurrentParentIteration = inChapterHeader.EnteredIterationsForCurrentParentIteration;
 			int count = enteredIterationsForCurrentParentIteration.Count + 1;
-			int num3 = 1;
-			int num4 = 0;
-			int num5 = 0;
+			int columnCount = 1;
+			int idx = 0;
+			int rowOffset = 0;
 			outHasNumericTotalsTop = false;
 			outHasNumericTotalsBottom = false;
-			Dictionary<int, float> dictionary = new Dictionary<int, float>();
+			Dictionary<int, float> columnWidths = new Dictionary<int, float>();
 			RightToLeft rightToLeft = (inChapterHeader.LogicQuestion.EffectiveRTL ? RightToLeft.Yes : RightToLeft.No);
 			if (inSettings.PocketSurvey.Survey.RunAsDimensions)
 			{
-				int num6 = 1;
-				HashSet20<int> hashSet = new HashSet20<int>();
-				list = new List<ExecuteQuestion>();
-				while (num6 < inSettings.QuestionsOrig.Count)
+				int questionIdx = 1;
+				HashSet20<int> addedIDs = new HashSet20<int>();
+				questions = new List<ExecuteQuestion>();
+				while (questionIdx < inSettings.QuestionsOrig.Count)
 				{
-					if (hashSet.Contains(inSettings.QuestionsOrig[num6].ID))
+					if (addedIDs.Contains(inSettings.QuestionsOrig[questionIdx].ID))
 					{
 						break;
 					}
-					list.Add(inSettings.QuestionsOrig[num6]);
-					hashSet.Add(inSettings.QuestionsOrig[num6].ID);
-					num6++;
+					questions.Add(inSettings.QuestionsOrig[questionIdx]);
+					addedIDs.Add(inSettings.QuestionsOrig[questionIdx].ID);
+					questionIdx++;
 				}
 			}
-			foreach (ExecuteQuestion ques in list)
+			foreach (ExecuteQuestion ques in questions)
 			{
 				if (QuestionFormV2.ShowQuestionInGrid(inSettings, ques, false))
 				{
-					num3++;
+					columnCount++;
 					outHasNumericTotalsTop = (outHasNumericTotalsTop || ques.LogicQuestion.ShowTotalNumeric);
 					outHasNumericTotalsBottom = (outHasNumericTotalsBottom || ques.LogicQuestion.ShowTotalNumericBottom);
 				}
 			}
-			num5 += (outHasNumericTotalsTop ? 1 : 0);
-			float num7 = 100 / num3;
+			rowOffset += (outHasNumericTotalsTop ? 1 : 0);
+			float defaultColumnWidth = 100 / columnCount;
 			inSettings.TablePanel = new TableLayoutPanel();
 			inSettings.TablePanel.Location = new Point(0, 0);
 			inSettings.TablePanel.AutoSize = true;
 			inSettings.TablePanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			inSettings.TablePanel.CellBorderStyle = TableLayoutPanelCellBorderStyle.Single;
 			inSettings.TablePanel.GrowStyle = TableLayoutPanelGrowStyle.FixedSize;
-			inSettings.TablePanel.ColumnCount = num3;
+			inSettings.TablePanel.ColumnCount = columnCount;
 			inSettings.TablePanel.RowCount = count + (outHasNumericTotalsTop ? 1 : 0) + (outHasNumericTotalsBottom ? 1 : 0);
-			ioParams = new RenderGridParams(num3 + (list.Count + inSettings.PocketSurvey.SuperGridColumnOffset - inSettings.QuestionsDisplayedInAnyIteration.Count), count);
-			ioParams.Columns[0] = new RenderGridParams.Column(-1, (int)num7, string.Empty, true);
+			ioParams = new RenderGridParams(columnCount + (questions.Count + inSettings.PocketSurvey.SuperGridColumnOffset - inSettings.QuestionsDisplayedInAnyIteration.Count), count);
+			ioParams.Columns[0] = new RenderGridParams.Column(-1, (int)defaultColumnWidth, string.Empty, true);
 			ioParams.Rows[0] = new RenderGridParams.Row(-1, string.Empty);
-			num4 = 1;
-			foreach (ExecuteQuestion orig in list)
+			idx = 1;
+			foreach (ExecuteQuestion orig in questions)
 			{
 				if (QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false) || !inSettings.IsQuestionDisplayedInAnyIteration(orig.ID))
 				{
-					ioParams.Columns[num4++] = new RenderGridParams.Column(orig.mIdx + 1, (int)num7, orig.ColumnTextForSuperGrid, inSettings.IsQuestionDisplayedInAnyIteration(orig.ID));
+					ioParams.Columns[idx++] = new RenderGridParams.Column(orig.mIdx + 1, (int)defaultColumnWidth, orig.ColumnTextForSuperGrid, inSettings.IsQuestionDisplayedInAnyIteration(orig.ID));
 				}
 			}
-			num4 = 1;
-			IAnswer[] array = new IAnswer[ioParams.Rows.Length];
+			idx = 1;
+			IAnswer[] iterationAnswers = new IAnswer[ioParams.Rows.Length];
 			foreach (string inIterationValue in enteredIterationsForCurrentParentIteration)
 			{
 				int inIterationID = ChapterIterationValueBase.GetLastIterationIDFromIterationValue(inIterationValue);
 				int iterationIndex = inChapterHeader.LogicChapter.GetIterationIndex(inIterationID, true);
-				array[num4] = inChapterHeader.LogicChapter.GetIterationAnswer(inIterationID);
-				ioParams.Rows[num4++] = new RenderGridParams.Row(iterationIndex, inChapterHeader.ExecutionProvider.GetIterationName(inIterationValue));
+				iterationAnswers[idx] = inChapterHeader.LogicChapter.GetIterationAnswer(inIterationID);
+				ioParams.Rows[idx++] = new RenderGridParams.Row(iterationIndex, inChapterHeader.ExecutionProvider.GetIterationName(inIterationValue));
 			}
 			inSettings.PocketSurvey.OnRenderGridInit(inChapterHeader.LogicChapter.Idx + 1, ioParams);
 			if (inSettings.PocketSurvey.Survey.RunAsDimensions && inChapterHeader.LogicChapter.IterateToMax)
@@ -446,51 +446,51 @@ namespace SurveyToGo.QuestionsGUI
 				RenderGridParams.Column column = columns[i];
 				if (column.Visible)
 				{
-					num += column.WidthPercentage;
-					dictionary[column.QuestionIndex] = (float)column.WidthPercentage;
+					totalWidthPercentage += column.WidthPercentage;
+					columnWidths[column.QuestionIndex] = (float)column.WidthPercentage;
 				}
 			}
-			num2 = 100f / (float)num;
-			num4 = 1;
-			int num10 = 0;
-			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ((float)ioParams.Columns[0].WidthPercentage) * num2));
-			foreach (ExecuteQuestion orig2 in list)
+			widthFactor = 100f / (float)totalWidthPercentage;
+			idx = 1;
+			int skippedColumns = 0;
+			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ((float)ioParams.Columns[0].WidthPercentage) * widthFactor));
+			foreach (ExecuteQuestion orig in questions)
 			{
-				if (!QuestionFormV2.ShowQuestionInGrid(inSettings, orig2, false))
+				if (!QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false))
 				{
-					if (!inSettings.IsQuestionDisplayedInAnyIteration(orig2.ID))
+					if (!inSettings.IsQuestionDisplayedInAnyIteration(orig.ID))
 					{
-						num10++;
+						skippedColumns++;
 					}
 					continue;
 				}
-				inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, dictionary[orig2.mIdx + 1] * num2));
+				inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, columnWidths[orig.mIdx + 1] * widthFactor));
 				if (!inSettings.DoNotShowGridHeader)
 				{
-					QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, 0, rightToLeft, orig2, ((PocketQuestion)orig2).HtmlImageLoad, ioParams.Columns[num4 + num10].Name, false);
+					QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, 0, rightToLeft, orig, ((PocketQuestion)orig).HtmlImageLoad, ioParams.Columns[idx + skippedColumns].Name, false);
 				}
 				if (outHasNumericTotalsBottom || outHasNumericTotalsTop)
 				{
-					Tuple20<ILabel, ILabel> tuple = inSettings.GridTotalHeaders[orig2.ID] = new Tuple20<ILabel, ILabel>(null, null);
-					if (orig2.LogicQuestion.ShowTotalNumeric)
+					Tuple20<ILabel, ILabel> tuple = inSettings.GridTotalHeaders[orig.ID] = new Tuple20<ILabel, ILabel>(null, null);
+					if (orig.LogicQuestion.ShowTotalNumeric)
 					{
-						tuple.Item1 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, 1, rightToLeft, orig2, null, string.Empty, true);
+						tuple.Item1 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, 1, rightToLeft, orig, null, string.Empty, true);
 					}
-					if (orig2.LogicQuestion.ShowTotalNumericBottom)
+					if (orig.LogicQuestion.ShowTotalNumericBottom)
 					{
-						tuple.Item2 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, num4, inSettings.TablePanel.RowCount - 1, rightToLeft, orig2, null, string.Empty, true);
+						tuple.Item2 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, inSettings.TablePanel.RowCount - 1, rightToLeft, orig, null, string.Empty, true);
 					}
 				}
-				num4++;
+				idx++;
 			}
 			for (int i = 1; i <= enteredIterationsForCurrentParentIteration.Count; i++)
 			{
 				int widthForNewLabels = QuestionFormV2.GetColumnWidth(inSettings, false, 0);
-				ILabel label = UIHelper.CreateControl<ILabel>(firstQuestion, array[i], null, new Size(widthForNewLabels, 0), firstQuestion.HtmlImageLoad);
+				ILabel label = UIHelper.CreateControl<ILabel>(firstQuestion, iterationAnswers[i], null, new Size(widthForNewLabels, 0), firstQuestion.HtmlImageLoad);
 				label.RightToLeft = rightToLeft;
 				label.Text = ioParams.Rows[i].Name;
 				UIHelper.SetTextPropsPC(inSettings.PocketSurvey.PCProps, firstQuestion, label.Control);
-				QuestionFormV2.WrapAndAddControl(inSettings, label.Control, 0, i + num5, ioParams.RowHeaderAlignment, true);
+				QuestionFormV2.WrapAndAddControl(inSettings, label.Control, 0, i + rowOffset, ioParams.RowHeaderAlignment, true);
 			}
 			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
 		}
@@ -509,24 +509,24 @@ namespace SurveyToGo.QuestionsGUI
 
 		private static void ReArrangeHeights(RenderSettings inSettings)
 		{
-			Control control = null;
+			Control previous = null;
 			inSettings.ParentPanel.AutoScrollPosition = new Point(0, 0);
 			foreach (Control control2 in inSettings.ParentPanel.Controls)
 			{
 		        Control control3 = control2;
 				if (control3 is QuestionControl || control3 is Panel)
 				{
-					control3.Top = ((control != null) ? (control.Bottom + 6) : 0);
-					control = control3;
+					control3.Top = ((previous != null) ? (previous.Bottom + 6) : 0);
+					previous = control3;
 				}
 			}
 			if (inSettings.TablePanel != null)
 			{
 				inSettings.TablePanel.SuspendLayout();
-				IEnumerator<QuestionControl> enumerator2 = inSettings.QuestionControls.GetEnumerator();
-				while (enumerator2.MoveNext())
+				IEnumerator<QuestionControl> enumerator = inSettings.QuestionControls.GetEnumerator();
+				while (enumerator.MoveNext())
 				{
-					QuestionControl que = enumerator2.Current;
+					QuestionControl que = enumerator.Current;
 					if (que.Parent != null && (string)que.Parent.Tag == "Wrapper")
 					{
 						que.Parent.Dock = DockStyle.None;
