@@ -31,7 +31,6 @@ namespace SurveyToGo.QuestionsGUI
 			outTakeScreenshot = false;
 			QuestionControl ques = null;
 			QuestionControl quesFirst = null;
-			QuestionControl quesLast = null;
 			inSettings.ParentPanel.AutoScroll = true;
 			Panel panel = null;
 			int tabIdx = 0;
@@ -154,7 +153,7 @@ namespace SurveyToGo.QuestionsGUI
 						controlQues.Enabled = false;
 					}
 				}
-				if (outIsSuperGrid && (object)controlQues.Parent != inSettings.ParentPanel && controlQues.Parent != null)
+				if (outIsSuperGrid && controlQues.Parent != inSettings.ParentPanel && controlQues.Parent != null)
 				{
 					controlQues.Parent.Size = controlQues.Size;
 					controlQues.Anchor = QuestionFormV2.GetStyle(gridParams.CellAlignment);
@@ -263,7 +262,7 @@ namespace SurveyToGo.QuestionsGUI
 		{
 			if (inSettings.RenderMode == eRenderMode.SuperGrid && !inIsChapterIntro)
 			{
-				return (int)((float)QuestionFormV2.GetQuestionWidth(inSettings) * inSettings.TablePanel.ColumnStyles[inTableColIdx].Width / 100f) - 20;
+				return (int)(QuestionFormV2.GetQuestionWidth(inSettings) * inSettings.TablePanel.ColumnStyles[inTableColIdx].Width / 100f) - 20;
 			}
 			return QuestionFormV2.GetQuestionWidth(inSettings);
 		}
@@ -440,20 +439,19 @@ namespace SurveyToGo.QuestionsGUI
 				ioParams.Columns[0].WidthPercentage = 0;
 			}
 			RenderGridParams.Column[] columns = ioParams.Columns;
-			int num9 = columns.Length;
-			for (int i = 0; i < num9; i++)
+			for (int i = 0; i < columns.Length; i++)
 			{
 				RenderGridParams.Column column = columns[i];
 				if (column.Visible)
 				{
 					totalWidthPercentage += column.WidthPercentage;
-					columnWidths[column.QuestionIndex] = (float)column.WidthPercentage;
+					columnWidths[column.QuestionIndex] = column.WidthPercentage;
 				}
 			}
-			widthFactor = 100f / (float)totalWidthPercentage;
+			widthFactor = 100f / totalWidthPercentage;
 			idx = 1;
 			int skippedColumns = 0;
-			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ((float)ioParams.Columns[0].WidthPercentage) * widthFactor));
+			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ioParams.Columns[0].WidthPercentage * widthFactor));
 			foreach (ExecuteQuestion orig in questions)
 			{
 				if (!QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false))
@@ -511,13 +509,12 @@ namespace SurveyToGo.QuestionsGUI
 		{
 			Control previous = null;
 			inSettings.ParentPanel.AutoScrollPosition = new Point(0, 0);
-			foreach (Control control2 in inSettings.ParentPanel.Controls)
+			foreach (Control control in inSettings.ParentPanel.Controls)
 			{
-		        Control control3 = control2;
-				if (control3 is QuestionControl || control3 is Panel)
+				if (control is QuestionControl || control is Panel)
 				{
-					control3.Top = ((previous != null) ? (previous.Bottom + 6) : 0);
-					previous = control3;
+					control.Top = ((previous != null) ? (previous.Bottom + 6) : 0);
+					previous = control;
 				}
 			}
 			if (inSettings.TablePanel != null)
