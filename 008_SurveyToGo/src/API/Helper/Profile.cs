@@ -784,17 +784,17 @@ namespace SurveyToGo.API.Helper
 
         public object GetItemValue(ProfileItemData inItem, bool inDoNotCreate)
         {
-            object obj2 = null;
+            object aValue = null;
             if (inItem != null)
             {
                 if (inItem.IsArray)
                 {
                     Type aType = GetItemType(inItem);
-                    obj2 = GetArray(aType, inItem.ID, null);
-                    if (obj2 == null)
+                    aValue = GetArray(aType, inItem.ID, null);
+                    if (aValue == null)
                     {
-                        obj2 = Array.CreateInstance(aType.GetElementType(), 0);
-                        this.mObjects[inItem.ID] = obj2;
+                        aValue = Array.CreateInstance(aType.GetElementType(), 0);
+                        this.mObjects[inItem.ID] = aValue;
                     }
                 }
                 else
@@ -802,55 +802,55 @@ namespace SurveyToGo.API.Helper
                     switch (inItem.ItemType)
                     {
                         case eProfileItemType.String:
-                            obj2 = GetString(inItem.ID, null);
+                            aValue = GetString(inItem.ID, null);
                             break;
 
                         case eProfileItemType.Int:
-                            obj2 = GetInt(inItem.ID, -1);
+                            aValue = GetInt(inItem.ID, -1);
                             break;
 
                         case eProfileItemType.Decimal:
-                            obj2 = GetDecimal(inItem.ID, -1M);
+                            aValue = GetDecimal(inItem.ID, -1M);
                             break;
 
                         case eProfileItemType.Enum:
                         case eProfileItemType.FlagEnum:
                             {
                                 Type inType = GetItemType(inItem);
-                                obj2 = GetEnum(inType, inItem.ID, null);
-                                if (obj2 == null)
+                                aValue = GetEnum(inType, inItem.ID, null);
+                                if (aValue == null)
                                 {
-                                    obj2 = Activator.CreateInstance(inType);
-                                    this.mObjects[inItem.ID] = obj2;
+                                    aValue = Activator.CreateInstance(inType);
+                                    this.mObjects[inItem.ID] = aValue;
                                 }
                                 break;
                             }
                         case eProfileItemType.Bool:
-                            obj2 = GetBool(inItem.ID, false);
+                            aValue = GetBool(inItem.ID, false);
                             break;
 
                         case eProfileItemType.Class:
                             {
-                                Type type2 = GetItemType(inItem);
-                                obj2 = GetClass(type2, inItem.ID, null);
-                                if ((obj2 == null) && !inDoNotCreate)
+                                Type aClassType = GetItemType(inItem);
+                                aValue = GetClass(aClassType, inItem.ID, null);
+                                if ((aValue == null) && !inDoNotCreate)
                                 {
-                                    obj2 = Activator.CreateInstance(type2);
-                                    SetClass(type2, inItem.ID, obj2);
+                                    aValue = Activator.CreateInstance(aClassType);
+                                    SetClass(aClassType, inItem.ID, aValue);
                                 }
                                 break;
                             }
                         case eProfileItemType.Color:
-                            obj2 = SColor.ToColor(GetString(inItem.ID, string.Empty));
+                            aValue = SColor.ToColor(GetString(inItem.ID, string.Empty));
                             break;
 
                         case eProfileItemType.InlineOptions:
-                            obj2 = GetString(inItem.ID, string.Empty);
+                            aValue = GetString(inItem.ID, string.Empty);
                             break;
                     }
                 }
             }
-            return obj2;
+            return aValue;
         }
 
         public object GetDefaultValue(ProfileItemData inItem)
