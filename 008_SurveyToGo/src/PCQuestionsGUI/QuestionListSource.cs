@@ -716,14 +716,14 @@ namespace SurveyToGo.PCQuestionsGUI
                             if (t.Answer != null && t.Answer.IsOtherSpecify)
                             {
                                 CurrSubjectAnswer.AddValueDisplayOtherSpecify(t.Answer.ID, icb.Text);
-                                useTop = ((object)cb == (object)icb);
+                                useTop = (cb == icb);
                                 otherSpecUpdated = true;
                             }
                             else if (mOtherAnswerKey.ContainsKey(t.Value))
                             {
                                 CurrSubjectAnswer.AddValueDisplayOtherSpecifyKey(t.Value, icb.Text);
                                 mOtherAnswerKeySelected = t.Value;
-                                useTop = ((object)cb == (object)icb);
+                                useTop = (cb == icb);
                                 otherSpecUpdated = true;
                             }
                             else
@@ -803,12 +803,12 @@ namespace SurveyToGo.PCQuestionsGUI
                             if (t.Answer != null && t.Answer.IsOtherSpecify)
                             {
                                 CurrSubjectAnswer.AddValueDisplayOtherSpecify(t.Answer.ID, icb.Text);
-                                useTop = reRender && ((object)cb == (object)icb);
+                                useTop = reRender && (cb == icb);
                             }
                             else if (mOtherAnswerKey.ContainsKey(t.Value))
                             {
                                 CurrSubjectAnswer.AddValueDisplayOtherSpecifyKey(t.Value, icb.Text);
-                                useTop = reRender && ((object)cb == (object)icb);
+                                useTop = reRender && (cb == icb);
                                 mOtherAnswerKeySelected = t.Value;
                             }
                             else

@@ -69,7 +69,7 @@ namespace SurveyToGo.PCQuestionsGUI
             else
             {
                 bool shouldWrap = UIHelper.ShouldWrapBeforeAfter(this, null, false);
-                mNumBox = (IBeforeAfterNumeric)(object)Collector.Create(
+                mNumBox = (IBeforeAfterNumeric)Collector.Create(
                     shouldWrap
                     ? (Control)new SPNumEditWrapper(GenInfo.TouchEnabledTextBox)
                     : new SPNumEdit(GenInfo.TouchEnabledTextBox)
