@@ -525,7 +525,7 @@ namespace SurveyToGo.QuestionsGUI
       #region Common Methods and Event Handlers
       private int GetMaxQuestionHeight()
       {
-         int maxQuestionHeight = kMaxWidth;
+         int maxQuestionHeight = kDefaultFormHeight;
          maxQuestionHeight -= panelTopBanners.Height;
          return (maxQuestionHeight);
       }

@@ -26,7 +26,7 @@ namespace SurveyToGo.QuestionsGUI
         private Assigning mAssigning = null;
 
         // Default form height
-        private const int kMaxWidth = 600;
+        private const int kDefaultFormHeight = 600;
 
         private eFlowStyle mFlowStyle;
         private bool mInited;
@@ -358,7 +358,7 @@ namespace SurveyToGo.QuestionsGUI
         private int GetQuestionFormHeight()
         {
             if (GenInfo.QuestionFormHeight == -1)
-                return kMaxWidth;
+                return kDefaultFormHeight;
             else
                 return GenInfo.QuestionFormHeight;
         }
