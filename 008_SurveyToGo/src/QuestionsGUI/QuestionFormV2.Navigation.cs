@@ -599,7 +599,7 @@ namespace SurveyToGo.QuestionsGUI
 
             QuestionControl firstQuestionControl = null;
             string groupString = null;
-            bool outHasAttachments = false;
+            bool outHideShowAttach = false;
             bool outIsSuperGrid = false;
             bool outIsExtendScreenSuperGrid = false;
 
@@ -684,7 +684,7 @@ namespace SurveyToGo.QuestionsGUI
                 mSecondarySettings.RenderMode = eRenderMode.Regular;
             }
 
-			bool outHasCustomQuotaBackColor = false;
+			bool outTakeScreenshot = false;
 
 			try
 			{
@@ -695,9 +695,9 @@ namespace SurveyToGo.QuestionsGUI
 
                 foreach (RenderSettings settings in mPrimarySettingsList)
                 {
-                    bool sectionHasAttachments;
+                    bool sectionHideShowAttach;
                     bool sectionIsSuperGrid;
-                    bool sectionHasCustomQuotaBackColor;
+                    bool sectionTakeScreenshot;
                     string sectionGroupString;
                     QuestionControl outFirstQuestionControl;
                     RenderControls(
@@ -706,12 +706,12 @@ namespace SurveyToGo.QuestionsGUI
                         ref hideBack, 
                         out sectionGroupString, 
                         out outFirstQuestionControl, 
-                        out sectionHasAttachments, 
+                        out sectionHideShowAttach, 
                         out sectionIsSuperGrid,
-						out sectionHasCustomQuotaBackColor);
-                    outHasCustomQuotaBackColor |= sectionHasCustomQuotaBackColor;
+						out sectionTakeScreenshot);
+                    outTakeScreenshot |= sectionTakeScreenshot;
                     outIsSuperGrid |= sectionIsSuperGrid;
-                    outHasAttachments |= sectionHasAttachments;
+                    outHideShowAttach |= sectionHideShowAttach;
                     if (firstQuestionControl == null)
                     {
                         firstQuestionControl = outFirstQuestionControl;
@@ -770,7 +770,7 @@ namespace SurveyToGo.QuestionsGUI
 
 			HandleSizeChange();
 
-		    PageHasAttach(mPageAttachmentQuestions.Count > 0 && !outHasAttachments);
+		    PageHasAttach(mPageAttachmentQuestions.Count > 0 && !outHideShowAttach);
 
 			if (firstQuestionControl != null)
 			{
@@ -812,7 +812,7 @@ namespace SurveyToGo.QuestionsGUI
                 catch { }
             }
 
-            if (outHasCustomQuotaBackColor) // used for taking a screenshot for styling
+            if (outTakeScreenshot) // used for taking a screenshot for styling
             {
                 TakeScreenshot();
             }
@@ -887,11 +887,11 @@ namespace SurveyToGo.QuestionsGUI
         {
             QuestionControl firstQuestionControl = null;
             string groupString = null;
-            bool hasAttachments = false;
+            bool hideShowAttach = false;
             bool hideBack = false;
-            bool hasCustomQuotaBackColor;
+            bool takeScreenshot;
 
-            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out firstQuestionControl, out hasAttachments, out outIsSuperGrid, out hasCustomQuotaBackColor);
+            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out firstQuestionControl, out hideShowAttach, out outIsSuperGrid, out takeScreenshot);
         }
 	}
 }
