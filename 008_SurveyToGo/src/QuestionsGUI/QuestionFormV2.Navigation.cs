@@ -597,7 +597,7 @@ namespace SurveyToGo.QuestionsGUI
             var hideEnd = mPocketSurvey.HideEnd;
 			var hideStart = mPocketSurvey.HideStart;
 
-            QuestionControl firstQuestionControl = null;
+            QuestionControl autoShowAttachmentsControl = null;
             string groupString = null;
             bool outHideShowAttach = false;
             bool outIsSuperGrid = false;
@@ -699,22 +699,22 @@ namespace SurveyToGo.QuestionsGUI
                     bool sectionIsSuperGrid;
                     bool sectionTakeScreenshot;
                     string sectionGroupString;
-                    QuestionControl outFirstQuestionControl;
+                    QuestionControl sectionAutoShowAttachmentsControl;
                     RenderControls(
                         settings, 
                         GetMaxQuestionHeight(), 
                         ref hideBack, 
                         out sectionGroupString, 
-                        out outFirstQuestionControl, 
+                        out sectionAutoShowAttachmentsControl, 
                         out sectionHideShowAttach, 
                         out sectionIsSuperGrid,
 						out sectionTakeScreenshot);
                     outTakeScreenshot |= sectionTakeScreenshot;
                     outIsSuperGrid |= sectionIsSuperGrid;
                     outHideShowAttach |= sectionHideShowAttach;
-                    if (firstQuestionControl == null)
+                    if (autoShowAttachmentsControl == null)
                     {
-                        firstQuestionControl = outFirstQuestionControl;
+                        autoShowAttachmentsControl = sectionAutoShowAttachmentsControl;
                     }
                     if (groupString == null)
                     {
@@ -772,11 +772,11 @@ namespace SurveyToGo.QuestionsGUI
 
 		    PageHasAttach(mPageAttachmentQuestions.Count > 0 && !outHideShowAttach);
 
-			if (firstQuestionControl != null)
+			if (autoShowAttachmentsControl != null)
 			{
 				var t = new Timer() { Interval = 20 };
 				t.Tick += t_ShowAttachments;
-				mShowAttachmentsControl = firstQuestionControl;
+				mShowAttachmentsControl = autoShowAttachmentsControl;
 				t.Enabled = true;
 			}
 
@@ -885,13 +885,13 @@ namespace SurveyToGo.QuestionsGUI
 
         private void RenderControls(RenderSettings inSettings, int inMaxQuestionHeight, out bool outIsSuperGrid)
         {
-            QuestionControl firstQuestionControl = null;
+            QuestionControl autoShowAttachmentsControl = null;
             string groupString = null;
             bool hideShowAttach = false;
             bool hideBack = false;
             bool takeScreenshot;
 
-            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out firstQuestionControl, out hideShowAttach, out outIsSuperGrid, out takeScreenshot);
+            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out autoShowAttachmentsControl, out hideShowAttach, out outIsSuperGrid, out takeScreenshot);
         }
 	}
 }
