@@ -860,11 +860,11 @@ namespace SurveyToGo.PCQuestionsGUI
 					Control ctrl = null;
 					if (ExecutionProvider.NotSelectable(answer))
 					{
-						HtmlRenderer.ILabel ho = UIHelper.CreateControl<HtmlRenderer.ILabel>(this, answer, null, okSize, HtmlImageLoad, ForceParamsRows);
-						rb = ho;
-						ctrl = ho.Control;
+						HtmlRenderer.ILabel label = UIHelper.CreateControl<HtmlRenderer.ILabel>(this, answer, null, okSize, HtmlImageLoad, ForceParamsRows);
+						rb = label;
+						ctrl = label.Control;
 						
-						ho.Tag = answer.ID;
+						label.Tag = answer.ID;
 
 						if (!LogicQuestion.EffectiveUseAdvancedRenderingMode && !answer.IsHeader)
 						{

@@ -197,7 +197,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 mTopImagePanel = new FlowLayoutPanel();
                 mImagePanels = new FlowLayoutPanel[this.Topics.Count];
 
-                for (int t3 = 0; t3 < mLogicQuestion.GlobalMax; t3++)
+                for (int imageIdx = 0; imageIdx < mLogicQuestion.GlobalMax; imageIdx++)
                 {
                     AddImageToTable(mTopImagePanel, mImage);
                 }
@@ -617,18 +617,18 @@ namespace SurveyToGo.PCQuestionsGUI
                 int[] aChoices = CurrSubjectAnswer.GetChoicesNums().GetSortedData(Topics, -1);
                 bool aReplyResult = aChoices.Length == Topics.Count;
                
-                int t1 = 0;
+                int topicIdx = 0;
                 foreach (int aChoice in aChoices)
                 {
                     if (aChoice == -1 &&
-                        InvisibleTopicIndices.IndexOf(t1) == -1 &&
-                        Array.IndexOf(UnselecableTopicIndices, t1) == -1)
+                        InvisibleTopicIndices.IndexOf(topicIdx) == -1 &&
+                        Array.IndexOf(UnselecableTopicIndices, topicIdx) == -1)
                     {
                         aReplyResult = false;
                         break;
                     }
 
-                    t1++;
+                    topicIdx++;
                 }                                                                      
 
                 bool aReturn = IsQuestionWithNoAnswersTopics ||
