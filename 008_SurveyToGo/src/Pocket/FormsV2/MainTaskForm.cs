@@ -34,7 +34,7 @@ namespace SurveyToGo.Pocket.FormsV2
             TaskForm_StartButtonText,
             TaskFrom_CompleteButtonText,
             TaskForm_EditButtonText,
-            TaskForm_TaskIDFormat, //#10546: TaskID made unique across surveys
+            TaskForm_TaskIDFormat, // TaskID made unique across surveys
         }
 
         private Task mTask = null;
@@ -75,7 +75,7 @@ namespace SurveyToGo.Pocket.FormsV2
             this.lblLocationName.Text = namePlusLocationText + mTask.LocationText;
             this.lblSurveyName.Text = mSurveyName;
             
-            //#8096: Display the value of Additional Info in Task Form. 
+            // Display the value of Additional Info in Task Form. 
             int subjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
             string additionalInfo = UILogic.Instance.GetSubjectData(mTask.SurveyID, subjectID);
 
@@ -120,7 +120,7 @@ namespace SurveyToGo.Pocket.FormsV2
         #region --- Private Methods ---
         private void SetStatusText()
         {
-            this.lblTaskID.Text = string.Format(         //#10546: TaskID made unique across surveys
+            this.lblTaskID.Text = string.Format(         // TaskID made unique across surveys
                 ResMgr.GetString(eTaskFormTexts.TaskForm_TaskIDFormat),
                 mTask.TaskID,
                 Task.GetTaskStatusText(ResMgr.IsResourceHebrew, mTask.Status));
@@ -411,7 +411,6 @@ namespace SurveyToGo.Pocket.FormsV2
 
         private void SetSetAsCompletedButton(int inSubjectID)
         {
-            //#9400
             this.btnSetAsComplete.Visible = inSubjectID > 0 && this.mAllowSetAsCompleted 
                                                     && mTask.Status != eTaskStatus.Completed;
             this.btnSetAsComplete.Enabled = this.mAllowSetAsCompleted;
@@ -440,7 +439,6 @@ namespace SurveyToGo.Pocket.FormsV2
 
         private void btnSetAsCompleted_Click(object sender, EventArgs e)
         {
-            //#8740
             if (mAllowSetAsCompleted && mTask.Status != eTaskStatus.Completed)
             {
                 int subjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
@@ -458,7 +456,7 @@ namespace SurveyToGo.Pocket.FormsV2
                                                                          false);
                         if (header != null)
                         {
-                            UILogic.Instance.SetSubjectOfCurrentSurveyCompletedManually(header, true, mTask.SurveyID, ref mTask); //#9400
+                            UILogic.Instance.SetSubjectOfCurrentSurveyCompletedManually(header, true, mTask.SurveyID, ref mTask);
                             mTaskHasChanges = true;
                             DialogResult = DialogResult.OK;
                         }
