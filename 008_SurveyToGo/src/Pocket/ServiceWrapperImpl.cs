@@ -50,7 +50,7 @@ namespace SurveyToGo.Pocket
 
         public override bool Login(out User outUser, out eLoginError outLoginError)
         {
-            bool bRes = (bool)mService.Login(out outUser);
+            bool bRes = mService.Login(out outUser);
             outLoginError = AuthInfoHeaderValue.LoginError;
             CheckForPending();
             return bRes;
@@ -66,12 +66,12 @@ namespace SurveyToGo.Pocket
 
         public override string GetVersion()
         {
-            return (string)mService.GetVersion();
+            return mService.GetVersion();
         }
 
         public override int InsServerLogs(ServerLogWire[] inData)
         {
-            return (int)mService.InsServerLogs(inData);
+            return mService.InsServerLogs(inData);
         }
 
         public override System.Data.DataSet GetBucketData(System.Guid inSurveyID, bool inAsInfo, bool inSupportsPartialQuotas, bool inDoNotTakeExtraBucketsColumns)
@@ -79,7 +79,7 @@ namespace SurveyToGo.Pocket
             DataSet bucketData = null;
             try
             {
-                bucketData = (DataSet)mService.GetBucketData(inSurveyID, inAsInfo, inSupportsPartialQuotas, inDoNotTakeExtraBucketsColumns);
+                bucketData = mService.GetBucketData(inSurveyID, inAsInfo, inSupportsPartialQuotas, inDoNotTakeExtraBucketsColumns);
                 CheckForPending();
             }
             finally
@@ -95,29 +95,29 @@ namespace SurveyToGo.Pocket
 
         public override int InsMapLocations(UserLocationWire[] inData)
         {
-            return (int)mService.InsMapLocations(inData);
+            return mService.InsMapLocations(inData);
         }
 
         public override int GenerateSID()
         {
-            return (int)mService.GenerateSID();
+            return mService.GenerateSID();
         }
 
         public override int GenerateDeviceID()
         {
-            return (int)mService.GenerateDeviceID();
+            return mService.GenerateDeviceID();
         }
 
         public override int[] AddResultsDataPDA(DataSet inData, string inSurveyorID, out string outServerVer, out SubjectReturnWire[] outSubjectReturn)
         {
-            int[] ids = (int[])mService.AddResultsDataPDA(inData, inSurveyorID, out outServerVer, out outSubjectReturn);
+            int[] ids = mService.AddResultsDataPDA(inData, inSurveyorID, out outServerVer, out outSubjectReturn);
             CheckForPending();
             return ids;
         }
 
         public override bool AppendResultAttachment(int inServerID, Guid inSurveyID, int inBytesTransfered, bool inIsLast, byte[] inData, out int outLastKnownPos)
         {
-            return (bool)mService.AppendResultAttachment(inServerID, inSurveyID, inBytesTransfered, inIsLast, inData, out outLastKnownPos);
+            return mService.AppendResultAttachment(inServerID, inSurveyID, inBytesTransfered, inIsLast, inData, out outLastKnownPos);
         }
 
         public override void DeleteResultAttachment(int inServerID, Guid inSurveyID, int inSubjectID, string inReason)
@@ -127,13 +127,13 @@ namespace SurveyToGo.Pocket
 
         public override int[] AddResultsAttachments(ResultAttachmentWire[] inToSend)
         {
-            return (int[])mService.AddResultsAttachments(inToSend);
+            return mService.AddResultsAttachments(inToSend);
         }
 
         public override System.Data.DataSet GetSurveyorPackageByVerBlocks(ItemVerInfo[] inClientItemList, ref string inLogicVer, int inRetries, int inClient, ref bool refGetAttachmentsAsURL, bool inDoNotTakeExtraBucketsColumns, bool inBreakServerSubjectsToFiles, ref bool refGetSubjectAnswersAsURL, ref bool refGetBlocksASync, out ItemRemovingInfo[] outRemovingInfos, out string outCookie, out int outBlockCount, out int outItemCount)
         {
             DateTime? inLastSyncDateTime;
-            DataSet dataSet = (DataSet)mService.GetSurveyorPackageByVerBlocks(inClientItemList, ref inLogicVer, inRetries, inClient, true, null, ref refGetAttachmentsAsURL, inDoNotTakeExtraBucketsColumns, inBreakServerSubjectsToFiles, ref refGetSubjectAnswersAsURL, ref refGetBlocksASync, out outRemovingInfos, out outCookie, out outBlockCount, out outItemCount, out inLastSyncDateTime);
+            DataSet dataSet = mService.GetSurveyorPackageByVerBlocks(inClientItemList, ref inLogicVer, inRetries, inClient, true, null, ref refGetAttachmentsAsURL, inDoNotTakeExtraBucketsColumns, inBreakServerSubjectsToFiles, ref refGetSubjectAnswersAsURL, ref refGetBlocksASync, out outRemovingInfos, out outCookie, out outBlockCount, out outItemCount, out inLastSyncDateTime);
             CheckForPending();
             return dataSet;
         }
@@ -145,62 +145,62 @@ namespace SurveyToGo.Pocket
 
         public override TransferBlock GetBlock(string inCookie, int inBlockIdx, bool inGetAttachmentsAsURL, bool inGetSubjectAnswersAsURL, bool inGetBlocksASync, out bool outNoUnit)
         {
-            return (TransferBlock)mService.GetBlock(inCookie, inBlockIdx, inGetAttachmentsAsURL, inGetSubjectAnswersAsURL, inGetBlocksASync, out outNoUnit);
+            return mService.GetBlock(inCookie, inBlockIdx, inGetAttachmentsAsURL, inGetSubjectAnswersAsURL, inGetBlocksASync, out outNoUnit);
         }
 
         public override bool UpdateSurveyorsSyncCompleted(string inCookie, out string outError)
         {
-            return (bool)mService.UpdateSurveyorsSyncCompleted(inCookie, out outError);
+            return mService.UpdateSurveyorsSyncCompleted(inCookie, out outError);
         }
 
         public override byte[] GetPPCcabNoComp(string inSTGVersionType, int inPlatform)
         {
-            return (byte[])mService.GetPPCcabNoComp(inSTGVersionType, inPlatform);
+            return mService.GetPPCcabNoComp(inSTGVersionType, inPlatform);
         }
 
         public override UserPendingMessagesWire[] GetUserPendingMessages()
         {
-            return (UserPendingMessagesWire[])mService.GetUserPendingMessages();
+            return mService.GetUserPendingMessages();
         }
 
         public override byte[] GetSurveyAttachmentWithVersion(Guid inAttachment, int inPlatform, int inMinVersion, out int outMaxVersion)
         {
-            return (byte[])mService.GetSurveyAttachmentWithVersion(inAttachment, inPlatform, inMinVersion, out outMaxVersion);
+            return mService.GetSurveyAttachmentWithVersion(inAttachment, inPlatform, inMinVersion, out outMaxVersion);
         }
 
         public override int GetAttachmentTypeByID(Guid inAttachmentID)
         {
-            return (int)mService.GetAttachmentTypeByID(inAttachmentID);
+            return mService.GetAttachmentTypeByID(inAttachmentID);
         }
 
         public override Guid GetSurveyAttachmentIDByExtRefNum(int inType, int inExtRefNum)
         {
-            return (Guid)mService.GetSurveyAttachmentIDByExtRefNum(inType, inExtRefNum);
+            return mService.GetSurveyAttachmentIDByExtRefNum(inType, inExtRefNum);
         }
 
         public override bool UploadDataChunks(SurveyToGo.WebServices.Services.Clients.eDataType inType, Guid inTicket, string inData, bool inIsCompleted)
         {
-            return (bool)mService.UploadDataChunks(inType, inTicket, inData, inIsCompleted);
+            return mService.UploadDataChunks(inType, inTicket, inData, inIsCompleted);
         }
 
         public override bool UploadDataInitiateChunks(int inSID, SurveyToGo.WebServices.Services.Clients.eDataType inType, string inData, bool inIsCompleted, out Guid outTicket)
         {
-            return (bool)mService.UploadDataInitiateChunks(inSID, inType, inData, inIsCompleted, out outTicket);
+            return mService.UploadDataInitiateChunks(inSID, inType, inData, inIsCompleted, out outTicket);
         }
 
         public override bool UploadLogDataFileChunks(string inData, Guid inUniqueDeviceInstallID, string inDeviceInfo, int[] inSIDs, bool inIsNotInitial, out bool outNewServer, out bool outBlockUpload)
         {
-            return (bool)mService.UploadLogDataFileChunks(inData, inUniqueDeviceInstallID, inDeviceInfo, inSIDs, inIsNotInitial, out outNewServer, out outBlockUpload);
+            return mService.UploadLogDataFileChunks(inData, inUniqueDeviceInstallID, inDeviceInfo, inSIDs, inIsNotInitial, out outNewServer, out outBlockUpload);
         }
 
         public override bool SendEmail(string inProviderName, string inSubject, string inFrom, string inTo, string inCC, string inBCC, string inMessage, bool inIsMessageHTML, Guid inSurveyID, out string outError)
         {
-            return (bool)mService.SendEmail(inProviderName, inSubject, inFrom, inTo, inCC, inBCC, inMessage, inIsMessageHTML, inSurveyID, out outError);
+            return mService.SendEmail(inProviderName, inSubject, inFrom, inTo, inCC, inBCC, inMessage, inIsMessageHTML, inSurveyID, out outError);
         }
 
         public override int UploadSubjectProgressReport(CAPISubjectProgressReportWire[] inData)
         {
-            return (int)mService.UploadSubjectProgressReport(inData);
+            return mService.UploadSubjectProgressReport(inData);
         }
     }
 
