@@ -85,7 +85,7 @@ namespace SurveyToGo.Pocket
 
             try
             {
-                Assembly a = Assembly.LoadFrom(SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.GetAttachment(inID, (SurveyToGo.Logic.Survey)null));
+                Assembly a = Assembly.LoadFrom(SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.GetAttachment(inID, null));
                 IExtensionDll newDll = null;
 
                 bool isValidType = false;

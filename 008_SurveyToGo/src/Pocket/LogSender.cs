@@ -87,7 +87,7 @@ namespace SurveyToGo.Pocket {
         retVal = Clients.Service;
       } else {
         retVal = new ServiceWrapperImpl(Clients.CreateService());
-        Clients.SetProxyDefaults((SoapHttpClientProtocol)retVal.Service);
+        Clients.SetProxyDefaults(retVal.Service);
         string url = GenInfo.GetURLPrefix() + inAddress + "/" + inURL + "WSClients.asmx";
         retVal.Service.Url = url;
       }

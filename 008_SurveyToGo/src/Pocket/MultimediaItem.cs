@@ -227,8 +227,8 @@ namespace SurveyToGo.Pocket{
       }
     }
     private bool IsLink { get { return ((mFlags & (int)eResultAttachmentFlags.IsLink) != 0); } }
-    public bool IsLorbenixRandom { get { return ((((int)mFlags) & ((int)eResultAttachmentFlags.LorbenixRandom)) != 0); } }
-    public bool IsLorbenixEncrypted { get { return ((((int)mFlags) & ((int)eResultAttachmentFlags.LorbenixEncrypted)) != 0); } }
+    public bool IsLorbenixRandom { get { return ((mFlags & ((int)eResultAttachmentFlags.LorbenixRandom)) != 0); } }
+    public bool IsLorbenixEncrypted { get { return ((mFlags & ((int)eResultAttachmentFlags.LorbenixEncrypted)) != 0); } }
 
     ///<summary>Checks that a file for the object exists</summary>
     public bool Exists{

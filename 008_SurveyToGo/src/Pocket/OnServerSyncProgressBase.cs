@@ -40,7 +40,7 @@ namespace SurveyToGo.Pocket
 
             if (inHasURLS)
             {
-                mBlockFactor = ((float)kFileParts) / ((float)inBlockCount);
+                mBlockFactor = ((float)kFileParts) / inBlockCount;
                 mBlockCount = 100;
                 ReportPrimary(0, 100);   
             }

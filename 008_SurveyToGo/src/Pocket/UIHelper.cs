@@ -1184,7 +1184,7 @@ namespace SurveyToGo.Pocket
                         aNewTextBox.Height = (int)(inQuestion.AnswerFont.GetHeight() * 1.1);
                         aNewTextBox.Multiline = true;
                         aNewTextBox.ShortcutsEnabled = true;
-                        ((System.Windows.Forms.TextBox)(aNewTextBox as TouchTextBox)).ScrollBars = ScrollBars.Vertical;
+                        (aNewTextBox as TouchTextBox).ScrollBars = ScrollBars.Vertical;
                         aNewTextBox.WordWrap = true;
                         aNewTextBox.Height = ((int)inQuestion.AnswerFont.GetHeight()) * NUM_LINES;
                     }

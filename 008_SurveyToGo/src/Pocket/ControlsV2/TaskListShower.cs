@@ -443,7 +443,7 @@ namespace SurveyToGo.Pocket.ControlsV2
 
                 if ((this.mSelectedStatus == 0) || (vTask.Status == eStatus))
                 {
-                    Guid currentSurveyID = UILogic.Instance.GetSurveyIDByInstanceID((decimal)vTask.InstanceID);
+                    Guid currentSurveyID = UILogic.Instance.GetSurveyIDByInstanceID(vTask.InstanceID);
                     //could be that there is a task for a removed survey
                     if (currentSurveyID != Guid.Empty)
                     {

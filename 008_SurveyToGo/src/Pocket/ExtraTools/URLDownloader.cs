@@ -174,7 +174,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                         bool targetExists = fiURLPartial.Exists;
                         long originalFileSize = targetExists ? fiURLPartial.Length : 0;
 
-                        if (DownloadUtils.DownloadFile(inThreadIndex, inItemIndex, urlPath, targetFilePath, false, true, true, (IDLProgress)mProgress, out downloadError))
+                        if (DownloadUtils.DownloadFile(inThreadIndex, inItemIndex, urlPath, targetFilePath, false, true, true, mProgress, out downloadError))
                         {
                             fiURLDone = new FileInfo(targetFilePath);
                             if (fiURLDone.Exists)

@@ -58,7 +58,7 @@ namespace SurveyToGo.Pocket.Forms {
 
                 if (mShowStopComment)
                 {
-                    result = ((InternalPropsColumn)(mSubject.CustomColumns)).GetString(SubjectCustomColumns.eInterviewExtraField.InterviewStopComment);
+                    result = mSubject.CustomColumns.GetString(SubjectCustomColumns.eInterviewExtraField.InterviewStopComment);
                 }
                 else
                 {

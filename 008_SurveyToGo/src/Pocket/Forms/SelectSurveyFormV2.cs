@@ -94,7 +94,7 @@ namespace SurveyToGo.Pocket.Forms
 
             this.Closed += SelectSurveyForm_Closed;
 
-            ((Control)this.pBaseForm).Controls.Remove(this.mUpgradeProgress);
+            this.pBaseForm.Controls.Remove(this.mUpgradeProgress);
         }
         private StringBuilder mUpgradeProgressLog = new StringBuilder();
 
@@ -852,7 +852,7 @@ namespace SurveyToGo.Pocket.Forms
 
             try
             {
-                ioRequest.Proxy = ((HttpWebClientProtocol)SurveyToGo.WebServices.Clients.Service.Service).Proxy;
+                ioRequest.Proxy = SurveyToGo.WebServices.Clients.Service.Service.Proxy;
             }
             catch
             { }
@@ -892,7 +892,7 @@ namespace SurveyToGo.Pocket.Forms
                                 mUpgradeProgressBaseText,
                                 Logic.Utils.GetFileSizeString(curr),
                                 Logic.Utils.GetFileSizeString(mUpgradeProgress.Maximum),
-                                ((float)curr / (float)mUpgradeProgress.Maximum * 100));
+                                ((float)curr / mUpgradeProgress.Maximum * 100));
                         }), (int)inCurr);
                 }
             }
@@ -968,7 +968,7 @@ namespace SurveyToGo.Pocket.Forms
 
         private void DoUpgradStarted(object sender, EventArgs args)
         {
-            ((Control)this.pBaseForm).Controls.Add(this.mUpgradeProgress);
+            this.pBaseForm.Controls.Add(this.mUpgradeProgress);
             this.mUpgradeProgress.Text = ResMgr.GetString("SelectSurveyForm_UpgradeAvailable");
         }
 
@@ -994,7 +994,7 @@ namespace SurveyToGo.Pocket.Forms
 
         void mUpgradeProgress_Click_success(object sender, EventArgs e)
         {
-            ((Control)this.pBaseForm).Controls.Remove(this.mUpgradeProgress);
+            this.pBaseForm.Controls.Remove(this.mUpgradeProgress);
         }
         void mUpgradeProgress_Click_fail(object sender, EventArgs e)
         {
