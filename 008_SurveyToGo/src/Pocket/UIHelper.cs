@@ -693,74 +693,59 @@ namespace SurveyToGo.Pocket
             bool aAdvanced = inQues.LogicQuestion.EffectiveUseAdvancedRenderingMode;
             if (typeof(T) == typeof(HtmlRenderer.IRadioButton))
             {
-                HtmlRenderer.IControl c1;
                 if (!aAdvanced)
                 {
                     if (!aHasHTML)
                     {
                         c = new WrappingRadioButton();
-                        c1 = c;
                     }
                     else
                     {
                         c = new HtmlRadioButtonImageLoader(inImageLoad, inAnswer);
-                        c1 = c;
                     }
                 }
                 else
                 {
                     c = new AdvancedRadio(inQues.LogicQuestion, aHasHTML, inImageLoad, inAnswer, inForceParams);
-                    c1 = c;
                 }
-                c = c1;
                 ((HtmlRenderer.IRadioButton)c).TextAlign = ContentAlignment.MiddleLeft;
             }
             else if (typeof(T) == typeof(HtmlRenderer.ICheckBox))
             {
-                HtmlRenderer.IControl c1;
                 if (!aAdvanced)
                 {
                     if (!aHasHTML)
                     {
                         c = new WrappingCheckBox();
-                        c1 = c;
                     }
                     else
                     {
                         c = new HtmlCheckBoxImageLoader(inImageLoad, inAnswer);
-                        c1 = c;
                     }
                 }
                 else
                 {
                     c = new AdvancedCheckBox(inQues.LogicQuestion, aHasHTML, inImageLoad, inAnswer, inForceParams);
-                    c1 = c;
                 }
-                c = c1;
                 ((HtmlRenderer.ICheckBox)c).TextAlign = ContentAlignment.MiddleLeft;
             }
             else if (typeof(T) == typeof(HtmlRenderer.ILabel))
             {
-                HtmlRenderer.IControl c1;
                 if (!aAdvanced)
                 {
                     if (!aHasHTML)
                     {
                         c = new WrappingButton();
-                        c1 = c;
                     }
                     else
                     {
                         c = new HtmlLabelImageLoader(inImageLoad, inAnswer);
-                        c1 = c;
                     }
                 }
                 else
                 {
                     c = new AdvancedLabel(inQues.LogicQuestion, aHasHTML, inImageLoad, inAnswer, inForceParams);
-                    c1 = c;
                 }
-                c = c1;
                 ((HtmlRenderer.ILabel)c).TextAlign = ContentAlignment.MiddleLeft;
             }
             else
