@@ -631,10 +631,10 @@ namespace SurveyToGo.Pocket.ExtraTools
 
          Attachments attachments = inSurvey.LoadAttachments();
 
-         SrvAttachHeaders hdrs1 = AttachmentHdrs;
-         for (int i = 0; res && (i < hdrs1.Count); i++)
+         SrvAttachHeaders hdrs = AttachmentHdrs;
+         for (int i = 0; res && (i < hdrs.Count); i++)
          {
-            SrvAttachHeader hdr = hdrs1[i];
+            SrvAttachHeader hdr = hdrs[i];
             
             if (hdr.Type == eSurveyAttachmentType.LocationStore)
             {               

@@ -1054,13 +1054,13 @@ namespace SurveyToGo.Pocket.ExtraTools
                     }
                     else
                     {
-                        Location loc1 = new Location(inLocation,sb);
-                        if (loc1 != null)
+                        Location newLocation = new Location(inLocation,sb);
+                        if (newLocation != null)
                         {
-                            if(IsBetterLocation(loc1, mProvider.mLastBestLocation,sb))
+                            if(IsBetterLocation(newLocation, mProvider.mLastBestLocation,sb))
                             {
                                 sb.Append(" returning new location");
-                                mProvider.mLastBestLocation = loc1;
+                                mProvider.mLastBestLocation = newLocation;
                             }
                             else
                             {

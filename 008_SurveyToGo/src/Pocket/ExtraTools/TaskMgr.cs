@@ -45,10 +45,10 @@ namespace SurveyToGo.Pocket.ExtraTools
         public Tasks GetTasks(TaskFilter inTaskFilter)
         {
             Tasks rslt = new Tasks();
-            Tasks tasks1 = DAL.GetTasks(inTaskFilter);
-            if (tasks1 != null) rslt.Add(tasks1);
-            Tasks tasks2 = DAL.GetUserTasks(inTaskFilter);
-            if (tasks2 != null) rslt.Add(tasks2);
+            Tasks tasks = DAL.GetTasks(inTaskFilter);
+            if (tasks != null) rslt.Add(tasks);
+            Tasks userTasks = DAL.GetUserTasks(inTaskFilter);
+            if (userTasks != null) rslt.Add(userTasks);
             return rslt;
         }
 

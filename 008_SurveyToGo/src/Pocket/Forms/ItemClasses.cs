@@ -269,18 +269,18 @@ namespace SurveyToGo.Pocket.Forms {
             get
             {
                 int inc = mBucket.CountCurr + mDBBucketCount;
-                int icCompation = mBucket.CountTarget - inc;
+                int remaining = mBucket.CountTarget - inc;
                 int imageIndex = kAllGood;
 
-                if (icCompation == kAllGood)
+                if (remaining == kAllGood)
                 {
                     imageIndex = kAllGood;
                 }
-                if (icCompation > kAllGood)
+                if (remaining > kAllGood)
                 {
                     imageIndex = kUnderQuota;
                 }
-                if (icCompation < kAllGood)
+                if (remaining < kAllGood)
                 {
                     imageIndex = kOverQuota;
                 }

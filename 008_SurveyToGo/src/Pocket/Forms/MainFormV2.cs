@@ -1208,7 +1208,7 @@ namespace SurveyToGo.Pocket.Forms
         {
             bool result = true;
             bool needRefresh;
-            bool needBiew = false;
+            bool needUpdateView = false;
             
             Cursor.Current = Cursors.WaitCursor;
             
@@ -1217,7 +1217,7 @@ namespace SurveyToGo.Pocket.Forms
             UILogic.Instance.PocketSurvey.DisplayImageClick += new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
 
             bool didSync;
-            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, fillterInfo != null ? fillterInfo.Assigning : null, null, out needRefresh, out needBiew, out outSubject, out didSync, out outOutputParams);
+            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, fillterInfo != null ? fillterInfo.Assigning : null, null, out needRefresh, out needUpdateView, out outSubject, out didSync, out outOutputParams);
 
             UILogic.Instance.PocketSurvey.DisplayImageClick -= new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
             mPersistencyLoaded = false;
@@ -1225,10 +1225,10 @@ namespace SurveyToGo.Pocket.Forms
 
             if (didSync || inRefreshAuto || needRefresh)
             {
-                needBiew = true;
+                needUpdateView = true;
             }
 
-            if (needBiew)
+            if (needUpdateView)
             {
 				UpdateView();
 				result = false;

@@ -1179,13 +1179,13 @@ namespace SurveyToGo.Pocket.Forms
         {
             DlgUtil.ResetIdleTime();
             string url = GetAddress();
-            string xyz = GetURL();
+            string urlPath = GetURL();
             Cursor.Current = Cursors.WaitCursor;
             try
             {
                 // Good or bad URL - if can get the version, all is well
 
-                string wsServiceURL = GenInfo.GetURLPrefix() + url + "/" + xyz + "WSClients.asmx";
+                string wsServiceURL = GenInfo.GetURLPrefix() + url + "/" + urlPath + "WSClients.asmx";
                 WebServices.Services.Clients.WSClients wsc = WebServices.Clients.CreateService();
                 WebServices.Clients.SetProxyDefaults(wsc);
                 wsc.Url = wsServiceURL;
