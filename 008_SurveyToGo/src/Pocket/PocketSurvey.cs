@@ -585,7 +585,7 @@ namespace SurveyToGo.Pocket
             {
                 return;
             }
-            ISimpleCoordinates coordinates = inCoordinates as ISimpleCoordinates;
+            ISimpleCoordinates coordinates = inCoordinates;
             if (coordinates != null && coordinates.IsValid)
             {
                 SetCurrentSubjectGPSLocation(false, new SimpleLocation(coordinates), "GPS", false, false);
