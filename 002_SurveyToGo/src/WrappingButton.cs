@@ -8,7 +8,7 @@ public class WrappingButton : Button, ILabel
 {
 	eTextImageRelation mTextImageRelation;
 	string mText;
-	bool mDisabeled;
+	bool mDisableWrapping;
     int mIndex = 0;
 
 	ImageLocation mImageLoc;
@@ -48,7 +48,7 @@ public class WrappingButton : Button, ILabel
 
 	public WrappingButton(bool inDisableWrapping)
 	{
-		mDisabeled = inDisableWrapping;
+		mDisableWrapping = inDisableWrapping;
 	}
 
 	public WrappingButton()
@@ -111,7 +111,7 @@ public class WrappingButton : Button, ILabel
 
 	private void CacheTextSize()
 	{
-		if (!mDisabeled)
+		if (!mDisableWrapping)
 		{
             cachedSizeOfOneLineOfText = WrappingButtonHelper.GetTextSize(this, (this.FlatStyle == FlatStyle.Standard && this.FlatAppearance != null && this.FlatAppearance.BorderSize > 0) ? this.FlatAppearance.BorderSize * 2 : 0);
 		}
@@ -121,7 +121,7 @@ public class WrappingButton : Button, ILabel
 	{
 		Size sizeWeArePreferred;
 
-		if (mDisabeled)
+		if (mDisableWrapping)
 		{
 			sizeWeArePreferred = base.GetPreferredSize(proposedSize);
 		}

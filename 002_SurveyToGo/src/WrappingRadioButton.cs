@@ -6,14 +6,14 @@ using System.Drawing;
 
 public class WrappingRadioButton : RadioButton, IRadioButton
 {
-	bool mDisabeled;
+	bool mDisableWrapping;
 	eTextImageRelation mTextImageRelation;
 	string mText;
     Size cachedSizeOfOneLineOfText = Size.Empty;
 
 	public WrappingRadioButton(bool inDisableWrapping)
 	{
-		mDisabeled = inDisableWrapping;
+		mDisableWrapping = inDisableWrapping;
 	}
 
 	public WrappingRadioButton()
@@ -61,7 +61,7 @@ public class WrappingRadioButton : RadioButton, IRadioButton
     }
 
     private void CacheTextSize() {
-      if (!mDisabeled) {
+      if (!mDisableWrapping) {
         cachedSizeOfOneLineOfText = WrappingButtonHelper.GetTextSize(this);
       }
     }
@@ -83,7 +83,7 @@ public class WrappingRadioButton : RadioButton, IRadioButton
     public override Size GetPreferredSize(Size proposedSize) {
       Size sizeWeArePreferred;
 
-      if (mDisabeled) {
+      if (mDisableWrapping) {
         sizeWeArePreferred = base.GetPreferredSize(proposedSize);
       } else if (this.Image != null) {
         Size systemPreferred = base.GetPreferredSize(proposedSize);

@@ -180,13 +180,13 @@ namespace SurveyToGo.GeneralUtils
         private void DoOnThread(object obj)
         {
             int myThreadIndex = (int)obj;
-            bool ShouldExit = true;
+            bool keepRunning = true;
             S threadLoad = ThreadInitialized();
             try
             {
                 // Loop while not done and no error. After one item fails for good, every thread
                 // stops taking new items.
-                while (ShouldExit && !mErrorOccured)
+                while (keepRunning && !mErrorOccured)
                 {
                     if (Cancel) { break; }
                     T key = default(T);
@@ -204,12 +204,12 @@ namespace SurveyToGo.GeneralUtils
                         }
                         else if (mNoMore)
                         {
-                            ShouldExit = false;
+                            keepRunning = false;
                         }
                     }
                     // A null item is treated like an empty queue. Only an item actually taken from
                     // the queue is processed, so value types do not run on default(T).
-                    if (haveKey && key != null && ShouldExit)
+                    if (haveKey && key != null && keepRunning)
                     {
                         try
                         {
@@ -241,7 +241,7 @@ namespace SurveyToGo.GeneralUtils
                             }
                         }
                     }
-                    else if (ShouldExit)
+                    else if (keepRunning)
                     {
                         // When the queue is empty but more items may come, wait 100 ms and poll
                         // again.

@@ -88,7 +88,7 @@ namespace SurveyToGo.ControlLib
             e.Cancel = !mClose;
         }
 
-        private void AttachDownloadProgress_Load(object sender, EventArgs e)
+        private void StaticWaitActionDialog_Load(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
 
@@ -154,7 +154,7 @@ namespace SurveyToGo.ControlLib
             this.Name = "StaticWaitActionDialog";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "AttachDownloadProgress";
-            this.Load += new System.EventHandler(this.AttachDownloadProgress_Load);
+            this.Load += new System.EventHandler(this.StaticWaitActionDialog_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

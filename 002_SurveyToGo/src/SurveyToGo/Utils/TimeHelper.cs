@@ -9,7 +9,7 @@ namespace SurveyToGo.Utils
         private static extern int SetTimeZoneInformation([In] ref TimeZoneInformation lpTimeZoneInformation);
 
         [DllImport("kernel32", EntryPoint = "SetLocalTime", SetLastError = true, CharSet = CharSet.Unicode)]
-        private static extern bool SetLocalTime([In] ref SystemTime lpTimeZoneInformation);
+        private static extern bool SetLocalTime([In] ref SystemTime lpSystemTime);
 
         public static void SetTimeZone(Win32TimeZone inTZ)
         {

@@ -46,8 +46,8 @@ namespace SurveyToGo.Json
             Result.Append( "[" );
             for ( int i = 0; i < Elements.Count; ++i )
             {
-                JToken Property = Elements[ i ];
-                Result.Append( Property.ToString() );
+                JToken Element = Elements[ i ];
+                Result.Append( Element.ToString() );
                 if ( i < Elements.Count - 1 )
                     Result.Append( "," );
             }

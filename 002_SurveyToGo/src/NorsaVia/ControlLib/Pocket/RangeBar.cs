@@ -1034,14 +1034,14 @@ namespace SurveyToGo.ControlLib.Pocket
             }
 
             float x = getMarginLeft();
-            float mBarLength = getBarLength();
+            float barLength = getBarLength();
             if (mIsRangeBar)
             {
-                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * mBarLength);
+                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * barLength);
                 mLeftThumb.setXValue(getPinValue(mLeftIndex));
             }
 
-            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * mBarLength);
+            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * barLength);
             mRightThumb.setXValue(getPinValue(mRightIndex));
 
             UpdateTextualPinPositions();

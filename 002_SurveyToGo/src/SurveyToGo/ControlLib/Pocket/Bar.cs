@@ -376,10 +376,10 @@ namespace SurveyToGo.ControlLib.Pocket
             return mX;
         }
 
-        public void setXValue(string x)
+        public void setXValue(string value)
         {
 
-            mValue = x;
+            mValue = value;
         }
 
 

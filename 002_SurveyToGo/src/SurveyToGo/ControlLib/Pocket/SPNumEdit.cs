@@ -121,7 +121,7 @@ namespace SurveyToGo.ControlLib.Pocket
         /// <summary>
         /// Returns true when there is a valid value, not when the text is empty.
         /// </summary>
-        public bool IsEmpty()
+        public bool HasValue()
         {
             return (base.Text != string.Empty && IsValid(TextClean, false, true));
         }
