@@ -272,9 +272,9 @@ namespace SurveyToGo
 			/// Affects only services created afterwards by CreateService; existing clients keep
 			/// their behaviour.
 			/// </summary>
-			public static void SetFallbackProxy(string p)
+			public static void SetFallbackProxy(string inProxy)
 			{
-				sFallbackProxy = p;
+				sFallbackProxy = inProxy;
 			}
 		}
 

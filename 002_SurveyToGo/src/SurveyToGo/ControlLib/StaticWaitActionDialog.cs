@@ -14,7 +14,7 @@ namespace SurveyToGo.ControlLib
         private string mErrors;
         private DoActionHandler mHandler;
         private System.ComponentModel.IContainer components;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblMessage;
 
         public static bool Show(
             IWin32Window inParent,
@@ -34,11 +34,11 @@ namespace SurveyToGo.ControlLib
                 dlg.mHandler = inHandler;
                 dlg.mParam = inParams;
                 dlg.BackColor = inBack;
-                dlg.label1.ForeColor = inFore;
+                dlg.lblMessage.ForeColor = inFore;
 
                 if (!string.IsNullOrEmpty(inTitle))
                 {
-                    dlg.label1.Text = inTitle;
+                    dlg.lblMessage.Text = inTitle;
                 }
 
                 result = dlg.ShowDialog(inParent) == System.Windows.Forms.DialogResult.OK;
@@ -130,26 +130,26 @@ namespace SurveyToGo.ControlLib
 
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblMessage = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
-            // label1
+            // lblMessage
             // 
-            this.label1.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
-            this.label1.Location = new System.Drawing.Point(12, 9);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(115, 20);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Please wait...";
+            this.lblMessage.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.lblMessage.AutoSize = true;
+            this.lblMessage.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(177)));
+            this.lblMessage.Location = new System.Drawing.Point(12, 9);
+            this.lblMessage.Name = "lblMessage";
+            this.lblMessage.Size = new System.Drawing.Size(115, 20);
+            this.lblMessage.TabIndex = 0;
+            this.lblMessage.Text = "Please wait...";
             // 
             // StaticWaitActionDialog
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(290, 76);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lblMessage);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "StaticWaitActionDialog";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;

@@ -54,7 +54,7 @@ namespace SurveyToGo.ControlLib.Pocket
         /// <summary>
         /// Takes a start position and a length of characters to select.
         /// </summary>
-        void Select(int p1, int p2);
+        void Select(int start, int length);
         bool ShortcutsEnabled { get; set; }
         bool WordWrap { get; set; }
         BorderStyle BorderStyle { get; set; }

@@ -167,9 +167,9 @@ namespace SurveyToGo.ControlLib.Pocket
             set { mNum.Max = value; }
         }
 
-        public new void Select(int p1, int p2)
+        public new void Select(int start, int length)
         {
-            TextBox.Select(p1, p2);
+            TextBox.Select(start, length);
         }
 
         public decimal Value { get { return mNum.Value; } }

@@ -125,9 +125,9 @@ namespace SurveyToGo.ControlLib.Pocket
             }
         }
 
-        void IBeforeAfterTextBox.Select(int p1, int p2)
+        void IBeforeAfterTextBox.Select(int start, int length)
         {
-            base.Select(p1, p2);
+            base.Select(start, length);
         }
 
         bool IBeforeAfterTextBox.WordWrap
