@@ -186,7 +186,7 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             mFont = inFont;
 
-            // Margins are needed before rangeBarInit, which reads them through ReclacMargins.
+            // Margins are needed before rangeBarInit, which reads them through RecalcMargins.
             mLeftMargin = mExpandedPinRadius + 2;
             mRightMargin = mExpandedPinRadius + 2;
             
@@ -238,7 +238,7 @@ namespace SurveyToGo.ControlLib.Pocket
             }
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             // Clear out the widget
             createBar();
@@ -260,7 +260,7 @@ namespace SurveyToGo.ControlLib.Pocket
         /// <summary>
         /// Recalculate the left and right range margins of the bar
         /// </summary>
-        private void ReclacMargins()
+        private void RecalcMargins()
         {
             // Empty margin
             if (mDiscretePins == null || mDiscretePins.Count == 0)
@@ -701,7 +701,7 @@ namespace SurveyToGo.ControlLib.Pocket
             mExpandedPinRadius = pinRadius;
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             createPins();
         }
@@ -985,7 +985,7 @@ namespace SurveyToGo.ControlLib.Pocket
             mExpandedPinRadius = DEFAULT_EXPANDED_PIN_RADIUS_DP;
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             mPinPadding = DEFAULT_PIN_PADDING_DP;
             mBarPaddingBottom = DEFAULT_BAR_PADDING_BOTTOM_DP;

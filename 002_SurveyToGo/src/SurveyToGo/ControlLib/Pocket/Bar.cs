@@ -333,11 +333,11 @@ namespace SurveyToGo.ControlLib.Pocket
         private float mCircleRadiusPx;
         private System.Drawing.Drawing2D.GraphicsPath mPinPath;
         private System.Drawing.StringFormat mTextFormat;
-        private RangeBar mRagenBar;
+        private RangeBar mRangeBar;
 
         public Pin(RangeBar inRangeBar, float y, float expandedPinRadius, Color pinColor, Color textColor, System.Drawing.Font font, float circleRadius, Color circleColor)
         {
-            mRagenBar = inRangeBar;
+            mRangeBar = inRangeBar;
             mCircleRadiusPx = circleRadius;
             mExpandedPinRadius = expandedPinRadius;
 
@@ -421,7 +421,7 @@ namespace SurveyToGo.ControlLib.Pocket
             float x = mX;
             if (rtl)
             {
-                x = mRagenBar.Width -x;
+                x = mRangeBar.Width -x;
             }
            
             canvas.FillEllipse(mCirclePaint, x - mCircleRadiusPx / 2, mY - mCircleRadiusPx / 2, mCircleRadiusPx, mCircleRadiusPx);
@@ -493,10 +493,10 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             if (dx != 0 || dy != 0)
             {
-                using (Matrix maxtrix = new Matrix())
+                using (Matrix matrix = new Matrix())
                 {
-                    maxtrix.Translate(dx, dy);
-                    path.Transform(maxtrix);
+                    matrix.Translate(dx, dy);
+                    path.Transform(matrix);
                 }
             }
         }
