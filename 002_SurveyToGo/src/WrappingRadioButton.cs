@@ -73,7 +73,7 @@ public class WrappingRadioButton : RadioButton, IRadioButton
         if (this.Parent != null && this.Parent.Controls.Count > 0) {
           foreach (Control theControl in this.Parent.Controls) {
             if (theControl != this && theControl is IRadioButton) {
-              ((IButtonBase)(IRadioButton)theControl).Checked = false;
+              ((IButtonBase)theControl).Checked = false;
             }
           }
         }

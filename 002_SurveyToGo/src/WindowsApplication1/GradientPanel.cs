@@ -122,7 +122,7 @@ namespace WindowsApplication1
             }
             if (mBorderWidth > 0)
             {
-                using (Pen mBorderPen = new Pen(mBorderColor, (float)this.mBorderWidth))
+                using (Pen mBorderPen = new Pen(mBorderColor, this.mBorderWidth))
                 {
                     e.Graphics.DrawPath(mBorderPen, mPath);
                     mBorderPen.Dispose();

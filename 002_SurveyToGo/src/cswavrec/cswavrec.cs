@@ -338,7 +338,7 @@ namespace cswavrec {
 
                 mRecorder = new Recorder();
 
-                mRecorder.RecordFor((System.IO.Stream)System.IO.File.Create(mPath), mMaxRec);
+                mRecorder.RecordFor(System.IO.File.Create(mPath), mMaxRec);
                 mRecorder.DoneRecording += mWaveFinishHandler;
 
                 mTickStart = DateTime.Now.Ticks;

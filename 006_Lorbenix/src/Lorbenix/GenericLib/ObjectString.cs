@@ -178,8 +178,8 @@ namespace Lorbenix.GenericLib
 					}
 					if (!shouldExclude) 
 					{
-						string descriptionText = System.EnumFormatter.GetEnumDescriptionLocalized<T>((T)value);
-						ObjectString<T> enumObj = new ObjectString<T>((T)value, descriptionText);
+						string descriptionText = System.EnumFormatter.GetEnumDescriptionLocalized<T>(value);
+						ObjectString<T> enumObj = new ObjectString<T>(value, descriptionText);
 						objArray.Add(enumObj);
 					}
 				}

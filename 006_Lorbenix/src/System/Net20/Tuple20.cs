@@ -32,7 +32,7 @@ namespace System.Net20
 
         public override bool Equals(object obj)
         {
-            return Equals(obj, (IEqualityComparer<Object>)EqualityComparer<Object>.Default);
+            return Equals(obj, EqualityComparer<Object>.Default);
         }
 
         private bool Equals(object other, IEqualityComparer<Object> comparer)
@@ -92,7 +92,7 @@ namespace System.Net20
 
         public override bool Equals(object obj)
         {
-            return Equals(obj, (IEqualityComparer<Object>)EqualityComparer<Object>.Default);
+            return Equals(obj, EqualityComparer<Object>.Default);
         }
 
         private bool Equals(object other, IEqualityComparer<Object> comparer)
@@ -143,7 +143,7 @@ namespace System.Net20
 
         public override bool Equals(object obj)
         {
-            return Equals(obj, (IEqualityComparer<Object>)EqualityComparer<Object>.Default);
+            return Equals(obj, EqualityComparer<Object>.Default);
         }
 
         private bool Equals(object other, IEqualityComparer<Object> comparer)

@@ -1356,8 +1356,8 @@ namespace SurveyToGo.ControlLib.Pocket
 
             // The indices are set to the target tick as soon as the animation starts, not when it
             // ends. Listeners therefore see the final selection while the thumb is still sliding.
-            mLeftIndex = (object)thumb == (object)mLeftThumb ? tickIndex : mLeftIndex;
-            mRightIndex = (object)thumb == (object)mRightThumb ? tickIndex : mRightIndex;
+            mLeftIndex = thumb == mLeftThumb ? tickIndex : mLeftIndex;
+            mRightIndex = thumb == mRightThumb ? tickIndex : mRightIndex;
             // we want to trigger the change listener when the pin has settled
             if (mChangedListener != null)
             {

@@ -314,9 +314,9 @@ namespace SurveyToGo.ControlLib.Pocket
 
     class Pin :IDisposable
     {
-        private static float MINIMUM_TARGET_RADIUS_DP = (float)(12);
-        private float mPinPadding = (int)(15);
-        private float mPinOffset = (int)(6);
+        private static float MINIMUM_TARGET_RADIUS_DP = 12;
+        private float mPinPadding = 15;
+        private float mPinOffset = 6;
         private float mTargetRadiusPx;
 
         private bool mIsPressed;
@@ -350,7 +350,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
             // mPinRadiusPx is still 0 here, so the target radius always comes out as the 12
             // minimum; setSize later does not update it.
-            int size = (int)Math.Max(MINIMUM_TARGET_RADIUS_DP,(float)(mPinRadiusPx));
+            int size = (int)Math.Max(MINIMUM_TARGET_RADIUS_DP,mPinRadiusPx);
             mTargetRadiusPx = size;
 
 

@@ -491,12 +491,12 @@ namespace SurveyToGo.ControlLib.Pocket
 
         public int ScaleByPanel(int inSize)
         {
-            return (int)((float)inSize * PanelFactor);
+            return (int)(inSize * PanelFactor);
         }
 
         public int ScaleByFont(int inSize)
         {
-            return (int)((float)inSize * FontFactor);
+            return (int)(inSize * FontFactor);
         }
 
         public float FontFactor

@@ -30,7 +30,7 @@ namespace SurveyToGo.ControlLib.Pocket
             Pen colorPen = Lib.mTable[inColor.ToArgb().ToString()+"_"+inWidth.ToString()] as Pen;
             if (colorPen == null)
             {
-                colorPen = new Pen(inColor, (float)inWidth);
+                colorPen = new Pen(inColor, inWidth);
                 sLib.mTable.Add(inColor.ToArgb().ToString() + "_" + inWidth.ToString(), colorPen);
             }
             return colorPen;

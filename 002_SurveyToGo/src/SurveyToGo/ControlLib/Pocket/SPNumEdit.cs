@@ -209,13 +209,13 @@ namespace SurveyToGo.ControlLib.Pocket
                         testval = decimal.Parse(val, NumberStyles.Number | NumberStyle);
                         break;
                     case eSPNumEditType.SmallInteger:
-                        testval = (decimal)short.Parse(val, NumberStyles.Integer | NumberStyle);
+                        testval = short.Parse(val, NumberStyles.Integer | NumberStyle);
                         break;
                     case eSPNumEditType.Integer:
-                        testval = (decimal)int.Parse(val, NumberStyles.Integer | NumberStyle);
+                        testval = int.Parse(val, NumberStyles.Integer | NumberStyle);
                         break;
                     case eSPNumEditType.LargeInteger:
-                        testval = (decimal)long.Parse(val, NumberStyles.Integer | NumberStyle);
+                        testval = long.Parse(val, NumberStyles.Integer | NumberStyle);
                         break;
                     default:
                         // An unknown type throws here and is caught below, so the input is treated

@@ -53,7 +53,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
         TextBox TextBox
         {
-            get { return mNum == null ? mTextBox : (TextBox)mNum; }
+            get { return mNum == null ? mTextBox : mNum; }
         }
 
         public bool ReadOnly

@@ -66,7 +66,7 @@ namespace System.Linq.Net20
             Dictionary<T, V> ret = new Dictionary<T, V>();
             foreach (var item in inCollection)
             {
-                ret.Add(item, inValueSelector((T)item));
+                ret.Add(item, inValueSelector(item));
             }
 
             return ret;
