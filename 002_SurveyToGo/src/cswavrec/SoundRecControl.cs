@@ -375,8 +375,7 @@ namespace cswavrec
 
         private TimeSpan GetTimePassed()
         {
-            TimeSpan timePassed = DateTime.Now - mStartTime;
-            return timePassed;
+            return DateTime.Now - mStartTime;
         }
 
         private void btnStop_Click(object sender, System.EventArgs e)

@@ -240,8 +240,7 @@ namespace SurveyToGo.Logic
 
         private string GetString( string inField )
         {
-            var value = this[ inField ];
-            return value;
+            return this[ inField ];
         }
 
         private bool? GetBool( string inField )

@@ -192,8 +192,7 @@ namespace SurveyToGo.Logic
             }
             else
             {
-                IEnumerator<KeyValuePair<string, object>>	enumerator = mProperties.GetEnumerator();
-                return enumerator;
+                return mProperties.GetEnumerator();
             }
         }
 

@@ -340,7 +340,6 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             bool first = true;
             Point lastPoint = new Point(0, 0);
-            Point tmpPoint;
             foreach (Point[] pts in mLines)
             {
                 first = true;
@@ -354,8 +353,7 @@ namespace SurveyToGo.ControlLib.Pocket
                     {
                         first = false;
                     }
-                    tmpPoint = pt;
-                    lastPoint = tmpPoint;
+                    lastPoint = pt;
                 }
             }
         }
