@@ -62,7 +62,7 @@ namespace SurveyToGo.ControlLib.TouchTextBox
                     // Only the UI Automation root object request (UiaRootObjectId, -25) gets the
                     // custom provider; other object ids, such as the MSAA client request, go to
                     // the default handling.
-                    if (m.LParam.ToInt64() == -25L)
+                    if (m.LParam.ToInt64() == AutomationInteropProvider.RootObjectId)
                     {
                         try
                         {
