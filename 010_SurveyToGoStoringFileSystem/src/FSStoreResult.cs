@@ -270,23 +270,23 @@ namespace SurveyToGo.Storing.FileSystem
 
 			Subjects  existSubjects = new Subjects();
 			existSubjects.LoadFromDataSet(DataDONOTUSEME, true);
-			Surveyors existSurveyors = new Surveyors();
-			existSurveyors.LoadFromDataSet(inNewResults, true);
-			
 			Surveyors newSurveyors = new Surveyors();
-			newSurveyors.LoadFromDataSet(DataDONOTUSEME, true);
+			newSurveyors.LoadFromDataSet(inNewResults, true);
+			
+			Surveyors existSurveyors = new Surveyors();
+			existSurveyors.LoadFromDataSet(DataDONOTUSEME, true);
 
 			//Add current surveyors 
-			foreach(Surveyor existSurveyor in newSurveyors)
+			foreach(Surveyor existSurveyor in existSurveyors)
 			{
 				surveyorsToAdd.Add(existSurveyor);
 			}
 
 			//Find new surveyor
-			foreach(Surveyor newSurveyor in existSurveyors)
+			foreach(Surveyor newSurveyor in newSurveyors)
 			{
 				surveyorFound = false;
-				foreach (Surveyor oldSurveyor in newSurveyors)
+				foreach (Surveyor oldSurveyor in existSurveyors)
 				{
 					// Interviewers are matched by name ignoring case, so the incoming results
 					// reuse the stored interviewer's id.
