@@ -420,7 +420,7 @@ namespace SurveyToGo.Storing.FileSystem
         }
 
         #region not supported in this provider
-        public string GetXMLData(bool inNeverRedirect, int inRequestBlockSize, out ISubjectAnswerDataRetriever outff, out string outError)
+        public string GetXMLData(bool inNeverRedirect, int inRequestBlockSize, out ISubjectAnswerDataRetriever outDataRet, out string outError)
         {
             throw new System.NotSupportedException();
         }
