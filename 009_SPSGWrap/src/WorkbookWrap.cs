@@ -291,11 +291,11 @@ namespace SPSGWrap {
 		}
 
 		private static void FixSheetScores(DataTable inTable, IWorksheet iWorksheet, string inFormat) {
-			int colift = 0;
+			int colIdx = 0;
 			CultureInfo currCulture = CultureInfo.CurrentCulture;
 			foreach (IRange col in iWorksheet.UsedRange.Columns) {
 				// Like FixSheetDates, this matches by position. Only double columns get inFormat.
-				if (inTable.Columns[colift++].DataType == typeof(double)) {
+				if (inTable.Columns[colIdx++].DataType == typeof(double)) {
 					try {
 						col.NumberFormat = inFormat;
 						String dummyFormat = col.NumberFormat;
@@ -306,13 +306,13 @@ namespace SPSGWrap {
 		}
 
 		private static void FixSheetDates(DataTable inTable, IWorksheet iWorksheet) {
-			int colift = 0;
+			int colIdx = 0;
 			CultureInfo currCulture = CultureInfo.CurrentCulture;
 			foreach (IRange col in iWorksheet.UsedRange.Columns) {
 				// Sheet columns are matched to table columns by position from the first used
 				// column. This assumes the sheet's used columns start at column A and follow the
 				// table order.
-				if (inTable.Columns[colift++].DataType == typeof(DateTime)) {
+				if (inTable.Columns[colIdx++].DataType == typeof(DateTime)) {
 					try {
 						// The format comes from the current culture, so the same table saves with
 						// different date layouts on differently configured machines.
