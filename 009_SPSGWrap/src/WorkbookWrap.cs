@@ -89,7 +89,7 @@ namespace SPSGWrap {
 				// still holds the failing row here. The +2 turns the zero-based data row index
 				// into a one-based sheet row below the header row. For example, index 0 becomes
 				// "Row: 2".
-				outError += (outRowIdx == -1 ? string.Empty : ("Row: " + (outRowIdx + 2)).ToString()) + " " + ex.ToString();
+				outError += (outRowIdx == -1 ? string.Empty : ("Row: " + (outRowIdx + 2))) + " " + ex.ToString();
 				rc = false;
 			}
 			return rc;
@@ -649,11 +649,11 @@ namespace SPSGWrap {
 			}
 
 			public void SetFontColor(int inSheet, string inRange, System.Drawing.Color inColor) {
-				mBook.Worksheets[inSheet].Cells[inRange].Font.Color = (SpreadsheetGear.Drawing.Color)inColor;
+				mBook.Worksheets[inSheet].Cells[inRange].Font.Color = inColor;
 			}
 
 			public void SetFontColor(int inSheet, int inRowIdx, int inColIdx, System.Drawing.Color inColor) {
-				mBook.Worksheets[inSheet].Cells[inRowIdx, inColIdx].Font.Color = (SpreadsheetGear.Drawing.Color)inColor;
+				mBook.Worksheets[inSheet].Cells[inRowIdx, inColIdx].Font.Color = inColor;
 			}
 
 			public void SetFontItalic(int inSheet, string inRange, bool inItalic) {

@@ -687,7 +687,7 @@ namespace SurveyToGo.Storing.FileSystem {
 			mParent = (FSStoreFolder)inDestFolder;
 			mPath = mParent.FullPath;
 			mFullPath = destFile;
-			return (ISurveyStoreItem)newSurvey;
+			return newSurvey;
 		}
 
 		/// <summary>
@@ -808,7 +808,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		{
 			FileStream fileStreamLogic = new FileStream(FullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 			byte[] mz = new Byte[2];
-			fileStreamLogic.Read(mz, 0, (int)2);
+			fileStreamLogic.Read(mz, 0, 2);
 			fileStreamLogic.Close();
 			return ((mz[0] == 'M') && (mz[1] == 'Z'));
 		}
@@ -1005,7 +1005,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public decimal SelectedInstanceID
 		{
-			get { return (decimal)-1; }
+			get { return -1; }
 			set { }
 		}
 
