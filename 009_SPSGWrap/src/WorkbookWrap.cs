@@ -292,7 +292,6 @@ namespace SPSGWrap {
 
 		private static void FixSheetScores(DataTable inTable, IWorksheet iWorksheet, string inFormat) {
 			int colIdx = 0;
-			CultureInfo currCulture = CultureInfo.CurrentCulture;
 			foreach (IRange col in iWorksheet.UsedRange.Columns) {
 				// Like FixSheetDates, this matches by position. Only double columns get inFormat.
 				if (inTable.Columns[colIdx++].DataType == typeof(double)) {

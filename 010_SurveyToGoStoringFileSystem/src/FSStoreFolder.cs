@@ -333,9 +333,7 @@ namespace SurveyToGo.Storing.FileSystem
 
         public ISurveyStoreSurvey CreateNewSurvey(string inName, System.Nullable<System.Guid> inSurveyID = default(System.Nullable<System.Guid>))
             {
-                FSStoreSurvey survey = new FSStoreSurvey(inName, this);
-
-                return survey;
+                return new FSStoreSurvey(inName, this);
             }
 
 

@@ -82,8 +82,6 @@ namespace SurveyToGo.Resources
             {
                 if (sQuestionHeaderBmp == null)
                 {
-                    string currentPath = Assembly.GetExecutingAssembly().FullName;
-
                     sQuestionHeaderBmp = new System.Drawing.Bitmap(
                         Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.ResourceManager.Graphics.teched.bmp"));
                 }
@@ -96,8 +94,6 @@ namespace SurveyToGo.Resources
             {
                 if (sHeaderBmp == null)
                 {
-                    string currentPath = Assembly.GetExecutingAssembly().FullName;
-
                     sHeaderBmp = new System.Drawing.Bitmap(
                         Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.ResourceManager.Graphics.Lorbenix_logo_hollow_bkg.png"));
                 }
@@ -111,8 +107,6 @@ namespace SurveyToGo.Resources
             {
                 if (sHeaderWhiteBmp == null)
                 {
-                    string currentPath = Assembly.GetExecutingAssembly().FullName;
-
                     sHeaderWhiteBmp = new System.Drawing.Bitmap(
                         Assembly.GetExecutingAssembly().GetManifestResourceStream("SurveyToGo.ResourceManager.Graphics.Lorbenix_logo_white.png"));
                 }
