@@ -832,7 +832,7 @@ namespace SurveyToGo.Storing.FileSystem {
 				while (true)
 				{
 					newFileNumber++;
-					fname = String.Format("{0}\\{1}.{2}", mPath, newFileNumber, "tmp");
+					fname = String.Format("{0}\\{1}.{2}", mPath, newFileNumber, FSStoreFolder.kTempFileExtention);
 					if (!File.Exists(fname))
 					{
 						break; // create the file later, available!
