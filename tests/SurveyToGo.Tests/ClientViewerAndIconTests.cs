@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SurveyToGo.Tests
 {
-    public class ClientMendsTests
+    public class ClientViewerAndIconTests
     {
         [Fact]
         public void ScriptAttachmentTypeOverridePicksTheViewer()
