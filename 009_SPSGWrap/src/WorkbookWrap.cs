@@ -115,9 +115,9 @@ namespace SPSGWrap {
 				bool success = true;
 				// The loop runs over the target table's columns, not the source's. Extra source
 				// columns are ignored by ImportRow.
-				for (int gearIdx = 0; gearIdx < ioDataTable.Columns.Count; gearIdx++) {
-					string wantedName = ioDataTable.Columns[gearIdx].ColumnName;
-					string wantedCaption = ioDataTable.Columns[gearIdx].Caption;
+				for (int wantedIdx = 0; wantedIdx < ioDataTable.Columns.Count; wantedIdx++) {
+					string wantedName = ioDataTable.Columns[wantedIdx].ColumnName;
+					string wantedCaption = ioDataTable.Columns[wantedIdx].Caption;
 
 					bool hasWantedName = inTable.Columns.Contains(wantedName);
 					// The caption is tried only when the column name itself is missing. A match on
