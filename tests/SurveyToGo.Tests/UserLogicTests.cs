@@ -61,7 +61,7 @@ namespace SurveyToGo.Tests
         {
             protected override bool AddHandlers()
             {
-                AddJumpHandler(-1977, new QuestionJumpEvalHandler(JumpToChapter), null, null, null, null, null, eULSkipBehavior.ecsbDefault);
+                AddJumpHandler(ULConsts.kGeneralJumpIdx, new QuestionJumpEvalHandler(JumpToChapter), null, null, null, null, null, eULSkipBehavior.ecsbDefault);
                 return base.AddHandlers();
             }
 

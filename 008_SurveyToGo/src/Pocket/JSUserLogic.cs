@@ -371,7 +371,7 @@ namespace SurveyToGo.Pocket
 			eJumpQuestionResult retVal = eJumpQuestionResult.ejqrNone;
 			bool Breakout = false;
 			// Check the General Jump Rule
-			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, (-1977).ToString());
+			HData lHD = GetHandlerData(eHandlerType.ehtQuestion, eQuestionHandlerType.eqhtJumpingRule, ULConsts.kGeneralJumpIdx.ToString());
 			if (lHD != null)
 			{
 				int lOldQuesIdx = mImpl.GetQuesIdx();

@@ -321,7 +321,7 @@ namespace SurveyToGo.UserLogic.Impl
 
             try
             {
-                // Key -1977 is checked before the question's own jump rule. When that handler
+                // The general jump key (ULConsts.kGeneralJumpIdx) is checked before the question's own jump rule. When that handler
                 // returns anything other than ejqrNone, the result is used as is and the
                 // per-question rule does not run.
                 QuestionHandlerInfo generalJumpInfo = (QuestionHandlerInfo)mQuestionTable[(int)eQuestionHandlerType.eqhtJumpingRule][ULConsts.kGeneralJumpIdx];
