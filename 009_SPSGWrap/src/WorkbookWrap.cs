@@ -89,7 +89,7 @@ namespace SPSGWrap {
 				// still holds the failing row here. The +2 turns the zero-based data row index
 				// into a one-based sheet row below the header row. For example, index 0 becomes
 				// "Row: 2".
-				outError += (outRowIdx == -1 ? string.Empty : ("Row: " + (outRowIdx + 2)).ToString()) + " " + ex.ToString();
+				outError += (outRowIdx == -1 ? string.Empty : ("Row: " + (outRowIdx + 2))) + " " + ex.ToString();
 				rc = false;
 			}
 			return rc;
@@ -115,9 +115,9 @@ namespace SPSGWrap {
 				bool success = true;
 				// The loop runs over the target table's columns, not the source's. Extra source
 				// columns are ignored by ImportRow.
-				for (int gearIdx = 0; gearIdx < ioDataTable.Columns.Count; gearIdx++) {
-					string wantedName = ioDataTable.Columns[gearIdx].ColumnName;
-					string wantedCaption = ioDataTable.Columns[gearIdx].Caption;
+				for (int wantedIdx = 0; wantedIdx < ioDataTable.Columns.Count; wantedIdx++) {
+					string wantedName = ioDataTable.Columns[wantedIdx].ColumnName;
+					string wantedCaption = ioDataTable.Columns[wantedIdx].Caption;
 
 					bool hasWantedName = inTable.Columns.Contains(wantedName);
 					// The caption is tried only when the column name itself is missing. A match on
@@ -291,11 +291,10 @@ namespace SPSGWrap {
 		}
 
 		private static void FixSheetScores(DataTable inTable, IWorksheet iWorksheet, string inFormat) {
-			int colift = 0;
-			CultureInfo currCulture = CultureInfo.CurrentCulture;
+			int colIdx = 0;
 			foreach (IRange col in iWorksheet.UsedRange.Columns) {
 				// Like FixSheetDates, this matches by position. Only double columns get inFormat.
-				if (inTable.Columns[colift++].DataType == typeof(double)) {
+				if (inTable.Columns[colIdx++].DataType == typeof(double)) {
 					try {
 						col.NumberFormat = inFormat;
 						String dummyFormat = col.NumberFormat;
@@ -306,13 +305,13 @@ namespace SPSGWrap {
 		}
 
 		private static void FixSheetDates(DataTable inTable, IWorksheet iWorksheet) {
-			int colift = 0;
+			int colIdx = 0;
 			CultureInfo currCulture = CultureInfo.CurrentCulture;
 			foreach (IRange col in iWorksheet.UsedRange.Columns) {
 				// Sheet columns are matched to table columns by position from the first used
 				// column. This assumes the sheet's used columns start at column A and follow the
 				// table order.
-				if (inTable.Columns[colift++].DataType == typeof(DateTime)) {
+				if (inTable.Columns[colIdx++].DataType == typeof(DateTime)) {
 					try {
 						// The format comes from the current culture, so the same table saves with
 						// different date layouts on differently configured machines.
@@ -649,11 +648,11 @@ namespace SPSGWrap {
 			}
 
 			public void SetFontColor(int inSheet, string inRange, System.Drawing.Color inColor) {
-				mBook.Worksheets[inSheet].Cells[inRange].Font.Color = (SpreadsheetGear.Drawing.Color)inColor;
+				mBook.Worksheets[inSheet].Cells[inRange].Font.Color = inColor;
 			}
 
 			public void SetFontColor(int inSheet, int inRowIdx, int inColIdx, System.Drawing.Color inColor) {
-				mBook.Worksheets[inSheet].Cells[inRowIdx, inColIdx].Font.Color = (SpreadsheetGear.Drawing.Color)inColor;
+				mBook.Worksheets[inSheet].Cells[inRowIdx, inColIdx].Font.Color = inColor;
 			}
 
 			public void SetFontItalic(int inSheet, string inRange, bool inItalic) {

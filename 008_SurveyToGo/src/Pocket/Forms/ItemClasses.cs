@@ -58,7 +58,7 @@ namespace SurveyToGo.Pocket.Forms {
 
                 if (mShowStopComment)
                 {
-                    result = ((InternalPropsColumn)(mSubject.CustomColumns)).GetString(SubjectCustomColumns.eInterviewExtraField.InterviewStopComment);
+                    result = mSubject.CustomColumns.GetString(SubjectCustomColumns.eInterviewExtraField.InterviewStopComment);
                 }
                 else
                 {
@@ -269,18 +269,18 @@ namespace SurveyToGo.Pocket.Forms {
             get
             {
                 int inc = mBucket.CountCurr + mDBBucketCount;
-                int icCompation = mBucket.CountTarget - inc;
+                int remaining = mBucket.CountTarget - inc;
                 int imageIndex = kAllGood;
 
-                if (icCompation == kAllGood)
+                if (remaining == kAllGood)
                 {
                     imageIndex = kAllGood;
                 }
-                if (icCompation > kAllGood)
+                if (remaining > kAllGood)
                 {
                     imageIndex = kUnderQuota;
                 }
-                if (icCompation < kAllGood)
+                if (remaining < kAllGood)
                 {
                     imageIndex = kOverQuota;
                 }

@@ -186,7 +186,7 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             mFont = inFont;
 
-            // Margins are needed before rangeBarInit, which reads them through ReclacMargins.
+            // Margins are needed before rangeBarInit, which reads them through RecalcMargins.
             mLeftMargin = mExpandedPinRadius + 2;
             mRightMargin = mExpandedPinRadius + 2;
             
@@ -238,7 +238,7 @@ namespace SurveyToGo.ControlLib.Pocket
             }
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             // Clear out the widget
             createBar();
@@ -260,7 +260,7 @@ namespace SurveyToGo.ControlLib.Pocket
         /// <summary>
         /// Recalculate the left and right range margins of the bar
         /// </summary>
-        private void ReclacMargins()
+        private void RecalcMargins()
         {
             // Empty margin
             if (mDiscretePins == null || mDiscretePins.Count == 0)
@@ -701,7 +701,7 @@ namespace SurveyToGo.ControlLib.Pocket
             mExpandedPinRadius = pinRadius;
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             createPins();
         }
@@ -985,7 +985,7 @@ namespace SurveyToGo.ControlLib.Pocket
             mExpandedPinRadius = DEFAULT_EXPANDED_PIN_RADIUS_DP;
 
             // Margin size is based on largest label width
-            ReclacMargins();
+            RecalcMargins();
 
             mPinPadding = DEFAULT_PIN_PADDING_DP;
             mBarPaddingBottom = DEFAULT_BAR_PADDING_BOTTOM_DP;
@@ -1034,14 +1034,14 @@ namespace SurveyToGo.ControlLib.Pocket
             }
 
             float x = getMarginLeft();
-            float mBarLength = getBarLength();
+            float barLength = getBarLength();
             if (mIsRangeBar)
             {
-                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * mBarLength);
+                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * barLength);
                 mLeftThumb.setXValue(getPinValue(mLeftIndex));
             }
 
-            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * mBarLength);
+            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * barLength);
             mRightThumb.setXValue(getPinValue(mRightIndex));
 
             UpdateTextualPinPositions();
@@ -1356,8 +1356,8 @@ namespace SurveyToGo.ControlLib.Pocket
 
             // The indices are set to the target tick as soon as the animation starts, not when it
             // ends. Listeners therefore see the final selection while the thumb is still sliding.
-            mLeftIndex = (object)thumb == (object)mLeftThumb ? tickIndex : mLeftIndex;
-            mRightIndex = (object)thumb == (object)mRightThumb ? tickIndex : mRightIndex;
+            mLeftIndex = thumb == mLeftThumb ? tickIndex : mLeftIndex;
+            mRightIndex = thumb == mRightThumb ? tickIndex : mRightIndex;
             // we want to trigger the change listener when the pin has settled
             if (mChangedListener != null)
             {

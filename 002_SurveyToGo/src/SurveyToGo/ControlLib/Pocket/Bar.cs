@@ -314,9 +314,9 @@ namespace SurveyToGo.ControlLib.Pocket
 
     class Pin :IDisposable
     {
-        private static float MINIMUM_TARGET_RADIUS_DP = (float)(12);
-        private float mPinPadding = (int)(15);
-        private float mPinOffset = (int)(6);
+        private static float MINIMUM_TARGET_RADIUS_DP = 12;
+        private float mPinPadding = 15;
+        private float mPinOffset = 6;
         private float mTargetRadiusPx;
 
         private bool mIsPressed;
@@ -333,11 +333,11 @@ namespace SurveyToGo.ControlLib.Pocket
         private float mCircleRadiusPx;
         private System.Drawing.Drawing2D.GraphicsPath mPinPath;
         private System.Drawing.StringFormat mTextFormat;
-        private RangeBar mRagenBar;
+        private RangeBar mRangeBar;
 
         public Pin(RangeBar inRangeBar, float y, float expandedPinRadius, Color pinColor, Color textColor, System.Drawing.Font font, float circleRadius, Color circleColor)
         {
-            mRagenBar = inRangeBar;
+            mRangeBar = inRangeBar;
             mCircleRadiusPx = circleRadius;
             mExpandedPinRadius = expandedPinRadius;
 
@@ -350,7 +350,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
             // mPinRadiusPx is still 0 here, so the target radius always comes out as the 12
             // minimum; setSize later does not update it.
-            int size = (int)Math.Max(MINIMUM_TARGET_RADIUS_DP,(float)(mPinRadiusPx));
+            int size = (int)Math.Max(MINIMUM_TARGET_RADIUS_DP,mPinRadiusPx);
             mTargetRadiusPx = size;
 
 
@@ -376,10 +376,10 @@ namespace SurveyToGo.ControlLib.Pocket
             return mX;
         }
 
-        public void setXValue(string x)
+        public void setXValue(string value)
         {
 
-            mValue = x;
+            mValue = value;
         }
 
 
@@ -421,7 +421,7 @@ namespace SurveyToGo.ControlLib.Pocket
             float x = mX;
             if (rtl)
             {
-                x = mRagenBar.Width -x;
+                x = mRangeBar.Width -x;
             }
            
             canvas.FillEllipse(mCirclePaint, x - mCircleRadiusPx / 2, mY - mCircleRadiusPx / 2, mCircleRadiusPx, mCircleRadiusPx);
@@ -493,10 +493,10 @@ namespace SurveyToGo.ControlLib.Pocket
         {
             if (dx != 0 || dy != 0)
             {
-                using (Matrix maxtrix = new Matrix())
+                using (Matrix matrix = new Matrix())
                 {
-                    maxtrix.Translate(dx, dy);
-                    path.Transform(maxtrix);
+                    matrix.Translate(dx, dy);
+                    path.Transform(matrix);
                 }
             }
         }

@@ -445,9 +445,9 @@ namespace SurveyToGo.UserLogic.Impl
                     TableRowImpl retval = null;
 
                     // Rows[idx] throws for an out-of-range index rather than returning null.
-                    DataRow inRow = mTable.Rows[idx];
-                    if (inRow != null)
-                        retval = new TableRowImpl(inRow, mSurvey);
+                    DataRow row = mTable.Rows[idx];
+                    if (row != null)
+                        retval = new TableRowImpl(row, mSurvey);
 
                     return retval;
 
@@ -647,11 +647,10 @@ namespace SurveyToGo.UserLogic.Impl
                     {
                         if (!string.IsNullOrEmpty(AttachmentID))
                         {
-                            Guid tmp = Guid.Empty;
                             // AttachmentID holds Guid.Empty's text when AddFromAttachment finds no
                             // ID, so that value must count as "no attachment" here; only then is
                             // LocalPath checked.
-                            if (tmp.ToString() != AttachmentID)
+                            if (Guid.Empty.ToString() != AttachmentID)
                                 return true;
                         }
 

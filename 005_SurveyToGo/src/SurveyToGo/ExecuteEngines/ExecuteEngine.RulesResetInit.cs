@@ -9,7 +9,6 @@ using SurveyToGo.Logic;
 using SurveyToGo.UserLogic;
 using SurveyToGo.UserLogic.Impl;
 using System.Data;
-using MissingPermissionException = System.ApplicationException;
 
 using Lorbenix.GenericLib;
 
@@ -556,7 +555,7 @@ namespace SurveyToGo.ExecuteEngines
 
                 mEngineData.NavigationData = new NavigationData();
                 
-                #region DPEXE-1758
+                #region Geo region answer
 
                 // A geo region of -1 means none was requested. An unknown region ID is stored as
                 // answer 0 and logged, and only a valid region has its answer marked as not null.
@@ -1051,7 +1050,7 @@ namespace SurveyToGo.ExecuteEngines
             get { return false; }
         }
 
-        protected virtual IUserLogic CreateUserLogicFromJavaScript(string p)
+        protected virtual IUserLogic CreateUserLogicFromJavaScript(string inSource)
         {
             return null;
         }

@@ -273,7 +273,7 @@ namespace SurveyToGo.UserLogic.Impl
                                                 // 1-based offset is taken from the given decimal
                                                 // before comparing. For example, a given 3.0 matches
                                                 // a stored ID of 2.
-                                                if ((decimal)lAnsIdxs[lInd] != (((decimal[])inOValue)[lInd] - lIdxFix))
+                                                if (lAnsIdxs[lInd] != (((decimal[])inOValue)[lInd] - lIdxFix))
                                                 {
                                                     lRet = false;
                                                     break;
@@ -1003,7 +1003,7 @@ namespace SurveyToGo.UserLogic.Impl
 
         #endregion
 
-        #region As per Step 7-9 added
+        #region ClearWasAnswered, ClearAnswer and SetAnswer
 
         //WAS ANSWERED V2
       

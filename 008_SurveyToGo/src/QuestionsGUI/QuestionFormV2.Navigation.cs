@@ -597,9 +597,9 @@ namespace SurveyToGo.QuestionsGUI
             var hideEnd = mPocketSurvey.HideEnd;
 			var hideStart = mPocketSurvey.HideStart;
 
-            QuestionControl firstQuestionControl = null;
+            QuestionControl autoShowAttachmentsControl = null;
             string groupString = null;
-            bool outHasAttachments = false;
+            bool outHideShowAttach = false;
             bool outIsSuperGrid = false;
             bool outIsExtendScreenSuperGrid = false;
 
@@ -684,7 +684,7 @@ namespace SurveyToGo.QuestionsGUI
                 mSecondarySettings.RenderMode = eRenderMode.Regular;
             }
 
-			bool outHasCustomQuotaBackColor = false;
+			bool outTakeScreenshot = false;
 
 			try
 			{
@@ -695,26 +695,26 @@ namespace SurveyToGo.QuestionsGUI
 
                 foreach (RenderSettings settings in mPrimarySettingsList)
                 {
-                    bool sectionHasAttachments;
+                    bool sectionHideShowAttach;
                     bool sectionIsSuperGrid;
-                    bool sectionHasCustomQuotaBackColor;
+                    bool sectionTakeScreenshot;
                     string sectionGroupString;
-                    QuestionControl outFirstQuestionControl;
+                    QuestionControl sectionAutoShowAttachmentsControl;
                     RenderControls(
                         settings, 
                         GetMaxQuestionHeight(), 
                         ref hideBack, 
                         out sectionGroupString, 
-                        out outFirstQuestionControl, 
-                        out sectionHasAttachments, 
+                        out sectionAutoShowAttachmentsControl, 
+                        out sectionHideShowAttach, 
                         out sectionIsSuperGrid,
-						out sectionHasCustomQuotaBackColor);
-                    outHasCustomQuotaBackColor |= sectionHasCustomQuotaBackColor;
+						out sectionTakeScreenshot);
+                    outTakeScreenshot |= sectionTakeScreenshot;
                     outIsSuperGrid |= sectionIsSuperGrid;
-                    outHasAttachments |= sectionHasAttachments;
-                    if (firstQuestionControl == null)
+                    outHideShowAttach |= sectionHideShowAttach;
+                    if (autoShowAttachmentsControl == null)
                     {
-                        firstQuestionControl = outFirstQuestionControl;
+                        autoShowAttachmentsControl = sectionAutoShowAttachmentsControl;
                     }
                     if (groupString == null)
                     {
@@ -770,13 +770,13 @@ namespace SurveyToGo.QuestionsGUI
 
 			HandleSizeChange();
 
-		    PageHasAttach(mPageAttachmentQuestions.Count > 0 && !outHasAttachments);
+		    PageHasAttach(mPageAttachmentQuestions.Count > 0 && !outHideShowAttach);
 
-			if (firstQuestionControl != null)
+			if (autoShowAttachmentsControl != null)
 			{
 				var t = new Timer() { Interval = 20 };
 				t.Tick += t_ShowAttachments;
-				mShowAttachmentsControl = firstQuestionControl;
+				mShowAttachmentsControl = autoShowAttachmentsControl;
 				t.Enabled = true;
 			}
 
@@ -812,7 +812,7 @@ namespace SurveyToGo.QuestionsGUI
                 catch { }
             }
 
-            if (outHasCustomQuotaBackColor) // used for taking a screenshot for styling
+            if (outTakeScreenshot) // used for taking a screenshot for styling
             {
                 TakeScreenshot();
             }
@@ -885,13 +885,13 @@ namespace SurveyToGo.QuestionsGUI
 
         private void RenderControls(RenderSettings inSettings, int inMaxQuestionHeight, out bool outIsSuperGrid)
         {
-            QuestionControl firstQuestionControl = null;
+            QuestionControl autoShowAttachmentsControl = null;
             string groupString = null;
-            bool hasAttachments = false;
+            bool hideShowAttach = false;
             bool hideBack = false;
-            bool hasCustomQuotaBackColor;
+            bool takeScreenshot;
 
-            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out firstQuestionControl, out hasAttachments, out outIsSuperGrid, out hasCustomQuotaBackColor);
+            RenderControls(inSettings, GetMaxQuestionHeight(), ref hideBack, out groupString, out autoShowAttachmentsControl, out hideShowAttach, out outIsSuperGrid, out takeScreenshot);
         }
 	}
 }
