@@ -1,6 +1,6 @@
 // Stand-in for the OpenNETCF audio Player (OpenNETCF.Multimedia.Audio.Player), which plays WAV sound
 // through winmm waveOut*. It is compiled into the client beside the rest of that namespace
-// (002_SurveyToGo/src/OpenNETCF). No sound device is used: Play reads the WAV header of the stream,
+// (src/OpenNETCF). No sound device is used: Play reads the WAV header of the stream,
 // takes the length of the sound from it (data size / bytes per second) and raises DonePlaying when that
 // much time has passed, or at once on Stop. The stream stays the caller's.
 using System;

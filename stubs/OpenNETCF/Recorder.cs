@@ -1,7 +1,7 @@
 // Stand-in for the OpenNETCF audio Recorder (OpenNETCF.Multimedia.Audio.Recorder, in the form the client
 // uses: its done event carries the Index, QuestionID and IterationValue set on the recorder), which
 // records from the microphone through winmm waveIn*. It is compiled into the client beside the rest of
-// that namespace (002_SurveyToGo/src/OpenNETCF). No sound device is used: RecordFor writes a silent
+// that namespace (src/OpenNETCF). No sound device is used: RecordFor writes a silent
 // 16-bit mono 11 kHz PCM WAV file (RIFF/WAVE) into the stream as the seconds pass; Stop ends it early.
 // Either way the file is completed, the stream closed and DoneRecording raised.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for SpreadsheetGear's IRange (cells, values, formats, DataTable copy in and out): only the
-// members that 009_SPSGWrap calls. Font and fill colours and borders are kept on the cells but not
+// members that SPSGWrap calls. Font and fill colours and borders are kept on the cells but not
 // written to the files.
 using System;
 using System.Collections;

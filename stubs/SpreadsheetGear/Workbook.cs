@@ -1,5 +1,5 @@
 // Stand-in for SpreadsheetGear (Factory, IWorkbook, IWorksheet and the enums): only the members that
-// 009_SPSGWrap calls. A workbook is held in memory as sheets of cells and is read from and written to
+// SPSGWrap calls. A workbook is held in memory as sheets of cells and is read from and written to
 // .xlsx (OpenXMLWorkbook) and .xls (Excel8) files through NPOI.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for SpreadsheetGear.Windows.Forms.WorkbookView: only the members that 009_SPSGWrap's
+// Stand-in for SpreadsheetGear.Windows.Forms.WorkbookView: only the members that SPSGWrap's
 // UIWrapper calls. It holds the active workbook; it draws no cells.
 using System.Threading;
 using System.Windows.Forms;
