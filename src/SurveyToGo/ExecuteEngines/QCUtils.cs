@@ -1044,7 +1044,7 @@ namespace SurveyToGo.ExecuteEngines
 
             if ((inFlags & eSurveyQualityControlQuestionFlags.QuestionAnsweredTooFast) != 0)
             {
-                bool flag = false;
+                bool shouldFlag = false;
                 int countOverPercent = PercentageOfQuestionAnsweredInLessThanXSecond(inCounters);
 
                 // The configured count is read either as a percent threshold or as an absolute
@@ -1055,15 +1055,15 @@ namespace SurveyToGo.ExecuteEngines
                     case eFlagByPartialRacingType.Percent:
                         // The truncated percentage is used, so 2 of 3 (66) does not reach a
                         // threshold of 67.
-                        flag = countOverPercent >= inSurvey.Survey.FlagByPartialRacingCount;
+                        shouldFlag = countOverPercent >= inSurvey.Survey.FlagByPartialRacingCount;
                         break;
                     case eFlagByPartialRacingType.Total:
-                        flag = inCounters.PartialRacingCount >= inSurvey.Survey.FlagByPartialRacingCount;
+                        shouldFlag = inCounters.PartialRacingCount >= inSurvey.Survey.FlagByPartialRacingCount;
                         break;
                 }
 
 
-                if (flag)
+                if (shouldFlag)
                     FlagInterview(eQualityControlFlagNew.FlaggedByPartialRacing, string.Format("{0} out of {1} ({2}%) of questions were answered in less than {3} seconds", inCounters.PartialRacingCount, inCounters.PartialRacingTotal, countOverPercent, inSurvey.Survey.FlagByPartialRacingSeconds), inSurvey);
             }
         }
@@ -1075,10 +1075,10 @@ namespace SurveyToGo.ExecuteEngines
         {
             try
             {
-                eQualityControlFlag flag;
+                eQualityControlFlag legacyFlag;
                 // The legacy slot is written only if the precedence allows it. The new manual bit,
                 // the script comment and the notification happen in every case.
-                if (ShouldReplaceQualityControlFlag(eQualityControlFlagNew.ByScript, inSurvey, out flag))
+                if (ShouldReplaceQualityControlFlag(eQualityControlFlagNew.ByScript, inSurvey, out legacyFlag))
                 {
                     inSurvey.CurrentSubject.QualityControlFlag = eQualityControlFlag.ByScript;
                     inSurvey.CurrentSubject.QualityControlComment = inSurvey.CurrentSubject.FlaggedByScriptComment = inComment;
@@ -1342,12 +1342,12 @@ namespace SurveyToGo.ExecuteEngines
         {
             try
             {
-                eQualityControlFlag flag;
+                eQualityControlFlag legacyFlag;
                 // The legacy slot and comment change only when precedence allows. The emulator
                 // message below is emitted only for legacy flags that lose.
-                if (ShouldReplaceQualityControlFlag(inFlag, inSurvey, out flag))
+                if (ShouldReplaceQualityControlFlag(inFlag, inSurvey, out legacyFlag))
                 {
-                    inSurvey.CurrentSubject.QualityControlFlag = flag;
+                    inSurvey.CurrentSubject.QualityControlFlag = legacyFlag;
                     inSurvey.CurrentSubject.QualityControlComment = inComment;
                 }
                 else if (IsLegacyFlag(inFlag))
