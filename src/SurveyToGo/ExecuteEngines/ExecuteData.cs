@@ -277,7 +277,7 @@ namespace SurveyToGo.ExecuteEngines
         public static ExecuteData Deserialize(string inData, ILogicProvider inProvider, bool inJustLog = false)
         {
             // Removes every U+061C (Arabic letter mark) from the XML text before it is parsed.
-            string inDataNoRTL = inData.Replace('\u061C'.ToString(), String.Empty);
+            string dataNoRTL = inData.Replace('\u061C'.ToString(), String.Empty);
             ExecuteData toReturn = new ExecuteData(inProvider);
             try
             {
@@ -285,7 +285,7 @@ namespace SurveyToGo.ExecuteEngines
                 // With no resolver, external DTDs and entities in the stored text are not fetched
                 // while parsing.
                 doc.XmlResolver = null;
-                doc.InnerXml = inDataNoRTL;
+                doc.InnerXml = dataNoRTL;
                 XmlElement root = doc.DocumentElement;
                 if (root != null)
                 {
@@ -367,12 +367,12 @@ namespace SurveyToGo.ExecuteEngines
                                 if (toReturn.mSurveyDurationLog[0].Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey) // partial begins
                                 {
                                     toReturn.mSurveyDurationLog[0].Action = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
-                                    for (int i2 = 2; i2 < toReturn.mSurveyDurationLog.Count; i2++)
+                                    for (int logIdx = 2; logIdx < toReturn.mSurveyDurationLog.Count; logIdx++)
                                     {
-                                        if (toReturn.mSurveyDurationLog[i2].Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey &&
-                                            toReturn.mSurveyDurationLog[i2 - 1].Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey)
+                                        if (toReturn.mSurveyDurationLog[logIdx].Action == SurveyDurationLog.eSurveyDurationAction.EnterSurvey &&
+                                            toReturn.mSurveyDurationLog[logIdx - 1].Action == SurveyDurationLog.eSurveyDurationAction.HideSurvey)
                                         {
-                                            toReturn.mSurveyDurationLog[i2].Action = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
+                                            toReturn.mSurveyDurationLog[logIdx].Action = SurveyDurationLog.eSurveyDurationAction.ShowSurvey;
                                         }
                                     }
                                 }
@@ -679,9 +679,9 @@ namespace SurveyToGo.ExecuteEngines
                     {
                         try
                         {
-                            XmlElement locationLogElement = doc.CreateElement(eExecuteDataPartsShortName.AS.ToString());
-                            AppSettings.ToXmlElement(doc, locationLogElement, mAppSettings);
-                            mainElement.AppendChild(locationLogElement);
+                            XmlElement appSettingsElement = doc.CreateElement(eExecuteDataPartsShortName.AS.ToString());
+                            AppSettings.ToXmlElement(doc, appSettingsElement, mAppSettings);
+                            mainElement.AppendChild(appSettingsElement);
                         }
                         catch
                         {
