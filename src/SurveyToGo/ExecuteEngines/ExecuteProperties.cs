@@ -101,15 +101,15 @@ namespace SurveyToGo.ExecuteEngines
                 {
                     // A question index the engine no longer resolves falls through to the empty
                     // result instead of failing.
-                    Question qty = mProperties.mEngine.GetQuestionByIdx(mKey.QuesIndex);
-                    if (qty != null)
+                    Question question = mProperties.mEngine.GetQuestionByIdx(mKey.QuesIndex);
+                    if (question != null)
                     {
                         switch (mKey.Type)
                         {
                             case ePropertyType.Question:
                                 {
-                                    if (qty.Properties.Contains(name))
-                                        result = DVar.Create(qty.Properties[name]);
+                                    if (question.Properties.Contains(name))
+                                        result = DVar.Create(question.Properties[name]);
                                 }
                                 break;
 
@@ -118,7 +118,7 @@ namespace SurveyToGo.ExecuteEngines
                                     Topic topic;
                                     // A topic or answer index that is not found leaves the empty
                                     // result in place.
-                                    if (qty.Topics.FindByIndex(mKey.AnswerOrTopicIndex, out topic) != -1)
+                                    if (question.Topics.FindByIndex(mKey.AnswerOrTopicIndex, out topic) != -1)
                                         if (topic.Properties.Contains(name))
                                             result = DVar.Create(topic.Properties[name]);
                                 }
@@ -127,7 +127,7 @@ namespace SurveyToGo.ExecuteEngines
                             case ePropertyType.Answer:
                                 {
                                     Answer answer;
-                                    if (qty.Answers.FindByIndex(mKey.AnswerOrTopicIndex, out answer) != -1)
+                                    if (question.Answers.FindByIndex(mKey.AnswerOrTopicIndex, out answer) != -1)
                                         if (answer.Properties.Contains(name))
                                             result = DVar.Create(answer.Properties[name]);
                                 }
@@ -178,9 +178,9 @@ namespace SurveyToGo.ExecuteEngines
             // returned; callers must handle null.
             if (!mProperties.TryGetValue(key.ToString(), out prop))
             {
-                Question qty = mEngine.GetQuestionByIdx(inQuesIdx);
+                Question question = mEngine.GetQuestionByIdx(inQuesIdx);
 
-                if (qty != null)
+                if (question != null)
                 {
                     prop = new VariableInfoExt(this, mDirtyProvider, key);
                     mProperties[key.ToString()] = prop;
@@ -198,10 +198,10 @@ namespace SurveyToGo.ExecuteEngines
             // Null is returned unless both the question and the answer index exist in the design.
             if (!mProperties.TryGetValue(key.ToString(), out prop))
             {
-                Question qty = mEngine.GetQuestionByIdx(inQuesIdx);                
+                Question question = mEngine.GetQuestionByIdx(inQuesIdx);                
                 Answer answer;
 
-                if (qty != null && qty.Answers.FindByIndex(inAnswerIdx, out answer) != -1)
+                if (question != null && question.Answers.FindByIndex(inAnswerIdx, out answer) != -1)
                 {
                     prop = new VariableInfoExt(this, mDirtyProvider, key);
                     mProperties[key.ToString()] = prop;
@@ -219,10 +219,10 @@ namespace SurveyToGo.ExecuteEngines
             // Null is returned unless both the question and the topic index exist in the design.
             if (!mProperties.TryGetValue(key.ToString(), out prop))
             {
-                Question qty = mEngine.GetQuestionByIdx(inQuesIdx);
+                Question question = mEngine.GetQuestionByIdx(inQuesIdx);
                 Topic topic;
                 
-                if (qty != null &&  qty.Topics.FindByIndex(inTopicIndex, out topic) != -1)
+                if (question != null &&  question.Topics.FindByIndex(inTopicIndex, out topic) != -1)
                 {
                     prop = new VariableInfoExt(this, mDirtyProvider, key);
                     mProperties[key.ToString()] = prop;
