@@ -88,13 +88,13 @@ namespace SurveyToGo.ExecuteEngines
                 ULValueChecker check = new ULValueChecker(true, inIncludeBlanks, inStringFilter, inIntFilter, inDecFilter);
 
                 SurveyToGo.Logic.Answer[] answers;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
                 // Answers are walked in their original order, not the order shown, so the result
-                // does not depend on how the answers were randomised. The hash and changed outputs
-                // are not used.
-                question.GetOriginalAnswerOrder(out answers, out hash, out changed);
+                // does not depend on how the answers were randomised. The block and hasGroups
+                // outputs are not used.
+                question.GetOriginalAnswerOrder(out answers, out block, out hasGroups);
 
                 foreach ( SurveyToGo.Logic.Answer answer in answers )
                 {
@@ -119,10 +119,10 @@ namespace SurveyToGo.ExecuteEngines
                 ULValueChecker check = new ULValueChecker(false, inIncludeBlanks, inStringFilter, inIntFilter, inDecFilter);
 
                 SurveyToGo.Logic.Answer[] answers;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalAnswerOrder(out answers, out hash, out changed);
+                question.GetOriginalAnswerOrder(out answers, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Answer answer in answers)
                 {
@@ -149,10 +149,10 @@ namespace SurveyToGo.ExecuteEngines
                 ULValueChecker check = new ULValueChecker(true, inIncludeBlanks, inStringFilter, inIntFilter, inDecFilter);
 
                 SurveyToGo.Logic.Topic[] topics;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalTopicOrder(out topics, out hash, out changed);
+                question.GetOriginalTopicOrder(out topics, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Topic topic in topics)
                 {
@@ -175,10 +175,10 @@ namespace SurveyToGo.ExecuteEngines
                 ULValueChecker check = new ULValueChecker(false, inIncludeBlanks, inStringFilter, inIntFilter, inDecFilter);
 
                 SurveyToGo.Logic.Topic[] topics;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalTopicOrder(out topics, out hash, out changed);
+                question.GetOriginalTopicOrder(out topics, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Topic topic in topics)
                 {
@@ -340,10 +340,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Answer[] answers;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalAnswerOrder(out answers, out hash, out changed);
+                question.GetOriginalAnswerOrder(out answers, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Answer answer in answers)
                 {
@@ -371,10 +371,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Answer[] answers;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalAnswerOrder(out answers, out hash, out changed);
+                question.GetOriginalAnswerOrder(out answers, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Answer answer in answers)
                 {
@@ -400,10 +400,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Answer[] answers;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalAnswerOrder(out answers, out hash, out changed);
+                question.GetOriginalAnswerOrder(out answers, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Answer answer in answers)
                 {
@@ -492,10 +492,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Topic[] topics;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalTopicOrder(out topics, out hash, out changed);
+                question.GetOriginalTopicOrder(out topics, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Topic topic in topics)
                 {
@@ -521,10 +521,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Topic[] topics;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalTopicOrder(out topics, out hash, out changed);
+                question.GetOriginalTopicOrder(out topics, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Topic topic in topics)
                 {
@@ -550,10 +550,10 @@ namespace SurveyToGo.ExecuteEngines
             if (question != null)
             {
                 SurveyToGo.Logic.Topic[] topics;
-                int[] hash;
-                bool changed;
+                int[] block;
+                bool hasGroups;
 
-                question.GetOriginalTopicOrder(out topics, out hash, out changed);
+                question.GetOriginalTopicOrder(out topics, out block, out hasGroups);
 
                 foreach (SurveyToGo.Logic.Topic topic in topics)
                 {
