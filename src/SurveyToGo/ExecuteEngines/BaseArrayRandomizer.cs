@@ -13,8 +13,8 @@ namespace SurveyToGo.ExecuteEngines
 
     public static void Randomize(T[] inArray, Random inRand)
     {
-      BaseArrayRandomizer<T> arrayListRandomizer = new BaseArrayRandomizer<T>(inArray, inRand);
-      arrayListRandomizer.GetRandomSubset();
+      BaseArrayRandomizer<T> randomizer = new BaseArrayRandomizer<T>(inArray, inRand);
+      randomizer.GetRandomSubset();
     }
 
     public BaseArrayRandomizer(T[] sourceArray, Random inRand)

@@ -123,9 +123,9 @@ namespace SurveyToGo.ExecuteEngines
       foreach (var pair in mEnteredIterations)
       {
         lSb.AppendFormat("ChapterID[{0}]:\r\n ", pair.Key);
-        foreach (var key in pair.Value)
+        foreach (var iterationValue in pair.Value)
         {
-          lSb.AppendFormat("\t[{0}] ", key);
+          lSb.AppendFormat("\t[{0}] ", iterationValue);
         }
         lSb.Append("\r\n");
       }

@@ -79,15 +79,15 @@ namespace SurveyToGo.ExecuteEngines
 				NavigationEvent[] navEvents = mNavigationEvents.ToArray();
 				for (int i = navEvents.Length - 1; i >= 0; i--)
 				{
-					NavigationEvent inEvent = navEvents[i];
+					NavigationEvent navEvent = navEvents[i];
 					XmlElement eventXML = document.CreateElement("NE");
 
 					XmlElement pageIndexXML = document.CreateElement("PI");
-					pageIndexXML.InnerText = inEvent.PageIndex.ToString();
+					pageIndexXML.InnerText = navEvent.PageIndex.ToString();
 					eventXML.AppendChild(pageIndexXML);
 
 					XmlElement iterationValueXML = document.CreateElement("IV");
-					iterationValueXML.InnerText = inEvent.IterationValue.ToString();
+					iterationValueXML.InnerText = navEvent.IterationValue.ToString();
 					eventXML.AppendChild(iterationValueXML);
 
 					element.AppendChild(eventXML);

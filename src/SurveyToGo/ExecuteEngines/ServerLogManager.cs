@@ -57,9 +57,9 @@ namespace SurveyToGo.ExecuteEngines
             return retVal;
         }
 
-        static bool AddServerLog(ServerLogWire inLocationData)
+        static bool AddServerLog(ServerLogWire inServerLog)
         {
-            return MiscDataMgr.Manager.AddMiscData<ServerLogWire>(MiscDataMgr.eMiscDataType.ServerLog, inLocationData);
+            return MiscDataMgr.Manager.AddMiscData<ServerLogWire>(MiscDataMgr.eMiscDataType.ServerLog, inServerLog);
         }
     }
 }
