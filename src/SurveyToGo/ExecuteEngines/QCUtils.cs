@@ -450,7 +450,7 @@ namespace SurveyToGo.ExecuteEngines
 
             // This result is not rounded. For example, 3 coded out of 8 relevant questions gives
             // 37.5.
-            return ((double)inCounters.CodedQuestions / (double)inCounters.AnswerCodeRelevantQuestions) * 100;
+            return ((double)inCounters.CodedQuestions / inCounters.AnswerCodeRelevantQuestions) * 100;
         }
 
         /// <summary>Calc the % of questions answered in less than the configured seconds</summary>

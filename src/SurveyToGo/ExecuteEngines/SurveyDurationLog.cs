@@ -57,7 +57,7 @@ namespace SurveyToGo.ExecuteEngines {
             System.Xml.XmlNodeList lChildNodes = element.ChildNodes;
             for (int i = 0; i < lChildNodes.Count; ++i) {
                 if (lChildNodes[i].ParentNode == element && lChildNodes[i].NodeType == System.Xml.XmlNodeType.Element) {
-                    System.Xml.XmlNodeList lSDChildNodes = ((System.Xml.XmlElement)lChildNodes[i]).ChildNodes;
+                    System.Xml.XmlNodeList lSDChildNodes = lChildNodes[i].ChildNodes;
                     SurveyDurationLog lElement = new SurveyDurationLog();
                     for (int j = 0; j < lSDChildNodes.Count; ++j) {
                         if (lSDChildNodes[j].NodeType == System.Xml.XmlNodeType.Element && lSDChildNodes[j].ParentNode == lChildNodes[i]) {

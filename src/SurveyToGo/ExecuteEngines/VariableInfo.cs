@@ -6,7 +6,7 @@ namespace SurveyToGo.ExecuteEngines
 	{
 		public VariableInfo.OnChangedHandler ChangeHandler;
 		private IDirty mDirty;
-		public VariableInfo(bool inIsCaseSensitive) : this((IDirty)null, inIsCaseSensitive)
+		public VariableInfo(bool inIsCaseSensitive) : this(null, inIsCaseSensitive)
 		{
 		}
 		public string GetValue(string inName)

@@ -71,7 +71,7 @@ namespace SurveyToGo.ExecuteEngines
                 // Each value goes through the DVar string conversion, so every variable arrives as
                 // text.
                 foreach (string currKey in nameValueCollection.AllKeys)
-                    mCustomVariables[currKey] = (DVar)nameValueCollection[currKey];
+                    mCustomVariables[currKey] = nameValueCollection[currKey];
             }
         }
 
@@ -89,7 +89,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 foreach (KeyValuePair<string, string> currVar in nameValueCollection)
                 {
-                    mCustomVariables[currVar.Key] = (DVar)currVar.Value;
+                    mCustomVariables[currVar.Key] = currVar.Value;
                 }
             }
         }
