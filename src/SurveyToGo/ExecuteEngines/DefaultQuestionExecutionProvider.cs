@@ -248,8 +248,7 @@ namespace SurveyToGo.ExecuteEngines
           lResult = mQuestion.LogicQuestion.TopicPercentage;
         else
         {
-          var lQuestionType = mQuestion.LogicQuestion.QuestionType;
-          switch(lQuestionType)
+          switch(mQuestion.LogicQuestion.QuestionType)
           {
             case eQuestionType.eqtMultimedia:
             case eQuestionType.eqtPositionTopicsOnImage:

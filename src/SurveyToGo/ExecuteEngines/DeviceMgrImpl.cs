@@ -202,8 +202,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             get
             {
-                var timeZone = System.TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now);
-                return (int)timeZone.TotalMinutes;
+                return (int)System.TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).TotalMinutes;
             }
         }
 

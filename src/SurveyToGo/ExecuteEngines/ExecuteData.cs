@@ -465,8 +465,7 @@ namespace SurveyToGo.ExecuteEngines
         {
             try
             {
-                string compressEELog = SurveyToGo.Logic.GZipHelper.CompressToBase64(inEELog.ToString());
-                mainElement.InnerText = compressEELog;
+                mainElement.InnerText = SurveyToGo.Logic.GZipHelper.CompressToBase64(inEELog.ToString());
             }
             catch
             {
