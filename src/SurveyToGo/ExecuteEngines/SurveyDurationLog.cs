@@ -83,7 +83,7 @@ namespace SurveyToGo.ExecuteEngines {
         public static TimeSpan FromSeconds(int inSeconds) {
             // 10,000,000 ticks per second; the cast to long avoids int overflow, so 300 gives
             // 3,000,000,000 ticks.
-            return new TimeSpan(((long)inSeconds) * 10000000);
+            return new TimeSpan(((long)inSeconds) * TimeSpan.TicksPerSecond);
         }
     }
 }
