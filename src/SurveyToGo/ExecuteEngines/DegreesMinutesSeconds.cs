@@ -55,8 +55,8 @@ namespace SurveyToGo.ExecuteEngines
     {
       // Example: 12° 30' 36" gives 12 + 0.5 + 0.01 = 12.51, then the sign flag is applied.
       double decimaldegrees = Math.Abs(this.degrees) + (double)this.minutes / 60 + this.seconds / 3600;
-      int isNegativeReversedInteger = this.mIsNegative ? -1 : 1;
-      return decimaldegrees * isNegativeReversedInteger;
+      int sign = this.mIsNegative ? -1 : 1;
+      return decimaldegrees * sign;
     }
 
     public override string ToString()

@@ -596,23 +596,23 @@ namespace SurveyToGo.ExecuteEngines
                     // String filters are stored as they come, not trimmed or upper-cased, so they
                     // only match a value normalised in Validate when they are already upper-case
                     // and trimmed.
-                    DVar temp = stringValue.GetAsType(DVar.eVT.Str);
-                    if (temp != null)
-                        mStringValues.Add(temp.ToString());
+                    DVar converted = stringValue.GetAsType(DVar.eVT.Str);
+                    if (converted != null)
+                        mStringValues.Add(converted.ToString());
                 }
 
                 foreach (DVar intValue in inIntFilter)
                 {
-                    DVar temp = intValue.GetAsType(DVar.eVT.Int);
-                    if (temp != null)
-                        mIntValues.Add((System.Int32)temp);
+                    DVar converted = intValue.GetAsType(DVar.eVT.Int);
+                    if (converted != null)
+                        mIntValues.Add((System.Int32)converted);
                 }
 
                 foreach (DVar decValue in inDecFilter)
                 {
-                    DVar temp = decValue.GetAsType(DVar.eVT.Deci);
-                    if (temp != null)
-                        mDecValues.Add((System.Decimal)temp);
+                    DVar converted = decValue.GetAsType(DVar.eVT.Deci);
+                    if (converted != null)
+                        mDecValues.Add((System.Decimal)converted);
                 }
             }
 
