@@ -1119,7 +1119,7 @@ namespace SurveyToGo.Logic
 			if (IsDefaultOtherSpecVarName)
 				mOtherSpecVarName = null;
 
-            //ticket [43558] question and topic coding should be same
+            // question and topic coding should be same
 			if (!LockAnswerAutomaticCoding && IsDefaultCoding)
 				mCoding = -1;
 		}

@@ -100,7 +100,7 @@ namespace SurveyToGo.Logic
             return System.Text.UTF8Encoding.UTF8.GetBytes(GZipHelper.CompressToBase64(vPreview.SerialzeToXML()));
         }
 
-        // SMT bug #-56284 ensure locale used for DataTable is not Turkish
+        // ensure locale used for DataTable is not Turkish
         public static void FixDataTableTurkishLocal (DataTable ioDataTable)
         {
             try
