@@ -1847,7 +1847,7 @@ namespace SurveyToGo.Logic
             get
             {
                 // Without an allocated provider, the answer acts as its own read-only provider.
-                return (mExecutionProvider == null ? (IAnswerExecutionProvider)this : mExecutionProvider);
+                return (mExecutionProvider == null ? this : mExecutionProvider);
             }
         }
         private object mExecutionProviderLock = new object();

@@ -294,7 +294,7 @@ namespace SurveyToGo.Logic {
             myCopy.ID = savID;
             myCopy.mParentID = savParent;
 
-            return myCopy as Chapter;
+            return myCopy;
         }
         #endregion
 
@@ -1078,7 +1078,7 @@ namespace SurveyToGo.Logic {
         #region Collections
         public IChaptersRO ChaptersRO {
             get {
-                return this.Chapters as IChaptersRO;
+                return this.Chapters;
             }
         }
 
@@ -1617,7 +1617,7 @@ namespace SurveyToGo.Logic {
 
         public IChapterRO ScoringChapterRO {
             get {
-                return this.ScoringChapter as IChapterRO;
+                return this.ScoringChapter;
             }
         }
 
@@ -1644,7 +1644,7 @@ namespace SurveyToGo.Logic {
 
         public IChapterRO ReportChapterRO {
             get {
-                return this.ReportChapter as IChapterRO;
+                return this.ReportChapter;
             }
         }
 
@@ -2412,11 +2412,11 @@ namespace SurveyToGo.Logic {
                         if (scale.Answers.FindByCoding(inCurrentIteration, out a) != -1) {
                             // XmlConvert gives a culture-independent decimal text, so codings look
                             // the same on every locale.
-                            retVal = System.Xml.XmlConvert.ToString((decimal)a.Coding);
+                            retVal = System.Xml.XmlConvert.ToString(a.Coding);
                         }
                     } else {
                         if (inChapter.UseCache ? scale.Answers.FindByIDWithCache(inCurrentIteration, scale.ScaleID, out a) != -1 : scale.Answers.FindByID(inCurrentIteration, out a) != -1) {
-                            retVal = System.Xml.XmlConvert.ToString((decimal)a.Coding);
+                            retVal = System.Xml.XmlConvert.ToString(a.Coding);
                         }
                     }
                 }
@@ -2888,7 +2888,7 @@ namespace SurveyToGo.Logic {
         }
 
         public IChapterRO FindChapterROByID(int cID) {
-            return this.FindChapterByID(cID) as IChapterRO;
+            return this.FindChapterByID(cID);
         }
 
         /// <summary>

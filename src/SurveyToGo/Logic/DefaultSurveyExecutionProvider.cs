@@ -102,7 +102,7 @@ namespace SurveyToGo.Logic
             public string ToJson()
             {
                 SurveyToGo.Json.JObject lRootObj = new SurveyToGo.Json.JObject();
-                lRootObj.Set("Time", (object)this.TotalTimeOnQuestion);
+                lRootObj.Set("Time", this.TotalTimeOnQuestion);
                 SurveyToGo.Json.JArray lArray = new SurveyToGo.Json.JArray();
                 foreach(int n in this.DisplayedTopicOrder)
                 {

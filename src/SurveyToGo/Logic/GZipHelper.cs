@@ -37,16 +37,16 @@ namespace SurveyToGo.Logic
 
         private static XmlReader elemStrToReaderLegacy(string elemStr)
         {
-            return XmlReader.Create((Stream)(new MemoryStream(GZipHelper.Decompress(Convert.FromBase64String(elemStr)))));
+            return XmlReader.Create(new MemoryStream(GZipHelper.Decompress(Convert.FromBase64String(elemStr))));
         }
         private static XmlReader elemStrToReaderHalfStream(string elemStr)
         {
-            return XmlReader.Create((Stream)(new GZipStream((Stream)(new MemoryStream(Convert.FromBase64String(elemStr))), CompressionMode.Decompress)));
+            return XmlReader.Create(new GZipStream(new MemoryStream(Convert.FromBase64String(elemStr)), CompressionMode.Decompress));
         }
 
         private static XmlReader elemToReaderFullStream(XmlReader inReader)
         {
-            return XmlReader.Create((Stream)(new GZipStream((Stream)new Base64XmlElementStreamReader(inReader), CompressionMode.Decompress)));
+            return XmlReader.Create(new GZipStream(new Base64XmlElementStreamReader(inReader), CompressionMode.Decompress));
         }
 
         internal static XmlWriter SaveToXmlStart(XmlWriter inMainWriter, eSurveySaveType inSurveySaveType, string inElementName, out Stream outInnerStream)

@@ -127,7 +127,7 @@ namespace SurveyToGo.Logic
 				// The first test is true only when the edge spans inPoint.X with one end
 				// inclusive, so a vertex shared by two edges counts once. The long casts keep the
 				// cross products from overflowing int, e.g. 50000 * 50000 exceeds int.MaxValue.
-				if (t.X < inPoint.X == inPoint.X <= s.X && ((long)inPoint.Y - (long)A.Y) * (B.X - A.X) < ((long)B.Y - (long)A.Y) * (inPoint.X - A.X))
+				if (t.X < inPoint.X == inPoint.X <= s.X && ((long)inPoint.Y - A.Y) * (B.X - A.X) < ((long)B.Y - A.Y) * (inPoint.X - A.X))
 				{
 					result = !result;
 				}

@@ -557,7 +557,7 @@ namespace SurveyToGo.Logic
                 case 20: retVal = mRenderingFlags5; break;
                 case 21: retVal = mRenderingFlags6; break;
                 case 22: retVal = mReportFlags; break;
-                case 23: retVal = (uint)mMSExport; break;
+                case 23: retVal = mMSExport; break;
                 case 24: retVal = mScaleID; break;
                 case 25: retVal = mTopicScaleID; break;
                 case 26: retVal = mNextAnswerID; break;

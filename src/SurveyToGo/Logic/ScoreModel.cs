@@ -418,7 +418,7 @@ namespace SurveyToGo.Logic
         private static bool InitScoresOrder(Questions inQuestions, Scores inScores, out List<Score> scoresCalculateOrder, out decimal outMaxScore)
         {
             scoresCalculateOrder    = new List<Score>();
-            outMaxScore             = (decimal)(0);
+            outMaxScore             = 0;
             bool retVal             = false;
 
             try
@@ -774,7 +774,7 @@ namespace SurveyToGo.Logic
                     case eQuestionType.eqtNumeric:
                         try
                         {
-                            retVal          = (decimal) inSubjectAnswer.DecAnswer;
+                            retVal          = inSubjectAnswer.DecAnswer;
                         }
                         catch
                         {
@@ -783,7 +783,7 @@ namespace SurveyToGo.Logic
                     case eQuestionType.eqtScale:
                         try
                         {
-                            retVal          = (decimal) inSubjectAnswer.NumAnswer;
+                            retVal          = inSubjectAnswer.NumAnswer;
                         }
                         catch
                         {
@@ -826,7 +826,7 @@ namespace SurveyToGo.Logic
 
                             if (totalWeight != 0)
                             {
-                                retVal = val / (decimal) totalWeight;
+                                retVal = val / totalWeight;
                             }
                         }
                         catch

@@ -805,7 +805,7 @@ namespace SurveyToGo.Logic
 		public long QualityControlFlagNew
 		{
 			// A missing value reads as 0, and setting 0 removes the entry.
-			get { return (long)(mCustomColumns.GetLong(SubjectCustomColumns.eColumns.QualityControlFlagNew) ?? 0); }
+			get { return mCustomColumns.GetLong(SubjectCustomColumns.eColumns.QualityControlFlagNew) ?? 0; }
 			set
 			{
 				if (value == 0)

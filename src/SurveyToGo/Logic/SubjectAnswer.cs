@@ -2379,7 +2379,7 @@ namespace SurveyToGo.Logic
 
         public double GetStopperTime(int inStopperIndex)
         {
-            return (double)ChoicesNums[inStopperIndex] / 1000.0;
+            return ChoicesNums[inStopperIndex] / 1000.0;
         }
 
         /// <summary>

@@ -845,14 +845,14 @@ namespace SurveyToGo.Logic
 						{
 							// A SubFlag of -1 means the column holds a single bool. Any other
 							// value is a bit mask inside a long column.
-							if (aField.SubFlag != (long)-1)
+							if (aField.SubFlag != -1)
 							{
 								// The default for the whole column comes from the custom field
 								// registered for the column itself, and is 0 when none is
 								// registered.
 								CustomField aDefaultField = CustomField.Get<CustomField>(aField.Flag);
 
-								long aDefaultValue = aDefaultField != null ? (long)aDefaultField.DefaultValue : (long)0;
+								long aDefaultValue = aDefaultField != null ? (long)aDefaultField.DefaultValue : 0;
 								// Read, modify and write back, so that other bits sharing the same
 								// column keep their values.
 								long aValue = inSurvey.InternalProps.GetLong((Survey.SurveyInternalProps.eColumns)aField.Flag, aDefaultValue);
@@ -1226,7 +1226,7 @@ namespace SurveyToGo.Logic
 						bool aValue = false;
 						if (aField.Flag is Survey.SurveyInternalProps.eColumns)
 						{
-							if (aField.SubFlag != (long)-1)
+							if (aField.SubFlag != -1)
 							{
 								long? aLongValue = inSurvey.InternalProps.GetLong((Survey.SurveyInternalProps.eColumns)aField.Flag);
 								// If the column is absent, the field's default is returned instead

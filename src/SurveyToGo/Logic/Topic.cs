@@ -161,17 +161,17 @@ namespace SurveyToGo.Logic
 		[CodeGenAttribute] public string DimensionsName { get { return mShortID; } set { SetShortID(value, false); } }
 		[CodeGenAttribute] public string ProgramatticText { get { return ExecutionProviderWritable.ProgramatticText; } set { ExecutionProviderWritable.ProgramatticText = value; } }
 
-		[CodeGenDefaultValueAttribute((Object)(-1))]	public int ParentAnswerID { get { return mParentAnswerID; } set { mParentAnswerID = value; } }
-		[CodeGenDefaultValueAttribute((Object)(""))]	[CodeGenAttribute(false , NotOnPlatform = eCodeGenPlatform.PocketPC)] public string HTMLText { get { return mTextHTML; } set { mTextHTML = value; } }
-		[CodeGenDefaultValueAttribute((Object)(""))]	public string ImageId { get { return mImageId; } set { mImageId = value; } }
-		[CodeGenDefaultValueAttribute((Object)(0))]	    public int ImageTextProps { get { return mImageTextProps; } set { mImageTextProps = value; } }
+		[CodeGenDefaultValueAttribute(-1)]	public int ParentAnswerID { get { return mParentAnswerID; } set { mParentAnswerID = value; } }
+		[CodeGenDefaultValueAttribute("")]	[CodeGenAttribute(false , NotOnPlatform = eCodeGenPlatform.PocketPC)] public string HTMLText { get { return mTextHTML; } set { mTextHTML = value; } }
+		[CodeGenDefaultValueAttribute("")]	public string ImageId { get { return mImageId; } set { mImageId = value; } }
+		[CodeGenDefaultValueAttribute(0)]	    public int ImageTextProps { get { return mImageTextProps; } set { mImageTextProps = value; } }
 		[CodeGenAttribute]								public int ImageAlign { get { return Utils.GetImageAlign(ImageTextProps); } set { ImageTextProps = Utils.SetImageAlign(ImageTextProps, value); } }
 		[CodeGenAttribute]								public int TextAlign { get { return Utils.GetTextAlign(ImageTextProps); } set { ImageTextProps = Utils.SetTextAlign(ImageTextProps, value); } }
 		[CodeGenAttribute]								public int TextImageRelation { get { return Utils.GetTextImageRelation(ImageTextProps); } set { ImageTextProps = Utils.SetTextImageRelation(ImageTextProps, value); } }
         [CodeGenAttribute]                              public bool AnswerImageInheritProps { get { return Utils.GetAnswerImageInheritProps(ImageTextProps); } set { ImageTextProps = Utils.SetAnswerImageInheritProps(ImageTextProps, value); } }
 		[CodeGenAttribute]								public bool DoNotRandom { get { return Utils.IsFlagSet(mTopicFlags, (uint)eTopicFlags.DoNotRandom); } set { Utils.UpdateFlags(ref mTopicFlags, (uint)eTopicFlags.DoNotRandom, value); } }
-		[CodeGenDefaultValueAttribute((Object)(""))]	public string									Comment { get { return mComment; } set { mComment = value; } }
-		[CodeGenDefaultValueAttribute((Object)(1))]		public int Weight { get { return mWeight; } set { mWeight = value; } }
+		[CodeGenDefaultValueAttribute("")]	public string									Comment { get { return mComment; } set { mComment = value; } }
+		[CodeGenDefaultValueAttribute(1)]		public int Weight { get { return mWeight; } set { mWeight = value; } }
 		/// <summary>
 		/// Review text falls back to the main text. Setting it equal to the main text clears the
 		/// override, so it keeps following later text changes.
@@ -245,7 +245,7 @@ namespace SurveyToGo.Logic
 			set{mDimensionsUUID=value;}
 		}
 
-        [CodeGenDefaultValueAttribute((Object)(""))]
+        [CodeGenDefaultValueAttribute("")]
         public string PropertiesAsString
         {
             get { return mProperties.ToString(); }
@@ -481,7 +481,7 @@ namespace SurveyToGo.Logic
 			}
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(-1))]
+		[CodeGenDefaultValueAttribute(-1)]
 		public int ID
 		{
 			get { return mID; }
@@ -505,7 +505,7 @@ namespace SurveyToGo.Logic
 
         public decimal DefaultCoding
         {
-            get { return (decimal)Survey.CreateDefaultCoding(this.mIndex); }
+            get { return Survey.CreateDefaultCoding(this.mIndex); }
         }
 
         private bool LockAnswerAutomaticCoding
@@ -561,21 +561,21 @@ namespace SurveyToGo.Logic
 			set{mJumpInfo = value;}
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(""))]
+		[CodeGenDefaultValueAttribute("")]
 		public String TextHTML
 		{
 			get { return mTextHTML; }
 			set { mTextHTML = value; }
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(""))]
+		[CodeGenDefaultValueAttribute("")]
 		public string ULValue
 		{
 			get { return mULValue; }
 			set { mULValue = value; }
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(0))]
+		[CodeGenDefaultValueAttribute(0)]
 		public int ULValueInt
 		{
 			get { return mULValueInt; }
@@ -589,7 +589,7 @@ namespace SurveyToGo.Logic
 			set { mULValueDec = value; }
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(-1))]
+		[CodeGenDefaultValueAttribute(-1)]
 		public int RandomGroup
 		{
 			get { return mRandomGroup; }
@@ -602,7 +602,7 @@ namespace SurveyToGo.Logic
 			get { return mReportFlags; }
 			set { mReportFlags = value; }
 		}
-		[CodeGenDefaultValueAttribute((Object)(0u))]
+		[CodeGenDefaultValueAttribute(0u)]
 		public uint TopicFlags
 		{
 			get { return mTopicFlags; }
@@ -632,7 +632,7 @@ namespace SurveyToGo.Logic
 			set{mReportColor=value;}
 		}
 
-		[CodeGenDefaultValueAttribute((Object)(-1))]
+		[CodeGenDefaultValueAttribute(-1)]
 		public int DisplayColor
 		{
 			get{return mDisplayColor;}

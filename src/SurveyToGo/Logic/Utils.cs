@@ -126,19 +126,19 @@ namespace SurveyToGo.Logic
 
             if (inSizeInBytes >= kTerra)
             {
-                vRetVal = String.Format("{0:F2} TB", (float)(inSizeInBytes / (float)kTerra));
+                vRetVal = String.Format("{0:F2} TB", inSizeInBytes / (float)kTerra);
             }
             else if (inSizeInBytes >= kGiga)
             {
-                vRetVal = String.Format("{0:F2} GB", (float)(inSizeInBytes / (float)kGiga));
+                vRetVal = String.Format("{0:F2} GB", inSizeInBytes / (float)kGiga);
             }
             else if (inSizeInBytes >= kMega)
             {
-                vRetVal = String.Format("{0:F2} MB", (float)(inSizeInBytes / (float)kMega));
+                vRetVal = String.Format("{0:F2} MB", inSizeInBytes / (float)kMega);
             }
             else if (inSizeInBytes >= kKilo)
             {
-                vRetVal = String.Format("{0:F2} KB", (float)(inSizeInBytes / (float)kKilo));
+                vRetVal = String.Format("{0:F2} KB", inSizeInBytes / (float)kKilo);
             }
             else
             {
@@ -155,19 +155,19 @@ namespace SurveyToGo.Logic
 
             if (inSizeInBytes >= kTerra)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "TB", (float)(inSizeInBytes / (float)kTerra));
+                vRetVal = String.Format("{0:#.##}" + space + "TB", inSizeInBytes / (float)kTerra);
             }
             else if (inSizeInBytes >= kGiga)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "GB", (float)(inSizeInBytes / (float)kGiga));
+                vRetVal = String.Format("{0:#.##}" + space + "GB", inSizeInBytes / (float)kGiga);
             }
             else if (inSizeInBytes >= kMega)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "MB", (float)(inSizeInBytes / (float)kMega));
+                vRetVal = String.Format("{0:#.##}" + space + "MB", inSizeInBytes / (float)kMega);
             }
             else if (inSizeInBytes >= kKilo)
             {
-                vRetVal = String.Format("{0:#}" + space + "KB", (float)(inSizeInBytes / (float)kKilo));
+                vRetVal = String.Format("{0:#}" + space + "KB", inSizeInBytes / (float)kKilo);
             }
             else
             {
@@ -643,10 +643,10 @@ namespace SurveyToGo.Logic
 
         public static void UpdateFlags(ref uint ioFlags, uint inFlag, bool inAdd)
         {
-            ioFlags = (uint) (ioFlags & ~inFlag);
+            ioFlags = ioFlags & ~inFlag;
             if (inAdd)
             {
-                ioFlags = (uint) (ioFlags | inFlag);
+                ioFlags = ioFlags | inFlag;
             }
         }
 
@@ -683,10 +683,10 @@ namespace SurveyToGo.Logic
 
         public static void UpdateFlags (ref int ioFlags, int inFlag, bool inAdd)
         {
-            ioFlags = (int)(ioFlags & ~inFlag);
+            ioFlags = ioFlags & ~inFlag;
             if (inAdd)
             {
-                ioFlags = (int)(ioFlags | inFlag);
+                ioFlags = ioFlags | inFlag;
             }
         }
 
@@ -990,7 +990,7 @@ namespace SurveyToGo.Logic
 
         public static string ColorToCSSHex(Color inColor)
         {
-            return String.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", inColor.R, inColor.G, inColor.B, ((double)inColor.A / (double)255));
+            return String.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", inColor.R, inColor.G, inColor.B, ((double)inColor.A / 255));
         }
 
         public static Color HexToColor(String inValue)

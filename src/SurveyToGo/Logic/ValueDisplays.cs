@@ -409,7 +409,7 @@ namespace SurveyToGo.Logic
         /// </summary>
         public static new MultiOtherSpecifyDataChoices CreateFromJSON(Question inQuestion, string inJSON)
         {
-            return (MultiOtherSpecifyDataChoices)CreateFromString(inQuestion, kMultiOtherSpecPrefix + inJSON, null, (int[])null);
+            return CreateFromString(inQuestion, kMultiOtherSpecPrefix + inJSON, null, (int[])null);
         }
 
         new public string this[int inAnswerID]
