@@ -1017,8 +1017,7 @@ namespace SurveyToGo.Logic {
         #endregion
 
         public IChapterRO[] GetAllScoringChaptersRO() {
-            Chapter[] retVal = this.GetAllScoringChapters();
-            return retVal;
+            return this.GetAllScoringChapters();
         }
 
         public Chapter[] GetAllScoringChapters() {
@@ -1053,8 +1052,7 @@ namespace SurveyToGo.Logic {
         }
 
         public IChapterRO[] GetAllQAChaptersRO(bool inJustTopLevel, out int outMaxDepth) {
-            IChapterRO[] retVal = this.GetAllQAChapters(inJustTopLevel, out outMaxDepth);
-            return retVal;
+            return this.GetAllQAChapters(inJustTopLevel, out outMaxDepth);
         }
 
         /// <summary>

@@ -23,8 +23,7 @@ namespace SurveyToGo.Logic
 		/// </summary>
 		public override string ToString()
 		{
-			string ret = string.Format("[{0}] {1,-8} P[{2}]{3,5}  MagicMetaBucket", mID, mType, mParentID, string.Empty);
-			return ret;
+			return string.Format("[{0}] {1,-8} P[{2}]{3,5}  MagicMetaBucket", mID, mType, mParentID, string.Empty);
 		}
 	}
 }

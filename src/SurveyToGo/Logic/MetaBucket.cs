@@ -334,14 +334,12 @@ namespace SurveyToGo.Logic
         #region SortedRO
         public IMetaBucketRO[] GetSortedMetaBucketsRO()
         {
-            IMetaBucketRO[] res = GetSortedMetaBuckets();
-            return res;
+            return GetSortedMetaBuckets();
         }
 
         public IMetaBucketRO[] GetMetaBucketsROAsArray(bool inIncludeSelf)
         {
-            IMetaBucketRO[] res = GetMetaBucketsAsArray(inIncludeSelf);
-            return res;
+            return GetMetaBucketsAsArray(inIncludeSelf);
         }
 
         public List<IMetaBucketRO[]> GetSortedMetaBucketsROChains()

@@ -620,9 +620,7 @@ namespace SurveyToGo.Logic
 
         public IQuestionRO[] GetScoreQuestionsRO(Dictionary<int, int> ioIDToWeight)
         {
-            IQuestionRO[] questions = GetScoreQuestions(ioIDToWeight);
-
-            return questions;
+            return GetScoreQuestions(ioIDToWeight);
         }
 
         /// <summary>

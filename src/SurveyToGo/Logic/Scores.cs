@@ -264,20 +264,17 @@ namespace SurveyToGo.Logic
 
         public IScoreRO[] GetQAScoresRO()
         {
-            IScoreRO[] scores = GetQAScores();
-            return scores; 
+            return GetQAScores();
         }
 
         public IScoreRO[] GetNonQAScoresRO()
         {
-            IScoreRO[] scores = GetNonQAScores();
-            return scores;
+            return GetNonQAScores();
         }
 
         public IScoreRO[] GetScoresRO(bool inQA)
         {
-            IScoreRO[] scores = GetScores(inQA);
-            return scores;
+            return GetScores(inQA);
         }
 
         public IScoreRO GetScoreRO(int index)

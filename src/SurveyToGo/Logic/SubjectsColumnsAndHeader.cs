@@ -52,8 +52,7 @@ namespace SurveyToGo.Logic
 
         protected override SurveyObject CreateNewObject()
         {
-            Subject lNewSubj = new Subject();
-            return lNewSubj;
+            return new Subject();
         }
 
         /// <summary>

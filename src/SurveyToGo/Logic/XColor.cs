@@ -41,9 +41,7 @@ namespace SurveyToGo.Logic
 
         public static XColor FromColor(Color color)
         {
-            XColor lColor = new XColor(color);
-
-            return lColor;
+            return new XColor(color);
         }
 
         private static string GetColorString(Color inColor)
