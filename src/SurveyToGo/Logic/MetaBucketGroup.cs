@@ -139,26 +139,26 @@ namespace SurveyToGo.Logic
 
 		internal override object GetColumnData(int inIdx)
 		{
-			object obj = null;
+			object retVal = null;
 			switch (inIdx)
 			{
 				case 0:
-					obj = mMetaBucketID;
+					retVal = mMetaBucketID;
 					break;
 				case 1:
-					obj = mID;
+					retVal = mID;
 					break;
 				case 2:
-					obj = mName;
+					retVal = mName;
 					break;
 				case 3:
-					obj = mFlags;
+					retVal = mFlags;
 					break;
 				case 4:
-					obj = mAnswerIDsString;
+					retVal = mAnswerIDsString;
 					break;
 			}
-			return obj;
+			return retVal;
 		}
 
 		internal override bool SetColumnData(int inIdx, object inData)

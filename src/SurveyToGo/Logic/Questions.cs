@@ -212,9 +212,9 @@ namespace SurveyToGo.Logic
 
         public override bool LoadFromDataSet(DataSet inDataSet, bool inFullLoad, bool inIgnoreInactives)
         {
-            bool b = base.LoadFromDataSet(inDataSet, inFullLoad, inIgnoreInactives);
+            bool loaded = base.LoadFromDataSet(inDataSet, inFullLoad, inIgnoreInactives);
 
-            if (b)
+            if (loaded)
             {
                 foreach (Question q in List)
                 {
@@ -224,7 +224,7 @@ namespace SurveyToGo.Logic
                 }
             }
 
-            return b;
+            return loaded;
         }
 
         /// <summary>

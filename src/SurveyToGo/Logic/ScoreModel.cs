@@ -73,9 +73,9 @@ namespace SurveyToGo.Logic
                    if (part.ScorePartType == eScorePartType.Question)
                    {
                       var question = inSurvey.Questions.GetQuestionByID(part.ChildID);
-                      int b1, b2, b3, b4;
+                      int scoreBonus, subjectBonus, questionWeightMod, scoreWeightMod;
 
-                      questionScore = CalcQuestion(question, inSubject.SubjectAnswers.GetAnswerByQuestionID(part.ChildID), out b1, out b2, out b3, out b4);
+                      questionScore = CalcQuestion(question, inSubject.SubjectAnswers.GetAnswerByQuestionID(part.ChildID), out scoreBonus, out subjectBonus, out questionWeightMod, out scoreWeightMod);
                    }
 
                    if (questionScore != -1)

@@ -729,8 +729,8 @@ namespace SurveyToGo.Logic
         private static void FillByName(SurveyObject ioObject, DataRow inRow)
         {
             ioObject.BeforeDeSerialize();
-            int num = ioObject.GetNumOfCols();
-            for (int i = 0; i < num; i++)
+            int numOfCols = ioObject.GetNumOfCols();
+            for (int i = 0; i < numOfCols; i++)
             {
                 string name = ioObject.GetColumnName(i);
                 if (inRow.Table.Columns.Contains(name))
@@ -844,8 +844,8 @@ namespace SurveyToGo.Logic
             }
             foreach (SurveyObject obj in inObjects)
             {
-                int num = obj.GetNumOfCols();
-                for (int i = table.Columns.Count; i < num; i++)
+                int numOfCols = obj.GetNumOfCols();
+                for (int i = table.Columns.Count; i < numOfCols; i++)
                 {
                     Type type = obj.GetColumnType(i);
                     type = Nullable.GetUnderlyingType(type) ?? type;
@@ -857,7 +857,7 @@ namespace SurveyToGo.Logic
                 }
                 DataRow row = table.NewRow();
                 obj.BeforeSerialize();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < numOfCols; i++)
                 {
                     DataColumn col = table.Columns[obj.GetColumnName(i)];
                     if (col == null)

@@ -397,7 +397,7 @@ namespace SurveyToGo.Logic
 			bool isOk = false;
 			this.BeforeLoad();
 			SurveyObject surveyObject = this.CreateNewObject();
-			ArrayList array = new ArrayList();
+			ArrayList toSort = new ArrayList();
             IComparer comparer = GetComparer();
 
             string objElemName = surveyObject.GetXMLObjectName();
@@ -444,7 +444,7 @@ namespace SurveyToGo.Logic
                         }
                         else
                         {
-                            array.Add(surveyObject);
+                            toSort.Add(surveyObject);
                         }
 					}
 				}
@@ -459,9 +459,9 @@ namespace SurveyToGo.Logic
                 // read before it.
                 if (comparer != null & inAddToList)
                 {
-                    array.Sort(comparer);
+                    toSort.Sort(comparer);
 
-                    foreach (SurveyObject obj in array)
+                    foreach (SurveyObject obj in toSort)
                     {
                         List.Add(obj);
                     }
@@ -496,7 +496,7 @@ namespace SurveyToGo.Logic
 			this.BeforeLoad();
 
 			SurveyObject surveyObject;
-			ArrayList array = new ArrayList();
+			ArrayList toSort = new ArrayList();
             IComparer comparer = GetComparer();
 
 			while (inReader.ReadToFollowing(elemNames))
@@ -512,16 +512,16 @@ namespace SurveyToGo.Logic
                     }
                     else
                     {
-                        array.Add(surveyObject);
+                        toSort.Add(surveyObject);
                     }
 				}
 			}
 
             if (comparer != null)
             {
-                array.Sort(comparer);
+                toSort.Sort(comparer);
 
-                foreach (SurveyObject obj in array)
+                foreach (SurveyObject obj in toSort)
                 {
                     List.Add(obj);
                 }

@@ -315,7 +315,7 @@ namespace SurveyToGo.Logic
         /// <returns></returns>
         private string[] MySplitString(string inString, string inSepartor, bool inIncludeEnd)
         {
-            ArrayList array = new ArrayList();
+            ArrayList tokens = new ArrayList();
 
             int UpperBound = 0;
             int LowerBound = 0;
@@ -325,7 +325,7 @@ namespace SurveyToGo.Logic
             while (UpperBound != -1)
             {
                 string tempString = inString.Substring(LowerBound, UpperBound - LowerBound);
-                array.Add(tempString);
+                tokens.Add(tempString);
 
                 LowerBound = UpperBound + inSepartor.Length;
 
@@ -335,10 +335,10 @@ namespace SurveyToGo.Logic
 
             if (inIncludeEnd)
             {
-                array.Add(inString.Substring(LowerBound));
+                tokens.Add(inString.Substring(LowerBound));
             }
 
-            return (string[])array.ToArray(typeof(string));
+            return (string[])tokens.ToArray(typeof(string));
         }
 
         public bool HasOtherSpec(int inOtherAnswerID, string inOtherAnswerKey)
