@@ -419,7 +419,7 @@ namespace SurveyToGo.Logic
         {
             scoresCalculateOrder    = new List<Score>();
             outMaxScore             = 0;
-            bool retVal             = false;
+            bool failed             = false;
 
             try
             {
@@ -434,7 +434,7 @@ namespace SurveyToGo.Logic
                 // Each pass removes every score whose Score-type children are already ordered.
                 // Example: root → A → B resolves B in pass one, A in pass two and root in pass
                 // three.
-                while ((scoreProcesing.Count > 0) && !retVal)
+                while ((scoreProcesing.Count > 0) && !failed)
                 {
                     var cntStart = scoreProcesing.Count;
 
@@ -474,16 +474,16 @@ namespace SurveyToGo.Logic
                     }
 
                     // A pass that removes nothing means the rest cannot resolve, and the loop
-                    // stops. retVal therefore means "stuck", and it is inverted on return.
-                    retVal = (cntStart == scoreProcesing.Count);   // nothing was removed, break...
+                    // stops with failed set.
+                    failed = (cntStart == scoreProcesing.Count);   // nothing was removed, break...
                 }
             }
             catch
             {
-                retVal = true;
+                failed = true;
             }
 
-            return !retVal;
+            return !failed;
         }
 
         /// <summary>
