@@ -41,11 +41,11 @@ namespace SurveyToGo.Logic
 
         long GetLong<TEnum>( TEnum inField, long inDefaultValue ) where TEnum : struct;
 
-        double GetDouble<TEnum>( TEnum inField, double inDefualtValue ) where TEnum : struct;
+        double GetDouble<TEnum>( TEnum inField, double inDefaultValue ) where TEnum : struct;
 
         string GetString<TEnum>( TEnum inField, string inDefaultValue ) where TEnum : struct;
 
-        bool GetBool<TEnum>( TEnum inField, bool inDefualtValue ) where TEnum : struct;
+        bool GetBool<TEnum>( TEnum inField, bool inDefaultValue ) where TEnum : struct;
 
         DateTime GetDateTime<TEnum>( TEnum inField, DateTime inDefaultValue ) where TEnum : struct;
 

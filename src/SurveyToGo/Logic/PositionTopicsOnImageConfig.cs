@@ -144,7 +144,7 @@ namespace SurveyToGo.Logic
 			// coords do not use up an ID.
 			int regionID = 1;
 			string topicTitle = "";
-			bool regionAdde = false;
+			bool regionAdded = false;
 			string regionDescription = "";
 			string shape = "";
 			string lastComment = "";
@@ -208,7 +208,7 @@ namespace SurveyToGo.Logic
 
 							PositionTopicsOnImageRegion region = new PositionTopicsOnImageRegion(coords, regionID, string.IsNullOrEmpty(topicTitle) ? lastComment : topicTitle, shape, color, code);
 							outRegions.Regions.Add(region);
-							regionAdde = true;
+							regionAdded = true;
 							// The comment is cleared so it labels only one region.
 							lastComment = string.Empty;
 							regionID++;
@@ -219,7 +219,7 @@ namespace SurveyToGo.Logic
 
 					// The flag is not reset between map elements. After the first region, every
 					// later map rebuilds outMap from all regions collected so far.
-					if (regionAdde == true)
+					if (regionAdded == true)
 					{
 						outMap = outRegions.ToJson();
 						foundMap = true;

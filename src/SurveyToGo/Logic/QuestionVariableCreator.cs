@@ -991,7 +991,7 @@ namespace SurveyToGo.Logic
 					}
 					break;
 				case eQuestionType.eqtMultiTopicsSelect:
-					bool wasOSCalcualted = false;
+					bool wasOSCalculated = false;
 					bool exportOtherSpec = !GetIsDoNotExpOtherSpec();
 					// One OS column per other-specify answer is possible only when OS is not
 					// placed at the end, the subclass can split checked flags, the question asks
@@ -1030,11 +1030,11 @@ namespace SurveyToGo.Logic
 
 								//we force that the summed up topics os will only exist in the first topic if no other
 								//variable option exsit.
-								if (!wasOSCalcualted && inQues.HasOtherSpecify && exportSingleOSAnswers && exportQuestionOS)
+								if (!wasOSCalculated && inQues.HasOtherSpecify && exportSingleOSAnswers && exportQuestionOS)
 								{
 									AddOtherSpecCols(inAEC, inQues, inColTitleFormat, inIterationIndex, inIterationValue, curTopic);
 								}
-								if (!wasOSCalcualted && curTopic.IsOtherSpecify && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
+								if (!wasOSCalculated && curTopic.IsOtherSpecify && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
 								{
 									DoQuestionAddColumnName(GetAnswerOSTitle(curTopic, inColTitleFormat, inIterationIndex, inIterationValue), inQues.QuestionType, inQues, null, curTopic, eExportColumnType.OtherSpecifyTopic, null, null, inIterationIndex, inIterationValue);
 									ColumnAdded();
@@ -1044,7 +1044,7 @@ namespace SurveyToGo.Logic
 							{
 								string curColTitleFormat = GetTitle(curTopic, inColTitleFormat, inIterationIndex, inIterationValue);
 								string curReadyColTitle = GetTitleWithPrep(curTopic, inColTitleFormat, inIterationIndex, inIterationValue);
-								RenderCheckedUncheckedTitle(inAEC, inQues, inColTitleFormat, curColTitleFormat, curReadyColTitle, inIterationIndex, inIterationValue, curTopic, !wasOSCalcualted);
+								RenderCheckedUncheckedTitle(inAEC, inQues, inColTitleFormat, curColTitleFormat, curReadyColTitle, inIterationIndex, inIterationValue, curTopic, !wasOSCalculated);
 								anySelectCatagory = true;
 							}
 						}
@@ -1052,7 +1052,7 @@ namespace SurveyToGo.Logic
 
 					// Once any checked/unchecked layout has produced columns, the later option and
 					// single-variable layouts do not emit other-specify columns again.
-					wasOSCalcualted = anySelectCatagory;
+					wasOSCalculated = anySelectCatagory;
 
 					if (ShouldExportMultiSelectCatagory(inQues, inIterationIndex, inIterationValue))
 					{
@@ -1087,19 +1087,19 @@ namespace SurveyToGo.Logic
 									EndOptionsHeaders(colTitle, inQues, curTopic, inIterationValue);
 								}
 
-								if (!wasOSCalcualted && inQues.HasOtherSpecify && !GetIsDoNotExpOtherSpec() && exportQuestionOS)
+								if (!wasOSCalculated && inQues.HasOtherSpecify && !GetIsDoNotExpOtherSpec() && exportQuestionOS)
 								{
 									AddOtherSpecCols(inAEC, inQues, inColTitleFormat, inIterationIndex, inIterationValue, curTopic);
 								}
 
-								if (curTopic.IsOtherSpecify && !wasOSCalcualted && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
+								if (curTopic.IsOtherSpecify && !wasOSCalculated && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
 								{
 									DoQuestionAddColumnName(GetAnswerOSTitle(curTopic, inColTitleFormat, inIterationIndex, inIterationValue), inQues.QuestionType, inQues, null, curTopic, eExportColumnType.OtherSpecifyTopic, null, null, inIterationIndex, inIterationValue);
 									ColumnAdded();
 								}
 							}
 						}
-						wasOSCalcualted = true;
+						wasOSCalculated = true;
 					}
 
 					if (ShouldExportMultiSelectAsSingleCategory(inQues, inIterationIndex, inIterationValue))
@@ -1115,19 +1115,19 @@ namespace SurveyToGo.Logic
 									ColumnAdded();
 								}
 
-								if (inQues.HasOtherSpecify && !wasOSCalcualted && !GetIsDoNotExpOtherSpec() && exportQuestionOS)
+								if (inQues.HasOtherSpecify && !wasOSCalculated && !GetIsDoNotExpOtherSpec() && exportQuestionOS)
 								{
 									AddOtherSpecCols(inAEC, inQues, inColTitleFormat, inIterationIndex, inIterationValue, curTopic);
 								}
 
-								if (curTopic.IsOtherSpecify && !wasOSCalcualted && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
+								if (curTopic.IsOtherSpecify && !wasOSCalculated && !GetIsDoNotExpOtherSpec() && ShouldExportQuestionOSIAnswer(inAEC, curTopic, false))
 								{
 									DoQuestionAddColumnName(GetAnswerOSTitle(curTopic, inColTitleFormat, inIterationIndex, inIterationValue), inQues.QuestionType, inQues, null, curTopic, eExportColumnType.OtherSpecifyTopic, null, null, inIterationIndex, inIterationValue);
 									ColumnAdded();
 								}
 							}
 						}
-						wasOSCalcualted = true;
+						wasOSCalculated = true;
 					}
 					if (mShouldExportAnyAnswerDetails & exportQuestionValue)
 					{
@@ -1736,7 +1736,7 @@ namespace SurveyToGo.Logic
 			return DoGetTitle(question.ShortID, sQText, inAnswer.OtherSpecVarName, question.Chapter.Name, null, inColTitleFormat, question.VariableName, sQText);
 		}
 
-		private string DoGetTitle(string inShortID, string inText, string inVariableName, string inChapterName, string inQuestionCombinedText, string inColTitleFormat, string inSecondVariableVane, string inQuestionText)
+		private string DoGetTitle(string inShortID, string inText, string inVariableName, string inChapterName, string inQuestionCombinedText, string inColTitleFormat, string inQuestionVariableName, string inQuestionText)
 		{
 			// Format arguments by index: {0} short ID, {1} item text, {2} variable name, {3}
 			// chapter name, {4} question-and-item combined text (falls back to the item text when
@@ -1744,7 +1744,7 @@ namespace SurveyToGo.Logic
 			// format in this class is resolved against this order.
 			return string.Format(inColTitleFormat, new object[]{
 				inShortID, inText, inVariableName, inChapterName, inQuestionCombinedText == null ?
-					inText : inQuestionCombinedText, inSecondVariableVane, inQuestionText});
+					inText : inQuestionCombinedText, inQuestionVariableName, inQuestionText});
 		}
 
 		private static Mutex mLockColTitleCache = new Mutex();

@@ -239,12 +239,12 @@ namespace SurveyToGo.Logic
         {
             // A score counts as created when it has a category ID or is a temporary in-memory
             // score.
-            get { return (mCatagoryID != -1 || mTempScrore); }
+            get { return (mCatagoryID != -1 || mTempScore); }
         }
 
 
         [CodeGen()]
-        internal bool mTempScrore = false;//a score which is temporarily created in memory, but not send to the server
+        internal bool mTempScore = false;//a score which is temporarily created in memory, but not send to the server
 
         /// <summary>
         /// crate a new score class with a survey GUID

@@ -370,7 +370,7 @@ namespace SurveyToGo.Logic
                             catScore.Name             = "WIDE - " + chapter.Name + "-" + inScore.Name;
                             // Temp scores get no SubjectScore row of their own; they only feed
                             // their parent.
-                            catScore.mTempScrore      = true;
+                            catScore.mTempScore      = true;
 
                             // Adding to the collection during recursion is fine, because iteration
                             // here is over ScoreParts, not the collection.
@@ -632,7 +632,7 @@ namespace SurveyToGo.Logic
                          subScores.Add(score.ScoreID, sumOfmaxForCurrScore);
 
                          // do not create a SubjectScore for temp-created scores...
-                         if (!score.mTempScrore)
+                         if (!score.mTempScore)
                          {
                             SubjectScore subscore = new SubjectScore();
 

@@ -611,7 +611,7 @@ namespace SurveyToGo.Logic
         }
 
         private System.Drawing.Font GetEffectiveFont(string inFamily, int inStyle, float inSize, 
-                                                     string inDefFalmily, int inDefStyle, float inDefSize,
+                                                     string inDefFamily, int inDefStyle, float inDefSize,
                                                      string inSelFamily, int inSelStyle, float inSelSize,
                                                      System.Drawing.FontFamily[] inCustom)
         {
@@ -621,7 +621,7 @@ namespace SurveyToGo.Logic
             // sources.
             string family    = !string.IsNullOrEmpty(inFamily) ? inFamily :
                                !string.IsNullOrEmpty(inSelFamily) ? inSelFamily :
-                               inDefFalmily;
+                               inDefFamily;
 
             // The stored int is cast directly to the FontStyle flags. A stored 3, for example,
             // gives Bold | Italic.

@@ -487,7 +487,7 @@ namespace SurveyToGo.Logic
         #endregion // Array Print Utils
 
         #region XML|SPSS|String Sanitize Methods
-        public static string SanitizeSPSSVarName(String inText, bool inRemoveIllegalCahrs)
+        public static string SanitizeSPSSVarName(String inText, bool inRemoveIllegalChars)
         {
             StringBuilder vSb = new StringBuilder(inText.Length);
 
@@ -532,7 +532,7 @@ namespace SurveyToGo.Logic
                     case '^':
                     case '`':
                     case '~':
-                        if (inRemoveIllegalCahrs)
+                        if (inRemoveIllegalChars)
                             continue;
                         break;
                     case '(':
