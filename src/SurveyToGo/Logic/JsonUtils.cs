@@ -37,7 +37,7 @@ namespace SurveyToGo.Logic
 				foreach (var row in lRows)
 				{
 					var rowParts = row.Replace("{", "").Replace("}", "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-					var table = lRetVal.NewRow();
+					var newRow = lRetVal.NewRow();
 					foreach (var part in rowParts)
 					{
 						try
@@ -45,13 +45,13 @@ namespace SurveyToGo.Logic
 							var indexOf = part.IndexOf(":");
 							var key = part.Substring(0, indexOf - 1).Replace("\"", "");
 							var value = part.Substring(indexOf + 1).Replace("\"", "");
-							table[key] = value;
+							newRow[key] = value;
 						}
 						catch
 						{
 						}
 					}
-					lRetVal.Rows.Add(table);
+					lRetVal.Rows.Add(newRow);
 				}
 				lRetVal.AcceptChanges();
 			}

@@ -183,10 +183,10 @@ namespace SurveyToGo.Logic
                         // Parsed as a double first, so that values written in exponent or
                         // fractional form still parse; the decimal conversion afterwards detects
                         // whether the value is integral.
-                        double dbva = double.Parse(old_ans, CultureInfo.InvariantCulture);
-                        if (!double.IsNaN(dbva))
+                        double old_dbl = double.Parse(old_ans, CultureInfo.InvariantCulture);
+                        if (!double.IsNaN(old_dbl))
                         {
-                            decimal old_val = Convert.ToDecimal(dbva);
+                            decimal old_val = Convert.ToDecimal(old_dbl);
                             // Non-integral values are left unchanged, because new_ans stays null.
                             if ((decimal.Floor(old_val) == old_val))
                             {

@@ -935,17 +935,17 @@ namespace SurveyToGo.Logic
             outIsPrecisionValid = true;
             outIsScaleValid = true;
 
-            string vDistanceStr = dec.ToString(CultureInfo.InvariantCulture);
+            string vDecimalStr = dec.ToString(CultureInfo.InvariantCulture);
 
             int vPrecision = 0;
             int vScale = 0;
             int vTrailZeroNum = 0;
 
-            bool vIsNumberBig = false;
+            bool vIsAfterPoint = false;
             bool vIsNumberStarted = false;
-            foreach (char vChar in vDistanceStr)
+            foreach (char vChar in vDecimalStr)
             {
-                if (vIsNumberBig)
+                if (vIsAfterPoint)
                 {
                     // count scale and not exclude zero at the end
                     if (vChar == '0')
@@ -962,7 +962,7 @@ namespace SurveyToGo.Logic
                 }
                 else if (vChar == '.')
                 {
-                    vIsNumberBig = true;
+                    vIsAfterPoint = true;
                 }
                 else if ((vChar != '-') && ((vChar != '0') || (vIsNumberStarted == true)))
                 {
