@@ -1173,11 +1173,11 @@ namespace SurveyToGo.Logic
 				String[] lArr = UnCheckedAnswersByID.Split(';');
 				foreach (String i in lArr)
 				{
-					Answer lDummy = null;
+					Answer lAnswer = null;
 					int lAID = int.Parse(i);
-					if (Question.Answers.FindByID(lAID, out lDummy) != -1)
+					if (Question.Answers.FindByID(lAID, out lAnswer) != -1)
 					{
-						UnCheckedIDs[lAID] = lDummy;
+						UnCheckedIDs[lAID] = lAnswer;
 					}
 				}
 				

@@ -288,10 +288,10 @@ namespace SurveyToGo.Logic
         /// </summary>
         public int FindByIndexRO(int inIdx, out SurveyToGo.Logic.IAnswerRO outTopic)
         {
-            Topic dummyParam;
-            int val = FindByIndex(inIdx, out dummyParam);
-            outTopic = dummyParam;
-            return val;
+            Topic topic;
+            int index = FindByIndex(inIdx, out topic);
+            outTopic = topic;
+            return index;
         }
 
         public SurveyToGo.Logic.IAnswerRO GetTopicROByID(int inID){ return this.GetTopicByID(inID); }
