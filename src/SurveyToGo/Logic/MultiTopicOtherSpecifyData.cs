@@ -60,7 +60,7 @@ namespace SurveyToGo.Logic
                             var aTopic = p.Name;
                             var aTopicsObj = aParsed.GetObject(aTopic);
 
-                            var d = new Dictionary<int, string>();
+                            var aAnswerTexts = new Dictionary<int, string>();
                             foreach (var ta in aTopicsObj.Properties)
                             {
                                 var aAnswerID = Convert.ToInt32(ta.Name);
@@ -73,9 +73,9 @@ namespace SurveyToGo.Logic
 
                                 // Stored text holds numbers in invariant form; this turns them
                                 // back into local form for display and editing.
-                                d[aAnswerID] = SubjectAnswer.HandleAdditionalText_ConvertToLocal(((JString)ta.Value).Value, aIsNumeric);
+                                aAnswerTexts[aAnswerID] = SubjectAnswer.HandleAdditionalText_ConvertToLocal(((JString)ta.Value).Value, aIsNumeric);
                             }
-                            aData[Convert.ToInt32(aTopic)] = d;
+                            aData[Convert.ToInt32(aTopic)] = aAnswerTexts;
                         }
                     }
                     catch (Exception)
