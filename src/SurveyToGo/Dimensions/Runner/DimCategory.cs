@@ -603,7 +603,7 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     return mAnswer.UseBold;
                 }
-                return (Label.Style.Font.Effects & 4) != 0;
+                return (Label.Style.Font.Effects & (int)FontEffects.feBold) != 0;
             }
             set
             {
@@ -621,7 +621,7 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     return mAnswer.UseItalic;
                 }
-                return (Label.Style.Font.Effects & 2) != 0;
+                return (Label.Style.Font.Effects & (int)FontEffects.feItalic) != 0;
             }
             set
             {
@@ -639,7 +639,7 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     return mAnswer.UseUnderline;
                 }
-                return (Label.Style.Font.Effects & 1) != 0;
+                return (Label.Style.Font.Effects & (int)FontEffects.feUnderline) != 0;
             }
             set
             {

@@ -36,7 +36,7 @@ namespace SurveyToGo.Dimensions.Runner
         public void Log(string inMessage)
         {
             // 64 is passed as the default level; the level is ignored by the overload below.
-            Log(inMessage, 64);
+            Log(inMessage, (int)DimEnums.LogLevels.lgScript);
         }
 
         public void Log(string inMessage, int inLogLevel)
@@ -46,7 +46,7 @@ namespace SurveyToGo.Dimensions.Runner
 
         public void LogIf(bool inCondition, string inMessage)
         {
-            LogIf(inCondition, inMessage, 64);
+            LogIf(inCondition, inMessage, (int)DimEnums.LogLevels.lgScript);
         }
 
         public void LogIf(bool inCondition, string inMessage, int inLogLevel)

@@ -29,17 +29,17 @@ namespace SurveyToGo.Dimensions.Runner
                 // off.
                 if (!q.LogicQuestion.NoUseBold)
                 {
-                    mEffects |= 4;
+                    mEffects |= (int)DimEnums.FontEffects.feBold;
                 }
 
                 if (q.LogicQuestion.UseItalic)
                 {
-                    mEffects |= 2;
+                    mEffects |= (int)DimEnums.FontEffects.feItalic;
                 }
 
                 if (q.LogicQuestion.UseUnderline)
                 {
-                    mEffects |= 1;
+                    mEffects |= (int)DimEnums.FontEffects.feUnderline;
                 }
             }
             else if (inO is DimCategory &&
@@ -49,17 +49,17 @@ namespace SurveyToGo.Dimensions.Runner
 
                 if (a.UseBold)
                 {
-                    mEffects |= 4;
+                    mEffects |= (int)DimEnums.FontEffects.feBold;
                 }
 
                 if (a.UseItalic)
                 {
-                    mEffects |= 2;
+                    mEffects |= (int)DimEnums.FontEffects.feItalic;
                 }
 
                 if (a.UseUnderline)
                 {
-                    mEffects |= 1;
+                    mEffects |= (int)DimEnums.FontEffects.feUnderline;
                 }
             }
         }
