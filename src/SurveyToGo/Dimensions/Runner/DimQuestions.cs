@@ -49,7 +49,7 @@ namespace SurveyToGo.Dimensions.Runner
                     }
                     else
                     {
-                        return new RunnerOperand((ques as DimQuestion));
+                        return new RunnerOperand(question);
                     }
                 }
                 else

@@ -126,9 +126,9 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
                 if (lArg is int) return this[(int)lArg];
                 return this[lArg.ToString()];
         }
-        public DVar this[int inIndex] { get { return ((IPropsCollection)mProps)[inIndex]; } }
+        public DVar this[int inIndex] { get { return mProps[inIndex]; } }
 
-        public DVar this[string inPropName] { get { return ((IPropsCollection)mProps)[inPropName]; } }
+        public DVar this[string inPropName] { get { return mProps[inPropName]; } }
 
         public int LocationID { get { return mProps.LocationID; } }
 
