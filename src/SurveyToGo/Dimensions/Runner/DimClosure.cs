@@ -80,8 +80,7 @@ namespace SurveyToGo.Dimensions.Runner
                     if (!lPair.Value.IsConstant)
                     {
                         lRes[lPair.Key] = lPair.Value.Copy();
-                        DimSaveableData lv = lPair.Value.Save();
-                        lRes[lPair.Key + "_DimSaveableData_"] = lv;
+                        lRes[lPair.Key + "_DimSaveableData_"] = lPair.Value.Save();
                     }
                 }
             }

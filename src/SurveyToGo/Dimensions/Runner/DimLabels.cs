@@ -75,8 +75,7 @@ namespace SurveyToGo.Dimensions.Runner
 		 if (this.mLabels == null)
 			return Enumerable.Empty<ILabel>();
 
-		 IEnumerator<ILabel> rrut = this.mLabels.Values.GetEnumerator();
-		 return rrut;
+		 return this.mLabels.Values.GetEnumerator();
 	  }
 
 	  #endregion

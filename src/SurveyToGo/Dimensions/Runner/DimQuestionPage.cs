@@ -205,9 +205,7 @@ namespace SurveyToGo.Dimensions.Runner
                 if (bs is ScriptableDvar)
                 {
                     filter = new List<int>();
-                    ScriptableDvar sd = ((ScriptableDvar)bs);
-
-                    BuildQListFromDVAr(filter, sd);
+                    BuildQListFromDVAr(filter, (ScriptableDvar)bs);
                 }
                 else if (bs is ScriptableCategories)
                 {

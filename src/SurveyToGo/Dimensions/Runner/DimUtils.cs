@@ -511,10 +511,6 @@ namespace SurveyToGo.Dimensions.Runner
                     arglist.Append(ToSignature((MethodInfo)methodsOrCtors[indx]));
                 }
 
-                MethodBase method = methodsOrCtors[bestIndex];
-                string methodName = method.Name;
-                string typeName = method.DeclaringType.FullName;
-
                 throw new Exception( "no func");
             }
         }
