@@ -8,8 +8,8 @@ namespace SurveyToGo.Dimensions.Runner
     {
         private int mRepeatHeader;
 
-        public DimCellStyle(DimBaseObject inO)
-            : base(inO)
+        public DimCellStyle(DimBaseObject inOwner)
+            : base(inOwner)
         {
 
         }

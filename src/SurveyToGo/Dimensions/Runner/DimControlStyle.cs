@@ -14,8 +14,8 @@ namespace SurveyToGo.Dimensions.Runner
         private bool mReadOnly;
 
 
-        public DimControlStyle(DimBaseObject inO, ControlTypes inType)
-            : base(inO)
+        public DimControlStyle(DimBaseObject inOwner, ControlTypes inType)
+            : base(inOwner)
         {
             // The constructor type is both the current type and the default used for save and
             // restore.

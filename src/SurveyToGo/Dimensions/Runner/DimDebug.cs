@@ -19,9 +19,9 @@ namespace SurveyToGo.Dimensions.Runner
 
         DimDebugLogger mLogger;
 
-        public DimDebug(DimScriptRunner inBase) : base(inBase)
+        public DimDebug(DimScriptRunner inRunner) : base(inRunner)
         {
-            mLogger = new DimDebugLogger(inBase);
+            mLogger = new DimDebugLogger(inRunner);
         }
 
         public long Number

@@ -17,13 +17,13 @@ namespace SurveyToGo.Dimensions.Runner
         /// </summary>
         private int mIndex = -1;
 
-        public DimEnumerator(DimBaseObject inO)
-            : base(inO)
+        public DimEnumerator(DimBaseObject inOwner)
+            : base(inOwner)
         {
         }
 
-        public DimEnumerator(DimScriptRunner inR)
-            : base(inR)
+        public DimEnumerator(DimScriptRunner inRunner)
+            : base(inRunner)
         {
         }
 

@@ -14,16 +14,16 @@ namespace SurveyToGo.Dimensions.Runner
     {
         private int mEffects;
 
-        public DimFontStyle(DimBaseObject inO)
-            : base(inO)
+        public DimFontStyle(DimBaseObject inOwner)
+            : base(inOwner)
         {
             // The starting effects come from the owner's display settings when the owner is a
             // question or category with a logic item; for any other owner they stay 0.
             mEffects = 0;
-            if ((inO) is DimQuestion &&
-                ((DimQuestion)inO).ExecuteQuestion != null)
+            if ((inOwner) is DimQuestion &&
+                ((DimQuestion)inOwner).ExecuteQuestion != null)
             {
-                ExecuteQuestion q = ((DimQuestion)inO).ExecuteQuestion;
+                ExecuteQuestion q = ((DimQuestion)inOwner).ExecuteQuestion;
 
                 // Questions store bold inverted (NoUseBold), so bold is on unless it is switched
                 // off.
@@ -42,10 +42,10 @@ namespace SurveyToGo.Dimensions.Runner
                     mEffects |= (int)DimEnums.FontEffects.feUnderline;
                 }
             }
-            else if (inO is DimCategory &&
-                ((DimCategory)inO).IAnswer != null)
+            else if (inOwner is DimCategory &&
+                ((DimCategory)inOwner).IAnswer != null)
             {
-                IAnswer a = ((DimCategory)inO).IAnswer;
+                IAnswer a = ((DimCategory)inOwner).IAnswer;
 
                 if (a.UseBold)
                 {

@@ -20,7 +20,7 @@ namespace SurveyToGo.Dimensions.Runner
         /// <summary>
         /// The parent object is passed to the base class.
         /// </summary>
-        public DimInterviewInfo(DimBaseObject inO) : base(inO) { }
+        public DimInterviewInfo(DimBaseObject inOwner) : base(inOwner) { }
 
         private bool mIsRestart = false;
 

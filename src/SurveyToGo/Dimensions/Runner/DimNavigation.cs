@@ -19,12 +19,12 @@ namespace SurveyToGo.Dimensions.Runner
         /// The starting removed state is kept as the default, so saving writes it only when it has
         /// changed.
         /// </summary>
-        public DimNavigation(DimBaseObject inO, NavigationTypes inType, bool inIsRemoved)
-            : base(inO)
+        public DimNavigation(DimBaseObject inOwner, NavigationTypes inType, bool inIsRemoved)
+            : base(inOwner)
         {
             mType = inType;
             // Navigation labels are built with an empty text and no question or category.
-            mLabel = new DimLabel(inO.Runner);
+            mLabel = new DimLabel(inOwner.Runner);
             mDefaultIsRemoved = mIsRemoved = inIsRemoved;
         }
         #endregion

@@ -13,8 +13,8 @@ namespace SurveyToGo.Dimensions.Runner
         private NavigationTypes mLastSelected;
         private NavigationTypes mDefault;
 
-        public DimNavigations(DimBaseObject inO)
-            : base(inO)
+        public DimNavigations(DimBaseObject inOwner)
+            : base(inOwner)
         {
             mNavigations = new Dictionary<NavigationTypes, INavigation>();
             // Every navigation type except none is always in the table. Next, Prev and Stop start

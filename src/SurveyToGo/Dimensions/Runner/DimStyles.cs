@@ -12,7 +12,7 @@ namespace SurveyToGo.Dimensions.Runner
     {
         Dictionary < int,Interfaces.IQuestionStyle> mStyles;
 
-        public DimQuestionStyles(DimBaseObject inO):base(inO)
+        public DimQuestionStyles(DimBaseObject inOwner):base(inOwner)
         {
             mStyles = new Dictionary<int, Interfaces.IQuestionStyle>();
             foreach (int val in Enum.GetValues(typeof(DimEnums.QuestionStyleTypes)))
@@ -79,7 +79,7 @@ namespace SurveyToGo.Dimensions.Runner
     {
         Dictionary<int, Interfaces.ICategoryStyle> mStyles;
 
-        public DimCategoryStyles(DimBaseObject inO): base(inO)
+        public DimCategoryStyles(DimBaseObject inOwner): base(inOwner)
         {
             mStyles = new Dictionary<int, Interfaces.ICategoryStyle>();
             foreach (int val in Enum.GetValues(typeof(DimEnums.CategoryStyleTypes)))
@@ -156,8 +156,8 @@ namespace SurveyToGo.Dimensions.Runner
     {
         private Type mEnum;
 
-        public DimStyles(DimBaseObject inO, Type inEnum)
-            : base(inO)
+        public DimStyles(DimBaseObject inOwner, Type inEnum)
+            : base(inOwner)
         {
             mEnum = inEnum;
         }
@@ -261,15 +261,15 @@ namespace SurveyToGo.Dimensions.Runner
         private string mWidth = null;
         private int mColumns = 1;
 
-        public DimStyle(DimBaseObject inO, DimEnums.ControlTypes inType): base(inO)
+        public DimStyle(DimBaseObject inOwner, DimEnums.ControlTypes inType): base(inOwner)
         {
             // Takes the designer's columns and display colour as starting values; -1 means no
             // colour set.
             mType = inType;
             //We should capture default styles for questions and categories, so we can apply them when in emulator and respect them when in ScriptCheck.
-            if (inO is DimQuestion && ((DimQuestion)inO).ExecuteQuestion != null)
+            if (inOwner is DimQuestion && ((DimQuestion)inOwner).ExecuteQuestion != null)
             {
-                ExecuteEngines.ExecuteQuestion eQ = ((DimQuestion)inO).ExecuteQuestion;
+                ExecuteEngines.ExecuteQuestion eQ = ((DimQuestion)inOwner).ExecuteQuestion;
                 // Columns always comes from the question, even when the question has no column
                 // setting.
                 Columns = eQ.LogicQuestion.NumOfColumns;
@@ -278,9 +278,9 @@ namespace SurveyToGo.Dimensions.Runner
                     Color = Logic.ColorTranslatorCompat.ToHtml(System.Drawing.Color.FromArgb(eQ.LogicQuestion.DisplayColor));
                 }
             }
-            else if (inO is DimCategory && ((DimCategory)inO).IAnswer != null)
+            else if (inOwner is DimCategory && ((DimCategory)inOwner).IAnswer != null)
             {
-                Logic.IAnswer eA = ((DimCategory)inO).IAnswer;
+                Logic.IAnswer eA = ((DimCategory)inOwner).IAnswer;
                 if (eA.DisplayColor != -1)
                 {
                     Color = Logic.ColorTranslatorCompat.ToHtml(System.Drawing.Color.FromArgb(eA.DisplayColor));

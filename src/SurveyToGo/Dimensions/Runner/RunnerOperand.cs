@@ -137,9 +137,9 @@ namespace SurveyToGo.Dimensions.Runner
 		{
 		}
 
-        public RunnerOperand(IDimScriptable inO)
+        public RunnerOperand(IDimScriptable inScriptable)
 		{
-			mScriptable = inO;
+			mScriptable = inScriptable;
 		}
 
         public static RunnerOperand CreateNull()
@@ -152,18 +152,18 @@ namespace SurveyToGo.Dimensions.Runner
             return new RunnerOperand { mArray = inArray };
         }
 
-		public RunnerOperand(DimScriptRunner inRunner, object inO)
+		public RunnerOperand(DimScriptRunner inRunner, object inValue)
 		{
 			// A null input still gets an empty scriptable, so code that reads Value on a null
 			// operand does not hit a null reference.
-			if (inO == null)
+			if (inValue == null)
 			{
 				mIsNull = true;
 				mScriptable = new ScriptableDvar(inRunner, null);
 			}
-            else if (inO is DimOperand)
+            else if (inValue is DimOperand)
             {
-                var inOp = (DimOperand)inO;
+                var inOp = (DimOperand)inValue;
                 // A DimOperand without a value becomes an array operand with its items converted
                 // recursively. When both value and array are null, the operand holds neither.
                 if (inOp.Value == null)
@@ -182,13 +182,13 @@ namespace SurveyToGo.Dimensions.Runner
                     mScriptable = new ScriptableDvar(inRunner, DVar.Create(inOp.Value));
                 }
             }
-            else if (inO is IDimScriptable)
+            else if (inValue is IDimScriptable)
 			{
-				mScriptable = inO as IDimScriptable;
+				mScriptable = inValue as IDimScriptable;
 			}
-			else if (inO is RunnerOperand)
+			else if (inValue is RunnerOperand)
 			{
-				var inOp = inO as RunnerOperand;
+				var inOp = inValue as RunnerOperand;
 				// This copies the fields of the source, so the array and scriptable are shared
 				// with it and not duplicated. Copy does the same.
 				mArray = inOp.mArray;
@@ -199,7 +199,7 @@ namespace SurveyToGo.Dimensions.Runner
 			}
 			else
 			{
-                mScriptable = new ScriptableDvar(inRunner, DVar.Create(inO));
+                mScriptable = new ScriptableDvar(inRunner, DVar.Create(inValue));
 			}
 		}
 

@@ -7,10 +7,10 @@ namespace SurveyToGo.Dimensions.Runner
 		private RunnerOperand mOp = null;
 		private bool mIsConstant = true;
 
-		public RunnerVar(RunnerOperand inO, bool inIsConstant)
+		public RunnerVar(RunnerOperand inOp, bool inIsConstant)
 		{ 
 			mIsConstant = inIsConstant;
-			mOp = inO; 
+			mOp = inOp; 
 		}
 
 		public RunnerOperand Op
