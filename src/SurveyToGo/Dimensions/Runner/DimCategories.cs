@@ -278,9 +278,9 @@ namespace SurveyToGo.Dimensions.Runner
             this.mFiltered.RandomOrderFullIndices = inRandomOrder;
         }
 
-        internal void SetCustomOrder(int[] inRandomOrder)
+        internal void SetCustomOrder(int[] inCustomOrder)
         {
-            this.mFiltered.SetCustomOrder(inRandomOrder);
+            this.mFiltered.SetCustomOrder(inCustomOrder);
         }
 
         internal int EffectiveVisibleCount

@@ -422,7 +422,7 @@ namespace SurveyToGo.Dimensions.Runner
         {
             List<ICategory> lList = new List<ICategory>();
             List<ICategory> lExcludedList = new List<ICategory>();
-            bool lIncludeAll = false;
+            bool lHasIncludes = false;
             string lRange = inCategoryExpression.Trim();
             bool lResult = true;
             // we are gonna handle the surrounding parens!
@@ -465,7 +465,7 @@ namespace SurveyToGo.Dimensions.Runner
                                 // Any included piece turns off the implicit "all categories" base,
                                 // so "{^D}" means everything except D, while "{A, ^D}" means just
                                 // A.
-                                lIncludeAll = true;
+                                lHasIncludes = true;
                                 lRange = lPiece.Trim();
                             }
                             if (lRange.Contains(".."))
@@ -516,14 +516,14 @@ namespace SurveyToGo.Dimensions.Runner
                 {
                     // An empty or null expression never reaches here, because Trim and StartsWith
                     // throw on null first.
-                    lIncludeAll = true;
+                    lHasIncludes = true;
                 }
             }
             if (lResult)
             {
-                // Despite its name, a false lIncludeAll means only exclusions were given, so the
-                // whole list is the base.
-                if (!lIncludeAll)
+                // A false lHasIncludes means only exclusions were given, so the whole list is the
+                // base.
+                if (!lHasIncludes)
                 {  // If we have included items then we don't include all!
                     // OK everything worked
                     lList.AddRange(mCategories);

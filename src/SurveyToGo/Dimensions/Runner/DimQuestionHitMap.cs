@@ -25,11 +25,11 @@ namespace SurveyToGo.Dimensions.Runner
         public DimQuestionHitMap(DimScriptRunner inRunner, DimQuestion inParentQuestion, string inName, ExecuteQuestion inQuestion) 
             : base(inRunner, inParentQuestion, inName, inQuestion) 
         {
-            string questionText = eDimProps_QuestionRuntime.PositionTopicsOnImageTargets.ToString();
-            if (inQuestion != null && inQuestion.LogicQuestion.Properties.Contains(questionText))
+            string targetsKey = eDimProps_QuestionRuntime.PositionTopicsOnImageTargets.ToString();
+            if (inQuestion != null && inQuestion.LogicQuestion.Properties.Contains(targetsKey))
             {
                 // Targets are a comma list; trimming lets "A, B" match variable "B".
-                mTargets = ((string)inQuestion.LogicQuestion.Properties[questionText]).Split(',');
+                mTargets = ((string)inQuestion.LogicQuestion.Properties[targetsKey]).Split(',');
                 for (int i = 0; i < mTargets.Length; i++)
                 {
                     mTargets[i] = mTargets[i].Trim();
@@ -47,13 +47,13 @@ namespace SurveyToGo.Dimensions.Runner
             base.PreAsk();
             Properties lQuestionProperties = this.ExecuteQuestion.LogicQuestion.Properties;
 
-            string customImage = eDimProps_QuestionRuntime.PositionTopicsOnImage.ToString();
-            if (lQuestionProperties.Contains(customImage))
+            string customImageKey = eDimProps_QuestionRuntime.PositionTopicsOnImage.ToString();
+            if (lQuestionProperties.Contains(customImageKey))
             {
                 
                 // Property text is formatted against this question first; the result must be a
                 // GUID string or the Guid constructor throws.
-                var formattedString = DimUtils.Format(this, (string)lQuestionProperties[customImage]);
+                var formattedString = DimUtils.Format(this, (string)lQuestionProperties[customImageKey]);
                 this.ExecuteQuestion.LogicQuestion.SetAttachmentID(eQuestionCustomImages.dblTopicsOnImage_Target, new Guid(formattedString));
             }
             

@@ -123,10 +123,10 @@ namespace SurveyToGo.Dimensions.Runner
         public override DimSaveableData Save()
         {
             DimSaveableData ret = base.Save();
-            foreach (IQuestion inDimQuestion in mQuestions.Values)
+            foreach (IQuestion question in mQuestions.Values)
             {
                 // Saved under QuestionName, so restore relies on each name being unique.
-                ret[inDimQuestion.QuestionName] = ((DimQuestion)inDimQuestion).Save();
+                ret[question.QuestionName] = ((DimQuestion)question).Save();
             }
             return ret;
         }
@@ -134,9 +134,9 @@ namespace SurveyToGo.Dimensions.Runner
         public override void Restore(DimSaveableData inRestoreInformation)
         {
             base.Restore(inRestoreInformation);
-            foreach (IQuestion inDimQuestion in mQuestions.Values)
+            foreach (IQuestion question in mQuestions.Values)
             {
-                ((DimQuestion)inDimQuestion).Restore(((DimSaveableData)inRestoreInformation[inDimQuestion.QuestionName]) ?? DimSaveableData.sEmpty);
+                ((DimQuestion)question).Restore(((DimSaveableData)inRestoreInformation[question.QuestionName]) ?? DimSaveableData.sEmpty);
             }
         }
     }

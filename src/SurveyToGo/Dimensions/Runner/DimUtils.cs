@@ -773,12 +773,12 @@ namespace SurveyToGo.Dimensions.Runner
                             // through the path is used.
                             if (depQues != null && depQues.Response != null && ((DimResponse)depQues.Response).BaseScriptable != null)
                             {
-                                IDimScriptable inScriptable = ((DimResponse)depQues.Response).BaseScriptable;
+                                IDimScriptable responseValue = ((DimResponse)depQues.Response).BaseScriptable;
 
-                                if (inScriptable is ScriptableCategories)
+                                if (responseValue is ScriptableCategories)
                                 {
                                     List<string> p = new List<string>();
-                                    foreach (ScriptableDvar item in inScriptable as ScriptableCategories)
+                                    foreach (ScriptableDvar item in responseValue as ScriptableCategories)
                                     {
                                         p.Add(((DimRunner.Interfaces.ICategory)depQues.Categories[item]).Label.Text);
                                     }
@@ -787,7 +787,7 @@ namespace SurveyToGo.Dimensions.Runner
                                 }
                                 else
                                 {
-                                    auxHeader = inScriptable.ToString();
+                                    auxHeader = responseValue.ToString();
                                 }
                             }
                             else if(rv != null)

@@ -163,23 +163,23 @@ namespace SurveyToGo.Dimensions.Runner
 			}
             else if (inValue is DimOperand)
             {
-                var inOp = (DimOperand)inValue;
+                var operand = (DimOperand)inValue;
                 // A DimOperand without a value becomes an array operand with its items converted
                 // recursively. When both value and array are null, the operand holds neither.
-                if (inOp.Value == null)
+                if (operand.Value == null)
                 {
-                    if (inOp.Array != null)
+                    if (operand.Array != null)
                     {
-                        mArray = new RunnerOperand[inOp.Array.Length];
-                        for (int x = 0; x < inOp.Array.Length; x++)
+                        mArray = new RunnerOperand[operand.Array.Length];
+                        for (int x = 0; x < operand.Array.Length; x++)
                         {
-                            mArray[x] = new RunnerOperand(inRunner, inOp.Array[x]);
+                            mArray[x] = new RunnerOperand(inRunner, operand.Array[x]);
                         }
                     }
                 }
                 else
                 {
-                    mScriptable = new ScriptableDvar(inRunner, DVar.Create(inOp.Value));
+                    mScriptable = new ScriptableDvar(inRunner, DVar.Create(operand.Value));
                 }
             }
             else if (inValue is IDimScriptable)
@@ -188,14 +188,14 @@ namespace SurveyToGo.Dimensions.Runner
 			}
 			else if (inValue is RunnerOperand)
 			{
-				var inOp = inValue as RunnerOperand;
+				var source = inValue as RunnerOperand;
 				// This copies the fields of the source, so the array and scriptable are shared
 				// with it and not duplicated. Copy does the same.
-				mArray = inOp.mArray;
-				mScriptable = inOp.mScriptable;
-				mIsEmpty = inOp.mIsEmpty;
-				mIsNull = inOp.mIsNull;
-                mIsCategorical = inOp.mIsCategorical;
+				mArray = source.mArray;
+				mScriptable = source.mScriptable;
+				mIsEmpty = source.mIsEmpty;
+				mIsNull = source.mIsNull;
+                mIsCategorical = source.mIsCategorical;
 			}
 			else
 			{

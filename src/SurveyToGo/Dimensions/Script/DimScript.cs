@@ -460,10 +460,10 @@ namespace SurveyToGo.Dimensions.Script
         /// </summary>
         public string SerializeS(bool inUseSlimFormat)
         {
-            string outEncoded = null;
-            GenSerializer.SerializeObjectToString<DimScriptDocument>(this, out outEncoded);
+            string encoded = null;
+            GenSerializer.SerializeObjectToString<DimScriptDocument>(this, out encoded);
 
-            return outEncoded;
+            return encoded;
         }
 
         /// <summary>

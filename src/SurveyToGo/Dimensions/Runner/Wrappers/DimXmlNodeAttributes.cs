@@ -42,9 +42,9 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
                 }
                 else
                 {
-                    int nameID = 0;
-                    if (int.TryParse(inIndex.ToString(), out nameID))
-                        return new DimXmlAttribute(Runner, mAttributes[nameID]);
+                    int position = 0;
+                    if (int.TryParse(inIndex.ToString(), out position))
+                        return new DimXmlAttribute(Runner, mAttributes[position]);
                     // The XmlAttributeCollection name indexer returns null for an absent name, so
                     // a wrapper around null comes back.
                     return new DimXmlAttribute(Runner, mAttributes[inIndex.ToString()]);

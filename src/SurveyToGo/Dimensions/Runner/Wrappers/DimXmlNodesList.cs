@@ -63,10 +63,10 @@ namespace SurveyToGo.Dimensions.Runner.Wrappers
                 }
                 else
                 {
-                    Int32 iRetVal;
-                    if (Int32.TryParse(inIndex.ToString(), out iRetVal))
+                    Int32 position;
+                    if (Int32.TryParse(inIndex.ToString(), out position))
                     {
-                        return new DimXmlNode(Runner,mNodeList[iRetVal + mIndexFix]);
+                        return new DimXmlNode(Runner,mNodeList[position + mIndexFix]);
                     }
                     else
                     {
