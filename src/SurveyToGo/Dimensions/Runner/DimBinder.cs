@@ -33,16 +33,16 @@ namespace SurveyToGo.Dimensions.Runner
 		public override object ChangeType(object value, Type type,
                 CultureInfo culture)
         {
-            object obj = null;
+            object converted = null;
 
             // An array parameter receives a single-element array that holds the converted value.
             if (type.IsArray)
             {
-                object ret = ChangeType(value, type.GetElementType(), culture);
-                if (ret != null)
+                object element = ChangeType(value, type.GetElementType(), culture);
+                if (element != null)
                 {
                     Array arr = Array.CreateInstance(type.GetElementType(), 1);
-                    arr.SetValue(ret, 0);
+                    arr.SetValue(element, 0);
                     return arr;
                 }
             }
@@ -65,26 +65,26 @@ namespace SurveyToGo.Dimensions.Runner
             {				
                 if (value is IDimScriptable)
                 {
-                    obj = Convert.ChangeType(((IDimScriptable)value).CastTo(vType), type);
+                    converted = Convert.ChangeType(((IDimScriptable)value).CastTo(vType), type);
                 }
                 else if (value is RunnerOperand)
                 {
-                    obj = Convert.ChangeType(((RunnerOperand)value).ToScriptable.CastTo(vType), type);
+                    converted = Convert.ChangeType(((RunnerOperand)value).ToScriptable.CastTo(vType), type);
                 }
             }
             else if (value is IDimScriptable && type == typeof(RunnerOperand))
             {
-                obj = new RunnerOperand((IDimScriptable)value);
+                converted = new RunnerOperand((IDimScriptable)value);
             }
             else if (value is ScriptableDvar && ((ScriptableDvar)value).DVar.IsNumericType && type.IsEnum)
             {
                 int i = ((ScriptableDvar)value).DVar.ToInt();
-                obj = Enum.ToObject(type, i);
+                converted = Enum.ToObject(type, i);
             }
             else if (type == typeof(DVar) || type.IsSubclassOf(typeof(DVar)))
             {
                 if (value is IDimScriptable)
-                    obj = DVar.Create(((IDimScriptable)value).ValueRunnerOperand);
+                    converted = DVar.Create(((IDimScriptable)value).ValueRunnerOperand);
                 else
                     throw new Exception(string.Format("Could not convert(2) [{0}] to [{1}]", value.GetType(), type));
             }
@@ -97,7 +97,7 @@ namespace SurveyToGo.Dimensions.Runner
             else
                 throw new Exception(string.Format("Could not convert [{0}] to [{1}]", value.GetType(), type));
 
-            return obj;
+            return converted;
         }
 
 

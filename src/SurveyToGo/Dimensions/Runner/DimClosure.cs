@@ -97,21 +97,21 @@ namespace SurveyToGo.Dimensions.Runner
         {
             if ((mVariables != null) && (mVariables.Keys.Count > 0))
             {
-                string[] lReses = new string[mVariables.Keys.Count];
-                mVariables.Keys.CopyTo(lReses, 0);
-                foreach (string lRes in lReses)
+                string[] lNames = new string[mVariables.Keys.Count];
+                mVariables.Keys.CopyTo(lNames, 0);
+                foreach (string lName in lNames)
                 {
-                    if (inData.ContainsKey(lRes))
+                    if (inData.ContainsKey(lName))
                     {
-                        mVariables[lRes] = (RunnerVar)inData[lRes];
-                        mVariables[lRes].Restore((DimSaveableData)inData[lRes + "_DimSaveableData_"]);
+                        mVariables[lName] = (RunnerVar)inData[lName];
+                        mVariables[lName].Restore((DimSaveableData)inData[lName + "_DimSaveableData_"]);
                     }
                     else
                     {
                         RunnerVar lVal;
-                        if (mVariables.TryGetValue(lRes, out lVal) && (!lVal.IsConstant))
+                        if (mVariables.TryGetValue(lName, out lVal) && (!lVal.IsConstant))
                         {
-                            mVariables.Remove(lRes);
+                            mVariables.Remove(lName);
                         }
                     }
                 }

@@ -209,8 +209,8 @@ namespace SurveyToGo.Dimensions.Runner
 				{
                     // The style attaches to the category first, then the question, then the label
                     // itself.
-                    DimBaseObject obj = mCategory ?? (DimBaseObject)mQuestion ?? this;
-					mStyle = new DimStyle(obj, Dimensions.Runner.DimEnums.ControlTypes.ctStatic);
+                    DimBaseObject owner = mCategory ?? (DimBaseObject)mQuestion ?? this;
+					mStyle = new DimStyle(owner, Dimensions.Runner.DimEnums.ControlTypes.ctStatic);
 				}
 				return mStyle;
 			}

@@ -123,15 +123,15 @@ namespace SurveyToGo.Dimensions.Runner
 	  {
 		 get
 		 {
-			ILabel rrut = null;
+			ILabel label = null;
 			if (this.mLabels != null)
-			   this.mLabels.TryGetValue(Index.ToString(), out rrut);
-			if (rrut == null)
+			   this.mLabels.TryGetValue(Index.ToString(), out label);
+			if (label == null)
 			{
-			   rrut = new DimLabel(this.Runner);
+			   label = new DimLabel(this.Runner);
 			   this.Runner.DoEmulatorMessage("No label: " + Index.ToString());
 			}
-			return rrut;
+			return label;
 		 }
 	  }
    }

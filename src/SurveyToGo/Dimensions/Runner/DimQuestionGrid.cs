@@ -284,20 +284,20 @@ namespace SurveyToGo.Dimensions.Runner
 
             if (args[0] != null)
             {
-                DVar i = args[0].ToDvar();
+                DVar indexValue = args[0].ToDvar();
 
-                if (!DVar.IsNullOrEmpty(i))
+                if (!DVar.IsNullOrEmpty(indexValue))
                 {
-                    if (i.IsNumericType)
+                    if (indexValue.IsNumericType)
                     {
-                        int index = i.ToInt();
+                        int index = indexValue.ToInt();
                         index = FixIndex(index);
 
                         c = this.InnerCategories[new RunnerOperand(Runner, index)] as DimCategory;
                     }
                     else
                     {
-                        string index = i.ToString();
+                        string index = indexValue.ToString();
 
                         // A "{name}" form has its braces removed before lookup, and a found
                         // category replaces the argument so the base indexer gets the category

@@ -23,13 +23,13 @@ namespace SurveyToGo.Dimensions.Runner
             {
                 // Each intro chapter takes the next ID from a shared static counter, so pages
                 // built in the same process get distinct IDs.
-                Question qq = Question.CreateChapterHeader(new Chapter(inRunner.Engine.Survey) { Text = inPage.Texts[0].Text, TextHTML = inPage.Texts[0].TextHTML, ID = sCID++ }, -1);
+                Question introHeader = Question.CreateChapterHeader(new Chapter(inRunner.Engine.Survey) { Text = inPage.Texts[0].Text, TextHTML = inPage.Texts[0].TextHTML, ID = sCID++ }, -1);
 
-                qq.SetVariableName("Page Intro " + inPage.Name, false, false);
-                qq.DontRenderQuestion = false;
-                qq.NoUseBold = true;
+                introHeader.SetVariableName("Page Intro " + inPage.Name, false, false);
+                introHeader.DontRenderQuestion = false;
+                introHeader.NoUseBold = true;
 
-                mIntroQuestion = CreateQuestion(inRunner, this, qq);
+                mIntroQuestion = CreateQuestion(inRunner, this, introHeader);
 
                 // A resolver is needed only when there are further language texts. With one text,
                 // the intro keeps the text it was given.

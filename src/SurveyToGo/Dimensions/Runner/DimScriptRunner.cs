@@ -152,14 +152,14 @@ namespace SurveyToGo.Dimensions.Runner
 
             foreach (DimPage page in mDocument.Pages)
             {
-              var vali = new DimQuestionPage(this, null, page);
-              AddAssignableVariable(page.Name, new RunnerOperand(vali));
-              ((DimQuestions)mIOM.Questions).Add(vali);
-              ((DimQuestions)mIOM.Pages).Add(vali);
+              var pageQuestion = new DimQuestionPage(this, null, page);
+              AddAssignableVariable(page.Name, new RunnerOperand(pageQuestion));
+              ((DimQuestions)mIOM.Questions).Add(pageQuestion);
+              ((DimQuestions)mIOM.Pages).Add(pageQuestion);
               foreach (string q in page.Questions)
               {
                 // A page question not registered above throws KeyNotFoundException here.
-                vali.Add((DimQuestion)VariablesLocal[q].Op.ToScriptable);
+                pageQuestion.Add((DimQuestion)VariablesLocal[q].Op.ToScriptable);
               }
               
             }
@@ -1369,15 +1369,15 @@ namespace SurveyToGo.Dimensions.Runner
         /// </summary>
         private RunnerOperand PopAndAct(DVar.eAction inAction)
         {
-            RunnerOperand op1 = mStack.Pop();
+            RunnerOperand right = mStack.Pop();
             RunnerOperand retVal = null;
             if (inAction != DVar.eAction.AnythingToString)
             {
-                retVal = mStack.Pop().Act(this, inAction, op1);
+                retVal = mStack.Pop().Act(this, inAction, right);
             }
             else
             {
-                retVal = op1.Act(this, inAction, null);
+                retVal = right.Act(this, inAction, null);
             }
             return retVal;
         }

@@ -725,25 +725,25 @@ namespace SurveyToGo.Dimensions.Runner
                                     quesPath = auxHeader.Substring(dotPos);
                                     relQues = inQues;
 
-                                    var tAsC = relQues as DimQuestionChapter;
-                                    var tAsP = relQues as DimQuestionPage;
-                                    while (tAsC != null || tAsP != null)
+                                    var asChapter = relQues as DimQuestionChapter;
+                                    var asPage = relQues as DimQuestionPage;
+                                    while (asChapter != null || asPage != null)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
                                     }
 
                                     for (int i = 0; i < backSteps; i++)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
-                                        while (tAsC != null || tAsP != null)
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
+                                        while (asChapter != null || asPage != null)
                                         {
                                             relQues = (DimQuestion)relQues.ParentQuestion;
-                                            tAsC = relQues as DimQuestionChapter;
-                                            tAsP = relQues as DimQuestionPage;
+                                            asChapter = relQues as DimQuestionChapter;
+                                            asPage = relQues as DimQuestionPage;
                                         }
                                     }
 
@@ -754,13 +754,13 @@ namespace SurveyToGo.Dimensions.Runner
                                     quesPath = auxHeader.Substring(1);
                                     relQues = inQues.ParentQuestion as DimQuestion;
 
-                                    tAsC = relQues as DimQuestionChapter;
-                                    tAsP = relQues as DimQuestionPage;
-                                    while (tAsC != null || tAsP != null)
+                                    asChapter = relQues as DimQuestionChapter;
+                                    asPage = relQues as DimQuestionPage;
+                                    while (asChapter != null || asPage != null)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
                                     }
 
                                     break;
@@ -777,13 +777,13 @@ namespace SurveyToGo.Dimensions.Runner
 
                                 if (responseValue is ScriptableCategories)
                                 {
-                                    List<string> p = new List<string>();
+                                    List<string> labels = new List<string>();
                                     foreach (ScriptableDvar item in responseValue as ScriptableCategories)
                                     {
-                                        p.Add(((DimRunner.Interfaces.ICategory)depQues.Categories[item]).Label.Text);
+                                        labels.Add(((DimRunner.Interfaces.ICategory)depQues.Categories[item]).Label.Text);
                                     }
 
-                                    auxHeader = string.Join(", ", p.ToArray());
+                                    auxHeader = string.Join(", ", labels.ToArray());
                                 }
                                 else
                                 {

@@ -198,12 +198,12 @@ namespace SurveyToGo.Dimensions.Runner
 		public bool Validate(ValidateActions inActions)
 		{
 			bool result = true;
-            bool eii = false;
+            bool oldTakeNullOverride = false;
 			try
 			{
                     // The null-handling override is forced to true for the whole validation and
                     // restored in finally, even when an exception is thrown.
-                    eii = mQuestion.TakeNullIntoAccountOverride;
+                    oldTakeNullOverride = mQuestion.TakeNullIntoAccountOverride;
                     mQuestion.TakeNullIntoAccountOverride = true;
 					if (!string.IsNullOrEmpty(Function))
 					{
@@ -253,7 +253,7 @@ namespace SurveyToGo.Dimensions.Runner
 			}
 			finally
 			{
-                mQuestion.TakeNullIntoAccountOverride = eii;
+                mQuestion.TakeNullIntoAccountOverride = oldTakeNullOverride;
 			}
 
 			return result;

@@ -25,16 +25,16 @@ namespace SurveyToGo.Dimensions.Runner
                 // wrapped so callers always get a ScriptableDvar.
                 if (mMaxValue != null && mMaxValue is IDimScriptable)
                 {
-                    object obj = (mMaxValue as IDimScriptable).BaseScriptable.Value;
-                    if (obj is RunnerOperand)
+                    object value = (mMaxValue as IDimScriptable).BaseScriptable.Value;
+                    if (value is RunnerOperand)
                     {
                         // A script may hand over an operand or a bare dvar; anything else leaves
                         // the result null.
-                        ret = ((RunnerOperand)obj).ToScriptable as ScriptableDvar;
+                        ret = ((RunnerOperand)value).ToScriptable as ScriptableDvar;
                     }
-                    else if (obj is ScriptableDvar)
+                    else if (value is ScriptableDvar)
                     {
-                        ret = obj as ScriptableDvar;
+                        ret = value as ScriptableDvar;
                     }
                 }
                 else
@@ -54,14 +54,14 @@ namespace SurveyToGo.Dimensions.Runner
                 // configured minimum.
                 if (mMinValue != null && mMinValue is IDimScriptable)
                 {
-                    object obj = (mMinValue as IDimScriptable).BaseScriptable.Value;
-                    if (obj is RunnerOperand)
+                    object value = (mMinValue as IDimScriptable).BaseScriptable.Value;
+                    if (value is RunnerOperand)
                     {
-                        ret = ((RunnerOperand)obj).ToScriptable as ScriptableDvar;
+                        ret = ((RunnerOperand)value).ToScriptable as ScriptableDvar;
                     }
-                    else if (obj is ScriptableDvar)
+                    else if (value is ScriptableDvar)
                     {
-                        ret = obj as ScriptableDvar;
+                        ret = value as ScriptableDvar;
                     }
                 }
                 else

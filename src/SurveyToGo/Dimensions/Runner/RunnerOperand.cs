@@ -338,30 +338,30 @@ namespace SurveyToGo.Dimensions.Runner
 
         internal RunnerOperand Act(DimScriptRunner inRunner, DVar.eAction inAction, RunnerOperand op2)
 		{
-            IDimScriptable op1Sciptable = this.ToScriptable.BaseScriptable;
+            IDimScriptable op1Scriptable = this.ToScriptable.BaseScriptable;
             IDimScriptable op2Scriptable = null;
 		    if (op2 != null)
 		    {
                 op2Scriptable = op2.ToScriptable.BaseScriptable;
 		    }
-            if (op1Sciptable is ScriptableDvar)
+            if (op1Scriptable is ScriptableDvar)
             {
                 // When either side is a category or a category set, a plain value operand is
                 // promoted to a category set so set operations apply. Empty or null values become
                 // an empty set.
                 if (ToScriptable is DimCategory || (op2 != null && op2.ToScriptable is DimCategory) || op2Scriptable is ScriptableCategories)
                 {
-                    if (IsNullOrEmpty || ((ScriptableDvar)op1Sciptable).DVar.IsEmpty)
+                    if (IsNullOrEmpty || ((ScriptableDvar)op1Scriptable).DVar.IsEmpty)
                     {
-                        op1Sciptable = new ScriptableCategories(inRunner);
+                        op1Scriptable = new ScriptableCategories(inRunner);
                     }
                     else
                     {
-                        op1Sciptable = new ScriptableCategories(inRunner, (ScriptableDvar)op1Sciptable);
+                        op1Scriptable = new ScriptableCategories(inRunner, (ScriptableDvar)op1Scriptable);
                     }
                 }
             }
-            return op1Sciptable.Act(inAction, op2Scriptable);
+            return op1Scriptable.Act(inAction, op2Scriptable);
 		}
 
 		public T[] ToArray<T>()

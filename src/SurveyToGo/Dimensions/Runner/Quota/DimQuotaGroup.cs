@@ -516,28 +516,28 @@ namespace SurveyToGo.Dimensions.Runner.Quota
         { 
             get 
             {
-                IQuotaGroup lIG = null;
+                IQuotaGroup lGroup = null;
                 try
                 {
-                    lIG = mQuotaGroups[(int)Index];
+                    lGroup = mQuotaGroups[(int)Index];
                 }
                 catch
                 {
                     // The fake has id -1, normal pend mode and pend limit 999; it is not added to
                     // the list, so each miss builds a new object and Count stays unchanged.
-                    lIG = new DimQuotaGroup(this,Index.ToString(),-1, SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes.qpNormal, 999);
+                    lGroup = new DimQuotaGroup(this,Index.ToString(),-1, SurveyToGo.Dimensions.Runner.DimEnums.QuotaPendModes.qpNormal, 999);
                     // Reports the miss to the emulator so the script author sees the lookup
                     // failed.
                     this.Runner.DoEmulatorMessage("QuotaGroups - no such Item(" + Index.ToString() + ") creating fake");
                 }
-                return lIG; 
+                return lGroup; 
             } 
         }
         public IQuotaGroup AddNew(string Name, int Id, QuotaPendModes Mode, int PendLimit)
         {
-            IQuotaGroup lIG = new DimQuotaGroup(this, Name, Id, Mode, PendLimit);
-            mQuotaGroups.Add(lIG);
-            return lIG;
+            IQuotaGroup lGroup = new DimQuotaGroup(this, Name, Id, Mode, PendLimit);
+            mQuotaGroups.Add(lGroup);
+            return lGroup;
         }
         public System.Collections.IEnumerator GetEnumerator()
         {
