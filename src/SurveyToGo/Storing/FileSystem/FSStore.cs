@@ -251,20 +251,20 @@ namespace SurveyToGo.Storing.FileSystem
 
 			bool isFound = false;
 
-			ISurveyStoreFolder TEMPFolder = null;
+			ISurveyStoreFolder subFolder = null;
 
 			int count = inFolder.Folders.Length;
 
 			// Check Direct Nodes
 			for(int i = 0 ; i < count && !isFound ; i++)
 			{
-				TEMPFolder = inFolder.Folders[i];
+				subFolder = inFolder.Folders[i];
 
-				if(TEMPFolder != null)
+				if(subFolder != null)
 				{
-					if (TEMPFolder.ID == inID)
+					if (subFolder.ID == inID)
 					{
-						returnedFolder = TEMPFolder;
+						returnedFolder = subFolder;
 						isFound = true;
 					}
 				}
@@ -273,13 +273,13 @@ namespace SurveyToGo.Storing.FileSystem
 			// Check Child Nodes ?
 			for(int i = 0 ; i < count && !isFound ; i++)
 			{
-				TEMPFolder = inFolder.Folders[i];
+				subFolder = inFolder.Folders[i];
 
-				if (TEMPFolder != null)
+				if (subFolder != null)
 				{
 					// Since Folders is read again on every index, each level rescans its folders
 					// for every child visited.
-					returnedFolder = GetFolderRecursive(TEMPFolder , inID);
+					returnedFolder = GetFolderRecursive(subFolder , inID);
 				}
 
 				if (returnedFolder != null)

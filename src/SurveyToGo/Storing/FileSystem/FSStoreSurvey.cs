@@ -948,10 +948,10 @@ namespace SurveyToGo.Storing.FileSystem {
 			if (!mLoaded)
 				LoadContent();
 			File.Create(inFullPath).Close();
-			string temp = mFullPath;
+			string oldPath = mFullPath;
 			mFullPath = inFullPath;
 			SaveContent();
-			mFullPath = temp;
+			mFullPath = oldPath;
 		}
 
 		/// <summary>
