@@ -320,7 +320,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
         }
 
-        private static float sPaddingFacror = 0.4f; // 40% on each side of the TermView.
+        private static float sPaddingFactor = 0.4f; // 40% on each side of the TermView.
 
         protected override void OnSizeChanged(EventArgs e)
         {
@@ -341,7 +341,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             float termPaintFactor = 1.0f;
-            float pptSurfaceArea = (float)maxWidth + sPaddingFacror * ((float)maxHeight) * 2.0f;
+            float pptSurfaceArea = (float)maxWidth + sPaddingFactor * ((float)maxHeight) * 2.0f;
             if (pptSurfaceArea > width)
             {
                 termPaintFactor = (float)width / ((float)pptSurfaceArea );
@@ -465,7 +465,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private int GetCardHeight()
         {
-            int cardPadding = (int)(sPaddingFacror * mMaxTermHeight);
+            int cardPadding = (int)(sPaddingFactor * mMaxTermHeight);
             int cardContentHeight = mMaxTermHeight + cardPadding * 2;
             int cardHeight = cardPadding + cardContentHeight;
             return cardHeight;

@@ -1767,7 +1767,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		bool ValidateRanges()
 		{
 			int[][] arrs = CurrSubjectAnswer.GetChoicesMultiIDs().GetSortedData(Topics, null);
-			bool anewered = true;
+			bool answered = true;
 		    int counter = 0;
 			int globalItems = int.MaxValue;
 			Topic t;
@@ -1777,7 +1777,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 				if ( arr == null && t != null && !t.IsOtherSpecify && InvisibleTopicIndices.IndexOf( counter ) == -1 && Array.IndexOf( UnselecableTopicIndices, counter ) == -1 )
 				{
-					anewered = false;
+					answered = false;
 					globalItems = 0;
 					break;
 				}
@@ -1799,7 +1799,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				counter++;
 			}
 			return 
-				(Survey.RunAsDimensions || anewered) && 
+				(Survey.RunAsDimensions || answered) && 
 				globalItems >= RangeMin &&
 				CurrSubjectAnswer.HighestNumOfMultiChoices <= RangeMax;
 		}

@@ -27,7 +27,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// <summary>
 		/// The user logic file name suffix.
 		/// </summary>
-		protected const string kUseLogicFileSuffix = "_Logic.dll";
+		protected const string kUserLogicFileSuffix = "_Logic.dll";
 
 		/// <summary>
 		/// Culture.
@@ -337,7 +337,7 @@ namespace SurveyToGo.Storing.FileSystem {
 		/// </summary>
 		public static string GetUserLogicFileName(Guid inID)
 		{
-			return inID.ToString() + kUseLogicFileSuffix;
+			return inID.ToString() + kUserLogicFileSuffix;
 		}
 
 		/// <summary>

@@ -13,13 +13,13 @@ namespace SurveyToGo.UserLogic.Impl
 
         static int[] sEmptyArray = new int[0];
 
-        public HandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies) : this(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies, string.Empty)
+        public HandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies) : this(inKey, inDelegate, inQuestionDependencies, inChapterDependencies, string.Empty)
         {
         }
 
-        public HandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies, string inName)
+        public HandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies, string inName)
         {
-            mDelegate = inDeleagte;
+            mDelegate = inDelegate;
             mName = inName;
             mKey = inKey;
 
@@ -40,8 +40,8 @@ namespace SurveyToGo.UserLogic.Impl
     {
         public eULSkipBehavior mBehavior;
 
-        public QuestionHandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies, eULSkipBehavior inBehavior)
-            : base(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies)
+        public QuestionHandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies, eULSkipBehavior inBehavior)
+            : base(inKey, inDelegate, inQuestionDependencies, inChapterDependencies)
         {
             mBehavior = inBehavior;
         }
@@ -53,8 +53,8 @@ namespace SurveyToGo.UserLogic.Impl
         int[] mChapterJumpOptions;
         eJumpQuestionResult[] mOtherJumpOptions;
 
-        public QuestionJumpHandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies, eULSkipBehavior inBehavior, int[] inQuestionJumpOptions, int[] inChapterJumpOptions, eJumpQuestionResult[] inOtherJumpOptions)
-            : base(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies, inBehavior)
+        public QuestionJumpHandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies, eULSkipBehavior inBehavior, int[] inQuestionJumpOptions, int[] inChapterJumpOptions, eJumpQuestionResult[] inOtherJumpOptions)
+            : base(inKey, inDelegate, inQuestionDependencies, inChapterDependencies, inBehavior)
         {
             mQuestionJumpOptions = inQuestionJumpOptions;
             mChapterJumpOptions = inChapterJumpOptions;
@@ -69,18 +69,18 @@ namespace SurveyToGo.UserLogic.Impl
 
     internal class ChapterHandlerInfo : HandlerInfo
     {
-        public ChapterHandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies) : base(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies)
+        public ChapterHandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies) : base(inKey, inDelegate, inQuestionDependencies, inChapterDependencies)
         {
         }
     }
 
     internal class SnippetHandlerInfo : HandlerInfo
     {
-        public SnippetHandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies, string inName) : base(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies, inName)
+        public SnippetHandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies, string inName) : base(inKey, inDelegate, inQuestionDependencies, inChapterDependencies, inName)
         {
         }
 
-        public SnippetHandlerInfo(object inKey, MulticastDelegate inDeleagte, int[] inQuestionDependencies, int[] inChapterDependencies) : base(inKey, inDeleagte, inQuestionDependencies, inChapterDependencies)
+        public SnippetHandlerInfo(object inKey, MulticastDelegate inDelegate, int[] inQuestionDependencies, int[] inChapterDependencies) : base(inKey, inDelegate, inQuestionDependencies, inChapterDependencies)
         {
         }
     }
