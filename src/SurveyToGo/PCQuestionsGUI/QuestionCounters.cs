@@ -27,7 +27,7 @@ namespace SurveyToGo.PCQuestionsGUI
         private Label mGlobalMax;
 
         private DisposablePanel[] mTopicPanels;
-        private Control[] mCounterLables;
+        private Control[] mCounterLabels;
         private ILabel[] mTopicLabels;
         private Button[] mPlusButtons;
         private Button[] mMinusButtons;
@@ -94,7 +94,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             mTopicPanels = null;
-            mCounterLables = null;
+            mCounterLabels = null;
             mTopicLabels = null;
             mPlusButtons = null;
             mMinusButtons = null;
@@ -126,12 +126,12 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (mLogicQuestion.AllowManualInput)
             {
-                mCounterLables = new SPNumEdit[aTopicsCount];
+                mCounterLabels = new SPNumEdit[aTopicsCount];
 
             }
             else
             {
-                mCounterLables = new Label[aTopicsCount];
+                mCounterLabels = new Label[aTopicsCount];
             }
             
             mTopicLabels = new ILabel[aTopicsCount];
@@ -297,7 +297,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
 
                         aCounterLabel.Parent = aTopicPanel;
-                        mCounterLables[t] = aCounterLabel;
+                        mCounterLabels[t] = aCounterLabel;
 
                         Button aMinusButton = new Button();
                         aMinusButton.Font = FontLib.PCTopicFonts.Tahoma9Bold;
@@ -486,23 +486,23 @@ namespace SurveyToGo.PCQuestionsGUI
                         CurrSubjectAnswer.SetChoiceNum(aTopic.Index, mValues[t]);
 
 
-                        int aLen = mCounterLables[t].Text.Length;
+                        int aLen = mCounterLabels[t].Text.Length;
 
                         if (mValues[t] != -1)
                         {
-                            mCounterLables[t].Text = mValues[t].ToString();
+                            mCounterLabels[t].Text = mValues[t].ToString();
                         }
                         else
                         {
-                            mCounterLables[t].Text = "0";
+                            mCounterLabels[t].Text = "0";
                         }
 
-                        if (aLen != mCounterLables[t].Text.Length)
+                        if (aLen != mCounterLabels[t].Text.Length)
                         {
                             aRelayoutNecessary = true;
                         }
 
-                        mCounterLables[t].Refresh();
+                        mCounterLabels[t].Refresh();
                     }
                     catch (Exception aErr)
                     {
@@ -767,11 +767,11 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 int t = (int)aNumBox.Tag;
                 int aTmp = 0;
-                if (!String.IsNullOrEmpty(mCounterLables[t].Text))
+                if (!String.IsNullOrEmpty(mCounterLabels[t].Text))
                 {
                     try
                     {
-                        aTmp = int.Parse(mCounterLables[t].Text);
+                        aTmp = int.Parse(mCounterLabels[t].Text);
                     }
                     catch
                     {
@@ -856,7 +856,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         zero = false;
                     }
                     
-                    mCounterLables[t].Text = aChoice.ToString();
+                    mCounterLabels[t].Text = aChoice.ToString();
 
                     if (mHasImages && mImagePanels[t].Controls.Count != aChoice)
                     {
@@ -873,8 +873,8 @@ namespace SurveyToGo.PCQuestionsGUI
 
                     if (mSmallCounter)
                     {
-                        mCounterLables[t].Top = mPlusButtons[t].Top;
-                        mMinusButtons[t].Left = mCounterLables[t].Right + 4;
+                        mCounterLabels[t].Top = mPlusButtons[t].Top;
+                        mMinusButtons[t].Left = mCounterLabels[t].Right + 4;
                         mResetButtons[t].Left = mMinusButtons[t].Right + 2;
                         mResetButtons[t].Top = aTopicLabelBottom + 2;
 
@@ -896,10 +896,10 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
                     else
                     {
-                        mCounterLables[t].Top = mPlusButtons[t].Top;
-                        mMinusButtons[t].Left = mCounterLables[t].Right + 4;
+                        mCounterLabels[t].Top = mPlusButtons[t].Top;
+                        mMinusButtons[t].Left = mCounterLabels[t].Right + 4;
                         mResetButtons[t].Top = mMinusButtons[t].Bottom + 2;
-                        mResetButtons[t].Left = mCounterLables[t].Right + 4;
+                        mResetButtons[t].Left = mCounterLabels[t].Right + 4;
 
                         if (mHasImages)
                         {

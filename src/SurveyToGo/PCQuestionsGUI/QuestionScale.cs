@@ -14,9 +14,9 @@ namespace SurveyToGo.PCQuestionsGUI
 	{
 		private MACTrackBar mTrackBar;
 		private WrappingLabel mLabelCurrRate;
-		private WrappingLabel mLableLow;
-		private WrappingLabel mLableMiddle;
-		private WrappingLabel mLableHigh;
+		private WrappingLabel mLabelLow;
+		private WrappingLabel mLabelMiddle;
+		private WrappingLabel mLabelHigh;
 		private PictureBox mImageAbove;
 		private CheckBox mCheckActivatePicker;
 
@@ -30,9 +30,9 @@ namespace SurveyToGo.PCQuestionsGUI
 
 			mTrackBar = null;
 			mLabelCurrRate = null;
-			mLableLow = null;
-			mLableMiddle = null;
-			mLableHigh = null;
+			mLabelLow = null;
+			mLabelMiddle = null;
+			mLabelHigh = null;
 			mCheckActivatePicker = null;
 			if (mImageAbove != null && mImageAbove.Image != null)
 			{
@@ -49,9 +49,9 @@ namespace SurveyToGo.PCQuestionsGUI
 			InitRender();
 			UpdateRender();
 
-			AnswerPanel.Controls.Add(mLableHigh);
-			AnswerPanel.Controls.Add(mLableLow);
-			AnswerPanel.Controls.Add(mLableMiddle);
+			AnswerPanel.Controls.Add(mLabelHigh);
+			AnswerPanel.Controls.Add(mLabelLow);
+			AnswerPanel.Controls.Add(mLabelMiddle);
 			AnswerPanel.Controls.Add(mTrackBar);
 			AnswerPanel.Controls.Add(mImageAbove);
 
@@ -70,17 +70,17 @@ namespace SurveyToGo.PCQuestionsGUI
 		{
 			base.Render();
 
-			mLableLow = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Left)); 
-			mLableMiddle = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Above));
-			mLableHigh = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Right));
+			mLabelLow = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Left)); 
+			mLabelMiddle = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Above));
+			mLabelHigh = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.Right));
 			mLabelCurrRate = Collector.Create<WrappingLabel>(new WrappingLabel(WrappingLabel.ImageLocation.NoImage)); 
 			mImageAbove = Collector.Create<PictureBox>(new PictureBox());
 			mImageAbove.Size = new Size(0, 0);
 
 			// no mnemonic
-			mLableLow.UseMnemonic = false;
-			mLableMiddle.UseMnemonic = false;
-			mLableHigh.UseMnemonic = false;
+			mLabelLow.UseMnemonic = false;
+			mLabelMiddle.UseMnemonic = false;
+			mLabelHigh.UseMnemonic = false;
 			mLabelCurrRate.UseMnemonic = false;
 
 			mTrackBar = Collector.Create<MACTrackBar>(new MACTrackBar());
@@ -95,27 +95,27 @@ namespace SurveyToGo.PCQuestionsGUI
                 this.mTrackBar.TrackerSize = new Size(Math.Max(mTrackBar.ThumbImage.Size.Width, this.mTrackBar.TrackerSize.Width), Math.Max(mTrackBar.ThumbImage.Size.Height, this.mTrackBar.TrackerSize.Height)); // hack?
 			}
 
-			mLableLow.Font = AnswerFont;    // Font changed, needs resize
-			mLableMiddle.Font = AnswerFont; // Font changed, needs resize
-			mLableHigh.Font = AnswerFont;   // Font changed, needs resize
+			mLabelLow.Font = AnswerFont;    // Font changed, needs resize
+			mLabelMiddle.Font = AnswerFont; // Font changed, needs resize
+			mLabelHigh.Font = AnswerFont;   // Font changed, needs resize
 			mLabelCurrRate.Font = AnswerFont;   // Font changed, needs resize
 
-			this.mLableLow.TextAlign = ContentAlignment.TopLeft;
-			this.mLableLow.RightToLeft = RightToLeft.No;
-			this.mLableLow.AutoSize = true;
+			this.mLabelLow.TextAlign = ContentAlignment.TopLeft;
+			this.mLabelLow.RightToLeft = RightToLeft.No;
+			this.mLabelLow.AutoSize = true;
 
-			this.mLableMiddle.TextAlign = ContentAlignment.TopCenter;
-			this.mLableMiddle.RightToLeft = RightToLeft.No;
-			this.mLableMiddle.AutoSize = true;
+			this.mLabelMiddle.TextAlign = ContentAlignment.TopCenter;
+			this.mLabelMiddle.RightToLeft = RightToLeft.No;
+			this.mLabelMiddle.AutoSize = true;
 
 			mCheckActivatePicker = Collector.Create(new CheckBox());
 			mCheckActivatePicker.Checked = false;
 			mCheckActivatePicker.Font = AnswerFont;
 			mCheckActivatePicker.CheckStateChanged += new EventHandler(mCheckActivatePicker_CheckStateChanged);
 
-			this.mLableHigh.RightToLeft = RightToLeft.No;
-			this.mLableHigh.TextAlign = ContentAlignment.TopRight;
-			this.mLableHigh.AutoSize = true;
+			this.mLabelHigh.RightToLeft = RightToLeft.No;
+			this.mLabelHigh.TextAlign = ContentAlignment.TopRight;
+			this.mLabelHigh.AutoSize = true;
 
 			mTrackBar.Left = 5;
 			mTrackBar.Width = this.MaxWidth;
@@ -123,13 +123,13 @@ namespace SurveyToGo.PCQuestionsGUI
 
 			System.Drawing.Size finalMaxSize = new Size((mTrackBar.Width - 30) / 3, 0);
 
-			this.mLableHigh.MaximumSize = finalMaxSize;
-			this.mLableLow.MaximumSize = finalMaxSize;
-			this.mLableMiddle.MaximumSize = finalMaxSize;
+			this.mLabelHigh.MaximumSize = finalMaxSize;
+			this.mLabelLow.MaximumSize = finalMaxSize;
+			this.mLabelMiddle.MaximumSize = finalMaxSize;
 
-			this.mLableHigh.MinimumSize = finalMaxSize;
-			this.mLableLow.MinimumSize = finalMaxSize;
-			this.mLableMiddle.MinimumSize = finalMaxSize;
+			this.mLabelHigh.MinimumSize = finalMaxSize;
+			this.mLabelLow.MinimumSize = finalMaxSize;
+			this.mLabelMiddle.MinimumSize = finalMaxSize;
 
 			this.mImageAbove.Location = new Point(mTrackBar.Left, 5);
 			this.mTrackBar.RightToLeft = RightToLeft.No;
@@ -139,13 +139,13 @@ namespace SurveyToGo.PCQuestionsGUI
 			this.mLabelCurrRate.AutoSize = true;
 
 			string labelLeftImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleLowImage.ToString(), false);
-			UIHelper.AttachImageToLabel(mLableLow, labelLeftImage);
+			UIHelper.AttachImageToLabel(mLabelLow, labelLeftImage);
 
 			string labelMiddleImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleMiddleImage.ToString(), false);
-			UIHelper.AttachImageToLabel(mLableMiddle, labelMiddleImage);
+			UIHelper.AttachImageToLabel(mLabelMiddle, labelMiddleImage);
 
 			string labelRightImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleHighImage.ToString(), false);
-			UIHelper.AttachImageToLabel(mLableHigh, labelRightImage);
+			UIHelper.AttachImageToLabel(mLabelHigh, labelRightImage);
 
 			string settingsImage = UILogic.GetQuestionAttachmentPath(this, Survey, eQuestionCustomImages.dblScaleAboveImage.ToString(), false);
 			if (string.IsNullOrEmpty(settingsImage) == false)
@@ -160,18 +160,18 @@ namespace SurveyToGo.PCQuestionsGUI
 				mImageAbove.SizeMode = PictureBoxSizeMode.CenterImage;
 			}
 
-			this.mLableLow.Location = new Point(this.mTrackBar.Left, mImageAbove.Bottom + 5);
-			this.mLableMiddle.Location = new Point(mLableLow.Right + 15, mImageAbove.Bottom + 5);
-			this.mLableHigh.Location = new Point(mTrackBar.Right - this.mLableHigh.Width, mImageAbove.Bottom + 5);
+			this.mLabelLow.Location = new Point(this.mTrackBar.Left, mImageAbove.Bottom + 5);
+			this.mLabelMiddle.Location = new Point(mLabelLow.Right + 15, mImageAbove.Bottom + 5);
+			this.mLabelHigh.Location = new Point(mTrackBar.Right - this.mLabelHigh.Width, mImageAbove.Bottom + 5);
 		}
 
 		protected override int ReArrangeAnswerPanel(RearrangeArgs inArgs)
 		{
 			int extraBottom = Scaler.GetFactorY(5);
 
-			this.mLableLow.AutoSize = true;
-			this.mLableMiddle.AutoSize = true;
-			this.mLableHigh.AutoSize = true;
+			this.mLabelLow.AutoSize = true;
+			this.mLabelMiddle.AutoSize = true;
+			this.mLabelHigh.AutoSize = true;
 
 			mTrackBar.Width = this.MaxWidth;
 			mImageAbove.Width = MaxWidth;
@@ -181,18 +181,18 @@ namespace SurveyToGo.PCQuestionsGUI
 
 			System.Drawing.Size finalMaxSize = new Size((mTrackBar.Width - 30) / 3, 0);
 
-			this.mLableHigh.MaximumSize = finalMaxSize;
-			this.mLableLow.MaximumSize = finalMaxSize;
-			this.mLableMiddle.MaximumSize = finalMaxSize;
+			this.mLabelHigh.MaximumSize = finalMaxSize;
+			this.mLabelLow.MaximumSize = finalMaxSize;
+			this.mLabelMiddle.MaximumSize = finalMaxSize;
 
-			this.mLableHigh.MinimumSize = finalMaxSize;
-			this.mLableLow.MinimumSize = finalMaxSize;
-			this.mLableMiddle.MinimumSize = finalMaxSize;
+			this.mLabelHigh.MinimumSize = finalMaxSize;
+			this.mLabelLow.MinimumSize = finalMaxSize;
+			this.mLabelMiddle.MinimumSize = finalMaxSize;
 
 			this.mImageAbove.Location = new Point(20, 5);
-			this.mLableLow.Location = new Point(20, mImageAbove.Bottom + 5);
-			this.mLableMiddle.Location = new Point(20 + finalMaxSize.Width + (finalMaxSize.Width - mLableMiddle.Width) / 2 + 15, mImageAbove.Bottom + 5);
-			this.mLableHigh.Location = new Point(20 + this.MaxWidth - this.mLableHigh.Width, mImageAbove.Bottom + 5);
+			this.mLabelLow.Location = new Point(20, mImageAbove.Bottom + 5);
+			this.mLabelMiddle.Location = new Point(20 + finalMaxSize.Width + (finalMaxSize.Width - mLabelMiddle.Width) / 2 + 15, mImageAbove.Bottom + 5);
+			this.mLabelHigh.Location = new Point(20 + this.MaxWidth - this.mLabelHigh.Width, mImageAbove.Bottom + 5);
 			this.mTrackBar.Location = new Point(20, MaxBottomLabels() + 5);
 			this.mCheckActivatePicker.Location = new Point(5, mTrackBar.Location.Y);
 			mLabelCurrRate.Width = this.MaxWidth;
@@ -246,15 +246,15 @@ namespace SurveyToGo.PCQuestionsGUI
 		#region Update
 		public override void UpdateRender()
 		{
-			mLableLow.Top = 5;
-			mLableMiddle.Top = 5;
-			mLableHigh.Top = 5;
+			mLabelLow.Top = 5;
+			mLabelMiddle.Top = 5;
+			mLabelHigh.Top = 5;
 
-			this.mLableLow.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower);
-			this.mLableMiddle.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle);
-			this.mLableHigh.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper);
+			this.mLabelLow.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Lower);
+			this.mLabelMiddle.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Middle);
+			this.mLabelHigh.Text = base.GetFinalDisplayExtraLabelText(QuestionExtraLabels.eQuestionExtraLabel.Upper);
 
-			this.mCheckActivatePicker.Top = 3 + mLableLow.Height;
+			this.mCheckActivatePicker.Top = 3 + mLabelLow.Height;
 
 			mTrackBar.ValueChanged -= new ValueChangedHandler(answerChanged);
 
@@ -296,7 +296,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 		int MaxBottomLabels()
 		{
-			return Math.Max(mLableLow.Bottom, Math.Max(mLableHigh.Bottom, mLableMiddle.Bottom));
+			return Math.Max(mLabelLow.Bottom, Math.Max(mLabelHigh.Bottom, mLabelMiddle.Bottom));
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace SurveyToGo.PCQuestionsGUI
     public sealed class QuestionStopper : PocketQuestion
     {
         private DisposablePanel[] mTopicPanels;
-        private Label[] mCounterLables;
+        private Label[] mCounterLabels;
         private System.Windows.Forms.Timer mTimer;
         private int mTopicTimed;
         private int mStartTickCount;
@@ -41,7 +41,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 mTimer.Dispose();
             }
             mTopicPanels = null;
-            mCounterLables = null;
+            mCounterLabels = null;
             mStartButton = null;
             mLapButton = null;
             mCounterLabel = null;
@@ -125,7 +125,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
 
                     mTopicPanels = new DisposablePanel[Topics.Count];
-                    mCounterLables = new Label[Topics.Count];
+                    mCounterLabels = new Label[Topics.Count];
                     mTopicLabels = new ILabel[Topics.Count];
                     for (int i = 0; i < Topics.Count; i++)
                     {
@@ -149,7 +149,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         label.Text = "00:00:00.00";
                         label.Font = font;
                         label.Parent = panel;
-                        mCounterLables[i] = label;
+                        mCounterLabels[i] = label;
                         if (RTL)
                         {
                             label.Left = 5;
@@ -185,10 +185,10 @@ namespace SurveyToGo.PCQuestionsGUI
                 bool aIsFinished = choicesNumber.Length == Topics.Count;
                 for (int i = 0; i < Topics.Count; i++)
                 {
-                    mCounterLables[i].Text =  "00:00:00.00";
+                    mCounterLabels[i].Text =  "00:00:00.00";
                     if (aIsFinished)
                     {
-                        mCounterLables[i].Text = GetTimeString(choicesNumber[Topics[i]]);
+                        mCounterLabels[i].Text = GetTimeString(choicesNumber[Topics[i]]);
                     }
 
                     AnswerPanel.Controls.Add(mTopicPanels[i]);
@@ -283,10 +283,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         mTopicPanels[i].Top = iTop;
                         mTopicPanels[i].Width = MaxWidth;
                         mTopicLabels[i].MinimumSize = mTopicLabels[i].MaximumSize = 
-                            new Size(MaxWidth - mCounterLables[i].Width, 0);
+                            new Size(MaxWidth - mCounterLabels[i].Width, 0);
                         mTopicLabels[i].AutoSize = true;
-                        mCounterLables[i].Left = MaxWidth - mCounterLables[i].Width;
-                        mTopicPanels[i].Height = Math.Max(mTopicLabels[i].Bottom, mCounterLables[i].Bottom) + 5;
+                        mCounterLabels[i].Left = MaxWidth - mCounterLabels[i].Width;
+                        mTopicPanels[i].Height = Math.Max(mTopicLabels[i].Bottom, mCounterLabels[i].Bottom) + 5;
                         iTop += mTopicPanels[i].Height;
                         iCurrBottom = mTopicPanels[i].Bottom + 5;
                     }
@@ -398,7 +398,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 for (int i = mTopicTimed; i < Topics.Count; i++)
                 {
                     choicesNumber[i] = msecs;
-                    mCounterLables[i].Text = timeString;
+                    mCounterLabels[i].Text = timeString;
                 }
             }
             CurrSubjectAnswer.ChoicesNums = choicesNumber;
@@ -411,7 +411,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 CurrSubjectAnswer.AddChoiceNum(0);
             }
-            RenderCounterLables(0);
+            RenderCounterLabels(0);
             ErrorMsg = String.Empty;
         }
 
@@ -450,10 +450,10 @@ namespace SurveyToGo.PCQuestionsGUI
         private void mTimer_Tick(object sender, EventArgs e)
         {
             int msecs = Environment.TickCount - mStartTickCount;
-            RenderCounterLables(msecs);
+            RenderCounterLabels(msecs);
         }
 
-        private void RenderCounterLables(int inMSeconds)
+        private void RenderCounterLabels(int inMSeconds)
         {
             if (LogicQuestion.IsSingleStopper)
             {
@@ -467,12 +467,12 @@ namespace SurveyToGo.PCQuestionsGUI
                     int i = 0;
                     for (; i < mTopicTimed; i++)
                     {
-                        mCounterLables[i].Text = GetTimeString(GetSafeChoicesNums()[Topics[i]]);
+                        mCounterLabels[i].Text = GetTimeString(GetSafeChoicesNums()[Topics[i]]);
                     }
                     String s = GetTimeString(inMSeconds);
                     for (; i < Topics.Count; i++)
                     {
-                        mCounterLables[i].Text = s;
+                        mCounterLabels[i].Text = s;
                     }
                 }
             }
