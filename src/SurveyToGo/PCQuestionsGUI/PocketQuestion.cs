@@ -1002,11 +1002,11 @@ namespace SurveyToGo.PCQuestionsGUI
         }
         protected int CalcAnswerPanelHeight()
         {
-            int mAnswersBottom = 0;
+            int answersBottom = 0;
             foreach (Control control in mAnswerPanel.Controls)
-                mAnswersBottom = System.Math.Max(mAnswersBottom, control.Bottom);
-            mAnswersBottom += 8; // Spacing 4 pixels around the answers       
-            return mAnswersBottom;
+                answersBottom = System.Math.Max(answersBottom, control.Bottom);
+            answersBottom += 8; // Spacing 4 pixels around the answers       
+            return answersBottom;
         }
         protected void AdjustHeight(int inMaxBottom)
         {

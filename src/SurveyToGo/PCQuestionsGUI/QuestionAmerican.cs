@@ -307,12 +307,12 @@ namespace SurveyToGo.PCQuestionsGUI
 			{
 				if (!LogicQuestion.AutoComplete)
 				{
-					IBeforeAfterTextBox m_oTxtOtxOther = OtherSpecTextBox;
-					m_oTxtOtxOther.Visible = true;
-					m_oTxtOtxOther.Width = MaxWidth;
-					UIHelper.WrapBeforeAfterUpdateText(m_oTxtOtxOther, this, found);
-					m_oTxtOtxOther.Focus();
-					m_oTxtOtxOther.SelectAll();
+					IBeforeAfterTextBox otherSpecTextBox = OtherSpecTextBox;
+					otherSpecTextBox.Visible = true;
+					otherSpecTextBox.Width = MaxWidth;
+					UIHelper.WrapBeforeAfterUpdateText(otherSpecTextBox, this, found);
+					otherSpecTextBox.Focus();
+					otherSpecTextBox.SelectAll();
 				}
 			}
 			else
@@ -556,10 +556,10 @@ namespace SurveyToGo.PCQuestionsGUI
 			mList.Width = MaxWidth - (5);
 			if (inShowOtherSpecify)
 			{
-				IBeforeAfterTextBox m_oTxtOtxOther = OtherSpecTextBox;
-				mList.Height = listSize - m_oTxtOtxOther.Height - (5);
-				m_oTxtOtxOther.Top = mList.Bottom + (5);
-				currY = m_oTxtOtxOther.Bottom;
+				IBeforeAfterTextBox otherSpecTextBox = OtherSpecTextBox;
+				mList.Height = listSize - otherSpecTextBox.Height - (5);
+				otherSpecTextBox.Top = mList.Bottom + (5);
+				currY = otherSpecTextBox.Bottom;
 			}
 			else
 			{
@@ -1004,21 +1004,21 @@ namespace SurveyToGo.PCQuestionsGUI
 				if (CheckOtherSpec(rawAnswerID, out Answer oFound))
 				{
 					outAnswer = oFound;
-					MultiOtherSpecifyDataChoices m_alRequired = mOtherSpec;
+					MultiOtherSpecifyDataChoices otherSpecChoices = mOtherSpec;
 
 					otherSpecOK = false;
 
-					if (m_alRequired == null)
+					if (otherSpecChoices == null)
 					{
 						try
 						{
-							m_alRequired = this.CurrSubjectAnswer.GetOtherSpecAnswersChoices(this.mLogicQuestion);
+							otherSpecChoices = this.CurrSubjectAnswer.GetOtherSpecAnswersChoices(this.mLogicQuestion);
 						}
 						catch { }
 					}
 
 					// An answer other specify is mandatory.
-					if (m_alRequired == null || ExecuteEngine.ValidateChoice(this, outAnswer, m_alRequired, out outError))
+					if (otherSpecChoices == null || ExecuteEngine.ValidateChoice(this, outAnswer, otherSpecChoices, out outError))
 					{
 						otherSpecOK = true;
 					}

@@ -144,27 +144,27 @@ namespace SurveyToGo.PCQuestionsGUI
 
             float aFontFactor = FontLib.PCTopicFonts.FontFactor;
 
-            Rectangle mPlusButtonRect;
-            Rectangle mMinusButtonRect;
-            Rectangle mResetButtonRect;
+            Rectangle aPlusButtonRect;
+            Rectangle aMinusButtonRect;
+            Rectangle aResetButtonRect;
 
             if (mSmallCounter)
             {
                 fontCounterLabel = FontLib.PCTopicFonts.Tahoma975Bold;
                 fontAdditionalButtons = FontLib.PCTopicFonts.Tahoma7Regular;
 
-                mPlusButtonRect = new Rectangle(0, 0, 60, 30);
-                mMinusButtonRect = new Rectangle(0, 0, 35, 30);
-                mResetButtonRect = new Rectangle(0, 0, 55, 30);
+                aPlusButtonRect = new Rectangle(0, 0, 60, 30);
+                aMinusButtonRect = new Rectangle(0, 0, 35, 30);
+                aResetButtonRect = new Rectangle(0, 0, 55, 30);
             }
             else
             {
                 fontCounterLabel = FontLib.PCTopicFonts.Arial22Bold;
                 fontAdditionalButtons = FontLib.PCTopicFonts.Arial12Bold;
 
-                mPlusButtonRect = new Rectangle(0, 0, (int)(60 * aFontFactor), (int)(42 * aFontFactor));
-                mMinusButtonRect = new Rectangle(0, 0, (int)(35 * aFontFactor), (int)(20 * aFontFactor));
-                mResetButtonRect = new Rectangle(0, 0, (int)(55 * aFontFactor), (int)(20 * aFontFactor));
+                aPlusButtonRect = new Rectangle(0, 0, (int)(60 * aFontFactor), (int)(42 * aFontFactor));
+                aMinusButtonRect = new Rectangle(0, 0, (int)(35 * aFontFactor), (int)(20 * aFontFactor));
+                aResetButtonRect = new Rectangle(0, 0, (int)(55 * aFontFactor), (int)(20 * aFontFactor));
                 
             }
 
@@ -256,7 +256,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             aPlusButton.Text = "+";
                         }
 
-                        aPlusButton.Bounds = mPlusButtonRect;
+                        aPlusButton.Bounds = aPlusButtonRect;
                         if (!mLogicQuestion.NeutralCounterColors)
                         {
                             aPlusButton.BackColor = System.Drawing.Color.Green;
@@ -302,7 +302,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         Button aMinusButton = new Button();
                         aMinusButton.Font = FontLib.PCTopicFonts.Tahoma9Bold;
                         aMinusButton.Text = "-";
-                        aMinusButton.Bounds = mMinusButtonRect;
+                        aMinusButton.Bounds = aMinusButtonRect;
 
                         if (!mLogicQuestion.NeutralCounterColors)
                         {
@@ -328,8 +328,8 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
                         aResetButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionCounterResetButtonText);
                         aResetButton.Visible = !mLogicQuestion.HideResetButton;
-                        aResetButton.Bounds = mResetButtonRect;
-                        aResetButton.Location = new System.Drawing.Point(mResetButtonRect.X, mResetButtonRect.Y);
+                        aResetButton.Bounds = aResetButtonRect;
+                        aResetButton.Location = new System.Drawing.Point(aResetButtonRect.X, aResetButtonRect.Y);
                         aResetButton.BackColor = System.Drawing.SystemColors.Control;
                         aResetButton.Click += resetButton_Click;
 

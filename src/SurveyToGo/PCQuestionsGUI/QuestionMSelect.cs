@@ -438,21 +438,21 @@ namespace SurveyToGo.PCQuestionsGUI
 
                         if (answer.IsOtherSpecify == true)
                         {
-                            FlowLayoutPanel inPanel;
+                            FlowLayoutPanel otherSpecPanel;
 
-                            inPanel = Collector.Create(new FlowLayoutPanel());
-                            inPanel.AutoSize = true;
-                            inPanel.MaximumSize = prefSize;
-                            inPanel.Tag = answer;
-                            inPanel.Controls.Add(ICheckBox.Control);
-                            inPanel.FlowDirection = FlowDirection.TopDown;
+                            otherSpecPanel = Collector.Create(new FlowLayoutPanel());
+                            otherSpecPanel.AutoSize = true;
+                            otherSpecPanel.MaximumSize = prefSize;
+                            otherSpecPanel.Tag = answer;
+                            otherSpecPanel.Controls.Add(ICheckBox.Control);
+                            otherSpecPanel.FlowDirection = FlowDirection.TopDown;
 
                             ICheckBox.Margin = new Padding(0);
 
                             Control otherAnswer = mOtherSpecInputControls[answer.ID].Ctrl;
-                            inPanel.Controls.Add(otherAnswer);
+                            otherSpecPanel.Controls.Add(otherAnswer);
 
-                            ctrl = inPanel;
+                            ctrl = otherSpecPanel;
                         }
                         else
                         {
