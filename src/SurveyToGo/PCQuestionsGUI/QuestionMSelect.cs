@@ -189,7 +189,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 if (ctrl != null)
                 {
-                    ICheckBox ICheckBox = ctrl as ICheckBox;
+                    ICheckBox checkBox = ctrl as ICheckBox;
 
                     Answer answer = Answers[i];
                     bool visible = !InvisibleAnswerIndices.Contains(answer.Index);
@@ -204,10 +204,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         startY = ctrl.Bottom;
                     }
 
-                    if (answer.IsOtherSpecify && ICheckBox != null)
+                    if (answer.IsOtherSpecify && checkBox != null)
                     {
                         input = mOtherSpecInputControls[answer.ID];
-                        if (ICheckBox.Checked)
+                        if (checkBox.Checked)
                         {
                             input.Top = currY;
                             input.Width = MaxWidth;
@@ -408,7 +408,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 Answer answer = Answers[i];
                 bool visible = invisibleAnswerIndices.IndexOf(answer.Index) == -1;
                 Control ctrl = null;
-                ICheckBox ICheckBox = null;
+                ICheckBox checkBox = null;
                 ILabel label = null;
                 if (visible == true)
                 {
@@ -425,16 +425,16 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
                     else
                     {
-                        ICheckBox = UIHelper.CreateControl<ICheckBox>(this, answer, null, prefSize, this.HtmlImageLoad, ForceParamsRows);
+                        checkBox = UIHelper.CreateControl<ICheckBox>(this, answer, null, prefSize, this.HtmlImageLoad, ForceParamsRows);
 
                         if (answer.IsExclusive == true)
                         {
-                            mExclusiveChoices.Add(ICheckBox.Control);
+                            mExclusiveChoices.Add(checkBox.Control);
                         }
 
-                        ICheckBox.Click += answerChanged;
-                        ICheckBox.Visible = visible;
-                        ICheckBox.Tag = answer;
+                        checkBox.Click += answerChanged;
+                        checkBox.Visible = visible;
+                        checkBox.Tag = answer;
 
                         if (answer.IsOtherSpecify == true)
                         {
@@ -444,10 +444,10 @@ namespace SurveyToGo.PCQuestionsGUI
                             otherSpecPanel.AutoSize = true;
                             otherSpecPanel.MaximumSize = prefSize;
                             otherSpecPanel.Tag = answer;
-                            otherSpecPanel.Controls.Add(ICheckBox.Control);
+                            otherSpecPanel.Controls.Add(checkBox.Control);
                             otherSpecPanel.FlowDirection = FlowDirection.TopDown;
 
-                            ICheckBox.Margin = new Padding(0);
+                            checkBox.Margin = new Padding(0);
 
                             Control otherAnswer = mOtherSpecInputControls[answer.ID].Ctrl;
                             otherSpecPanel.Controls.Add(otherAnswer);
@@ -456,7 +456,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
                         else
                         {
-                            ctrl = ICheckBox.Control;
+                            ctrl = checkBox.Control;
                         }
                     }
 
@@ -479,9 +479,9 @@ namespace SurveyToGo.PCQuestionsGUI
                     visAnsID++;
                 }
 
-                if (ICheckBox != null)
+                if (checkBox != null)
                 {
-                    mChoices.Add(ICheckBox.Control);
+                    mChoices.Add(checkBox.Control);
                 }
                 else if (label != null)
                 {
@@ -551,7 +551,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private void InitRenderAutoComplete()
         {
-            List<int> ears = InvisibleAnswerIndices;
+            List<int> invisibleAnswerIndices = InvisibleAnswerIndices;
 
             mTextBoxAutoComplete = Collector.Create(new AutoCompleteTextBox(GenInfo.TouchEnabledTextBox)); 
             
@@ -600,7 +600,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
             foreach (Answer answer in Answers)
             {
-                if (ears.IndexOf(answer.Index) == -1)
+                if (invisibleAnswerIndices.IndexOf(answer.Index) == -1)
                 {
                     AutoCompleListItem item = new AutoCompleListItem(GetIText(answer), answer.ID);
                     item.Tag = answer;
@@ -675,16 +675,16 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
                     else
                     {
-                        IControl isiAnswer = UIHelper.CreateControl<ICheckBox>(this, answer, null, new Size(MaxWidth, 0), this.HtmlImageLoad, ForceParamsRows);
-                        ctrl = isiAnswer.Control;
+                        IControl checkBox = UIHelper.CreateControl<ICheckBox>(this, answer, null, new Size(MaxWidth, 0), this.HtmlImageLoad, ForceParamsRows);
+                        ctrl = checkBox.Control;
 
                         if (answer.IsExclusive == true)
                             mExclusiveChoices.Add(ctrl);
 
-                        isiAnswer.Click += answerChanged;
-                        isiAnswer.Visible = visible;
-                        isiAnswer.Left = 5;
-                        isiAnswer.Tag = answer;
+                        checkBox.Click += answerChanged;
+                        checkBox.Visible = visible;
+                        checkBox.Left = 5;
+                        checkBox.Tag = answer;
                     }
                 }
 
@@ -792,16 +792,16 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (mLogicQuestion.AutoComplete == false && !LogicQuestion.RenderAsTextHighlighting)
             {
-                Choices<int> temp = GetSafeChoicesIDs();
+                Choices<int> choices = GetSafeChoicesIDs();
                 for (int i = 0; i < Answers.Count; i++)
                 {
                     int ansID = Answers[i].ID;
                     if (mChoices[i] != null)
                     {
-                        ICheckBox radio = GetAnswerCheckBox(mChoices[i]);
-                        if (radio != null)
+                        ICheckBox checkBox = GetAnswerCheckBox(mChoices[i]);
+                        if (checkBox != null)
                         {
-                            radio.Checked = temp.ExistsChoice(ansID);
+                            checkBox.Checked = choices.ExistsChoice(ansID);
                         }
                     }
                 }
@@ -960,10 +960,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         {
                             if (ctrl != null)
                             {
-                                int compI = mList.Items.IndexOf(ctrl);
-                                if (compI != -1)
+                                int exclusiveIndex = mList.Items.IndexOf(ctrl);
+                                if (exclusiveIndex != -1)
                                 {
-                                    mList.SetItemChecked(compI, false);
+                                    mList.SetItemChecked(exclusiveIndex, false);
                                     if (iDs != null && iDs.Contains(((AutoCompleListItem)ctrl).IntID))
                                     {
                                         iDs.Remove(((AutoCompleListItem)ctrl).IntID);
@@ -1244,10 +1244,10 @@ namespace SurveyToGo.PCQuestionsGUI
                     {
                         for (int i = 0; i < mChoices.Count; i++)
                         {
-                            ICheckBox ICheckBox = GetAnswerCheckBox(mChoices[i]);
-                            if (ICheckBox != null && (ICheckBox.Tag as Answer).IsCheckAll)
+                            ICheckBox choiceCheckBox = GetAnswerCheckBox(mChoices[i]);
+                            if (choiceCheckBox != null && (choiceCheckBox.Tag as Answer).IsCheckAll)
                             {
-                                ICheckBox.Checked = true;
+                                choiceCheckBox.Checked = true;
                             }
                         }
                     }
@@ -1256,10 +1256,10 @@ namespace SurveyToGo.PCQuestionsGUI
                 {
                     for (int i = 0; i < mChoices.Count; i++)
                     {
-                        ICheckBox ICheckBox = GetAnswerCheckBox(mChoices[i]);
-                        if (ICheckBox != null && ICheckBox != checkBox && (ICheckBox.Tag as Answer).IsCheckAll)
+                        ICheckBox choiceCheckBox = GetAnswerCheckBox(mChoices[i]);
+                        if (choiceCheckBox != null && choiceCheckBox != checkBox && (choiceCheckBox.Tag as Answer).IsCheckAll)
                         {
-                            ICheckBox.Checked = false;
+                            choiceCheckBox.Checked = false;
                         }
                     }
                 }
@@ -1267,11 +1267,11 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 for (int i = 0; i < mChoices.Count; i++)
                 {
-                    ICheckBox radio = GetAnswerCheckBox(mChoices[i]);
+                    ICheckBox choiceCheckBox = GetAnswerCheckBox(mChoices[i]);
 
-                    if (radio != null && radio.Checked)
+                    if (choiceCheckBox != null && choiceCheckBox.Checked)
                     {
-                        int answerID = (radio.Tag as Answer).ID;
+                        int answerID = (choiceCheckBox.Tag as Answer).ID;
                         CurrSubjectAnswer.AddChoiceID(answerID);
                     }
                 }
@@ -1432,11 +1432,11 @@ namespace SurveyToGo.PCQuestionsGUI
 
             for (int i = 0; i < mChoices.Count; i++)
             {
-                ICheckBox ICheckBox = GetAnswerCheckBox(mChoices[i]);
+                ICheckBox checkBox = GetAnswerCheckBox(mChoices[i]);
 
-                if (ICheckBox != null && ICheckBox.Checked)
+                if (checkBox != null && checkBox.Checked)
                 {
-                    Answer ans = ICheckBox.Tag as Answer;
+                    Answer ans = checkBox.Tag as Answer;
                     if (ans.IsOtherSpecify)
                     {
                         string txt = (mOtherSpecInputControls[ans.ID].Text ?? "").Replace("\0", "");
