@@ -1233,14 +1233,14 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
                 else if (checkboxChecked)
                 {
-                    bool uncheckAll = true;
+                    bool checkedAll = true;
 
                     for (int i = 0; i < mChoices.Count; i++)
                     {
                         ICheckBox c = GetAnswerCheckBox(mChoices[i]);
-                        uncheckAll &= c == null || ((c.Tag as Answer).IsCheckAll || c.Checked);
+                        checkedAll &= c == null || ((c.Tag as Answer).IsCheckAll || c.Checked);
                     }
-                    if (uncheckAll)
+                    if (checkedAll)
                     {
                         for (int i = 0; i < mChoices.Count; i++)
                         {
@@ -1360,13 +1360,13 @@ namespace SurveyToGo.PCQuestionsGUI
                 }
                 else if (isChecked)
                 {
-                    bool uncheckAll = true;
+                    bool checkedAll = true;
 
                     foreach (var ctrl in mTextHightlights.Values)
                     {
-                        uncheckAll &= ctrl.Answer.IsCheckAll || ctrl.Selected;
+                        checkedAll &= ctrl.Answer.IsCheckAll || ctrl.Selected;
                     }
-                    if (uncheckAll)
+                    if (checkedAll)
                     {
                         foreach (var ctrl in mTextHightlights.Values)
                         {

@@ -1167,7 +1167,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		{
 			int bottom = -1;
 			int top = 3;
-			int maxWidth = 0;
+			int currY = 0;
 
 			Tag tag;
 		    MultiTopicOtherSpecifyData otherSpecData = CurrSubjectAnswer.GetOtherSpecAnswersTopicChoices(mLogicQuestion);
@@ -1282,7 +1282,7 @@ namespace SurveyToGo.PCQuestionsGUI
 								mTopicPanels[i].Height = tb.Bottom;
 								currTop = tb.Bottom + 5;
 							}
-							maxWidth = currTop + 5;
+							currY = currTop + 5;
 							for (int j = 0; j < Columns.Count; j++)
 							{
 								Tag tag2;
@@ -1291,32 +1291,32 @@ namespace SurveyToGo.PCQuestionsGUI
 								{
 									tag2 = radio.Tag as Tag;
 									bool visible = invisible.IndexOf(tag2.Answer.Index) == -1;
-									radio.Top = maxWidth;
+									radio.Top = currY;
 									if (visible)
 									{
-										maxWidth += radio.Height + 5 + spacer;
+										currY += radio.Height + 5 + spacer;
 										bottom = radio.Bottom;
 										if (radio is ICheckBox && (radio as ICheckBox).Checked && tag2.Answer.IsOtherSpecify)
 										{
 											IBeforeAfterTextBox otherSpecText = mOtherSpec.GetOtherSpecifyView(tag2.Topic, tag2.Answer);
 											otherSpecText.Visible = true;
-											otherSpecText.Top = maxWidth;
+											otherSpecText.Top = currY;
 											otherSpecText.Left = 25;
 											otherSpecText.Width = radio.Width - otherSpecText.Left;
-											maxWidth += otherSpecText.Height + 5 + spacer;
+											currY += otherSpecText.Height + 5 + spacer;
 											bottom = otherSpecText.Bottom;
 										}
 									}
 								}
 							}
-							mTopicPanels[i].Height = maxWidth;
+							mTopicPanels[i].Height = currY;
 						}
 
 						if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 						{
 							//comments
 							mCommentLabels[i].Width = MaxWidth - 3;
-							mCommentLabels[i].Top = maxWidth + kTopicDiff;
+							mCommentLabels[i].Top = currY + kTopicDiff;
 							mTopicPanels[i].Height = mCommentLabels[i].Bottom;
 						}
 
