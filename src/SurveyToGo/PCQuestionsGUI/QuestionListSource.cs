@@ -701,7 +701,6 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 bool reRender = false;
 
-                bool topItemChanged = false;
                 if (mIsCheckedList)
                 {
                     reRender = (cb != null) && (cb as ICheckBox).Checked;

@@ -165,7 +165,6 @@ namespace SurveyToGo.PCQuestionsGUI
             Point p = AnswerPanel.AutoScrollPosition;
             currY = p.Y + 3;
 
-            List<int> ears = InvisibleAnswerIndices;
             for (int i = 0; i < mChoices.Count; i++)
             {
                 if (!InvisibleAnswerIndices.Contains(Answers[i].Index))
