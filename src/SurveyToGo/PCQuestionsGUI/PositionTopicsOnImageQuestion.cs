@@ -104,13 +104,13 @@ namespace SurveyToGo.PCQuestionsGUI
                 if (invisibleTopics.Contains(topic.Index) == false)
                 {
                     //Render the drawable answers
-                    bool HtmlEnabled = UseHTMLInAnswersAndTopics(topic);
-                    string topicValue = HtmlEnabled? GetITextAsHtml(topic): GetIText(topic);
+                    bool htmlEnabled = UseHTMLInAnswersAndTopics(topic);
+                    string topicValue = htmlEnabled? GetITextAsHtml(topic): GetIText(topic);
 
                     bool rightToLeft = AnswerPanel.RightToLeft == RightToLeft.Yes;
 
                     TextImageDrawable drawable = new TextImageDrawable(
-                        topicValue, HtmlEnabled, LoadImage,
+                        topicValue, htmlEnabled, LoadImage,
                         rightToLeft,
                         TopicFont, BrushLib.BlackBrush, null);
 
@@ -276,8 +276,8 @@ namespace SurveyToGo.PCQuestionsGUI
             TopicOnImagePositioning posInfo = new TopicOnImagePositioning();
             posInfo.TopicID = topic.ID;
             posInfo.TimeToAnswer = totalTime;
-            Color TermColor = GetPixelColor((int)inTerm.Position.Value.X, (int)inTerm.Position.Value.Y);
-            posInfo.PositionColor = ColorToInt(TermColor);
+            Color termColor = GetPixelColor((int)inTerm.Position.Value.X, (int)inTerm.Position.Value.Y);
+            posInfo.PositionColor = ColorToInt(termColor);
 
             //Store position normalized to the configured dimensions no matter what displayed image size is
             double[] normalizedPosition = GetNormalizedPosition(inTerm.Position.Value);

@@ -1197,10 +1197,10 @@ namespace SurveyToGo.PCQuestionsGUI
 			CurrSubjectAnswer.ScaleID = LogicQuestion.ScaleID;
 			if (mCombo.SelectedIndex != -1)
 			{
-				AnswerItem MrAnswerItem = (AnswerItem) mCombo.SelectedItem;
-				if (!ExecutionProvider.NotSelectable(MrAnswerItem.Answer))
+				AnswerItem selectedItem = (AnswerItem) mCombo.SelectedItem;
+				if (!ExecutionProvider.NotSelectable(selectedItem.Answer))
 				{
-					CurrSubjectAnswer.IDAnswer = MrAnswerItem.AnswerId;
+					CurrSubjectAnswer.IDAnswer = selectedItem.AnswerId;
 					validAnswer = true;
 				}
 				DoRelayout(null);
@@ -1314,7 +1314,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 		public override bool DoUIRefresh()
 		{
-			bool ui = false;
+			bool refreshed = false;
 
 			if(this.mRadios != null)
 			{
@@ -1326,10 +1326,10 @@ namespace SurveyToGo.PCQuestionsGUI
 					}
 				}
 
-				ui = true;
+				refreshed = true;
 			}
 
-			return ui;
+			return refreshed;
 		}
 
 		#endregion

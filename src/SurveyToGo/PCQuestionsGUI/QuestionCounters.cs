@@ -533,9 +533,9 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (mLogicQuestion.KeepCounterTimes)
             {
-                DateTime t = DateTime.Now;
+                DateTime aNow = DateTime.Now;
                 TimeSpan aInterval = default(TimeSpan);
-                aInterval = t.Subtract(mLastTimeStamp);
+                aInterval = aNow.Subtract(mLastTimeStamp);
                 sbIntervals.AppendFormat("{0};{1};{2}{3}", inTopicIdx + 1, inValue, aInterval, QuestionCounters.kIntervalDelimiter);
             }
         }
@@ -766,18 +766,18 @@ namespace SurveyToGo.PCQuestionsGUI
                 TextBox aNumBox = (TextBox)sender;
 
                 int t = (int)aNumBox.Tag;
-                int aTmp = 0;
+                int aCount = 0;
                 if (!String.IsNullOrEmpty(mCounterLabels[t].Text))
                 {
                     try
                     {
-                        aTmp = int.Parse(mCounterLabels[t].Text);
+                        aCount = int.Parse(mCounterLabels[t].Text);
                     }
                     catch
                     {
                     }
                 }
-                mValues[t] = aTmp;
+                mValues[t] = aCount;
                 
                 AddInterval(this.Topics[t].Index, mValues[t]);
 

@@ -205,10 +205,10 @@ namespace SurveyToGo.PCQuestionsGUI
                         {
                             if (rb != null)
                             {
-                                int sureIndex;
-                                int choice = safeChoices.GetProperChoice(currTopic, out sureIndex);
+                                int properIndex;
+                                int choice = safeChoices.GetProperChoice(currTopic, out properIndex);
 
-                                if (sureIndex < safeChoices.Length)
+                                if (properIndex < safeChoices.Length)
                                 {
                                     rb.Checked = choice == (int)rb.Tag;
                                 }

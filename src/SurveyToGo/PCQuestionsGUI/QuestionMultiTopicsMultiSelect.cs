@@ -1285,20 +1285,20 @@ namespace SurveyToGo.PCQuestionsGUI
 							currY = currTop + 5;
 							for (int j = 0; j < Columns.Count; j++)
 							{
-								Tag tag2;
+								Tag radioTag;
 								IControl radio = mRadioArrays[i][j] as IControl;
 								if (radio != null)
 								{
-									tag2 = radio.Tag as Tag;
-									bool visible = invisible.IndexOf(tag2.Answer.Index) == -1;
+									radioTag = radio.Tag as Tag;
+									bool visible = invisible.IndexOf(radioTag.Answer.Index) == -1;
 									radio.Top = currY;
 									if (visible)
 									{
 										currY += radio.Height + 5 + spacer;
 										bottom = radio.Bottom;
-										if (radio is ICheckBox && (radio as ICheckBox).Checked && tag2.Answer.IsOtherSpecify)
+										if (radio is ICheckBox && (radio as ICheckBox).Checked && radioTag.Answer.IsOtherSpecify)
 										{
-											IBeforeAfterTextBox otherSpecText = mOtherSpec.GetOtherSpecifyView(tag2.Topic, tag2.Answer);
+											IBeforeAfterTextBox otherSpecText = mOtherSpec.GetOtherSpecifyView(radioTag.Topic, radioTag.Answer);
 											otherSpecText.Visible = true;
 											otherSpecText.Top = currY;
 											otherSpecText.Left = 25;
@@ -1678,21 +1678,21 @@ namespace SurveyToGo.PCQuestionsGUI
 						}
 						else
 						{
-							List<int> t = new List<int>();
+							List<int> checkedIDs = new List<int>();
 							arr = mRadioArrays[i];
 							if (arr != null)
 							{
 								for (int j = 0; j < arr.Length; j++)
 								{
-									ICheckBox rr = arr[j] as ICheckBox ;
-									if (rr != null && rr.Checked)
+									ICheckBox answerCheckBox = arr[j] as ICheckBox ;
+									if (answerCheckBox != null && answerCheckBox.Checked)
 									{
-										tag = rr.Tag as Tag;
-										t.Add(tag.Answer.ID);
+										tag = answerCheckBox.Tag as Tag;
+										checkedIDs.Add(tag.Answer.ID);
 									}
 								}
 							}
-							topicChoices = t.ToArray();
+							topicChoices = checkedIDs.ToArray();
 						}
 						CurrSubjectAnswer.SetChoiceMultiID(topic.Index, topicChoices);
 

@@ -254,15 +254,15 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private void ShowMultimediaItemFromList()
         {
-            string modiff = string.Empty;
+            string prettyName = string.Empty;
             string nodeValue = string.Empty;
             
             if (mCurrIdx >= 0 && mCurrIdx < mAttachQuestions.Count)
             {
                 nodeValue = mAttachQuestions[mCurrIdx].ItemPath;
-                modiff = mAttachQuestions[mCurrIdx].Name;
+                prettyName = mAttachQuestions[mCurrIdx].Name;
             }
-            MultimediaCollector.FileNamePretty = modiff;
+            MultimediaCollector.FileNamePretty = prettyName;
             MultimediaCollector.FileName = nodeValue;
 
             MultimediaCollector.RefreshPanelView();

@@ -21,10 +21,10 @@ namespace SurveyToGo.PCQuestionsGUI.RankScale
             base.OnParentChanged(e);
             if (this.Parent != null)
             {
-                TopicsDropControl _tdc = this.Parent as TopicsDropControl;
-                if (_tdc != null)
+                TopicsDropControl dropControl = this.Parent as TopicsDropControl;
+                if (dropControl != null)
                 {
-                    (this.Tag as Tag).Answer = (Answer)_tdc.Answer;
+                    (this.Tag as Tag).Answer = (Answer)dropControl.Answer;
                 }
             }
         }
