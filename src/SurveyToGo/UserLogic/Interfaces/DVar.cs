@@ -1024,23 +1024,23 @@ namespace SurveyToGo.UserLogic.Interfaces
             // fix any string left or right
             if ((object)left != null && (object)right != null)
             {
-                bool lfs            = left.Type == eVT.Str;
-                bool rfs            = right.Type == eVT.Str;
-                if (lfs && !rfs)
+                bool leftIsStr      = left.Type == eVT.Str;
+                bool rightIsStr     = right.Type == eVT.Str;
+                if (leftIsStr && !rightIsStr)
                 {
                     // A conversion that yields None is dropped, and the original string is kept.
-                    DVar conv   = left.AsType(right.Type);
-                    if ((object)conv != null && conv.Type != DVar.eVT.None)
+                    DVar convertedLeft = left.AsType(right.Type);
+                    if ((object)convertedLeft != null && convertedLeft.Type != DVar.eVT.None)
                     {
-                        left    = conv;
+                        left    = convertedLeft;
                     }
                 }
-                else if (rfs && !lfs)
+                else if (rightIsStr && !leftIsStr)
                 {
-                    DVar    conv2   = right.AsType(left.Type);
-                    if ((object)conv2 != null && conv2.Type != DVar.eVT.None)
+                    DVar    convertedRight = right.AsType(left.Type);
+                    if ((object)convertedRight != null && convertedRight.Type != DVar.eVT.None)
                     {
-                        right   = conv2;
+                        right   = convertedRight;
                     }
                 }
             }
