@@ -686,12 +686,12 @@ namespace SurveyToGo.UserLogic.Impl
             return deps;
         }
 
-        public IDependencies GetCustomActionDependencies(int inListSourceID)
+        public IDependencies GetCustomActionDependencies(int inCustomActionID)
         {
             IDependencies deps = null;
             try
             {
-                HandlerInfo info = (HandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estCustomAction][inListSourceID.ToString()];
+                HandlerInfo info = (HandlerInfo)mCodeSnippetsTable[(int)eSnippetType.estCustomAction][inCustomActionID.ToString()];
                 if (info != null)
                 {
                     return info.GetDependencies();
