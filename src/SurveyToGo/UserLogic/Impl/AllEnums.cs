@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SettingsEnums = SurveyToGo.UserLogic.Impl;
 
 namespace SurveyToGo.UserLogic.Impl
 {
