@@ -341,10 +341,10 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             float termPaintFactor = 1.0f;
-            float pptSurfaceArea = (float)maxWidth + sPaddingFactor * ((float)maxHeight) * 2.0f;
+            float pptSurfaceArea = maxWidth + sPaddingFactor * maxHeight * 2.0f;
             if (pptSurfaceArea > width)
             {
-                termPaintFactor = (float)width / ((float)pptSurfaceArea );
+                termPaintFactor = (float)width / pptSurfaceArea;
             }
 
             mTermPaintFactor = termPaintFactor;

@@ -202,7 +202,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     Point currPoint = new Point(info.X, info.Y);
                     NormalizePointToTarget(ref currPoint);
 
-                    outPosition = new PointF((float)currPoint.X, (float)currPoint.Y);
+                    outPosition = new PointF(currPoint.X, currPoint.Y);
 
                     if (correspondingRegion == null)
                     {

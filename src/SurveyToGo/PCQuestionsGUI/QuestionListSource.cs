@@ -935,8 +935,8 @@ namespace SurveyToGo.PCQuestionsGUI
             get
             {
                 return (mSimpleDataList == null || mSimpleDataList.Items.Length == 0 ||
-                         ((decimal)CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count >= RangeMin &&
-                         (decimal)CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count <= RangeMax &&
+                         (CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count >= RangeMin &&
+                         CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count <= RangeMax &&
                          SpecificAllRequiredOtherSpecProvided()));
             }
         }

@@ -382,7 +382,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     if (currRatingControl != null)
                     {
                         if (currRatingControl.SelectedStars > 0)
-                            CurrSubjectAnswer.SetChoiceDec(Topics[i].Index, (decimal)currRatingControl.SelectedStars);
+                            CurrSubjectAnswer.SetChoiceDec(Topics[i].Index, currRatingControl.SelectedStars);
                     }
                 }
                 else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)
@@ -628,7 +628,7 @@ namespace SurveyToGo.PCQuestionsGUI
                     foreach (RatingControls.StarRatingControl o in mRatingControls)
                     {
                         if (o != null)
-                            sum += (decimal)o.SelectedStars;
+                            sum += o.SelectedStars;
                     }
                 }
                 else if (mLogicQuestion.NumericEditorType == eNumericEditorType.Slider)

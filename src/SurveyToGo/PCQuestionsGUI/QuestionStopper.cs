@@ -261,9 +261,9 @@ namespace SurveyToGo.PCQuestionsGUI
                     {
                         mTopicLabels[0].MinimumSize = mTopicLabels[0].MaximumSize = 
                             new Size(MaxWidth - buttonLabelWidth, 0);
-                        int iLeftA = (int)(5 + MaxWidth - buttonLabelWidth);
+                        int iLeftA = 5 + MaxWidth - buttonLabelWidth;
                         mStartButton.Left = iLeftA;
-                        mCounterLabel.Left = (int)(iLeftA + mStartButton.Width);
+                        mCounterLabel.Left = iLeftA + mStartButton.Width;
                     }
                     iCurrBottom = Math.Max(mTopicLabels[0].Bottom, mCounterLabel.Bottom) + 5;                    
                 }
