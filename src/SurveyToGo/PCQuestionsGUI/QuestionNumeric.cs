@@ -145,7 +145,7 @@ namespace SurveyToGo.PCQuestionsGUI
         else
         {
           decimal val;
-          if( !CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer( -99999 , out val ) )
+          if( !CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer( SubjectAnswer.kMissingDecimal , out val ) )
             mNumBox.Value = val;
           else
             mNumBox.Text = string.Empty;
@@ -286,7 +286,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
           CurrSubjectAnswer.DecAnswer = mNumBox.Value;
         }
-        if( !CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer( -99999 ) != -99999 )
+        if( !CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer( SubjectAnswer.kMissingDecimal ) != SubjectAnswer.kMissingDecimal )
         {
           CurrSubjectAnswer.HasCode = false;
           if( mHasRadiosAndText )

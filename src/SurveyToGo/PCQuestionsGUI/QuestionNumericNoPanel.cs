@@ -136,7 +136,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 decimal sliderDec;
                 float? sliderValue = !CurrSubjectAnswer.IsEmpty() && !CurrSubjectAnswer.HasCode
-                    && GetSafeDecAnswer(-99999, out sliderDec)
+                    && GetSafeDecAnswer(SubjectAnswer.kMissingDecimal, out sliderDec)
                     ? (float)sliderDec
                     : (float?)null;
                 mSlider.InitNumeric(this, sliderValue);
@@ -154,7 +154,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 else
                 {
                     decimal value;
-                    if (!CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer(-99999, out value))
+                    if (!CurrSubjectAnswer.IsEmpty() && GetSafeDecAnswer(SubjectAnswer.kMissingDecimal, out value))
                     {
                         mNumBox.SetValue(value);
                     }
@@ -268,7 +268,7 @@ namespace SurveyToGo.PCQuestionsGUI
             {
                 decimal sliderDec;
                 float? sliderValue = !CurrSubjectAnswer.IsEmpty() && !CurrSubjectAnswer.HasCode
-                    && GetSafeDecAnswer(-99999, out sliderDec)
+                    && GetSafeDecAnswer(SubjectAnswer.kMissingDecimal, out sliderDec)
                     ? (float)sliderDec
                     : (float?)null;
                 mSlider.InitNumeric(this, sliderValue);
@@ -313,7 +313,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 ErrorMsg = string.Empty;
 
                 if (!CurrSubjectAnswer.IsEmpty()
-                     && this.GetSafeDecAnswer(-99999) != -99999)
+                     && this.GetSafeDecAnswer(SubjectAnswer.kMissingDecimal) != SubjectAnswer.kMissingDecimal)
                 {
                     CurrSubjectAnswer.HasCode = false;
 
