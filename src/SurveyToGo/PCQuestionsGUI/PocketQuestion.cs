@@ -468,16 +468,16 @@ namespace SurveyToGo.PCQuestionsGUI
                     {
                         bottomTable.MaximumSize = bottomTable.MinimumSize = new System.Drawing.Size(this.MaxWidth, 0);
                         
-                        bottomTable.Location = new System.Drawing.Point(bottomTable.Location.X, topTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? 16 : 0));
+                        bottomTable.Location = new System.Drawing.Point(bottomTable.Location.X, topTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? QuestionSizes.kExtendScreenSpace : 0));
                         bottomTable.ReArrangeTable(this);     
-                        panelBottom = bottomTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? 16 : 0);
+                        panelBottom = bottomTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? QuestionSizes.kExtendScreenSpace : 0);
                     }
 
                     if (mExtendScreenAnswersSummaryLabel != null)
                     {
                         mExtendScreenAnswersSummaryLabel.Parent.MaximumSize = bottomTable.MinimumSize = new System.Drawing.Size(this.MaxWidth, 0);
-                        mExtendScreenAnswersSummaryLabel.Parent.Location = new System.Drawing.Point(bottomTable.Location.X, bottomTable.Bottom + 16);
-                        panelBottom = mExtendScreenAnswersSummaryLabel.Parent.Bottom + 16 + 3;
+                        mExtendScreenAnswersSummaryLabel.Parent.Location = new System.Drawing.Point(bottomTable.Location.X, bottomTable.Bottom + QuestionSizes.kExtendScreenSpace);
+                        panelBottom = mExtendScreenAnswersSummaryLabel.Parent.Bottom + QuestionSizes.kExtendScreenSpace + 3;
                     }
                 }
                 else
