@@ -467,8 +467,7 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             int cardPadding = (int)(sPaddingFactor * mMaxTermHeight);
             int cardContentHeight = mMaxTermHeight + cardPadding * 2;
-            int cardHeight = cardPadding + cardContentHeight;
-            return cardHeight;
+            return cardPadding + cardContentHeight;
         }
 
         private int DrawShelf(Graphics inCanvas)

@@ -349,14 +349,12 @@ namespace SurveyToGo.PCQuestionsGUI
 
         private int ColorToInt(Color color)
         {
-            int returnValue = color.A << 24 | color.R << 16 | color.G << 8 | color.B;
-            return returnValue;
+            return color.A << 24 | color.R << 16 | color.G << 8 | color.B;
         }
 
         private Color GetPixelColor(int x, int y)
         {
-            Color c = mTargetBitmap.GetPixel(x, y);
-            return c;
+            return mTargetBitmap.GetPixel(x, y);
         }
 
         private double[] GetNormalizedPosition(PointF inImagePosition)

@@ -323,9 +323,7 @@ namespace SurveyToGo.PCQuestionsGUI
                 return true;
 
             string subjIterId = PocketSurvey.GetIterationIdByIdx(mCurrIdx, base.CurrSubjectAnswer.IterationIdx);
-            bool ret = PocketSurvey.GetAttachedFilesCount(base.LogicQuestion.mIndex, subjIterId) < LogicQuestion.RangeMax;
-
-            return ret;
+            return PocketSurvey.GetAttachedFilesCount(base.LogicQuestion.mIndex, subjIterId) < LogicQuestion.RangeMax;
         }
 
         private void RefreshMe(bool inRememberIndex)
