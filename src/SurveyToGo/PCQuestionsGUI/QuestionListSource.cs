@@ -9,7 +9,6 @@ using SurveyToGo.Resources;
 using SurveyToGo.ExecuteEngines;
 using System.Text;
 using HtmlRenderer;
-using MemoryStream = System.IO.MemoryStream;
 
 namespace SurveyToGo.PCQuestionsGUI
 {
