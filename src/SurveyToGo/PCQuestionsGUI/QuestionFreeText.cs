@@ -762,12 +762,12 @@ namespace SurveyToGo.PCQuestionsGUI
                                     MuMeHolder.MultiMedia.PauseCollecting();
 
                                     string lExt = ".bmp";
-                                    bool lTrySaveJpeg = false;
+                                    bool lSavedAsJpeg = false;
 
                                     try
                                     {
                                         lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                        lTrySaveJpeg = true;
+                                        lSavedAsJpeg = true;
                                         lExt = ".jpg";
                                     }
                                     catch
@@ -777,7 +777,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
                                     try
                                     {
-                                        if (!lTrySaveJpeg)
+                                        if (!lSavedAsJpeg)
                                         {
                                             lSignAsBmp.Save(lTmpFN, System.Drawing.Imaging.ImageFormat.Bmp);
                                         }
