@@ -25,7 +25,7 @@ namespace SurveyToGo.UserLogic.Interfaces
     ///
     /// </summary>
     // how it works:
-    // we have a 'kArithemtic' table, matrix of 6x6 flags - 'bad', 'str', 'dec', 'int', 'datetime' and 'bool'
+    // we have a 'kArithmetic' table, matrix of 6x6 flags - 'bad', 'str', 'dec', 'int', 'datetime' and 'bool'
     // combinations of flags form behaviour of arithmetic.
     // for example, int and datetime is bad combo (no +-*/ allowed).
     // null is always bad.
@@ -86,9 +86,9 @@ namespace SurveyToGo.UserLogic.Interfaces
         /// cell holds the type both operands are converted to before the action runs, and None
         /// marks the pair as not allowed.
         /// </summary>
-        private static eVT[,]       kArithemtic;
+        private static eVT[,]       kArithmetic;
         /// <summary>
-        /// Same layout as kArithemtic, but for comparisons. Row 0 and column 0 stay None, so
+        /// Same layout as kArithmetic, but for comparisons. Row 0 and column 0 stay None, so
         /// comparing anything with an empty value is a bad pair.
         /// </summary>
         private static eVT[,]       kCompare;
@@ -923,7 +923,7 @@ namespace SurveyToGo.UserLogic.Interfaces
                 // Row and column come from the operand types. For example, Int with Deci gives
                 // Deci, any pair with Str gives Str, and Int with DaTi gives None, which means not
                 // allowed.
-                outArithType            = DVar.kArithemtic[(int)left.mType, (int)right.mType];
+                outArithType            = DVar.kArithmetic[(int)left.mType, (int)right.mType];
             }
             
             return isBadLeft == false && isBadRight == false && outArithType != DVar.eVT.None;
@@ -1956,7 +1956,7 @@ namespace SurveyToGo.UserLogic.Interfaces
             
             // Rows are the left operand and columns the right one. The table is symmetric, so
             // operand order never changes the chosen type.
-            DVar.kArithemtic    = new eVT[6, 6]
+            DVar.kArithmetic    = new eVT[6, 6]
             {
                 { NIL,  STR,    DEC,    INT,    DATETIME,   BOOL, },
                 { STR,  STR,    STR,    STR,    STR,      STR,  },  
