@@ -334,14 +334,12 @@ namespace SurveyToGo.Logic
         #region SortedRO
         public IMetaBucketRO[] GetSortedMetaBucketsRO()
         {
-            IMetaBucketRO[] res = GetSortedMetaBuckets();
-            return res;
+            return GetSortedMetaBuckets();
         }
 
         public IMetaBucketRO[] GetMetaBucketsROAsArray(bool inIncludeSelf)
         {
-            IMetaBucketRO[] res = GetMetaBucketsAsArray(inIncludeSelf);
-            return res;
+            return GetMetaBucketsAsArray(inIncludeSelf);
         }
 
         public List<IMetaBucketRO[]> GetSortedMetaBucketsROChains()
@@ -1175,11 +1173,11 @@ namespace SurveyToGo.Logic
 				String[] lArr = UnCheckedAnswersByID.Split(';');
 				foreach (String i in lArr)
 				{
-					Answer lDummy = null;
+					Answer lAnswer = null;
 					int lAID = int.Parse(i);
-					if (Question.Answers.FindByID(lAID, out lDummy) != -1)
+					if (Question.Answers.FindByID(lAID, out lAnswer) != -1)
 					{
-						UnCheckedIDs[lAID] = lDummy;
+						UnCheckedIDs[lAID] = lAnswer;
 					}
 				}
 				

@@ -73,9 +73,9 @@ namespace SurveyToGo.Logic
                    if (part.ScorePartType == eScorePartType.Question)
                    {
                       var question = inSurvey.Questions.GetQuestionByID(part.ChildID);
-                      int b1, b2, b3, b4;
+                      int scoreBonus, subjectBonus, questionWeightMod, scoreWeightMod;
 
-                      questionScore = CalcQuestion(question, inSubject.SubjectAnswers.GetAnswerByQuestionID(part.ChildID), out b1, out b2, out b3, out b4);
+                      questionScore = CalcQuestion(question, inSubject.SubjectAnswers.GetAnswerByQuestionID(part.ChildID), out scoreBonus, out subjectBonus, out questionWeightMod, out scoreWeightMod);
                    }
 
                    if (questionScore != -1)
@@ -370,7 +370,7 @@ namespace SurveyToGo.Logic
                             catScore.Name             = "WIDE - " + chapter.Name + "-" + inScore.Name;
                             // Temp scores get no SubjectScore row of their own; they only feed
                             // their parent.
-                            catScore.mTempScrore      = true;
+                            catScore.mTempScore      = true;
 
                             // Adding to the collection during recursion is fine, because iteration
                             // here is over ScoreParts, not the collection.
@@ -418,8 +418,8 @@ namespace SurveyToGo.Logic
         private static bool InitScoresOrder(Questions inQuestions, Scores inScores, out List<Score> scoresCalculateOrder, out decimal outMaxScore)
         {
             scoresCalculateOrder    = new List<Score>();
-            outMaxScore             = (decimal)(0);
-            bool retVal             = false;
+            outMaxScore             = 0;
+            bool failed             = false;
 
             try
             {
@@ -434,7 +434,7 @@ namespace SurveyToGo.Logic
                 // Each pass removes every score whose Score-type children are already ordered.
                 // Example: root → A → B resolves B in pass one, A in pass two and root in pass
                 // three.
-                while ((scoreProcesing.Count > 0) && !retVal)
+                while ((scoreProcesing.Count > 0) && !failed)
                 {
                     var cntStart = scoreProcesing.Count;
 
@@ -474,16 +474,16 @@ namespace SurveyToGo.Logic
                     }
 
                     // A pass that removes nothing means the rest cannot resolve, and the loop
-                    // stops. retVal therefore means "stuck", and it is inverted on return.
-                    retVal = (cntStart == scoreProcesing.Count);   // nothing was removed, break...
+                    // stops with failed set.
+                    failed = (cntStart == scoreProcesing.Count);   // nothing was removed, break...
                 }
             }
             catch
             {
-                retVal = true;
+                failed = true;
             }
 
-            return !retVal;
+            return !failed;
         }
 
         /// <summary>
@@ -632,7 +632,7 @@ namespace SurveyToGo.Logic
                          subScores.Add(score.ScoreID, sumOfmaxForCurrScore);
 
                          // do not create a SubjectScore for temp-created scores...
-                         if (!score.mTempScrore)
+                         if (!score.mTempScore)
                          {
                             SubjectScore subscore = new SubjectScore();
 
@@ -774,7 +774,7 @@ namespace SurveyToGo.Logic
                     case eQuestionType.eqtNumeric:
                         try
                         {
-                            retVal          = (decimal) inSubjectAnswer.DecAnswer;
+                            retVal          = inSubjectAnswer.DecAnswer;
                         }
                         catch
                         {
@@ -783,7 +783,7 @@ namespace SurveyToGo.Logic
                     case eQuestionType.eqtScale:
                         try
                         {
-                            retVal          = (decimal) inSubjectAnswer.NumAnswer;
+                            retVal          = inSubjectAnswer.NumAnswer;
                         }
                         catch
                         {
@@ -826,7 +826,7 @@ namespace SurveyToGo.Logic
 
                             if (totalWeight != 0)
                             {
-                                retVal = val / (decimal) totalWeight;
+                                retVal = val / totalWeight;
                             }
                         }
                         catch

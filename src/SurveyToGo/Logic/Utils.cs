@@ -100,7 +100,7 @@ namespace SurveyToGo.Logic
             return System.Text.UTF8Encoding.UTF8.GetBytes(GZipHelper.CompressToBase64(vPreview.SerialzeToXML()));
         }
 
-        // SMT bug #-56284 ensure locale used for DataTable is not Turkish
+        // ensure locale used for DataTable is not Turkish
         public static void FixDataTableTurkishLocal (DataTable ioDataTable)
         {
             try
@@ -126,19 +126,19 @@ namespace SurveyToGo.Logic
 
             if (inSizeInBytes >= kTerra)
             {
-                vRetVal = String.Format("{0:F2} TB", (float)(inSizeInBytes / (float)kTerra));
+                vRetVal = String.Format("{0:F2} TB", inSizeInBytes / (float)kTerra);
             }
             else if (inSizeInBytes >= kGiga)
             {
-                vRetVal = String.Format("{0:F2} GB", (float)(inSizeInBytes / (float)kGiga));
+                vRetVal = String.Format("{0:F2} GB", inSizeInBytes / (float)kGiga);
             }
             else if (inSizeInBytes >= kMega)
             {
-                vRetVal = String.Format("{0:F2} MB", (float)(inSizeInBytes / (float)kMega));
+                vRetVal = String.Format("{0:F2} MB", inSizeInBytes / (float)kMega);
             }
             else if (inSizeInBytes >= kKilo)
             {
-                vRetVal = String.Format("{0:F2} KB", (float)(inSizeInBytes / (float)kKilo));
+                vRetVal = String.Format("{0:F2} KB", inSizeInBytes / (float)kKilo);
             }
             else
             {
@@ -155,19 +155,19 @@ namespace SurveyToGo.Logic
 
             if (inSizeInBytes >= kTerra)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "TB", (float)(inSizeInBytes / (float)kTerra));
+                vRetVal = String.Format("{0:#.##}" + space + "TB", inSizeInBytes / (float)kTerra);
             }
             else if (inSizeInBytes >= kGiga)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "GB", (float)(inSizeInBytes / (float)kGiga));
+                vRetVal = String.Format("{0:#.##}" + space + "GB", inSizeInBytes / (float)kGiga);
             }
             else if (inSizeInBytes >= kMega)
             {
-                vRetVal = String.Format("{0:#.##}" + space + "MB", (float)(inSizeInBytes / (float)kMega));
+                vRetVal = String.Format("{0:#.##}" + space + "MB", inSizeInBytes / (float)kMega);
             }
             else if (inSizeInBytes >= kKilo)
             {
-                vRetVal = String.Format("{0:#}" + space + "KB", (float)(inSizeInBytes / (float)kKilo));
+                vRetVal = String.Format("{0:#}" + space + "KB", inSizeInBytes / (float)kKilo);
             }
             else
             {
@@ -487,7 +487,7 @@ namespace SurveyToGo.Logic
         #endregion // Array Print Utils
 
         #region XML|SPSS|String Sanitize Methods
-        public static string SanitizeSPSSVarName(String inText, bool inRemoveIllegalCahrs)
+        public static string SanitizeSPSSVarName(String inText, bool inRemoveIllegalChars)
         {
             StringBuilder vSb = new StringBuilder(inText.Length);
 
@@ -532,7 +532,7 @@ namespace SurveyToGo.Logic
                     case '^':
                     case '`':
                     case '~':
-                        if (inRemoveIllegalCahrs)
+                        if (inRemoveIllegalChars)
                             continue;
                         break;
                     case '(':
@@ -643,10 +643,10 @@ namespace SurveyToGo.Logic
 
         public static void UpdateFlags(ref uint ioFlags, uint inFlag, bool inAdd)
         {
-            ioFlags = (uint) (ioFlags & ~inFlag);
+            ioFlags = ioFlags & ~inFlag;
             if (inAdd)
             {
-                ioFlags = (uint) (ioFlags | inFlag);
+                ioFlags = ioFlags | inFlag;
             }
         }
 
@@ -683,10 +683,10 @@ namespace SurveyToGo.Logic
 
         public static void UpdateFlags (ref int ioFlags, int inFlag, bool inAdd)
         {
-            ioFlags = (int)(ioFlags & ~inFlag);
+            ioFlags = ioFlags & ~inFlag;
             if (inAdd)
             {
-                ioFlags = (int)(ioFlags | inFlag);
+                ioFlags = ioFlags | inFlag;
             }
         }
 
@@ -935,17 +935,17 @@ namespace SurveyToGo.Logic
             outIsPrecisionValid = true;
             outIsScaleValid = true;
 
-            string vDistanceStr = dec.ToString(CultureInfo.InvariantCulture);
+            string vDecimalStr = dec.ToString(CultureInfo.InvariantCulture);
 
             int vPrecision = 0;
             int vScale = 0;
             int vTrailZeroNum = 0;
 
-            bool vIsNumberBig = false;
+            bool vIsAfterPoint = false;
             bool vIsNumberStarted = false;
-            foreach (char vChar in vDistanceStr)
+            foreach (char vChar in vDecimalStr)
             {
-                if (vIsNumberBig)
+                if (vIsAfterPoint)
                 {
                     // count scale and not exclude zero at the end
                     if (vChar == '0')
@@ -962,7 +962,7 @@ namespace SurveyToGo.Logic
                 }
                 else if (vChar == '.')
                 {
-                    vIsNumberBig = true;
+                    vIsAfterPoint = true;
                 }
                 else if ((vChar != '-') && ((vChar != '0') || (vIsNumberStarted == true)))
                 {
@@ -990,7 +990,7 @@ namespace SurveyToGo.Logic
 
         public static string ColorToCSSHex(Color inColor)
         {
-            return String.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", inColor.R, inColor.G, inColor.B, ((double)inColor.A / (double)255));
+            return String.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", inColor.R, inColor.G, inColor.B, ((double)inColor.A / 255));
         }
 
         public static Color HexToColor(String inValue)

@@ -468,16 +468,16 @@ namespace SurveyToGo.PCQuestionsGUI
                     {
                         bottomTable.MaximumSize = bottomTable.MinimumSize = new System.Drawing.Size(this.MaxWidth, 0);
                         
-                        bottomTable.Location = new System.Drawing.Point(bottomTable.Location.X, topTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? 16 : 0));
+                        bottomTable.Location = new System.Drawing.Point(bottomTable.Location.X, topTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? QuestionSizes.kExtendScreenSpace : 0));
                         bottomTable.ReArrangeTable(this);     
-                        panelBottom = bottomTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? 16 : 0);
+                        panelBottom = bottomTable.Bottom + ((mLogicQuestion.EffectiveExtendScreenAnswersAboveTopics ? answersExist : topicExist) ? QuestionSizes.kExtendScreenSpace : 0);
                     }
 
                     if (mExtendScreenAnswersSummaryLabel != null)
                     {
                         mExtendScreenAnswersSummaryLabel.Parent.MaximumSize = bottomTable.MinimumSize = new System.Drawing.Size(this.MaxWidth, 0);
-                        mExtendScreenAnswersSummaryLabel.Parent.Location = new System.Drawing.Point(bottomTable.Location.X, bottomTable.Bottom + 16);
-                        panelBottom = mExtendScreenAnswersSummaryLabel.Parent.Bottom + 16 + 3;
+                        mExtendScreenAnswersSummaryLabel.Parent.Location = new System.Drawing.Point(bottomTable.Location.X, bottomTable.Bottom + QuestionSizes.kExtendScreenSpace);
+                        panelBottom = mExtendScreenAnswersSummaryLabel.Parent.Bottom + QuestionSizes.kExtendScreenSpace + 3;
                     }
                 }
                 else
@@ -1002,11 +1002,11 @@ namespace SurveyToGo.PCQuestionsGUI
         }
         protected int CalcAnswerPanelHeight()
         {
-            int mAnswersBottom = 0;
+            int answersBottom = 0;
             foreach (Control control in mAnswerPanel.Controls)
-                mAnswersBottom = System.Math.Max(mAnswersBottom, control.Bottom);
-            mAnswersBottom += 8; // Spacing 4 pixels around the answers       
-            return mAnswersBottom;
+                answersBottom = System.Math.Max(answersBottom, control.Bottom);
+            answersBottom += 8; // Spacing 4 pixels around the answers       
+            return answersBottom;
         }
         protected void AdjustHeight(int inMaxBottom)
         {

@@ -27,7 +27,7 @@ namespace SurveyToGo.PCQuestionsGUI
         private Label mGlobalMax;
 
         private DisposablePanel[] mTopicPanels;
-        private Control[] mCounterLables;
+        private Control[] mCounterLabels;
         private ILabel[] mTopicLabels;
         private Button[] mPlusButtons;
         private Button[] mMinusButtons;
@@ -94,7 +94,7 @@ namespace SurveyToGo.PCQuestionsGUI
             }
 
             mTopicPanels = null;
-            mCounterLables = null;
+            mCounterLabels = null;
             mTopicLabels = null;
             mPlusButtons = null;
             mMinusButtons = null;
@@ -126,12 +126,12 @@ namespace SurveyToGo.PCQuestionsGUI
 
             if (mLogicQuestion.AllowManualInput)
             {
-                mCounterLables = new SPNumEdit[aTopicsCount];
+                mCounterLabels = new SPNumEdit[aTopicsCount];
 
             }
             else
             {
-                mCounterLables = new Label[aTopicsCount];
+                mCounterLabels = new Label[aTopicsCount];
             }
             
             mTopicLabels = new ILabel[aTopicsCount];
@@ -144,27 +144,27 @@ namespace SurveyToGo.PCQuestionsGUI
 
             float aFontFactor = FontLib.PCTopicFonts.FontFactor;
 
-            Rectangle mPlusButtonRect;
-            Rectangle mMinusButtonRect;
-            Rectangle mResetButtonRect;
+            Rectangle aPlusButtonRect;
+            Rectangle aMinusButtonRect;
+            Rectangle aResetButtonRect;
 
             if (mSmallCounter)
             {
                 fontCounterLabel = FontLib.PCTopicFonts.Tahoma975Bold;
                 fontAdditionalButtons = FontLib.PCTopicFonts.Tahoma7Regular;
 
-                mPlusButtonRect = new Rectangle(0, 0, 60, 30);
-                mMinusButtonRect = new Rectangle(0, 0, 35, 30);
-                mResetButtonRect = new Rectangle(0, 0, 55, 30);
+                aPlusButtonRect = new Rectangle(0, 0, 60, 30);
+                aMinusButtonRect = new Rectangle(0, 0, 35, 30);
+                aResetButtonRect = new Rectangle(0, 0, 55, 30);
             }
             else
             {
                 fontCounterLabel = FontLib.PCTopicFonts.Arial22Bold;
                 fontAdditionalButtons = FontLib.PCTopicFonts.Arial12Bold;
 
-                mPlusButtonRect = new Rectangle(0, 0, (int)(60 * aFontFactor), (int)(42 * aFontFactor));
-                mMinusButtonRect = new Rectangle(0, 0, (int)(35 * aFontFactor), (int)(20 * aFontFactor));
-                mResetButtonRect = new Rectangle(0, 0, (int)(55 * aFontFactor), (int)(20 * aFontFactor));
+                aPlusButtonRect = new Rectangle(0, 0, (int)(60 * aFontFactor), (int)(42 * aFontFactor));
+                aMinusButtonRect = new Rectangle(0, 0, (int)(35 * aFontFactor), (int)(20 * aFontFactor));
+                aResetButtonRect = new Rectangle(0, 0, (int)(55 * aFontFactor), (int)(20 * aFontFactor));
                 
             }
 
@@ -256,7 +256,7 @@ namespace SurveyToGo.PCQuestionsGUI
                             aPlusButton.Text = "+";
                         }
 
-                        aPlusButton.Bounds = mPlusButtonRect;
+                        aPlusButton.Bounds = aPlusButtonRect;
                         if (!mLogicQuestion.NeutralCounterColors)
                         {
                             aPlusButton.BackColor = System.Drawing.Color.Green;
@@ -297,12 +297,12 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
 
                         aCounterLabel.Parent = aTopicPanel;
-                        mCounterLables[t] = aCounterLabel;
+                        mCounterLabels[t] = aCounterLabel;
 
                         Button aMinusButton = new Button();
                         aMinusButton.Font = FontLib.PCTopicFonts.Tahoma9Bold;
                         aMinusButton.Text = "-";
-                        aMinusButton.Bounds = mMinusButtonRect;
+                        aMinusButton.Bounds = aMinusButtonRect;
 
                         if (!mLogicQuestion.NeutralCounterColors)
                         {
@@ -328,8 +328,8 @@ namespace SurveyToGo.PCQuestionsGUI
                         }
                         aResetButton.Text = UILogic.GetSurveyText(PocketSurvey, eUIPartsSubType.QuestionCounterResetButtonText);
                         aResetButton.Visible = !mLogicQuestion.HideResetButton;
-                        aResetButton.Bounds = mResetButtonRect;
-                        aResetButton.Location = new System.Drawing.Point(mResetButtonRect.X, mResetButtonRect.Y);
+                        aResetButton.Bounds = aResetButtonRect;
+                        aResetButton.Location = new System.Drawing.Point(aResetButtonRect.X, aResetButtonRect.Y);
                         aResetButton.BackColor = System.Drawing.SystemColors.Control;
                         aResetButton.Click += resetButton_Click;
 
@@ -486,23 +486,23 @@ namespace SurveyToGo.PCQuestionsGUI
                         CurrSubjectAnswer.SetChoiceNum(aTopic.Index, mValues[t]);
 
 
-                        int aLen = mCounterLables[t].Text.Length;
+                        int aLen = mCounterLabels[t].Text.Length;
 
                         if (mValues[t] != -1)
                         {
-                            mCounterLables[t].Text = mValues[t].ToString();
+                            mCounterLabels[t].Text = mValues[t].ToString();
                         }
                         else
                         {
-                            mCounterLables[t].Text = "0";
+                            mCounterLabels[t].Text = "0";
                         }
 
-                        if (aLen != mCounterLables[t].Text.Length)
+                        if (aLen != mCounterLabels[t].Text.Length)
                         {
                             aRelayoutNecessary = true;
                         }
 
-                        mCounterLables[t].Refresh();
+                        mCounterLabels[t].Refresh();
                     }
                     catch (Exception aErr)
                     {
@@ -533,9 +533,9 @@ namespace SurveyToGo.PCQuestionsGUI
         {
             if (mLogicQuestion.KeepCounterTimes)
             {
-                DateTime t = DateTime.Now;
+                DateTime aNow = DateTime.Now;
                 TimeSpan aInterval = default(TimeSpan);
-                aInterval = t.Subtract(mLastTimeStamp);
+                aInterval = aNow.Subtract(mLastTimeStamp);
                 sbIntervals.AppendFormat("{0};{1};{2}{3}", inTopicIdx + 1, inValue, aInterval, QuestionCounters.kIntervalDelimiter);
             }
         }
@@ -766,18 +766,18 @@ namespace SurveyToGo.PCQuestionsGUI
                 TextBox aNumBox = (TextBox)sender;
 
                 int t = (int)aNumBox.Tag;
-                int aTmp = 0;
-                if (!String.IsNullOrEmpty(mCounterLables[t].Text))
+                int aCount = 0;
+                if (!String.IsNullOrEmpty(mCounterLabels[t].Text))
                 {
                     try
                     {
-                        aTmp = int.Parse(mCounterLables[t].Text);
+                        aCount = int.Parse(mCounterLabels[t].Text);
                     }
                     catch
                     {
                     }
                 }
-                mValues[t] = aTmp;
+                mValues[t] = aCount;
                 
                 AddInterval(this.Topics[t].Index, mValues[t]);
 
@@ -856,7 +856,7 @@ namespace SurveyToGo.PCQuestionsGUI
                         zero = false;
                     }
                     
-                    mCounterLables[t].Text = aChoice.ToString();
+                    mCounterLabels[t].Text = aChoice.ToString();
 
                     if (mHasImages && mImagePanels[t].Controls.Count != aChoice)
                     {
@@ -873,8 +873,8 @@ namespace SurveyToGo.PCQuestionsGUI
 
                     if (mSmallCounter)
                     {
-                        mCounterLables[t].Top = mPlusButtons[t].Top;
-                        mMinusButtons[t].Left = mCounterLables[t].Right + 4;
+                        mCounterLabels[t].Top = mPlusButtons[t].Top;
+                        mMinusButtons[t].Left = mCounterLabels[t].Right + 4;
                         mResetButtons[t].Left = mMinusButtons[t].Right + 2;
                         mResetButtons[t].Top = aTopicLabelBottom + 2;
 
@@ -896,10 +896,10 @@ namespace SurveyToGo.PCQuestionsGUI
                     }
                     else
                     {
-                        mCounterLables[t].Top = mPlusButtons[t].Top;
-                        mMinusButtons[t].Left = mCounterLables[t].Right + 4;
+                        mCounterLabels[t].Top = mPlusButtons[t].Top;
+                        mMinusButtons[t].Left = mCounterLabels[t].Right + 4;
                         mResetButtons[t].Top = mMinusButtons[t].Bottom + 2;
-                        mResetButtons[t].Left = mCounterLables[t].Right + 4;
+                        mResetButtons[t].Left = mCounterLabels[t].Right + 4;
 
                         if (mHasImages)
                         {

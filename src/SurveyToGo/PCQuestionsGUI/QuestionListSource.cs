@@ -9,7 +9,6 @@ using SurveyToGo.Resources;
 using SurveyToGo.ExecuteEngines;
 using System.Text;
 using HtmlRenderer;
-using MemoryStream = System.IO.MemoryStream;
 
 namespace SurveyToGo.PCQuestionsGUI
 {
@@ -701,7 +700,6 @@ namespace SurveyToGo.PCQuestionsGUI
 
                 bool reRender = false;
 
-                bool topItemChanged = false;
                 if (mIsCheckedList)
                 {
                     reRender = (cb != null) && (cb as ICheckBox).Checked;
@@ -936,8 +934,8 @@ namespace SurveyToGo.PCQuestionsGUI
             get
             {
                 return (mSimpleDataList == null || mSimpleDataList.Items.Length == 0 ||
-                         ((decimal)CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count >= RangeMin &&
-                         (decimal)CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count <= RangeMax &&
+                         (CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count >= RangeMin &&
+                         CurrSubjectAnswer.ValueDisplay.ValueDisplay.Count <= RangeMax &&
                          SpecificAllRequiredOtherSpecProvided()));
             }
         }

@@ -1167,7 +1167,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		{
 			int bottom = -1;
 			int top = 3;
-			int maxWidth = 0;
+			int currY = 0;
 
 			Tag tag;
 		    MultiTopicOtherSpecifyData otherSpecData = CurrSubjectAnswer.GetOtherSpecAnswersTopicChoices(mLogicQuestion);
@@ -1282,41 +1282,41 @@ namespace SurveyToGo.PCQuestionsGUI
 								mTopicPanels[i].Height = tb.Bottom;
 								currTop = tb.Bottom + 5;
 							}
-							maxWidth = currTop + 5;
+							currY = currTop + 5;
 							for (int j = 0; j < Columns.Count; j++)
 							{
-								Tag tag2;
+								Tag radioTag;
 								IControl radio = mRadioArrays[i][j] as IControl;
 								if (radio != null)
 								{
-									tag2 = radio.Tag as Tag;
-									bool visible = invisible.IndexOf(tag2.Answer.Index) == -1;
-									radio.Top = maxWidth;
+									radioTag = radio.Tag as Tag;
+									bool visible = invisible.IndexOf(radioTag.Answer.Index) == -1;
+									radio.Top = currY;
 									if (visible)
 									{
-										maxWidth += radio.Height + 5 + spacer;
+										currY += radio.Height + 5 + spacer;
 										bottom = radio.Bottom;
-										if (radio is ICheckBox && (radio as ICheckBox).Checked && tag2.Answer.IsOtherSpecify)
+										if (radio is ICheckBox && (radio as ICheckBox).Checked && radioTag.Answer.IsOtherSpecify)
 										{
-											IBeforeAfterTextBox otherSpecText = mOtherSpec.GetOtherSpecifyView(tag2.Topic, tag2.Answer);
+											IBeforeAfterTextBox otherSpecText = mOtherSpec.GetOtherSpecifyView(radioTag.Topic, radioTag.Answer);
 											otherSpecText.Visible = true;
-											otherSpecText.Top = maxWidth;
+											otherSpecText.Top = currY;
 											otherSpecText.Left = 25;
 											otherSpecText.Width = radio.Width - otherSpecText.Left;
-											maxWidth += otherSpecText.Height + 5 + spacer;
+											currY += otherSpecText.Height + 5 + spacer;
 											bottom = otherSpecText.Bottom;
 										}
 									}
 								}
 							}
-							mTopicPanels[i].Height = maxWidth;
+							mTopicPanels[i].Height = currY;
 						}
 
 						if (base.LogicQuestion.ShowAddComment && !EffectiveFlip)
 						{
 							//comments
 							mCommentLabels[i].Width = MaxWidth - 3;
-							mCommentLabels[i].Top = maxWidth + kTopicDiff;
+							mCommentLabels[i].Top = currY + kTopicDiff;
 							mTopicPanels[i].Height = mCommentLabels[i].Bottom;
 						}
 
@@ -1678,21 +1678,21 @@ namespace SurveyToGo.PCQuestionsGUI
 						}
 						else
 						{
-							List<int> t = new List<int>();
+							List<int> checkedIDs = new List<int>();
 							arr = mRadioArrays[i];
 							if (arr != null)
 							{
 								for (int j = 0; j < arr.Length; j++)
 								{
-									ICheckBox rr = arr[j] as ICheckBox ;
-									if (rr != null && rr.Checked)
+									ICheckBox answerCheckBox = arr[j] as ICheckBox ;
+									if (answerCheckBox != null && answerCheckBox.Checked)
 									{
-										tag = rr.Tag as Tag;
-										t.Add(tag.Answer.ID);
+										tag = answerCheckBox.Tag as Tag;
+										checkedIDs.Add(tag.Answer.ID);
 									}
 								}
 							}
-							topicChoices = t.ToArray();
+							topicChoices = checkedIDs.ToArray();
 						}
 						CurrSubjectAnswer.SetChoiceMultiID(topic.Index, topicChoices);
 
@@ -1767,7 +1767,7 @@ namespace SurveyToGo.PCQuestionsGUI
 		bool ValidateRanges()
 		{
 			int[][] arrs = CurrSubjectAnswer.GetChoicesMultiIDs().GetSortedData(Topics, null);
-			bool anewered = true;
+			bool answered = true;
 		    int counter = 0;
 			int globalItems = int.MaxValue;
 			Topic t;
@@ -1777,7 +1777,7 @@ namespace SurveyToGo.PCQuestionsGUI
 
 				if ( arr == null && t != null && !t.IsOtherSpecify && InvisibleTopicIndices.IndexOf( counter ) == -1 && Array.IndexOf( UnselecableTopicIndices, counter ) == -1 )
 				{
-					anewered = false;
+					answered = false;
 					globalItems = 0;
 					break;
 				}
@@ -1799,7 +1799,7 @@ namespace SurveyToGo.PCQuestionsGUI
 				counter++;
 			}
 			return 
-				(Survey.RunAsDimensions || anewered) && 
+				(Survey.RunAsDimensions || answered) && 
 				globalItems >= RangeMin &&
 				CurrSubjectAnswer.HighestNumOfMultiChoices <= RangeMax;
 		}

@@ -511,10 +511,6 @@ namespace SurveyToGo.Dimensions.Runner
                     arglist.Append(ToSignature((MethodInfo)methodsOrCtors[indx]));
                 }
 
-                MethodBase method = methodsOrCtors[bestIndex];
-                string methodName = method.Name;
-                string typeName = method.DeclaringType.FullName;
-
                 throw new Exception( "no func");
             }
         }
@@ -729,25 +725,25 @@ namespace SurveyToGo.Dimensions.Runner
                                     quesPath = auxHeader.Substring(dotPos);
                                     relQues = inQues;
 
-                                    var tAsC = relQues as DimQuestionChapter;
-                                    var tAsP = relQues as DimQuestionPage;
-                                    while (tAsC != null || tAsP != null)
+                                    var asChapter = relQues as DimQuestionChapter;
+                                    var asPage = relQues as DimQuestionPage;
+                                    while (asChapter != null || asPage != null)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
                                     }
 
                                     for (int i = 0; i < backSteps; i++)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
-                                        while (tAsC != null || tAsP != null)
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
+                                        while (asChapter != null || asPage != null)
                                         {
                                             relQues = (DimQuestion)relQues.ParentQuestion;
-                                            tAsC = relQues as DimQuestionChapter;
-                                            tAsP = relQues as DimQuestionPage;
+                                            asChapter = relQues as DimQuestionChapter;
+                                            asPage = relQues as DimQuestionPage;
                                         }
                                     }
 
@@ -758,13 +754,13 @@ namespace SurveyToGo.Dimensions.Runner
                                     quesPath = auxHeader.Substring(1);
                                     relQues = inQues.ParentQuestion as DimQuestion;
 
-                                    tAsC = relQues as DimQuestionChapter;
-                                    tAsP = relQues as DimQuestionPage;
-                                    while (tAsC != null || tAsP != null)
+                                    asChapter = relQues as DimQuestionChapter;
+                                    asPage = relQues as DimQuestionPage;
+                                    while (asChapter != null || asPage != null)
                                     {
                                         relQues = (DimQuestion)relQues.ParentQuestion;
-                                        tAsC = relQues as DimQuestionChapter;
-                                        tAsP = relQues as DimQuestionPage;
+                                        asChapter = relQues as DimQuestionChapter;
+                                        asPage = relQues as DimQuestionPage;
                                     }
 
                                     break;
@@ -777,21 +773,21 @@ namespace SurveyToGo.Dimensions.Runner
                             // through the path is used.
                             if (depQues != null && depQues.Response != null && ((DimResponse)depQues.Response).BaseScriptable != null)
                             {
-                                IDimScriptable inScriptable = ((DimResponse)depQues.Response).BaseScriptable;
+                                IDimScriptable responseValue = ((DimResponse)depQues.Response).BaseScriptable;
 
-                                if (inScriptable is ScriptableCategories)
+                                if (responseValue is ScriptableCategories)
                                 {
-                                    List<string> p = new List<string>();
-                                    foreach (ScriptableDvar item in inScriptable as ScriptableCategories)
+                                    List<string> labels = new List<string>();
+                                    foreach (ScriptableDvar item in responseValue as ScriptableCategories)
                                     {
-                                        p.Add(((DimRunner.Interfaces.ICategory)depQues.Categories[item]).Label.Text);
+                                        labels.Add(((DimRunner.Interfaces.ICategory)depQues.Categories[item]).Label.Text);
                                     }
 
-                                    auxHeader = string.Join(", ", p.ToArray());
+                                    auxHeader = string.Join(", ", labels.ToArray());
                                 }
                                 else
                                 {
-                                    auxHeader = inScriptable.ToString();
+                                    auxHeader = responseValue.ToString();
                                 }
                             }
                             else if(rv != null)

@@ -137,9 +137,9 @@ namespace SurveyToGo.Dimensions.Runner
 		{
 		}
 
-        public RunnerOperand(IDimScriptable inO)
+        public RunnerOperand(IDimScriptable inScriptable)
 		{
-			mScriptable = inO;
+			mScriptable = inScriptable;
 		}
 
         public static RunnerOperand CreateNull()
@@ -152,54 +152,54 @@ namespace SurveyToGo.Dimensions.Runner
             return new RunnerOperand { mArray = inArray };
         }
 
-		public RunnerOperand(DimScriptRunner inRunner, object inO)
+		public RunnerOperand(DimScriptRunner inRunner, object inValue)
 		{
 			// A null input still gets an empty scriptable, so code that reads Value on a null
 			// operand does not hit a null reference.
-			if (inO == null)
+			if (inValue == null)
 			{
 				mIsNull = true;
 				mScriptable = new ScriptableDvar(inRunner, null);
 			}
-            else if (inO is DimOperand)
+            else if (inValue is DimOperand)
             {
-                var inOp = (DimOperand)inO;
+                var operand = (DimOperand)inValue;
                 // A DimOperand without a value becomes an array operand with its items converted
                 // recursively. When both value and array are null, the operand holds neither.
-                if (inOp.Value == null)
+                if (operand.Value == null)
                 {
-                    if (inOp.Array != null)
+                    if (operand.Array != null)
                     {
-                        mArray = new RunnerOperand[inOp.Array.Length];
-                        for (int x = 0; x < inOp.Array.Length; x++)
+                        mArray = new RunnerOperand[operand.Array.Length];
+                        for (int x = 0; x < operand.Array.Length; x++)
                         {
-                            mArray[x] = new RunnerOperand(inRunner, inOp.Array[x]);
+                            mArray[x] = new RunnerOperand(inRunner, operand.Array[x]);
                         }
                     }
                 }
                 else
                 {
-                    mScriptable = new ScriptableDvar(inRunner, DVar.Create(inOp.Value));
+                    mScriptable = new ScriptableDvar(inRunner, DVar.Create(operand.Value));
                 }
             }
-            else if (inO is IDimScriptable)
+            else if (inValue is IDimScriptable)
 			{
-				mScriptable = inO as IDimScriptable;
+				mScriptable = inValue as IDimScriptable;
 			}
-			else if (inO is RunnerOperand)
+			else if (inValue is RunnerOperand)
 			{
-				var inOp = inO as RunnerOperand;
+				var source = inValue as RunnerOperand;
 				// This copies the fields of the source, so the array and scriptable are shared
 				// with it and not duplicated. Copy does the same.
-				mArray = inOp.mArray;
-				mScriptable = inOp.mScriptable;
-				mIsEmpty = inOp.mIsEmpty;
-				mIsNull = inOp.mIsNull;
-                mIsCategorical = inOp.mIsCategorical;
+				mArray = source.mArray;
+				mScriptable = source.mScriptable;
+				mIsEmpty = source.mIsEmpty;
+				mIsNull = source.mIsNull;
+                mIsCategorical = source.mIsCategorical;
 			}
 			else
 			{
-                mScriptable = new ScriptableDvar(inRunner, DVar.Create(inO));
+                mScriptable = new ScriptableDvar(inRunner, DVar.Create(inValue));
 			}
 		}
 
@@ -338,30 +338,30 @@ namespace SurveyToGo.Dimensions.Runner
 
         internal RunnerOperand Act(DimScriptRunner inRunner, DVar.eAction inAction, RunnerOperand op2)
 		{
-            IDimScriptable op1Sciptable = this.ToScriptable.BaseScriptable;
+            IDimScriptable op1Scriptable = this.ToScriptable.BaseScriptable;
             IDimScriptable op2Scriptable = null;
 		    if (op2 != null)
 		    {
                 op2Scriptable = op2.ToScriptable.BaseScriptable;
 		    }
-            if (op1Sciptable is ScriptableDvar)
+            if (op1Scriptable is ScriptableDvar)
             {
                 // When either side is a category or a category set, a plain value operand is
                 // promoted to a category set so set operations apply. Empty or null values become
                 // an empty set.
                 if (ToScriptable is DimCategory || (op2 != null && op2.ToScriptable is DimCategory) || op2Scriptable is ScriptableCategories)
                 {
-                    if (IsNullOrEmpty || ((ScriptableDvar)op1Sciptable).DVar.IsEmpty)
+                    if (IsNullOrEmpty || ((ScriptableDvar)op1Scriptable).DVar.IsEmpty)
                     {
-                        op1Sciptable = new ScriptableCategories(inRunner);
+                        op1Scriptable = new ScriptableCategories(inRunner);
                     }
                     else
                     {
-                        op1Sciptable = new ScriptableCategories(inRunner, (ScriptableDvar)op1Sciptable);
+                        op1Scriptable = new ScriptableCategories(inRunner, (ScriptableDvar)op1Scriptable);
                     }
                 }
             }
-            return op1Sciptable.Act(inAction, op2Scriptable);
+            return op1Scriptable.Act(inAction, op2Scriptable);
 		}
 
 		public T[] ToArray<T>()
