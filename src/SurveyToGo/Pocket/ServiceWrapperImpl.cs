@@ -13,7 +13,7 @@ namespace SurveyToGo.Pocket
 
         public ServiceWrapperImpl(SoapHttpClientProtocol inService)
         {
-            mService = (WSClients)(object)inService;
+            mService = (WSClients)inService;
         }
 
         public override IAuthInfoHeader AuthInfoHeaderValue

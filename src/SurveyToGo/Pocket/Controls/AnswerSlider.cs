@@ -242,7 +242,7 @@ namespace SurveyToGo.Pocket.Controls
             float? answerValue = null;
             if (mCheckBox.Checked)
             {
-                answerValue = (float)mBar.getRightValue();
+                answerValue = mBar.getRightValue();
             }
             return answerValue;
         }
@@ -265,13 +265,13 @@ namespace SurveyToGo.Pocket.Controls
             mRaiseChanged = false;
             if (newValue != null && newValue >= mBar.getTickStart() && newValue <= mBar.getTickEnd())
             {
-                mBar.setRangePinsByValue((float)mBar.getTickStart(), (float)newValue);
+                mBar.setRangePinsByValue(mBar.getTickStart(), (float)newValue);
                 mCheckBox.Checked = true;
                 mCheckBox.Enabled = false;
             }
             else
             {
-                mBar.setRangePinsByValue((float)mBar.getTickStart(), (float)mBar.getTickStart());
+                mBar.setRangePinsByValue(mBar.getTickStart(), mBar.getTickStart());
                 mCheckBox.Checked = false;
                 mCheckBox.Enabled = true;
             }
@@ -281,7 +281,7 @@ namespace SurveyToGo.Pocket.Controls
         public void resetValue()
         {
             mRaiseChanged = false;
-            mBar.setRangePinsByValue((float)mBar.getTickStart(), (float)mBar.getTickStart());
+            mBar.setRangePinsByValue(mBar.getTickStart(), mBar.getTickStart());
             mCheckBox.Checked = false;
             mCheckBox.Enabled = true;
             mRaiseChanged = true;

@@ -110,7 +110,7 @@ namespace SurveyToGo.Pocket.ControlsV2
         #region EventHandlers
         private void btnAction_Click(Object sender, EventArgs e)
         {
-            if (!((PCQuestionsGUI.QuestionMultimedia)(object)mQuestion).CanCapture())
+            if (!((PCQuestionsGUI.QuestionMultimedia)mQuestion).CanCapture())
             {
                 DBLMessageBox.Show(this, UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionMultimediaReachedMaxAttachments));
                 return;

@@ -281,7 +281,7 @@ namespace SurveyToGo.Pocket.ControlsV2
 
                 foreach (ISurveyStoreSurvey ss in UILogic.Instance.StoreSurveys)
                 {
-                    FSStoreSurvey surveyFS = (FSStoreSurvey)(object)ss;
+                    FSStoreSurvey surveyFS = (FSStoreSurvey)ss;
                     //Show only assigned surveys
                     if (AssigningMgr.Manager.IsSurveyAssigned(surveyFS.ID))
                     {
