@@ -280,8 +280,6 @@ namespace SurveyToGo.Pocket
 		{
 			List<object> values = new List<object>();
 			string where = TaskWhere(inFilter, inAllUsers, values);
-			List<object> twice = new List<object>(values);
-			twice.AddRange(values);
 			Tasks moved = null;
 			bool retVal = Run(inTrans, true, (c, t) =>
 			{

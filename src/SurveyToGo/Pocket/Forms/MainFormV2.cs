@@ -1541,7 +1541,6 @@ namespace SurveyToGo.Pocket.Forms
 					MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 			{
 				Cursor.Current = Cursors.WaitCursor;
-                int index = this.gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
                 UILogic.Instance.SetSubjectOfCurrentSurveyCompletedManually(subject, true);
 
@@ -1565,7 +1564,6 @@ namespace SurveyToGo.Pocket.Forms
             if (gridSubjects.SelectedRows.Count == 1)
             {
                 Cursor.Current = Cursors.WaitCursor;
-                int index = gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
 
 				if (inContinue)
@@ -1909,7 +1907,6 @@ namespace SurveyToGo.Pocket.Forms
             DlgUtil.ResetIdleTime();
             if (gridSubjects.SelectedRows.Count == 1)
             {
-                int index = gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
                 ViewResultForm.ViewResult(this, this.mPocketSurvey, null, subject);
             }
