@@ -19,11 +19,11 @@ namespace SurveyToGo.Pocket
             int Rslt = 0;
             try
             {
-                Assigning Assi1 = x as Assigning;
-                Assigning Assi2 = y as Assigning;
-                if (Assi1 != null && Assi2 != null)
+                Assigning assigningX = x as Assigning;
+                Assigning assigningY = y as Assigning;
+                if (assigningX != null && assigningY != null)
                 {
-                    Rslt = Assi1.SubjectName.CompareTo(Assi2.SubjectName);
+                    Rslt = assigningX.SubjectName.CompareTo(assigningY.SubjectName);
                 }
             }
             catch(Exception ex)

@@ -25,13 +25,13 @@ namespace SurveyToGo.Pocket
 
         public string DownloadFiles(string[] inURL, string[] inLocalPath, bool inOverride, string inPrompt, bool inAutoAdvance, bool inNoUI)
         {
-            string k = Guid.NewGuid().ToString();
+            string cookie = Guid.NewGuid().ToString();
             DownloadFileOperation op = new DownloadFileOperation(inURL, inLocalPath, inOverride, inAutoAdvance, (!inNoUI));
-            mOperations.Add(k, op);
+            mOperations.Add(cookie, op);
 
-            mPocketSurvey.QuestionForm.DownloadFiles(k, inPrompt, inNoUI, DoDownload, DoEnd);
+            mPocketSurvey.QuestionForm.DownloadFiles(cookie, inPrompt, inNoUI, DoDownload, DoEnd);
 
-            return k;
+            return cookie;
         }
 
         public bool IsDownloadInProgress(string inCookie)
@@ -145,16 +145,16 @@ namespace SurveyToGo.Pocket
                     int i = 0;
                     foreach (string file in op.LocalFiles)
                     {
-                        string newS = UILogic.FixLocalPath(file);
+                        string localPath = UILogic.FixLocalPath(file);
 
                         FileStream f = null;
                         if (op.Override)
                         {
-                            f = new FileStream(newS, FileMode.Create);
+                            f = new FileStream(localPath, FileMode.Create);
                         }
                         else
                         {
-                            f = new FileStream(newS, FileMode.CreateNew);
+                            f = new FileStream(localPath, FileMode.CreateNew);
                         }
 
                         DLDetails details = new DLDetails(op.URLs[i++], f, op.Error);

@@ -133,13 +133,13 @@ namespace SurveyToGo.Pocket
             string result = inString;
             if (inString != string.Empty)
             {
-                char[] temp = inString.ToCharArray();
-                if (temp[temp.Length - 1] == 0)
+                char[] chars = inString.ToCharArray();
+                if (chars[chars.Length - 1] == 0)
                 {
                     System.Text.StringBuilder sb = new System.Text.StringBuilder(inString.Length);
-                    for (int i = 0; i < temp.Length - 1; i++)
+                    for (int i = 0; i < chars.Length - 1; i++)
                     {
-                        sb.Append(temp[i]);
+                        sb.Append(chars[i]);
                     }
                     result = sb.ToString();
                 }

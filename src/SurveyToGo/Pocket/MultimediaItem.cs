@@ -120,9 +120,9 @@ namespace SurveyToGo.Pocket{
         if (inRow.IsNull(12))
           mType = null;
         else{
-          int temp = (int)inRow[12];
-          if (temp != -1)
-            mType = (eAttachmentType)temp;
+          int storedType = (int)inRow[12];
+          if (storedType != -1)
+            mType = (eAttachmentType)storedType;
           else
             mType = null;
         }

@@ -636,11 +636,11 @@ namespace SurveyToGo.Pocket
 								break;
 						}
 
-						ResultAttachmentWire tmp = finalPics[i].IsLorbenixRandom ? null : finalPics[i].GetAsAttachment(false);
-						if (tmp != null)
+						ResultAttachmentWire attachment = finalPics[i].IsLorbenixRandom ? null : finalPics[i].GetAsAttachment(false);
+						if (attachment != null)
 						{
 							sentPictures.Add(finalPics[i]);
-							attachments.Add(tmp);
+							attachments.Add(attachment);
 						}
 					}
 					retVal = doUpload;

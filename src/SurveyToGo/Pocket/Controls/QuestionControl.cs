@@ -484,9 +484,9 @@ namespace SurveyToGo.Pocket.Controls
                 {
                     mPlayer.close();
                     {
-                        var obj = mPlayer;
+                        var player = mPlayer;
                         mPlayer = null;
-                        Marshal.ReleaseComObject(obj);
+                        Marshal.ReleaseComObject(player);
                     }
                 }
             }
@@ -513,9 +513,9 @@ namespace SurveyToGo.Pocket.Controls
                 {
                     mPlayer.close();
                     {
-                        var obj = mPlayer;
+                        var player = mPlayer;
                         mPlayer = null;
-                        Marshal.ReleaseComObject(obj);
+                        Marshal.ReleaseComObject(player);
                     }
                 }
             }

@@ -331,8 +331,8 @@ namespace SurveyToGo.Pocket.ControlsV2
                             }
                             if (!foundSurvey)
                             {
-                                FSStoreSurvey temp = new FSStoreSurvey(new SurveyInfoRow() { mFlags = (uint)assigning.Flags, mName = assigning.SurveyName, Version = assigning.Version, ID = assigning.SurveyID }); ;
-                                NewSurveyItem item = new NewSurveyItem(temp, 0, true);
+                                FSStoreSurvey assignedSurvey = new FSStoreSurvey(new SurveyInfoRow() { mFlags = (uint)assigning.Flags, mName = assigning.SurveyName, Version = assigning.Version, ID = assigning.SurveyID }); ;
+                                NewSurveyItem item = new NewSurveyItem(assignedSurvey, 0, true);
                                 surveyHeaderInfos.Add(item);
                             }
                         }

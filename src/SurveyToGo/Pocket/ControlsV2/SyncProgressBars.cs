@@ -72,8 +72,8 @@ namespace SurveyToGo.Pocket.ControlsV2
                 mBars.Add(bar);
                 // Having problems with the bars flickering when set initially,
                 // this can be fixed but re-setting the handle.
-                IntPtr temp = text.Handle;
-                IntPtr temp2 = bar.Handle;
+                IntPtr textHandle = text.Handle;
+                IntPtr barHandle = bar.Handle;
             }
             this.Height = inCount * 24;
         }

@@ -43,12 +43,12 @@ namespace SurveyToGo.Pocket.ExtraTools
          public int CompareTo(object inObject)
          {
             int res = -1;
-            AttachInfo oo = inObject as AttachInfo;
+            AttachInfo other = inObject as AttachInfo;
             if (inObject is AttachInfo)
             {
-               res = AttachID.CompareTo(oo.AttachID);
+               res = AttachID.CompareTo(other.AttachID);
                if (res == 0)                  
-                  res = Version.CompareTo(oo.Version) * -1;
+                  res = Version.CompareTo(other.Version) * -1;
             }
             return res;
          }

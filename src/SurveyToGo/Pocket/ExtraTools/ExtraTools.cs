@@ -283,11 +283,11 @@ namespace SurveyToGo.Pocket.ExtraTools
 
                 try
                 {
-                    Assignings TempAssignings = new Assignings();
-                    TempAssignings.LoadFromDataSet(aSurveyorsInstancesSubjects);
+                    Assignings serverAssignings = new Assignings();
+                    serverAssignings.LoadFromDataSet(aSurveyorsInstancesSubjects);
                     aSurveyorsInstancesSubjects = new DataSet();
-                    this.FixAssignments(TempAssignings);
-                    TempAssignings.SaveToDataSet(ref aSurveyorsInstancesSubjects);
+                    this.FixAssignments(serverAssignings);
+                    serverAssignings.SaveToDataSet(ref aSurveyorsInstancesSubjects);
                 }
                 catch
                 {
@@ -326,9 +326,9 @@ namespace SurveyToGo.Pocket.ExtraTools
                {
                   if (aAssigning.SubSubjStoreID != eSpeicalSubjStoreID.STGFree.ToString())
                   {
-                     int mycount = ResultsDAL.DAL.GetCompletedSubjectsCountByAssigning(UILogic.Instance.Surveyor.ID, aAssigning.InstanceID, 
+                     int completedCount = ResultsDAL.DAL.GetCompletedSubjectsCountByAssigning(UILogic.Instance.Surveyor.ID, aAssigning.InstanceID, 
                                                                                        aAssigning.SubjStoreID, aAssigning.SubSubjStoreID, aAssigning.UserUnique);
-                     aAssigning.Executings = aAssigning.Executings + mycount;
+                     aAssigning.Executings = aAssigning.Executings + completedCount;
                   }
                }
             }

@@ -694,9 +694,9 @@ namespace SurveyToGo.Pocket.ExtraTools
             byte[] passBufferOldCI = GetHashedPass(inPassword.ToUpper());
             byte[] passBuffer = GetHashedPass(inPassword);
 
-            for (int _i1 = 0; ret && _i1 < inHashedPassword.Length; _i1++)
+            for (int i = 0; ret && i < inHashedPassword.Length; i++)
             {
-                if (inHashedPassword[_i1] != passBuffer[_i1])
+                if (inHashedPassword[i] != passBuffer[i])
                 {
                     ret = false;
                 }
@@ -705,9 +705,9 @@ namespace SurveyToGo.Pocket.ExtraTools
             if (!ret)
             {
                 ret = true;
-                for (int _i1 = 0; ret && _i1 < inHashedPassword.Length; _i1++)
+                for (int i = 0; ret && i < inHashedPassword.Length; i++)
                 {
-                    if (inHashedPassword[_i1] != passBufferOldCI[_i1])
+                    if (inHashedPassword[i] != passBufferOldCI[i])
                     {
                         ret = false;
                     }
@@ -764,14 +764,14 @@ namespace SurveyToGo.Pocket.ExtraTools
             else
             {
                 DataColumn[] primKeys = new DataColumn[UsersTable.Columns.Count - 2];
-                int _k = 0;
+                int keyIdx = 0;
                 foreach (DataColumn dcol in UsersTable.Columns)
                 {
                     if (dcol.ColumnName != passwordModCol)
                         if (dcol.ColumnName != eExtraColNames.IsPasswordSetByUser.ToString())
                         {
-                            primKeys[_k] = dcol;
-                            _k++;
+                            primKeys[keyIdx] = dcol;
+                            keyIdx++;
                         }
                 }
                 UsersTable.PrimaryKey = primKeys;
@@ -779,15 +779,15 @@ namespace SurveyToGo.Pocket.ExtraTools
                 changed = true;
                 foreach (DataRow newRow in newTable.Rows)
                 {
-                    _k = 0;
+                    keyIdx = 0;
                     object[] keyValues = new object[primKeys.Length];
                     foreach (DataColumn dcol in UsersTable.Columns)
                     {
                         if (dcol.ColumnName != passwordModCol)
                             if (dcol.ColumnName != eExtraColNames.IsPasswordSetByUser.ToString())
                             {
-                                keyValues[_k] = newRow[dcol.ColumnName];
-                                _k++;
+                                keyValues[keyIdx] = newRow[dcol.ColumnName];
+                                keyIdx++;
                             }
                     }
                     DataRow currentRow = UsersTable.Rows.Find(keyValues);

@@ -73,10 +73,10 @@ namespace SurveyToGo.Pocket.ExtraTools
 
             public T GetAsObject(string inXML)
             {
-                T lTemp;
-                lTemp = default(T);
-                GenSerializer.DeSerializeObjectFromString(inXML, out lTemp);
-                return lTemp;
+                T lObj;
+                lObj = default(T);
+                GenSerializer.DeSerializeObjectFromString(inXML, out lObj);
+                return lObj;
             }
 
             public bool GetAsString(T inData, out string outXML)

@@ -43,11 +43,11 @@ namespace SurveyToGo.Pocket.Forms
       if (inCurrQuesIdx > 0)
         sForm.txtComment.Text += string.Format("[{0}] ", inCurrQuesIdx);
 
-      string tempStr = sForm.txtComment.Text;
+      string shownText = sForm.txtComment.Text;
       sForm.SetHeaderProps(inPocketSurvey, inPCProps);
       if (DlgUtil.DoModal(inParent, sForm, false, false) == DialogResult.OK)
       {        
-        if (sForm.txtComment.Text.Trim() != tempStr.Trim())
+        if (sForm.txtComment.Text.Trim() != shownText.Trim())
         {
           outSet = true;
           outNewStr = sForm.txtComment.Text;

@@ -1167,9 +1167,9 @@ namespace SurveyToGo.Pocket.Forms
                 {
                     if (endSubject.HasFollowupChild)
                     {
-                        UserLogic.Interfaces.IVariables outVars2;
+                        UserLogic.Interfaces.IVariables childOutVars;
                         Logic.Subject newChild;
-                        DoEnterSurvey(Logic.SubjectHeader.FromSubject(endSubject), outVars, out newChild, out outVars2);
+                        DoEnterSurvey(Logic.SubjectHeader.FromSubject(endSubject), outVars, out newChild, out childOutVars);
                     }
 
                     UpdateView();
