@@ -59,7 +59,7 @@ namespace SurveyToGo.Pocket
         {
             List<HtmlRenderer.IControl> radios = new List<HtmlRenderer.IControl>();
             bool vis;
-            bool mIsSingle = true;
+            bool isFirst = true;
             foreach (Answer answer in inAnswers)
             {
                 vis = (inInvisibleAnswers.IndexOf(answer.Index) == -1);
@@ -81,7 +81,7 @@ namespace SurveyToGo.Pocket
                     {
                         HtmlRenderer.IButtonBase mScaleItem = null;
                         // create radio button specific to this answer, not generic and shared
-                        if (mIsSingle && inQuestion.ShouldShowSingleAsCheckbox)
+                        if (isFirst && inQuestion.ShouldShowSingleAsCheckbox)
                         {
                             HtmlRenderer.ICheckBox checkbox = CreateControl<HtmlRenderer.ICheckBox>(inQuestion, answer, null, new Size(inMaxWidth, 0), (inQuestion).HtmlImageLoad, inForceParams);
                             mScaleItem = checkbox;
@@ -93,7 +93,7 @@ namespace SurveyToGo.Pocket
                             mScaleItem = radiobutton;
                             item = radiobutton;
                         }
-                        mIsSingle = false;
+                        isFirst = false;
                         mScaleItem.Click += inHandler.Invoke;
                         mScaleItem.Visible = vis;
                         mScaleItem.Left = 5;

@@ -417,10 +417,10 @@ namespace SurveyToGo.Pocket
             public bool Reload()
             {
                 bool rc = false;
-                SurveyQuotaInfo[] retVal = UILogic.GetServerSurveyQutoaInfo(mSurveyID, true);
-                if (retVal != null)
+                SurveyQuotaInfo[] quotaInfos = UILogic.GetServerSurveyQutoaInfo(mSurveyID, true);
+                if (quotaInfos != null)
                 {
-                    mSurveyQuotaInfo = retVal;
+                    mSurveyQuotaInfo = quotaInfos;
                     mLastUpdate = DateTime.Now;
                     mQuotaInfo = new QuotaInfoImpl[mSurveyQuotaInfo.Length];
                     for (int i = 0; i < mSurveyQuotaInfo.Length; i++)
@@ -3424,7 +3424,7 @@ namespace SurveyToGo.Pocket
             mPersistentSubject = null;
 
 
-            int tmpSubjectID = 0;
+            int persistedPageIdx = 0;
             try
             {
                 if (AttachmentMgr.Manager.ValidateSurvey(inSurvey))
@@ -3444,10 +3444,10 @@ namespace SurveyToGo.Pocket
                 {
                     // store subject not null after this
                     mPersistentSubject = mPocketSurvey.CurrentSubject;
-                    tmpSubjectID = Persistency.Load(inSurvey.ID, ref mPersistentSubject);
+                    persistedPageIdx = Persistency.Load(inSurvey.ID, ref mPersistentSubject);
                 }
                 string dscMsg;
-                retVal = mPocketSurvey.InitSurvey(inSurvey, mSurveyor, mPersistentSubject, tmpSubjectID, null, out dscMsg);
+                retVal = mPocketSurvey.InitSurvey(inSurvey, mSurveyor, mPersistentSubject, persistedPageIdx, null, out dscMsg);
 
                 if (retVal)
                 {

@@ -28,7 +28,7 @@ namespace SurveyToGo.Pocket.Forms
     {
       outSet = false;
       string inOut = inPocketSurvey.CurrentSubject.SurveyorComment;
-			string outNewStr = inPocketSurvey.CurrentSubject.SurveyorComment;
+			string newComment = inPocketSurvey.CurrentSubject.SurveyorComment;
       
 			if (sForm == null)
 				sForm = new CommentFormV2();
@@ -50,10 +50,10 @@ namespace SurveyToGo.Pocket.Forms
         if (sForm.txtComment.Text.Trim() != shownText.Trim())
         {
           outSet = true;
-          outNewStr = sForm.txtComment.Text;
+          newComment = sForm.txtComment.Text;
         }			
       }
-      return outNewStr;
+      return newComment;
     }
 
   	
