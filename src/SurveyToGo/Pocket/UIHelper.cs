@@ -79,26 +79,26 @@ namespace SurveyToGo.Pocket
                     }
                     else
                     {
-                        HtmlRenderer.IButtonBase mScaleItem = null;
+                        HtmlRenderer.IButtonBase scaleItem = null;
                         // create radio button specific to this answer, not generic and shared
                         if (isFirst && inQuestion.ShouldShowSingleAsCheckbox)
                         {
                             HtmlRenderer.ICheckBox checkbox = CreateControl<HtmlRenderer.ICheckBox>(inQuestion, answer, null, new Size(inMaxWidth, 0), (inQuestion).HtmlImageLoad, inForceParams);
-                            mScaleItem = checkbox;
+                            scaleItem = checkbox;
                             item = checkbox;
                         }
                         else
                         {
                             HtmlRenderer.IRadioButton radiobutton = CreateControl<HtmlRenderer.IRadioButton>(inQuestion, answer, null, new Size(inMaxWidth, 0), (inQuestion).HtmlImageLoad, inForceParams);
-                            mScaleItem = radiobutton;
+                            scaleItem = radiobutton;
                             item = radiobutton;
                         }
                         isFirst = false;
-                        mScaleItem.Click += inHandler.Invoke;
-                        mScaleItem.Visible = vis;
-                        mScaleItem.Left = 5;
-                        mScaleItem.TabStop = true;
-                        mScaleItem.Tag = answer.ID;
+                        scaleItem.Click += inHandler.Invoke;
+                        scaleItem.Visible = vis;
+                        scaleItem.Left = 5;
+                        scaleItem.TabStop = true;
+                        scaleItem.Tag = answer.ID;
                     }
                     if (item is AdvancedLabel)//label check for hidden labels
                     {
@@ -118,7 +118,7 @@ namespace SurveyToGo.Pocket
             int bottom = inCurrentY;
             if (inRadios != null)
             {
-                bool mIsSingle = true;
+                bool isSingle = true;
                 int yTab = bottom + 5;
                 foreach (HtmlRenderer.IControl radio in inRadios)
                 {
@@ -135,7 +135,7 @@ namespace SurveyToGo.Pocket
                     if (item != null)
                     {
                         item.Top = yTab;
-                        if (mIsSingle)
+                        if (isSingle)
                         {
                             yTab += item.Height + 5 + aAnswerSpace;
                             bottom = item.Bottom + 5; 
@@ -462,8 +462,8 @@ namespace SurveyToGo.Pocket
         {
             try
             {
-                bool inTopic = !inAnswer.IsAnswer;
-                FontLib lib = inISPDA ? (inTopic ? FontLib.PDATopicFonts : FontLib.PDAAnswerFonts) : (inTopic ? GetTopicFontScaleLib(inQuestion.IsDualScreen ? inQuestion.ExtendScreenTopicsFontScale : inQuestion.TopicsFontScale) : GetAnswerFontScaleLib(inQuestion.IsDualScreen ? inQuestion.ExtendScreenAnswersFontScale : inQuestion.AnswersFontScale));
+                bool isTopic = !inAnswer.IsAnswer;
+                FontLib lib = inISPDA ? (isTopic ? FontLib.PDATopicFonts : FontLib.PDAAnswerFonts) : (isTopic ? GetTopicFontScaleLib(inQuestion.IsDualScreen ? inQuestion.ExtendScreenTopicsFontScale : inQuestion.TopicsFontScale) : GetAnswerFontScaleLib(inQuestion.IsDualScreen ? inQuestion.ExtendScreenAnswersFontScale : inQuestion.AnswersFontScale));
                 Color aColor = System.Drawing.Color.Black;
                 if (inAnswer.ExecutionProvider.DisplayColor != -1)
                 {

@@ -1986,16 +1986,16 @@ namespace SurveyToGo.Pocket
                 format.Observation = innerViewText;
                 format.Footer = footerText;
                 format.StringEncoder = new SurveyOutput.EncodeString(UIHelper.MyMakeHTML);
-                SurveyOutput.ResultOutputParams inOutputParams = new SurveyOutput.ResultOutputParams();
-                inOutputParams.UseHebrew = false;
-                inOutputParams.ShowScores = true;
-                inOutputParams.ShowQASection = false;
-                inOutputParams.ShowDoNotReview = true;
-                inOutputParams.ShowDoNotShowSurveyor = false;
-                inOutputParams.OnlyRenderQuestionWithAnswers = false;
-                inOutputParams.TextType = eTextType.Default;
+                SurveyOutput.ResultOutputParams outputParams = new SurveyOutput.ResultOutputParams();
+                outputParams.UseHebrew = false;
+                outputParams.ShowScores = true;
+                outputParams.ShowQASection = false;
+                outputParams.ShowDoNotReview = true;
+                outputParams.ShowDoNotShowSurveyor = false;
+                outputParams.OnlyRenderQuestionWithAnswers = false;
+                outputParams.TextType = eTextType.Default;
 
-                resultText = SurveyOutput.GetResultText(subject.IDForClient, inSurvey, subject, format, inOutputParams, Instance.Surveyor.mName, inAdditionalData);
+                resultText = SurveyOutput.GetResultText(subject.IDForClient, inSurvey, subject, format, outputParams, Instance.Surveyor.mName, inAdditionalData);
 
                 string title;
                 outTitle = title = string.Format("Observation {0} - Survey {1}", subject.IDForClientText, inSurvey.mName);
@@ -2046,14 +2046,14 @@ namespace SurveyToGo.Pocket
                 format.Survey = innerViewText;
                 format.Footer = footerText;
                 format.StringEncoder = new SurveyOutput.EncodeString(UIHelper.MyMakeHTML);
-                SurveyOutput.SurveyOutputParams inParams = new SurveyOutput.SurveyOutputParams();
+                SurveyOutput.SurveyOutputParams surveyParams = new SurveyOutput.SurveyOutputParams();
 
-                inParams.UseHebrew = false;
-                inParams.ShowQASection = false;
-                inParams.ShowDoNotReview = true;
-                inParams.TextType = eTextType.Default;
+                surveyParams.UseHebrew = false;
+                surveyParams.ShowQASection = false;
+                surveyParams.ShowDoNotReview = true;
+                surveyParams.TextType = eTextType.Default;
 
-                surveyText = SurveyOutput.GetSurveyText(inSurvey, format, inParams);
+                surveyText = SurveyOutput.GetSurveyText(inSurvey, format, surveyParams);
                 string title;
                 outTitle = title = string.Format("Survey {0}", inSurvey.mName);
                 retVal = string.Format(mainHtmlText, title, surveyText);
@@ -2883,12 +2883,12 @@ namespace SurveyToGo.Pocket
             bool inUserPersistant, PocketSurvey inParentSurvey, bool inIsFollowupSurvey, IVariablesRO inExternalParams, 
             out bool outCanceled, out bool outSubjectListReloaded, out Subject outSubject, out IVariables outParams)
         {
-            Subject inEditSubject = null;
+            Subject editSubject = null;
             if (inEditSubjectID != -1)
             {
-                inEditSubject = ResultsDAL.DAL.GetSubject(inSurveyID, Guid.Empty, inEditSubjectID, false);
+                editSubject = ResultsDAL.DAL.GetSubject(inSurveyID, Guid.Empty, inEditSubjectID, false);
             }
-            return StartChildQuestionForm(inSurveyID, inEditSubject, inForm, inEditSubjectID != -1, inUserPersistant, inParentSurvey,
+            return StartChildQuestionForm(inSurveyID, editSubject, inForm, inEditSubjectID != -1, inUserPersistant, inParentSurvey,
                 inIsFollowupSurvey, inExternalParams, out outCanceled, out outSubjectListReloaded, out outSubject, out outParams);
         }
 

@@ -421,8 +421,8 @@ namespace SurveyToGo.Pocket.ControlsV2
         private void LoadTasks()
         {
             bool hasResults = false;
-            decimal inInstance = GetSelectedInstace();
-            Tasks tasks = TaskMgr.Manager.GetTasks(inInstance);
+            decimal instanceID = GetSelectedInstace();
+            Tasks tasks = TaskMgr.Manager.GetTasks(instanceID);
             eTaskStatus eStatus = GetSelectedStatus();
 
             btnExport.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotShowExportButton, false);

@@ -27,7 +27,7 @@ namespace SurveyToGo.Pocket.Forms
 		public static string EditComment(ISTGForm inParent, PocketSurvey inPocketSurvey, int inCurrQuesIdx, PCInstanceProp inPCProps, out bool outSet)
     {
       outSet = false;
-      string inOut = inPocketSurvey.CurrentSubject.SurveyorComment;
+      string comment = inPocketSurvey.CurrentSubject.SurveyorComment;
 			string newComment = inPocketSurvey.CurrentSubject.SurveyorComment;
       
 			if (sForm == null)
@@ -35,10 +35,10 @@ namespace SurveyToGo.Pocket.Forms
 
       sForm.txtComment.Font = PCGeneralFonts.Tahoma9Regular;
       
-			if (string.IsNullOrEmpty(inOut))			
+			if (string.IsNullOrEmpty(comment))			
         sForm.txtComment.Text = string.Empty;
 			else
-				sForm.txtComment.Text = inOut.Trim() + "\r\n";			
+				sForm.txtComment.Text = comment.Trim() + "\r\n";			
       sForm.txtComment.Text += DateTime.Now.ToLongTimeString() + ": ";
       if (inCurrQuesIdx > 0)
         sForm.txtComment.Text += string.Format("[{0}] ", inCurrQuesIdx);

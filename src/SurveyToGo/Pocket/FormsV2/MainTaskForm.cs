@@ -217,15 +217,15 @@ namespace SurveyToGo.Pocket.FormsV2
             bool retval = false;
 
             DlgUtil.ResetIdleTime();
-            string inReason;
+            string reason;
 
-            if (CancelReasonForm.AskCancelReason(this, out inReason))
+            if (CancelReasonForm.AskCancelReason(this, out reason))
             {
                 mTask.Status = eTaskStatus.Canceled;
                 mTask.CancelText = string.Format("[{0}][{1}]: {2}\r\n",
                     DateTime.Now,
                     UILogic.Instance.Surveyor.mName,
-                    inReason);
+                    reason);
 
                 TaskMgr.Manager.UpdateTask(mTask);
                 mTaskHasChanges = true;
@@ -245,16 +245,16 @@ namespace SurveyToGo.Pocket.FormsV2
 
             UILogic.Instance.SetCurrentSurvey(this.mTask.SurveyID);
 
-            int inSubjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
-            if (inSubjectID != -1)
+            int subjectID = TaskMgr.Manager.GetSubjectIDForTask(mTask, UILogic.Instance.Surveyor.ID);
+            if (subjectID != -1)
             {
-                if (UILogic.Instance.LockSubjectOfCurrentSurveyForEdit(mTask.SurveyID, inSubjectID))
+                if (UILogic.Instance.LockSubjectOfCurrentSurveyForEdit(mTask.SurveyID, subjectID))
                 {
                     bIfEditResp = true;
                 }
             }
-            bool quotaFull = inSubjectID == -1 && !UILogic.Instance.HasFreeQuotaToConductSurvey(); 
-            bool intConcInterview = !quotaFull && UILogic.Instance.CheckLimitConcurrentInterviews(inSubjectID); 
+            bool quotaFull = subjectID == -1 && !UILogic.Instance.HasFreeQuotaToConductSurvey(); 
+            bool intConcInterview = !quotaFull && UILogic.Instance.CheckLimitConcurrentInterviews(subjectID); 
             if (!quotaFull && !intConcInterview)
             {
 
