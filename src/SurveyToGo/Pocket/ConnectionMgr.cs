@@ -18,7 +18,7 @@ namespace SurveyToGo.Pocket
         Mutex mTimerRunning = new Mutex();
         eConnectionState mConnectionState;
         WSClients mWS = Clients.CreateService();
-        bool mDieing;
+        bool mDying;
         
         public event EventHandler StateChanged;
 
@@ -82,7 +82,7 @@ namespace SurveyToGo.Pocket
             {
                 try
                 {
-                    sThis.mDieing = true;
+                    sThis.mDying = true;
                     sThis.mTimerRunning.WaitOne(5000, false);
                     sThis.StopPolling();
                     sThis.mTimerRunning.ReleaseMutex();
@@ -93,7 +93,7 @@ namespace SurveyToGo.Pocket
 
         public void StartPolling()
         {
-            mDieing = false;
+            mDying = false;
             mConnectionState = eConnectionState.Unknown;
             
             InitPollingTimer();
@@ -210,7 +210,7 @@ namespace SurveyToGo.Pocket
                 }
             }
 
-            if (!mDieing)
+            if (!mDying)
             {
                 InitPollingTimer();
             }

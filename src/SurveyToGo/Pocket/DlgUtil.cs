@@ -17,11 +17,11 @@ namespace SurveyToGo.Pocket {
             return DoModal(inShower,inToShow,true,true);
         }
 
-        public static System.Windows.Forms.DialogResult DoModal(ISTGForm inShower, ISTGForm inToShow, bool inToInheritShowerDimentions) {
-            return DoModal(inShower,inToShow,true,inToInheritShowerDimentions);
+        public static System.Windows.Forms.DialogResult DoModal(ISTGForm inShower, ISTGForm inToShow, bool inToInheritShowerDimensions) {
+            return DoModal(inShower,inToShow,true,inToInheritShowerDimensions);
         }
 
-        public static System.Windows.Forms.DialogResult DoModal(ISTGForm inShower, ISTGForm inToShow, bool inHideParent,bool inToInheritShowerDimentions) {
+        public static System.Windows.Forms.DialogResult DoModal(ISTGForm inShower, ISTGForm inToShow, bool inHideParent,bool inToInheritShowerDimensions) {
             Startup.ActiveForm = inToShow;
             System.Windows.Forms.Form owner = null;
 
@@ -38,7 +38,7 @@ namespace SurveyToGo.Pocket {
 
                 owner = inShower.Form;
 
-                if (inToInheritShowerDimentions) {
+                if (inToInheritShowerDimensions) {
                     if (inShower.Form.WindowState != System.Windows.Forms.FormWindowState.Maximized) {
                         inToShow.Form.Location = inShower.Form.Location;
                         inToShow.Form.Size = inShower.Form.Size;
@@ -57,7 +57,7 @@ namespace SurveyToGo.Pocket {
                     inShower.Form.Visible = true;
                 }
 
-                if (inToInheritShowerDimentions) {
+                if (inToInheritShowerDimensions) {
                     if(inToShow.Form.WindowState != System.Windows.Forms.FormWindowState.Maximized) {
                         inShower.Form.Location = inToShow.Form.Location;
                         inShower.Form.Size = inToShow.Form.Size;
@@ -139,11 +139,11 @@ namespace SurveyToGo.Pocket {
             }
 
             if (sFormIdleTimer != null && Startup.ActiveForm != null && Startup.ActiveForm.Form != null) {
-                Startup.ActiveForm.Form.Invoke(new EventHandler(DoReserFormTimer));
+                Startup.ActiveForm.Form.Invoke(new EventHandler(DoResetFormTimer));
             }
         }
 
-        private static void DoReserFormTimer(object sender, System.EventArgs args) {
+        private static void DoResetFormTimer(object sender, System.EventArgs args) {
             sFormIdleTimer.Enabled = false;
             sFormIdleTimer.Enabled = true;
         }

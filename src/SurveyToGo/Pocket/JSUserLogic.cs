@@ -379,8 +379,8 @@ namespace SurveyToGo.Pocket
 				{
 					JumpRetVal lJRV = new JumpRetVal();
 					mImpl.SetQuesIdx(inQuestionIdx);
-					bool lSucsessfull, lAdHoc;
-					CallFunctionFull(lHD.Name, false, false, out lSucsessfull, out lAdHoc, lJRV);
+					bool lSuccessful, lAdHoc;
+					CallFunctionFull(lHD.Name, false, false, out lSuccessful, out lAdHoc, lJRV);
 					retVal = (eJumpQuestionResult)lJRV.retVal;
 					if (!lAdHoc)
 					{

@@ -289,7 +289,7 @@ namespace SurveyToGo.Pocket
             mDeviceIndex = inDeviceIndex;
             if (inSubjectID > 0)
             {
-                LoadColletion(inSubjectID);
+                LoadCollection(inSubjectID);
             }
             else
             {
@@ -970,7 +970,7 @@ namespace SurveyToGo.Pocket
                 #endregion
                 if (inKeepRunning)
                 {
-                    LoadColletion(inSubjectID);
+                    LoadCollection(inSubjectID);
                 }
                 Logger.AddTrace("Pictures::SaveCollection::End subject = {0} Survey = {1}", inSubjectID, inSurveyID);
             }
@@ -996,7 +996,7 @@ namespace SurveyToGo.Pocket
         }
 
 		// This function loads up an in-memory collection of objects
-        private bool LoadColletion(int inSubjectID)
+        private bool LoadCollection(int inSubjectID)
         {
             bool lRetVal = false;
 

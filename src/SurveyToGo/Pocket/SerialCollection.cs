@@ -161,11 +161,11 @@ namespace SurveyToGo.Pocket
                 e.Name = inPort;
                 e.Position = inTotalCounter;
 				e.Reading = inReading;
-                System.Threading.ThreadPool.QueueUserWorkItem(CallDataRecieved, e);
+                System.Threading.ThreadPool.QueueUserWorkItem(CallDataReceived, e);
 			}
 		}
 
-		private void CallDataRecieved(object inState)
+		private void CallDataReceived(object inState)
 		{
 			SerialEventArgs e = inState as SerialEventArgs;
 			var handler = SerialEvent;

@@ -26,7 +26,7 @@ namespace SurveyToGo.Pocket {
 
             try {
                 if (mPort != null && mFile != null && mFileMutex != null) {
-                    TakeFileMutext("ClearFile");
+                    TakeFileMutex("ClearFile");
                     bTaken = true;
                     mFile.Seek(0, SeekOrigin.Begin);
                     mFile.SetLength(0);
@@ -82,7 +82,7 @@ namespace SurveyToGo.Pocket {
             return bRes;
         }
 
-        private void TakeFileMutext(string inString) {
+        private void TakeFileMutex(string inString) {
             mFileMutex.WaitOne();
         }
 
@@ -97,7 +97,7 @@ namespace SurveyToGo.Pocket {
 
                 try {
                     if (mPort != null && mFile != null && mFileMutex != null) {
-                        TakeFileMutext("FilePosition");
+                        TakeFileMutex("FilePosition");
                         bTaken = true;
                         position = (int)mFile.Position;
                     }
@@ -208,7 +208,7 @@ namespace SurveyToGo.Pocket {
                     bRes = true;
 
                     if (mFileMutex != null) {
-                        TakeFileMutext("Pause");
+                        TakeFileMutex("Pause");
                         mFile.Flush();
                     }
                 }
@@ -230,7 +230,7 @@ namespace SurveyToGo.Pocket {
                     mThread.PauseFile = true;
 
                     if (mFileMutex != null) {
-                        TakeFileMutext("PauseFile");
+                        TakeFileMutex("PauseFile");
                         mFile.Flush();
                     }
                     bRes = true;
@@ -478,7 +478,7 @@ namespace SurveyToGo.Pocket {
                 }
             }
 
-            private void TakeFileMutext(string inString) {
+            private void TakeFileMutex(string inString) {
                 mFileMutex.WaitOne();
             }
 
@@ -507,7 +507,7 @@ namespace SurveyToGo.Pocket {
                         }
                         if (count > 0) {
                             if (!PauseFile && mFile != null) {
-                                TakeFileMutext("ReaderThread::Read");
+                                TakeFileMutex("ReaderThread::Read");
                                 try {
                                     mFile.Write(buffer, 0, count);
                                     totalCounter += count;

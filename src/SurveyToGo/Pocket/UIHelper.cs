@@ -237,9 +237,9 @@ namespace SurveyToGo.Pocket
 
         public static Image GetImage(PocketQuestion inQuestion, IAnswer inAnswer)
         {
-            int imagxALign;
+            int imageAlign;
             string imagePath;
-            return GetImage(inQuestion, inAnswer, inQuestion.LogicQuestion.Survey.Attachments, inAnswer is Answer ? inQuestion.AnswersAttachments : inQuestion.TopicsAttachments, out imagxALign, out imagePath);
+            return GetImage(inQuestion, inAnswer, inQuestion.LogicQuestion.Survey.Attachments, inAnswer is Answer ? inQuestion.AnswersAttachments : inQuestion.TopicsAttachments, out imageAlign, out imagePath);
         }
 
         public static void SetAnswerImage(PocketQuestion inQuestion, IAnswer inAnswer, HtmlRenderer.IControl inControl, Attachments inAttacments, ContentAlignment? inTextAlignOverride, ContentAlignment? inImageAlignOverride, TextImageRelation? inTextImageRelateOverride)

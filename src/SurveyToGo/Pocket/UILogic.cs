@@ -1444,7 +1444,7 @@ namespace SurveyToGo.Pocket
         #region Timers
 
 
-        protected void InitSyncTimer(bool inInvokeImmediatly)
+        protected void InitSyncTimer(bool inInvokeImmediately)
         {
             int synchStep = GenInfo.AutoSyncInterval * 1000;
             if (mTimerSync == null)
@@ -1453,7 +1453,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
-                mTimerSync.Change(inInvokeImmediatly ? 300 : synchStep, synchStep);
+                mTimerSync.Change(inInvokeImmediately ? 300 : synchStep, synchStep);
             }
         }
 
@@ -1469,7 +1469,7 @@ namespace SurveyToGo.Pocket
             }
         }
 
-        protected void InitMiscTime(bool inInvokeImmediatly)
+        protected void InitMiscTime(bool inInvokeImmediately)
         {
             int miscUpdateStep = GenInfo.MiscDataInterval * 1000;
             if (mTimerMiscData == null)
@@ -1478,7 +1478,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
-                mTimerMiscData.Change(inInvokeImmediatly ? 300 : miscUpdateStep, miscUpdateStep);
+                mTimerMiscData.Change(inInvokeImmediately ? 300 : miscUpdateStep, miscUpdateStep);
             }
         }
 

@@ -1015,11 +1015,11 @@ namespace SurveyToGo.Pocket
 			public string DeviceInfo;
 			public int[] SIDs;
 
-			public SubjectActionLogExtraParams(int inLastLineID, Guid inUnqiueInstaalID, string inDeviceInfo, int[] inSIDs)
+			public SubjectActionLogExtraParams(int inLastLineID, Guid inUniqueInstallID, string inDeviceInfo, int[] inSIDs)
 			{
 				LastSyncedLineID = inLastLineID;
 				SIDs = inSIDs;
-				UniqueDeviceInstallationID = inUnqiueInstaalID;
+				UniqueDeviceInstallationID = inUniqueInstallID;
 				DeviceInfo = inDeviceInfo;
 			}
 		}

@@ -46,7 +46,7 @@ namespace SurveyToGo.Pocket.Controls
         protected bool mAnimating;
         protected bool mSuccessfully = true;
 
-        protected readonly System.Windows.Forms.Timer mWinTimerAnymation = new System.Windows.Forms.Timer();
+        protected readonly System.Windows.Forms.Timer mWinTimerAnimation = new System.Windows.Forms.Timer();
         
 
         public SyncStatusBar()
@@ -59,9 +59,9 @@ namespace SurveyToGo.Pocket.Controls
         {
             if (disposing)
             {
-                mWinTimerAnymation.Enabled = false;
-                mWinTimerAnymation.Tick -= new EventHandler(mWinTimerAnymation_Tick);
-                mWinTimerAnymation.Dispose();
+                mWinTimerAnimation.Enabled = false;
+                mWinTimerAnimation.Tick -= new EventHandler(mWinTimerAnimation_Tick);
+                mWinTimerAnimation.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -69,9 +69,9 @@ namespace SurveyToGo.Pocket.Controls
         ///<summary>Initialize variables.</summary>
         protected void Init()
         {
-            mWinTimerAnymation.Interval = 124;
-            mWinTimerAnymation.Enabled = true;
-            mWinTimerAnymation.Tick += new EventHandler(mWinTimerAnymation_Tick);            
+            mWinTimerAnimation.Interval = 124;
+            mWinTimerAnimation.Enabled = true;
+            mWinTimerAnimation.Tick += new EventHandler(mWinTimerAnimation_Tick);            
             
             base.SetStyle(System.Windows.Forms.ControlStyles.SupportsTransparentBackColor, true);
             base.BackColor = Color.Transparent;
@@ -224,7 +224,7 @@ namespace SurveyToGo.Pocket.Controls
             mIconsS[1].Image = mOkImages.Images[1];
             mIconsS[2].Image = mOkImages.Images[2];
             mIconConnectionStateS.Image = mConnectedImages.Images[(int)mConnectionState];
-            TogggleIconsVisible(true);
+            ToggleIconsVisible(true);
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace SurveyToGo.Pocket.Controls
         /// This function is to support an initial static mode - part 2
         /// </summary>
         /// <param name="inVisible"></param>
-        protected void TogggleIconsVisible(bool inVisible)
+        protected void ToggleIconsVisible(bool inVisible)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -276,7 +276,7 @@ namespace SurveyToGo.Pocket.Controls
         }
 
         //This function is to support the circle animation while sending or receiving data - part 4
-        private void mWinTimerAnymation_Tick(object sender, EventArgs e)
+        private void mWinTimerAnimation_Tick(object sender, EventArgs e)
         {
             if (mAnimating)
             {
@@ -290,7 +290,7 @@ namespace SurveyToGo.Pocket.Controls
         /// </summary>
         private void StartSync(object sender, EventArgs e)
         {    
-            TogggleIconsVisible(false);
+            ToggleIconsVisible(false);
                      
             eResStrings resID = (eResStrings) mCurrSyncOp;
             mSyncLabel.Text = ResMgr.GetString(resID);

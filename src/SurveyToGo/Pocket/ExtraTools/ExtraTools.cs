@@ -78,7 +78,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (mAssignings == null)
                 {
-                    LoadSurveryorInstances();
+                    LoadSurveyorInstances();
                 }
                 return mAssignings;
             }
@@ -88,7 +88,7 @@ namespace SurveyToGo.Pocket.ExtraTools
         {
             if (this.mCAWIAssignings == null)
             {
-                LoadSurveryorInstances();
+                LoadSurveyorInstances();
             }
 
             Assigning aAssigning = null;
@@ -111,7 +111,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (mSurveyorInstances == null)
                 {
-                    BuildAssiningList();
+                    BuildAssigningList();
                 }
 
                 return mSurveyorInstances;
@@ -124,34 +124,34 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (mSurveyorSurveys == null)
                 {
-                    BuildAssiningList();
+                    BuildAssigningList();
                 }
 
                 return mSurveyorSurveys;
             }
         }
 
-        protected void LoadSurveryorInstances()
+        protected void LoadSurveyorInstances()
         {
             LoadAssigningFromFile();
 
-            BuildAssiningList();
+            BuildAssigningList();
         }
 
         protected void LoadAssigningFromFile()
         {
-            string assiningFileName = Path.Combine(GenInfo.FilesFullPath, kAssigningCacheFileName);
+            string assigningFileName = Path.Combine(GenInfo.FilesFullPath, kAssigningCacheFileName);
             mAssignings = new Assignings();
             mCAWIAssignings = new Assignings();
 
-            if (File.Exists(assiningFileName))
+            if (File.Exists(assigningFileName))
             {
                 DataSet aAssigningsDS = new DataSet();
                 XmlTextReader tr = null;
 
                 try
                 {
-                    tr = new XmlTextReader(assiningFileName);
+                    tr = new XmlTextReader(assigningFileName);
                     tr.XmlResolver = null;
                     aAssigningsDS.ReadXml(tr, XmlReadMode.Auto);
 
@@ -175,13 +175,13 @@ namespace SurveyToGo.Pocket.ExtraTools
                     Logger.AddEntry(eLogEntry.PPCTRACE, "Corrupt Assigning file: " + xmlExc.ToString());
                     try
                     {
-                        File.Copy(assiningFileName, assiningFileName + ".bad");
+                        File.Copy(assigningFileName, assigningFileName + ".bad");
                     }
                     catch
                     {
                         // yep - I'll say it when it's needed
                     }
-                    File.Delete(assiningFileName);
+                    File.Delete(assigningFileName);
                 }
                 catch (Exception exc)
                 {
@@ -208,7 +208,7 @@ namespace SurveyToGo.Pocket.ExtraTools
             }
         }
 
-        protected void BuildAssiningList()
+        protected void BuildAssigningList()
         {
             mSurveyorInstances = new Dictionary<decimal, Guid>(Assignings.Count);
             mSurveyorSurveys = new Dictionary<Guid, decimal>(Assignings.Count);
@@ -302,11 +302,11 @@ namespace SurveyToGo.Pocket.ExtraTools
             if (fromServer || inPackageDS == null)
             {
                 aSurveyorsInstancesSubjects.Locale = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                string assiningFileName = Path.Combine(GenInfo.FilesFullPath, kAssigningCacheFileName);
-                if (!File.Exists(assiningFileName))
-                    File.Create(assiningFileName).Close();
+                string assigningFileName = Path.Combine(GenInfo.FilesFullPath, kAssigningCacheFileName);
+                if (!File.Exists(assigningFileName))
+                    File.Create(assigningFileName).Close();
 
-                XmlTextWriter tw = new XmlTextWriter(assiningFileName, System.Text.Encoding.Unicode);
+                XmlTextWriter tw = new XmlTextWriter(assigningFileName, System.Text.Encoding.Unicode);
                 using (tw.BaseStream)
                 {
                     tw.Formatting = Formatting.Indented;

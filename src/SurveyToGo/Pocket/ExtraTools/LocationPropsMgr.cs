@@ -38,14 +38,14 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (mLocationProps == null)
                 {
-                    LoadSurveryorInstances();
+                    LoadSurveyorInstances();
                 }
     
                 return (mLocationProps);
             }
         }
        
-        protected void LoadSurveryorInstances()
+        protected void LoadSurveyorInstances()
         {            
             LoadAssigningFromFile();
         }
@@ -172,9 +172,9 @@ namespace SurveyToGo.Pocket.ExtraTools
                                     if (lLocPropIDToGeneratedCol.ContainsKey(lLocProp.ID))
                                     {
                                         int lMainTableOrdinal = lLocPropIDToGeneratedCol[lLocProp.ID];
-                                        int lLocTableOridinal = lLocTable.Columns.IndexOf("_LP_" + lLocProp.ID);
-                                        if( lLocTableOridinal >= 0 )
-                                            lLocTablePositionToMainTableMap.Add(lLocTableOridinal, lMainTableOrdinal);
+                                        int lLocTableOrdinal = lLocTable.Columns.IndexOf("_LP_" + lLocProp.ID);
+                                        if( lLocTableOrdinal >= 0 )
+                                            lLocTablePositionToMainTableMap.Add(lLocTableOrdinal, lMainTableOrdinal);
                                     }
                                 }
 

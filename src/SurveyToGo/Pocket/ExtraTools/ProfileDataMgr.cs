@@ -71,14 +71,14 @@ namespace SurveyToGo.Pocket.ExtraTools
             {
                 if (mProfileDatas == null)
                 {
-                    LoadSurveryorInstances();
+                    LoadSurveyorInstances();
                 }
 
                 return (mProfileDatas);
             }
         }
 
-        protected void LoadSurveryorInstances()
+        protected void LoadSurveyorInstances()
         {
             LoadAssigningFromFile();
         }

@@ -275,9 +275,9 @@ namespace SurveyToGo.Pocket.Forms
             {
                 string pathName = ((AttachmentItem)this.gridSuyrveys.SelectedRows[0].DataBoundItem).colPath;
                 eViewerType vt = AttachmentTypeHandler.GetViewerType(((AttachmentItem)this.gridSuyrveys.SelectedRows[0].DataBoundItem).Type);
-                string attacheName = ((AttachmentItem)this.gridSuyrveys.SelectedRows[0].DataBoundItem).AttachName;
+                string attachName = ((AttachmentItem)this.gridSuyrveys.SelectedRows[0].DataBoundItem).AttachName;
 
-                AttachmentViewerV2.ShowAttachmentForAddAttachment(this, pathName, vt, attacheName, mPocketSurvey, mPCProps);
+                AttachmentViewerV2.ShowAttachmentForAddAttachment(this, pathName, vt, attachName, mPocketSurvey, mPCProps);
             }
         }
 

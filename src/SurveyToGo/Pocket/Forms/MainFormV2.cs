@@ -46,7 +46,7 @@ namespace SurveyToGo.Pocket.Forms
         private ColumnHeader colHeaderExecutings;
         protected EndSurveyForm mEndSurveyForm;
         protected bool mNeedRefresh;
-        private bool mAnonyonly;
+        private bool mAnonymOnly;
         private System.Collections.Generic.List<SubjectItemV2> mSubjects;
         private int mFiltered;
         private int mCompleted;
@@ -1212,12 +1212,12 @@ namespace SurveyToGo.Pocket.Forms
             
             Cursor.Current = Cursors.WaitCursor;
             
-            AssigningItemV2 fillterInfo = SelectedAssigningItem;
+            AssigningItemV2 filterInfo = SelectedAssigningItem;
             UILogic.Instance.PocketSurvey.DisplayImageClick -= new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
             UILogic.Instance.PocketSurvey.DisplayImageClick += new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
 
             bool didSync;
-            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, fillterInfo != null ? fillterInfo.Assigning : null, null, out needRefresh, out needUpdateView, out outSubject, out didSync, out outOutputParams);
+            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, filterInfo != null ? filterInfo.Assigning : null, null, out needRefresh, out needUpdateView, out outSubject, out didSync, out outOutputParams);
 
             UILogic.Instance.PocketSurvey.DisplayImageClick -= new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
             mPersistencyLoaded = false;
@@ -1260,10 +1260,10 @@ namespace SurveyToGo.Pocket.Forms
 			bool showStopComment = mPocketSurvey.Survey.ShowStopCommentInInterviewList;
 			if (mPocketSurvey.SubjectHeadersCount != 0)
 			{
-				foreach (Logic.SubjectHeader subjectHeadet in mPocketSurvey.SubjectHeaders)
+				foreach (Logic.SubjectHeader subjectHeader in mPocketSurvey.SubjectHeaders)
 				{
-					mSubjects.Add(new SubjectItemV2(subjectHeadet, showStopComment));
-					switch (subjectHeadet.UIState)
+					mSubjects.Add(new SubjectItemV2(subjectHeader, showStopComment));
+					switch (subjectHeader.UIState)
 					{
 						case Logic.eSubjectClientUIState.Filtered:
 							mFiltered+=1;
@@ -1414,7 +1414,7 @@ namespace SurveyToGo.Pocket.Forms
             gridAssingings.DataSource = null;
             var items = new System.Collections.Generic.List<AssigningItemV2>();
             bool anonymOnly = true;
-            mAnonyonly = false;
+            mAnonymOnly = false;
             SurveyToGo.Logic.Assigning[] assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
             Array.Sort(assignings, 0, assignings.Length, new AssigningComparer());
             foreach (Logic.Assigning assign in assignings)
@@ -1445,7 +1445,7 @@ namespace SurveyToGo.Pocket.Forms
                 this.gridAssingings.FirstDisplayedScrollingRowIndex = 0;
             }
 
-            mAnonyonly = anonymOnly;
+            mAnonymOnly = anonymOnly;
             //If the AnonyonlyMode is turned on then remove the "Assigned" tab. The first panel will be in anonym mode
             if (anonymOnly)
             {
@@ -1504,7 +1504,7 @@ namespace SurveyToGo.Pocket.Forms
             get
             {
                 AssigningItemV2 Result = null;
-                if (mAnonyonly)
+                if (mAnonymOnly)
                 {
                     if (gridAssingings.Rows.Count >= 1)
                     {

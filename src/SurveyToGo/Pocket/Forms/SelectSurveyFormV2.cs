@@ -947,14 +947,14 @@ namespace SurveyToGo.Pocket.Forms
         {
 
             if (!IsDisposed && !mHandleDestroyed)
-                Invoke(new EventHandler(DoUpgradStarted), this, EventArgs.Empty);
+                Invoke(new EventHandler(DoUpgradeStarted), this, EventArgs.Empty);
 
         }
 
         void Downloader.IDLProgress.UpgradReady()
         {
             if (!IsDisposed && !mHandleDestroyed)
-                Invoke(new EventHandler(DoUpgradReady), this, EventArgs.Empty);
+                Invoke(new EventHandler(DoUpgradeReady), this, EventArgs.Empty);
 
         }
 
@@ -966,13 +966,13 @@ namespace SurveyToGo.Pocket.Forms
 
         }
 
-        private void DoUpgradStarted(object sender, EventArgs args)
+        private void DoUpgradeStarted(object sender, EventArgs args)
         {
             this.pBaseForm.Controls.Add(this.mUpgradeProgress);
             this.mUpgradeProgress.Text = ResMgr.GetString("SelectSurveyForm_UpgradeAvailable");
         }
 
-        private void DoUpgradReady(object sender, EventArgs args)
+        private void DoUpgradeReady(object sender, EventArgs args)
         {
             this.mUpgradeProgress.Text = ResMgr.GetString("SelectSurveyForm_UpgradeComplete");
             this.mUpgradeProgress.Click += mUpgradeProgress_Click_success;

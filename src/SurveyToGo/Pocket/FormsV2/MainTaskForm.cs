@@ -154,7 +154,7 @@ namespace SurveyToGo.Pocket.FormsV2
             btnStartTask.Text = resStartButtonText;
         }
 
-        private void DoAddCommment()
+        private void DoAddComment()
         {
             DlgUtil.ResetIdleTime();
 
@@ -333,7 +333,7 @@ namespace SurveyToGo.Pocket.FormsV2
 
         private void btnAddComment_Click(object sender, EventArgs e)
         {
-            this.DoAddCommment();
+            this.DoAddComment();
         }
         #endregion
  

@@ -260,7 +260,7 @@ namespace SurveyToGo.Pocket.Questions.HelperClasses
 			return result;
 		}
 
-		private static int[] GetProperChocies(ExecuteQuestion inQuestion, Topic inTopic)
+		private static int[] GetProperChoices(ExecuteQuestion inQuestion, Topic inTopic)
 		{
 			int[] result;
 
@@ -284,7 +284,7 @@ namespace SurveyToGo.Pocket.Questions.HelperClasses
 						                          mOtherSpecViews[topic.ID][kOtherSpecTopicKey].Text);
 					}
 
-					int[] choices = GetProperChocies(mQuestion, topic);
+					int[] choices = GetProperChoices(mQuestion, topic);
 
 					if (choices != null) {
 						foreach (int iChoice in choices) {
