@@ -2098,10 +2098,10 @@ namespace SurveyToGo.Pocket
             return sdcards[0];
         }
 
-        public static string FixLocalPath(string p)
+        public static string FixLocalPath(string inPath)
         {
-            string retVal = p;
-            if (!string.IsNullOrEmpty(p))
+            string retVal = inPath;
+            if (!string.IsNullOrEmpty(inPath))
             {
                 string rootDir = UILogic.GetRootDir();
                 string sdCardDir = UILogic.GetSDCardDir();

@@ -16,18 +16,18 @@ namespace SurveyToGo.Pocket.Controls
         public class AnswerSliderTextChangeArgs : EventArgs
         {
             public Answer Answer;
-            public static AnswerSliderTextChangeArgs Create(Answer d)
+            public static AnswerSliderTextChangeArgs Create(Answer inAnswer)
             {
-                return new AnswerSliderTextChangeArgs { Answer = d };
+                return new AnswerSliderTextChangeArgs { Answer = inAnswer };
             }
         }
         public event EventHandler<AnswerSliderNumericChangeArgs> NumericAnswerChanged;
         public class AnswerSliderNumericChangeArgs : EventArgs
         {
             public double Number;
-            public static AnswerSliderNumericChangeArgs Create(double d)
+            public static AnswerSliderNumericChangeArgs Create(double inNumber)
             {
-                return new AnswerSliderNumericChangeArgs { Number = d };
+                return new AnswerSliderNumericChangeArgs { Number = inNumber };
             }
         }
         #endregion
