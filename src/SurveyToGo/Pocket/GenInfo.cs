@@ -1052,9 +1052,9 @@ namespace SurveyToGo.Pocket
             {
                 // Check UseHTTPS value , if the value equals True (means that you already saved the value)
                 // then use UseHTTPS value
-                string result = ConfigMgr.GetGeneralValue("UseHTTPS");
+                string oldValue = ConfigMgr.GetGeneralValue("UseHTTPS");
                 string defValue = "True";
-                if (result == "True")
+                if (oldValue == "True")
                 {
                     defValue = "True";
                 }
@@ -1099,9 +1099,9 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                string result = ConfigMgr.GetGeneralValue("DoNotCheckServerConnectivity");
+                string oldValue = ConfigMgr.GetGeneralValue("DoNotCheckServerConnectivity");
                 string defValue = "Default";
-                if (result == "True")
+                if (oldValue == "True")
                 {
                     defValue = "True";
                 }

@@ -133,10 +133,10 @@ namespace SurveyToGo.Pocket
 					{
 						try
 						{
-							DVar[] retVal = new DVar[((Array)value).Length];
-							for (int i = 0; i < retVal.Length; i++)
-								retVal[i] = (DVar)this.Convert(typeof(DVar), ((Array)value).GetValue(i));
-							lRetVal = retVal;
+							DVar[] dvars = new DVar[((Array)value).Length];
+							for (int i = 0; i < dvars.Length; i++)
+								dvars[i] = (DVar)this.Convert(typeof(DVar), ((Array)value).GetValue(i));
+							lRetVal = dvars;
 						}
 						catch { }
 					}

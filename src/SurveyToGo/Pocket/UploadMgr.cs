@@ -733,15 +733,15 @@ namespace SurveyToGo.Pocket
 						//MAKE THE TABLE
 						ResultsDAL.DeviceSubjectInfo[] dinfos;
 
-						StringBuilder result = new StringBuilder(ResultsDAL.DeviceSubjectInfo.GetHeader() + "\r\n");
+						StringBuilder deviceInfoText = new StringBuilder(ResultsDAL.DeviceSubjectInfo.GetHeader() + "\r\n");
 						if (ResultsDAL.DAL.GetDeviceSubjectsAllInfo(out dinfos, out outError))
 						{
 							foreach (ResultsDAL.DeviceSubjectInfo info in dinfos)
 							{
-								result.Append(info.ToString() + "\r\n");
+								deviceInfoText.Append(info.ToString() + "\r\n");
 							}
 
-							retVal = UploadDataAsChunks(result.ToString(), param);
+							retVal = UploadDataAsChunks(deviceInfoText.ToString(), param);
 						}
 
 						break;
