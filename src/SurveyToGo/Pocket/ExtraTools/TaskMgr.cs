@@ -55,7 +55,6 @@ namespace SurveyToGo.Pocket.ExtraTools
         //gets tasks and user tasks, joint in list
         public Tasks GetTasks(decimal inInstanceID)
         {
-            Tasks rslt = new Tasks();
             TaskFilter filter = new TaskFilter();
             if (inInstanceID > 0)
             {
