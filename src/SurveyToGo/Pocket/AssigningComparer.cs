@@ -16,14 +16,14 @@ namespace SurveyToGo.Pocket
 
         public int Compare(object x, object y)
         {
-            int Rslt = 0;
+            int result = 0;
             try
             {
                 Assigning assigningX = x as Assigning;
                 Assigning assigningY = y as Assigning;
                 if (assigningX != null && assigningY != null)
                 {
-                    Rslt = assigningX.SubjectName.CompareTo(assigningY.SubjectName);
+                    result = assigningX.SubjectName.CompareTo(assigningY.SubjectName);
                 }
             }
             catch(Exception ex)
@@ -31,7 +31,7 @@ namespace SurveyToGo.Pocket
                 ex.ToString();
             }
 
-            return Rslt;
+            return result;
         }
 
         #endregion

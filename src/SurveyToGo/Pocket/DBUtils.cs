@@ -139,18 +139,18 @@ namespace SurveyToGo.Pocket
         /// </summary>
         internal static SSCEVersion GetDatabaseVersion(string inPath)
         {
-            uint ID = 0;
+            uint versionID = 0;
 
             using (FileStream fs = new FileStream(inPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (BinaryReader reader = new BinaryReader(fs))
                 {
                     fs.Seek(16, SeekOrigin.Begin);
-                    ID = reader.ReadUInt32();
+                    versionID = reader.ReadUInt32();
                 }
             }
 
-            switch (ID)
+            switch (versionID)
             {
             case 3004180:
                 return SSCEVersion.v3_1;

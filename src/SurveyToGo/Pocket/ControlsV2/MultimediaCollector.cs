@@ -147,15 +147,15 @@ namespace SurveyToGo.Pocket.ControlsV2
 
                         if (openFileDialog.ShowDialog() == DialogResult.OK && !string.IsNullOrEmpty(openFileDialog.FileName))
                         {
-                            string ErrMsg;
+                            string errMsg;
                             string sdLocation = "MultimediaCollector User Action Add Document";
                             FileName = openFileDialog.FileName;
                             FileNamePretty = Path.GetFileName(FileName);
                             mPocketSurvey.RemoveAttachment(FileName, sdLocation);
 
-                            if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, FileNamePretty, true, mQuestion.ID, mQuestion.PreSetIterationValue, eAtt, sdLocation, eResultAttachmentFlags.None, false, null, out mFileName, out ErrMsg))
+                            if (!mPocketSurvey.AttachFileToSubject(FileName, eAttachFileAction.Move, string.Empty, FileNamePretty, true, mQuestion.ID, mQuestion.PreSetIterationValue, eAtt, sdLocation, eResultAttachmentFlags.None, false, null, out mFileName, out errMsg))
                             {
-                                DBLMessageBox.Show(this, ErrMsg);
+                                DBLMessageBox.Show(this, errMsg);
                                 FileName = string.Empty;
                                 FileNamePretty = string.Empty;
                             }

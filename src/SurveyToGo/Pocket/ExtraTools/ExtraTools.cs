@@ -340,9 +340,9 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public void IncreaseExecutings(SubjectHeader inSubject)
         {
-            List<SubjectHeader> AList = new List<SubjectHeader>();
-            AList.Add(inSubject);
-            this.IncreaseExecutings(AList);
+            List<SubjectHeader> subjects = new List<SubjectHeader>();
+            subjects.Add(inSubject);
+            this.IncreaseExecutings(subjects);
         }
 
         public void IncreaseExecutings(List<SubjectHeader> inSubjects)
@@ -359,9 +359,9 @@ namespace SurveyToGo.Pocket.ExtraTools
 
         public void DecreaseExecutings(SubjectHeader inSubject)
         {
-            List<SubjectHeader> AList = new List<SubjectHeader>();
-            AList.Add(inSubject);
-            this.DecreaseExecutings(AList);
+            List<SubjectHeader> subjects = new List<SubjectHeader>();
+            subjects.Add(inSubject);
+            this.DecreaseExecutings(subjects);
         }
 
         public void DecreaseExecutings(List<SubjectHeader> inSubjects)

@@ -52,13 +52,13 @@ namespace SurveyToGo.Pocket.ExtraTools
                     T[] lData = new T[inData.Count];
                     int lPos = 0;
                     List<BaseMiscData> lFailed = new List<BaseMiscData>();
-                    foreach (BaseMiscData BaseMiscDataLooper in inData)
+                    foreach (BaseMiscData lDataLooper in inData)
                     {
-                        T lObj = GetAsObject(BaseMiscDataLooper.DataXML);
+                        T lObj = GetAsObject(lDataLooper.DataXML);
                         if( lObj != null )
                             lData[lPos++] = lObj;
                         else
-                            lFailed.Add(BaseMiscDataLooper);
+                            lFailed.Add(lDataLooper);
                     }
                     foreach (BaseMiscData lFailedLooper in lFailed)
                         inData.Remove(lFailedLooper);
@@ -227,9 +227,9 @@ namespace SurveyToGo.Pocket.ExtraTools
         }
         private void AddIDsToList(List<BaseMiscData> inData, List<int> ioList )
         {
-            foreach (BaseMiscData BaseMiscDataLooper in inData)
+            foreach (BaseMiscData lDataLooper in inData)
             {
-                ioList.Add(BaseMiscDataLooper.ID);
+                ioList.Add(lDataLooper.ID);
             }
         }
         private bool UploadData(BaseMiscData[] inData, List<int> ioGoodIDS, List<int> ioBadIDs)

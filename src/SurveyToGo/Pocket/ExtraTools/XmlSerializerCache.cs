@@ -31,17 +31,17 @@ namespace SurveyToGo.Pocket.ExtraTools
             // Two threads could try to read the XmlSerializer at the same time.
             lock (table.SyncRoot)
             {
-                string Key;
+                string key;
                 if (defaultNamespace == null || defaultNamespace.Length == 0)
                 {
-                    Key = type.FullName + "#";
+                    key = type.FullName + "#";
                 }
                 else
                 {
-                    Key = type.FullName + "#" + defaultNamespace;
+                    key = type.FullName + "#" + defaultNamespace;
                 }
 
-                object ret = table[Key];
+                object ret = table[key];
 
                 if (ret == null)
                 {
@@ -49,7 +49,7 @@ namespace SurveyToGo.Pocket.ExtraTools
                     // will have to be created and then cached for
                     // the rest of the app session.
                     ret = new XmlSerializer(type, defaultNamespace);
-                    table.Add(Key, ret);
+                    table.Add(key, ret);
                 }
                 return ret as XmlSerializer;
             }

@@ -1138,18 +1138,18 @@ namespace SurveyToGo.Pocket.Forms
             }
 
             //Check if the user is over quota to proceed with the Survey execution
-            bool QuotaFull = !UILogic.Instance.HasFreeQuotaToConductSurvey();
-            bool ConcurrentLimitReached;
-            if (!QuotaFull)
+            bool quotaFull = !UILogic.Instance.HasFreeQuotaToConductSurvey();
+            bool concurrentLimitReached;
+            if (!quotaFull)
             {
-                ConcurrentLimitReached = UILogic.Instance.CheckLimitConcurrentInterviews(-1);
+                concurrentLimitReached = UILogic.Instance.CheckLimitConcurrentInterviews(-1);
             }
             else
             {
-                ConcurrentLimitReached = false;
+                concurrentLimitReached = false;
             }
             //Proceed to open the Run Questions form
-            if (!QuotaFull && !ConcurrentLimitReached)
+            if (!quotaFull && !concurrentLimitReached)
             {
                 //Start the new survey
                 Cursor.Current = Cursors.WaitCursor;
@@ -1175,12 +1175,12 @@ namespace SurveyToGo.Pocket.Forms
                     UpdateView();
                 }
             }
-            //Show the respective message depending on the QuotaFull state
-            else if (QuotaFull)
+            //Show the respective message depending on the quotaFull state
+            else if (quotaFull)
             {
                 ControlLib.Pocket.DBLMessageBox.Show(this, Resources.ResMgr.GetString(UILogic.eResStringsMainForm.msg_err_MainForm_QuotaFull), Resources.ResMgr.AppTitle);
             }
-            //Show the respective message depending on the ConcurrentLimitReached state
+            //Show the respective message depending on the concurrentLimitReached state
             else
             {
                 string msg = String.Format(
@@ -1503,22 +1503,22 @@ namespace SurveyToGo.Pocket.Forms
         {
             get
             {
-                AssigningItemV2 Result = null;
+                AssigningItemV2 result = null;
                 if (mAnonymOnly)
                 {
                     if (gridAssingings.Rows.Count >= 1)
                     {
-                        Result = (AssigningItemV2)gridAssingings.Rows[0].DataBoundItem;
+                        result = (AssigningItemV2)gridAssingings.Rows[0].DataBoundItem;
                     }
                 }
                 else
                 {
                     if (gridAssingings.SelectedRows.Count == 1)
                     {
-                        Result = (AssigningItemV2)gridAssingings.SelectedRows[0].DataBoundItem;
+                        result = (AssigningItemV2)gridAssingings.SelectedRows[0].DataBoundItem;
                     }
                 }
-                return Result;
+                return result;
             }
         }
 		private void mitNew_Click(object sender, System.EventArgs e)

@@ -32,8 +32,8 @@ namespace SurveyToGo.Pocket.Forms
 
         public int CompareTo(object obj)
         {
-            SurveyComboItem Item = (SurveyComboItem)obj;            
-            return mSurvey.Name.CompareTo(Item.mSurvey.Name);
+            SurveyComboItem other = (SurveyComboItem)obj;            
+            return mSurvey.Name.CompareTo(other.mSurvey.Name);
         }
 
         #endregion

@@ -26,30 +26,30 @@ namespace SurveyToGo.Pocket.Forms
 
         public static bool ShowWebCamForm(ISTGForm inForm, PocketSurvey inPocketSurvey, PCInstanceProp inPCProps, string inPath, out bool outIsAttachedFile, out string outFileName)
         {
-            bool Rslt = false;
+            bool result = false;
             outIsAttachedFile = false;
             outFileName = String.Empty;
             try
             {
                 UILogic.SaveSurveyAndKeepOnRunning(inPocketSurvey, false, false, "Showing Web Cam Form V2");
-                VFW_WebCamForm2 WCVidForm = new VFW_WebCamForm2(inPath);                
+                VFW_WebCamForm2 form = new VFW_WebCamForm2(inPath);                
 
-                WCVidForm.webCamCapture1.OnCaptured += new EventHandler<WebCamCapture.CaptureEventArgs>(WCVidForm.webCamCapture1_OnCaptured);
+                form.webCamCapture1.OnCaptured += new EventHandler<WebCamCapture.CaptureEventArgs>(form.webCamCapture1_OnCaptured);
 
-                WCVidForm.SetHeaderProps(inPocketSurvey, inPCProps);
-                WCVidForm.pHeader.SetWelcomeMessage(WCVidForm.Text);
-                WCVidForm.pHeader.SetUserName("");
-                if (DlgUtil.DoModal(inForm, WCVidForm, false, true) == DialogResult.OK)
+                form.SetHeaderProps(inPocketSurvey, inPCProps);
+                form.pHeader.SetWelcomeMessage(form.Text);
+                form.pHeader.SetUserName("");
+                if (DlgUtil.DoModal(inForm, form, false, true) == DialogResult.OK)
                 {
-                    Rslt = true;
+                    result = true;
                 }
 
-                outIsAttachedFile = WCVidForm.mIsAttachedFile;
-                outFileName = WCVidForm.mFileName;
+                outIsAttachedFile = form.mIsAttachedFile;
+                outFileName = form.mFileName;
 
                 try
                 {
-                    WCVidForm.webCamCapture1.Dispose();
+                    form.webCamCapture1.Dispose();
                 }
                 catch { }
             }
@@ -58,7 +58,7 @@ namespace SurveyToGo.Pocket.Forms
                 MessageBox.Show(ex.Message);
             }
 
-            return Rslt;
+            return result;
         }
 
         void webCamCapture1_OnCaptured(object sender, WebCam_Capture.WebCamCapture.CaptureEventArgs e)

@@ -33,8 +33,8 @@ namespace SurveyToGo.Pocket.Forms
             sForm.Text = String.Format(ResMgr.GetString(eViewResultFormTextTitles.ViewResultFormResultFmt), inSubjectHeader.IDForClientText);
             sForm.pHeader.SetWelcomeMessage(sForm.Text);
 
-            string Doctitle;
-            String html = UILogic.GetResultHTML(inPocketSurvey.Survey, inSubject, inSubjectHeader, new SubjectProvider(), out Doctitle);
+            string docTitle;
+            String html = UILogic.GetResultHTML(inPocketSurvey.Survey, inSubject, inSubjectHeader, new SubjectProvider(), out docTitle);
 
             sForm.webBrowser1.DocumentText = html;
                                                
@@ -64,8 +64,8 @@ namespace SurveyToGo.Pocket.Forms
             sForm.Text = String.Format(ResMgr.GetString(eViewResultFormTextTitles.ViewResultFormSurveyFmt), inPocketSurvey.Survey.mName);
             sForm.pHeader.SetWelcomeMessage(sForm.Text);
             
-            string Doctitle;
-            String html = UILogic.GetSurveyHTML(inPocketSurvey.Survey, out Doctitle);
+            string docTitle;
+            String html = UILogic.GetSurveyHTML(inPocketSurvey.Survey, out docTitle);
           
             sForm.webBrowser1.DocumentText = html;
 
