@@ -254,7 +254,7 @@ namespace BinTable
 			{
 				//start data
 				object rowItem = null;
-				int startPosiotionOfRow = 0;
+				int startPositionOfRow = 0;
 				bool firstTime = true;
 
 				int numberOfColumns = inReader.FieldCount;
@@ -262,7 +262,7 @@ namespace BinTable
 				int totalNumberOfHeader = (int)(numberOfColumns * 16 + 28);
 				int numOfData = 0;
 				int rowSize = 0;
-				int startPostionOfVarData = 0;
+				int startPositionOfVarData = 0;
 
 
 				//Head
@@ -283,9 +283,9 @@ namespace BinTable
 						// An empty result writes them after the loop.
 						if (firstTime)
 						{
-							startPosiotionOfRow = (int)mHeaderStream.Position;
+							startPositionOfRow = (int)mHeaderStream.Position;
 							SetHeaderItemData(inReader, i);
-							mHeaderStream.Position = startPosiotionOfRow;
+							mHeaderStream.Position = startPositionOfRow;
 						}
 
 						rowItem = inReader.GetValue(i);
@@ -310,12 +310,12 @@ namespace BinTable
 				// Each cell takes a 4-byte offset, for example 10 rows × 3 columns × 4 = 120
 				// bytes.
 				rowSize = numOfData * sizeof(Int32) /*size of the int offset to the start of data used by ptr*/ * numberOfColumns;
-				startPostionOfVarData = totalNumberOfHeader + rowSize;
+				startPositionOfVarData = totalNumberOfHeader + rowSize;
 
 				//data size
 				WriteHeaderValues(eHeaderSectionAddress.NumOfDataItems, numOfData);
 				WriteHeaderValues(eHeaderSectionAddress.DataItemSize, rowSize);
-				WriteHeaderValues(eHeaderSectionAddress.OffsetStartVarData, startPostionOfVarData);
+				WriteHeaderValues(eHeaderSectionAddress.OffsetStartVarData, startPositionOfVarData);
 				mHeaderStream.Flush();
 				mVarDataStream.Flush();
 				mData = GetData();

@@ -13,9 +13,9 @@ namespace SurveyToGo
     /// </summary>
     public class Performance
     {
-        public static Performance Instance { get { return sInstnace; } }
+        public static Performance Instance { get { return sInstance; } }
 
-        private static Performance sInstnace = new Performance();
+        private static Performance sInstance = new Performance();
         [Conditional("DEBUG")]
         public void Start(string inHeader)
         {
@@ -38,20 +38,20 @@ namespace SurveyToGo
                 var header = _Headers.Pop().Trim();
 
 
-                DurCount countur;
+                DurCount counter;
                 // Totals are keyed by the trimmed header, and the parent is recorded trimmed from the
                 // header still on the stack. The parent is taken only at the first Stop
                 // for that header, and later calls add to the count and duration.
-                if (!_Totals.TryGetValue(header, out countur))
+                if (!_Totals.TryGetValue(header, out counter))
                 {
-                    countur = new DurCount(1, sw.Elapsed.TotalMilliseconds, _Headers.Count > 0 ? _Headers.Peek().Trim() : "");
-                    _Totals[header] = countur;
+                    counter = new DurCount(1, sw.Elapsed.TotalMilliseconds, _Headers.Count > 0 ? _Headers.Peek().Trim() : "");
+                    _Totals[header] = counter;
                     sMaxLevel = Math.Max(_Headers.Count, sMaxLevel);
                 }
                 else
                 {
-                    countur.Duration += sw.Elapsed.TotalMilliseconds;
-                    countur.Count++;
+                    counter.Duration += sw.Elapsed.TotalMilliseconds;
+                    counter.Count++;
                 }
             }
             catch { }
@@ -114,7 +114,7 @@ namespace SurveyToGo
         }
 
         private string Parent;
-        private long sStaringTime;
+        private long sStartingTime;
         private long sLastDisplay;
         [Conditional("DEBUG")]
         public void Reset(string inParent)
@@ -125,7 +125,7 @@ namespace SurveyToGo
                     "Title", "Elapsed Total", "Elapsed Section", "", "".PadLeft(27), "TID", "Elapsed Last"));
             }
             catch { }
-            sStaringTime = DateTime.Now.Ticks;
+            sStartingTime = DateTime.Now.Ticks;
             sLastDisplay = DateTime.Now.Ticks;
             sMaxLevel = 0;
             Parent = inParent;

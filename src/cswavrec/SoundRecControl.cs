@@ -159,14 +159,14 @@ namespace cswavrec
 
         public void SetControls()
         {
-            int offfset;
+            int offset;
             if (mView == eView.PC)
             {
-                offfset = 5;
+                offset = 5;
             }
             else
             {
-                offfset = 2;
+                offset = 2;
             }
 
             btnTimeText.Font = (mView == eView.PC) ?
@@ -184,18 +184,18 @@ namespace cswavrec
             this.btnStop.Size = this.btnStop.Image.Size;
             this.btnRec.Size = this.btnRec.Image.Size;
 
-            this.btnRec.Location = Scaler.CreatePoint(offfset, 0);
+            this.btnRec.Location = Scaler.CreatePoint(offset, 0);
             this.btnPlay.Location = new Point(this.btnRec.Location.X + 
-                this.btnRec.Size.Width + offfset, 0);
+                this.btnRec.Size.Width + offset, 0);
             this.btnTimeText.Location = new Point(this.btnPlay.Location.X +
-                this.btnPlay.Size.Width + 10 * offfset, 
+                this.btnPlay.Size.Width + 10 * offset, 
                 (this.btnPlay.Size.Height - this.btnTimeText.Size.Height) / 2);
             this.btnStop.Location = new Point(this.btnTimeText.Location.X +
-                this.btnTimeText.Size.Width + 10 * offfset, 0);
+                this.btnTimeText.Size.Width + 10 * offset, 0);
 
             this.Size = new System.Drawing.Size(
-                this.btnStop.Location.X + this.btnStop.Size.Width + offfset, 
-                this.btnStop.Size.Height + offfset);
+                this.btnStop.Location.X + this.btnStop.Size.Width + offset, 
+                this.btnStop.Size.Height + offset);
         }
 
         public void SetPath(string inPath)
@@ -408,10 +408,10 @@ namespace cswavrec
             button.BackColor = Color.White;
         }
 
-        private static Image LoadButtonImage(string imageName, string imageApendix)
+        private static Image LoadButtonImage(string imageName, string imageAppendix)
         {
             string sourceFullPath = "SurveyToGo.ControlLib.Pocket.Graphics." +
-                imageName + imageApendix + ".png";
+                imageName + imageAppendix + ".png";
             
             Bitmap bitmap = new Bitmap(
                 Assembly.GetExecutingAssembly().GetManifestResourceStream(sourceFullPath));

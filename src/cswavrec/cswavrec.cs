@@ -44,7 +44,7 @@ namespace cswavrec {
         long mTickStart;
         long mTickEnd = -1;
         WaveFinishedHandler mWaveFinishHandler;
-        EventHandler mCaptureElpasedAction;
+        EventHandler mCaptureElapsedAction;
 
         public void SetRecorder(string inMicName, short inMaxRec, string inPath) {
 
@@ -53,9 +53,9 @@ namespace cswavrec {
             mPath = inPath;
         }
 
-        public void SetFilters(string inVideoFitler, string inAudioFilter, bool inFlipOrder) {
+        public void SetFilters(string inVideoFilter, string inAudioFilter, bool inFlipOrder) {
 
-            mVideoFilter = inVideoFitler;
+            mVideoFilter = inVideoFilter;
             mAudioFilter = inAudioFilter;
             mFlipOrder = inFlipOrder;
 
@@ -350,20 +350,20 @@ namespace cswavrec {
 
             StopCapture();
 
-            if (mCaptureElpasedAction != null)
-                mCaptureElpasedAction.Invoke(this, e);
+            if (mCaptureElapsedAction != null)
+                mCaptureElapsedAction.Invoke(this, e);
         }
 
         private void OnRecordingTimerElpased(object sender, EventArgs e) {
 
             Stop();
 
-            if (mCaptureElpasedAction != null)
-                mCaptureElpasedAction.Invoke(this, e);
+            if (mCaptureElapsedAction != null)
+                mCaptureElapsedAction.Invoke(this, e);
         }
 
         public void SetElpasedAction(EventHandler inAction) {
-            mCaptureElpasedAction = inAction;
+            mCaptureElapsedAction = inAction;
         }
 
         public long Stop() {

@@ -33,14 +33,14 @@ namespace Lorbenix.GenericLib
 
 		//--
 
-		public static int[] ConvertToIntArray(string inString, char[] inSeparetor)
+		public static int[] ConvertToIntArray(string inString, char[] inSeparator)
 		{
 			List<int> outVals = new List<int>();
-			if ((inSeparetor == null) || (inSeparetor.Length == 0))
+			if ((inSeparator == null) || (inSeparator.Length == 0))
 			{
-				inSeparetor = kDeparatetor;
+				inSeparator = kDeparatetor;
 			}
-			foreach (string s1 in inString.Split(inSeparetor))
+			foreach (string s1 in inString.Split(inSeparator))
 			{
 				int i1;
 				if (int.TryParse(s1.Trim(), out i1) && !outVals.Contains(i1))
@@ -53,14 +53,14 @@ namespace Lorbenix.GenericLib
 
 		//--
 
-		public static string[] ConvertToStringArray(string inString, char[] inSeparetor)
+		public static string[] ConvertToStringArray(string inString, char[] inSeparator)
 		{
 			List<string> outVals = new List<string>();
-			if ((inSeparetor == null) || (inSeparetor.Length == 0))
+			if ((inSeparator == null) || (inSeparator.Length == 0))
 			{
-				inSeparetor = new char[] { ';', ',', '\r', '\n' };
+				inSeparator = new char[] { ';', ',', '\r', '\n' };
 			}
-			foreach (string s1 in inString.Trim().Split(inSeparetor))
+			foreach (string s1 in inString.Trim().Split(inSeparator))
 			{
 				if (!outVals.Contains(s1.Trim()))
 				{

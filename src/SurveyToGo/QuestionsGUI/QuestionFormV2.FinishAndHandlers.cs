@@ -107,7 +107,7 @@ namespace SurveyToGo.QuestionsGUI
       protected bool OnStop(bool inShowMessage, bool inDefaultIsCancel, string inReason)
       {
          bool inCancelled = false;
-         bool shoudCancel = inDefaultIsCancel;
+         bool shouldCancel = inDefaultIsCancel;
          bool prevTimerEnabled = false;
 
          if (timerAutoSave != null)
@@ -116,10 +116,10 @@ namespace SurveyToGo.QuestionsGUI
             timerAutoSave.Enabled = false;
          }
 
-         if (!inShowMessage || ShouldClose(out shoudCancel))
+         if (!inShowMessage || ShouldClose(out shouldCancel))
          {
             SurveyToGo.Logic.Subject sub = mPocketSurvey.CurrentSubject;
-            if (shoudCancel)
+            if (shouldCancel)
             {
                inCancelled = this.OnCancel(mPocketSurvey.ULCancel ? true : false);
                try

@@ -99,9 +99,9 @@ namespace SurveyToGo.QuestionsGUI
                     //change image height
                     mLastHeaderAttachmentPercentage = mPocketSurvey.HeaderAttachmentPercentage;
                     Screen scr = Screen.FromControl(this);
-                    int MinScreestSide = Math.Min(scr.WorkingArea.Height, scr.WorkingArea.Width);
+                    int MinScreenSide = Math.Min(scr.WorkingArea.Height, scr.WorkingArea.Width);
 
-                    mCustomPictBox.Height = (mLastHeaderAttachmentPercentage * MinScreestSide) / 100;
+                    mCustomPictBox.Height = (mLastHeaderAttachmentPercentage * MinScreenSide) / 100;
                     mCustomPictBox.FillImage();
                 }
             }
@@ -632,7 +632,7 @@ namespace SurveyToGo.QuestionsGUI
 					menu.Text = tmpStr;
 
 				menu.Tag = -1;
-				menu.Click += new EventHandler(this.menuFatsSubject_Click);
+				menu.Click += new EventHandler(this.menuFastSubject_Click);
 				menuFastSwitch.Items.Add(menu);
 
 				foreach (SubjectHeader header in mPocketSurvey.SubjectHeaders)
@@ -648,7 +648,7 @@ namespace SurveyToGo.QuestionsGUI
 						menu.Checked = true;
 
 					menu.Tag = header.ID;
-					menu.Click += new EventHandler(this.menuFatsSubject_Click);
+					menu.Click += new EventHandler(this.menuFastSubject_Click);
 					menuFastSwitch.Items.Add(menu);
 				}
 
@@ -663,7 +663,7 @@ namespace SurveyToGo.QuestionsGUI
 			}
 		}
 
-		private void menuFatsSubject_Click(object sender, EventArgs e)
+		private void menuFastSubject_Click(object sender, EventArgs e)
 		{
 			ToolStripMenuItem item = sender as ToolStripMenuItem;
 			if (item != null)

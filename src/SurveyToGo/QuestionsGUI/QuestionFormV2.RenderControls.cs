@@ -215,9 +215,9 @@ namespace SurveyToGo.QuestionsGUI
 			}
 		}
 
-		private static bool ShowQuestionInGrid(RenderSettings inSettings, ExecuteQuestion inQues, bool inDoesQuestionEffectivllyKnowIfRulesVisible)
+		private static bool ShowQuestionInGrid(RenderSettings inSettings, ExecuteQuestion inQues, bool inDoesQuestionEffectivelyKnowIfRulesVisible)
 		{
-			return (!inQues.IsChapterIntro && !inQues.IsSilent && !inQues.QuestionWillNeverBeShown && ((inDoesQuestionEffectivllyKnowIfRulesVisible && inQues.EffectiveVisible) || inSettings.IsQuestionDisplayedInAnyIteration(inQues.ID)) && (inSettings.IsPrimary || (inQues.LogicQuestion.EffectiveExtendScreenEnable && inQues.LogicQuestion.IsCategorical)));
+			return (!inQues.IsChapterIntro && !inQues.IsSilent && !inQues.QuestionWillNeverBeShown && ((inDoesQuestionEffectivelyKnowIfRulesVisible && inQues.EffectiveVisible) || inSettings.IsQuestionDisplayedInAnyIteration(inQues.ID)) && (inSettings.IsPrimary || (inQues.LogicQuestion.EffectiveExtendScreenEnable && inQues.LogicQuestion.IsCategorical)));
 		}
 
 		private static bool ShowQuestion(RenderSettings inSettings, PocketQuestion inQuestion, bool inIsSuperGrid, out bool outShouldAdvance)

@@ -93,7 +93,7 @@ namespace SurveyToGo.QuestionsGUI
                 mOtherSpecTextBox.Ctrl.Dispose();
                 mOtherSpecTextBox = null;
             }
-            if (ShoudValidateOtherSpec)
+            if (ShouldValidateOtherSpec)
             {
                 IAnswer aAnswer;
                 if (mAnswerID == null || mAnswerID == -1)
@@ -125,7 +125,7 @@ namespace SurveyToGo.QuestionsGUI
             mError.Visible = false;
         }
 
-        private bool ShoudValidateOtherSpec
+        private bool ShouldValidateOtherSpec
         {
             get
             {
@@ -159,7 +159,7 @@ namespace SurveyToGo.QuestionsGUI
         {
             mComment = mIsOtherSpecify && mOtherSpecTextBox != null ? mOtherSpecTextBox.Text : txtComment.Text;
 
-            if(!ShoudValidateOtherSpec || ValidateOtherSpec())
+            if(!ShouldValidateOtherSpec || ValidateOtherSpec())
             {
                 this.DialogResult = DialogResult.OK;
             }

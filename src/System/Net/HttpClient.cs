@@ -39,7 +39,7 @@ namespace System.Net
         private long mResponseContentLength;
         private string mResponseContentType;
         private object mTag;
-        private SurveyToGo.UserLogic.Interfaces.IVariables mFormmData;
+        private SurveyToGo.UserLogic.Interfaces.IVariables mFormData;
 
         private bool mInProgress = false;
         private System.IO.Stream mReqStream;
@@ -52,7 +52,7 @@ namespace System.Net
         public string Url { get { return this.mUrl; } private set { this.mUrl = value; } }
         public string Method { get { return this.mMethod; } private set { this.mMethod = value; } }
         public byte[] RequestData { get { return this.mRequestData; } private set { this.mRequestData = value; } }
-        public SurveyToGo.UserLogic.Interfaces.IVariables FormData { get { return this.mFormmData; } private set { this.mFormmData = value; } }
+        public SurveyToGo.UserLogic.Interfaces.IVariables FormData { get { return this.mFormData; } private set { this.mFormData = value; } }
         public System.Net.WebRequest WebRequest { get { return this.mWebRequest; } private set { this.mWebRequest = value; } }
 
 

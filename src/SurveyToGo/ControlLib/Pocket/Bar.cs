@@ -416,7 +416,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
         public void draw(Graphics canvas, bool rtl)
         {
-            SmoothingMode lastSmothing = canvas.SmoothingMode;
+            SmoothingMode lastSmoothing = canvas.SmoothingMode;
             canvas.SmoothingMode = SmoothingMode.AntiAlias;
             float x = mX;
             if (rtl)
@@ -465,7 +465,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
 
             // Restores the caller's smoothing mode, unlike the bar and line drawers.
-            canvas.SmoothingMode = lastSmothing;
+            canvas.SmoothingMode = lastSmoothing;
         }
 
 

@@ -233,15 +233,15 @@ namespace SurveyToGo.ControlLib.Pocket
             }
         }
 
-        static FontLib sPCInstrucionLib = null;
+        static FontLib sPCInstructionLib = null;
         public static FontLib PCInstructionFonts
         {
             get
             {
-                if (sPCInstrucionLib == null)
-                    sPCInstrucionLib = new FontLib("PCInstructionFonts");
+                if (sPCInstructionLib == null)
+                    sPCInstructionLib = new FontLib("PCInstructionFonts");
 
-                return sPCInstrucionLib;
+                return sPCInstructionLib;
             }
         }
 

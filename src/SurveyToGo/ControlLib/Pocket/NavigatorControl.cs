@@ -170,9 +170,9 @@ namespace SurveyToGo.ControlLib.Pocket
       };
       // A state whose four colors are all Color.Empty passes null, and that state's image is left
       // as is. A single Empty entry inside a used array leaves only that palette slot unchanged.
-      if (!HasColorOthernThenEmpty(LRegularBtnColors)) LRegularBtnColors = null;
-      if (!HasColorOthernThenEmpty(LPressedBtnColors)) LPressedBtnColors = null;
-      if (!HasColorOthernThenEmpty(LDisabledBtnColors)) LDisabledBtnColors = null;
+      if (!HasColorOtherThanEmpty(LRegularBtnColors)) LRegularBtnColors = null;
+      if (!HasColorOtherThanEmpty(LPressedBtnColors)) LPressedBtnColors = null;
+      if (!HasColorOtherThanEmpty(LDisabledBtnColors)) LDisabledBtnColors = null;
       RecolorButton(mStartButton, LRegularBtnColors, LPressedBtnColors, LDisabledBtnColors);
       RecolorButton(mBackButton, LRegularBtnColors, LPressedBtnColors, LDisabledBtnColors);
       RecolorButton(mForwardButton, LRegularBtnColors, LPressedBtnColors, LDisabledBtnColors);
@@ -190,7 +190,7 @@ namespace SurveyToGo.ControlLib.Pocket
     /// <summary>
     /// True as soon as one entry differs from Color.Empty. An empty array gives false.
     /// </summary>
-    private bool HasColorOthernThenEmpty(Color[] inArray) { 
+    private bool HasColorOtherThanEmpty(Color[] inArray) { 
       bool LRes=false;
       foreach(Color vRow in inArray) { 
          if(vRow!= Color.Empty) { 
