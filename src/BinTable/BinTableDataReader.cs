@@ -575,7 +575,7 @@ namespace BinTable
                         case eHeaderItemFieldType.String:
                             Int32 byteLength = mBinaryVarDataReader.ReadInt32();
                             byte[] rawString = mBinaryVarDataReader.ReadBytes(byteLength);
-                            int charLength = (int)byteLength;  //for Unicode only
+                            int charLength = byteLength;  //for Unicode only
                             result = Encoding.Unicode.GetString(rawString, 0, charLength);
                             break;
                         default:

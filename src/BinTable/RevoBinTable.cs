@@ -259,7 +259,7 @@ namespace BinTable
 
 				int numberOfColumns = inReader.FieldCount;
 				// 16 bytes per column record plus the 28-byte fixed header.
-				int totalNumberOfHeader = (int)(numberOfColumns * 16 + 28);
+				int totalNumberOfHeader = numberOfColumns * 16 + 28;
 				int numOfData = 0;
 				int rowSize = 0;
 				int startPositionOfVarData = 0;

@@ -145,7 +145,7 @@ namespace SurveyToGo.Json
             else if ( Token.StartsWith(kQuotesStr)) {
                 Result = new JString( DesanitizeString(Token.Substring(1, Token.Length-2))); 
             } else
-                Result = new JNumber( Double.Parse( Token.ToString(), System.Globalization.CultureInfo.InvariantCulture ) );
+                Result = new JNumber( Double.Parse( Token, System.Globalization.CultureInfo.InvariantCulture ) );
                 
             return Result;
         }

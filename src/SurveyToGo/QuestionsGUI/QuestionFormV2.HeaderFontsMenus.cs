@@ -172,10 +172,10 @@ namespace SurveyToGo.QuestionsGUI
 
                     if (mPoweredPictBox.BackgroundImage != null && mPoweredPictBox.BackgroundImage.Width > 0 )
                     {
-                        this.mPoweredPictBox.Height = (int)((double)mPoweredPictBox.Width * ((double)mPoweredPictBox.BackgroundImage.Height / (double)mPoweredPictBox.BackgroundImage.Width));
+                        this.mPoweredPictBox.Height = (int)(mPoweredPictBox.Width * ((double)mPoweredPictBox.BackgroundImage.Height / mPoweredPictBox.BackgroundImage.Width));
                     }
                     else if (mPoweredPictBox.InnerImage != null && mPoweredPictBox.InnerImage.Width > 0)
-                        this.mPoweredPictBox.Height = (int)((double)mPoweredPictBox.Width * ((double)mPoweredPictBox.InnerImage.Height / (double)mPoweredPictBox.InnerImage.Width));
+                        this.mPoweredPictBox.Height = (int)(mPoweredPictBox.Width * ((double)mPoweredPictBox.InnerImage.Height / mPoweredPictBox.InnerImage.Width));
 
                     this.mPoweredPictBox.Height = (int)System.Math.Min(this.mPoweredPictBox.Height, this.Height * 0.3);
                 }
@@ -301,11 +301,11 @@ namespace SurveyToGo.QuestionsGUI
                     case 3: fs = eFontSize.XLarge; break;
                 }
 
-                PCGeneralFonts.SetDefaultFont((Font)null, false);
-                PCInstructionFonts.SetDefaultFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultQuestionFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultAnswerFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultTopicFont((Font)null, false);
+                PCGeneralFonts.SetDefaultFont(null, false);
+                PCInstructionFonts.SetDefaultFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultQuestionFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultAnswerFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultTopicFont(null, false);
 
                 PCGeneralFonts.SetFontSize(fs);
                 PCQuestionFonts.SetFontSize(fs);
@@ -395,8 +395,8 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultQuestionFont((Font)null, false);
-                PCGeneralFonts.SetDefaultFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultQuestionFont(null, false);
+                PCGeneralFonts.SetDefaultFont(null, false);
             }
 
             if (mPrimarySettings.InstructionFont != null)
@@ -407,7 +407,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                PCInstructionFonts.SetDefaultFont((Font)null, false);
+                PCInstructionFonts.SetDefaultFont(null, false);
             }
 
             bool doneAnswer, doneTopic;
@@ -422,7 +422,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultAnswerFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultAnswerFont(null, false);
             }
             if (mPrimarySettings.TopicFont != null)
             {
@@ -433,7 +433,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultTopicFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultTopicFont(null, false);
             }
 
             if (doneAnswer && !doneTopic)

@@ -358,7 +358,7 @@ namespace SurveyToGo.QuestionsGUI
 					visibleCount++;
 				}
 			}
-			int rowCount = (int)Math.Ceiling((float)visibleCount / (float)inSettings.PocketSurvey.PCProps.NumOfColumns);
+			int rowCount = (int)Math.Ceiling((float)visibleCount / inSettings.PocketSurvey.PCProps.NumOfColumns);
 			inSettings.TablePanel.RowCount = rowCount;
 			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
 		}

@@ -202,7 +202,7 @@ namespace SurveyToGo.ControlLib.Pocket
             int maxScroll = (maxY / mDim) + 1;
             if (mScrollNeeded)
             {
-                ScrollPos = Math.Max(ScrollMin, Math.Min(ScrollMax, (int)(((double)inPos / (double)maxY) * (double)maxScroll)));
+                ScrollPos = Math.Max(ScrollMin, Math.Min(ScrollMax, (int)(((double)inPos / maxY) * maxScroll)));
             }
         }
         public int ScrollPos

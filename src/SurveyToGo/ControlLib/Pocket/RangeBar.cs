@@ -314,11 +314,11 @@ namespace SurveyToGo.ControlLib.Pocket
             {
                 // Thumb x = left margin + index / (count - 1) * bar length. With a margin of 15, a
                 // length of 170, 6 ticks and index 2, x = 15 + 0.4 * 170 = 83.
-                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * barLength);
+                mLeftThumb.setX(x + ((float)mLeftIndex / (mTickCount - 1)) * barLength);
                 mLeftThumb.setXValue(getPinValue(mLeftIndex));
             }
 
-            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * barLength);
+            mRightThumb.setX(x + ((float)mRightIndex / (mTickCount - 1)) * barLength);
             mRightThumb.setXValue(getPinValue(mRightIndex));
 
             // The new indices are measured from the rebuilt positions. In single mode the left
@@ -1037,11 +1037,11 @@ namespace SurveyToGo.ControlLib.Pocket
             float barLength = getBarLength();
             if (mIsRangeBar)
             {
-                mLeftThumb.setX(x + ((float)mLeftIndex / (float)(mTickCount - 1)) * barLength);
+                mLeftThumb.setX(x + ((float)mLeftIndex / (mTickCount - 1)) * barLength);
                 mLeftThumb.setXValue(getPinValue(mLeftIndex));
             }
 
-            mRightThumb.setX(x + ((float)mRightIndex / (float)(mTickCount - 1)) * barLength);
+            mRightThumb.setX(x + ((float)mRightIndex / (mTickCount - 1)) * barLength);
             mRightThumb.setXValue(getPinValue(mRightIndex));
 
             UpdateTextualPinPositions();
