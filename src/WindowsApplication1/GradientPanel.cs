@@ -107,71 +107,71 @@ namespace WindowsApplication1
                 return;
             if (this.ClientSize.Height <= 0)
                 return;
-            Rectangle mRect = new Rectangle(0, 0, this.ClientSize.Width, this.ClientSize.Height);
+            Rectangle rect = new Rectangle(0, 0, this.ClientSize.Width, this.ClientSize.Height);
             if (this.BackgroundImage != null)
             {
-                e.Graphics.DrawImage(this.BackgroundImage, mRect);
+                e.Graphics.DrawImage(this.BackgroundImage, rect);
                 return;
             }
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            GraphicsPath mPath = null;
-            mPath = GetPath();
-            using (LinearGradientBrush mBrush = new LinearGradientBrush(mRect, this.StartColor, this.EndColor, LinearGradientMode.Horizontal))
+            GraphicsPath path = null;
+            path = GetPath();
+            using (LinearGradientBrush brush = new LinearGradientBrush(rect, this.StartColor, this.EndColor, LinearGradientMode.Horizontal))
             {
-                e.Graphics.FillPath(mBrush, mPath);
+                e.Graphics.FillPath(brush, path);
             }
             if (mBorderWidth > 0)
             {
-                using (Pen mBorderPen = new Pen(mBorderColor, this.mBorderWidth))
+                using (Pen borderPen = new Pen(mBorderColor, this.mBorderWidth))
                 {
-                    e.Graphics.DrawPath(mBorderPen, mPath);
-                    mBorderPen.Dispose();
+                    e.Graphics.DrawPath(borderPen, path);
+                    borderPen.Dispose();
                 }
             }
-            mPath.Dispose();
+            path.Dispose();
         }
 
         protected GraphicsPath GetPath()
         {
-            GraphicsPath mPath = new GraphicsPath();
+            GraphicsPath path = new GraphicsPath();
             try
             {
                 int curve = 0;
                 Rectangle rect = this.ClientRectangle;
-                int mdiff = 0;
+                int borderOffset = 0;
                 if (this.mBorderWidth > 1)
                 {
-                    mdiff = this.mBorderWidth / 2;
+                    borderOffset = this.mBorderWidth / 2;
                 }
                 curve = this.adjustedCurve;
                 if (curve == 0)
                 {
-                    rect.Inflate(-mdiff, -mdiff);
-                    mPath.AddRectangle(rect);
-                    return mPath;
+                    rect.Inflate(-borderOffset, -borderOffset);
+                    path.AddRectangle(rect);
+                    return path;
                 }
                 else
                 {
-                    int xDiff = rect.Width - 1 - mdiff;
-                    int yDiff = rect.Height - 1 - mdiff;
+                    int xDiff = rect.Width - 1 - borderOffset;
+                    int yDiff = rect.Height - 1 - borderOffset;
                     int curveFull = 1;
                     curveFull = curve * 2;
-                    mPath.AddArc(xDiff - curveFull, mdiff, curveFull, curveFull, 270, 90);
+                    path.AddArc(xDiff - curveFull, borderOffset, curveFull, curveFull, 270, 90);
                     curveFull = curve * 2;
-                    mPath.AddArc(xDiff - curveFull, yDiff - curveFull, curveFull, curveFull, 0, 90);
+                    path.AddArc(xDiff - curveFull, yDiff - curveFull, curveFull, curveFull, 0, 90);
                     curveFull = curve * 2;
-                    mPath.AddArc(mdiff, yDiff - curveFull, curveFull, curveFull, 90, 90);
+                    path.AddArc(borderOffset, yDiff - curveFull, curveFull, curveFull, 90, 90);
                     curveFull = curve * 2;
-                    mPath.AddArc(mdiff, mdiff, curveFull, curveFull, 180, 90);
-                    mPath.CloseFigure();
+                    path.AddArc(borderOffset, borderOffset, curveFull, curveFull, 180, 90);
+                    path.CloseFigure();
                 }
             }
             catch (Exception)
             {
-                mPath.AddRectangle(this.ClientRectangle);
+                path.AddRectangle(this.ClientRectangle);
             }
 
-            return mPath;
+            return path;
         }
         // The curve adjusted to the largest value possible
         private int adjustedCurve

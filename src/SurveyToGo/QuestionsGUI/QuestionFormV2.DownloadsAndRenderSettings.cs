@@ -282,9 +282,9 @@ namespace SurveyToGo.QuestionsGUI
             SurveyToGo.Pocket.FormsV2.DownloadingForm.Show(this, mDownloadMessage);
         }
 
-        private void EndDownload(DownloadMgrImpl.ThreadFunc DoEnd, string inKey)
+        private void EndDownload(DownloadMgrImpl.ThreadFunc inEndFunc, string inKey)
         {
-            Invoke(DoEnd, new object[] { inKey });
+            Invoke(inEndFunc, new object[] { inKey });
         }
 
         public void ShowDownload(string inKey)

@@ -106,7 +106,7 @@ namespace SurveyToGo.QuestionsGUI
 
       protected bool OnStop(bool inShowMessage, bool inDefaultIsCancel, string inReason)
       {
-         bool inCancelled = false;
+         bool closed = false;
          bool shouldCancel = inDefaultIsCancel;
          bool prevTimerEnabled = false;
 
@@ -121,7 +121,7 @@ namespace SurveyToGo.QuestionsGUI
             SurveyToGo.Logic.Subject sub = mPocketSurvey.CurrentSubject;
             if (shouldCancel)
             {
-               inCancelled = this.OnCancel(mPocketSurvey.ULCancel ? true : false);
+               closed = this.OnCancel(mPocketSurvey.ULCancel ? true : false);
                try
                {
                   SubjectLogManager.AddLog(eSubjectLogAction.Cancled, mPocketSurvey, sub, 
@@ -141,14 +141,14 @@ namespace SurveyToGo.QuestionsGUI
                catch
                {
                }
-               inCancelled = true;
+               closed = true;
             }
          }
          else if (timerAutoSave != null)
          {
             timerAutoSave.Enabled = prevTimerEnabled;
          }
-         return (inCancelled);
+         return (closed);
       }
 
 

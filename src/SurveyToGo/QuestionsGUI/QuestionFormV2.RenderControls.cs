@@ -363,7 +363,7 @@ namespace SurveyToGo.QuestionsGUI
 			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
 		}
 
-		private static void CreateTableFlowPanelSuperGrid(RenderSettings inSettings, ExecuteQuestion inChapterHeader, out RenderGridParams ioParams, out bool outHasNumericTotalsTop, out bool outHasNumericTotalsBottom)
+		private static void CreateTableFlowPanelSuperGrid(RenderSettings inSettings, ExecuteQuestion inChapterHeader, out RenderGridParams outGridParams, out bool outHasNumericTotalsTop, out bool outHasNumericTotalsBottom)
 		{
 			int totalWidthPercentage = 0;
 			float widthFactor = 1f;
@@ -413,32 +413,32 @@ namespace SurveyToGo.QuestionsGUI
 			inSettings.TablePanel.GrowStyle = TableLayoutPanelGrowStyle.FixedSize;
 			inSettings.TablePanel.ColumnCount = columnCount;
 			inSettings.TablePanel.RowCount = count + (outHasNumericTotalsTop ? 1 : 0) + (outHasNumericTotalsBottom ? 1 : 0);
-			ioParams = new RenderGridParams(columnCount + (questions.Count + inSettings.PocketSurvey.SuperGridColumnOffset - inSettings.QuestionsDisplayedInAnyIteration.Count), count);
-			ioParams.Columns[0] = new RenderGridParams.Column(-1, (int)defaultColumnWidth, string.Empty, true);
-			ioParams.Rows[0] = new RenderGridParams.Row(-1, string.Empty);
+			outGridParams = new RenderGridParams(columnCount + (questions.Count + inSettings.PocketSurvey.SuperGridColumnOffset - inSettings.QuestionsDisplayedInAnyIteration.Count), count);
+			outGridParams.Columns[0] = new RenderGridParams.Column(-1, (int)defaultColumnWidth, string.Empty, true);
+			outGridParams.Rows[0] = new RenderGridParams.Row(-1, string.Empty);
 			idx = 1;
 			foreach (ExecuteQuestion orig in questions)
 			{
 				if (QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false) || !inSettings.IsQuestionDisplayedInAnyIteration(orig.ID))
 				{
-					ioParams.Columns[idx++] = new RenderGridParams.Column(orig.mIdx + 1, (int)defaultColumnWidth, orig.ColumnTextForSuperGrid, inSettings.IsQuestionDisplayedInAnyIteration(orig.ID));
+					outGridParams.Columns[idx++] = new RenderGridParams.Column(orig.mIdx + 1, (int)defaultColumnWidth, orig.ColumnTextForSuperGrid, inSettings.IsQuestionDisplayedInAnyIteration(orig.ID));
 				}
 			}
 			idx = 1;
-			IAnswer[] iterationAnswers = new IAnswer[ioParams.Rows.Length];
-			foreach (string inIterationValue in enteredIterationsForCurrentParentIteration)
+			IAnswer[] iterationAnswers = new IAnswer[outGridParams.Rows.Length];
+			foreach (string iterationValue in enteredIterationsForCurrentParentIteration)
 			{
-				int inIterationID = ChapterIterationValueBase.GetLastIterationIDFromIterationValue(inIterationValue);
-				int iterationIndex = inChapterHeader.LogicChapter.GetIterationIndex(inIterationID, true);
-				iterationAnswers[idx] = inChapterHeader.LogicChapter.GetIterationAnswer(inIterationID);
-				ioParams.Rows[idx++] = new RenderGridParams.Row(iterationIndex, inChapterHeader.ExecutionProvider.GetIterationName(inIterationValue));
+				int iterationID = ChapterIterationValueBase.GetLastIterationIDFromIterationValue(iterationValue);
+				int iterationIndex = inChapterHeader.LogicChapter.GetIterationIndex(iterationID, true);
+				iterationAnswers[idx] = inChapterHeader.LogicChapter.GetIterationAnswer(iterationID);
+				outGridParams.Rows[idx++] = new RenderGridParams.Row(iterationIndex, inChapterHeader.ExecutionProvider.GetIterationName(iterationValue));
 			}
-			inSettings.PocketSurvey.OnRenderGridInit(inChapterHeader.LogicChapter.Idx + 1, ioParams);
+			inSettings.PocketSurvey.OnRenderGridInit(inChapterHeader.LogicChapter.Idx + 1, outGridParams);
 			if (inSettings.PocketSurvey.Survey.RunAsDimensions && inChapterHeader.LogicChapter.IterateToMax)
 			{
-				ioParams.Columns[0].WidthPercentage = 0;
+				outGridParams.Columns[0].WidthPercentage = 0;
 			}
-			RenderGridParams.Column[] columns = ioParams.Columns;
+			RenderGridParams.Column[] columns = outGridParams.Columns;
 			for (int i = 0; i < columns.Length; i++)
 			{
 				RenderGridParams.Column column = columns[i];
@@ -451,7 +451,7 @@ namespace SurveyToGo.QuestionsGUI
 			widthFactor = 100f / totalWidthPercentage;
 			idx = 1;
 			int skippedColumns = 0;
-			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, ioParams.Columns[0].WidthPercentage * widthFactor));
+			inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, outGridParams.Columns[0].WidthPercentage * widthFactor));
 			foreach (ExecuteQuestion orig in questions)
 			{
 				if (!QuestionFormV2.ShowQuestionInGrid(inSettings, orig, false))
@@ -465,18 +465,18 @@ namespace SurveyToGo.QuestionsGUI
 				inSettings.TablePanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, columnWidths[orig.mIdx + 1] * widthFactor));
 				if (!inSettings.DoNotShowGridHeader)
 				{
-					QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, 0, rightToLeft, orig, ((PocketQuestion)orig).HtmlImageLoad, ioParams.Columns[idx + skippedColumns].Name, false);
+					QuestionFormV2.CreateHeaderLabel(inSettings, outGridParams, idx, 0, rightToLeft, orig, ((PocketQuestion)orig).HtmlImageLoad, outGridParams.Columns[idx + skippedColumns].Name, false);
 				}
 				if (outHasNumericTotalsBottom || outHasNumericTotalsTop)
 				{
 					Tuple20<ILabel, ILabel> tuple = inSettings.GridTotalHeaders[orig.ID] = new Tuple20<ILabel, ILabel>(null, null);
 					if (orig.LogicQuestion.ShowTotalNumeric)
 					{
-						tuple.Item1 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, 1, rightToLeft, orig, null, string.Empty, true);
+						tuple.Item1 = QuestionFormV2.CreateHeaderLabel(inSettings, outGridParams, idx, 1, rightToLeft, orig, null, string.Empty, true);
 					}
 					if (orig.LogicQuestion.ShowTotalNumericBottom)
 					{
-						tuple.Item2 = QuestionFormV2.CreateHeaderLabel(inSettings, ioParams, idx, inSettings.TablePanel.RowCount - 1, rightToLeft, orig, null, string.Empty, true);
+						tuple.Item2 = QuestionFormV2.CreateHeaderLabel(inSettings, outGridParams, idx, inSettings.TablePanel.RowCount - 1, rightToLeft, orig, null, string.Empty, true);
 					}
 				}
 				idx++;
@@ -486,14 +486,14 @@ namespace SurveyToGo.QuestionsGUI
 				int widthForNewLabels = QuestionFormV2.GetColumnWidth(inSettings, false, 0);
 				ILabel label = UIHelper.CreateControl<ILabel>(firstQuestion, iterationAnswers[i], null, new Size(widthForNewLabels, 0), firstQuestion.HtmlImageLoad);
 				label.RightToLeft = rightToLeft;
-				label.Text = ioParams.Rows[i].Name;
+				label.Text = outGridParams.Rows[i].Name;
 				UIHelper.SetTextPropsPC(inSettings.PocketSurvey.PCProps, firstQuestion, label.Control);
-				QuestionFormV2.WrapAndAddControl(inSettings, label.Control, 0, i + rowOffset, ioParams.RowHeaderAlignment, true);
+				QuestionFormV2.WrapAndAddControl(inSettings, label.Control, 0, i + rowOffset, outGridParams.RowHeaderAlignment, true);
 			}
 			inSettings.ParentPanel.Controls.Add(inSettings.TablePanel);
 		}
 
-		private static ILabel CreateHeaderLabel(RenderSettings inSettings, RenderGridParams ioParams, int inColumn, int inRow, RightToLeft isRTL, ExecuteQuestion ques, UIHelper.HtmlImageLoad inHtmlImageLoad, string inText, bool inNumericTotal = false)
+		private static ILabel CreateHeaderLabel(RenderSettings inSettings, RenderGridParams inGridParams, int inColumn, int inRow, RightToLeft isRTL, ExecuteQuestion ques, UIHelper.HtmlImageLoad inHtmlImageLoad, string inText, bool inNumericTotal = false)
 		{
 			int columnWidth = QuestionFormV2.GetColumnWidth(inSettings, false, inColumn);
 			ILabel label = UIHelper.CreateControl<ILabel>(ques, null, null, new Size(columnWidth, 0), inHtmlImageLoad);
@@ -501,7 +501,7 @@ namespace SurveyToGo.QuestionsGUI
 			label.Text = inText;
 			label.Tag = inNumericTotal;
 			UIHelper.SetTextPropsPC(inSettings.PocketSurvey.PCProps, ques, label.Control);
-			QuestionFormV2.WrapAndAddControl(inSettings, label.Control, inColumn, inRow, ioParams.ColumnHeaderAlignment, true);
+			QuestionFormV2.WrapAndAddControl(inSettings, label.Control, inColumn, inRow, inGridParams.ColumnHeaderAlignment, true);
 			return label;
 		}
 

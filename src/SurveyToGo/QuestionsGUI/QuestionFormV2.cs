@@ -600,8 +600,8 @@ namespace SurveyToGo.QuestionsGUI
                 foreach (Attachment lAttachmentHdr in inSurvey.Survey.Attachments.GetByType(eSurveyAttachmentType.SubjectStore))
                 {
 
-                    int lReturn = SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.GetAttachmentVersion(lAttachmentHdr.ExtRefKey, inSurvey.Survey, out lMessage);
-                    inSurvey.DoEmulatorMessage(string.Format("Subject store [{0}], ExtRef[{1}], Version[{2}], ID[{3}], Status[{4}]", lAttachmentHdr.Name, lAttachmentHdr.ExtRefKey, lReturn, lAttachmentHdr.AttachID, string.IsNullOrEmpty(lMessage) ? "OK" : lMessage));
+                    int lVersion = SurveyToGo.Pocket.ExtraTools.AttachmentMgr.Manager.GetAttachmentVersion(lAttachmentHdr.ExtRefKey, inSurvey.Survey, out lMessage);
+                    inSurvey.DoEmulatorMessage(string.Format("Subject store [{0}], ExtRef[{1}], Version[{2}], ID[{3}], Status[{4}]", lAttachmentHdr.Name, lAttachmentHdr.ExtRefKey, lVersion, lAttachmentHdr.AttachID, string.IsNullOrEmpty(lMessage) ? "OK" : lMessage));
                 }
             }
             catch { }

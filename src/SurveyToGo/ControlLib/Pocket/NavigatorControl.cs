@@ -192,8 +192,8 @@ namespace SurveyToGo.ControlLib.Pocket
     /// </summary>
     private bool HasColorOtherThanEmpty(Color[] inArray) { 
       bool LRes=false;
-      foreach(Color vRow in inArray) { 
-         if(vRow!= Color.Empty) { 
+      foreach(Color vColor in inArray) { 
+         if(vColor!= Color.Empty) { 
            LRes=true; 
            break;
          }
