@@ -77,17 +77,17 @@ namespace DataGridViewRichTextBox
         /// <returns></returns>
         public static Image Print(RichTextBox ctl, int width, int height)
         {
-            Image i = new Bitmap(width, height);
-            using (Graphics g = Graphics.FromImage(i))
+            Image image = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(image))
             {
-                width = (int)((width * 100) / i.HorizontalResolution);
-                height = (int)((height * 100) / i.VerticalResolution);
-                Rectangle r = new Rectangle(0, 0, width, height);
-                Rectangle r2 = new Rectangle(0, 0, width, height);
-                PrintPageEventArgs ev = new PrintPageEventArgs(g, r, r2, null);
+                width = (int)((width * 100) / image.HorizontalResolution);
+                height = (int)((height * 100) / image.VerticalResolution);
+                Rectangle marginBounds = new Rectangle(0, 0, width, height);
+                Rectangle pageBounds = new Rectangle(0, 0, width, height);
+                PrintPageEventArgs ev = new PrintPageEventArgs(g, marginBounds, pageBounds, null);
                 Print(ctl.Handle, 0, ctl.Text.Length, ev);
             }
-            return i;
+            return image;
         }
 
         private struct CHARRANGE

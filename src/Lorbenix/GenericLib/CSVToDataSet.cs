@@ -15,12 +15,12 @@ namespace Lorbenix.GenericLib
 		private static	StreamReader stream;
 		private static	string val;
 
-		public static DataSet Convert(string sLogFile, bool inFirstLabels)
+		public static DataSet Convert(string inFileName, bool inFirstLabels)
 		{
-			if (!File.Exists(sLogFile))
+			if (!File.Exists(inFileName))
 				return null;
 
-			StreamReader stream = new StreamReader(sLogFile, Encoding.UTF8);
+			StreamReader stream = new StreamReader(inFileName, Encoding.UTF8);
 			try
 			{
 

@@ -35,14 +35,14 @@ namespace Lorbenix.GenericLib
 			return outDic;
 		}
 
-		public bool HasFinalValue(KEY inK, VALUE inV)
+		public bool HasFinalValue(KEY inKey, VALUE inValue)
 		{
 			bool bHas = false;
 			List<VALUE> outList;
 
-			if (TryGetValue(inK, out outList) && outList != null)
+			if (TryGetValue(inKey, out outList) && outList != null)
 			{
-				bHas = outList.Contains(inV);
+				bHas = outList.Contains(inValue);
 			}
 			return bHas;
 		}

@@ -120,13 +120,13 @@ namespace Lorbenix.GenericLib
 		/// <summary>
 		/// Indexer for children nodes.
 		/// </summary>
-		public HashTreeNode<T> this[T i]
+		public HashTreeNode<T> this[T inKey]
 		{
 			get
 			{
 				// Throws KeyNotFoundException for a missing key; TryGetChild is the non-throwing
 				// form.
-				return _children[i];
+				return _children[inKey];
 			}
 		}
 

@@ -112,7 +112,7 @@ namespace Lorbenix.GenericLib
 			{
 				if (!mItems.TryGetValue(inLockString, out outItem))
 				{
-					LockCookie lC = mItemsLock.UpgradeToWriterLock(-1);
+					LockCookie lockCookie = mItemsLock.UpgradeToWriterLock(-1);
 					try
 					{
                         
@@ -124,7 +124,7 @@ namespace Lorbenix.GenericLib
 					}
 					finally
 					{
-						mItemsLock.DowngradeFromWriterLock(ref lC);
+						mItemsLock.DowngradeFromWriterLock(ref lockCookie);
 					}
 				}
 			}

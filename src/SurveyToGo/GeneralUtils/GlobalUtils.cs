@@ -144,9 +144,9 @@ namespace SurveyToGo.GeneralUtils
                 // Each call replaces the total instead of adding to it, so callers pass the
                 // overall total every time.
                 mTotalCount = inTotalCount;
-                foreach (T l in inLinks)
+                foreach (T link in inLinks)
                 {
-                    mToDownload.Enqueue(l);
+                    mToDownload.Enqueue(link);
                 }
             }
             // Threads start only on the first non-empty batch. Later calls just enqueue items for

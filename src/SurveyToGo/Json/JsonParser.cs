@@ -198,11 +198,11 @@ namespace SurveyToGo.Json
             ParseChars( kQuotesStr );
             // Reads up to the first quote not preceded by an odd run of backslashes, so \" stays
             // inside the string.
-            string Name = ParseTill( kQuotesChar, true );
-            Name = DesanitizeString( Name );
+            string Value = ParseTill( kQuotesChar, true );
+            Value = DesanitizeString( Value );
             // Steps over the closing quote, which ParseTill stops on but does not consume.
             mIndex += 1;
-            return new JString( Name );
+            return new JString( Value );
         }
 
         JToken ParseArray()
@@ -238,14 +238,14 @@ namespace SurveyToGo.Json
             return Result;
         }
 
-        string ParseTill( char p, bool inIsSpecial)
+        string ParseTill( char inTerminator, bool inIsSpecial)
         {
             int StartIndex = mIndex;
             bool PrevCharIsBackSlash = false;
 
             // With inIsSpecial, a target char right after an unescaped backslash does not end the
             // scan.
-            while ( mText[ mIndex ] != p || ( inIsSpecial && mIndex > 0 && PrevCharIsBackSlash ) )
+            while ( mText[ mIndex ] != inTerminator || ( inIsSpecial && mIndex > 0 && PrevCharIsBackSlash ) )
             {
                 // A backslash only escapes the next char if it is not itself escaped, so \\ resets
                 // the flag.
@@ -254,17 +254,17 @@ namespace SurveyToGo.Json
                 mIndex += 1;
             }
             if ( EOF )
-                throw new Exception( "expecting " + p );
+                throw new Exception( "expecting " + inTerminator );
             return mText.Substring( StartIndex, mIndex - StartIndex );
         }
 
-        void ParseChars( String p )
+        void ParseChars( String inExpected )
         {
-            // Substring throws ArgumentOutOfRangeException when fewer than p.Length chars are
+            // Substring throws ArgumentOutOfRangeException when fewer than inExpected.Length chars are
             // left.
-            if ( mText.Substring( mIndex, p.Length ) != p )
-                throw new Exception( "expecting " + p );
-            mIndex += p.Length;
+            if ( mText.Substring( mIndex, inExpected.Length ) != inExpected )
+                throw new Exception( "expecting " + inExpected );
+            mIndex += inExpected.Length;
         }
 
         void ParseWhitespace()

@@ -35,10 +35,10 @@ namespace SurveyToGo.WebServices
 
 			// Section is a static non-public property, so the invoke target is null. The field set
 			// below is an instance field on the object it returns.
-			object o = oType.InvokeMember("Section",
+			object oSection = oType.InvokeMember("Section",
 				 BindingFlags.Static | BindingFlags.NonPublic |
 				  BindingFlags.GetProperty, null, null, new object[] { });
-			if (o == null)
+			if (oSection == null)
 			{
 				return false;
 			}
@@ -50,7 +50,7 @@ namespace SurveyToGo.WebServices
 				return false;
 			}
 
-			oFieldInfo.SetValue(o, inValue);
+			oFieldInfo.SetValue(oSection, inValue);
 
 			return true;
 		}

@@ -252,13 +252,13 @@ namespace System.Net
 
                 try
                 {
-                    string[] sta;
-                    string[] stb;
-                    sta = resp.ContentType.Split(';');
-                    this.ResponseContentType = sta[0];
+                    string[] contentTypeParts;
+                    string[] charsetParts;
+                    contentTypeParts = resp.ContentType.Split(';');
+                    this.ResponseContentType = contentTypeParts[0];
 
-                    stb = sta [1].Split ('=');
-                    this.ResponseContentEncoding  = System.Text.Encoding.GetEncoding(stb[1].Trim());
+                    charsetParts = contentTypeParts [1].Split ('=');
+                    this.ResponseContentEncoding  = System.Text.Encoding.GetEncoding(charsetParts[1].Trim());
                 }
                 catch {
                     this.ResponseContentEncoding = System.Text.Encoding.UTF8;

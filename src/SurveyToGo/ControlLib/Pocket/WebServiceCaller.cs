@@ -141,11 +141,11 @@ namespace SurveyToGo.ControlLib.Pocket
                 mTimer.Enabled = true;
                 // The async Begin method takes the normal arguments followed by a callback and a
                 // state object, which here is null.
-                Object[] inArguments = new Object[webServiceArguments.Length + 2];
-                webServiceArguments.CopyTo(inArguments, 0);
-                inArguments[webServiceArguments.Length] = mAsyncCallback;
-                inArguments[webServiceArguments.Length + 1] = null;
-                mBeginMethodInfo.Invoke(mWebService, inArguments);
+                Object[] beginArguments = new Object[webServiceArguments.Length + 2];
+                webServiceArguments.CopyTo(beginArguments, 0);
+                beginArguments[webServiceArguments.Length] = mAsyncCallback;
+                beginArguments[webServiceArguments.Length + 1] = null;
+                mBeginMethodInfo.Invoke(mWebService, beginArguments);
             }
         }
         private void AsyncWebServiceCallReturned(IAsyncResult ar)
