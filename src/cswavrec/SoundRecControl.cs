@@ -395,15 +395,15 @@ namespace cswavrec
 
         private void LoadButtonImages(ImageButton button, string imageName)
         {
-            string sufix = string.Empty;
+            string suffix = string.Empty;
             if (this.mView != eView.PPC)
             {
-                sufix = "Big";
+                suffix = "Big";
             }
 
-            button.Image = LoadButtonImage(imageName + "Enabled", sufix);
-            button.PressedImage = LoadButtonImage(imageName + "Pressed", sufix);
-            button.DisabledImage = LoadButtonImage(imageName + "Disabled", sufix);
+            button.Image = LoadButtonImage(imageName + "Enabled", suffix);
+            button.PressedImage = LoadButtonImage(imageName + "Pressed", suffix);
+            button.DisabledImage = LoadButtonImage(imageName + "Disabled", suffix);
 
             button.BackColor = Color.White;
         }

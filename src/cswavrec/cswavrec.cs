@@ -114,8 +114,8 @@ namespace cswavrec {
 
                     if (mCapturer.CaptureTimerElpased != null) {
                         try {
-                            mCapturer.CaptureTimerElpased -= new EventHandler(OnCaptureTimerElpased);
-                            mCapturer.CaptureTimerElpased -= new EventHandler(OnRecordingTimerElpased);
+                            mCapturer.CaptureTimerElpased -= new EventHandler(OnCaptureTimerElapsed);
+                            mCapturer.CaptureTimerElpased -= new EventHandler(OnRecordingTimerElapsed);
                         }
                         catch {
                         }
@@ -185,18 +185,18 @@ namespace cswavrec {
 
                         if (videoFilter == null) {
 
-                            List<Filter> flitersOrder = null;
+                            List<Filter> filtersOrder = null;
 
                             if (mFlipOrder)
-                                flitersOrder = DirectX.Capture.PreviewCapture.FlipFiltersOrder(mFilters.VideoInputDevices);
+                                filtersOrder = DirectX.Capture.PreviewCapture.FlipFiltersOrder(mFilters.VideoInputDevices);
                             else {
-                                flitersOrder = new List<Filter>();
+                                filtersOrder = new List<Filter>();
                                 foreach (Filter cFilter in mFilters.VideoInputDevices) {
-                                    flitersOrder.Add(cFilter);
+                                    filtersOrder.Add(cFilter);
                                 }
                             }
 
-                            foreach (Filter cFilter in flitersOrder) {
+                            foreach (Filter cFilter in filtersOrder) {
                                 if (SetCapture(cFilter, audioFilter, sb)) {
                                     mCapturer.RecFileMode = Capturer.RecFileModeType.Full;
                                     mCapturer.Filename = mPath;
@@ -249,7 +249,7 @@ namespace cswavrec {
             try {
                 mCapturer = new Capturer(videoFilter, audioFilter, false);
                 mCapturer.AllowSampleGrabber = true;
-                mCapturer.CaptureTimerElpased += new EventHandler(OnCaptureTimerElpased);
+                mCapturer.CaptureTimerElpased += new EventHandler(OnCaptureTimerElapsed);
                 sb.AppendLine("Capture created for:" + videoFilter.Name);
                 retVal = true;
             }
@@ -321,7 +321,7 @@ namespace cswavrec {
 
                     mCapturer.AsfFormat.SetProfile(WMData.WMProfile_V80_288MonoAudio);
 
-                    mCapturer.CaptureTimerElpased += new EventHandler(OnRecordingTimerElpased);
+                    mCapturer.CaptureTimerElpased += new EventHandler(OnRecordingTimerElapsed);
 
                     mCapturer.Filename = mPath;
                     mCapturer.Start(mMaxRec);
@@ -346,7 +346,7 @@ namespace cswavrec {
             }
         }
 
-        private void OnCaptureTimerElpased(object sender, EventArgs e) {
+        private void OnCaptureTimerElapsed(object sender, EventArgs e) {
 
             StopCapture();
 
@@ -354,7 +354,7 @@ namespace cswavrec {
                 mCaptureElapsedAction.Invoke(this, e);
         }
 
-        private void OnRecordingTimerElpased(object sender, EventArgs e) {
+        private void OnRecordingTimerElapsed(object sender, EventArgs e) {
 
             Stop();
 

@@ -84,8 +84,8 @@ namespace SolroVik.AsyncProtocolHandler
             {
                 int written = 0;
 
-                int bufferindx = mTotalWrittenCount / kBufferSize;
-                int cursor = mTotalWrittenCount - (bufferindx * kBufferSize);
+                int bufferIndex = mTotalWrittenCount / kBufferSize;
+                int cursor = mTotalWrittenCount - (bufferIndex * kBufferSize);
 
                 int currentWrite = (mBuffers.Count > 0 && cursor > 0) ? Math.Min(count, kBufferSize - cursor) : 0;
                 if (currentWrite > 0)

@@ -365,10 +365,10 @@ namespace SurveyToGo.ControlLib
 
     protected virtual void PrepData()
     {
-      List<AddedColumn> newColuns = new List<AddedColumn>();
+      List<AddedColumn> newColumns = new List<AddedColumn>();
 
-      AddColumns(newColuns);
-      this.mNewColumns = newColuns.ToArray();
+      AddColumns(newColumns);
+      this.mNewColumns = newColumns.ToArray();
 
       FixDataTable(mWorkingData, mNewColumns);
     }
