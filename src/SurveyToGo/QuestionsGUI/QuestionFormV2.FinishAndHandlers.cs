@@ -476,8 +476,7 @@ namespace SurveyToGo.QuestionsGUI
       private void chapterMenuItem_Click(object sender, System.EventArgs e)
       {
          DlgUtil.ResetIdleTime();
-         IdxChangeEventArgs iTemp = IdxChangeEventArgs.CreateChapterEventArgs((sender as ExtraTools.ChapterMenuItem).Chapter);
-         navigator.DoExternalNavigate(iTemp);
+         navigator.DoExternalNavigate(IdxChangeEventArgs.CreateChapterEventArgs((sender as ExtraTools.ChapterMenuItem).Chapter));
       }
 
       protected void UnCheckSubChapters(MenuItem item)

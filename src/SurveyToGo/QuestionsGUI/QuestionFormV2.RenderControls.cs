@@ -594,7 +594,6 @@ namespace SurveyToGo.QuestionsGUI
 			(sender as Timer).Enabled = false;
 			(sender as Timer).Dispose();
 			this.mIsSubmitPending = false;
-			string inReason = "Submit";
 			Subject subject = this.mPocketSurvey.CurrentSubject;
 			try
 			{
@@ -604,7 +603,7 @@ namespace SurveyToGo.QuestionsGUI
 			catch
 			{
 			}
-			this.OnFinish(true, true, inReason);
+			this.OnFinish(true, true, "Submit");
 		}
 
 		public void DoFilter()

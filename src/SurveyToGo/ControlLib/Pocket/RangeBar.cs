@@ -281,7 +281,6 @@ namespace SurveyToGo.ControlLib.Pocket
 
             // Every drawn element caches positions from the current size, so all of them are
             // rebuilt on resize.
-            int w = Width;
             float y = Height - mBarPaddingBottom;
 
             // create new thumb and connecting line instances
