@@ -229,13 +229,13 @@ namespace cswavrec
         {
             System.TimeSpan timePassed = this.GetTimePassed();
 
-            string sData = timePassed.Minutes.ToString("d2") + ":" + timePassed.Seconds.ToString("d2");
+            string timeText = timePassed.Minutes.ToString("d2") + ":" + timePassed.Seconds.ToString("d2");
             
             // Do not call Invalidate if the value is the same
             // The value can be the same because the timer might tick some ticks to early
-            if (!string.Equals(btnTimeText.Text, sData))
+            if (!string.Equals(btnTimeText.Text, timeText))
             {
-                btnTimeText.Text = sData;
+                btnTimeText.Text = timeText;
                 btnTimeText.Invalidate();
             }
         }

@@ -562,15 +562,15 @@ namespace SurveyToGo.QuestionsGUI
 			if(!mPocketSurvey.Survey.HideChildSurveyMenu && mPocketSurvey.Survey.ChildSurveys.Count > 0 && !mPocketSurvey.Survey.ChildSurveys.IsAllFollowup)
 			{
 				btnChildSurveys.Enabled = true;
-				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
-				if(tmpvar != null && tmpvar.Trim() != string.Empty)
+				string surveyText = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
+				if(surveyText != null && surveyText.Trim() != string.Empty)
 				{
-					menuAddChildSurvey.Text = tmpvar;
+					menuAddChildSurvey.Text = surveyText;
 				}
-				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
-				if(tmpvar != null && tmpvar.Trim() != string.Empty)
+				surveyText = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
+				if(surveyText != null && surveyText.Trim() != string.Empty)
 				{
-					menuEditChildSurvey.Text = tmpvar;
+					menuEditChildSurvey.Text = surveyText;
 				}
 
 				ToolStripItem menu;
@@ -626,10 +626,10 @@ namespace SurveyToGo.QuestionsGUI
 			if (mPocketSurvey.Survey.AllowFastSwitch)
 			{
 				ToolStripMenuItem menu = new ToolStripMenuItem();
-				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
+				string surveyText = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
 
-				if( tmpStr != null && tmpStr.Trim() != String.Empty )
-					menu.Text = tmpStr;
+				if( surveyText != null && surveyText.Trim() != String.Empty )
+					menu.Text = surveyText;
 
 				menu.Tag = -1;
 				menu.Click += new EventHandler(this.menuFastSubject_Click);
@@ -655,10 +655,10 @@ namespace SurveyToGo.QuestionsGUI
                 if (menuFastSwitch.Items.Count > 0)
                 {
                     btnFastSwitch.Enabled = true;
-                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
+                    surveyText = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
 
-                    if (tmpStr != null && tmpStr.Trim() != String.Empty)
-                        this.btnFastSwitch.Text = tmpStr;
+                    if (surveyText != null && surveyText.Trim() != String.Empty)
+                        this.btnFastSwitch.Text = surveyText;
                 }
 			}
 		}
@@ -687,7 +687,7 @@ namespace SurveyToGo.QuestionsGUI
 		#region languages buttons
 		private void BuildLanguagesMenu()
 		{
-			bool Default = false;
+			bool hasDefaultLanguage = false;
 			menuLanguages.Items.Clear();
 			
 			if(mPocketSurvey.Survey.SurveyLanguages != null && mPocketSurvey.Survey.SurveyLanguages.Count > 1)
@@ -702,14 +702,14 @@ namespace SurveyToGo.QuestionsGUI
 					menu.Tag = lang.LangID;
 					menu.CheckOnClick = true;
 
-					if(lang.LangID == -1) Default = true;
+					if(lang.LangID == -1) hasDefaultLanguage = true;
 					if(lang.LangID == mPocketSurvey.Survey.CurrentLanguageID) menu.Checked = true;
 
 					menu.Click += new EventHandler(this.menuLanguage_Click);
 					menuLanguages.Items.Add(menu);
 				}
 
-				if(!Default)
+				if(!hasDefaultLanguage)
 				{
 					menu = new ToolStripMenuItem();
 					menu.Text = "(Default)";

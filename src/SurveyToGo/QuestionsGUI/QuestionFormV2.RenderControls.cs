@@ -562,10 +562,10 @@ namespace SurveyToGo.QuestionsGUI
 				{
 					SubjectCustomColumns.eInterviewExtraField column = SubjectCustomColumns.eInterviewExtraField.InterviewStopComment;
 
-					SmallEditV2 smallEditV = new SmallEditV2(this.mPocketSurvey.CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eInterviewExtraField>(column), this.mPocketSurvey.RTL, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.InterviewStopComment));
-					if (smallEditV.ShowDialog() == DialogResult.OK)
+					SmallEditV2 stopCommentEdit = new SmallEditV2(this.mPocketSurvey.CurrentSubject.CustomColumns.GetString<SubjectCustomColumns.eInterviewExtraField>(column), this.mPocketSurvey.RTL, UILogic.GetSurveyText(this.mPocketSurvey, eUIPartsSubType.InterviewStopComment));
+					if (stopCommentEdit.ShowDialog() == DialogResult.OK)
 					{
-						this.mPocketSurvey.CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eInterviewExtraField>(column, smallEditV.Comment);
+						this.mPocketSurvey.CurrentSubject.CustomColumns.SetString<SubjectCustomColumns.eInterviewExtraField>(column, stopCommentEdit.Comment);
 					}
 				}
 			}
