@@ -259,7 +259,7 @@ namespace BinTable
 
 				int numberOfColumns = inReader.FieldCount;
 				// 16 bytes per column record plus the 28-byte fixed header.
-				int totalNumberOfHeader = numberOfColumns * 16 + 28;
+				int totalNumberOfHeader = numberOfColumns * (int)eHeaderItemSectionAddress.Length + (int)eHeaderSectionAddress.StartOfHeaderItems;
 				int numOfData = 0;
 				int rowSize = 0;
 				int startPositionOfVarData = 0;
@@ -370,7 +370,7 @@ namespace BinTable
 			try
 			{
 
-				headerItemPosition = (inColumnIndex * 16 + 28);
+				headerItemPosition = (inColumnIndex * (int)eHeaderItemSectionAddress.Length + (int)eHeaderSectionAddress.StartOfHeaderItems);
 
 				fieldType = inDataReader.GetDataTypeName(inColumnIndex);
 				hiType = (int)Enum.Parse(typeof(eHeaderItemFieldType), fieldType, true);

@@ -870,7 +870,7 @@ namespace SurveyToGo.QuestionsGUI
                 Control lastControl = null;
                 foreach (Control control in mSecondarySettings.ParentPanel.Controls)
                 {
-                    control.Top = (lastControl == null ? 0 : lastControl.Bottom + 16);
+                    control.Top = (lastControl == null ? 0 : lastControl.Bottom + QuestionSizes.kExtendScreenSpace);
                     lastControl = control;
                 }
             }
