@@ -285,21 +285,21 @@ namespace SurveyToGo.ControlLib.Pocket
             if (mItems != null)
             {
                 string compTextNoCase = compText.ToLower();
-                foreach (AutoCompleListItem i in mItems)
+                foreach (AutoCompleListItem item in mItems)
                 {
                     // An item is listed when filtering is active and its text equals, starts with
                     // or contains the search text, depending on SearchModeStartsWith. Items whose
                     // text starts with "*" are always listed. In wildcard mode only those "*"
                     // items match, because the search text is literally "*".
                     if ((!this.PartialList || mFilterAfter <= compTextNoCase.Length)
-                        && (string.Equals(i.Text, compTextNoCase, StringComparison.InvariantCultureIgnoreCase)
-                        || (SearchModeStartsWith ? i.Text.ToLower().StartsWith(compTextNoCase) : i.Text.ToLower().Contains(compTextNoCase))) 
-                        || i.Text.StartsWith("*"))
+                        && (string.Equals(item.Text, compTextNoCase, StringComparison.InvariantCultureIgnoreCase)
+                        || (SearchModeStartsWith ? item.Text.ToLower().StartsWith(compTextNoCase) : item.Text.ToLower().Contains(compTextNoCase))) 
+                        || item.Text.StartsWith("*"))
                     {
-                        mBox.Items.Add(i);
+                        mBox.Items.Add(item);
 
                         if (extras != null)
-                            if (extras.Remove(i.TextID))
+                            if (extras.Remove(item.TextID))
                                 ((CheckedListBox)mBox).SetItemChecked(mBox.Items.Count - 1, true);
                     }
                 }
@@ -311,7 +311,7 @@ namespace SurveyToGo.ControlLib.Pocket
 
                 if (extras != null)
                 {
-                    int xi = 0;
+                    int extraIdx = 0;
 
                     // With a partial prompt, one entry is that prompt string, so a single entry
                     // means there are no real matches.
@@ -319,12 +319,12 @@ namespace SurveyToGo.ControlLib.Pocket
                     {
                         foreach (AutoCompleListItem item in extras.Values)
                         {
-                            // Compares against item xi, a slot that only advances on inserts. If
-                            // the partial prompt string sits at xi, the cast throws.
-                            if (item.Text.CompareTo(((AutoCompleListItem)mBox.Items[xi]).Text) < 0)
+                            // Compares against item extraIdx, a slot that only advances on inserts. If
+                            // the partial prompt string sits at extraIdx, the cast throws.
+                            if (item.Text.CompareTo(((AutoCompleListItem)mBox.Items[extraIdx]).Text) < 0)
                             {
-                                mBox.Items.Insert(xi, item);
-                                ((CheckedListBox)mBox).SetItemChecked(xi++, true);
+                                mBox.Items.Insert(extraIdx, item);
+                                ((CheckedListBox)mBox).SetItemChecked(extraIdx++, true);
                             }
                             else
                             {

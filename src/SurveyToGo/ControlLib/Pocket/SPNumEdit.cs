@@ -292,13 +292,13 @@ namespace SurveyToGo.ControlLib.Pocket
                     // mIgnore stops the base.Text assignment below from re-entering this reformat.
                     mIgnore = true;
 
-                    int digitC = 0;
+                    int digitsBeforeCaret = 0;
 
                     // Counts non-separator characters before the caret, so the caret can be
                     // restored to the same logical spot once separators move.
                     for (int i = 0; i < base.SelectionStart && i < base.Text.Length; i++)
                         if (base.Text[i] != sGroupSign[0])
-                            digitC++;
+                            digitsBeforeCaret++;
 
                     NumberFormatInfo nf = new NumberFormatInfo() { NumberDecimalSeparator = sDecimalPointSign, NumberGroupSeparator = sGroupSign };
 
@@ -324,12 +324,12 @@ namespace SurveyToGo.ControlLib.Pocket
                     // Now restore the caret position, counting the same number of
                     // non-separator characters as before the reformat.
                     
-                    int charres = 0;
+                    int digitsPassed = 0;
 
                     int j=0;
-                    for(; charres < digitC && j < base.Text.Length; j++)
+                    for(; digitsPassed < digitsBeforeCaret && j < base.Text.Length; j++)
                         if (base.Text[j] != sGroupSign[0])
-                            charres++;
+                            digitsPassed++;
 
                     // Advances j over the same number of non-separator characters. For example,
                     // with 4 characters before the caret in "12345", the caret lands after
