@@ -107,31 +107,31 @@ namespace SurveyToGo.ControlLib
                     {
                         x = 1;
                     }
-                    float a = -1;
+                    float separatorOffset = -1;
                     if(this.RightToLeft == RightToLeft.Yes)
                     {
-                        a = 12;
+                        separatorOffset = 12;
                     }
-                    g.DrawLine(penBorder, x + a, 0, x + a, Height);
+                    g.DrawLine(penBorder, x + separatorOffset, 0, x + separatorOffset, Height);
 
                     float y = (Height - 4) / 2f;
                     PointF[] arrow = { new PointF(x + 2, y), new PointF(x + 10, y), new PointF(x + 6, y + 4) };
 
-                    RectangleF r = new RectangleF(x, 1, 12, Height - 2);
+                    RectangleF buttonRect = new RectangleF(x, 1, 12, Height - 2);
                     if (blnHighlighting)
                     {
                         Blend blend = new Blend();
                         blend.Positions = new float[] { 0.0f, 1.0f };
                         blend.Factors = new float[] { 0.7f, 0.7f };
-                        LinearGradientBrush lgb = new LinearGradientBrush(r, SystemColors.Highlight, SystemColors.Window, LinearGradientMode.Horizontal);
+                        LinearGradientBrush lgb = new LinearGradientBrush(buttonRect, SystemColors.Highlight, SystemColors.Window, LinearGradientMode.Horizontal);
                         lgb.Blend = blend;
-                        g.FillRectangle(lgb, r);
+                        g.FillRectangle(lgb, buttonRect);
                         lgb.Dispose();
                         g.FillPolygon(SystemBrushes.ControlDarkDark, arrow);
                     }
                     else
                     {
-                        g.FillRectangle(SystemBrushes.Control, r);
+                        g.FillRectangle(SystemBrushes.Control, buttonRect);
                         if (Enabled)
                         {
                             g.FillPolygon(SystemBrushes.ControlDarkDark, arrow);
@@ -148,17 +148,17 @@ namespace SurveyToGo.ControlLib
                         g.FillRectangle(sb, 2, 2, Width - 17, Height - 4);
                     sb.Dispose();
 
-                    Brush br; //textBrush
+                    Brush textBrush;
                     if (Enabled)
                     {
-                        br = SystemBrushes.ControlText;
+                        textBrush = SystemBrushes.ControlText;
                     }
                     else
                     {
-                        br = SystemBrushes.ControlDark;
+                        textBrush = SystemBrushes.ControlDark;
                     }
                     if (mShowText)
-                        g.DrawString(Text, Font, br, 28, (Height - g.MeasureString(Text, Font).Height) / 2);
+                        g.DrawString(Text, Font, textBrush, 28, (Height - g.MeasureString(Text, Font).Height) / 2);
                 }
                 penBorder.Dispose();
             }
