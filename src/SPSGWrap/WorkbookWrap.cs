@@ -111,7 +111,7 @@ namespace SPSGWrap {
 			outBadRowCount = -1;
 			bool rc = false;
 			if (ioDs != null && ioDs.Tables.Count > 0) {
-				DataTable inTable = ioDs.Tables[0];
+				DataTable sourceTable = ioDs.Tables[0];
 				bool success = true;
 				// The loop runs over the target table's columns, not the source's. Extra source
 				// columns are ignored by ImportRow.
@@ -119,20 +119,20 @@ namespace SPSGWrap {
 					string wantedName = ioDataTable.Columns[wantedIdx].ColumnName;
 					string wantedCaption = ioDataTable.Columns[wantedIdx].Caption;
 
-					bool hasWantedName = inTable.Columns.Contains(wantedName);
+					bool hasWantedName = sourceTable.Columns.Contains(wantedName);
 					// The caption is tried only when the column name itself is missing. A match on
 					// the caption renames the source column so the import lines up by name.
-					bool hasWantedCaption = !hasWantedName && inTable.Columns.Contains(wantedCaption);
+					bool hasWantedCaption = !hasWantedName && sourceTable.Columns.Contains(wantedCaption);
 
 					if (hasWantedName || hasWantedCaption) {
 						if (hasWantedCaption) {
-							inTable.Columns[wantedCaption].ColumnName = wantedName;
+							sourceTable.Columns[wantedCaption].ColumnName = wantedName;
 						}
 					} else {
 						bool done = false;
 						try {
 							System.Data.DataColumn found = null;
-							foreach (System.Data.DataColumn col in inTable.Columns) {
+							foreach (System.Data.DataColumn col in sourceTable.Columns) {
 								// The header is cleaned the same way the wanted name is expected
 								// to look. For example, " Unit Price ($) " becomes "Unit_Price_".
 								// The -1 index only matters when cleaning throws, and then the
@@ -163,14 +163,14 @@ namespace SPSGWrap {
 					List<int> stringFields = new List<int>();
 					foreach (DataColumn foundCol in ioDataTable.Columns) {
 						if (foundCol.DataType == typeof(int) || foundCol.DataType == typeof(decimal)) {
-							// The inTable.Columns indexer returns null when a matched name is
+							// The sourceTable.Columns indexer returns null when a matched name is
 							// absent, so .Ordinal throws. ReadAsTypedDataTable catches that and
 							// reports it as the error.
-							numericFields.Add(inTable.Columns[foundCol.ColumnName].Ordinal);
+							numericFields.Add(sourceTable.Columns[foundCol.ColumnName].Ordinal);
 						} else if (foundCol.DataType == typeof(DateTime)) {
-							dateTimeFields.Add(inTable.Columns[foundCol.ColumnName].Ordinal);
+							dateTimeFields.Add(sourceTable.Columns[foundCol.ColumnName].Ordinal);
 						} else if (foundCol.DataType == typeof(string)) {
-							stringFields.Add(inTable.Columns[foundCol.ColumnName].Ordinal);
+							stringFields.Add(sourceTable.Columns[foundCol.ColumnName].Ordinal);
 						}
 					}
 					// The table locale is switched to en-US only for the import and restored
@@ -187,7 +187,7 @@ namespace SPSGWrap {
 					// into the missing columns (for a row). To counter this, we first check if we're getting
 					// empty values for what should be number values, and if we are, force set them to DBNull.
 					try {
-					foreach (DataRow row in inTable.Rows) {
+					foreach (DataRow row in sourceTable.Rows) {
 						// Empty text in numeric columns becomes DBNull before ImportRow, which
 						// keeps stray carried-over values out of int and decimal columns. Without
 						// inWithDBNull, string columns get "" instead of DBNull.
