@@ -34,17 +34,17 @@ namespace SurveyToGo.Utils
 
         public static void SetTime(DateTime inTime)
         {
-            SystemTime sTime = new SystemTime();
-            sTime.Day = (Int16)inTime.Day;
-            sTime.DayOfWeek = (Int16)inTime.DayOfWeek;
-            sTime.Hour = (Int16)inTime.Hour;
-            sTime.Milliseconds = (Int16)inTime.Millisecond;
-            sTime.Minute = (Int16)inTime.Minute;
-            sTime.Month = (Int16)inTime.Month;
-            sTime.Second = (Int16)inTime.Second;
-            sTime.Year = (Int16)inTime.Year;
+            SystemTime systemTime = new SystemTime();
+            systemTime.Day = (Int16)inTime.Day;
+            systemTime.DayOfWeek = (Int16)inTime.DayOfWeek;
+            systemTime.Hour = (Int16)inTime.Hour;
+            systemTime.Milliseconds = (Int16)inTime.Millisecond;
+            systemTime.Minute = (Int16)inTime.Minute;
+            systemTime.Month = (Int16)inTime.Month;
+            systemTime.Second = (Int16)inTime.Second;
+            systemTime.Year = (Int16)inTime.Year;
 
-            if (!SetLocalTime(ref sTime))
+            if (!SetLocalTime(ref systemTime))
                 throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
         }
     }

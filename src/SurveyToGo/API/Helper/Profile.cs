@@ -816,11 +816,11 @@ namespace SurveyToGo.API.Helper
                         case eProfileItemType.Enum:
                         case eProfileItemType.FlagEnum:
                             {
-                                Type inType = GetItemType(inItem);
-                                aValue = GetEnum(inType, inItem.ID, null);
+                                Type aEnumType = GetItemType(inItem);
+                                aValue = GetEnum(aEnumType, inItem.ID, null);
                                 if (aValue == null)
                                 {
-                                    aValue = Activator.CreateInstance(inType);
+                                    aValue = Activator.CreateInstance(aEnumType);
                                     this.mObjects[inItem.ID] = aValue;
                                 }
                                 break;
