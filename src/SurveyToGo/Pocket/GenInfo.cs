@@ -133,13 +133,13 @@ namespace SurveyToGo.Pocket
             string result = inString;
             if (inString != string.Empty)
             {
-                char[] temp = inString.ToCharArray();
-                if (temp[temp.Length - 1] == 0)
+                char[] chars = inString.ToCharArray();
+                if (chars[chars.Length - 1] == 0)
                 {
                     System.Text.StringBuilder sb = new System.Text.StringBuilder(inString.Length);
-                    for (int i = 0; i < temp.Length - 1; i++)
+                    for (int i = 0; i < chars.Length - 1; i++)
                     {
-                        sb.Append(temp[i]);
+                        sb.Append(chars[i]);
                     }
                     result = sb.ToString();
                 }
@@ -1052,9 +1052,9 @@ namespace SurveyToGo.Pocket
             {
                 // Check UseHTTPS value , if the value equals True (means that you already saved the value)
                 // then use UseHTTPS value
-                string result = ConfigMgr.GetGeneralValue("UseHTTPS");
+                string oldValue = ConfigMgr.GetGeneralValue("UseHTTPS");
                 string defValue = "True";
-                if (result == "True")
+                if (oldValue == "True")
                 {
                     defValue = "True";
                 }
@@ -1099,9 +1099,9 @@ namespace SurveyToGo.Pocket
         {
             get
             {
-                string result = ConfigMgr.GetGeneralValue("DoNotCheckServerConnectivity");
+                string oldValue = ConfigMgr.GetGeneralValue("DoNotCheckServerConnectivity");
                 string defValue = "Default";
-                if (result == "True")
+                if (oldValue == "True")
                 {
                     defValue = "True";
                 }

@@ -133,10 +133,10 @@ namespace SurveyToGo.Pocket
 					{
 						try
 						{
-							DVar[] retVal = new DVar[((Array)value).Length];
-							for (int i = 0; i < retVal.Length; i++)
-								retVal[i] = (DVar)this.Convert(typeof(DVar), ((Array)value).GetValue(i));
-							lRetVal = retVal;
+							DVar[] dvars = new DVar[((Array)value).Length];
+							for (int i = 0; i < dvars.Length; i++)
+								dvars[i] = (DVar)this.Convert(typeof(DVar), ((Array)value).GetValue(i));
+							lRetVal = dvars;
 						}
 						catch { }
 					}
@@ -379,8 +379,8 @@ namespace SurveyToGo.Pocket
 				{
 					JumpRetVal lJRV = new JumpRetVal();
 					mImpl.SetQuesIdx(inQuestionIdx);
-					bool lSucsessfull, lAdHoc;
-					CallFunctionFull(lHD.Name, false, false, out lSucsessfull, out lAdHoc, lJRV);
+					bool lSuccessful, lAdHoc;
+					CallFunctionFull(lHD.Name, false, false, out lSuccessful, out lAdHoc, lJRV);
 					retVal = (eJumpQuestionResult)lJRV.retVal;
 					if (!lAdHoc)
 					{

@@ -417,10 +417,10 @@ namespace SurveyToGo.Pocket
             public bool Reload()
             {
                 bool rc = false;
-                SurveyQuotaInfo[] retVal = UILogic.GetServerSurveyQutoaInfo(mSurveyID, true);
-                if (retVal != null)
+                SurveyQuotaInfo[] quotaInfos = UILogic.GetServerSurveyQutoaInfo(mSurveyID, true);
+                if (quotaInfos != null)
                 {
-                    mSurveyQuotaInfo = retVal;
+                    mSurveyQuotaInfo = quotaInfos;
                     mLastUpdate = DateTime.Now;
                     mQuotaInfo = new QuotaInfoImpl[mSurveyQuotaInfo.Length];
                     for (int i = 0; i < mSurveyQuotaInfo.Length; i++)
@@ -1444,7 +1444,7 @@ namespace SurveyToGo.Pocket
         #region Timers
 
 
-        protected void InitSyncTimer(bool inInvokeImmediatly)
+        protected void InitSyncTimer(bool inInvokeImmediately)
         {
             int synchStep = GenInfo.AutoSyncInterval * 1000;
             if (mTimerSync == null)
@@ -1453,7 +1453,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
-                mTimerSync.Change(inInvokeImmediatly ? 300 : synchStep, synchStep);
+                mTimerSync.Change(inInvokeImmediately ? 300 : synchStep, synchStep);
             }
         }
 
@@ -1469,7 +1469,7 @@ namespace SurveyToGo.Pocket
             }
         }
 
-        protected void InitMiscTime(bool inInvokeImmediatly)
+        protected void InitMiscTime(bool inInvokeImmediately)
         {
             int miscUpdateStep = GenInfo.MiscDataInterval * 1000;
             if (mTimerMiscData == null)
@@ -1478,7 +1478,7 @@ namespace SurveyToGo.Pocket
             }
             else
             {
-                mTimerMiscData.Change(inInvokeImmediatly ? 300 : miscUpdateStep, miscUpdateStep);
+                mTimerMiscData.Change(inInvokeImmediately ? 300 : miscUpdateStep, miscUpdateStep);
             }
         }
 
@@ -1986,16 +1986,16 @@ namespace SurveyToGo.Pocket
                 format.Observation = innerViewText;
                 format.Footer = footerText;
                 format.StringEncoder = new SurveyOutput.EncodeString(UIHelper.MyMakeHTML);
-                SurveyOutput.ResultOutputParams inOutputParams = new SurveyOutput.ResultOutputParams();
-                inOutputParams.UseHebrew = false;
-                inOutputParams.ShowScores = true;
-                inOutputParams.ShowQASection = false;
-                inOutputParams.ShowDoNotReview = true;
-                inOutputParams.ShowDoNotShowSurveyor = false;
-                inOutputParams.OnlyRenderQuestionWithAnswers = false;
-                inOutputParams.TextType = eTextType.Default;
+                SurveyOutput.ResultOutputParams outputParams = new SurveyOutput.ResultOutputParams();
+                outputParams.UseHebrew = false;
+                outputParams.ShowScores = true;
+                outputParams.ShowQASection = false;
+                outputParams.ShowDoNotReview = true;
+                outputParams.ShowDoNotShowSurveyor = false;
+                outputParams.OnlyRenderQuestionWithAnswers = false;
+                outputParams.TextType = eTextType.Default;
 
-                resultText = SurveyOutput.GetResultText(subject.IDForClient, inSurvey, subject, format, inOutputParams, Instance.Surveyor.mName, inAdditionalData);
+                resultText = SurveyOutput.GetResultText(subject.IDForClient, inSurvey, subject, format, outputParams, Instance.Surveyor.mName, inAdditionalData);
 
                 string title;
                 outTitle = title = string.Format("Observation {0} - Survey {1}", subject.IDForClientText, inSurvey.mName);
@@ -2046,14 +2046,14 @@ namespace SurveyToGo.Pocket
                 format.Survey = innerViewText;
                 format.Footer = footerText;
                 format.StringEncoder = new SurveyOutput.EncodeString(UIHelper.MyMakeHTML);
-                SurveyOutput.SurveyOutputParams inParams = new SurveyOutput.SurveyOutputParams();
+                SurveyOutput.SurveyOutputParams surveyParams = new SurveyOutput.SurveyOutputParams();
 
-                inParams.UseHebrew = false;
-                inParams.ShowQASection = false;
-                inParams.ShowDoNotReview = true;
-                inParams.TextType = eTextType.Default;
+                surveyParams.UseHebrew = false;
+                surveyParams.ShowQASection = false;
+                surveyParams.ShowDoNotReview = true;
+                surveyParams.TextType = eTextType.Default;
 
-                surveyText = SurveyOutput.GetSurveyText(inSurvey, format, inParams);
+                surveyText = SurveyOutput.GetSurveyText(inSurvey, format, surveyParams);
                 string title;
                 outTitle = title = string.Format("Survey {0}", inSurvey.mName);
                 retVal = string.Format(mainHtmlText, title, surveyText);
@@ -2098,10 +2098,10 @@ namespace SurveyToGo.Pocket
             return sdcards[0];
         }
 
-        public static string FixLocalPath(string p)
+        public static string FixLocalPath(string inPath)
         {
-            string retVal = p;
-            if (!string.IsNullOrEmpty(p))
+            string retVal = inPath;
+            if (!string.IsNullOrEmpty(inPath))
             {
                 string rootDir = UILogic.GetRootDir();
                 string sdCardDir = UILogic.GetSDCardDir();
@@ -2883,12 +2883,12 @@ namespace SurveyToGo.Pocket
             bool inUserPersistant, PocketSurvey inParentSurvey, bool inIsFollowupSurvey, IVariablesRO inExternalParams, 
             out bool outCanceled, out bool outSubjectListReloaded, out Subject outSubject, out IVariables outParams)
         {
-            Subject inEditSubject = null;
+            Subject editSubject = null;
             if (inEditSubjectID != -1)
             {
-                inEditSubject = ResultsDAL.DAL.GetSubject(inSurveyID, Guid.Empty, inEditSubjectID, false);
+                editSubject = ResultsDAL.DAL.GetSubject(inSurveyID, Guid.Empty, inEditSubjectID, false);
             }
-            return StartChildQuestionForm(inSurveyID, inEditSubject, inForm, inEditSubjectID != -1, inUserPersistant, inParentSurvey,
+            return StartChildQuestionForm(inSurveyID, editSubject, inForm, inEditSubjectID != -1, inUserPersistant, inParentSurvey,
                 inIsFollowupSurvey, inExternalParams, out outCanceled, out outSubjectListReloaded, out outSubject, out outParams);
         }
 
@@ -3424,7 +3424,7 @@ namespace SurveyToGo.Pocket
             mPersistentSubject = null;
 
 
-            int tmpSubjectID = 0;
+            int persistedPageIdx = 0;
             try
             {
                 if (AttachmentMgr.Manager.ValidateSurvey(inSurvey))
@@ -3444,10 +3444,10 @@ namespace SurveyToGo.Pocket
                 {
                     // store subject not null after this
                     mPersistentSubject = mPocketSurvey.CurrentSubject;
-                    tmpSubjectID = Persistency.Load(inSurvey.ID, ref mPersistentSubject);
+                    persistedPageIdx = Persistency.Load(inSurvey.ID, ref mPersistentSubject);
                 }
                 string dscMsg;
-                retVal = mPocketSurvey.InitSurvey(inSurvey, mSurveyor, mPersistentSubject, tmpSubjectID, null, out dscMsg);
+                retVal = mPocketSurvey.InitSurvey(inSurvey, mSurveyor, mPersistentSubject, persistedPageIdx, null, out dscMsg);
 
                 if (retVal)
                 {

@@ -636,11 +636,11 @@ namespace SurveyToGo.Pocket
 								break;
 						}
 
-						ResultAttachmentWire tmp = finalPics[i].IsLorbenixRandom ? null : finalPics[i].GetAsAttachment(false);
-						if (tmp != null)
+						ResultAttachmentWire attachment = finalPics[i].IsLorbenixRandom ? null : finalPics[i].GetAsAttachment(false);
+						if (attachment != null)
 						{
 							sentPictures.Add(finalPics[i]);
-							attachments.Add(tmp);
+							attachments.Add(attachment);
 						}
 					}
 					retVal = doUpload;
@@ -733,15 +733,15 @@ namespace SurveyToGo.Pocket
 						//MAKE THE TABLE
 						ResultsDAL.DeviceSubjectInfo[] dinfos;
 
-						StringBuilder result = new StringBuilder(ResultsDAL.DeviceSubjectInfo.GetHeader() + "\r\n");
+						StringBuilder deviceInfoText = new StringBuilder(ResultsDAL.DeviceSubjectInfo.GetHeader() + "\r\n");
 						if (ResultsDAL.DAL.GetDeviceSubjectsAllInfo(out dinfos, out outError))
 						{
 							foreach (ResultsDAL.DeviceSubjectInfo info in dinfos)
 							{
-								result.Append(info.ToString() + "\r\n");
+								deviceInfoText.Append(info.ToString() + "\r\n");
 							}
 
-							retVal = UploadDataAsChunks(result.ToString(), param);
+							retVal = UploadDataAsChunks(deviceInfoText.ToString(), param);
 						}
 
 						break;
@@ -1015,11 +1015,11 @@ namespace SurveyToGo.Pocket
 			public string DeviceInfo;
 			public int[] SIDs;
 
-			public SubjectActionLogExtraParams(int inLastLineID, Guid inUnqiueInstaalID, string inDeviceInfo, int[] inSIDs)
+			public SubjectActionLogExtraParams(int inLastLineID, Guid inUniqueInstallID, string inDeviceInfo, int[] inSIDs)
 			{
 				LastSyncedLineID = inLastLineID;
 				SIDs = inSIDs;
-				UniqueDeviceInstallationID = inUnqiueInstaalID;
+				UniqueDeviceInstallationID = inUniqueInstallID;
 				DeviceInfo = inDeviceInfo;
 			}
 		}

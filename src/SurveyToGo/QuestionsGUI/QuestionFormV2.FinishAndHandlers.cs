@@ -106,8 +106,8 @@ namespace SurveyToGo.QuestionsGUI
 
       protected bool OnStop(bool inShowMessage, bool inDefaultIsCancel, string inReason)
       {
-         bool inCancelled = false;
-         bool shoudCancel = inDefaultIsCancel;
+         bool closed = false;
+         bool shouldCancel = inDefaultIsCancel;
          bool prevTimerEnabled = false;
 
          if (timerAutoSave != null)
@@ -116,12 +116,12 @@ namespace SurveyToGo.QuestionsGUI
             timerAutoSave.Enabled = false;
          }
 
-         if (!inShowMessage || ShouldClose(out shoudCancel))
+         if (!inShowMessage || ShouldClose(out shouldCancel))
          {
             SurveyToGo.Logic.Subject sub = mPocketSurvey.CurrentSubject;
-            if (shoudCancel)
+            if (shouldCancel)
             {
-               inCancelled = this.OnCancel(mPocketSurvey.ULCancel ? true : false);
+               closed = this.OnCancel(mPocketSurvey.ULCancel ? true : false);
                try
                {
                   SubjectLogManager.AddLog(eSubjectLogAction.Cancled, mPocketSurvey, sub, 
@@ -141,14 +141,14 @@ namespace SurveyToGo.QuestionsGUI
                catch
                {
                }
-               inCancelled = true;
+               closed = true;
             }
          }
          else if (timerAutoSave != null)
          {
             timerAutoSave.Enabled = prevTimerEnabled;
          }
-         return (inCancelled);
+         return (closed);
       }
 
 
@@ -476,8 +476,7 @@ namespace SurveyToGo.QuestionsGUI
       private void chapterMenuItem_Click(object sender, System.EventArgs e)
       {
          DlgUtil.ResetIdleTime();
-         IdxChangeEventArgs iTemp = IdxChangeEventArgs.CreateChapterEventArgs((sender as ExtraTools.ChapterMenuItem).Chapter);
-         navigator.DoExternalNavigate(iTemp);
+         navigator.DoExternalNavigate(IdxChangeEventArgs.CreateChapterEventArgs((sender as ExtraTools.ChapterMenuItem).Chapter));
       }
 
       protected void UnCheckSubChapters(MenuItem item)

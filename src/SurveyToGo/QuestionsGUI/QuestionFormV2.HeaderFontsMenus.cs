@@ -99,9 +99,9 @@ namespace SurveyToGo.QuestionsGUI
                     //change image height
                     mLastHeaderAttachmentPercentage = mPocketSurvey.HeaderAttachmentPercentage;
                     Screen scr = Screen.FromControl(this);
-                    int MinScreestSide = Math.Min(scr.WorkingArea.Height, scr.WorkingArea.Width);
+                    int MinScreenSide = Math.Min(scr.WorkingArea.Height, scr.WorkingArea.Width);
 
-                    mCustomPictBox.Height = (mLastHeaderAttachmentPercentage * MinScreestSide) / 100;
+                    mCustomPictBox.Height = (mLastHeaderAttachmentPercentage * MinScreenSide) / 100;
                     mCustomPictBox.FillImage();
                 }
             }
@@ -172,10 +172,10 @@ namespace SurveyToGo.QuestionsGUI
 
                     if (mPoweredPictBox.BackgroundImage != null && mPoweredPictBox.BackgroundImage.Width > 0 )
                     {
-                        this.mPoweredPictBox.Height = (int)((double)mPoweredPictBox.Width * ((double)mPoweredPictBox.BackgroundImage.Height / (double)mPoweredPictBox.BackgroundImage.Width));
+                        this.mPoweredPictBox.Height = (int)(mPoweredPictBox.Width * ((double)mPoweredPictBox.BackgroundImage.Height / mPoweredPictBox.BackgroundImage.Width));
                     }
                     else if (mPoweredPictBox.InnerImage != null && mPoweredPictBox.InnerImage.Width > 0)
-                        this.mPoweredPictBox.Height = (int)((double)mPoweredPictBox.Width * ((double)mPoweredPictBox.InnerImage.Height / (double)mPoweredPictBox.InnerImage.Width));
+                        this.mPoweredPictBox.Height = (int)(mPoweredPictBox.Width * ((double)mPoweredPictBox.InnerImage.Height / mPoweredPictBox.InnerImage.Width));
 
                     this.mPoweredPictBox.Height = (int)System.Math.Min(this.mPoweredPictBox.Height, this.Height * 0.3);
                 }
@@ -301,11 +301,11 @@ namespace SurveyToGo.QuestionsGUI
                     case 3: fs = eFontSize.XLarge; break;
                 }
 
-                PCGeneralFonts.SetDefaultFont((Font)null, false);
-                PCInstructionFonts.SetDefaultFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultQuestionFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultAnswerFont((Font)null, false);
-                ControlLib.Pocket.FontLib.SetDefaultTopicFont((Font)null, false);
+                PCGeneralFonts.SetDefaultFont(null, false);
+                PCInstructionFonts.SetDefaultFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultQuestionFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultAnswerFont(null, false);
+                ControlLib.Pocket.FontLib.SetDefaultTopicFont(null, false);
 
                 PCGeneralFonts.SetFontSize(fs);
                 PCQuestionFonts.SetFontSize(fs);
@@ -395,8 +395,8 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultQuestionFont((Font)null, false);
-                PCGeneralFonts.SetDefaultFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultQuestionFont(null, false);
+                PCGeneralFonts.SetDefaultFont(null, false);
             }
 
             if (mPrimarySettings.InstructionFont != null)
@@ -407,7 +407,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                PCInstructionFonts.SetDefaultFont((Font)null, false);
+                PCInstructionFonts.SetDefaultFont(null, false);
             }
 
             bool doneAnswer, doneTopic;
@@ -422,7 +422,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultAnswerFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultAnswerFont(null, false);
             }
             if (mPrimarySettings.TopicFont != null)
             {
@@ -433,7 +433,7 @@ namespace SurveyToGo.QuestionsGUI
             }
             else
             {
-                ControlLib.Pocket.FontLib.SetDefaultTopicFont((Font)null, false);
+                ControlLib.Pocket.FontLib.SetDefaultTopicFont(null, false);
             }
 
             if (doneAnswer && !doneTopic)
@@ -562,15 +562,15 @@ namespace SurveyToGo.QuestionsGUI
 			if(!mPocketSurvey.Survey.HideChildSurveyMenu && mPocketSurvey.Survey.ChildSurveys.Count > 0 && !mPocketSurvey.Survey.ChildSurveys.IsAllFollowup)
 			{
 				btnChildSurveys.Enabled = true;
-				string tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
-				if(tmpvar != null && tmpvar.Trim() != string.Empty)
+				string surveyText = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormAddChild);
+				if(surveyText != null && surveyText.Trim() != string.Empty)
 				{
-					menuAddChildSurvey.Text = tmpvar;
+					menuAddChildSurvey.Text = surveyText;
 				}
-				tmpvar = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
-				if(tmpvar != null && tmpvar.Trim() != string.Empty)
+				surveyText = UILogic.GetSurveyText(mPocketSurvey, Logic.eUIPartsSubType.QuestionFormEditChild);
+				if(surveyText != null && surveyText.Trim() != string.Empty)
 				{
-					menuEditChildSurvey.Text = tmpvar;
+					menuEditChildSurvey.Text = surveyText;
 				}
 
 				ToolStripItem menu;
@@ -626,13 +626,13 @@ namespace SurveyToGo.QuestionsGUI
 			if (mPocketSurvey.Survey.AllowFastSwitch)
 			{
 				ToolStripMenuItem menu = new ToolStripMenuItem();
-				string tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
+				string surveyText = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitchAddNew);
 
-				if( tmpStr != null && tmpStr.Trim() != String.Empty )
-					menu.Text = tmpStr;
+				if( surveyText != null && surveyText.Trim() != String.Empty )
+					menu.Text = surveyText;
 
 				menu.Tag = -1;
-				menu.Click += new EventHandler(this.menuFatsSubject_Click);
+				menu.Click += new EventHandler(this.menuFastSubject_Click);
 				menuFastSwitch.Items.Add(menu);
 
 				foreach (SubjectHeader header in mPocketSurvey.SubjectHeaders)
@@ -648,22 +648,22 @@ namespace SurveyToGo.QuestionsGUI
 						menu.Checked = true;
 
 					menu.Tag = header.ID;
-					menu.Click += new EventHandler(this.menuFatsSubject_Click);
+					menu.Click += new EventHandler(this.menuFastSubject_Click);
 					menuFastSwitch.Items.Add(menu);
 				}
 
                 if (menuFastSwitch.Items.Count > 0)
                 {
                     btnFastSwitch.Enabled = true;
-                    tmpStr = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
+                    surveyText = UILogic.GetSurveyText(mPocketSurvey, eUIPartsSubType.QuestionFormFastSwitch);
 
-                    if (tmpStr != null && tmpStr.Trim() != String.Empty)
-                        this.btnFastSwitch.Text = tmpStr;
+                    if (surveyText != null && surveyText.Trim() != String.Empty)
+                        this.btnFastSwitch.Text = surveyText;
                 }
 			}
 		}
 
-		private void menuFatsSubject_Click(object sender, EventArgs e)
+		private void menuFastSubject_Click(object sender, EventArgs e)
 		{
 			ToolStripMenuItem item = sender as ToolStripMenuItem;
 			if (item != null)
@@ -687,7 +687,7 @@ namespace SurveyToGo.QuestionsGUI
 		#region languages buttons
 		private void BuildLanguagesMenu()
 		{
-			bool Default = false;
+			bool hasDefaultLanguage = false;
 			menuLanguages.Items.Clear();
 			
 			if(mPocketSurvey.Survey.SurveyLanguages != null && mPocketSurvey.Survey.SurveyLanguages.Count > 1)
@@ -702,14 +702,14 @@ namespace SurveyToGo.QuestionsGUI
 					menu.Tag = lang.LangID;
 					menu.CheckOnClick = true;
 
-					if(lang.LangID == -1) Default = true;
+					if(lang.LangID == -1) hasDefaultLanguage = true;
 					if(lang.LangID == mPocketSurvey.Survey.CurrentLanguageID) menu.Checked = true;
 
 					menu.Click += new EventHandler(this.menuLanguage_Click);
 					menuLanguages.Items.Add(menu);
 				}
 
-				if(!Default)
+				if(!hasDefaultLanguage)
 				{
 					menu = new ToolStripMenuItem();
 					menu.Text = "(Default)";

@@ -39,7 +39,7 @@ namespace System.Net
         private long mResponseContentLength;
         private string mResponseContentType;
         private object mTag;
-        private SurveyToGo.UserLogic.Interfaces.IVariables mFormmData;
+        private SurveyToGo.UserLogic.Interfaces.IVariables mFormData;
 
         private bool mInProgress = false;
         private System.IO.Stream mReqStream;
@@ -52,7 +52,7 @@ namespace System.Net
         public string Url { get { return this.mUrl; } private set { this.mUrl = value; } }
         public string Method { get { return this.mMethod; } private set { this.mMethod = value; } }
         public byte[] RequestData { get { return this.mRequestData; } private set { this.mRequestData = value; } }
-        public SurveyToGo.UserLogic.Interfaces.IVariables FormData { get { return this.mFormmData; } private set { this.mFormmData = value; } }
+        public SurveyToGo.UserLogic.Interfaces.IVariables FormData { get { return this.mFormData; } private set { this.mFormData = value; } }
         public System.Net.WebRequest WebRequest { get { return this.mWebRequest; } private set { this.mWebRequest = value; } }
 
 
@@ -252,13 +252,13 @@ namespace System.Net
 
                 try
                 {
-                    string[] sta;
-                    string[] stb;
-                    sta = resp.ContentType.Split(';');
-                    this.ResponseContentType = sta[0];
+                    string[] contentTypeParts;
+                    string[] charsetParts;
+                    contentTypeParts = resp.ContentType.Split(';');
+                    this.ResponseContentType = contentTypeParts[0];
 
-                    stb = sta [1].Split ('=');
-                    this.ResponseContentEncoding  = System.Text.Encoding.GetEncoding(stb[1].Trim());
+                    charsetParts = contentTypeParts [1].Split ('=');
+                    this.ResponseContentEncoding  = System.Text.Encoding.GetEncoding(charsetParts[1].Trim());
                 }
                 catch {
                     this.ResponseContentEncoding = System.Text.Encoding.UTF8;

@@ -281,7 +281,7 @@ namespace SurveyToGo.Pocket.ControlsV2
 
                 foreach (ISurveyStoreSurvey ss in UILogic.Instance.StoreSurveys)
                 {
-                    FSStoreSurvey surveyFS = (FSStoreSurvey)(object)ss;
+                    FSStoreSurvey surveyFS = (FSStoreSurvey)ss;
                     //Show only assigned surveys
                     if (AssigningMgr.Manager.IsSurveyAssigned(surveyFS.ID))
                     {
@@ -421,8 +421,8 @@ namespace SurveyToGo.Pocket.ControlsV2
         private void LoadTasks()
         {
             bool hasResults = false;
-            decimal inInstance = GetSelectedInstace();
-            Tasks tasks = TaskMgr.Manager.GetTasks(inInstance);
+            decimal instanceID = GetSelectedInstace();
+            Tasks tasks = TaskMgr.Manager.GetTasks(instanceID);
             eTaskStatus eStatus = GetSelectedStatus();
 
             btnExport.Visible = !ProfileDataMgr.Manager.Profile.GetBool(ePCProfileProps.Tasks_DoNotShowExportButton, false);

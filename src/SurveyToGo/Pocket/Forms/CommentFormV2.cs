@@ -27,33 +27,33 @@ namespace SurveyToGo.Pocket.Forms
 		public static string EditComment(ISTGForm inParent, PocketSurvey inPocketSurvey, int inCurrQuesIdx, PCInstanceProp inPCProps, out bool outSet)
     {
       outSet = false;
-      string inOut = inPocketSurvey.CurrentSubject.SurveyorComment;
-			string outNewStr = inPocketSurvey.CurrentSubject.SurveyorComment;
+      string comment = inPocketSurvey.CurrentSubject.SurveyorComment;
+			string newComment = inPocketSurvey.CurrentSubject.SurveyorComment;
       
 			if (sForm == null)
 				sForm = new CommentFormV2();
 
       sForm.txtComment.Font = PCGeneralFonts.Tahoma9Regular;
       
-			if (string.IsNullOrEmpty(inOut))			
+			if (string.IsNullOrEmpty(comment))			
         sForm.txtComment.Text = string.Empty;
 			else
-				sForm.txtComment.Text = inOut.Trim() + "\r\n";			
+				sForm.txtComment.Text = comment.Trim() + "\r\n";			
       sForm.txtComment.Text += DateTime.Now.ToLongTimeString() + ": ";
       if (inCurrQuesIdx > 0)
         sForm.txtComment.Text += string.Format("[{0}] ", inCurrQuesIdx);
 
-      string tempStr = sForm.txtComment.Text;
+      string shownText = sForm.txtComment.Text;
       sForm.SetHeaderProps(inPocketSurvey, inPCProps);
       if (DlgUtil.DoModal(inParent, sForm, false, false) == DialogResult.OK)
       {        
-        if (sForm.txtComment.Text.Trim() != tempStr.Trim())
+        if (sForm.txtComment.Text.Trim() != shownText.Trim())
         {
           outSet = true;
-          outNewStr = sForm.txtComment.Text;
+          newComment = sForm.txtComment.Text;
         }			
       }
-      return outNewStr;
+      return newComment;
     }
 
   	

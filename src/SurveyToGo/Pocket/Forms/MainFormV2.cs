@@ -46,7 +46,7 @@ namespace SurveyToGo.Pocket.Forms
         private ColumnHeader colHeaderExecutings;
         protected EndSurveyForm mEndSurveyForm;
         protected bool mNeedRefresh;
-        private bool mAnonyonly;
+        private bool mAnonymOnly;
         private System.Collections.Generic.List<SubjectItemV2> mSubjects;
         private int mFiltered;
         private int mCompleted;
@@ -1138,18 +1138,18 @@ namespace SurveyToGo.Pocket.Forms
             }
 
             //Check if the user is over quota to proceed with the Survey execution
-            bool QuotaFull = !UILogic.Instance.HasFreeQuotaToConductSurvey();
-            bool ConcurrentLimitReached;
-            if (!QuotaFull)
+            bool quotaFull = !UILogic.Instance.HasFreeQuotaToConductSurvey();
+            bool concurrentLimitReached;
+            if (!quotaFull)
             {
-                ConcurrentLimitReached = UILogic.Instance.CheckLimitConcurrentInterviews(-1);
+                concurrentLimitReached = UILogic.Instance.CheckLimitConcurrentInterviews(-1);
             }
             else
             {
-                ConcurrentLimitReached = false;
+                concurrentLimitReached = false;
             }
             //Proceed to open the Run Questions form
-            if (!QuotaFull && !ConcurrentLimitReached)
+            if (!quotaFull && !concurrentLimitReached)
             {
                 //Start the new survey
                 Cursor.Current = Cursors.WaitCursor;
@@ -1167,20 +1167,20 @@ namespace SurveyToGo.Pocket.Forms
                 {
                     if (endSubject.HasFollowupChild)
                     {
-                        UserLogic.Interfaces.IVariables outVars2;
+                        UserLogic.Interfaces.IVariables childOutVars;
                         Logic.Subject newChild;
-                        DoEnterSurvey(Logic.SubjectHeader.FromSubject(endSubject), outVars, out newChild, out outVars2);
+                        DoEnterSurvey(Logic.SubjectHeader.FromSubject(endSubject), outVars, out newChild, out childOutVars);
                     }
 
                     UpdateView();
                 }
             }
-            //Show the respective message depending on the QuotaFull state
-            else if (QuotaFull)
+            //Show the respective message depending on the quotaFull state
+            else if (quotaFull)
             {
                 ControlLib.Pocket.DBLMessageBox.Show(this, Resources.ResMgr.GetString(UILogic.eResStringsMainForm.msg_err_MainForm_QuotaFull), Resources.ResMgr.AppTitle);
             }
-            //Show the respective message depending on the ConcurrentLimitReached state
+            //Show the respective message depending on the concurrentLimitReached state
             else
             {
                 string msg = String.Format(
@@ -1212,12 +1212,12 @@ namespace SurveyToGo.Pocket.Forms
             
             Cursor.Current = Cursors.WaitCursor;
             
-            AssigningItemV2 fillterInfo = SelectedAssigningItem;
+            AssigningItemV2 filterInfo = SelectedAssigningItem;
             UILogic.Instance.PocketSurvey.DisplayImageClick -= new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
             UILogic.Instance.PocketSurvey.DisplayImageClick += new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
 
             bool didSync;
-            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, fillterInfo != null ? fillterInfo.Assigning : null, null, out needRefresh, out needUpdateView, out outSubject, out didSync, out outOutputParams);
+            UILogic.Instance.StartQuestionForm(this, isInEdit, mPersistencyLoaded, filterInfo != null ? filterInfo.Assigning : null, null, out needRefresh, out needUpdateView, out outSubject, out didSync, out outOutputParams);
 
             UILogic.Instance.PocketSurvey.DisplayImageClick -= new PocketSurvey.DisplayImageDelegate(mPocketSurvey_DisplayImageClick);
             mPersistencyLoaded = false;
@@ -1260,10 +1260,10 @@ namespace SurveyToGo.Pocket.Forms
 			bool showStopComment = mPocketSurvey.Survey.ShowStopCommentInInterviewList;
 			if (mPocketSurvey.SubjectHeadersCount != 0)
 			{
-				foreach (Logic.SubjectHeader subjectHeadet in mPocketSurvey.SubjectHeaders)
+				foreach (Logic.SubjectHeader subjectHeader in mPocketSurvey.SubjectHeaders)
 				{
-					mSubjects.Add(new SubjectItemV2(subjectHeadet, showStopComment));
-					switch (subjectHeadet.UIState)
+					mSubjects.Add(new SubjectItemV2(subjectHeader, showStopComment));
+					switch (subjectHeader.UIState)
 					{
 						case Logic.eSubjectClientUIState.Filtered:
 							mFiltered+=1;
@@ -1414,7 +1414,7 @@ namespace SurveyToGo.Pocket.Forms
             gridAssingings.DataSource = null;
             var items = new System.Collections.Generic.List<AssigningItemV2>();
             bool anonymOnly = true;
-            mAnonyonly = false;
+            mAnonymOnly = false;
             SurveyToGo.Logic.Assigning[] assignings = SurveyToGo.Pocket.ExtraTools.AssigningMgr.Manager.GetAssignings(true);
             Array.Sort(assignings, 0, assignings.Length, new AssigningComparer());
             foreach (Logic.Assigning assign in assignings)
@@ -1445,7 +1445,7 @@ namespace SurveyToGo.Pocket.Forms
                 this.gridAssingings.FirstDisplayedScrollingRowIndex = 0;
             }
 
-            mAnonyonly = anonymOnly;
+            mAnonymOnly = anonymOnly;
             //If the AnonyonlyMode is turned on then remove the "Assigned" tab. The first panel will be in anonym mode
             if (anonymOnly)
             {
@@ -1503,22 +1503,22 @@ namespace SurveyToGo.Pocket.Forms
         {
             get
             {
-                AssigningItemV2 Result = null;
-                if (mAnonyonly)
+                AssigningItemV2 result = null;
+                if (mAnonymOnly)
                 {
                     if (gridAssingings.Rows.Count >= 1)
                     {
-                        Result = (AssigningItemV2)gridAssingings.Rows[0].DataBoundItem;
+                        result = (AssigningItemV2)gridAssingings.Rows[0].DataBoundItem;
                     }
                 }
                 else
                 {
                     if (gridAssingings.SelectedRows.Count == 1)
                     {
-                        Result = (AssigningItemV2)gridAssingings.SelectedRows[0].DataBoundItem;
+                        result = (AssigningItemV2)gridAssingings.SelectedRows[0].DataBoundItem;
                     }
                 }
-                return Result;
+                return result;
             }
         }
 		private void mitNew_Click(object sender, System.EventArgs e)
@@ -1541,7 +1541,6 @@ namespace SurveyToGo.Pocket.Forms
 					MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 			{
 				Cursor.Current = Cursors.WaitCursor;
-                int index = this.gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
                 UILogic.Instance.SetSubjectOfCurrentSurveyCompletedManually(subject, true);
 
@@ -1565,7 +1564,6 @@ namespace SurveyToGo.Pocket.Forms
             if (gridSubjects.SelectedRows.Count == 1)
             {
                 Cursor.Current = Cursors.WaitCursor;
-                int index = gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
 
 				if (inContinue)
@@ -1909,7 +1907,6 @@ namespace SurveyToGo.Pocket.Forms
             DlgUtil.ResetIdleTime();
             if (gridSubjects.SelectedRows.Count == 1)
             {
-                int index = gridSubjects.SelectedRows[0].Index;
                 Logic.SubjectHeader subject = ((SubjectItemV2)gridSubjects.SelectedRows[0].DataBoundItem).Subject;
                 ViewResultForm.ViewResult(this, this.mPocketSurvey, null, subject);
             }
