@@ -144,5 +144,18 @@ namespace SurveyToGo.Tests
             Assert.True(pivot.HasFilteredBucket(new[] { kept }));
             Assert.False(pivot.HasFilteredBucket(new[] { "Q7:A1" }));
         }
+
+        [Fact]
+        public void InstanceHeaderFlagsSurviveDataSetRoundTrip()
+        {
+            InstanceHeaders headers = new InstanceHeaders();
+            headers.AddNew().Flags = 5;
+            DataSet set = new DataSet();
+            headers.SaveToDataSet(ref set);
+
+            InstanceHeaders loaded = new InstanceHeaders();
+            Assert.True(loaded.LoadFromDataSet(set));
+            Assert.Equal(5u, loaded.Item(0).Flags);
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace SurveyToGo.Logic
 
 
 		protected const string kStrNoDescription = "[no description]";
-		private const int sNumOfCols = 7;
+		private const int sNumOfCols = 8;
 
 
 
@@ -220,8 +220,9 @@ namespace SurveyToGo.Logic
 
 
 		/// <summary>
-		/// Every case unboxes directly. Deployment and Flags need a boxed uint, and an int there
-		/// throws InvalidCastException. The catch rethrows the exception to the caller.
+		/// Every case but Flags unboxes directly. Deployment needs a boxed uint, and an int there
+		/// throws InvalidCastException. Flags is typed int in the table, so any numeric boxed type
+		/// is converted. The catch rethrows the exception to the caller.
 		/// </summary>
 		internal override bool SetColumnData( int inIdx, object inData )
 		{
@@ -253,7 +254,7 @@ namespace SurveyToGo.Logic
 						this.Active = (bool)inData;
 						break;
 					case 0x0007 :
-						this.Flags = (uint)inData;
+						this.Flags = Convert.ToUInt32( inData );
 						break;
 					default :
 						result = false;
