@@ -157,5 +157,14 @@ namespace SurveyToGo.Tests
             Assert.True(loaded.LoadFromDataSet(set));
             Assert.Equal(5u, loaded.Item(0).Flags);
         }
+
+        [Fact]
+        public void NotifyInfoCloneKeepsSubjectFieldCount()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("Name");
+            info.AddSubjectField("Email");
+            Assert.Equal(2, info.Clone().NumOfFields);
+        }
     }
 }

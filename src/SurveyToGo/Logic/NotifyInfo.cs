@@ -311,6 +311,7 @@ namespace SurveyToGo.Logic
 			set
 			{
 				mSubjectFields = value;
+				mNumOfFields = value.Split( kFieldsDelim ).Length - 1;
 			}
 		}
 
