@@ -166,5 +166,14 @@ namespace SurveyToGo.Tests
             info.AddSubjectField("Email");
             Assert.Equal(2, info.Clone().NumOfFields);
         }
+
+        [Fact]
+        public void NotifyInfoDoesNotFindFieldThatEndsAnotherField()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("LastName");
+            Assert.False(info.ExistSubjectField("Name"));
+            Assert.True(info.ExistSubjectField("LastName"));
+        }
     }
 }

@@ -580,7 +580,7 @@ namespace SurveyToGo.Logic
 
 		public bool ExistSubjectField( string inField )
 		{
-			return ( mSubjectFields.IndexOf( string.Format( "{0}{1}", inField, kFieldsDelim ) ) == -1 ) ? false : true;
+			return ( ( kFieldsDelim + mSubjectFields ).IndexOf( string.Format( "{0}{1}{0}", kFieldsDelim, inField ) ) == -1 ) ? false : true;
 		}
 
 
