@@ -175,5 +175,15 @@ namespace SurveyToGo.Tests
             Assert.False(info.ExistSubjectField("Name"));
             Assert.True(info.ExistSubjectField("LastName"));
         }
+
+        [Fact]
+        public void NotifyInfoRemovesOnlyTheNamedField()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("LastName");
+            info.AddSubjectField("Name");
+            info.RemoveSubjectField("Name");
+            Assert.Equal("LastName,", info.SubjectFields);
+        }
     }
 }

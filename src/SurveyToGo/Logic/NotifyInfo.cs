@@ -610,14 +610,16 @@ namespace SurveyToGo.Logic
 
 
 		/// <summary>
-		/// Replace removes every occurrence of "field,", but the count is lowered by only one.
+		/// Removes the first whole "field," and lowers the count by one; a field that only ends
+		/// another field's name is not matched.
 		/// </summary>
 		public void RemoveSubjectField( string inField )
 		{
 			string field = string.Format( "{0}{1}", inField, kFieldsDelim );
-			if ( mSubjectFields.IndexOf( field ) != -1 )
+			int index = ( kFieldsDelim + mSubjectFields ).IndexOf( kFieldsDelim + field );
+			if ( index != -1 )
 			{
-				string newVal = mSubjectFields.Replace( field , string.Empty );
+				string newVal = mSubjectFields.Remove( index, field.Length );
 				mSubjectFields = newVal;
 				mNumOfFields--;
 			}
