@@ -185,5 +185,18 @@ namespace SurveyToGo.Tests
             info.RemoveSubjectField("Name");
             Assert.Equal("LastName,", info.SubjectFields);
         }
+
+        [Fact]
+        public void AFreshCopyOfALanguageKeepsItsIdentity()
+        {
+            Survey survey = BuildSurvey();
+            SurveyLanguage french = survey.SurveyLanguages.GetByNetCode("fr-FR");
+            french.IsRTL = true;
+
+            SurveyLanguage copy = french.Clone();
+            Assert.Equal(french.LangID, copy.LangID);
+            Assert.Equal(survey.ID, copy.SurveyID);
+            Assert.True(copy.IsRTL);
+        }
     }
 }

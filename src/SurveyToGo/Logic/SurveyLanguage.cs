@@ -229,14 +229,16 @@ namespace SurveyToGo.Logic
         
         /// <summary>
         /// Copies every field into myCopy, or into a new instance when myCopy is null, but keeps
-        /// the copy's own LangID and SurveyID. A fresh copy therefore gets -1 and Guid.Empty, and
-        /// so counts as a default language. inWithNested is not used here.
+        /// the copy's own LangID and SurveyID. A fresh copy is made for the same survey with this
+        /// language's LangID and SurveyID. inWithNested is not used here.
         /// </summary>
         public SurveyLanguage Clone(SurveyLanguage myCopy, bool inWithNested)
         {
             if (myCopy == null)
             {
-                myCopy = new SurveyLanguage();
+                myCopy = new SurveyLanguage(mSurvey);
+                myCopy.mLangID = mLangID;
+                myCopy.mSurveyID = mSurveyID;
             }
 
             // These values are saved before CopyFields so they can be put back afterwards,
