@@ -40,5 +40,13 @@ namespace SurveyToGo.Tests
             Assert.Equal(1, table.Rows.Count);
             Assert.Equal(3u, table.Rows[0]["StartIndex"]);
         }
+
+        [Fact]
+        public void SplittingKeepsTheLastFieldButAddsNoEmptyOneAfterATrailingSeparator()
+        {
+            Assert.Equal(new[] { "a", "b", "c" }, Logic.Utils.SplitString("a_*%*_b_*%*_c", "_*%*_"));
+            Assert.Equal(new[] { "a" }, Logic.Utils.SplitString("a", "_*%*_"));
+            Assert.Equal(new[] { "a", "b" }, Logic.Utils.SplitString("a_*%*_b_*%*_", "_*%*_"));
+        }
     }
 }

@@ -638,6 +638,10 @@ namespace SurveyToGo.Logic
                 vLast = vIdx + inSepartor.Length;
                 vIdx = inString.IndexOf(inSepartor, vLast);
             }
+            if (vLast < inString.Length)
+            {
+                vArray.Add(inString.Substring(vLast));
+            }
             return (string[])vArray.ToArray(typeof(string));
         }
 
