@@ -198,5 +198,16 @@ namespace SurveyToGo.Tests
             Assert.Equal(survey.ID, copy.SurveyID);
             Assert.True(copy.IsRTL);
         }
+
+        [Fact]
+        public void SettingTheQuestionFontLeavesTheDefaultFontAlone()
+        {
+            WebInstanceProp props = new WebInstanceProp();
+            Assert.Equal("Verdana", props.FontSerializer.Name);
+
+            props.QuestionFont = "Arial;12;False;False;False;False;3";
+            Assert.Equal("Verdana", props.FontSerializer.Name);
+            Assert.Equal("Arial;12;False;False;False;False;3", props.QuestionFont);
+        }
     }
 }

@@ -804,10 +804,6 @@ namespace SurveyToGo.Logic
             set
             {
                 mQuestionFont = value;
-                if (mFontSerializer != null)
-                {
-                    mFontSerializer.SetFromString(mQuestionFont);
-                }
             }
         }
         public string AnswerFont
@@ -816,10 +812,6 @@ namespace SurveyToGo.Logic
             set
             {
                 mAnswerFont = value;
-                if (mFontSerializer != null)
-                {
-                    mFontSerializer.SetFromString(mAnswerFont);
-                }
             }
         }
         public string TopicFont
@@ -828,10 +820,6 @@ namespace SurveyToGo.Logic
             set
             {
                 mTopicFont = value;
-                if (mFontSerializer != null)
-                {
-                    mFontSerializer.SetFromString(mTopicFont);
-                }
             }
         }
 
