@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Runtime.Serialization;
 using Lorbenix.GenericLib;
 using SurveyToGo.Pocket;
 using SurveyToGo.Pocket.ControlsV2;
@@ -14,8 +17,47 @@ namespace SurveyToGo.Tests
         public int[] Values;
     }
 
+    [Serializable]
+    public class SerialSample : BaseBinSerial
+    {
+        public List<string> Names;
+        public object Extra;
+
+        public SerialSample()
+        {
+        }
+
+        protected SerialSample(SerializationInfo inInfo, StreamingContext inContext) : base(inInfo, inContext)
+        {
+        }
+
+        protected override void InitFromSerial()
+        {
+            Names = GetValueRef<List<string>>("Names");
+            Extra = GetValue("Extra");
+        }
+
+        protected override void SetToSerial()
+        {
+            SetValue("Names", Names);
+            SetValue("Extra", Extra);
+        }
+    }
+
     public class GenericLibTests
     {
+        [Fact]
+        public void BaseBinSerialReadsItsOwnObjectsBackButRefusesForeignTypes()
+        {
+            SerialSample sample = new SerialSample { Names = new List<string> { "a", "b" }, Extra = 7 };
+            SerialSample back = BaseBinSerial.Deserialize<SerialSample>(false, sample.SerializeToBase64(false), typeof(SerialSample).Assembly);
+            Assert.Equal(sample.Names, back.Names);
+            Assert.Equal(7, back.Extra);
+
+            sample.Extra = new FileInfo("x.txt");
+            Assert.Null(BaseBinSerial.Deserialize<SerialSample>(false, sample.SerializeToBase64(false), typeof(SerialSample).Assembly));
+        }
+
         [Fact]
         public void GenSerializerRoundTripsThroughCompressedBytesAndString()
         {

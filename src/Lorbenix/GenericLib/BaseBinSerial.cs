@@ -93,8 +93,36 @@ namespace Lorbenix.GenericLib
 				{
 					t = typeof(MyBinder.DummyClass);
 				}
+				else if (!IsAllowed(t))
+				{
+					throw new SerializationException("Type not allowed: " + typeName);
+				}
 			
 				return t;
+			}
+
+			//Only the given assembly's types, serial objects and the plain values and collections they hold
+			private bool IsAllowed(Type inType)
+			{
+				if (inType.IsArray)
+				{
+					return IsAllowed(inType.GetElementType());
+				}
+				if (inType.IsGenericType)
+				{
+					foreach (Type arg in inType.GetGenericArguments())
+					{
+						if (!IsAllowed(arg))
+						{
+							return false;
+						}
+					}
+					inType = inType.GetGenericTypeDefinition();
+				}
+				return (mAssm != null && inType.Assembly == mAssm) || typeof(BaseBinSerial).IsAssignableFrom(inType)
+					|| inType.IsPrimitive || inType.IsEnum || inType == typeof(string) || inType == typeof(decimal)
+					|| inType == typeof(DateTime) || inType == typeof(TimeSpan) || inType == typeof(Guid) || inType == typeof(Nullable<>)
+					|| inType.Namespace == "System.Collections.Generic";
 			}
 
 			
