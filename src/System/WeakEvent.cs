@@ -48,9 +48,12 @@ namespace System
                     typeParameters[numOfTypeParameters - 1] = inMethod.ReturnType;
                 }
 
-                // Only the one-argument generic definitions are used, so methods with parameters
-                // need a matching arity, which MakeGenericType checks.
-                delegateType = (inMethod.ReturnType == typeof(void)) ? typeof(Action<>).MakeGenericType(typeParameters) : typeof(Func20<,>).MakeGenericType(typeParameters);
+                // The generic definition is picked by the number of type arguments: Action takes
+                // the target and up to three parameters, Func20 adds the return type.
+                Type[] definitions = (inMethod.ReturnType == typeof(void))
+                    ? new Type[] { null, typeof(Action<>), typeof(Action<,>), typeof(Action<,,>), typeof(Action<,,,>) }
+                    : new Type[] { null, null, typeof(Func20<,>), typeof(Func20<,,>), typeof(Func20<,,,>), typeof(Func20<,,,,>) };
+                delegateType = definitions[numOfTypeParameters].MakeGenericType(typeParameters);
                 // The cache dictionary is locked while it is read and written.
                 sDelegateTypes[inMethod] = delegateType;
             }

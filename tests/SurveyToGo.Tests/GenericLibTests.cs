@@ -78,6 +78,18 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void WeakEventCallsAHandlerThatTakesArguments()
+        {
+            WeakEvent changed = new WeakEvent();
+            List<object> senders = new List<object>();
+            EventHandler handler = (sender, e) => senders.Add(sender);
+            changed.Subscribe(handler, true);
+            changed.Raise("list", EventArgs.Empty);
+            Assert.Equal(new object[] { "list" }, senders);
+            GC.KeepAlive(handler);
+        }
+
+        [Fact]
         public void AttachmentTypeFollowsTheExtensionWhateverItsCase()
         {
             Assert.Equal(eAttachmentType.Picture, AttachmentTypeHandler.GetAttachemntType(".jpg"));
