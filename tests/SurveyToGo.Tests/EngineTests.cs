@@ -192,6 +192,15 @@ namespace SurveyToGo.Tests
             Assert.Equal(eQualityControlFlag.ByScript, subject.QualityControlFlag);
             Assert.Equal("checked by script", subject.FlaggedByScriptComment);
         }
+
+        [Fact]
+        public void QCUtils_SurveyFlagsSnapshotCarriesTheReviewFlag()
+        {
+            QCUtils.QCSurveyFlags flags = new QCUtils.QCSurveyFlags((long)eQualityControlFlagNew.ByReview, null);
+
+            Assert.True(flags.ByReview);
+            Assert.False(flags.ByScript);
+        }
         #endregion
     }
 }

@@ -301,6 +301,7 @@ namespace SurveyToGo.ExecuteEngines
             {
                 mByScript = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByScript);
                 mByDuration = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByDuration);
+                mByReview = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByReview);
                 mByNoGps = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByNoGps);
                 mByFakeGPS = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.ByFakeGPS);
                 mTooManySessions = Utils.IsFlagSet(inSurveyFlags, (long)eQualityControlFlagNew.TooManySessions);
