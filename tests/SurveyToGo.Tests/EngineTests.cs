@@ -136,6 +136,19 @@ namespace SurveyToGo.Tests
             Assert.False(answer.IsNullAnswer);
             Assert.Equal("Main St", answer.AdditionalTextRaw);
         }
+
+        [Fact]
+        public void ULValues_MatchesAStringFilterInLowerCaseWithSpaces()
+        {
+            Survey survey = new Survey();
+            survey.Questions.AddNew(eQuestionType.eqtNumeric).ULValue = "Red";
+            survey.Questions.AddNew(eQuestionType.eqtNumeric).ULValue = "Blue";
+            ExecuteEngine engine = TestSettings.StartEngine(survey);
+
+            int[] found = new ULValuesImpl(engine).GetQuesByULValueAny(false, new DVar[] { " red " }, new DVar[0], new DVar[0]);
+
+            Assert.Equal(new[] { 1 }, found);
+        }
         #endregion
 
         #region QCUtils

@@ -593,12 +593,10 @@ namespace SurveyToGo.ExecuteEngines
                 // Entries that GetAsType cannot convert come back null and are dropped.
                 foreach (DVar stringValue in inStringFilter)
                 {
-                    // String filters are stored as they come, not trimmed or upper-cased, so they
-                    // only match a value normalised in Validate when they are already upper-case
-                    // and trimmed.
+                    // String filters are trimmed and upper-cased like the values in Validate.
                     DVar converted = stringValue.GetAsType(DVar.eVT.Str);
                     if (converted != null)
-                        mStringValues.Add(converted.ToString());
+                        mStringValues.Add(converted.ToString().Trim().ToUpper());
                 }
 
                 foreach (DVar intValue in inIntFilter)
