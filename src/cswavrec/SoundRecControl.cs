@@ -359,6 +359,7 @@ namespace cswavrec
             }
             catch
             {
+                throw;
             }
             finally
             {

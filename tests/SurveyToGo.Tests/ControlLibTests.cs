@@ -210,6 +210,26 @@ namespace SurveyToGo.Tests
         }
 
         [Fact]
+        public void SoundControlThatCannotStartLeavesOtherRecordersFree()
+        {
+            string lPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "rec.wav");
+            try
+            {
+                using (SoundRecControl lControl = new SoundRecControl(true))
+                {
+                    lControl.SetPath(lPath);
+                    Assert.ThrowsAny<Exception>(() => lControl.StratRecord());
+                }
+                string lReason;
+                Assert.True(RecordingManager.Instance.CanActivate(eRecorders.AddAttachmentRecorder, true, out lReason), lReason);
+            }
+            finally
+            {
+                RecordingManager.Instance.ClearRecorder(false);
+            }
+        }
+
+        [Fact]
         public void AlignedRectangleSitsWhereAsked()
         {
             Rectangle lBounds = new Rectangle(10, 20, 100, 50);
