@@ -282,6 +282,7 @@ namespace SPSGWrap
 			}
 			catch
 			{
+				throw;
 			}
 
 			// The workbook has to be loaded to the graphical component
