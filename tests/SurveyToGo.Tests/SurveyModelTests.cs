@@ -144,5 +144,70 @@ namespace SurveyToGo.Tests
             Assert.True(pivot.HasFilteredBucket(new[] { kept }));
             Assert.False(pivot.HasFilteredBucket(new[] { "Q7:A1" }));
         }
+
+        [Fact]
+        public void InstanceHeaderFlagsSurviveDataSetRoundTrip()
+        {
+            InstanceHeaders headers = new InstanceHeaders();
+            headers.AddNew().Flags = 5;
+            DataSet set = new DataSet();
+            headers.SaveToDataSet(ref set);
+
+            InstanceHeaders loaded = new InstanceHeaders();
+            Assert.True(loaded.LoadFromDataSet(set));
+            Assert.Equal(5u, loaded.Item(0).Flags);
+        }
+
+        [Fact]
+        public void NotifyInfoCloneKeepsSubjectFieldCount()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("Name");
+            info.AddSubjectField("Email");
+            Assert.Equal(2, info.Clone().NumOfFields);
+        }
+
+        [Fact]
+        public void NotifyInfoDoesNotFindFieldThatEndsAnotherField()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("LastName");
+            Assert.False(info.ExistSubjectField("Name"));
+            Assert.True(info.ExistSubjectField("LastName"));
+        }
+
+        [Fact]
+        public void NotifyInfoRemovesOnlyTheNamedField()
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.AddSubjectField("LastName");
+            info.AddSubjectField("Name");
+            info.RemoveSubjectField("Name");
+            Assert.Equal("LastName,", info.SubjectFields);
+        }
+
+        [Fact]
+        public void AFreshCopyOfALanguageKeepsItsIdentity()
+        {
+            Survey survey = BuildSurvey();
+            SurveyLanguage french = survey.SurveyLanguages.GetByNetCode("fr-FR");
+            french.IsRTL = true;
+
+            SurveyLanguage copy = french.Clone();
+            Assert.Equal(french.LangID, copy.LangID);
+            Assert.Equal(survey.ID, copy.SurveyID);
+            Assert.True(copy.IsRTL);
+        }
+
+        [Fact]
+        public void SettingTheQuestionFontLeavesTheDefaultFontAlone()
+        {
+            WebInstanceProp props = new WebInstanceProp();
+            Assert.Equal("Verdana", props.FontSerializer.Name);
+
+            props.QuestionFont = "Arial;12;False;False;False;False;3";
+            Assert.Equal("Verdana", props.FontSerializer.Name);
+            Assert.Equal("Arial;12;False;False;False;False;3", props.QuestionFont);
+        }
     }
 }
